@@ -119,21 +119,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 IMDDService mddService = plcInfo.MDD;
 
-                object obj;
-                if (initializer.TryGetValue(typeof(ICoreAttributes).FullName + ".Subtype", out obj))
+                object initValue;
+                if (initializer.TryGetValue(typeof(ICoreAttributes).FullName + ".Subtype", out initValue))
                 {
-                    if (obj is string)
+                    if (initValue is string)
                     {
-                        subtype = (string)obj;
+                        subtype = (string)initValue;
                     }
                 }
                 // check e.g. BMU_100mS_startup for S7-300,400 plc
-                else if (initializer.TryGetValue("PlcLanguages.BlockLogic.Block.SecondaryType", out obj))
+                else if (initializer.TryGetValue("PlcLanguages.BlockLogic.Block.SecondaryType", out initValue))
                 {
-                    string secondaryType = obj as string;
-                    // The check is on obj, not on the cast result, so a non-string SecondaryType
+                    string secondaryType = initValue as string;
+                    // The check is on initValue, not on the cast result, so a non-string SecondaryType
                     // passes here with a null secondaryType.
-                    if (obj != null)
+                    if (initValue != null)
                     {
                         if (plcInfo.IsClassicPLC)
                         {
@@ -190,34 +190,34 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
 
                 // A Plus PLC needs a non-empty subtype; other PLCs only need some value to have
-                // been found, which obj still holds from the last TryGetValue above.
-                if ((plcInfo.IsPlusPLC && string.IsNullOrEmpty(subtype)) || (!plcInfo.IsPlusPLC && (obj == null)))
+                // been found, which initValue still holds from the last TryGetValue above.
+                if ((plcInfo.IsPlusPLC && string.IsNullOrEmpty(subtype)) || (!plcInfo.IsPlusPLC && (initValue == null)))
                 {
                     throw new BlockLogicException("Couldn't create OB type because the mandatory attribute 'SecondaryType' is missing.");
                 }
 
                 ProgrammingLanguage language = langObj;
-                if (initializer.TryGetValue("PlcLanguages.BlockLogic.Block.LanguageType", out obj))
+                if (initializer.TryGetValue("PlcLanguages.BlockLogic.Block.LanguageType", out initValue))
                 {
-                    if (obj is string)
+                    if (initValue is string)
                     {
                         // Enum.IsDefined on a string checks member names, so a name is parsed
                         // directly; a numeric string is parsed as its underlying value.
-                        if (Enum.IsDefined(typeof(ProgrammingLanguage), obj))
+                        if (Enum.IsDefined(typeof(ProgrammingLanguage), initValue))
                         {
-                            language = (ProgrammingLanguage)Enum.Parse(typeof(ProgrammingLanguage), (string)obj);
+                            language = (ProgrammingLanguage)Enum.Parse(typeof(ProgrammingLanguage), (string)initValue);
                         }
                         else
                         {
-                            if (int.TryParse((string)obj, out int langInt))
+                            if (int.TryParse((string)initValue, out int langInt))
                             {
-                                language = (ProgrammingLanguage)Enum.Parse(typeof(ProgrammingLanguage), (string)obj);
+                                language = (ProgrammingLanguage)Enum.Parse(typeof(ProgrammingLanguage), (string)initValue);
                             }
                         }
                     }
                     else
                     {
-                        language = (ProgrammingLanguage)obj;
+                        language = (ProgrammingLanguage)initValue;
                     }
                 }
 
@@ -260,20 +260,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
                 }
 
-                if (initializer.TryGetValue(typeof(IGeneralBlockSourceData).FullName + ".Number", out obj))
+                if (initializer.TryGetValue(typeof(IGeneralBlockSourceData).FullName + ".Number", out initValue))
                 {
-                    if (obj is string)
+                    if (initValue is string)
                     {
                         // An unparsable number becomes -1 rather than failing here; it is then
                         // rejected by the range check or the library lookup.
-                        if (!int.TryParse((string)obj, out number))
+                        if (!int.TryParse((string)initValue, out number))
                         {
                             number = -1;
                         }
                     }
                     else
                     {
-                        number = (int)obj;
+                        number = (int)initValue;
                     }
                 }
                 else
@@ -317,17 +317,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     Optimization optimization = Optimization.ClassicPlusOb;
                     // Without an Optimization entry the default ClassicPlusOb is used; an entry of
                     // any other type is rejected instead of converted.
-                    if (initializer.TryGetValue("PlcLanguages.BlockLogic.Block.Optimization", out obj))
+                    if (initializer.TryGetValue("PlcLanguages.BlockLogic.Block.Optimization", out initValue))
                     {
-                        if (obj is Optimization)
+                        if (initValue is Optimization)
                         {
-                            optimization = (Optimization)obj;
+                            optimization = (Optimization)initValue;
                         }
                         else
                         {
                             string module = "FeedbackOpenness";
                             string catalogId = "Openness_FeedBack_WrongOptimization";
-                            MultilingualText optimizationValue = obj.ToString();
+                            MultilingualText optimizationValue = initValue.ToString();
                             throw new Siemens.Automation.CommonServices.UserException(module, catalogId, optimizationValue);
                         }
                     }
@@ -508,15 +508,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 IPropertyContainer propertyContainer = codeBlockOB.GetService<IPropertyContainer>();
                 if (propertyContainer != null)
                 {
-                    if (sourceInitializers.TryGetValue("PlcLanguages.BlockLogic.Block.SplNamespace", out object obj2))
+                    if (sourceInitializers.TryGetValue("PlcLanguages.BlockLogic.Block.SplNamespace", out object namespaceValue))
                     {
-                        string text2 = Convert.ToString(obj2);
-                        if (text2.IsNotEmpty())
+                        string newNamespace = Convert.ToString(namespaceValue);
+                        if (newNamespace.IsNotEmpty())
                         {
                             // A namespace is only applied when one is given; an empty value is
                             // ignored rather than clearing it.
                             ThrowNotSupportedExceptionIfCoreObjectIsUnderDefaultInit(newOrganziationBlock);
-                            ValidateAndSetNamespace(propertyContainer, "PlcLanguages.BlockLogic.Block.SplNamespace", text2);
+                            ValidateAndSetNamespace(propertyContainer, "PlcLanguages.BlockLogic.Block.SplNamespace", newNamespace);
                         }
                     }
                     if (!string.IsNullOrEmpty(typeOB))
@@ -524,66 +524,66 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         // Optimization is applied only when a subtype is known.
                         SetOptimization(sourceInitializers, propertyContainer);
                     }
-                    foreach (string text3 in sourceInitializers.Keys)
+                    foreach (string key in sourceInitializers.Keys)
                     {
-                        if (text3 == "Siemens.Simatic.Lang.Model.Blocks.IGeneralBlockData.TargetContext")
+                        if (key == "Siemens.Simatic.Lang.Model.Blocks.IGeneralBlockData.TargetContext")
                         {
                             newOrganziationBlock.GetAttributeSet<IGeneralBlockSourceData>().TargetGroup = TargetGroup.Program;
                             continue;
                         }
-                        if (text3 == "LoadableBinary")
+                        if (key == "LoadableBinary")
                         {
-                            Scripting_CreateLoadableBinary(codeBlockOB, (string)sourceInitializers[text3]);
+                            Scripting_CreateLoadableBinary(codeBlockOB, (string)sourceInitializers[key]);
                             continue;
                         }
                         // These keys were already used to create the block, so setting them again
                         // is skipped.
-                        if (text3 == "PlcLanguages.BlockLogic.Block.IGeneralBlockSourceData.BlockType" || text3 == "PlcLanguages.BlockLogic.Block.LanguageType" || text3 == typeof(ICoreAttributes).FullName + ".Name" || text3 == typeof(IGeneralBlockSourceData).FullName + ".Number" || text3 == "PlcLanguages.BlockLogic.Block.SplNamespace")
+                        if (key == "PlcLanguages.BlockLogic.Block.IGeneralBlockSourceData.BlockType" || key == "PlcLanguages.BlockLogic.Block.LanguageType" || key == typeof(ICoreAttributes).FullName + ".Name" || key == typeof(IGeneralBlockSourceData).FullName + ".Number" || key == "PlcLanguages.BlockLogic.Block.SplNamespace")
                         {
                             continue;
                         }
                         // Every other key must map to a property of the block; an unknown key
                         // stops the import instead of being ignored.
-                        IPropertyAdapter propertyAdapter = propertyContainer[text3];
+                        IPropertyAdapter propertyAdapter = propertyContainer[key];
                         if (propertyAdapter == null)
                         {
                             if (!EngineeringState.MigrationMode && EngineeringState.ExternalApplicationMode)
                             {
                                 string module_ShowInFeedback = "FeedbackOpenness";
                                 string catalogId_ShowInFeedback = "Openness_Feedback_AttributeNotSupported";
-                                MultilingualText attribute_ShowInFeedback = text3;
+                                MultilingualText attribute_ShowInFeedback = key;
                                 MultilingualText objectType_ShowInFeedback = typeOB;
                                 MultilingualText objectContext_ShowInFeedback = string.Empty;
                                 throw new Siemens.Automation.CommonServices.UserException(module_ShowInFeedback, catalogId_ShowInFeedback, attribute_ShowInFeedback, objectType_ShowInFeedback, objectContext_ShowInFeedback);
                             }
-                            throw new BlockLogicException(text3 + " is not a valid property");
+                            throw new BlockLogicException(key + " is not a valid property");
                         }
-                        object obj = sourceInitializers[text3];
-                        if (obj == null)
+                        object propertyValue = sourceInitializers[key];
+                        if (propertyValue == null)
                         {
                             continue;
                         }
                         // String values are converted with the property's own TypeConverter when
                         // the target is not a string; a null input or a null conversion result is
                         // skipped, never written.
-                        if (obj is string && propertyAdapter.PropertyType != typeof(string) && propertyAdapter.TypeConverter is TypeConverter typeConverter)
+                        if (propertyValue is string && propertyAdapter.PropertyType != typeof(string) && propertyAdapter.TypeConverter is TypeConverter typeConverter)
                         {
-                            obj = typeConverter.ConvertFromString((string)obj);
+                            propertyValue = typeConverter.ConvertFromString((string)propertyValue);
                         }
-                        if (obj == null)
+                        if (propertyValue == null)
                         {
                             continue;
                         }
                         // CreationTime is written through the core attributes, bypassing the
                         // read-only check applied to other properties.
-                        if (text3 == typeof(ICoreAttributes).FullName + ".CreationTime")
+                        if (key == typeof(ICoreAttributes).FullName + ".CreationTime")
                         {
-                            newOrganziationBlock.GetCoreAttributes().CreationTime = (DateTime)obj;
+                            newOrganziationBlock.GetCoreAttributes().CreationTime = (DateTime)propertyValue;
                         }
                         else
                         {
                             CheckReadOnlyAttributeOpns(propertyAdapter);
-                            propertyAdapter.PropertyValue = obj;
+                            propertyAdapter.PropertyValue = propertyValue;
                         }
                     }
                     return;
@@ -694,12 +694,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // Indexing throws KeyNotFoundException when the initializer has no name.
                 string externalSourceName = (string)initializer[typeof(ICoreAttributes).FullName + ".Name"];
 
-                object obj;
-                if (initializer.TryGetValue($"Siemens.Automation.ObjectFrame.ICoreLinkedFileData.Path", out obj))
+                object initValue;
+                if (initializer.TryGetValue($"Siemens.Automation.ObjectFrame.ICoreLinkedFileData.Path", out initValue))
                 {
-                    if (obj is string)
+                    if (initValue is string)
                     {
-                        basedOn = (string)obj;
+                        basedOn = (string)initValue;
                     }
                 }
 
@@ -751,16 +751,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                     IPropertyAdapter adapter = iPropertyContainer[key];
                                     if (adapter != null)
                                     {
-                                        obj = initializer[key];
-                                        if (obj != null)
+                                        initValue = initializer[key];
+                                        if (initValue != null)
                                         {
-                                            if (obj is string && adapter.PropertyType != typeof(string) && adapter.TypeConverter is TypeConverter typeConverter)
+                                            if (initValue is string && adapter.PropertyType != typeof(string) && adapter.TypeConverter is TypeConverter typeConverter)
                                             {
-                                                obj = typeConverter.ConvertFromString((string)obj);
+                                                initValue = typeConverter.ConvertFromString((string)initValue);
                                             }
-                                            if (obj != null)
+                                            if (initValue != null)
                                             {
-                                                adapter.PropertyValue = obj;
+                                                adapter.PropertyValue = initValue;
                                             }
                                         }
                                     }
