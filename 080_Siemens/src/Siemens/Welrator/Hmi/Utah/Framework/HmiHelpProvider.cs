@@ -876,20 +876,20 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
                             ResourceManager resMan = UtahApplication.CachedResourceManager(objectType);
                             if (resMan != null && (controlName.Length > 0)) {
                                 string resKey = controlName + ".ToolTipText";
-                                string text1 = resMan.GetString(resKey);
-                                if (text1 == null) {
+                                string resourceString = resMan.GetString(resKey);
+                                if (resourceString == null) {
                                     resKey = controlName + "_ToolTipText";
-                                    text1 = resMan.GetString(resKey);
+                                    resourceString = resMan.GetString(resKey);
                                 }
-                                if (text1 == null) {
+                                if (resourceString == null) {
                                     resKey = controlName + "ToolTipText";
-                                    text1 = resMan.GetString(resKey);
+                                    resourceString = resMan.GetString(resKey);
                                 }
-                                if (text1 == null) {
+                                if (resourceString == null) {
                                     resKey = controlName + "_Description";
-                                    text1 = resMan.GetString(resKey);
+                                    resourceString = resMan.GetString(resKey);
                                 }
-                                if (text1 != null && text1.Length > 0) {
+                                if (resourceString != null && resourceString.Length > 0) {
                                     text = new MultiLanguageString(resKey, objectType);
                                     found = true;
                                     break;
@@ -959,20 +959,20 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
                     // returns null.
                     if (objectName.Length > 0) {
                         string resKey = objectName + ".ToolTipText";
-                        string text1 = resMan.GetString(resKey);
-                        if (text1 == null) {
+                        string resourceString = resMan.GetString(resKey);
+                        if (resourceString == null) {
                             resKey = objectName + "_ToolTipText";
-                            text1 = resMan.GetString(resKey);
+                            resourceString = resMan.GetString(resKey);
                         }
-                        if (text1 == null) {
+                        if (resourceString == null) {
                             resKey = objectName + "ToolTipText";
-                            text1 = resMan.GetString(resKey);
+                            resourceString = resMan.GetString(resKey);
                         }
-                        if (text1 == null) {
+                        if (resourceString == null) {
                             resKey = objectName + "_Description";
-                            text1 = resMan.GetString(resKey);
+                            resourceString = resMan.GetString(resKey);
                         }
-                        if (text1 != null && text1.Length > 0) {
+                        if (resourceString != null && resourceString.Length > 0) {
                             text = new MultiLanguageString(resKey, objType);
                             htToolTipTexts.Add(key, text);
                         } else {
@@ -1806,8 +1806,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
                     if (objRes != null) {
                         ArrayList arrTmp = objRes.GetRegistrations();
                         if (arrTmp != null) {
-                            foreach (object obj in arrTmp) {
-                                RegisterHelpInterface(obj);
+                            foreach (object registration in arrTmp) {
+                                RegisterHelpInterface(registration);
                             }
                         }
                     }
