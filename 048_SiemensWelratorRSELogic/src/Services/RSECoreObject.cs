@@ -244,25 +244,25 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			get
 			{
 				string result = "";
-				string text = typeof(IMakeData).FullName;
+				string attributeSetName = typeof(IMakeData).FullName;
 				string attributeName = "ResponsibleClient";
-				object obj = null;
+				object attributeValue = null;
 				if (m_CpuCoreObject?.Context != null && m_CpuCoreObject.Context.Meta != null)
 				{
-					IAttributeSetInfo attributeSet = m_CpuCoreObject.Context.Meta.GetAttributeSet(text);
+					IAttributeSetInfo attributeSet = m_CpuCoreObject.Context.Meta.GetAttributeSet(attributeSetName);
 					if (attributeSet != null)
 					{
 						if (m_CpuCoreObject.GetAttributeSet(attributeSet, (GenericInterfaceMode)1, (GenericAccessMode)1) is IGenericAttributeSet genericAttributeSet)
 						{
-							obj = genericAttributeSet.GetAttribute(attributeName);
+							attributeValue = genericAttributeSet.GetAttribute(attributeName);
 						}
 					}
 				}
-				if (obj == null)
+				if (attributeValue == null)
 				{
 					return result;
 				}
-				return obj as string;
+				return attributeValue as string;
 			}
 		}
 
@@ -437,13 +437,13 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			IRSECoreObject[] result = Array.Empty<IRSECoreObject>();
 			if (foundBlocks != null && foundBlocks.Count > 0)
 			{
-				int num = 0;
+				int index = 0;
 				result = new IRSECoreObject[foundBlocks.Count];
 				foreach (object foundBlock in foundBlocks)
 				{
 					IRSECoreObject iRSECoreObject = new RSECoreObject((ICoreObject)foundBlock);
-					result[num] = iRSECoreObject;
-					num++;
+					result[index] = iRSECoreObject;
+					index++;
 				}
 			}
 			return result;
@@ -454,13 +454,13 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			IRSECoreObject[] result = null;
 			if (foundBlocks != null && foundBlocks.Length != 0)
 			{
-				int num = 0;
+				int index = 0;
 				result = new IRSECoreObject[foundBlocks.Length];
 				foreach (ICoreObject foundBlock in foundBlocks)
 				{
 					IRSECoreObject iRSECoreObject = new RSECoreObject(foundBlock);
-					result[num] = iRSECoreObject;
-					num++;
+					result[index] = iRSECoreObject;
+					index++;
 				}
 			}
 			return result;
@@ -819,10 +819,10 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			}
 		}
 
-		private ICoreObject GetPlcFromDeviceItems(ICoreObject obj)
+		private ICoreObject GetPlcFromDeviceItems(ICoreObject device)
 		{
 			ICoreObject result = null;
-			ICoreObjectCollection coreObjectCollection = obj.TryGetLinkedObjects("DeviceItems", GetLinkedObjectsFlags.WeakReferences);
+			ICoreObjectCollection coreObjectCollection = device.TryGetLinkedObjects("DeviceItems", GetLinkedObjectsFlags.WeakReferences);
 			if (coreObjectCollection != null && coreObjectCollection.Count > 0)
 			{
 				foreach (ICoreObject item in coreObjectCollection)
@@ -854,12 +854,12 @@ namespace Siemens.Welrator.Rse.Logic.Services
 
 		private IBrowsable GetIBrowsable()
 		{
-			IBrowsable obj = m_CpuCoreObject as IBrowsable;
-			if (obj == null)
+			IBrowsable browsable = m_CpuCoreObject as IBrowsable;
+			if (browsable == null)
 			{
-				obj = (IBrowsable)((IServiceProvider)m_CpuCoreObject).GetService(typeof(IBrowsable));
+				browsable = (IBrowsable)((IServiceProvider)m_CpuCoreObject).GetService(typeof(IBrowsable));
 			}
-			return obj;
+			return browsable;
 		}
 
 		public IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter, IBrowsingSorter sorter, string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior)
@@ -1127,16 +1127,16 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		/// </summary>
 		public bool GetFBDBNameAndNumber(IXRefInformation xrefInfo, out string sDBName, out int iDBNumber)
 		{
-			int num = 0;
+			int index = 0;
 			bool result = false;
 			ICoreObject coreObject = null;
 			IGeneralBlockSourceData generalBlockSourceData = null;
-			string text = null;
-			int num2 = 0;
+			string dbName = null;
+			int dbNumber = 0;
 			IList<ICoreObject> blocksUsedBy = xrefInfo.GetBlocksUsedBy(m_CpuCoreObject, BlockClass.DB, false);
-			while (num < blocksUsedBy.Count)
+			while (index < blocksUsedBy.Count)
 			{
-				coreObject = blocksUsedBy[num++];
+				coreObject = blocksUsedBy[index++];
 				if (coreObject != null)
 				{
 					generalBlockSourceData = coreObject.GetAttributeSet(typeof(IGeneralBlockSourceData)) as IGeneralBlockSourceData;
@@ -1152,12 +1152,12 @@ namespace Siemens.Welrator.Rse.Logic.Services
 				ICoreAttributes coreAttributes = coreObject.GetAttributeSet(typeof(ICoreAttributes)) as ICoreAttributes;
 				if (coreAttributes != null)
 				{
-					text = coreAttributes.Name;
+					dbName = coreAttributes.Name;
 				}
-				num2 = generalBlockSourceData.Number;
+				dbNumber = generalBlockSourceData.Number;
 			}
-			sDBName = text;
-			iDBNumber = num2;
+			sDBName = dbName;
+			iDBNumber = dbNumber;
 			return result;
 		}
 
@@ -1241,25 +1241,25 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		/// </summary>
 		public void RegisterLoadTypes(ICompileLoadTypeService ctls)
 		{
-			bool flag = false;
-			bool flag2 = false;
-			bool flag3 = false;
+			bool dgrseRegistered = false;
+			bool rsesdbRegistered = false;
+			bool rses7BlockRegistered = false;
 			IList<string> loadTypes4Download = ctls.GetLoadTypes4Download(m_CpuCoreObject);
 			if (loadTypes4Download != null)
 			{
-				flag = loadTypes4Download.Contains("DGRSE");
-				flag2 = loadTypes4Download.Contains("RSESDB");
-				flag3 = loadTypes4Download.Contains("RSES7BLOCK");
+				dgrseRegistered = loadTypes4Download.Contains("DGRSE");
+				rsesdbRegistered = loadTypes4Download.Contains("RSESDB");
+				rses7BlockRegistered = loadTypes4Download.Contains("RSES7BLOCK");
 			}
-			if (!flag)
+			if (!dgrseRegistered)
 			{
 				ctls.RegisterLoadType4Download(m_CpuCoreObject, "DGRSE");
 			}
-			if (!flag2)
+			if (!rsesdbRegistered)
 			{
 				ctls.RegisterLoadType4Download(m_CpuCoreObject, "RSESDB");
 			}
-			if (!flag3)
+			if (!rses7BlockRegistered)
 			{
 				ctls.RegisterLoadType4Download(m_CpuCoreObject, "RSES7BLOCK");
 			}
@@ -1325,17 +1325,17 @@ namespace Siemens.Welrator.Rse.Logic.Services
 				{
 					node.DeviceItemType = GetDeviceItemType(coreObjectForObjectId);
 					node.Subtype = GetSubType(coreObjectForObjectId);
-					string text = "";
+					string configObjectTypeName = "";
 					// Ethernet detection applies only to CPUs and CPs. It matches either an "\IE\"
 					// segment or a GBIT CP interface in the configuration type name.
 					if (node.Subtype != null && (node.Subtype.CPU || node.Subtype.CP))
 					{
-						text = GetConfigObjectTypeName(coreObjectForObjectId);
-						if (text.Contains("\\IE\\"))
+						configObjectTypeName = GetConfigObjectTypeName(coreObjectForObjectId);
+						if (configObjectTypeName.Contains("\\IE\\"))
 						{
 							node.IsIE = true;
 						}
-						else if (text.Contains("\\CP\\GBIT\\Interface\\"))
+						else if (configObjectTypeName.Contains("\\CP\\GBIT\\Interface\\"))
 						{
 							node.IsIE = true;
 						}
@@ -1491,16 +1491,16 @@ namespace Siemens.Welrator.Rse.Logic.Services
 
 		private List<IRSECoreObject> GetListRSEBlocks(IList foundBlocks)
 		{
-			List<IRSECoreObject> list = new List<IRSECoreObject>();
+			List<IRSECoreObject> rseBlocks = new List<IRSECoreObject>();
 			if (foundBlocks != null && foundBlocks.Count > 0)
 			{
 				foreach (object foundBlock in foundBlocks)
 				{
 					IRSECoreObject item = new RSECoreObject((ICoreObject)foundBlock);
-					list.Add(item);
+					rseBlocks.Add(item);
 				}
 			}
-			return list;
+			return rseBlocks;
 		}
 
 		public object GetService(Type serviceType)
@@ -1554,12 +1554,12 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		private int GetCpuNumber(IModule plc)
 		{
 			int result = 0;
-			string text = plc?.ComponentInfo?.NodeBase?.IdentDataOrderId;
+			string orderId = plc?.ComponentInfo?.NodeBase?.IdentDataOrderId;
 			// Strips all whitespace from the order id, then parses the three characters at
 			// positions 4 to 6 as the CPU number. If the stripped id has "315" at those positions,
 			// the result is 315. When they are not digits, the result stays 0, which matches no
 			// case in the S7-300 default table.
-			if (!string.IsNullOrEmpty(text) && !int.TryParse(Regex.Replace(text, "\\s*", "").Substring(4, 3), out result))
+			if (!string.IsNullOrEmpty(orderId) && !int.TryParse(Regex.Replace(orderId, "\\s*", "").Substring(4, 3), out result))
 			{
 				result = 0;
 			}
@@ -1572,15 +1572,15 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		/// </summary>
 		public IList<int> GetIecplSFCList(IModule iModulePlc)
 		{
-			IList<int> list = new List<int>();
+			IList<int> sfcList = new List<int>();
 			if (m_IecplSFCList == null || m_IecplSFCList.Count == 0)
 			{
 				IConfigBase configBaseObject = GeConfigBaseObject();
 				if (configBaseObject != null)
 				{
-					list = GetIecplSFCListIntern(configBaseObject);
+					sfcList = GetIecplSFCListIntern(configBaseObject);
 				}
-				if (list.Count == 0)
+				if (sfcList.Count == 0)
 				{
 					RseHelper.Assert(condition: false, "Error in data about supported Iecpl SFCList. Using defaults.");
 					// The fallback needs the CPU number and the S7-300/400 subtype of the module.
@@ -1589,10 +1589,10 @@ namespace Siemens.Welrator.Rse.Logic.Services
 					ISubtype subtype = iModulePlc.ComponentInfo?.Subtype;
 					if (subtype != null)
 					{
-						list = GetDefaultSupportedSFCList(cpuNumber, subtype.System300, subtype.System400);
+						sfcList = GetDefaultSupportedSFCList(cpuNumber, subtype.System300, subtype.System400);
 					}
 				}
-				m_IecplSFCList = list;
+				m_IecplSFCList = sfcList;
 			}
 			return m_IecplSFCList;
 		}
@@ -1637,46 +1637,45 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		/// </summary>
 		private static IList<int> GetAlarmObNumberList(string numberOfOBListEntriesString)
 		{
-			IList<int> list = new List<int>();
-			string[] array = numberOfOBListEntriesString.Split(';');
-			string[] array2 = array;
-			foreach (string s in array2)
+			IList<int> obNumbers = new List<int>();
+			string[] entries = numberOfOBListEntriesString.Split(';');
+			foreach (string s in entries)
 			{
 				if (string.IsNullOrEmpty(s))
 				{
 					continue;
 				}
-				int num = 0;
-				int num2 = 0;
+				int lowerBound = 0;
+				int upperBound = 0;
 				long result;
 				if (long.TryParse(s, out result))
 				{
-					list.Add((int)result);
+					obNumbers.Add((int)result);
 					continue;
 				}
 				// The first part of a split entry is the lower bound and any later part the upper
 				// bound. A part that fails to parse leaves its bound at 0.
-				string[] array3 = s.Split('-');
-				for (int j = 0; j < array3.GetLength(0); j++)
+				string[] bounds = s.Split('-');
+				for (int j = 0; j < bounds.GetLength(0); j++)
 				{
-					if (long.TryParse(array3[j], out result))
+					if (long.TryParse(bounds[j], out result))
 					{
 						if (j == 0)
 						{
-							num = (int)result;
+							lowerBound = (int)result;
 						}
 						else
 						{
-							num2 = (int)result;
+							upperBound = (int)result;
 						}
 					}
 				}
-				for (int k = num; k <= num2; k++)
+				for (int k = lowerBound; k <= upperBound; k++)
 				{
-					list.Add(k);
+					obNumbers.Add(k);
 				}
 			}
-			return list;
+			return obNumbers;
 		}
 
 		/// <summary>
@@ -1685,44 +1684,43 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		/// </summary>
 		private static IList<int> GetSFCNumberList(string numberOfSFCListEntriesString)
 		{
-			IList<int> list = new List<int>();
-			string[] array = numberOfSFCListEntriesString.Split(';');
-			string[] array2 = array;
-			foreach (string text in array2)
+			IList<int> sfcNumbers = new List<int>();
+			string[] entries = numberOfSFCListEntriesString.Split(';');
+			foreach (string entry in entries)
 			{
-				int num = 0;
-				int num2 = 0;
-				if (string.IsNullOrEmpty(text))
+				int lowerBound = 0;
+				int upperBound = 0;
+				if (string.IsNullOrEmpty(entry))
 				{
 					continue;
 				}
 				long result;
-				if (long.TryParse(text, out result))
+				if (long.TryParse(entry, out result))
 				{
-					list.Add((int)result);
+					sfcNumbers.Add((int)result);
 					continue;
 				}
-				string[] array3 = text.Split('-');
-				for (int j = 0; j < array3.GetLength(0); j++)
+				string[] bounds = entry.Split('-');
+				for (int j = 0; j < bounds.GetLength(0); j++)
 				{
-					if (long.TryParse(array3[j], out result))
+					if (long.TryParse(bounds[j], out result))
 					{
 						if (j == 0)
 						{
-							num = (int)result;
+							lowerBound = (int)result;
 						}
 						else
 						{
-							num2 = (int)result;
+							upperBound = (int)result;
 						}
 					}
 				}
-				for (int k = num; k <= num2; k++)
+				for (int k = lowerBound; k <= upperBound; k++)
 				{
-					list.Add(k);
+					sfcNumbers.Add(k);
 				}
 			}
-			return list;
+			return sfcNumbers;
 		}
 
 		private static IHwcnBasicsFacade GetHwcnBasicsFacade(IWorkingContext workingContext)
@@ -1737,18 +1735,18 @@ namespace Siemens.Welrator.Rse.Logic.Services
 
 		public static IList<int> GetDefaultSupportedSFCList(int cpuNumber, bool plcNodeSubtypeSystem300, bool plcNodeSubtypeSystem400)
 		{
-			IList<int> list = new List<int>();
+			IList<int> sfcList = new List<int>();
 			// Always asserts, so every use of the fallback table is visible in debug builds.
 			RseHelper.Assert(condition: false, "Achtung Fallback für SFC aktiv.");
 			if (plcNodeSubtypeSystem300)
 			{
-				list = GetdefaultSupportedSFCListFor3xxPLCs(cpuNumber);
+				sfcList = GetdefaultSupportedSFCListFor3xxPLCs(cpuNumber);
 			}
 			else if (plcNodeSubtypeSystem400)
 			{
-				list = GetdefaultSupportedSFCListFor4xxPLCs();
+				sfcList = GetdefaultSupportedSFCListFor4xxPLCs();
 			}
-			return list;
+			return sfcList;
 		}
 
 		private static IList<int> GetdefaultSupportedSFCListFor4xxPLCs()
@@ -1768,11 +1766,11 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		/// </summary>
 		private static IList<int> GetdefaultSupportedSFCListFor3xxPLCs(int cpuNumber)
 		{
-			IList<int> list = new List<int>();
+			IList<int> emptyList = new List<int>();
 			switch (cpuNumber)
 			{
 			default:
-				return list;
+				return emptyList;
 			case 312:
 				return new int[]
 				{
