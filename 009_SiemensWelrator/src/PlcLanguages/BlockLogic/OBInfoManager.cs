@@ -306,18 +306,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			// The subtype is cut to its first two dot-separated parts, so "OB.Cyclic.x" becomes
 			// "OB.Cyclic". "OB.SMC" keeps a third part, which assumes such subtypes always carry
-			// one; array[2] throws when there are only two parts.
-			string text = obInstance.GetCoreAttributes().Subtype;
-			string[] array = text.Split('.');
-			if (array.Length >= 2)
+			// one; subtypeParts[2] throws when there are only two parts.
+			string subtype = obInstance.GetCoreAttributes().Subtype;
+			string[] subtypeParts = subtype.Split('.');
+			if (subtypeParts.Length >= 2)
 			{
-				text = array[0] + "." + array[1];
-				if (text == "OB.SMC")
+				subtype = subtypeParts[0] + "." + subtypeParts[1];
+				if (subtype == "OB.SMC")
 				{
-					text = text + "." + array[2];
+					subtype = subtype + "." + subtypeParts[2];
 				}
 			}
-			return OBSubtypes.GetEventClassName(text);
+			return OBSubtypes.GetEventClassName(subtype);
 		}
 
 		bool IOBEventManager.SetOrderNumber(int orderNumber, ICoreObject eventInstance, ICoreObject eventHandler)
@@ -341,15 +341,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// returns true.
 			if (orderNumber < eventHandler2.Count)
 			{
-				int num = eventHandler2.IndexOf(eventHandler);
-				if (num >= 0)
+				int currentIndex = eventHandler2.IndexOf(eventHandler);
+				if (currentIndex >= 0)
 				{
-					if (orderNumber != num)
+					if (orderNumber != currentIndex)
 					{
 						// The handler is removed before it is inserted, so orderNumber is taken as
 						// the final index. For example, moving index 0 to 2 in [A,B,C] gives
 						// [B,C,A].
-						eventHandler2.RemoveAt(num);
+						eventHandler2.RemoveAt(currentIndex);
 						eventHandler2.Insert(orderNumber, eventHandler);
 					}
 					result = true;
@@ -454,53 +454,53 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				throw new BlockLogicException("Current import position is " + reader.Name + " but expected is OrganizationBlockEventDataAttributes.");
 			}
-			ICoreObject obj = ((IBusinessLogicObject)obInstance).CoreObject;
-			ICoreObjectCollection eventsOfObInstance = GetEvents(obj);
+			ICoreObject obCoreObject = ((IBusinessLogicObject)obInstance).CoreObject;
+			ICoreObjectCollection eventsOfObInstance = GetEvents(obCoreObject);
 			// With no event yet, one is created via AddEventHandler. If creation still fails, the
 			// values are parked as expando data on the block so they are not lost.
 			if (eventsOfObInstance.Count == 0)
 			{
 				eventsOfObInstance.Dispose();
-				AddEventHandler(obj);
-				eventsOfObInstance = GetEvents(obj);
+				AddEventHandler(obCoreObject);
+				eventsOfObInstance = GetEvents(obCoreObject);
 			}
 			if (eventsOfObInstance.Count == 0)
 			{
 				if (reader.MoveToAttribute("EnableActual"))
 				{
-					obj.SetIECPLExpandoData("ImportedEventValueEnableActual", reader.Value);
+					obCoreObject.SetIECPLExpandoData("ImportedEventValueEnableActual", reader.Value);
 				}
 				if (reader.MoveToAttribute("EnableInitial"))
 				{
-					obj.SetIECPLExpandoData("ImportedEventValueEnableInitial", reader.Value);
+					obCoreObject.SetIECPLExpandoData("ImportedEventValueEnableInitial", reader.Value);
 				}
 				if (reader.MoveToAttribute("EventClassNumber"))
 				{
-					obj.SetIECPLExpandoData("ImportedEventValueEventClassNumber", reader.Value);
+					obCoreObject.SetIECPLExpandoData("ImportedEventValueEventClassNumber", reader.Value);
 				}
 				if (reader.MoveToAttribute("EventNumber"))
 				{
-					obj.SetIECPLExpandoData("ImportedEventValueEventNumber", reader.Value);
+					obCoreObject.SetIECPLExpandoData("ImportedEventValueEventNumber", reader.Value);
 				}
 				if (reader.MoveToAttribute("LastModified"))
 				{
-					obj.SetIECPLExpandoData("ImportedEventValueLastModified", reader.Value);
+					obCoreObject.SetIECPLExpandoData("ImportedEventValueLastModified", reader.Value);
 				}
 				if (reader.MoveToAttribute("MaxBufferedEvents"))
 				{
-					obj.SetIECPLExpandoData("ImportedEventValueMaxBufferedEvents", reader.Value);
+					obCoreObject.SetIECPLExpandoData("ImportedEventValueMaxBufferedEvents", reader.Value);
 				}
 				if (reader.MoveToAttribute("Priority"))
 				{
-					obj.SetIECPLExpandoData("ImportedEventValuePriority", reader.Value);
+					obCoreObject.SetIECPLExpandoData("ImportedEventValuePriority", reader.Value);
 				}
 				if (reader.MoveToAttribute("ReactionWithoutOb"))
 				{
-					obj.SetIECPLExpandoData("ImportedEventValueReactionWithoutOb", reader.Value);
+					obCoreObject.SetIECPLExpandoData("ImportedEventValueReactionWithoutOb", reader.Value);
 				}
 				if (reader.MoveToAttribute("Threshold"))
 				{
-					obj.SetIECPLExpandoData("ImportedEventValueThreshold", reader.Value);
+					obCoreObject.SetIECPLExpandoData("ImportedEventValueThreshold", reader.Value);
 				}
 				eventsOfObInstance.Dispose();
 				return;
@@ -756,18 +756,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			if (reader.Name == "AllowedPIP")
 			{
-				List<uint> list = new List<uint>();
+				List<uint> pipValues = new List<uint>();
 				// Reads until the closing AllowedPIP and collects each PIP's Value attribute. A
 				// missing or non-numeric Value makes uint.Parse throw.
 				while (reader.NodeType != XmlNodeType.EndElement || !(reader.Name == "AllowedPIP"))
 				{
 					if (reader.NodeType == XmlNodeType.Element && reader.Name == "PIP")
 					{
-						list.Add(uint.Parse(reader.GetAttribute("Value")));
+						pipValues.Add(uint.Parse(reader.GetAttribute("Value")));
 					}
 					reader.Read();
 				}
-				CoreBlob value = OBEventUtilities.InitializeBinaryBlobFromPipList(list);
+				CoreBlob value = OBEventUtilities.InitializeBinaryBlobFromPipList(pipValues);
 				((IExpandoAttributeAccess)obInstance).SetExpandoBlockAttribute("SyncCycleObAllowedPIP", value);
 				return;
 			}
@@ -790,20 +790,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				writer.WriteStartElement("AllowedPIP");
 				using Stream stream = coreBlob.GetStream(BlobMode.UseSnapshot, FileAccess.Read);
 				stream.Seek(0L, SeekOrigin.Begin);
-				int num = 0;
+				int entryIndex = 0;
 				// The blob holds 4-byte little-endian entries, and trailing bytes short of a full
 				// entry are ignored. For example, bytes 01 02 00 00 give 513.
-				while ((long)num < stream.Length / 4)
+				while ((long)entryIndex < stream.Length / 4)
 				{
 					writer.WriteStartElement("PIP");
 					byte b = (byte)stream.ReadByte();
 					byte b2 = (byte)stream.ReadByte();
 					byte b3 = (byte)stream.ReadByte();
 					byte b4 = (byte)stream.ReadByte();
-					int num2 = b | (b2 << 8) | (b3 << 16) | (b4 << 24);
-					writer.WriteAttributeString("Value", num2.ToString());
+					int pipValue = b | (b2 << 8) | (b3 << 16) | (b4 << 24);
+					writer.WriteAttributeString("Value", pipValue.ToString());
 					writer.WriteEndElement();
-					num++;
+					entryIndex++;
 				}
 				writer.WriteEndElement();
 			}
@@ -1462,24 +1462,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			bool result = false;
 			ISynchronousCycleEventData attributeSet = eventObj.GetAttributeSet<ISynchronousCycleEventData>();
-			float num;
+			float applicationCycle;
 			// With no stored application cycle, the smallest one is derived and stored together
 			// with its factor. Otherwise the stored factor is recomputed from the hardware
 			// configuration, and only a difference counts as a change.
 			if (((IExpandoAttributeAccess)ob).GetExpandoBlockAttribute("SyncCycleObApplCycle") == null)
 			{
-				if (OBEventUtil.GetSmallestApplicationCycle(ob, out num))
+				if (OBEventUtil.GetSmallestApplicationCycle(ob, out applicationCycle))
 				{
-					OBEventUtil.SetApplicationCycleAndCacf(ob, num, withinCompile, null);
+					OBEventUtil.SetApplicationCycleAndCacf(ob, applicationCycle, withinCompile, null);
 					result = true;
 				}
 			}
 			else
 			{
-				num = (float)((IExpandoAttributeAccess)ob).GetExpandoBlockAttribute("SyncCycleObApplCycle");
-				int num2 = (int)((IExpandoAttributeAccess)ob).GetExpandoBlockAttribute("SyncCycleObCacf");
-				int cacfFromHwcn = OBEventUtil.GetCacfFromHwcn(ob, num, withinCompile, num2);
-				if (num2 != cacfFromHwcn)
+				applicationCycle = (float)((IExpandoAttributeAccess)ob).GetExpandoBlockAttribute("SyncCycleObApplCycle");
+				int storedCacf = (int)((IExpandoAttributeAccess)ob).GetExpandoBlockAttribute("SyncCycleObCacf");
+				int cacfFromHwcn = OBEventUtil.GetCacfFromHwcn(ob, applicationCycle, withinCompile, storedCacf);
+				if (storedCacf != cacfFromHwcn)
 				{
 					((IExpandoAttributeAccess)ob).SetExpandoBlockAttribute("SyncCycleObCacf", cacfFromHwcn);
 					result = true;
@@ -1502,10 +1502,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			HwcnUtilities.TryGetIsoTcaValid(ob, out long tcaValid, pipList);
 			// The TCA value read as long is truncated to uint. Values above uint.MaxValue would
 			// wrap.
-			uint num3 = (uint)tcaValid;
-			if (num3 != attributeSet.TCA_Valid)
+			uint truncatedTcaValid = (uint)tcaValid;
+			if (truncatedTcaValid != attributeSet.TCA_Valid)
 			{
-				attributeSet.TCA_Valid = num3;
+				attributeSet.TCA_Valid = truncatedTcaValid;
 				result = true;
 			}
 			// With automatic minimum set, the start time follows the valid time. It is compared
@@ -1638,19 +1638,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		private void ImportHardwareProcessInterruptEvents(XmlReader reader, IPlusCodeBlock obInstance, IFeedbackContext feedbackContext)
 		{
-			bool flag = false;
+			bool linked = false;
 			// The event is first linked directly by RID. If that fails, the hardware facade is
 			// asked to link it, and the user is told only when both fail.
 			if (reader.MoveToAttribute("RID") && uint.TryParse(reader.Value, out var result))
 			{
-				flag = LinkHandlerOBToHWEvent(result, ((IBusinessLogicObject)obInstance).CoreObject);
-				if (!flag)
+				linked = LinkHandlerOBToHWEvent(result, ((IBusinessLogicObject)obInstance).CoreObject);
+				if (!linked)
 				{
 					uint[] rids = new uint[1] { result };
-					flag = LinkHandlerOBToHWEvents(rids, obInstance);
+					linked = LinkHandlerOBToHWEvents(rids, obInstance);
 				}
 			}
-			if (!flag && feedbackContext != null)
+			if (!linked && feedbackContext != null)
 			{
 				feedbackContext.Log("FeedbackBlocklogic", "BL_HW_OB_WITH_NO_EVENTS", DisplayStrategy.ShowMessageBox).LocationNavigator = StandardLocationNavigator.SelectInPNV(obInstance);
 			}
@@ -1749,7 +1749,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// conversion. With it, values are converted, defaulting to nanoseconds unless the
 			// resolution is 1.
 			TimeUnit timeUnit = TimeUnit.nanoSeconds;
-			bool flag = false;
+			bool hasResolution = false;
 			if (!reader.HasAttributes)
 			{
 				return;
@@ -1761,7 +1761,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			if (reader["CyclicInterruptResolution"] != null)
 			{
-				flag = true;
+				hasResolution = true;
 				if (int.TryParse(reader["CyclicInterruptResolution"], out var result) && result == 1)
 				{
 					timeUnit = TimeUnit.microSeconds;
@@ -1769,7 +1769,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			if (reader.MoveToAttribute("CyclicTime") && int.TryParse(reader.Value, out var result2))
 			{
-				if (flag)
+				if (hasResolution)
 				{
 					SetCyclicTime(orCreateEvent, result2, timeUnit);
 				}
@@ -1780,7 +1780,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			if (reader.MoveToAttribute("PhaseShift") && int.TryParse(reader.Value, out var result3))
 			{
-				if (flag)
+				if (hasResolution)
 				{
 					SetPhaseShift(orCreateEvent, result3, timeUnit);
 				}
@@ -1976,16 +1976,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// The default constant name is "OB_" plus the block name. For example "Main" gives
 			// "OB_Main", "Time of day" gives "OB_TimeOfDay", and "MC-PreServo" gives
 			// "OB_PreServo".
-			string text = "OB_" + obInstance.GetName();
-			if (text == "OB_Time of day")
+			string constantName = "OB_" + obInstance.GetName();
+			if (constantName == "OB_Time of day")
 			{
 				return "OB_TimeOfDay";
 			}
-			if (text == "OB_MC-PreServo" || text == "OB_MC-PostServo")
+			if (constantName == "OB_MC-PreServo" || constantName == "OB_MC-PostServo")
 			{
-				text = text.Replace("MC-", null);
+				constantName = constantName.Replace("MC-", null);
 			}
-			return text;
+			return constantName;
 		}
 
 		/// <summary>
