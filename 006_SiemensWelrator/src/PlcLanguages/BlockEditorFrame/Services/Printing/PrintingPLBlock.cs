@@ -153,12 +153,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Printing
 				bool isSupported = objectState.IsSupported;
 				if (!isSupported || !objectState.CanEdit)
 				{
-					object obj = objectState.Reason?.Text?.ToString();
-					if (obj == null)
+					object reasonText = objectState.Reason?.Text?.ToString();
+					if (reasonText == null)
 					{
-						obj = string.Empty;
+						reasonText = string.Empty;
 					}
-					string value = (string)obj;
+					string value = (string)reasonText;
 					XmlWriter xmlWriter = document.CreateClientContentItem("net1");
 					xmlWriter.WriteStartElement("SimpleText");
 					xmlWriter.WriteStartElement("SimpleTextLine");
@@ -176,18 +176,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Printing
 			{
 				PrintClientFooterExtension(iCoreObject, document, eventLogger);
 				PrintHeader(iCoreObject, document, eventLogger);
-				bool flag = true;
+				bool printInterface = true;
 				// With the basic subset the interface is printed only when the user setting allows
 				// it; otherwise it is always printed.
 				if (document.ShouldPrintBasicSubset())
 				{
 					ISettingsService service = GetService<ISettingsService>();
-					flag = service.GetValue<bool>("Welrator/Lang/Frame/DisplaySettings/PrintInterface");
+					printInterface = service.GetValue<bool>("Welrator/Lang/Frame/DisplaySettings/PrintInterface");
 				}
 				bool declarationViewType = GetDeclarationViewType(iCoreObject);
 				// ProDiag blocks never print an interface here; their content extractor prints
 				// each substructure item instead.
-				if (flag && ((IBlockBase)iBlock2).Language != ProgrammingLanguage.IEC_PRODIAG)
+				if (printInterface && ((IBlockBase)iBlock2).Language != ProgrammingLanguage.IEC_PRODIAG)
 				{
 					if (!declarationViewType)
 					{
@@ -206,25 +206,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Printing
 					// A know-how protected block that was force-opened in the protection frame is
 					// handled as fully protected: only a warning is logged, and no code is
 					// printed.
-					bool flag2 = state == OpenMode.KnowHowProtectedButForcedKHFrameOpened && ((IIECPLObject)iBlock2).IsKnowHowProtected;
-					if (state == OpenMode.KnowHowProtected || flag2)
+					bool isForcedKnowHowProtected = state == OpenMode.KnowHowProtectedButForcedKHFrameOpened && ((IIECPLObject)iBlock2).IsKnowHowProtected;
+					if (state == OpenMode.KnowHowProtected || isForcedKnowHowProtected)
 					{
-						IIECPLObject obj2 = iBlock2;
-						MultiLanguageString obj3 = new MultiLanguageString("MsgKnowhowProtected", typeof(PrintingResources));
-						string format = obj3.ToString();
-						string text = string.Format(format, ((ITargetInfoProvider)obj2).PLC.Name + "/" + obj2.Name);
-						eventLogger.LogWarning(text);
+						IIECPLObject protectedBlock = iBlock2;
+						MultiLanguageString knowHowMessage = new MultiLanguageString("MsgKnowhowProtected", typeof(PrintingResources));
+						string format = knowHowMessage.ToString();
+						string warning = string.Format(format, ((ITargetInfoProvider)protectedBlock).PLC.Name + "/" + protectedBlock.Name);
+						eventLogger.LogWarning(warning);
 						IFeedbackContext service2 = document.GetService<IFeedbackContext>();
 						if (service2 != null)
 						{
-							service2.Log("BlockEditorFrameFeedback", "MSG_KNOW_HOW_PROTECTED", DisplayStrategy.OutputWindow, new MessageCellParameters(null, ((ITargetInfoProvider)obj2).PLC.Name + "/" + obj2.Name));
+							service2.Log("BlockEditorFrameFeedback", "MSG_KNOW_HOW_PROTECTED", DisplayStrategy.OutputWindow, new MessageCellParameters(null, ((ITargetInfoProvider)protectedBlock).PLC.Name + "/" + protectedBlock.Name));
 						}
 						return;
 					}
 					if (state == OpenMode.ReadOnly)
 					{
-						IIECPLObject obj4 = iBlock2;
-						string arg = string.Format(new MultiLanguageString("MsgReadOnly", typeof(PrintingResources)).ToString(), ((ITargetInfoProvider)obj4).PLC.Name + "/" + obj4.Name);
+						IIECPLObject readOnlyBlock = iBlock2;
+						string arg = string.Format(new MultiLanguageString("MsgReadOnly", typeof(PrintingResources)).ToString(), ((ITargetInfoProvider)readOnlyBlock).PLC.Name + "/" + readOnlyBlock.Name);
 						XmlWriter xmlWriter2 = document.CreateClientContentItem("net1");
 						xmlWriter2.WriteStartElement("SimpleText");
 						xmlWriter2.WriteStartElement("SimpleTextLine");
@@ -240,13 +240,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Printing
 				case ProgrammingLanguage.IEC_BRIVOBEX:
 				case ProgrammingLanguage.IEC_CLASS_BRIVOBEX:
 				{
-					bool flag3 = ((IIECPLObject)iBlock2).Blocktype == BlockClass.Class;
-					string serviceId = flag3 ? "Siemens.Welrator.PlcLanguages.BRIVOBEXEditor.PrintingBRIVOBEXClassBlock" : "Siemens.Welrator.PlcLanguages.BRIVOBEXEditor.PrintingBRIVOBEXBlock";
+					bool isClassBlock = ((IIECPLObject)iBlock2).Blocktype == BlockClass.Class;
+					string serviceId = isClassBlock ? "Siemens.Welrator.PlcLanguages.BRIVOBEXEditor.PrintingBRIVOBEXClassBlock" : "Siemens.Welrator.PlcLanguages.BRIVOBEXEditor.PrintingBRIVOBEXBlock";
 					IDocumentationContentExtractor documentationContentExtractor = (IDocumentationContentExtractor)LoadDlc(serviceId);
 					documentationContentExtractor.GetContent(iCoreObject, document, eventLogger);
 					// Class blocks and blocks without compile units get no symbol table; only the
 					// first compile unit is used.
-					if (!flag3 && iBlock2.CompileUnits.Count > 0)
+					if (!isClassBlock && iBlock2.CompileUnits.Count > 0)
 					{
 						PrintSymbolTables(iBlock2.CompileUnits[0], document, eventLogger);
 					}
@@ -282,20 +282,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Printing
 					{
 						break;
 					}
-					BlockEditorLogicBase obj5 = (BlockEditorLogicBase)LoadDlc("Siemens.Welrator.PlcLanguages.PLFrame.LanguageFrameManager");
-					((IViewDomainLogic)obj5).SetPayload(payload);
+					BlockEditorLogicBase languageFrameManager = (BlockEditorLogicBase)LoadDlc("Siemens.Welrator.PlcLanguages.PLFrame.LanguageFrameManager");
+					((IViewDomainLogic)languageFrameManager).SetPayload(payload);
 					// The frame manager loaded for this one print job is disposed afterwards; the
 					// draw settings are registered as both the plain and the FBD draw settings
 					// service before rendering.
-					using (obj5)
+					using (languageFrameManager)
 					{
-						using (DrawSettings drawSettings = new DrawSettings(obj5.DisplaySettings))
+						using (DrawSettings drawSettings = new DrawSettings(languageFrameManager.DisplaySettings))
 						{
-							obj5.LanguageServiceContainer.AddService(typeof(IDrawSettings), drawSettings);
-							obj5.LanguageServiceContainer.AddService(typeof(IFLGDrawSettings), drawSettings);
-							IFLGFeatureSet featureSet = obj5.FeatureSetProvider.GetFeatureSet<IFLGFeatureSet>();
-							obj5.LanguageServiceContainer.AddService(typeof(IFLGFeatureSet), featureSet);
-							PrintEditorContent(obj5, printAll: true, document, eventLogger);
+							languageFrameManager.LanguageServiceContainer.AddService(typeof(IDrawSettings), drawSettings);
+							languageFrameManager.LanguageServiceContainer.AddService(typeof(IFLGDrawSettings), drawSettings);
+							IFLGFeatureSet featureSet = languageFrameManager.FeatureSetProvider.GetFeatureSet<IFLGFeatureSet>();
+							languageFrameManager.LanguageServiceContainer.AddService(typeof(IFLGFeatureSet), featureSet);
+							PrintEditorContent(languageFrameManager, printAll: true, document, eventLogger);
 						}
 					}
 					break;
@@ -581,9 +581,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Printing
 			{
 				throw new ArgumentNullException("compileUnit");
 			}
-			bool flag = ((IIecplSafetyFacade)IecplUtilitiesFacade.Instance).IsFailsafeBlock(compileUnit.Parent);
+			bool isFailsafeBlock = ((IIecplSafetyFacade)IecplUtilitiesFacade.Instance).IsFailsafeBlock(compileUnit.Parent);
 			// Symbol tables are left out of the basic subset unless the block is fail-safe.
-			if (!flag && document.ShouldPrintBasicSubset())
+			if (!isFailsafeBlock && document.ShouldPrintBasicSubset())
 			{
 				return;
 			}
