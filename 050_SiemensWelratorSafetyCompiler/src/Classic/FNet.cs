@@ -114,15 +114,15 @@ internal class FNet : IFailsafeNet
     private bool IterateNode(IFailsafeCompileUnitFactory myUnitFactory, IFailsafeRuntimegroup alg, IClassicNode thisNode, FNode parentNode, F_IterateNodeCallback prolog, F_IterateNodeCallback medium, F_IterateNodeCallback epilog, int teilpfadNr, int teilpfadNrInput, int tpnLeftOfTab, params object[] extraData)
     {
         bool result = true;
-        bool flag = true;
+        bool isFirstChild = true;
         // Only a non-negated node of type LogicRLotunn leaves the parent's MaxTeilpfadNr
         // unchanged; every other node raises it to its own teilpfadNr when that is larger.
         if (thisNode.GateType != GateType.LogicRLotunn || thisNode.Negated)
         {
-            int num = teilpfadNr;
-            if (num > m_Parent.MaxTeilpfadNr)
+            int ownTeilpfadNr = teilpfadNr;
+            if (ownTeilpfadNr > m_Parent.MaxTeilpfadNr)
             {
-                m_Parent.MaxTeilpfadNr = num;
+                m_Parent.MaxTeilpfadNr = ownTeilpfadNr;
             }
         }
         if (thisNode.GateType == GateType.LogicRLotov)
@@ -146,8 +146,8 @@ internal class FNet : IFailsafeNet
         {
             result = prolog(myUnitFactory, thisNode, teilpfadNr, extraData);
         }
-        int num2 = teilpfadNr;
-        int num3 = teilpfadNrInput;
+        int childTeilpfadNr = teilpfadNr;
+        int childTeilpfadNrInput = teilpfadNrInput;
         // The FNode is created before the children are walked so that each child receives it as
         // parentNode and as its extra data, and can add its contact parameters and result param to
         // it.
@@ -158,30 +158,30 @@ internal class FNet : IFailsafeNet
         while (thisNode2 != null && result)
         {
             IClassicNode classicNode = thisNode2.Right;
-            result = IterateNode(myUnitFactory, alg, thisNode2, fNode, prolog, medium, epilog, num2, num3, tpnLeftOfTab, fNode);
+            result = IterateNode(myUnitFactory, alg, thisNode2, fNode, prolog, medium, epilog, childTeilpfadNr, childTeilpfadNrInput, tpnLeftOfTab, fNode);
             thisNode2 = classicNode;
             // For LogicRLAB and LogicRLABN the node is added right after its first child, so it
             // sits between the first and the second child in m_Nodes. It is then added again after
             // the loop, so it appears twice in m_Nodes but only once in m_NodeDict.
             if (thisNode.GateType == GateType.LogicRLAB || thisNode.GateType == GateType.LogicRLABN)
             {
-                if (flag)
+                if (isFirstChild)
                 {
                     AddNode(fNode);
                     if (medium != null)
                     {
                         result = medium(myUnitFactory, thisNode, teilpfadNr, extraData);
                     }
-                    flag = false;
+                    isFirstChild = false;
                 }
             }
             // Each child gets the next teilpfadNr. Under LogicRLTEI the input number stays fixed,
             // and tpnLeftOfTab is set to this node's teilpfadNr for the following siblings. With
             // three children starting at 4, teilpfadNr runs 4, 5, 6.
-            num2++;
+            childTeilpfadNr++;
             if (thisNode.GateType != GateType.LogicRLTEI)
             {
-                num3++;
+                childTeilpfadNrInput++;
             }
             else
             {
@@ -397,19 +397,19 @@ internal class FNet : IFailsafeNet
         {
             return;
         }
-        string text = m_Unit.GetComment(CultureInfo.CreateSpecificCulture("en-US"));
-        if (string.IsNullOrEmpty(text))
+        string comment = m_Unit.GetComment(CultureInfo.CreateSpecificCulture("en-US"));
+        if (string.IsNullOrEmpty(comment))
         {
-            text = m_Unit.Comment;
+            comment = m_Unit.Comment;
         }
         // The text after the last '=' is taken as the multi-instance name. With no '=' present, no
         // name is set.
-        if (!string.IsNullOrEmpty(text) && text.StartsWith("?CodeAsCallofMultiinstance"))
+        if (!string.IsNullOrEmpty(comment) && comment.StartsWith("?CodeAsCallofMultiinstance"))
         {
-            int num = text.LastIndexOf('=');
-            if (num >= 0)
+            int lastEqualsIndex = comment.LastIndexOf('=');
+            if (lastEqualsIndex >= 0)
             {
-                m_LibProxyCallAsMultiInstance = text.Substring(num + 1);
+                m_LibProxyCallAsMultiInstance = comment.Substring(lastEqualsIndex + 1);
             }
         }
     }
@@ -430,9 +430,9 @@ internal class FNet : IFailsafeNet
 
     public void Compile(IFCodeBlock codedBlock, IFailsafeIdentManager codedIdentManager)
     {
-        // flag stays true only when no FNode was compiled. A labelled network that is empty then
+        // noNodeCompiled stays true only when no FNode was compiled. A labelled network that is empty then
         // still gets a jump statement, so the label has a target.
-        bool flag = true;
+        bool noNodeCompiled = true;
         IFailsafeCompileUnitFactory failsafeCompileUnitFactory = CompileFactory.CreateCompileUnitfactory(codedIdentManager);
         failsafeCompileUnitFactory.AppendCompileUnit(codedBlock, m_NetworkLabel, null);
         if (m_LibProxyCallAsMultiInstance != null)
@@ -448,9 +448,9 @@ internal class FNet : IFailsafeNet
         foreach (FNode item in Enumerable.OfType<FNode>(m_Nodes))
         {
             item.Compile(failsafeCompileUnitFactory);
-            flag = false;
+            noNodeCompiled = false;
         }
-        if (flag && m_NetworkLabel != null)
+        if (noNodeCompiled && m_NetworkLabel != null)
         {
             failsafeCompileUnitFactory.AddStatement(Parent.Group, Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.SPA, null, 0, null, 0, NetNum);
         }
