@@ -181,14 +181,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 					{
 						libraryConformanceState |= LibraryConformanceState.VersionHasDifferentNamespaceThanTheType;
 					}
-					bool flag;
+					bool hasAccessToGlobalConstantInInterface;
 					// The interface-dependency checks run only when no direct access to a global
 					// constant is found. The out value can add the other-namespace flag on top of
 					// the direct-access flag.
-					if (CheckHasAccessToGlobalConstant(out flag))
+					if (CheckHasAccessToGlobalConstant(out hasAccessToGlobalConstantInInterface))
 					{
 						libraryConformanceState |= LibraryConformanceState.HasAccessToGlobalConstant;
-						if (flag)
+						if (hasAccessToGlobalConstantInInterface)
 						{
 							libraryConformanceState |= LibraryConformanceState.HasIndirectAccessToGlobalConstantInInterfaceOfDependenciesToElementsFromOtherNamespaces;
 						}
@@ -249,8 +249,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 		}
 		private bool CheckIsFailSafeClassified()
 		{
-			bool flag = InternalUtilities.GetFSystemProperty((IBlock)IECPLObject, s_FailSafePropertyName, true);
-			return flag;
+			return InternalUtilities.GetFSystemProperty((IBlock)IECPLObject, s_FailSafePropertyName, true);
 		}
 		private static bool CheckHasSingleInstanceCall(IIdentManager identManager)
 		{
@@ -279,8 +278,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 			{
 				return true;
 			}
-			bool flag = false;
-			bool flag2 = true;
+			bool anyInstanceDB = false;
+			bool allLocationsHidden = true;
 			// Instance DBs count as global DB access only when at least one exists and all of
 			// their locations are hidden. For example, a single instance DB with only hidden
 			// locations gives true, while one visible location gives false and counts as a
@@ -288,36 +287,36 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 			IEnumerable<IIdent> enumerable3 = identManager.EnumerateIdents<IAufDBBlock>();
 			foreach (IIdent ident in enumerable3)
 			{
-				flag = true;
+				anyInstanceDB = true;
 				using (IEnumerator<CrossRefLocation> enumerator2 = ident.Locations.GetEnumerator())
 				{
 					while (enumerator2.MoveNext())
 					{
 						if (!enumerator2.Current.Hidden)
 						{
-							flag2 = false;
+							allLocationsHidden = false;
 							break;
 						}
 					}
 				}
-				if (!flag2)
+				if (!allLocationsHidden)
 				{
 					break;
 				}
 			}
-			return flag && flag2;
+			return anyInstanceDB && allLocationsHidden;
 		}
 		private static bool CheckHasAccessToGlobalTag(IIdentManager identManager)
 		{
-			bool flag = false;
+			bool hasGlobalTagAccess = false;
 			IdentManagerExternalReferences externalReferenceTypes = identManager.GetExternalReferenceTypes();
 			// Any one of inputs, outputs, in/outs, bit merkers or word merkers is enough to flag
 			// global tag access.
 			if ((externalReferenceTypes & (IdentManagerExternalReferences.Inputs | IdentManagerExternalReferences.Outputs | IdentManagerExternalReferences.InOuts | IdentManagerExternalReferences.BitMerkers | IdentManagerExternalReferences.WordMerkers)) != IdentManagerExternalReferences.None)
 			{
-				flag = true;
+				hasGlobalTagAccess = true;
 			}
-			return flag;
+			return hasGlobalTagAccess;
 		}
 		private bool CheckHasErroneousSupervision()
 		{
