@@ -51,39 +51,39 @@ namespace Siemens.Welrator.PlcLanguages.CallUpdate
 				return -1;
 			}
 			IBlockParameterInfo blockParameterInfo = blockParameterInfos[oldParameterPosition];
-			bool flag = this.m_OldBlockInterfaceInfo.CreationId == this.m_NewBlockInterfaceInfo.CreationId;
-			bool flag2 = blockParameterInfo.Section == Section.InOut;
-			int num = -1;
-			int num3 = -1;
-			int num2 = (this.m_NewBlockInterfaceInfo.BlockParameterInfos == null) ? 0 : this.m_NewBlockInterfaceInfo.BlockParameterInfos.Count;
-			for (int i = 0; i < num2; i++)
+			bool isSameCreationId = this.m_OldBlockInterfaceInfo.CreationId == this.m_NewBlockInterfaceInfo.CreationId;
+			bool isInOutParameter = blockParameterInfo.Section == Section.InOut;
+			int nameMatchIndex = -1;
+			int firstInOutIndex = -1;
+			int newParameterCount = (this.m_NewBlockInterfaceInfo.BlockParameterInfos == null) ? 0 : this.m_NewBlockInterfaceInfo.BlockParameterInfos.Count;
+			for (int i = 0; i < newParameterCount; i++)
 			{
 				IBlockParameterInfo blockParameterInfo2 = this.m_NewBlockInterfaceInfo.BlockParameterInfos[i];
-				if (flag && blockParameterInfo.IdPath != null && blockParameterInfo2.IdPath != null && blockParameterInfo.IdPath.Length != 0 && blockParameterInfo2.IdPath.Length != 0 && blockParameterInfo.IdPath[0] == blockParameterInfo2.IdPath[0])
+				if (isSameCreationId && blockParameterInfo.IdPath != null && blockParameterInfo2.IdPath != null && blockParameterInfo.IdPath.Length != 0 && blockParameterInfo2.IdPath.Length != 0 && blockParameterInfo.IdPath[0] == blockParameterInfo2.IdPath[0])
 				{
 					matchType = GetNewParaNumMatchType.IdPath;
 					return i;
 				}
 				// The first InOut slot in the new interface is kept as a fallback for an InOut parameter.
-				if (flag2 && num3 == -1 && blockParameterInfo2.Section == Section.InOut)
+				if (isInOutParameter && firstInOutIndex == -1 && blockParameterInfo2.Section == Section.InOut)
 				{
-					num3 = i;
+					firstInOutIndex = i;
 				}
 				// The first name match is only kept; a later id match still takes
 				// priority.
-				if (num == -1 && string.CompareOrdinal(blockParameterInfo2.Name, blockParameterInfo.Name) == 0)
+				if (nameMatchIndex == -1 && string.CompareOrdinal(blockParameterInfo2.Name, blockParameterInfo.Name) == 0)
 				{
 					matchType = GetNewParaNumMatchType.Name;
-					num = i;
+					nameMatchIndex = i;
 				}
 			}
-			if (num == -1 && num3 != -1)
+			if (nameMatchIndex == -1 && firstInOutIndex != -1)
 			{
 				matchType = GetNewParaNumMatchType.Section;
-				return num3;
+				return firstInOutIndex;
 			}
 			// If nothing matched, the match type stays Undef and the result is -1.
-			return num;
+			return nameMatchIndex;
 		}
 	}
 }
