@@ -87,23 +87,22 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 
 		private bool WriteXml()
 		{
-			bool flag = true;
+			bool succeeded = true;
 			// Runs before any output, so an inconsistent part is caught before a half-written Part
 			// element exists.
 			this.m_PartData.CheckConsistency(true);
 			this.XmlWriter.WriteStartElement("Part");
-			bool flag2 = flag;
 			// Non-short-circuit & runs every writer even after one fails. All attributes must be
 			// written before the first child element, so the attribute writers come first and the
 			// order must stay.
-			flag = (flag2 & this.WriteAttributeForUId() & this.WriteAttributeForGate() & this.WriteAttributeForDisabledENO() & this.WriteAttributeForComment(NodeStep.PartNode) & this.WriteAutomaticTyped() & this.WriteTemplateCardinality() & this.WriteTemplateType() & this.WriteTemplateOperation() & this.WriteEquation() & this.WriteNodeForNegatedConnection() & this.WriteNodeForAbsoluteReference());
+			succeeded = (succeeded & this.WriteAttributeForUId() & this.WriteAttributeForGate() & this.WriteAttributeForDisabledENO() & this.WriteAttributeForComment(NodeStep.PartNode) & this.WriteAutomaticTyped() & this.WriteTemplateCardinality() & this.WriteTemplateType() & this.WriteTemplateOperation() & this.WriteEquation() & this.WriteNodeForNegatedConnection() & this.WriteNodeForAbsoluteReference());
 			this.XmlWriter.WriteEndElement();
-			return flag;
+			return succeeded;
 		}
 
 		private bool WriteNodeForAbsoluteReference()
 		{
-			bool flag = true;
+			bool succeeded = true;
 			// AbsoluteReference carries the comment text as DictString; it is written only for a
 			// non-empty comment, while DictId goes on the Part element itself.
 			if (!string.IsNullOrEmpty(this.m_PartData.CommentString))
@@ -111,11 +110,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 				this.XmlWriter.WriteStartElement("AbsoluteReference");
 				if (!string.IsNullOrEmpty(this.m_PartData.CommentString))
 				{
-					flag &= this.WriteAttributeForComment(NodeStep.AbsoluteReferenceChildNode);
+					succeeded &= this.WriteAttributeForComment(NodeStep.AbsoluteReferenceChildNode);
 				}
 				this.XmlWriter.WriteEndElement();
 			}
-			return flag;
+			return succeeded;
 		}
 
 		private bool WriteEquation()
@@ -136,14 +135,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 
 		protected bool WriteNodeForNegatedConnection()
 		{
-			bool flag = true;
+			bool succeeded = true;
 			foreach (IConnectionWriterV14 connectionWriterV in this.NegatedConnections)
 			{
 				this.XmlWriter.WriteStartElement("Negated");
-				flag &= connectionWriterV.WriteAttributes(this.XmlWriter);
+				succeeded &= connectionWriterV.WriteAttributes(this.XmlWriter);
 				this.XmlWriter.WriteEndElement();
 			}
-			return flag;
+			return succeeded;
 		}
 
 		protected bool WriteAttributeForDisabledENO()
@@ -227,8 +226,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 					string name = templateTypeV.Type.Name;
 					// "LTOD" is the one type name spelled out in the exchange format; every other
 					// name is written unchanged.
-					string text = name.Equals("LTOD", StringComparison.InvariantCulture) ? "LTime_Of_Day" : name;
-					this.WriteTemplateValue(TemplateValueTypeDef.Type, templateTypeV.Name, text);
+					string typeName = name.Equals("LTOD", StringComparison.InvariantCulture) ? "LTime_Of_Day" : name;
+					this.WriteTemplateValue(TemplateValueTypeDef.Type, templateTypeV.Name, typeName);
 				}
 			}
 			return result;
