@@ -18,9 +18,9 @@ internal class GroupValidator : IGroupValidator
 	private string GetGroupInformation(string cfgContent)
 	{
 		// Takes the text between the first and last quote, so inner quotes stay in the group path.
-		int num = cfgContent.IndexOf("\"", StringComparison.Ordinal) + 1;
-		int num2 = cfgContent.LastIndexOf("\"", StringComparison.Ordinal) - num;
-		return cfgContent.Substring(num, num2);
+		int startIndex = cfgContent.IndexOf("\"", StringComparison.Ordinal) + 1;
+		int length = cfgContent.LastIndexOf("\"", StringComparison.Ordinal) - startIndex;
+		return cfgContent.Substring(startIndex, length);
 	}
 
 	/// <summary>
@@ -34,15 +34,15 @@ internal class GroupValidator : IGroupValidator
 		{
 			try
 			{
-				string text = File.ReadAllLines(cfgFilePath).LastOrDefault((string x) => !string.IsNullOrEmpty(x));
-				if (string.IsNullOrEmpty(text))
+				string lastLine = File.ReadAllLines(cfgFilePath).LastOrDefault((string x) => !string.IsNullOrEmpty(x));
+				if (string.IsNullOrEmpty(lastLine))
 				{
 					feedbackId = "GroupFileContentEmptyMessage";
 					return false;
 				}
-				if (ValidateGroupSyntax(text))
+				if (ValidateGroupSyntax(lastLine))
 				{
-					groupInfo = GetGroupInformation(text);
+					groupInfo = GetGroupInformation(lastLine);
 					if (string.IsNullOrEmpty(groupInfo))
 					{
 						feedbackId = "GroupInformationEmptyMessage";
