@@ -35,19 +35,19 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping
       }
       // Re-read after deleting so that only surviving submodules are checked and renumbered.
       IList<IConfigBase> submodulesSorted = VirtualObjectsUtility.GetVirtualSubmodulesSorted(this.m_virtualIDevice, "PositionNumber");
-      int num1 = -1;
-      int num2 = 0;
+      int previousMappingNumber = -1;
+      int mappingNumber = 0;
       foreach (IConfigObject configObject in (IEnumerable<IConfigBase>) submodulesSorted)
       {
         parentConfigObject = configObject.LinkAccess.ParentObject;
         bool anyAttribute = configObject.AttributeAccess.GetAnyAttribute<bool>("PnIsReverseDirectionVirtualSubmodule", new AttributeAccessCode(), false);
-        num2 = PnAttributeUtility.GetAddressMappingNumber((IConfigObject) parentConfigObject);
+        mappingNumber = PnAttributeUtility.GetAddressMappingNumber((IConfigObject) parentConfigObject);
         // A reverse-direction submodule keeps its flag only if the submodule before it belongs to
         // a module with the same address mapping number. For module numbers 3, 3, 5 with flags on
         // the last two, the second keeps its flag and the third loses it.
-        if (anyAttribute && num1 != num2)
+        if (anyAttribute && previousMappingNumber != mappingNumber)
           configObject.AttributeAccess.SetAnyAttribute<bool>("PnIsReverseDirectionVirtualSubmodule", false);
-        num1 = num2;
+        previousMappingNumber = mappingNumber;
       }
       // Flags are fixed before renumbering because a flagged submodule takes the same position
       // number as the one before it.
