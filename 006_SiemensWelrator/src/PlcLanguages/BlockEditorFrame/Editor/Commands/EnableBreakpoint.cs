@@ -40,12 +40,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands
 			IBreakPoint[] selectedBreakpointsInfo = this.GetSelectedBreakpointsInfo(command);
 			// A single selected breakpoint with a call environment set in the block disables the
 			// command for the whole selection.
-			bool flag = selectedBreakpointsInfo.Any((IBreakPoint bp) => this.BreakpointService.IsCallEnvironmentSetInBlock(bp));
+			bool anyCallEnvironmentSet = selectedBreakpointsInfo.Any((IBreakPoint bp) => this.BreakpointService.IsCallEnvironmentSetInBlock(bp));
 
-			bool flag2 = selectedBreakpointsInfo.Any((IBreakPoint bp) => bp.CanBeEnabled);
+			bool anyCanBeEnabled = selectedBreakpointsInfo.Any((IBreakPoint bp) => bp.CanBeEnabled);
 
-			// An empty selection makes flag2 false, so the command is inactive.
-			return !this.ActualBreakpointLogic.IsOffline && !flag && flag2 && ((IBreakpointServiceState)this.BreakpointService).CanBreakpointBeEnabled;
+			// An empty selection makes anyCanBeEnabled false, so the command is inactive.
+			return !this.ActualBreakpointLogic.IsOffline && !anyCallEnvironmentSet && anyCanBeEnabled && ((IBreakpointServiceState)this.BreakpointService).CanBreakpointBeEnabled;
 		}
 
 		protected override IBreakpointResult DoExecute(ICommand command)
