@@ -32,12 +32,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
             if (inputValue is SharedAccessResult)
             {
                 SharedAccessResult sharedAccessResult = (SharedAccessResult) inputValue;
-                bool flag1;
+                bool isValid;
                 // A concrete assignment is always accepted.
                 if (sharedAccessResult.IsAssigned)
                 {
                     errorInfo.ErrorState = ErrorState.Ok;
-                    flag1 = true;
+                    isValid = true;
                 }
                 else if (sharedAccessResult.IsUnknown)
                 {
@@ -45,7 +45,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
                     // system.
                     bool hasIoSystem = NavigationUtilities.GetIOSystemFromIODeviceInterfaceSubmodule(this.m_InterfaceSubmodule.CoreObject) != null;
                     errorInfo.ErrorState = hasIoSystem ? ErrorState.Error : ErrorState.Ok;
-                    flag1 = !hasIoSystem;
+                    isValid = !hasIoSystem;
                 }
                 else
                 {
@@ -65,9 +65,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
                         errorInfo.ErrorState = ErrorState.Error;
                         return false;
                     }
-                    flag1 = true;
+                    isValid = true;
                 }
-                return flag1;
+                return isValid;
             }
             errorInfo.ErrorState = ErrorState.Error;
             return false;
