@@ -19,25 +19,25 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbStrategies
             }
 
 
-            IList<byte[]> list = new List<byte[]>();
+            IList<byte[]> paramData = new List<byte[]>();
             foreach (ParameterDataBlockStruct parameterDataBlock in parameterDataBlocks)
             {
-                int num = parameterDataBlock.ToByteArray.Length;
+                int dataLength = parameterDataBlock.ToByteArray.Length;
                 // Unaligned blocks are copied into a buffer of BlockLength bytes, so the tail
                 // stays zero; for example 6 bytes with BlockLength 8 get 2 zero bytes.
-                if (num % 4 != 0)
+                if (dataLength % 4 != 0)
                 {
-                    byte[] array = new byte[parameterDataBlock.BlockLength];
-                    Array.Copy(parameterDataBlock.ToByteArray, array, num);
-                    list.Add(array);
+                    byte[] paddedBlock = new byte[parameterDataBlock.BlockLength];
+                    Array.Copy(parameterDataBlock.ToByteArray, paddedBlock, dataLength);
+                    paramData.Add(paddedBlock);
                 }
                 else
                 {
-                    list.Add(parameterDataBlock.ToByteArray);
+                    paramData.Add(parameterDataBlock.ToByteArray);
                 }
             }
 
-            return list;
+            return paramData;
         }
     }
 }
