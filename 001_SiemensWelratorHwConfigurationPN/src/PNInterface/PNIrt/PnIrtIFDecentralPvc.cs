@@ -559,7 +559,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
         private bool SecondLevelValidationSyncRole(object inputValue,
             ITypeDescriptorContext typeContext, CultureInfo cultureInfo, IErrorInfo errorInfo)
         {
-            bool flag = false;
+            bool isValid = false;
 
             IBLProperty<IAcfSyncDomain> acfSyncDomainBLP = m_BLService.GetBLProperty<IAcfSyncDomain>("AcfSyncDomain");
 
@@ -567,12 +567,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
             {
                 SecondLevelValidationForSyncRole secondLevelValidator = new SecondLevelValidationForSyncRole(acfSyncDomainBLP.PropertyValue as DomainManagement.AcfSyncDomain);
 
-                flag = secondLevelValidator.SecondLevelValidationSyncRole(errorInfo, null);
+                isValid = secondLevelValidator.SecondLevelValidationSyncRole(errorInfo, null);
             }
 
             // The result is false when no AcfSyncDomain property is available. Otherwise it is
             // whatever the sync role validator returns.
-            return flag;
+            return isValid;
         }
 
         /// <summary>
