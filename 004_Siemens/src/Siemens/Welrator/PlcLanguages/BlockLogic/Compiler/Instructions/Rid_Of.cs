@@ -34,7 +34,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
     protected override void GenerateMC7p(IList<IInstructionCompilerStatement> instructionCompilerStatementList)
     {
-      bool flag = false;
+      bool isDtlOutput = false;
       IInstructionCompilerStatement compilerStatement = (IInstructionCompilerStatement) null;
       IMember member = (IMember) null;
       IReference actualValue = this.ActualValues[0];
@@ -47,9 +47,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         // Only a DTL output parameter takes its RID from runtime data; every other case uses the
         // compile-time RID.
         if (member.TypeData.OperandType == TypeClass.DTL && member.ParameterAccess == ParameterAccess.Output)
-          flag = true;
+          isDtlOutput = true;
       }
-      if (flag)
+      if (isDtlOutput)
       {
         compilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.CheckTypeIdentRid);
         compilerStatement.AddReference(this.ActualValues[1]);
