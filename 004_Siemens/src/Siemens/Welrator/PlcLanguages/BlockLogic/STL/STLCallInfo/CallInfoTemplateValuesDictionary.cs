@@ -175,17 +175,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         public bool Remove(KeyValuePair<TKey, TValue> item)
         {
             IDictionary<TKey, TValue> dictionary = Get();
-            bool flag = dictionary.Remove(item);
+            bool removed = dictionary.Remove(item);
             Set(dictionary);
-            return flag;
+            return removed;
         }
 
         public bool Remove(TKey key)
         {
             IDictionary<TKey, TValue> dictionary = Get();
-            bool flag = dictionary.Remove(key);
+            bool removed = dictionary.Remove(key);
             Set(dictionary);
-            return flag;
+            return removed;
         }
 
         public bool TryGetValue(TKey key, out TValue value)
@@ -320,7 +320,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             // Values of other template types are carried over unchanged and only this type's
             // entries are replaced. This lets dictionaries for different template types on the
             // same call coexist.
-            IList<TemplateValue> list = ((templateValues != null) ? templateValues.Where((TemplateValue t) => t.Type != m_templateType).ToList() : null) ?? new List<TemplateValue>();
+            IList<TemplateValue> newTemplateValues = ((templateValues != null) ? templateValues.Where((TemplateValue t) => t.Type != m_templateType).ToList() : null) ?? new List<TemplateValue>();
             if (d != null)
             {
                 if (m_templateType == TemplateType.Data)
@@ -329,26 +329,26 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
                     {
                         // Data values are stored as the type's name and turned back into a type by
                         // GetSoftwareType in Get.
-                        list.Add(new TemplateValue(m_templateType, item.Key, item.Value.Name));
+                        newTemplateValues.Add(new TemplateValue(m_templateType, item.Key, item.Value.Name));
                     }
                 }
                 else if (m_templateType == TemplateType.Integer)
                 {
                     foreach (KeyValuePair<string, int> item2 in d as IDictionary<string, int>)
                     {
-                        list.Add(new TemplateValue(m_templateType, item2.Key, item2.Value.ToString()));
+                        newTemplateValues.Add(new TemplateValue(m_templateType, item2.Key, item2.Value.ToString()));
                     }
                 }
                 else if (m_templateType == TemplateType.Constant)
                 {
                     foreach (KeyValuePair<string, string> item3 in d as IDictionary<string, string>)
                     {
-                        list.Add(new TemplateValue(m_templateType, item3.Key, item3.Value));
+                        newTemplateValues.Add(new TemplateValue(m_templateType, item3.Key, item3.Value));
                     }
                 }
             }
 
-            SetTemplateValueCompilerSelectorAndImplementation(genericInterface, list);
+            SetTemplateValueCompilerSelectorAndImplementation(genericInterface, newTemplateValues);
         }
 
         public void SetTemplateValueCompilerSelectorAndImplementation(IInstruction instruction, IList<TemplateValue> l)
