@@ -680,9 +680,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         {
             var result = false;
 
-            foreach (bool flag in this.m_FlagResizeSplitter)
+            foreach (bool isResizing in this.m_FlagResizeSplitter)
             {
-                result |= flag;
+                result |= isResizing;
             }
 
             return result;
