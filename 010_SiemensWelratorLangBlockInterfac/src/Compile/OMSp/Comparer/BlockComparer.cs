@@ -46,8 +46,8 @@ internal class BlockComparer : ComparerBase, IDisposable
 		if (TimeStampCompareResult.IncompatibleStruct == timeStampCompareResult)
 		{
 			ExtensionMemoryManager extensionMemoryManager = ((IStorageManagerBase)m_Declaration.StorageManager).GetExtensionMemoryManager(true);
-			bool flag = extensionMemoryManager != null && (extensionMemoryManager.IsActivated || extensionMemoryManager.HasActivatedChild);
-			if (!flag)
+			bool hasActivatedExtension = extensionMemoryManager != null && (extensionMemoryManager.IsActivated || extensionMemoryManager.HasActivatedChild);
+			if (!hasActivatedExtension)
 			{
 				m_Session.SetCompatible(rID, false);
 				return false;
@@ -250,8 +250,7 @@ internal class BlockComparer : ComparerBase, IDisposable
 		{
 			return false;
 		}
-		bool num = onlineMember.Evtalinbility == offlineMember.Evtalinbility && onlineMember.Section == offlineMember.Section && onlineMember.TComOffset == offlineMember.TComOffset && onlineMember.TComBitOffset == offlineMember.TComBitOffset;
-		return num;
+		return onlineMember.Evtalinbility == offlineMember.Evtalinbility && onlineMember.Section == offlineMember.Section && onlineMember.TComOffset == offlineMember.TComOffset && onlineMember.TComBitOffset == offlineMember.TComBitOffset;
 	}
 
 	private bool ComparePlainMember(IPlainMember onlineMember, IPlainMember offlineMember)
@@ -260,8 +259,7 @@ internal class BlockComparer : ComparerBase, IDisposable
 		{
 			return false;
 		}
-		bool num = onlineMember.IsRetain == offlineMember.IsRetain && onlineMember.IsClassic == offlineMember.IsClassic && onlineMember.Offset.Absolute == offlineMember.Offset.Absolute && onlineMember.Offset.BitAbsolute == offlineMember.Offset.BitAbsolute;
-		return num;
+		return onlineMember.IsRetain == offlineMember.IsRetain && onlineMember.IsClassic == offlineMember.IsClassic && onlineMember.Offset.Absolute == offlineMember.Offset.Absolute && onlineMember.Offset.BitAbsolute == offlineMember.Offset.BitAbsolute;
 	}
 
 	private bool CompareMultiInstance(IMultiInstanceMember onlineMember, IMultiInstanceMember offlineMember)
@@ -272,8 +270,7 @@ internal class BlockComparer : ComparerBase, IDisposable
 		}
 		MultiInstanceOffset offset = onlineMember.Offset;
 		MultiInstanceOffset offset2 = offlineMember.Offset;
-		bool flag = offset.Classic == offset2.Classic && offset.Retain == offset2.Retain && offset.Volatile == offset2.Volatile;
-		return flag;
+		return offset.Classic == offset2.Classic && offset.Retain == offset2.Retain && offset.Volatile == offset2.Volatile;
 	}
 
 	public void Dispose()
