@@ -2524,7 +2524,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 // An empty plain struct uses -1 as its count; 0 is kept for other types.
                 if (cnt == 0 && td.IsPlainStruct())
                     cnt = -1;
-                int num = 0;
+                int elementIndex = 0;
                 ushort? version = null;
                 foreach (int[] ind in TypeDataUtilities.GenerateIndices(td.ArrayDimensions))
                 {
@@ -2532,7 +2532,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                     // The changeable mask is computed for the first element, and for the second
                     // one as well when the element is a plain struct. Later elements reuse the
                     // last computed mask.
-                    if (num == 0 || (num == 1 && elementType.IsPlainStruct()))
+                    if (elementIndex == 0 || (elementIndex == 1 && elementType.IsPlainStruct()))
                     {
                         // evaluate complex changeable property only for first element i.e. all others must be identical
                         elem = new ArrayElement(this, line, elementType, ind, cnt, MemberProperty.All);
@@ -2542,7 +2542,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                     else
                         elem = new ArrayElement(this, line, elementType, ind, cnt, changeableProperties);
                     yield return elem;
-                    num++;
+                    elementIndex++;
                 }
             }
         }
