@@ -354,10 +354,10 @@ internal class InterfaceDataProvider : DataProviderBase, IComparer<KeyValuePair<
 			throw new BlockInterfaceException("array without indices");
 		}
 		StringBuilder stringBuilder = new StringBuilder();
-		int[][] array = indicesNoClone;
-		for (int i = 0; i < array.Length; i++)
+		int[][] indices = indicesNoClone;
+		for (int i = 0; i < indices.Length; i++)
 		{
-			int[] ia = array[i];
+			int[] ia = indices[i];
 			MemberIdUtilities.AppendArray(stringBuilder, ia);
 		}
 		return stringBuilder.ToString();
@@ -366,13 +366,13 @@ internal class InterfaceDataProvider : DataProviderBase, IComparer<KeyValuePair<
 	private IEnumerable<KeyValuePair<string, string>> GetValuesSorted(ILine line)
 	{
 		IDictionary<string, Value> valuesByMatchingIdPath = base.Declaration.ValueAccess.GetValuesByMatchingIdPath(line.MemberID, true);
-		KeyValuePair<string, string>[] array = new KeyValuePair<string, string>[valuesByMatchingIdPath.Count];
+		KeyValuePair<string, string>[] pairs = new KeyValuePair<string, string>[valuesByMatchingIdPath.Count];
 		ChangeState currentChangeState = base.Declaration.BlockLogicObject.CurrentChangeState;
 		FastFindDataView fastFindDataView = new FastFindDataView(Declaration, ViewElements.MemberAndAttributesAndValue);
-		int num = 0;
+		int pairCount = 0;
 		// Elementary arrays key values by index text instead of full member path, except for bulk
 		// values and the FC own-member case below.
-		bool flag = ((ITypeData)line.TypeData).IsArray && TypeDataUtilities.IsElementary((ITypeData)line.TypeData);
+		bool keyByIndices = ((ITypeData)line.TypeData).IsArray && TypeDataUtilities.IsElementary((ITypeData)line.TypeData);
 		foreach (KeyValuePair<string, Value> item in valuesByMatchingIdPath)
 		{
 			Member member = fastFindDataView.Find(item.Key);
@@ -393,23 +393,23 @@ internal class InterfaceDataProvider : DataProviderBase, IComparer<KeyValuePair<
 					continue;
 				}
 				Value value = item.Value;
-				string text;
-				if (!flag || (line.MemberID == member.MemberID && Declaration.BlockType == BlockClass.FC) || value.IsBulkValue)
+				string key;
+				if (!keyByIndices || (line.MemberID == member.MemberID && Declaration.BlockType == BlockClass.FC) || value.IsBulkValue)
 				{
-					text = GetCompleteMemberName(member);
+					key = GetCompleteMemberName(member);
 				}
 				else
 				{
-					text = GetIndicesString(member);
+					key = GetIndicesString(member);
 				}
 				string item2 = (value.IsBulkValue ? value.GetStringValue() : GetValueDisplay(value));
-				array[num++] = Misc.MakePair(text, item2);
+				pairs[pairCount++] = Misc.MakePair(key, item2);
 			}
 		}
-		// Only the first num slots are sorted and returned; the rest stay empty because hidden or
+		// Only the first pairCount slots are sorted and returned; the rest stay empty because hidden or
 		// missing members were skipped.
-		Array.Sort(array, 0, num, this);
-		return array.Take(num);
+		Array.Sort(pairs, 0, pairCount, this);
+		return pairs.Take(pairCount);
 	}
 
 	private string GetValueDisplay(Value value)
