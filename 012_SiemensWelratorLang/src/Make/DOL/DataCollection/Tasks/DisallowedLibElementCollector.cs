@@ -237,23 +237,23 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
       // counts as forbidden, whatever its type and number.
       if (GlobalContext.DisableBlockInterfaceContextValidation)
         return false;
-      bool flag;
+      bool isInForbiddenRange;
       // Only organization blocks numbered 65000 or more and system functions numbered 65500 or
       // more can be forbidden; every other block class is allowed.
       switch (blockType)
       {
         case BlockClass.OrganizationBlock:
-          flag = blockNumber >= 65000;
+          isInForbiddenRange = blockNumber >= 65000;
           break;
         case BlockClass.SystemFunction:
-          flag = blockNumber >= 65500;
+          isInForbiddenRange = blockNumber >= 65500;
           break;
         default:
           return false;
       }
       // Organization block 65490 is the one exception inside the forbidden organization-block
       // range, so it is never reported even though its number is at least 65000.
-      return flag && blockType == BlockClass.OrganizationBlock && blockNumber == 65490 ? false : flag;
+      return isInForbiddenRange && blockType == BlockClass.OrganizationBlock && blockNumber == 65490 ? false : isInForbiddenRange;
     }
 
     private static bool IsUsedSystemCodeBlockForbidden(
