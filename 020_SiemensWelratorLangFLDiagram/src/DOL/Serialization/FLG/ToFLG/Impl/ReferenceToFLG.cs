@@ -66,12 +66,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLG.ToFLG.Impl
     /// </summary>
     public bool UpdateAndFlushData()
     {
-      bool flag = true & this.m_ReferenceExchangeToDecorate.AddDisplayName(this.m_ReferenceData.DisplayString);
+      bool succeeded = true & this.m_ReferenceExchangeToDecorate.AddDisplayName(this.m_ReferenceData.DisplayString);
       if (this.m_ReferenceData.RefId.HasValue)
-        flag &= this.m_ReferenceExchangeToDecorate.AddIdentRefId(this.m_ReferenceData.RefId.Value);
+        succeeded &= this.m_ReferenceExchangeToDecorate.AddIdentRefId(this.m_ReferenceData.RefId.Value);
       if (this.m_ReferenceData.UId.HasValue)
-        flag &= this.m_ReferenceExchangeToDecorate.AddUId(this.m_ReferenceData.UId.Value);
-      return flag;
+        succeeded &= this.m_ReferenceExchangeToDecorate.AddUId(this.m_ReferenceData.UId.Value);
+      return succeeded;
     }
   }
 }
