@@ -243,18 +243,18 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 		{
 			if (ManagerIsDirty || DirtyParts.Count != 0)
 			{
-				string text = "UnloadContent called on dirty XmlStorageManager" + Environment.NewLine;
+				string message = "UnloadContent called on dirty XmlStorageManager" + Environment.NewLine;
 				if (ManagerIsDirty)
 				{
-					text += "Reason: Manager is dirty";
+					message += "Reason: Manager is dirty";
 				}
 				if (DirtyParts.Count > 0)
 				{
-					text = text + "Reason: Dirty Parts present" + Environment.NewLine;
-					text += (from p in DirtyParts
+					message = message + "Reason: Dirty Parts present" + Environment.NewLine;
+					message += (from p in DirtyParts
 						select "\t" + p.ToString() + Environment.NewLine).Join("");
 				}
-				throw new XmlPartStorageException(text);
+				throw new XmlPartStorageException(message);
 			}
 			m_LoadedParts = false;
 			AllPartsRaw.Clear();
@@ -338,9 +338,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 			return IdentContainer.GetParts();
 		}
 
-		private void RegisterXmlPartObject(IdentXmlPart obj)
+		private void RegisterXmlPartObject(IdentXmlPart xmlPart)
 		{
-			AllPartsRaw.Add(obj.PartId, obj);
+			AllPartsRaw.Add(xmlPart.PartId, xmlPart);
 		}
 
 		public void RegisterDirtyPart(IdentXmlPart xmlPartObject)
@@ -360,8 +360,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 				return;
 			}
 			// The loop iterates over a copy because DeletePart removes entries from DirtyParts.
-			IdentXmlPart[] array = DirtyParts.ToArray();
-			foreach (IdentXmlPart part in array)
+			IdentXmlPart[] dirtyPartsCopy = DirtyParts.ToArray();
+			foreach (IdentXmlPart part in dirtyPartsCopy)
 			{
 				// A dirty part with no elements is deleted instead of flushed, unless it is
 				// already being deleted. The mapping is told afterwards so it no longer points at
@@ -440,17 +440,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 		private static Tuple<string, bool> LoadPartMappingData(string pmStrategy)
 		{
 			bool item = false;
-			string text = pmStrategy;
-			if (string.IsNullOrEmpty(text))
+			string partMappingStrategy = pmStrategy;
+			if (string.IsNullOrEmpty(partMappingStrategy))
 			{
-				text = "bytype";
+				partMappingStrategy = "bytype";
 			}
-			if (text != s_PartMapping)
+			if (partMappingStrategy != s_PartMapping)
 			{
-				text = s_PartMapping;
+				partMappingStrategy = s_PartMapping;
 				item = true;
 			}
-			return new Tuple<string, bool>(text, item);
+			return new Tuple<string, bool>(partMappingStrategy, item);
 		}
 
 		/// <summary>
@@ -495,25 +495,25 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 		/// </summary>
 		private string GetContextObjectNamespaceToStore(bool flushContextObjectNamespace)
 		{
-			string text = string.Empty;
+			string contextObjectNamespace = string.Empty;
 			if (flushContextObjectNamespace)
 			{
-				text = m_IdentManagerPrivate.Context.NamespaceOfContextObject;
+				contextObjectNamespace = m_IdentManagerPrivate.Context.NamespaceOfContextObject;
 			}
 			else if (!string.IsNullOrEmpty(m_StoredNamespaceOfContextObject))
 			{
-				text = m_StoredNamespaceOfContextObject;
+				contextObjectNamespace = m_StoredNamespaceOfContextObject;
 			}
-			return text;
+			return contextObjectNamespace;
 		}
 
 		[Conditional("DEBUG")]
 		private void CheckSchema_OfPartmappingPayload()
 		{
-			string text = PartMappingLoader.Load(IdentContainer.PayLoad);
-			if (text.Length > 0)
+			string payloadXml = PartMappingLoader.Load(IdentContainer.PayLoad);
+			if (payloadXml.Length > 0)
 			{
-				IdentManagerXmlSchemaHandler.CheckIdentContainerPayloadXml(text, false);
+				IdentManagerXmlSchemaHandler.CheckIdentContainerPayloadXml(payloadXml, false);
 			}
 		}
 
@@ -525,14 +525,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 		/// </summary>
 		public XmlPartIdentChanges GetDetailedUndoInfo_FromXmlPartChanges(UndoChangesForIdentContainer undoChanges)
 		{
-			List<XmlPartId> list = new List<XmlPartId>();
-			list.AddRange(undoChanges.ChangedParts);
+			List<XmlPartId> changedParts = new List<XmlPartId>();
+			changedParts.AddRange(undoChanges.ChangedParts);
 			if (undoChanges.FilcMetaChanged)
 			{
-				ReloadFILCMetaForUndo(list);
+				ReloadFILCMetaForUndo(changedParts);
 			}
-			GetUndoChangeInfoCausedByLinkChanges(undoChanges.ChangedExternalLinks, list);
-			undoChanges.ChangedParts = list;
+			GetUndoChangeInfoCausedByLinkChanges(undoChanges.ChangedExternalLinks, changedParts);
+			undoChanges.ChangedParts = changedParts;
 			XmlPartIdentChanges xmlPartIdentChanges = new XmlPartIdentChanges(undoChanges.AllPartChanges);
 			// A deleted part reports its idents as deleted before it leaves AllPartsRaw. Once it
 			// is removed, those idents can no longer be enumerated.
@@ -563,7 +563,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 			}
 			// Parts that were also deleted are skipped because they are no longer in AllPartsRaw.
 			// Any other id must already be loaded, or the indexer throws.
-			foreach (XmlPartId item2 in list)
+			foreach (XmlPartId item2 in changedParts)
 			{
 				if (!undoChanges.DeletedParts.Contains(item2))
 				{
@@ -731,10 +731,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 				}
 			}
 			XmlPartId xmlPartId = CurrentPartMapping.XmlPartId_ForIdentBusinessLogics(identBl);
-			IIdentXmlPart obj = ById(xmlPartId);
-			if (obj != null)
+			IIdentXmlPart existingPart = ById(xmlPartId);
+			if (existingPart != null)
 			{
-				return obj;
+				return existingPart;
 			}
 			switch (inet)
 			{
@@ -978,12 +978,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 			{
 				throw new ArgumentNullException("identManager");
 			}
-			bool flag = IsXmlPartStorageSupported(identManager.Context);
+			bool isSupported = IsXmlPartStorageSupported(identManager.Context);
 			ISplTypeSerializerFactory splTypeSerializerFactory = SplTypes.GetTypeSystem(identManager.WorkingContext).GetSerializerFactory();
 			// The lambda checks the model upgrade state on every call, so a later upgrade state
 			// turns XML handling off. Contexts that do not support part storage get the null
 			// manager instead.
-			return (!flag) ? new NullIdentXmlStorageManager() : new IdentXmlStorageManager(new ManagerStorageObjectUsingObjectFrame(identManager.CoreObject), identManager, () => (!identManager.Context.GetIdentManagerRootState().HasFlag(IdentManagerRootState.ModelUpgrade)) ? true : false, isp, splTypeSerializerFactory);
+			return (!isSupported) ? new NullIdentXmlStorageManager() : new IdentXmlStorageManager(new ManagerStorageObjectUsingObjectFrame(identManager.CoreObject), identManager, () => (!identManager.Context.GetIdentManagerRootState().HasFlag(IdentManagerRootState.ModelUpgrade)) ? true : false, isp, splTypeSerializerFactory);
 		}
 
 		private IdentXmlPart CreatePartCore()
@@ -1089,13 +1089,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 		internal void Reorganize()
 		{
 			LoadParts();
-			List<IIdent> list = AllIdents().ToList();
-			IIdentXmlPart[] array = GetAllParts().ToList().ToArray();
-			foreach (IIdentXmlPart obj in array)
+			List<IIdent> idents = AllIdents().ToList();
+			IIdentXmlPart[] parts = GetAllParts().ToList().ToArray();
+			foreach (IIdentXmlPart part in parts)
 			{
-				DeletePart((IdentXmlPart)obj);
+				DeletePart((IdentXmlPart)part);
 			}
-			foreach (IIdent item in list)
+			foreach (IIdent item in idents)
 			{
 				RegisterIdent((IIdentPrivate)item);
 			}
