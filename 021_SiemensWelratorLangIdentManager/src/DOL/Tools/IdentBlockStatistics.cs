@@ -46,13 +46,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 
         public int GetTotalIdentCount()
         {
-            int num = 0;
+            int totalIdentCount = 0;
             foreach (IIdentTypeStatistics statistics in m_IdentStatisticyInfoByType.Values)
             {
-                num = num + statistics.TotalIdentCount;
+                totalIdentCount = totalIdentCount + statistics.TotalIdentCount;
             }
 
-            return num;
+            return totalIdentCount;
         }
 
         public IEnumerable<Type> GetAvailableIdentTypes()
@@ -79,13 +79,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 
         public int GetTotalNumberOfXrefLocations(bool hidden)
         {
-            int num = 0;
+            int totalLocationCount = 0;
             foreach (IIdentTypeStatistics statistics in m_IdentStatisticyInfoByType.Values)
             {
-                num = num + statistics.GetTotalNumberOfXrefLocations(hidden);
+                totalLocationCount = totalLocationCount + statistics.GetTotalNumberOfXrefLocations(hidden);
             }
 
-            return num;
+            return totalLocationCount;
         }
 
         /// <summary>
