@@ -46,10 +46,10 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Loadable
             // entry with no event rid.
             if (eventOb == null)
                 return DataAccessResult.Failure();
-            uint num = (uint)context.RidService.GetEventRid(eventOb);
+            uint eventRid = (uint)context.RidService.GetEventRid(eventOb);
             // Only this one block's rid is listed for the event.
             uint[] rids = new uint[] { (uint)iecplObject.RId };
-            IASObjectSimpleWriter asObjectWriter = builder.AddProgramCycle(num, rids);
+            IASObjectSimpleWriter asObjectWriter = builder.AddProgramCycle(eventRid, rids);
             // The event, not the block, is passed as the engineering source, so attributes are
             // read from the event.
             return m_Transformer.EStoAS(eventOb, asObjectWriter, context);
