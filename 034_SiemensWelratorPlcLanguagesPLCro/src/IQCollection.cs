@@ -875,8 +875,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
       {
         // This uses the same byte * 8 + bit key as the pointer collections, so ContainsKey below
         // matches a tag bit to a pointer on that exact bit. For example, I 5.3 looks up 43.
-        long num = (long)targetByteNr << 3 | (uint)targetBitNr;
-        bit = Convert.ToInt32(num);
+        long bitKey = (long)targetByteNr << 3 | (uint)targetBitNr;
+        bit = Convert.ToInt32(bitKey);
       }
 
       // The CoreObjectRef slots are laid out like this: 0 to 7 hold the bits, 8 the byte, 9 and 10
