@@ -278,7 +278,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
 			{
 				return;
 			}
-			int num = 0;
+			int oldLineCount = 0;
 			switch (varJobResultArgs.Result)
 			{
 			case JobResult.Done:
@@ -288,8 +288,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
 				{
 					for (int i = 0; i < job.VarValues.Count; i++)
 					{
-						object obj = job.VarValues[i];
-						if (!(obj is VarLine varLine))
+						object varValue = job.VarValues[i];
+						if (!(varValue is VarLine varLine))
 						{
 							continue;
 						}
@@ -299,8 +299,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
 				}
 				else if (job.IsReplaced && job.OldLineList != null)
 				{
-					num = job.OldLineList.Count;
-					for (int j = 0; j < num; j++)
+					oldLineCount = job.OldLineList.Count;
+					for (int j = 0; j < oldLineCount; j++)
 					{
 						// Unchecked force values on replaced lines get their forced display
 						// cleared, because the new job no longer covers them. Checked ones are
@@ -325,8 +325,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
 				{
 					if (job != null && job.OldLineList != null)
 					{
-						num = job.OldLineList.Count;
-						for (int k = 0; k < num; k++)
+						oldLineCount = job.OldLineList.Count;
+						for (int k = 0; k < oldLineCount; k++)
 						{
 							// Lines being deleted or already disposed are skipped, since their
 							// views cannot be updated.
