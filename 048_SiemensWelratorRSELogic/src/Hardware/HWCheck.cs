@@ -21,26 +21,26 @@ namespace Siemens.Welrator.Rse.Logic.Hardware
         #region CentralRackIsWinLCCPU
         internal static bool CentralRackIsWinLCCPU(INodeBaseInfo nodeBaseInfo)
         {
-            bool flag = false;
+            bool isWinLC = false;
             if ( nodeBaseInfo != null && nodeBaseInfo.Subtype != null &&
                 ( nodeBaseInfo.Subtype ).ToString() == "PC.CPU.WinLC" )
             {
-                flag = true;
+                isWinLC = true;
             }
-            return flag;
+            return isWinLC;
         }
         #endregion
 
         #region CentralRackIsHMIMPx77
         internal static bool CentralRackIsHMIMPx77(INodeBaseInfo nodeBaseInfo)
         {
-            bool flag = false;
+            bool isHmiMPx77 = false;
             if ( nodeBaseInfo != null && nodeBaseInfo.Subtype != null &&
                 ( nodeBaseInfo.Subtype ).ToString() == "PC.CPU.WinACMP" )
             {
-                flag = true;
+                isHmiMPx77 = true;
             }
-            return flag;
+            return isHmiMPx77;
         }
         #endregion
 
@@ -135,16 +135,16 @@ namespace Siemens.Welrator.Rse.Logic.Hardware
                         // A missing NodeBase or a null order number counts as "not ET200M", so the
                         // result falls back to ePerGSD.
                         string identDataOrderId = string.Empty;
-                        bool flag = false;
+                        bool isET200M = false;
                         if(componentInfo.NodeBase!=null)
                         {
                             identDataOrderId = componentInfo.NodeBase.IdentDataOrderId;
                             if (identDataOrderId != null)
                             {
-                                flag = DpSlaveIsET200M(identDataOrderId);
+                                isET200M = DpSlaveIsET200M(identDataOrderId);
                             }
                         }
-                        if (flag)
+                        if (isET200M)
                         {
                             result = RseSlaveType.eSlaveTypET200M;
                         }
@@ -637,12 +637,12 @@ namespace Siemens.Welrator.Rse.Logic.Hardware
         /// </summary>
         internal static void InsertMasterSystemNode(INodeBaseInfo iDeviceNode, INodeBaseInfo masterSystemNode)
         {
-            List<INodeBaseInfo> list = new List<INodeBaseInfo>() { masterSystemNode };
+            List<INodeBaseInfo> newChildren = new List<INodeBaseInfo>() { masterSystemNode };
             // The children are copied before Clear, otherwise the list that moves into the master
             // system node would already be empty.
             List<INodeBaseInfo> formerChildren = new List<INodeBaseInfo>(iDeviceNode.Parent.Children);
             iDeviceNode.Parent.Children.Clear();
-            iDeviceNode.Parent.Children.AddRange(list);
+            iDeviceNode.Parent.Children.AddRange(newChildren);
             masterSystemNode.Parent = iDeviceNode.Parent;
             masterSystemNode.Children.Clear();
             masterSystemNode.Children.AddRange(formerChildren);
