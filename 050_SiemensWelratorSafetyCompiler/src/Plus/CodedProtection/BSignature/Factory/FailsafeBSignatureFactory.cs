@@ -130,9 +130,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Facto
 			HashSet<short> hashSet = new HashSet<short>();
 			// The short counter wraps if UpperBoundIncluded is short.MaxValue, and the loop would
 			// then never end.
-			for (short num = failsafeBSignatureRange.LowerBoundIncluded; num <= failsafeBSignatureRange.UpperBoundIncluded; num = (short)(num + 1))
+			for (short bSignature = failsafeBSignatureRange.LowerBoundIncluded; bSignature <= failsafeBSignatureRange.UpperBoundIncluded; bSignature = (short)(bSignature + 1))
 			{
-				hashSet.Add(num);
+				hashSet.Add(bSignature);
 			}
 			m_RandomTemplateCache.Add(failsafeBSignatureRangeType, hashSet);
 		}
