@@ -576,11 +576,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
         private bool TryGrabValue(MacroWireInForeachScope macroWireInForeachScope, IMacroInstruction currentMacro, IEnumerable<ICompileInterfaceMember> members, bool isInput, TypeClass dataType, out Siemens.Welrator.Safety.Interface.Trees.Coded.IInterfaceValue value)
         {
             // Reuses the list when the caller already supplied one, to avoid a copy.
-            IList<ICompileInterfaceMember> list = members as IList<ICompileInterfaceMember> ?? members.ToList();
+            IList<ICompileInterfaceMember> memberList = members as IList<ICompileInterfaceMember> ?? members.ToList();
             int index = Convert.ToInt32(macroWireInForeachScope.ElementIndex);
             // An index past the end is treated as an unwired parameter and leads to the
             // default-value path.
-            ICompileInterfaceMember arg = list.ElementAtOrDefault(index);
+            ICompileInterfaceMember arg = memberList.ElementAtOrDefault(index);
             value = null;
             if (arg != null)
             {
@@ -815,16 +815,16 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
             IOrderedEnumerable<IGrouping<TypeClass, ICompileInterfaceMember>> enumerable = member.Parent.Children
                 .GroupBy((ICompileInterfaceMember t) => t.TypeData.OperandType)
                 .OrderBy((IGrouping<TypeClass, ICompileInterfaceMember> t) => t.Key, ProfisafeConstants.GetProfisafeTypeClassOrderComparer());
-            uint num = ProfisafeConstants.GetBoolByteCount(Convert.ToUInt32(enumerable.Where((IGrouping<TypeClass, ICompileInterfaceMember> t) => t.Key == TypeClass.Bool).SelectMany((IGrouping<TypeClass, ICompileInterfaceMember> t) => t).Count()));
+            uint byteOffset = ProfisafeConstants.GetBoolByteCount(Convert.ToUInt32(enumerable.Where((IGrouping<TypeClass, ICompileInterfaceMember> t) => t.Key == TypeClass.Bool).SelectMany((IGrouping<TypeClass, ICompileInterfaceMember> t) => t).Count()));
             foreach (IGrouping<TypeClass, ICompileInterfaceMember> item in enumerable.Where((IGrouping<TypeClass, ICompileInterfaceMember> t) => t.Key != TypeClass.Bool))
             {
                 foreach (ICompileInterfaceMember item2 in item)
                 {
                     if (item2.Equals(member))
                     {
-                        return num + offset;
+                        return byteOffset + offset;
                     }
-                    num += item2.TypeData.BitSize / 8;
+                    byteOffset += item2.TypeData.BitSize / 8;
                 }
             }
             // Reached only if the member is not among its parent's non-Bool children.
