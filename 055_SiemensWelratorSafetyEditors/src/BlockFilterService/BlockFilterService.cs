@@ -55,11 +55,11 @@ namespace Siemens.Welrator.Safety.Editors.BlockFilterService
             // attributes are.
             if ((blockFilter & (BlockFilterSetting.FilterFailsafeBlocks | BlockFilterSetting.FilterStandardBlocks)) == BlockFilterSetting.AllBlocks)
                 return true;
-            // flag is true when the block does not carry the OnlyFailSafeUsage attribute.
-            bool flag = (((IFailSafe)blockCoreObject.GetAttributeSet(typeof(IFailSafe), false)).FailSafeAttributes & FailSafeOObjectAttributes.OnlyFailSafeUsage) != FailSafeOObjectAttributes.OnlyFailSafeUsage;
+            // isNotOnlyFailSafeUsage is true when the block does not carry the OnlyFailSafeUsage attribute.
+            bool isNotOnlyFailSafeUsage = (((IFailSafe)blockCoreObject.GetAttributeSet(typeof(IFailSafe), false)).FailSafeAttributes & FailSafeOObjectAttributes.OnlyFailSafeUsage) != FailSafeOObjectAttributes.OnlyFailSafeUsage;
             // The block is filtered only when the failsafe filter alone is set and the block is
             // failsafe-only. If both flags are set, nothing is filtered.
-            if ((blockFilter & (BlockFilterSetting.FilterFailsafeBlocks | BlockFilterSetting.FilterStandardBlocks)) == BlockFilterSetting.FilterFailsafeBlocks && !flag)
+            if ((blockFilter & (BlockFilterSetting.FilterFailsafeBlocks | BlockFilterSetting.FilterStandardBlocks)) == BlockFilterSetting.FilterFailsafeBlocks && !isNotOnlyFailSafeUsage)
                 return true;
             return false;
         }
