@@ -142,7 +142,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     /// </summary>
     public bool UpdateAwlXml()
     {
-      bool flag = false;
+      bool updated = false;
       XmlReader xml = GetXml();
       // Skips to the root element so ReadOuterXml returns the whole document rather than an empty
       // string.
@@ -152,9 +152,9 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
       if (awlCompiler.SetXml(xmlString))
       {
         SetXml(awlCompiler.GetXml());
-        flag = true;
+        updated = true;
       }
-      return flag;
+      return updated;
     }
 
     public string Xml
