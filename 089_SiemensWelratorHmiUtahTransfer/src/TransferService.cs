@@ -432,8 +432,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             {
                 case null:
                     return "null";
-                case bool flag:
-                    return flag ? "true" : "false";
+                case bool boolean:
+                    return boolean ? "true" : "false";
                 case string text:
                     return "\"" + text.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
                 case IFormattable number when value.GetType().IsPrimitive || value is decimal:
