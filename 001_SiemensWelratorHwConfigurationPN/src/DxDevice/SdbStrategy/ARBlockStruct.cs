@@ -105,9 +105,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
     /// </summary>
     public void AlignmentBlock( int alignmentLength )
     {
-      int num = this.BlockLength % alignmentLength == 0 ? 0 : alignmentLength - this.BlockLength % alignmentLength;
-      this.m_SubBlocks.Add( new byte[ num ] );
-      this.BlockLength += num;
+      int padLength = this.BlockLength % alignmentLength == 0 ? 0 : alignmentLength - this.BlockLength % alignmentLength;
+      this.m_SubBlocks.Add( new byte[ padLength ] );
+      this.BlockLength += padLength;
     }
   }
 }
