@@ -168,10 +168,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
         }//sort
 
         /// <summary>
-        /// Maps the column identifier to the item's text. flag is set true only for StartAddress,
+        /// Maps the column identifier to the item's text. isNumericConverted is set true only for StartAddress,
         /// EndAddress and DeviceNumber. Returns null for an unmatched column.
         /// </summary>
-        private static string GetCellTextAccordingToColumn(Column selectedColumn, AddressDetails item,ref bool flag)
+        private static string GetCellTextAccordingToColumn(Column selectedColumn, AddressDetails item,ref bool isNumericConverted)
         {
             string cellText = string.Empty;
             if (selectedColumn.Identifier == AddressOverviewDialogController.GetResourceString("Text_Type"))
@@ -181,12 +181,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
             else if (selectedColumn.Identifier == AddressOverviewDialogController.GetResourceString("Text_AddrFrom"))
             {
                 cellText = item.StartAddress;
-                flag = true;
+                isNumericConverted = true;
             }
             else if (selectedColumn.Identifier == AddressOverviewDialogController.GetResourceString("Text_AddrTo"))
             {
                 cellText = item.EndAddress;
-                flag = true;
+                isNumericConverted = true;
             }
             else if (selectedColumn.Identifier == AddressOverviewDialogController.GetResourceString("Text_Module"))
             {
@@ -220,7 +220,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
             else if (selectedColumn.Identifier == AddressOverviewDialogController.GetResourceString("Text_DeviceNumber"))
             {
                 cellText = item.DeviceNumber;
-                flag = true;
+                isNumericConverted = true;
             }
             else if (selectedColumn.Identifier == AddressOverviewDialogController.GetResourceString("Text_SystemName"))
             {
@@ -238,13 +238,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
         /// itemIndexToAdd when the item wins. In numeric mode, text that does not parse as a float
         /// never replaces the current pick.
         /// </summary>
-        private string PerformSortOrder(ColumnSortOrder sortOrder, bool flag, string cellText, string wordToCompare, AddressDetails item, ref int itemIndexToAdd)
+        private string PerformSortOrder(ColumnSortOrder sortOrder, bool isNumericConverted, string cellText, string wordToCompare, AddressDetails item, ref int itemIndexToAdd)
         {
             switch (sortOrder)
             {
                 case ColumnSortOrder.SortedAscending:
 
-					if (flag)                   
+					if (isNumericConverted)                   
 					  {
 						 float firstValue;
 						 bool firstResult = float.TryParse(cellText, out firstValue);
@@ -267,7 +267,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
                     }
                     break;
                 case ColumnSortOrder.SortedDescending:
-                    if (flag)
+                    if (isNumericConverted)
                      {
 						float firstValue;
 						bool firstResult = float.TryParse(cellText, out firstValue);
