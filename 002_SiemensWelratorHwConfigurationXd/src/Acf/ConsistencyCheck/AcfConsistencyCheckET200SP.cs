@@ -289,15 +289,15 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
                 
             // True if any directly linked element is an IM. An empty collection gives false.
             var linkedContainers = rack.ConfigObject.LinkAccess.GetObjectCollection((int)HWObjectData.Elements);
-            var flag = false;
+            var imFound = false;
             foreach (IConfigBase device in linkedContainers)
             {
                 if (DeviceItemType.Get(device).IM) 
                 {
-                    flag = true;
+                    imFound = true;
                 }   
             }
-            return flag;
+            return imFound;
         }
 
         /// <summary>
@@ -313,12 +313,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
                 if (imModule == null)
                     return;
 
-                var list = ET200spHelper.GetImModuleChain(imModule, true);
-                if (list.Count < 1)
+                var imModuleChain = ET200spHelper.GetImModuleChain(imModule, true);
+                if (imModuleChain.Count < 1)
                     return;
                 // The message is raised only when the last IM of the chain sits in a main rack, so
                 // a rack not yet tied to a main rack is not reported.
-                if (ET200spHelper.IsMainRack(list.LastOrDefault().AcfManager.LinkAccess.GetLinkedObject((int)DeviceItemData.Container)))
+                if (ET200spHelper.IsMainRack(imModuleChain.LastOrDefault().AcfManager.LinkAccess.GetLinkedObject((int)DeviceItemData.Container)))
                 {
                     SetCheckConsistencyMessage(methodData, "CC_NO_OF_SLOTS_EXCEEDING_MAX_SLOTS");
                 }
@@ -494,9 +494,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
             {
                 // The sender heads the chain of racks it drives. Every other element is marked
                 // invalid, and Remove drops the sender itself if the chain contains it.
-                var list = ET200spHelper.GetImModuleChain(currentObject, false);
-                list.Remove(currentObject);
-                ET200spHelper.AssignInvalidForAllRack(list);
+                var imModuleChain = ET200spHelper.GetImModuleChain(currentObject, false);
+                imModuleChain.Remove(currentObject);
+                ET200spHelper.AssignInvalidForAllRack(imModuleChain);
 
             }
             else if (Subtype.Get(currentObject).IMReceive)
