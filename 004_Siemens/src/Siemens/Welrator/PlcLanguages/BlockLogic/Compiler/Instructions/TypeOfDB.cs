@@ -98,8 +98,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 GenerateJMP(instructionCompilerStatementList, reference3, cond: true, negated: true);
             }
             IReference tempNativePointerRef = GetTempNativePointerRef(inRef.UId, OperandScope.Temporary, -1);
-            ulong num = 4uL;
-            IReference reference6 = new InstructionCompilerReference(inRef.UId, CompilerTempIdentProvider.CreateTempConstant(num, TypeClass.BYTE));
+            ulong accessKind = 4uL;
+            IReference reference6 = new InstructionCompilerReference(inRef.UId, CompilerTempIdentProvider.CreateTempConstant(accessKind, TypeClass.BYTE));
             IReference reference7;
             if (operand != null)
             {
@@ -125,8 +125,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             // A pointer that is not nil after the first grant jumps straight to reading the header
             // and skips the second attempt.
             GenerateJMP(instructionCompilerStatementList, reference4, cond: true, negated: true);
-            num = 139uL;
-            IReference reference8 = new InstructionCompilerReference(inRef.UId, CompilerTempIdentProvider.CreateTempConstant(num, TypeClass.BYTE));
+            accessKind = 139uL;
+            IReference reference8 = new InstructionCompilerReference(inRef.UId, CompilerTempIdentProvider.CreateTempConstant(accessKind, TypeClass.BYTE));
             GenerateMove(instructionCompilerStatementList, TypeClass.BYTE, tempRef, reference8, true);
             GenerateNADDR_GRANT(instructionCompilerStatementList, new InstructionCompilerReference(inRef.UId, CompilerTempIdentProvider.CreateTempConstant(4uL, TypeClass.UDINT)), tempNativePointerRef, reference7, tempRef, reference2);
             GenerateIS_NIL(instructionCompilerStatementList, tempNativePointerRef);
