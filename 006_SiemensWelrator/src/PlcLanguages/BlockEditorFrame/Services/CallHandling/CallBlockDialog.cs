@@ -505,17 +505,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
             if (parserUtils.IsAbsoluteOperand(mnemonic, instanceName))
             {
                 string identString;
-                ushort num;
+                ushort identNumber;
                 // The '%' test guards the Substring(1) call. An absolute operand written without
                 // '%' is returned as typed, and absNumber stays -1.
-                if ((instanceName[0] == '%') && parserUtils.ParseIdentNum(instanceName.Substring(1), out identString, out num))
+                if ((instanceName[0] == '%') && parserUtils.ParseIdentNum(instanceName.Substring(1), out identString, out identNumber))
                 {
                     // The "DB" match ignores case, so "%db7" gives "DB7".
                     if (string.Equals(identString, "DB", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        dataAddress = string.Format("DB{0}", num);
-                        // num is a ushort, so absNumber is either -1 or in the range 0 to 65535.
-                        absNumber = num;
+                        dataAddress = string.Format("DB{0}", identNumber);
+                        // identNumber is a ushort, so absNumber is either -1 or in the range 0 to 65535.
+                        absNumber = identNumber;
                     }
                 }
                 else
