@@ -82,13 +82,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 // Notifications are subscribed only when the first handler arrives. A handler
                 // already in the list is not added twice.
-                bool num = m_PropertyChangedEvent == null;
+                bool isFirstHandler = m_PropertyChangedEvent == null;
                 if (m_PropertyChangedEvent == null || Array.IndexOf(m_PropertyChangedEvent.GetInvocationList(), value) < 0)
                 {
                     m_PropertyChangedEvent = (EventHandler<PropertyAdapterUpdateEventArgs>)Delegate.Combine(m_PropertyChangedEvent, value);
                 }
 
-                if (num)
+                if (isFirstHandler)
                 {
                     SubscribeEventAttributeChanged();
                     SubscribeLinkAdded();
