@@ -271,12 +271,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
     T IAttributeServiceProvider.GetService<T>()
     {
-      T obj = (object) this as T;
+      T service = (object) this as T;
       // Only interfaces this class implements can be served. Any other T throws rather than
       // returning null.
-      if ((object) obj == null)
+      if ((object) service == null)
         throw new NotSupportedException(string.Format("Service '{0}' not supported.", (object) typeof (T)));
-      return obj;
+      return service;
     }
 
     DataExchangeAttributeAccess IAttributeDataExchangeService.Access
@@ -343,7 +343,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     public bool ValidateValue(object inputValue, ITypeDescriptorContext typeContext, System.Globalization.CultureInfo cultureInfo, IErrorInfo errorInfo)
     {
       // Throws if inputValue is null or not a bool.
-      bool flag = (bool) inputValue;
+      bool enableLowLatency = (bool) inputValue;
       // In import mode, the value is rejected when the block lacks low-latency support or is
       // unlinked. In this case errorInfo is left untouched.
       if (!CheckValueOpns())
@@ -351,7 +351,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         return false;
       }
       SetErrorInfo(errorInfo, ErrorState.None, (string) null);
-      if (MessageBoxRequired(flag))
+      if (MessageBoxRequired(enableLowLatency))
       {
         IFeedbackContext defaultContext = (this.BlockBL.PLC).Services.Feedback.DefaultContext;
         MultiLanguageString titleMultiLanguageString = defaultContext.TitleMultiLanguageString;
@@ -370,7 +370,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       }
       // Switching on is refused for unlinked data blocks without low-latency support. The Unlinked
       // adapter is assumed to exist on data blocks, since it is dereferenced without a null check.
-      if (flag && !BlockBL.IsLowLatencySupported() && BlockBL is IDataBlock && (bool) UnlinkedPropertyAdapter.PropertyValue)
+      if (enableLowLatency && !BlockBL.IsLowLatencySupported() && BlockBL is IDataBlock && (bool) UnlinkedPropertyAdapter.PropertyValue)
       {
         SetErrorInfo(errorInfo, ErrorState.ObjectInvalid, (string) null);
         return false;
@@ -424,10 +424,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
     private bool CheckValueOpns()
     {
-      bool flag = false;
+      bool isUnlinked = false;
       if (UnlinkedPropertyAdapter != null)
-        flag = (bool) UnlinkedPropertyAdapter.PropertyValue;
-      return !IsImportMode || !(!BlockBL.IsLowLatencySupported() | flag);
+        isUnlinked = (bool) UnlinkedPropertyAdapter.PropertyValue;
+      return !IsImportMode || !(!BlockBL.IsLowLatencySupported() | isUnlinked);
     }
 
     public bool IsDefaultValue
