@@ -25,8 +25,8 @@ internal sealed class MemoryLayoutCallSignatureDataSource : MemoryLayoutDataSour
 			throw new NotSupportedException("The fingerprint is not supported by any data-type!");
 		}
 		ILineContainer rootPart = decl.RootPart;
-		bool flag = WalkData(rootPart, dataSink, CallerSignatureLineProcessingDataGenerator);
-		return new FingerprintDataProviderResult(flag ? DataProviderReturnCode.ValidData : DataProviderReturnCode.InvalidData);
+		bool isValid = WalkData(rootPart, dataSink, CallerSignatureLineProcessingDataGenerator);
+		return new FingerprintDataProviderResult(isValid ? DataProviderReturnCode.ValidData : DataProviderReturnCode.InvalidData);
 	}
 
 	private MemoryLayoutDataSource.LineProcessingData CallerSignatureLineProcessingDataGenerator(BlockInterface.ILine line)
