@@ -175,24 +175,24 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
     /// </summary>
     private bool PartSupportsNegatedOperandConnection(IFLDPart part)
     {
-      bool flag = false;
+      bool supportsNegatedOperand = false;
       switch (part.GateFacade.FamilyFacade.FamilyType)
       {
         case PlcFamilyType.Contact:
         case PlcFamilyType.Flag:
-          flag = true;
+          supportsNegatedOperand = true;
           break;
         case PlcFamilyType.Coil:
           if (part.GateFacade.GateType == GateTypeInternal.Coil)
           {
-            flag = this.m_IsPlusTarget;
-            if (flag)
-              flag = !this.IsFailSafeLanguage;
+            supportsNegatedOperand = this.m_IsPlusTarget;
+            if (supportsNegatedOperand)
+              supportsNegatedOperand = !this.IsFailSafeLanguage;
             break;
           }
           break;
       }
-      return flag;
+      return supportsNegatedOperand;
     }
 
     private void GenerateError(int uid, BlockLogicError errNr, params object[] errParam) => this.Net.NetCheck.GenerateError(uid, errNr, errParam);
