@@ -216,17 +216,16 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 			// Negation handling below depends on this flag; the new compile rules skip the
 			// compiler-bit path entirely.
 			bool oldCompileRules = !Net.NewCompileRules();
-			System.Collections.Generic.List<Siemens.Welrator.PlcLanguages.BlockLogic.IReference> list = new System.Collections.Generic.List<Siemens.Welrator.PlcLanguages.BlockLogic.IReference>();
+			System.Collections.Generic.List<Siemens.Welrator.PlcLanguages.BlockLogic.IReference> actualReferences = new System.Collections.Generic.List<Siemens.Welrator.PlcLanguages.BlockLogic.IReference>();
 			Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDWire wire = part.AccessHelper.GetWire((Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames)3);
 			Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent iIdent = null;
-			bool flag = oldCompileRules && Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension.PlusGeneratorWireExtension.PlusGeneratorWireData(wire).Reference != null && Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension.PlusGeneratorWireExtension.PlusGeneratorWireData(wire).Reference.Ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent;
-			int num = 0;
-			Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement result;
-			// Runs count + 1 times with num going 1..count+1, so one operand past the parameter
+			bool wireRefersToNativeIdent = oldCompileRules && Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension.PlusGeneratorWireExtension.PlusGeneratorWireData(wire).Reference != null && Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension.PlusGeneratorWireExtension.PlusGeneratorWireData(wire).Reference.Ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent;
+			int parameterIndex = 0;
+			// Runs count + 1 times with parameterIndex going 1..count+1, so one operand past the parameter
 			// count is fetched; the second loop below reads only the first count entries. Example:
-			// count 3 fetches pins 1..4 and assigns parameters 1..3 from list[0..2].
-			while (num++ < count + 1) {
-				Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDReference callOperandReference = GetCallOperandReference(num, part, out var Negated, frag);
+			// count 3 fetches pins 1..4 and assigns parameters 1..3 from actualReferences[0..2].
+			while (parameterIndex++ < count + 1) {
+				Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDReference callOperandReference = GetCallOperandReference(parameterIndex, part, out var Negated, frag);
 				Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident = callOperandReference?.Operand;
 				Siemens.Welrator.PlcLanguages.BlockLogic.IReference actualReference = (Siemens.Welrator.PlcLanguages.BlockLogic.IReference)callOperandReference;
 				// Negated inputs get compiler-bit handling only under the old compile rules and
@@ -235,7 +234,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 					// The first negated operand allocates one shared compiler bit, iIdent, unless
 					// the wire on pin name 3 already refers to a native ident. Later negated
 					// operands reuse that bit.
-					if (iIdent == null && !flag) {
+					if (iIdent == null && !wireRefersToNativeIdent) {
 						iIdent = part.Net.TempIdentContainer.NextAvailableCompilerBit();
 						frag.Generates((Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)15, con, Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension.PlusGeneratorIdentExtension.ToReference(iIdent, callOperandReference.UId));
 					}
@@ -244,11 +243,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 					frag.Generates((Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)3, con, callOperandReference);
 					Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident2 = part.Net.TempIdentContainer.NextAvailableCompilerBit();
 					frag.Generates((Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)15, con, Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension.PlusGeneratorIdentExtension.ToReference(ident2, callOperandReference.UId));
-					actualReference = (Siemens.Welrator.PlcLanguages.BlockLogic.IReference)Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension.PlusGeneratorIdentExtension.ToReference(ident2, callOperandReference.UId);
+					actualReference = Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension.PlusGeneratorIdentExtension.ToReference(ident2, callOperandReference.UId);
 				}
-				list.Add(actualReference);
+				actualReferences.Add(actualReference);
 			}
-			// iIdent is set only when at least one negated operand was seen and flag was false, so
+			// iIdent is set only when at least one negated operand was seen and wireRefersToNativeIdent was false, so
 			// this statement is emitted at most once, after all operands.
 			if (iIdent != null) {
 				frag.Generates((Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)2, con, iIdent);
@@ -262,21 +261,20 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 			if (iDB != null) {
 				plusStatement.SetOperand(2, frag.CreateMc7PlusUid(iDB.UId), iDB.Operand);
 			}
-			// Reuses num from 0. The post-increment makes the parameter index 1-based while list
+			// Reuses parameterIndex from 0. The post-increment makes the parameter index 1-based while actualReferences
 			// stays 0-based.
-			num = 0;
-			while (num < count) {
-				Siemens.Welrator.PlcLanguages.BlockLogic.IReference reference = list[num++];
+			parameterIndex = 0;
+			while (parameterIndex < count) {
+				Siemens.Welrator.PlcLanguages.BlockLogic.IReference reference = actualReferences[parameterIndex++];
 				// A pin with no operand still records its formal UId, so unconnected parameters
 				// keep their identity in the call info.
 				if (reference.Operand != null) {
-					plusStatement.CallInfo.SetActPara(num, reference);
+					plusStatement.CallInfo.SetActPara(parameterIndex, reference);
 				} else {
-					plusStatement.CallInfo.SetFormalUId(num, reference.UId);
+					plusStatement.CallInfo.SetFormalUId(parameterIndex, reference.UId);
 				}
 			}
-			result = plusStatement;
-			return result;
+			return plusStatement;
 		}
 
 		protected static Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement GenerateCallStatement(Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPlusFragment frag, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator op, Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnection con, Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IBlockInterfaceInfo blockBlockInterfaceInfo, Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent iDB, Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPart part) {
@@ -302,14 +300,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 			if (current == null) {
 				throw new System.ArgumentNullException("current");
 			}
-			int num = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.FLDNodeExtension.CountSons(current);
+			int sonCount = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.FLDNodeExtension.CountSons(current);
 			Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal gateType = current.GateType;
 			Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDNode son = null;
 			// Only instruction parts of kind Call are valid here; any other kind gives error 32.
 			if (current.Part != null && current.Part.AsInstructionPart != null && current.Part.AsInstructionPart.Kind != Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.LREFState.Call) {
 				return new Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator.ErrorMessage(current.Part.UId, (string)null, 32, gateType.ToString());
 			}
-			if (!NodeCountOK(current, num)) {
+			if (!NodeCountOK(current, sonCount)) {
 				return new Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator.ErrorMessage((string)null, NodeErrorcode(), gateType.ToString());
 			}
 			// Runs before type checking, so a son error wins over a type error.
