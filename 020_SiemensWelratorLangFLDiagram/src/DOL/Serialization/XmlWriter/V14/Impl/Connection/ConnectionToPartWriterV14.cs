@@ -20,13 +20,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl.C
 		internal static bool WriteCommentAttributes(System.Xml.XmlWriter xmlWriter, ConnectionToPartDataV14 connectionToPartData)
 		{
 			bool result = true;
-			bool flag = connectionToPartData.CommentString != null;
+			bool hasCommentString = connectionToPartData.CommentString != null;
 			// A comment string forces DictId to be written as well, whenever a CommentId is set.
-			if (connectionToPartData.CommentId != null && (connectionToPartData.CommentId.Value > 0 || flag))
+			if (connectionToPartData.CommentId != null && (connectionToPartData.CommentId.Value > 0 || hasCommentString))
 			{
 				xmlWriter.WriteAttributeString("DictId", connectionToPartData.CommentId.Value.ToString());
 			}
-			if (flag)
+			if (hasCommentString)
 			{
 				xmlWriter.WriteAttributeString("DictString", connectionToPartData.CommentString);
 			}
