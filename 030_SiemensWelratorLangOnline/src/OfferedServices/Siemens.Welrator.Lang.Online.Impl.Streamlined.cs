@@ -28,9 +28,9 @@ namespace Siemens.Welrator.Lang.Online.OfferedServices
       // One DLC is loaded and cast to two interfaces. If it does not implement
       // ITargetInfoProvider, the working-context check will fail with a NullReferenceException on
       // the first call.
-      IDlc obj = this.WorkingContext.DlcManager.Load(typeof (IRequiredServiceProvider).FullName) as IDlc;
-      this.m_requiredServiceProvider = obj as IRequiredServiceProvider;
-      this.m_targetInfoProvider = obj as ITargetInfoProvider;
+      IDlc requiredServiceDlc = this.WorkingContext.DlcManager.Load(typeof (IRequiredServiceProvider).FullName) as IDlc;
+      this.m_requiredServiceProvider = requiredServiceDlc as IRequiredServiceProvider;
+      this.m_targetInfoProvider = requiredServiceDlc as ITargetInfoProvider;
       this.m_onlineTargetLogicProvider = this.WorkingContext.DlcManager.Load(typeof (IOnlineTargetLogicProvider).FullName) as IOnlineTargetLogicProvider;
     }
 
@@ -208,8 +208,8 @@ namespace Siemens.Welrator.Lang.Online.OfferedServices
     {
       base.Attach();
       // Only the target info part of the required-service DLC is used here.
-      IDlc obj = this.WorkingContext.DlcManager.Load(typeof (IRequiredServiceProvider).FullName) as IDlc;
-      this.m_targetInfoProvider = obj as ITargetInfoProvider;
+      IDlc requiredServiceDlc = this.WorkingContext.DlcManager.Load(typeof (IRequiredServiceProvider).FullName) as IDlc;
+      this.m_targetInfoProvider = requiredServiceDlc as ITargetInfoProvider;
       this.m_onlineTargetLogicProvider = this.WorkingContext.DlcManager.Load(typeof (IOnlineTargetLogicProvider).FullName) as IOnlineTargetLogicProvider;
     }
 
@@ -497,10 +497,10 @@ namespace Siemens.Welrator.Lang.Online.ObjectProviders
     /// </summary>
     private bool IsTargetSupported(ISwControllerTarget onlineTarget)
     {
-      bool flag = !this.m_targetInfoProvider.IsIECPLDisabledFor(onlineTarget);
-      if (flag && this.CfcPlusFilter != null)
-        flag &= !this.CfcPlusFilter.IsTargetDisabled(onlineTarget);
-      return flag;
+      bool isSupported = !this.m_targetInfoProvider.IsIECPLDisabledFor(onlineTarget);
+      if (isSupported && this.CfcPlusFilter != null)
+        isSupported &= !this.CfcPlusFilter.IsTargetDisabled(onlineTarget);
+      return isSupported;
     }
 
     /// <summary>
