@@ -732,7 +732,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
     private bool CheckIdentResults(IIECPLObject blockBl)
     {
-      bool flag = false;
+      bool needsCompiling = false;
       // Registered with NoEvent for the duration of the check, so checking identifiers raises no
       // change events.
       using (blockBl.IdentManager.Register(IdentManagerRegisterMode.NoEvent))
@@ -757,7 +757,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
               // loop keeps going, so DirtyFlag can still be set by later results.
               if ((identCheckResult.IdentState & IdentStates.IdentOk) == (IdentStates) 0L)
               {
-                flag = true;
+                needsCompiling = true;
                 continue;
               }
               continue;
@@ -766,7 +766,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
           }
         }
       }
-      return flag;
+      return needsCompiling;
     }
   }
 }
