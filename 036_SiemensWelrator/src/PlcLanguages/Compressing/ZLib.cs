@@ -113,20 +113,20 @@ namespace Siemens.Welrator.PlcLanguages.Compressing
 
 		private static byte[] GetVersionArray(DictionaryVersionType version, bool withDictionary)
 		{
-			uint num;
+			uint header;
 			switch (version)
 			{
 			case DictionaryVersionType.V11Compatible:
 				// For example, 1 becomes the bytes 00 00 00 01 once BitConverter's little-endian
 				// output is reversed.
-				num = (withDictionary ? 2550136833u : 1u);
+				header = (withDictionary ? 2550136833u : 1u);
 				break;
 			default:
-				num = (withDictionary ? 2550136834u : 0u);
+				header = (withDictionary ? 2550136834u : 0u);
 				break;
 			}
 			// Reversing assumes a little-endian host, which gives big-endian order in the output.
-			return Enumerable.Reverse(BitConverter.GetBytes(num)).ToArray();
+			return Enumerable.Reverse(BitConverter.GetBytes(header)).ToArray();
 		}
 
 		/// <summary>
