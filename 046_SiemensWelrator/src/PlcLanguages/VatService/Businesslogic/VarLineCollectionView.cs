@@ -198,12 +198,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             {
                 throw new VatServiceIndexOutOfRangeException("Error calling the interface method IDomainGridObjectCollection.CopyTo method. The size of the argument 'array' is to small to copy " + (Count - index) + " elements.");
             }
-            int num = 0;
+            int targetIndex = 0;
             for (int i = index; i < Count; i++)
             {
                 // Rows are written from array position 0, whatever the source index. The index
                 // argument only chooses the first row to copy.
-                array[num++] = this[i];
+                array[targetIndex++] = this[i];
             }
         }
 
@@ -445,10 +445,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             {
                 throw new ArgumentException("Error calling the interface method ICollection.CopyTo method. The size of the argument 'array' is to small to copy " + Count + " elements.");
             }
-            int num = index;
+            int targetIndex = index;
             for (int i = 0; i < Count; i++)
             {
-                array.SetValue(this[i], num++);
+                array.SetValue(this[i], targetIndex++);
             }
         }
 
@@ -559,11 +559,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 return null;
             }
             ICommand command = VarLineCollection.Table.Service.CommandProcessor.CreateCommand("IECPL.VatService.CreateNewVarLine");
-            IList list = new System.Collections.Generic.List<IVarTable>();
-            list.Add(VarLineCollection.Table);
+            IList commandObjects = new System.Collections.Generic.List<IVarTable>();
+            commandObjects.Add(VarLineCollection.Table);
             // The command acts on the owning table alone. The working context comes from the table
             // view, so a missing view gives no command.
-            command.CommandObjects = list;
+            command.CommandObjects = commandObjects;
             command.WorkingContext = VarLineCollection.Table.VarTableView.WorkingContext;
             command.CommandTarget = null;
             return command;
