@@ -44,14 +44,14 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
 			identity = null;
 			string headerName = GetHeaderName(coreObject);
 			// A null header name gives -1 and is treated the same as an undecorated one.
-			int num = headerName?.IndexOf("@Safety-Temporary-Information@ShouldBeVisibleOnlyDuringBlockCreation@Rentenix.Simatic.Safety.Common.BlockGeneration.BlockClassificationHeaderDecorator=", StringComparison.InvariantCulture) ?? (-1);
-			if (num >= 0)
+			int markerIndex = headerName?.IndexOf("@Safety-Temporary-Information@ShouldBeVisibleOnlyDuringBlockCreation@Rentenix.Simatic.Safety.Common.BlockGeneration.BlockClassificationHeaderDecorator=", StringComparison.InvariantCulture) ?? (-1);
+			if (markerIndex >= 0)
 			{
-				string codedData = headerName.Substring(num + "@Safety-Temporary-Information@ShouldBeVisibleOnlyDuringBlockCreation@Rentenix.Simatic.Safety.Common.BlockGeneration.BlockClassificationHeaderDecorator=".Length);
+				string codedData = headerName.Substring(markerIndex + "@Safety-Temporary-Information@ShouldBeVisibleOnlyDuringBlockCreation@Rentenix.Simatic.Safety.Common.BlockGeneration.BlockClassificationHeaderDecorator=".Length);
 				identity = DecodeIdentity(codedData);
 				// Restores the original header name by cutting off everything from the marker
 				// onward.
-				SetHeaderName(coreObject, headerName.Substring(0, num));
+				SetHeaderName(coreObject, headerName.Substring(0, markerIndex));
 				return true;
 			}
 			return false;
@@ -67,17 +67,17 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
 
 		private FBlockIdentity DecodeIdentity(string codedData)
 		{
-			string[] array = codedData.Split(';');
+			string[] fields = codedData.Split(';');
 			// Exactly four fields are needed; a ';' inside a field value would also fail this
 			// check.
-			if (array.Length != 4)
+			if (fields.Length != 4)
 			{
 				throw new InvalidOperationException("Can not decode identity: " + codedData);
 			}
-			BlockMainRole role = Parse<BlockMainRole>(array[0]);
-			BlockOrigin origin = Parse<BlockOrigin>(array[1]);
-			BlockGroup group = Parse<BlockGroup>(array[2]);
-			BlockName blockName = Parse<BlockName>(array[3]);
+			BlockMainRole role = Parse<BlockMainRole>(fields[0]);
+			BlockOrigin origin = Parse<BlockOrigin>(fields[1]);
+			BlockGroup group = Parse<BlockGroup>(fields[2]);
+			BlockName blockName = Parse<BlockName>(fields[3]);
 			return new FBlockIdentity(role, origin, group, blockName);
 		}
 
@@ -90,8 +90,8 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
 
 		private string GetInitialValue(string decorationField, NameObjectCollection initialValues)
 		{
-			object obj = initialValues[decorationField] ?? "";
-			return obj.ToString();
+			object initialValue = initialValues[decorationField] ?? "";
+			return initialValue.ToString();
 		}
 
 		private string GetHeaderName(ICoreObject coreObject)
