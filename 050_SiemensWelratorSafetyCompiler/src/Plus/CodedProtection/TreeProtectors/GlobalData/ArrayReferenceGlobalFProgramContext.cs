@@ -155,17 +155,17 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 				// first keeps its value, the third is lowered by 2.
 				if (m_BSignaturesOfArrayElements == null)
 				{
-					IList<ICalculationContext> list = new List<ICalculationContext>();
-					int num = 0;
+					IList<ICalculationContext> elementSignatures = new List<ICalculationContext>();
+					int position = 0;
 					// Follows the order of Children, so reordering the children changes which
 					// offset each element gets; an array without children yields an empty list.
 					foreach (ICompileInterfaceMember child in ((IInterfaceValue)Array).CompileIntefaceMember.Children)
 					{
 						IBSignature orCreateBSignature = m_IdentifierMappingFactory.CreateBSignatureMapping((IInterfaceMember)child).GetOrCreateBSignature();
-						list.Add(m_GlobalFProgramContextFactory.CreateCalculationContext(orCreateBSignature.BSignatureValue - num, orCreateBSignature.SignatureName, default(GlobalContextDirectionType)));
-						num++;
+						elementSignatures.Add(m_GlobalFProgramContextFactory.CreateCalculationContext(orCreateBSignature.BSignatureValue - position, orCreateBSignature.SignatureName, default(GlobalContextDirectionType)));
+						position++;
 					}
-					m_BSignaturesOfArrayElements = list;
+					m_BSignaturesOfArrayElements = elementSignatures;
 				}
 				return m_BSignaturesOfArrayElements;
 			}
