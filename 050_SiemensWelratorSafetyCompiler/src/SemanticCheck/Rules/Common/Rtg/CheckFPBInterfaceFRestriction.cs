@@ -28,19 +28,19 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
 
 		public List<IFeedbackEntry> Check(ISemanticContext context)
 		{
-			List<IFeedbackEntry> list = new List<IFeedbackEntry>();
-			bool flag;
+			List<IFeedbackEntry> feedbackEntries = new List<IFeedbackEntry>();
+			bool hasForbiddenParameters;
 			IFRuntimegroup runtimegroup = ((IPlainTreeBase)context.CurrentPlainTree).Runtimegroup;
 			IFBlock mainSafetyBlock = runtimegroup.MainBlocks.MainSafetyBlock;
 			// Functions and function blocks are tested differently: for a function a void typed
 			// member does not count.
-			flag = ((ICommonBlockBase)mainSafetyBlock).BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC ? HasFcForbiddenParameters(mainSafetyBlock) : HasFbForbiddenParameters(mainSafetyBlock);
-			if (flag)
+			hasForbiddenParameters = ((ICommonBlockBase)mainSafetyBlock).BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC ? HasFcForbiddenParameters(mainSafetyBlock) : HasFbForbiddenParameters(mainSafetyBlock);
+			if (hasForbiddenParameters)
 			{
 				IFeedbackEntry item = FeedbackEntryFactory.CreateFeedbackEntry(FeedbackEntryFactory.CreateBlockSection(FeedbackType.Visual, mainSafetyBlock, runtimegroup), MessageClass.Error, FeedbackMessage.FPBFShallHaveOnlyInputParameters, mainSafetyBlock, FeedbackEditorDefinitionFactory.CreateCommonEditorDefinition(mainSafetyBlock));
-				list.Add(item);
+				feedbackEntries.Add(item);
 			}
-			return list;
+			return feedbackEntries;
 		}
 
 		private bool HasFcForbiddenParameters(IFBlock fcBlock)
