@@ -75,20 +75,20 @@ namespace Siemens.Welrator.Safety.Interface.Compiler.Classic
 			case TypeClass.Siemens___SIMATIC___DateType:
 			case TypeClass.Siemens___SIMATIC___TimeOfDayType:
 			case TypeClass.Siemens___SIMATIC___PointerType:
-				long num = orgVal;
+				long codedValue = orgVal;
 				// Cast orgVal to a signed int, except for DWord
 				if (dataType != TypeClass.Siemens___SIMATIC___DWordType)
 				{
 					// DWord stays unsigned, while the other 32-bit types are read as signed; e.g.
 					// 0xFFFFFFFF is -1 here.
-					num = (int)orgVal;
+					codedValue = (int)orgVal;
 				}
 				// z = z * -a - b 
-				num = num * -31541L - 1L;
-				compValLow = (uint)num;
+				codedValue = codedValue * -31541L - 1L;
+				compValLow = (uint)codedValue;
 				// z >> 16
-				num >>= 16;
-				compValHigh = (uint)num;
+				codedValue >>= 16;
+				compValHigh = (uint)codedValue;
 				result = 0L;
 				break;
 			}
