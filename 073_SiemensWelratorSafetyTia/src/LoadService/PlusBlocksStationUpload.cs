@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
 
             // The expected combined checksum is the sum of both signatures in uint arithmetic,
             // wrapping on overflow; for example 0xFFFFFFF0 plus 0x20 gives 0x10.
-            uint num = fCpu.FunctionalHardwareSignatureExpected + fCpu.SystemHardwareSignatureExpected;
+            uint expectedCombinedChecksum = fCpu.FunctionalHardwareSignatureExpected + fCpu.SystemHardwareSignatureExpected;
             // The device's own expected and actual combined checksums must agree before the sum is
             // compared.
             if (fProgramInfo.HWCCexpected != fProgramInfo.HWCCactual)
@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
                 return true;
             }
 
-            if (fProgramInfo.HWCCactual != num)
+            if (fProgramInfo.HWCCactual != expectedCombinedChecksum)
             {
                 return true;
             }
