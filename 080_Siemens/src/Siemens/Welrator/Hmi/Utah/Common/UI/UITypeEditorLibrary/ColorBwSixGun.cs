@@ -264,8 +264,8 @@ public class ColorBwSixGun : Control, INotifyPropertyChanged
 
                         if (i == x)
                         {
-                            double num = Math.Round(mStep * 0.57);
-                            if (point[0].Y + num <= y)
+                            double edgeRise = Math.Round(mStep * 0.57);
+                            if (point[0].Y + edgeRise <= y)
                             {
                                 return n;
                             }
@@ -281,8 +281,8 @@ public class ColorBwSixGun : Control, INotifyPropertyChanged
 
                         if (i == x)
                         {
-                            double num = mStep * 0.57;
-                            if (point[3].Y - num >= y)
+                            double edgeRise = mStep * 0.57;
+                            if (point[3].Y - edgeRise >= y)
                             {
                                 return n;
                             }
@@ -298,8 +298,8 @@ public class ColorBwSixGun : Control, INotifyPropertyChanged
 
                         if (i == x)
                         {
-                            double num = mStep * 0.57;
-                            if (point[4].Y + num >= y)
+                            double edgeRise = mStep * 0.57;
+                            if (point[4].Y + edgeRise >= y)
                             {
                                 return n;
                             }
