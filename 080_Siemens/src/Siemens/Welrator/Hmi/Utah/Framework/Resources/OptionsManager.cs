@@ -674,9 +674,9 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 			}
 		}
 		
-		private void SetCachedLanguageFlag(bool flag)
+		private void SetCachedLanguageFlag(bool cultureChanged)
 		{
-			OptionsTreeNode.CultureChanged=flag;
+			OptionsTreeNode.CultureChanged=cultureChanged;
 		}
 	    #endregion
 
