@@ -289,14 +289,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Adapt
 				return false;
 			}
 
-			string text;
+			string portName;
 			if (coreObject != null)
 			{
-				text = m_Port.HwcnBasicsFacade.GetConfigObject(coreObject).GetPortName();
+				portName = m_Port.HwcnBasicsFacade.GetConfigObject(coreObject).GetPortName();
 			}
 			else
 			{
-				text = inputValue as string;
+				portName = inputValue as string;
 			}
 
 			// Only a PnBrowsableWrapper with a resolved core object gets this far, so coreObject
@@ -304,7 +304,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Adapt
 			interfaceOfPortForPartnerPort = coreObject.GetInterfaceOfPort();
 			port = m_Port.HwcnBasicsFacade.GetConfigObject(interfaceOfPortForPartnerPort);
 			
-			bool flag = false;
+			bool ringFormed = false;
 			List<IConfigBase> partnerPorts = Utility.GetPartnerPorts(m_Port);
 			IConfigBase configBase = null;
 			if (partnerPorts.Count != 0)
@@ -317,13 +317,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Adapt
 			{
 				inRingPortSequence = new List<IConfigBase>();
 				partnerPortSequence = new List<IConfigBase>();
-				flag = Utility.IsRingPresent(m_Port, inRingPortSequence, partnerPortSequence);
+				ringFormed = Utility.IsRingPresent(m_Port, inRingPortSequence, partnerPortSequence);
 			}
 			else if (Utility.GetInterfacesOnShortestPath(m_Port.GetInterfaceOfPort(), port).Count != 0)
 			{
-				flag = true;
+				ringFormed = true;
 			}
-			if (flag)
+			if (ringFormed)
 			{
 				// Unlike the bare ICoreObject branch, only MRP support is checked here, not the
 				// MRP role.
@@ -341,12 +341,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Adapt
 			}
 
 			// checking ToolChanger warning for NameInconsistency
-			if (!string.IsNullOrEmpty(text) && ToolChangerUtility.TryGetWWInconsistencyOnPort(this.m_Port, text, out string warningMessage))
+			if (!string.IsNullOrEmpty(portName) && ToolChangerUtility.TryGetWWInconsistencyOnPort(this.m_Port, portName, out string warningMessage))
 			{
 				// this is a special case: if partner port does not WW Config-Port, we don't need/can't generate the warning
 				if (warningMessage == Msg_PORT_TOOLCHANGER_RULE4)
 				{
-					IConfigBase ApartnerPort = ToolChangerUtility.GetPartnerPortBasedOnItsFullName(this.m_Port, text);
+					IConfigBase ApartnerPort = ToolChangerUtility.GetPartnerPortBasedOnItsFullName(this.m_Port, portName);
 					if (ApartnerPort != null && ToolChangerUtility.WW_Rule4OkAtConnectPort(this.m_Port, ApartnerPort))
 					{
 						ToolChangerUtility.TryRemoveWWInconsistency(this.m_Port, ApartnerPort);
@@ -849,7 +849,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Adapt
 						IPropertyAdapter propertyAdapter = propertyContainer["Name"];
 						if (propertyAdapter != null)
 						{
-							string text = propertyAdapter.PropertyValue as string;
+							string plainName = propertyAdapter.PropertyValue as string;
 							MultiLanguageString multiLanguageString = propertyAdapter.PropertyValue as MultiLanguageString;
 							// A MultiLanguageString name takes precedence over a plain string
 							// name.
@@ -857,17 +857,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Adapt
 							{
 								if (stringType == typeof(string))
 								{
-									return ((MultiLanguageString)multiLanguageString).ToString();
+									return multiLanguageString.ToString();
 								}
 								return multiLanguageString;
 							}
-							if (text != null)
+							if (plainName != null)
 							{
 								if (stringType == typeof(string))
 								{
-									return text;
+									return plainName;
 								}
-								return new MultiLanguageString(text);
+								return new MultiLanguageString(plainName);
 							}
 						}
 					}
