@@ -549,8 +549,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
             if( maxIndex < minIndex ) {
                 maxIndex = minIndex;
             }
-            for( uint num = minIndex; num <= maxIndex; num++ ) {
-                _result.Add(new NamedValue(num.ToString(), num));
+            for( uint controllerNumber = minIndex; controllerNumber <= maxIndex; controllerNumber++ ) {
+                _result.Add(new NamedValue(controllerNumber.ToString(), controllerNumber));
             }
 
             return _result;
@@ -568,8 +568,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
             if( maxIndex < minIndex ) {
                 maxIndex = minIndex;
             }
-            for( uint num = minIndex; num <= maxIndex; num++ ) {
-                _result.Add(new NamedValue(num.ToString(), num));
+            for( uint arNumber = minIndex; arNumber <= maxIndex; arNumber++ ) {
+                _result.Add(new NamedValue(arNumber.ToString(), arNumber));
             }
 
             return _result;
