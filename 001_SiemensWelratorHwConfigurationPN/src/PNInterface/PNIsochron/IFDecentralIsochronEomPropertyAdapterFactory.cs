@@ -21,9 +21,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
 		/// </summary>
 		protected override void SetHandlerTiToModeComboBox(PropertyAdapterBase info, object value)
 		{
-			int num = (int)value;
+			int comboValue = (int)value;
 			uint value2;
-			switch (num)
+			switch (comboValue)
 			{
 			case 1:
 				value2 = 0u;
@@ -37,7 +37,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
 			default:
 				throw new ConfigOpennessUserException("PnFunctionsInterfaceSubmodulesFeedback", "OPN_InvalidIsoCalcMode", new MultilingualText[1]
 				{
-					(MultilingualText)Convert.ToString(num)
+					(MultilingualText)Convert.ToString(comboValue)
 				});
 			}
 			SetBLPropertyValue("PnIsoTiToCalcMode", value2);
