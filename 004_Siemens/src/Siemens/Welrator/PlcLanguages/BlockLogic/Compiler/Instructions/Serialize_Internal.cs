@@ -103,8 +103,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       compilerStatement.AddReference(operandRef);
       compilerStatement.AddReference(this.ActualValues[2]);
       instructionCompilerStatementList.Add(compilerStatement);
-      bool flag = true;
-      // When the pointer cannot be set up for a source that is not DTL, flag is false and no copy
+      bool sourcePointerSet = true;
+      // When the pointer cannot be set up for a source that is not DTL, sourcePointerSet is false and no copy
       // is emitted, but the label is still emitted.
       if ((this.ActualValues[0].Operand as IOperand).Type.TypeClass != TypeClass.DTL)
       {
@@ -112,11 +112,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         uint operandBitSize = (uint) Math.Ceiling((double) this.GetOperandBitSize(this.ActualValues[0].Operand as ISimaticStorage) / 8.0);
         IConstant constant2 = this.CompilerTempIdentProvider.CreateTempConstant((ulong) operandBitSize, TypeClass.DWORD);
         IReference operandRef6 = (IReference) new InstructionCompilerReference(this.ActualValues[0].UId, (IIdent) constant2);
-        flag = this.SetNativePointerToVarOrArray(instructionCompilerStatementList, tempRef3, this.ActualValues[0], operandRef6, true, true);
-        if (flag)
+        sourcePointerSet = this.SetNativePointerToVarOrArray(instructionCompilerStatementList, tempRef3, this.ActualValues[0], operandRef6, true, true);
+        if (sourcePointerSet)
           this.ActualValues[0] = tempRef3;
       }
-      if (flag)
+      if (sourcePointerSet)
       {
         uint languageLevel = SimaticPlusBlockCompilerBase.GetLanguageLevel(this.CompileUnit.Parent as IPlusCodeBlock);
         // Language level 6 or higher uses AND with an extra WORD constant 4 as the first operand;
