@@ -26,16 +26,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands
 
 		protected override bool IsActive(ICommand command)
 		{
-			bool flag = false;
+			bool isActive = false;
 			if (!this.ActualBreakpointLogic.IsOffline && this.IsThereAnySelection(command))
 			{
 				IBreakPoint[] selectedBreakpointsInfo = this.GetSelectedBreakpointsInfo(command);
 				// Enabled if at least one selected breakpoint can be disabled. The service
 				// receives the whole selection.
-				flag = selectedBreakpointsInfo.Any((IBreakPoint bp) => bp.CanBeDisabled);
+				isActive = selectedBreakpointsInfo.Any((IBreakPoint bp) => bp.CanBeDisabled);
 			}
 
-			return flag;
+			return isActive;
 		}
 
 		protected override IBreakpointResult DoExecute(ICommand command)
