@@ -27,8 +27,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			// The key matches how qualified adapters are registered, e.g. "SetName" + "." + "Attr"
 			// gives "SetName.Attr". An empty or null set name gives the bare attribute name.
-			string text = ((!string.IsNullOrEmpty(attributeSetName)) ? (attributeSetName + "." + attributeName) : attributeName);
-			IPropertyAdapter propertyAdapter = GetPropertyAdapter(text);
+			string adapterKey = ((!string.IsNullOrEmpty(attributeSetName)) ? (attributeSetName + "." + attributeName) : attributeName);
+			IPropertyAdapter propertyAdapter = GetPropertyAdapter(adapterKey);
 			if (propertyAdapter is IPropertyAdapterExtend)
 			{
 				(propertyAdapter as IPropertyAdapterExtend).FirePropertyChangedEvent(null);
@@ -89,30 +89,30 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				return value;
 			}
-			bool flag;
+			bool isReadOnly;
 			switch (attribute)
 			{
 			case "Priority":
 				// In online dictionaries this flag is passed in the read-only position used by the
 				// other adapters.
-				flag = IsOnlineDictionary;
+				isReadOnly = IsOnlineDictionary;
 				// Only organization blocks get a Priority adapter. For other blocks this returns
 				// null, nothing is cached, and every later request runs this check again.
 				if (BlockClass.PROGRAM_OB == base.BlockBL.Blocktype)
 				{
-					value = new PropertyAdapterOBAttributes(base.BlockBL.CoreObject, "ClassicPriority", typeof(int), flag);
+					value = new PropertyAdapterOBAttributes(base.BlockBL.CoreObject, "ClassicPriority", typeof(int), isReadOnly);
 				}
 				break;
 			case "LocalDataLength":
 				value = new PropertyAdapterCodeBlock(base.BlockBL.CoreObject, null, "LocalDataLength", typeof(string), isReadOnly: true);
 				break;
 			case "Standard":
-				flag = IsOnlineDictionary;
-				value = new PropertyAdapterCodeBlock(base.BlockBL.CoreObject, typeof(IExpandoInformationData), Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute.STANDARD.ToString(), typeof(bool), flag);
+				isReadOnly = IsOnlineDictionary;
+				value = new PropertyAdapterCodeBlock(base.BlockBL.CoreObject, typeof(IExpandoInformationData), Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute.STANDARD.ToString(), typeof(bool), isReadOnly);
 				break;
 			case "IecCheck":
-				flag = IsOnlineDictionary;
-				value = new PropertyAdapterCodeBlock(base.BlockBL.CoreObject, null, Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute.IECCHECK.ToString(), typeof(bool), flag);
+				isReadOnly = IsOnlineDictionary;
+				value = new PropertyAdapterCodeBlock(base.BlockBL.CoreObject, null, Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute.IECCHECK.ToString(), typeof(bool), isReadOnly);
 				break;
 			case "MultiinstanceCapability":
 				if (AttributeIsSupported(attribute))
@@ -121,25 +121,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				}
 				break;
 			case "Licensed":
-				flag = IsOnlineDictionary;
-				value = new PropertyAdapterCodeBlock(base.BlockBL.CoreObject, null, "Licensed", typeof(bool), flag);
+				isReadOnly = IsOnlineDictionary;
+				value = new PropertyAdapterCodeBlock(base.BlockBL.CoreObject, null, "Licensed", typeof(bool), isReadOnly);
 				break;
 			case "Loadable":
-				flag = IsOnlineDictionary;
-				value = new PropertyAdapterCodeBlock(base.BlockBL.CoreObject, null, "Loadable", typeof(bool), flag);
+				isReadOnly = IsOnlineDictionary;
+				value = new PropertyAdapterCodeBlock(base.BlockBL.CoreObject, null, "Loadable", typeof(bool), isReadOnly);
 				break;
 			case "OBInterfaceType":
 			// The short and qualified names are cached under separate keys, so asking for both
 			// creates two independent adapters.
 			case "PlcLanguages.BlockLogic.CodeBlock.OBInterfaceType":
-				flag = IsOnlineDictionary;
+				isReadOnly = IsOnlineDictionary;
 				if (base.BlockBL.Blocktype == BlockClass.PROGRAM_OB)
 				{
-					value = new PropertyAdapterOBAttributes(base.BlockBL.CoreObject, "OBInterfaceType", typeof(OBInterfaceTypeOpns), flag);
+					value = new PropertyAdapterOBAttributes(base.BlockBL.CoreObject, "OBInterfaceType", typeof(OBInterfaceTypeOpns), isReadOnly);
 				}
 				else
 				{
-					value = new PropertyAdapterCodeBlock(base.BlockBL.CoreObject, null, "OBInterfaceType", typeof(OBInterfaceTypeOpns), flag);
+					value = new PropertyAdapterCodeBlock(base.BlockBL.CoreObject, null, "OBInterfaceType", typeof(OBInterfaceTypeOpns), isReadOnly);
 				}
 				break;
 			case "PlcLanguages.BlockLogic.Block.OrganizationBlockData":
