@@ -574,14 +574,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             if (firstLevelMember <= 0)
                 firstLevelMember = 65525;
             IXmlPartRoot root = Declaration.RootPart;
-            int num = 0;
-            bool flag;
+            int memberCount = 0;
+            bool limitExceeded;
             // UDTs and DBs count all members. Other blocks add up their visible sections, leaving
             // out sections hidden in IDBs and section none. Any structure subpart above the limit
             // gives the error as well.
             if (root is XmlDatatypePart || root is XmlDBPart)
             {
-                num = root.TotalMemberCount;
+                memberCount = root.TotalMemberCount;
             }
             else
             {
@@ -590,22 +590,22 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                 foreach (ILine line in root.LineCollection)
                 {
                     if (!Utilities.HideSectionInIDB(line.Section) && line.Section != Section.none)
-                        num += line.ChildrenPart.TotalMemberCount;
+                        memberCount += line.ChildrenPart.TotalMemberCount;
                 }
             }
-            flag = num > firstLevelMember;
-            if (!flag)
+            limitExceeded = memberCount > firstLevelMember;
+            if (!limitExceeded)
             {
                 foreach (IXmlPartBase subPart in root.SubParts)
                 {
                     if (subPart != null && subPart.Kind == InterfacePartKind.Structure && ((XmlStructurePart)subPart).TotalMemberCount > firstLevelMember)
                     {
-                        flag = true;
+                        limitExceeded = true;
                         break;
                     }
                 }
             }
-            if (!flag)
+            if (!limitExceeded)
                 return;
             CompilerMessage m = new CompilerMessage("MsgMemberLimitsExceeded", firstLevelMember);
             result.Messages.Add((ICompileMessage)m);
@@ -779,14 +779,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                         return true;
                 }
             }
-            bool flag = decl.IsClassicPLC && decl.HasOffsets && decl.BlockTypeFamily == BlockTypeFamily.InstanceDB;
+            bool isClassicIdbWithOffsets = decl.IsClassicPLC && decl.HasOffsets && decl.BlockTypeFamily == BlockTypeFamily.InstanceDB;
             if (errors != null)
             {
                 string sourceName = sourceBlockOfIdb != null ? sourceBlockOfIdb.GetName() : decl.Name;
-                errors.Add(BlockInterfaceBuilder.CreateErrorSourceBlockNoLongerExists(decl, sourceName, libRef, !flag));
+                errors.Add(BlockInterfaceBuilder.CreateErrorSourceBlockNoLongerExists(decl, sourceName, libRef, !isClassicIdbWithOffsets));
             }
             decl.SetError(MemberID.Empty, MemberProperty.Type, (ICompileMessage)null);
-            return flag;
+            return isClassicIdbWithOffsets;
         }
 
         private static ICompileMessage CreateErrorSourceBlockNoLongerExists(
