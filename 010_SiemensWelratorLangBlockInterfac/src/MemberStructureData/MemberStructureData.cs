@@ -120,15 +120,15 @@ internal abstract class TypeDataBase : IUnifiedTypeData, IOpcUaUnifiedTypeData
 		{
 			// Bounds are turned into strings so each dimension reads the same whatever numeric
 			// type it holds; an array with no dimensions gives an empty result.
-			ArrayDimension[] array = new ArrayDimension[TypeData.ArrayDimensions.Length];
-			int num = 0;
+			ArrayDimension[] dimensions = new ArrayDimension[TypeData.ArrayDimensions.Length];
+			int index = 0;
 			IDimension[] arrayDimensions = TypeData.ArrayDimensions;
 			foreach (IDimension dimension in arrayDimensions)
 			{
-				array[num] = new ArrayDimension(dimension.LowerBound.ToString(), dimension.UpperBound.ToString());
-				num++;
+				dimensions[index] = new ArrayDimension(dimension.LowerBound.ToString(), dimension.UpperBound.ToString());
+				index++;
 			}
-			return array;
+			return dimensions;
 		}
 	}
 
