@@ -23,23 +23,22 @@ internal class GroupCreator : IGroupCreator
 		// Matches: "/" not preceded by an UNESCAPED backslash (where escaped backslash are "\\")
 		string pattern = "(?<!($|[^\\\\])(\\\\\\\\)*?\\\\)/";
 		// Splits on unescaped slashes; "a\/b/c" gives "a\/b" and "c".
-		string[] array = Regex.Split(groupInformation, pattern);
-		bool flag = false;
-		string[] array2 = array;
-		foreach (string input in array2)
+		string[] pieces = Regex.Split(groupInformation, pattern);
+		bool prefixNextWithSlash = false;
+		foreach (string input in pieces)
 		{
 			string groupName = Regex.Unescape(input);
-			// An empty piece marks a doubled slash; the flag makes the next name start with "/",
+			// An empty piece marks a doubled slash; prefixNextWithSlash makes the next name start with "/",
 			// so "a//b" gives "a" then "/b".
-			if (groupName == "" && !flag)
+			if (groupName == "" && !prefixNextWithSlash)
 			{
-				flag = true;
+				prefixNextWithSlash = true;
 				continue;
 			}
-			if (flag)
+			if (prefixNextWithSlash)
 			{
 				groupName = "/" + groupName;
-				flag = false;
+				prefixNextWithSlash = false;
 			}
 			targetFolder = GetOrCreateGroup(targetFolder, groupName);
 		}
