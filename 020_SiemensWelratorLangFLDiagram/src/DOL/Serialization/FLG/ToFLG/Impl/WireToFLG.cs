@@ -112,7 +112,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLG.ToFLG.Impl
     /// </summary>
     public bool UpdateAndFlushData()
     {
-      bool flag = true;
       if (this.m_WireData.UId.HasValue)
         this.m_ExchangeWire.AddUId(this.m_WireData.UId.Value);
       if (this.m_WireData.IsPowerline.HasValue)
@@ -143,7 +142,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLG.ToFLG.Impl
       }
       if (this.m_WireData.ViewInfo != null)
         this.m_ExchangeWire.AddViewInfo(this.m_WireData.ViewInfo.Start, this.m_WireData.ViewInfo.Heigth, this.m_WireData.ViewInfo.Width, this.m_WireData.ViewInfo.XPos, this.m_WireData.ViewInfo.YPos);
-      return flag;
+      return true;
     }
   }
 }
