@@ -157,9 +157,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             IImType operandType;
             uint offset;
             string type;
-            uint num;
+            uint bitSize;
             DerefFlags derefFlags;
-            ((IBaseIdentManagerPrivate)((IIdent)((IAccessObjectPrivate)accessObject).WelratorStorageIdent).IdentManager).GetAccessObjectInfoOutOfNavigatorItem(member, accessPath, member.MemberID.IsArrayElement, out refIdIndices, out memberType, out operandType, out offset, out type, out num, out derefFlags, member.MemberView.TypeData.IsSymbolicAccessBlock ? ((ParameterArea)3) : ((ParameterArea)1));
+            ((IBaseIdentManagerPrivate)((IIdent)((IAccessObjectPrivate)accessObject).WelratorStorageIdent).IdentManager).GetAccessObjectInfoOutOfNavigatorItem(member, accessPath, member.MemberID.IsArrayElement, out refIdIndices, out memberType, out operandType, out offset, out type, out bitSize, out derefFlags, member.MemberView.TypeData.IsSymbolicAccessBlock ? ((ParameterArea)3) : ((ParameterArea)1));
             // Only the member type is used. The other out values are needed by the call signature
             // but are discarded here.
             return memberType;
