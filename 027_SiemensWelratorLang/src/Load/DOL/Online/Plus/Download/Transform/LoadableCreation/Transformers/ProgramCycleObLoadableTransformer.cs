@@ -38,8 +38,8 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Loadable
                 throw new ArgumentNullException("builder");
             if (context == null)
                 throw new ArgumentNullException("context");
-            uint num = (uint)iecplObject.RId;
-            IASObjectSimpleWriter asObjectWriter = builder.AddProgramCycleOb(num);
+            uint rid = (uint)iecplObject.RId;
+            IASObjectSimpleWriter asObjectWriter = builder.AddProgramCycleOb(rid);
             // Here the block itself is the engineering source, unlike the program-cycle entry,
             // which uses the event.
             return m_Transformer.EStoAS(iecplObject.CoreObject, asObjectWriter, context);
