@@ -41,15 +41,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         });
       if (accessCount < int.MaxValue)
         ++accessCount;
-      bool flag = false;
+      bool elementConsumed = false;
       bool isSupported = false;
-      while (flag || xmlReader.Read())
+      while (elementConsumed || xmlReader.Read())
       {
-        flag = false;
+        elementConsumed = false;
         // Reference and DataType are tried first. Other tags go to the V14SP1 handler, which
         // throws on its own for unknown tags, so the throw here only runs if that handler ever
         // returns unsupported.
-        if (xmlReader.NodeType == XmlNodeType.Element && !(flag = OtherLanguageAccessLogicV15.ImportAccessItemsV15(access, xmlReader, accessCount, language, parentUId)) && (!(flag = OtherLanguageAccessLogicV14SP1.ImportAccessItemsV14Sp1(access, xmlReader, accessCount, out isSupported, language, parentUId)) && !isSupported))
+        if (xmlReader.NodeType == XmlNodeType.Element && !(elementConsumed = OtherLanguageAccessLogicV15.ImportAccessItemsV15(access, xmlReader, accessCount, language, parentUId)) && (!(elementConsumed = OtherLanguageAccessLogicV14SP1.ImportAccessItemsV14Sp1(access, xmlReader, accessCount, out isSupported, language, parentUId)) && !isSupported))
           throw new UserException("FeedbackOpenness", "Opns_Fbk_NotSupportedTagOrAttr", new MultilingualText[2]
           {
             (MultilingualText) xmlReader.Name,
@@ -69,7 +69,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       ProgrammingLanguage language,
       string parentUId)
     {
-      bool flag = false;
+      bool consumed = false;
       switch (xmlReader.Name)
       {
         case "Reference":
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
           // The subtree was read by the child; Skip moves the main reader to the next sibling,
           // which the loop then handles without calling Read.
           xmlReader.Skip();
-          flag = true;
+          consumed = true;
           break;
         case "DataType":
           XmlReader xmlReader2 = xmlReader.ReadSubtree();
@@ -88,10 +88,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
           access.DataType = new DataTypeOpns(xmlReader2, language, parentUId);
           access.IsDataTypeOpnsDefined = true;
           xmlReader.Skip();
-          flag = true;
+          consumed = true;
           break;
       }
-      return flag;
+      return consumed;
     }
 
     /// <summary>
