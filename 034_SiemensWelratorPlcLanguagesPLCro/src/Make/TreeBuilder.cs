@@ -43,8 +43,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
           {
             // Each root starts with a fresh path, so only the chain of the current traversal
             // counts when cycles are detected.
-            IList<MakeServiceItem> list = new List<MakeServiceItem>();
-            CreateSubTree(makeServiceItem, null, 0, list, excludeSourceBlocksOfIDB, isLibraryUpload);
+            IList<MakeServiceItem> parentPath = new List<MakeServiceItem>();
+            CreateSubTree(makeServiceItem, null, 0, parentPath, excludeSourceBlocksOfIDB, isLibraryUpload);
           }
         }
       }
@@ -117,10 +117,10 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
 
     private bool NeedToProcessDependencies(MakeServiceItem currentItem)
     {
-      bool flag = m_ProcessedItems.Contains(currentItem);
+      bool alreadyProcessed = m_ProcessedItems.Contains(currentItem);
       bool recursionDetected = currentItem.RecursionDetected;
       // Non-short-circuit OR; both values are plain bool reads, so the result is the same as ||.
-      return !(flag | recursionDetected);
+      return !(alreadyProcessed | recursionDetected);
     }
 
     /// <summary>
@@ -318,23 +318,23 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
     {
       // All new items are gathered first, so the subtrees of all of them exist before users are
       // linked to any of them.
-      List<MakeServiceItem> list = new List<MakeServiceItem>();
+      List<MakeServiceItem> newItems = new List<MakeServiceItem>();
       foreach (IIECPLObject newCreatedBlock in newCreatedBlocks)
       {
         if (newCreatedBlock.CoreObject != null)
         {
           MakeServiceItem makeServiceItem = m_ItemCollection.GetMakeServiceItem(newCreatedBlock.CoreObject);
-          list.Add(makeServiceItem);
+          newItems.Add(makeServiceItem);
         }
       }
 
-      foreach (MakeServiceItem item in list)
+      foreach (MakeServiceItem item in newItems)
       {
         IList<MakeServiceItem> parentPath = new List<MakeServiceItem>();
         CreateSubTree(item, null, 0, parentPath);
       }
 
-      foreach (MakeServiceItem newItem in list)
+      foreach (MakeServiceItem newItem in newItems)
       {
         List<ICoreObject> users = GetUsers(newItem.Block);
         foreach (ICoreObject user in users)
@@ -369,7 +369,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
     /// </summary>
     private List<ICoreObject> GetUsers(ICoreObject currentBlock)
     {
-      List<ICoreObject> list = new List<ICoreObject>();
+      List<ICoreObject> users = new List<ICoreObject>();
       using (ICoreObjectCollection typeOperands = currentBlock.GetLinkedObjects(TypeOperandData.InRelations.SWObjectData2TypeOperandData))
       {
         if (typeOperands.Count > 0)
@@ -377,10 +377,10 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
           {
             foreach (ICoreObject typeOperand in typeOperands)
             {
-              list.Add(typeOperand.GetParent());
+              users.Add(typeOperand.GetParent());
             }
 
-            return list;
+            return users;
           }
         }
       }
@@ -395,7 +395,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
             {
               foreach (ICoreObject instruction in instructions)
               {
-                list.Add(instruction.GetParent());
+                users.Add(instruction.GetParent());
               }
 
               continue;
@@ -404,7 +404,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
         }
       }
 
-      return list;
+      return users;
     }
 
     internal void RemoveItemsFromMakeTree(IList<IIECPLObject> deletedBlocks)
