@@ -40,10 +40,10 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
     {
       // Stays -1 until SetMasterSystem has been called, so an unlinked master reports no connected
       // I/O system.
-      int num = -1;
+      int systemId = -1;
       if (this.m_IEPBMasterSystem != null)
-        num = this.m_IEPBMasterSystem.GetSystemId(redundant);
-      return num;
+        systemId = this.m_IEPBMasterSystem.GetSystemId(redundant);
+      return systemId;
     }
 
     public override bool IsHeadModule()
