@@ -10,12 +10,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature
 	{
 		public ulong Scramble(ulong sigcrc)
 		{
-			ulong num = sigcrc;
+			ulong scrambled = sigcrc;
 			for (int i = 0; i < 8; i++)
 			{
-				num = (num ^ (num >> 32)) * 7879097841454495881uL;
+				scrambled = (scrambled ^ (scrambled >> 32)) * 7879097841454495881uL;
 			}
-			return num;
+			return scrambled;
 		}
 	}
 }
