@@ -32,10 +32,10 @@ internal class CheckStlNotAllowed : ISemanticRule
         {
             // One-based position of the compile unit. It is counted for every unit, not only
             // rejected ones, so the message names the unit's actual place in the block.
-            int num = 0;
+            int unitPosition = 0;
             foreach (IFCompileUnit compileUnit in ((IOfflineBlockBase)m_Context.CurrentFBlock).GetCompileUnits())
             {
-                num++;
+                unitPosition++;
                 if (compileUnit.ProgrammingLanguage == ProgrammingLanguage.STL || compileUnit.ProgrammingLanguage == ProgrammingLanguage.Awl)
                 {
                     IFeedbackEntry item = FeedbackEntryFactory.CreateFeedbackEntry(
@@ -43,7 +43,7 @@ internal class CheckStlNotAllowed : ISemanticRule
                         MessageClass.Error,
                         FeedbackMessage.F_CODE_BLOCK_PROGRAMMING_LANGUAGE_NOT_ALLOWED, m_Context.CurrentFBlock,
                         FeedbackEditorDefinitionFactory.CreateCommonEditorDefinition(m_Context.CurrentFBlock, compileUnit.RefId),
-                        num, m_Context.CurrentFBlock.Name);
+                        unitPosition, m_Context.CurrentFBlock.Name);
                     m_Result.Add(item);
                 }
             }
