@@ -99,8 +99,8 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
         // variable name is then cut from where it first appears up to the index.
         if ((myBSignature.Name.Length - myBSignature.Index.Length - myBSignature.VariableName.Length) > 2)
         {
-          int num = myBSignature.Name.IndexOf(myBSignature.VariableName, StringComparison.Ordinal);
-          myBSignature.VariableName = myBSignature.Name.Substring(num, myBSignature.Name.Length - num - 1 - myBSignature.Index.Length);
+          int variableNameStart = myBSignature.Name.IndexOf(myBSignature.VariableName, StringComparison.Ordinal);
+          myBSignature.VariableName = myBSignature.Name.Substring(variableNameStart, myBSignature.Name.Length - variableNameStart - 1 - myBSignature.Index.Length);
         }
         myBSignature.Value = signature.Value;
         myBSignature.BlockName = signature.Block.BlockName;
