@@ -140,18 +140,18 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
       get
       {
         IIECPLObject iecplObject = IecplUtilities.GetBusinessLogicBlock(this.CoreObject) as IIECPLObject;
-        bool flag;
+        bool withoutQuotes;
         if (iecplObject != null)
         {
           ISwUnitCodeElement unitCodeElement = iecplObject.UnitCodeElement;
           // Only an element with an access qualifier set (above None) is named without quotes, as is a
           // block with no unit code element. Every other name, including a non-IECPL block, is
           // quoted.
-          flag = unitCodeElement == null || unitCodeElement.AccessQualifier > UnitElementAccess.None;
+          withoutQuotes = unitCodeElement == null || unitCodeElement.AccessQualifier > UnitElementAccess.None;
         }
         else
-          flag = false;
-        return flag ? this.Name : "\"" + this.Name + "\"";
+          withoutQuotes = false;
+        return withoutQuotes ? this.Name : "\"" + this.Name + "\"";
       }
     }
 
