@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 			}
 			else if (double.TryParse(literal, NumberStyles.Float, CultureInfo.InvariantCulture, out double number))
 			{
-				double actual = value is bool flag ? (flag ? 1 : 0) : value is Enum ? Convert.ToInt64(value) : value is IConvertible ? Convert.ToDouble(value, CultureInfo.InvariantCulture) : double.NaN;
+				double actual = value is bool boolValue ? (boolValue ? 1 : 0) : value is Enum ? Convert.ToInt64(value) : value is IConvertible ? Convert.ToDouble(value, CultureInfo.InvariantCulture) : double.NaN;
 				result = actual.CompareTo(number);
 			}
 			else
