@@ -252,10 +252,10 @@ public class AcfPnSwitchIFModeIsochron : AcfPnSwitchIFModeCpu
 		{
 			return 0L;
 		}
-		int num = configAttributes.ConfigObject.AttributeAccess.GetAnyAttribute<int>("PnIsoT_IO_OutputMin", accessCode.GetNew(), 0) * anyAttribute;
+		int outputMinTime = configAttributes.ConfigObject.AttributeAccess.GetAnyAttribute<int>("PnIsoT_IO_OutputMin", accessCode.GetNew(), 0) * anyAttribute;
 		// Output-valid time plus minimum output, rounded up to a whole multiple of the base; e.g.
 		// base 125, OutputMin 2, valid 300: (300+250)/125 = 4.4, ceil 5, so 625.
-		return (long)Math.Ceiling((decimal)(GetToValid(configAttributes) + num) / (decimal)anyAttribute) * (long)anyAttribute;
+		return (long)Math.Ceiling((decimal)(GetToValid(configAttributes) + outputMinTime) / (decimal)anyAttribute) * (long)anyAttribute;
 	}
 
 	private int GetToValid(IConfigBase interfaceSubmodule)
