@@ -297,7 +297,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         private void ImportChildModules(IDictionary<string, IDictionary<string, object>> moduleData, IConfigObject cpModule, IList<IDictionary<string, object>> interfaceSubmodulesData)
         {
             object moduleParent;
-            bool flag = false;
+            bool interfaceModuleFound = false;
             int moduleCount = 1;
             // Children are numbered in the dictionary's order. For Dictionary that order is not
             // guaranteed to match the exported numbering.
@@ -313,14 +313,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
                         // populated from target module settings, but from the import file itself.
                         IHardwareModule module = new ProfinetInterfaceModuleHandler(data.Key, cpModule, moduleCount, interfaceSubmodulesData);
                         module.IntializeModuleAttributes(moduleData);
-                        flag = true;
+                        interfaceModuleFound = true;
                         moduleCount++;
                     }
                 }
             }
 
             // Initial scenario Default Controller and Ethernet-interface should be available.
-            if (!flag)
+            if (!interfaceModuleFound)
             {
                 ProfinetInterfaceModuleHandler module = new ProfinetInterfaceModuleHandler(this.m_ModuleAttributesName, cpModule, moduleCount, interfaceSubmodulesData);
                 ((IHardwareModule)module).IntializeModuleAttributes(moduleData);
@@ -337,7 +337,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
         private void UpdateChildModules(IDictionary<string, IDictionary<string, object>> moduleData, IConfigObject cpModule, bool updateBusAddress, IList<IDictionary<string, object>> interfaceSubmodulesData)
         {
             object moduleParent;
-            bool flag = false;
+            bool interfaceModuleFound = false;
             int moduleCount = 1;
             foreach (KeyValuePair<string, IDictionary<string, object>> data in moduleData)
             {
@@ -349,14 +349,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
                     {
                         IHardwareModule module = new ProfinetInterfaceModuleHandler(data.Key, cpModule, moduleCount, interfaceSubmodulesData);
                         module.UpdateModuleAttributes(moduleData, updateBusAddress);
-                        flag = true;
+                        interfaceModuleFound = true;
                         moduleCount++;
                     }
                 }
             }
 
             // Initial scenario Default Controller and Ethernet-interface should be available.
-            if (!flag)
+            if (!interfaceModuleFound)
             {
                 ProfinetInterfaceModuleHandler module = new ProfinetInterfaceModuleHandler(ModuleAttributesName, cpModule, moduleCount, interfaceSubmodulesData);
                 ((IHardwareModule)module).UpdateModuleAttributes(moduleData, updateBusAddress);
