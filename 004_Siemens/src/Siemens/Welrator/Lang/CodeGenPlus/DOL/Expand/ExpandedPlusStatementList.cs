@@ -83,9 +83,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             this.LastAddedStatement = plusStatement as IPlusStatement;
             // Remember whether InitPtr and CopyIn share a node before inserting, so CopyIn can
             // follow past the new statement.
-            bool flag = this.InitPtr == this.CopyIn;
+            bool initPtrWasCopyIn = this.InitPtr == this.CopyIn;
             this.InitPtr = this.ExpandedLinkList.AddAfter(this.InitPtr, plusStatement);
-            if (!flag)
+            if (!initPtrWasCopyIn)
                 return;
             // Moving CopyIn onto the inserted statement keeps later copy-in statements after the
             // init-pointer statements.
