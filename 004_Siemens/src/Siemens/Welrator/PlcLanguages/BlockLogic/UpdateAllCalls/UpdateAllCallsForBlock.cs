@@ -214,8 +214,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls
     {
       if (counter == null)
         throw new ArgumentNullException(nameof (counter));
-      IList<int> list = (IList<int>) this.CompileUnits.Select<ICompileUnit, int>((Func<ICompileUnit, int>) (cu => cu.RefID)).ToList<int>();
-      IList<IIdent> invalidInstanceIdentsInBlock = this.GetInvalidInstanceIdentsInBlock(list);
+      IList<int> compileUnitRefIds = (IList<int>) this.CompileUnits.Select<ICompileUnit, int>((Func<ICompileUnit, int>) (cu => cu.RefID)).ToList<int>();
+      IList<IIdent> invalidInstanceIdentsInBlock = this.GetInvalidInstanceIdentsInBlock(compileUnitRefIds);
       // The structural view dependencies are refreshed once, before any interface access is
       // counted.
       if (invalidInstanceIdentsInBlock.Any<IIdent>((Func<IIdent, bool>) (ident => ident is IInterfaceAccess)))
@@ -252,7 +252,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls
         modifiedCompileUnit = (IList<int>) null;
         return true;
       }
-      bool flag = true;
+      bool succeeded = true;
       modifiedCompileUnit = (IList<int>) new List<int>();
       // Registration, the transaction and the compiler pre/post bracket are nested. The
       // post-actions therefore run before the transaction closes.
@@ -268,14 +268,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls
             {
               // Only non-deferred instances are handled here. The deferred ones come back through
               // InstanceToUpdateInfo.
-              flag &= this.UpdateAllCallsForAllCompileUnits(modifiedCompileUnit, updateAllCallsStructure, CallUpdateType.NonDeferredInstances);
+              succeeded &= this.UpdateAllCallsForAllCompileUnits(modifiedCompileUnit, updateAllCallsStructure, CallUpdateType.NonDeferredInstances);
               if (updateAllCallsStructure.InstanceToUpdateInfo?.Count > 0)
               {
                 // Counting happens before UpdateInstanceTypeAndCompileUnits, so the figures
                 // reflect the state before the update.
                 counter.Add(updateAllCallsStructure, this.IdentManager);
                 // The result is ANDed, so a false result from either pass clears the return value.
-                flag &= updateAllCallsStructure.UpdateInstanceTypeAndCompileUnits(modifiedCompileUnit);
+                succeeded &= updateAllCallsStructure.UpdateInstanceTypeAndCompileUnits(modifiedCompileUnit);
               }
               // Purge runs inside the transaction, before the structure is disposed.
               this.IdentManager.Purge();
@@ -286,7 +286,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls
           }
         }
       }
-      return flag;
+      return succeeded;
     }
 
     /// <summary>
