@@ -219,16 +219,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
 
         #endregion
 
-        private bool IsBlockParameterInfo(int num)
+        private bool IsBlockParameterInfo(int parameterNumber)
         {
-            // Count must exceed num - 1, which is true only when index num - 1 exists.
-            return BlockInterfaceInfo?.BlockParameterInfos != null && BlockInterfaceInfo.BlockParameterInfos.Count > num - 1;
+            // Count must exceed parameterNumber - 1, which is true only when index parameterNumber - 1 exists.
+            return BlockInterfaceInfo?.BlockParameterInfos != null && BlockInterfaceInfo.BlockParameterInfos.Count > parameterNumber - 1;
         }
 
-        private bool IsLibraryParameterExpanded(int num)
+        private bool IsLibraryParameterExpanded(int parameterNumber)
         {
             // Expanded library parameters count only when a generic interface is set.
-            return GenericInterface != null && LibraryParameterExpanded != null && LibraryParameterExpanded.Length > num - 1;
+            return GenericInterface != null && LibraryParameterExpanded != null && LibraryParameterExpanded.Length > parameterNumber - 1;
         }
     }
 }
