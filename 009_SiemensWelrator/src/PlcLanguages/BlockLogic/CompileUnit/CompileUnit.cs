@@ -1864,10 +1864,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
             if (!string.IsNullOrEmpty(content))
             {
                 XmlTextReader textReader = SecureXmlTextReader.Create(new StringReader(content));
-                bool flag = textReader.Read() && textReader.NodeType == XmlNodeType.Element;
+                bool firstNodeIsElement = textReader.Read() && textReader.NodeType == XmlNodeType.Element;
                 // Content whose first element is not named AdditionalInformation is dropped
                 // silently. The name is compared only when the first node read is an element.
-                if (flag && textReader.Name != "AdditionalInformation")
+                if (firstNodeIsElement && textReader.Name != "AdditionalInformation")
                     return;
 
                 CoreXmlBlob coreXmlBlob = new CoreXmlBlob(content);
