@@ -78,7 +78,6 @@ internal class LocalStructComparer : ComparerBase
 		}
 		StructOffset offset = onlineMember.Offset;
 		StructOffset offset2 = offlineMember.Offset;
-		bool num = offset.Classic == offset2.Classic && offset.BitClassic == offset2.BitClassic && offset.Nena == offset2.Nena && offset.BitNena == offset2.BitNena;
-		return num;
+		return offset.Classic == offset2.Classic && offset.BitClassic == offset2.BitClassic && offset.Nena == offset2.Nena && offset.BitNena == offset2.BitNena;
 	}
 }
