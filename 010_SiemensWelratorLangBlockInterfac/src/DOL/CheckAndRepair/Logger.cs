@@ -348,8 +348,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
 		internal void LogValueInconsistentWithIdent(string invalidAttr, string path, int refId, object storedValue, object valueFromIdent, bool repairSupported, bool isWarning = false)
 		{
 			MessageContext ctx = (repairSupported ? m_Context : MessageContext.Check);
-			int num = ((!isWarning) ? 133 : 134);
-			Log(num, ctx, invalidAttr, "constant value", path, refId, storedValue, valueFromIdent);
+			int messageNumber = ((!isWarning) ? 133 : 134);
+			Log(messageNumber, ctx, invalidAttr, "constant value", path, refId, storedValue, valueFromIdent);
 		}
 
 		/// <summary>
@@ -437,9 +437,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
 		/// </summary>
 		public void LogInvalidStructDepth(ICoreObject block, int storedDepth, int calculatedDepth, bool onlyAsWarning, bool repairSupported)
 		{
-			int num = (onlyAsWarning ? 529 : 528);
+			int messageNumber = (onlyAsWarning ? 529 : 528);
 			MessageContext ctx = (repairSupported ? m_Context : MessageContext.Check);
-			Log(num, ctx, $"{block.GetName()}{block.Id}", storedDepth, calculatedDepth);
+			Log(messageNumber, ctx, $"{block.GetName()}{block.Id}", storedDepth, calculatedDepth);
 		}
 
 		internal void LogWrongSetPointCount(ICoreObject block, int calculatedSetPointCount, int storedSetPointCount, bool repairSupported)
