@@ -105,14 +105,14 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
         /// </summary>
         private static byte[] GetDebugValue(ushort statusWord, RegisterMask registerMask)
         {
-            ushort flag = 0;
+            ushort statusBit = 0;
             if ((registerMask >= RegisterMask.NER) && (registerMask <= RegisterMask.FC))
             {
                 // Results can only be 0 and 1
-                flag = (ushort)((statusWord / ((uint)((int)registerMask / (int)RegisterMask.NER)) & 0x01));
+                statusBit = (ushort)((statusWord / ((uint)((int)registerMask / (int)RegisterMask.NER)) & 0x01));
             }
 
-            return GetDebugValue(0, flag);
+            return GetDebugValue(0, statusBit);
         }
 
         /// <summary>
