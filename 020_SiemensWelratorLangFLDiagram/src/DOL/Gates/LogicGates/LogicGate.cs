@@ -82,15 +82,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.LogicGates
         /// </summary>
         private void TraverjalnoNia(IFLDNode current, IFLDPlusFragment frag, IFLDPart part, bool bGenerateSelf)
         {           
-            int num = 0;
+            int pinIndex = 0;
             ILogicOperation logicOperation = CreateDebugLogicOperation(frag.DebugLogic, IsOr(current.Parent));
 
             foreach (IFLDNode sonNode in current.GetSonNodes())
             {
                 IFLDPartConnection sonConnection;
-                // The pin index follows the son's position; num must advance once per son,
+                // The pin index follows the son's position; pinIndex must advance once per son,
                 // including sons that match no branch.
-                part.AccessHelper.TryGetConnection(current.PinId(num), out sonConnection);
+                part.AccessHelper.TryGetConnection(current.PinId(pinIndex), out sonConnection);
 
                 if (sonNode.IsSetLeaf())
                 {
@@ -116,7 +116,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.LogicGates
                             // first operand already leaves its value as the result.
                             if (NeedsNF(sonNode) && current.NF == null)
                             {
-                                if (num > 0)
+                                if (pinIndex > 0)
                                 {                                    
                                     sonConnection.Generate(frag);
                                 }
@@ -157,7 +157,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.LogicGates
                     }
                     // Cleared so the leaf operand does not carry over to the next pin.
                     frag.LogicDebugOperand = null;
-                    current.StoreNFForNextPin(sonNode, sonConnection, frag, false, num);
+                    current.StoreNFForNextPin(sonNode, sonConnection, frag, false, pinIndex);
                 }
                 else if (sonNode.IsSetBox() || sonNode.IsSetNode() || sonNode.IsMidlineCoil())
                 {
@@ -180,7 +180,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.LogicGates
                     sonNode.Gate.Parse(sonNode, frag);
                     // Only the first input seeds the operation's result this way; later inputs are
                     // combined by AddOperand below.
-                    if (num == 0 && needsExplicitDebugRlo)
+                    if (pinIndex == 0 && needsExplicitDebugRlo)
                     {
                         logicOperation.SetRlo(frag.DebugRlo);
                     }
@@ -200,19 +200,19 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.LogicGates
                         // intermediate bit must be combined back in explicitly.
                         if (overwritesRLO || !sonNode.Gate.HasLogicalOperators(sonNode.Part))
                         {
-                            PlusOperator operatorCode = GetPlusLogicInOperator(num == 0, false, TypeClass.Bool);
+                            PlusOperator operatorCode = GetPlusLogicInOperator(pinIndex == 0, false, TypeClass.Bool);
                             frag.Generates(operatorCode, sonConnection, current.NF);
                         }
                     }
-                    else if (num == 0)
+                    else if (pinIndex == 0)
                     {
                         part.FirstLogicInGenerated = true;
                     }
 
-                    current.StoreNFForNextPin(sonNode, sonConnection, frag, false, num);
+                    current.StoreNFForNextPin(sonNode, sonConnection, frag, false, pinIndex);
                 }
 
-                num++;
+                pinIndex++;
             }
 
             // The intermediate bit is released once all inputs are combined, whichever branch
