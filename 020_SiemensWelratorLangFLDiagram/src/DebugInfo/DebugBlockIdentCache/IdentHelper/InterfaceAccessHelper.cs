@@ -233,48 +233,48 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
       if (interfaceAccess1.Section != Section.TEMP && !IdentManagerStaticHelper.CompareArrayMembers(RemoveSectionIdFromIdPath(interfaceAccess1.IdPath), RemoveSectionIdFromIdPath(interfaceAccess2.IdPath)))
         return false;
 
-      IAccessObject[] obj1 = interfaceAccess1.AccessObjects;
-      IAccessObject[] obj2 = interfaceAccess2.AccessObjects;
+      IAccessObject[] accessObjects1 = interfaceAccess1.AccessObjects;
+      IAccessObject[] accessObjects2 = interfaceAccess2.AccessObjects;
 
       // If either AccessObjects array is null, access objects are not compared at all.
-      if (obj1 != null && obj2 != null)
+      if (accessObjects1 != null && accessObjects2 != null)
       {
-        if (obj1.Length != obj2.Length)
+        if (accessObjects1.Length != accessObjects2.Length)
         {
           return false;
         }
 
-        if (obj1.Length != 0 && obj2.Length != 0)
+        if (accessObjects1.Length != 0 && accessObjects2.Length != 0)
         {
-          for (int i = 0; i < obj1.Length; i++)
+          for (int i = 0; i < accessObjects1.Length; i++)
           {
             // Exactly one empty name means the accesses differ.
-            if (string.IsNullOrEmpty(obj1[i].Name) ^ string.IsNullOrEmpty(obj2[i].Name))
+            if (string.IsNullOrEmpty(accessObjects1[i].Name) ^ string.IsNullOrEmpty(accessObjects2[i].Name))
             {
               return false;
             }
 
-            if (obj1[i].Name.CompareTo(obj2[i].Name) != 0)
+            if (accessObjects1[i].Name.CompareTo(accessObjects2[i].Name) != 0)
             {
               return false;
             }
 
-            if (obj1[i].RefIdIndices == null ^ obj2[i].RefIdIndices == null)
+            if (accessObjects1[i].RefIdIndices == null ^ accessObjects2[i].RefIdIndices == null)
             {
               return false;
             }
 
-            if (obj1[i].RefIdIndices.Length != obj2[i].RefIdIndices.Length)
+            if (accessObjects1[i].RefIdIndices.Length != accessObjects2[i].RefIdIndices.Length)
             {
               return false;
             }
 
-            for (int j = 0; j < obj1[i].RefIdIndices.Length; j++)
+            for (int j = 0; j < accessObjects1[i].RefIdIndices.Length; j++)
             {
               // Index ref ids differ between ident managers. Each index is therefore resolved in
               // its own access's manager and compared by content.
-              IIdent ident1 = interfaceAccess1.IdentManager.Get(obj1[i].RefIdIndices[j]);
-              IIdent ident2 = interfaceAccess2.IdentManager.Get(obj2[i].RefIdIndices[j]);
+              IIdent ident1 = interfaceAccess1.IdentManager.Get(accessObjects1[i].RefIdIndices[j]);
+              IIdent ident2 = interfaceAccess2.IdentManager.Get(accessObjects2[i].RefIdIndices[j]);
 
               if(!DebugBlockIdentCache.IdentHasSameContent(ident1, ident2)) return false;
             }
