@@ -96,10 +96,10 @@ public class SystemNamedValueTypeInfoProvider : DlcBase, ISystemNamedValueTypeUs
 				{
 					string id = ((INamedValueTypeUniqueIdentification)item.GetNamedValueType()).Id;
 					LibraryIdentifier fqn = new LibraryIdentifier(id);
-					bool flag = TryGetSystemNamedValueTypeInfo(fqn, out libraryFqnAndVersion);
+					bool found = TryGetSystemNamedValueTypeInfo(fqn, out libraryFqnAndVersion);
 					// Several idents can resolve to the same name; the first one wins, and Add
 					// would throw on a duplicate without this check.
-					if (flag && !dictionary.ContainsKey(libraryFqnAndVersion.Fqn))
+					if (found && !dictionary.ContainsKey(libraryFqnAndVersion.Fqn))
 					{
 						dictionary.Add(libraryFqnAndVersion.Fqn, libraryFqnAndVersion.Version);
 					}
