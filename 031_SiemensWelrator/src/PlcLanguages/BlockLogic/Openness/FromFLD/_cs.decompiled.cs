@@ -41,12 +41,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness.FromFLD
 
         private IList<WireTypeOpns> GetWireTypeOpnsList(IIdentManager identManager)
         {
-            List<WireTypeOpns> list = new List<WireTypeOpns>();
+            List<WireTypeOpns> wireTypes = new List<WireTypeOpns>();
             // A powerline flag that was never set counts as false, so no powerrail entry is added.
             bool? isPowerline = m_IsPowerline;
             if (isPowerline.HasValue && isPowerline.GetValueOrDefault())
             {
-                list.Add(new WireTypeOpns
+                wireTypes.Add(new WireTypeOpns
                 {
                     IsPowerrailDefined = true,
                     Powerrail = PowerrailOpns.Fill()
@@ -64,7 +64,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness.FromFLD
                     // reference, so the part's UId is not emitted for it.
                     if (string.Equals("Openbranch", connectionToPartData.ConnectionName))
                     {
-                        list.Add(new WireTypeOpns
+                        wireTypes.Add(new WireTypeOpns
                         {
                             IsOpenBranchDefined = true,
                             Openbranch = OpenbranchOpns.Fill()
@@ -72,7 +72,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness.FromFLD
                     }
                     else
                     {
-                        list.Add(new WireTypeOpns
+                        wireTypes.Add(new WireTypeOpns
                         {
                             IsNameConDefined = true,
                             NameCon = NameConOpns.Fill(connectionToPartData.PartUId.GetValueOrDefault(), connectionToPartData.ConnectionName)
@@ -85,10 +85,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness.FromFLD
                     int referenceUId = connectionToReferenceData.ReferenceUId;
                     // A reference with ident data becomes an IdentCon; one without, or one that
                     // matches no reference in the net, becomes an OpenCon.
-                    bool flag = ReferenceHasIdent(identManager, referenceUId);
-                    if (flag)
+                    bool hasIdent = ReferenceHasIdent(identManager, referenceUId);
+                    if (hasIdent)
                     {
-                        list.Add(new WireTypeOpns
+                        wireTypes.Add(new WireTypeOpns
                         {
                             IsIdentConDefined = true,
                             IdentCon = IdentConOpns.Fill(referenceUId)
@@ -96,7 +96,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness.FromFLD
                     }
                     else
                     {
-                        list.Add(new WireTypeOpns
+                        wireTypes.Add(new WireTypeOpns
                         {
                             IsOpenConDefined = true,
                             OpenCon = OpenConOpns.Fill(referenceUId)
@@ -108,7 +108,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness.FromFLD
                 // export instead of being skipped.
                 throw new NotImplementedException("unhandled connection type");
             }
-            return list;
+            return wireTypes;
         }
 
         private bool ReferenceHasIdent(IIdentManager identManager, int referenceUId)
@@ -534,10 +534,10 @@ namespace Siemens.Welrator.Lang.Openness.ProDiag
             }
             // Supervisions are copied into a list first because deleting them alters the groups
             // being enumerated.
-            List<IUdtInstSupervision> list = (from g in udtInstSupervisionContainer.AggregatedUdtInstSupervisionGroups
+            List<IUdtInstSupervision> supervisions = (from g in udtInstSupervisionContainer.AggregatedUdtInstSupervisionGroups
                                               from s in g.AssignedUdtInstSupervisions
                                               select s).ToList();
-            foreach (IUdtInstSupervision item in list)
+            foreach (IUdtInstSupervision item in supervisions)
             {
                 item.Delete();
             }
