@@ -28,12 +28,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands {
 			// Keys that are not supported columns are skipped, except "ExpertMode", which sets the
 			// mode instead. A value that is not a bool throws on the cast.
 			for (int i = 0; i < command.Arguments.AllKeys.Length; i++) {
-				string text = command.Arguments.AllKeys[i];
-				if (VarTableLayoutDefinitions.IsColumnSupported(text)) {
-					varTable.SetColumnVisibility(text, (bool)command.Arguments[text]);
+				string columnKey = command.Arguments.AllKeys[i];
+				if (VarTableLayoutDefinitions.IsColumnSupported(columnKey)) {
+					varTable.SetColumnVisibility(columnKey, (bool)command.Arguments[columnKey]);
 				}
-				if ("ExpertMode" == text) {
-					varTable.ExpertMode = (bool)command.Arguments[text];
+				if ("ExpertMode" == columnKey) {
+					varTable.ExpertMode = (bool)command.Arguments[columnKey];
 				}
 			}
 			commandResult.ReturnCode = Siemens.Automation.CommonServices.CommandReturnCodes.Executed;
@@ -48,60 +48,60 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands {
 				throw new global::System.ArgumentNullException("command");
 			}
 			CmdSetColumnVisibility.CheckCommand(command);
-			List<string> list = new List<string>();
-			bool flag = false;
+			List<string> columnNameIds = new List<string>();
+			bool anyShown = false;
 			for (int i = 0; i < command.Arguments.AllKeys.Length; i++) {
-				string text = command.Arguments.AllKeys[i];
-				switch (text) {
+				string columnKey = command.Arguments.AllKeys[i];
+				switch (columnKey) {
 				case "Format":
-					list.Add("Heading.ColDisplayName.DisplayFormat");
+					columnNameIds.Add("Heading.ColDisplayName.DisplayFormat");
 					// A single true value makes the whole description a "Show" text; only when
 					// every listed column is false is it "Hide".
-					flag |= (bool)command.Arguments[text];
+					anyShown |= (bool)command.Arguments[columnKey];
 					break;
 				case "ModifyValue":
-					list.Add("Heading.ColDisplayName.ModifyValue");
-					flag |= (bool)command.Arguments[text];
+					columnNameIds.Add("Heading.ColDisplayName.ModifyValue");
+					anyShown |= (bool)command.Arguments[columnKey];
 					break;
 				case "MonitorValue":
-					list.Add("Heading.ColDisplayName.MonitorValue");
-					flag |= (bool)command.Arguments[text];
+					columnNameIds.Add("Heading.ColDisplayName.MonitorValue");
+					anyShown |= (bool)command.Arguments[columnKey];
 					break;
 				case "ModifyTrigger":
-					list.Add("Heading.ColDisplayName.ModifyTrigger");
-					flag |= (bool)command.Arguments[text];
+					columnNameIds.Add("Heading.ColDisplayName.ModifyTrigger");
+					anyShown |= (bool)command.Arguments[columnKey];
 					break;
 				case "MonitorTrigger":
-					list.Add("Heading.ColDisplayName.MonitorTrigger");
-					flag |= (bool)command.Arguments[text];
+					columnNameIds.Add("Heading.ColDisplayName.MonitorTrigger");
+					anyShown |= (bool)command.Arguments[columnKey];
 					break;
 				case "TagComment":
-					list.Add("Heading.ColDisplayName.TagComment");
-					flag |= (bool)command.Arguments[text];
+					columnNameIds.Add("Heading.ColDisplayName.TagComment");
+					anyShown |= (bool)command.Arguments[columnKey];
 					break;
 				}
 			}
 			// The resource string takes one argument; with no listed column it stays an empty
 			// string.
-			object[] array = new object[1];
-			array[0] = string.Empty;
-			if (list.Count > 0) {
-				array[0] = new Siemens.Automation.Basics.MultiLanguageString(list[0], "Siemens.Simatic.Lang.VATViewer.dll", "Siemens.Simatic.PlcLanguages.VATViewer.VATViewerView");
-				for (int j = 1; j < list.Count; j++) {
+			object[] descriptionArguments = new object[1];
+			descriptionArguments[0] = string.Empty;
+			if (columnNameIds.Count > 0) {
+				descriptionArguments[0] = new Siemens.Automation.Basics.MultiLanguageString(columnNameIds[0], "Siemens.Simatic.Lang.VATViewer.dll", "Siemens.Simatic.PlcLanguages.VATViewer.VATViewerView");
+				for (int j = 1; j < columnNameIds.Count; j++) {
 					// Each further name is appended to the text already built, with ", " in
 					// between, giving for example "A, B, C" for three columns.
-					array[0] = (Siemens.Automation.Basics.MultiLanguageString)(array[0]?.ToString() + ", ") + new Siemens.Automation.Basics.MultiLanguageString(list[j], "Siemens.Simatic.Lang.VATViewer.dll", "Siemens.Simatic.PlcLanguages.VATViewer.VATViewerView");
+					descriptionArguments[0] = (Siemens.Automation.Basics.MultiLanguageString)(descriptionArguments[0]?.ToString() + ", ") + new Siemens.Automation.Basics.MultiLanguageString(columnNameIds[j], "Siemens.Simatic.Lang.VATViewer.dll", "Siemens.Simatic.PlcLanguages.VATViewer.VATViewerView");
 				}
 			}
-			if (flag) {
-				simpleDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityShow", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
-				detailedDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityShow", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
-				tooltipText = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityShow", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
+			if (anyShown) {
+				simpleDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityShow", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", descriptionArguments);
+				detailedDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityShow", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", descriptionArguments);
+				tooltipText = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityShow", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", descriptionArguments);
 				return;
 			}
-			simpleDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityHide", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
-			detailedDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityHide", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
-			tooltipText = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityHide", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
+			simpleDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityHide", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", descriptionArguments);
+			detailedDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityHide", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", descriptionArguments);
+			tooltipText = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnVisibilityHide", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", descriptionArguments);
 		}
 		/// <summary>
 		/// Visibility is stored as a parameter of the table, so undo restores the previous
