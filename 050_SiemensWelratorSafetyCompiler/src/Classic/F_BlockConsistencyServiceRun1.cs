@@ -157,7 +157,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
       Siemens.Automation.ObjectFrame.ICoreObject blkCore,
       IFailsafeKnowHow knowHow)
     {
-      bool flag = false;
+      bool removeFromStandardCompile = false;
       IOfflineBlockBase result;
       // An object that cannot be wrapped as an offline block stays in the standard compile.
       if (FailsafeObjectFactory.TryCreate<IOfflineBlockBase>(blkCore, out result) && result != null)
@@ -166,15 +166,15 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         // leave it only when their failsafe block type is one of the three library or
         // communication types.
         if (result.Language == Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.SPLScalableFail || result.Language == Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.SPLStandardFail)
-          flag = true;
+          removeFromStandardCompile = true;
         else if (result.Language == Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.PLCOpen_FBDF)
         {
           FailsafeBlockType s7FblkType = knowHow.GetS7FBlkType(blkCore);
           if (s7FblkType == FailsafeBlockType.FailsafeBlockLibrary || s7FblkType == FailsafeBlockType.Communication || s7FblkType == FailsafeBlockType.StandardBlockLibrary)
-            flag = true;
+            removeFromStandardCompile = true;
         }
       }
-      return flag;
+      return removeFromStandardCompile;
     }
 
     private void FireCompileStartedEvent()
