@@ -47,8 +47,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 		public long CorrectionValue()
 		{
 			// With correction read 40 and write 25, the wrapped value is raised by 15.
-			long num = CorrectionReadContext.Sum - CorrectionWriteContext.Sum;
-			return m_CalculationJumpLabelCorrectionContext.CorrectionValue() + num;
+			long readWriteDifference = CorrectionReadContext.Sum - CorrectionWriteContext.Sum;
+			return m_CalculationJumpLabelCorrectionContext.CorrectionValue() + readWriteDifference;
 		}
 	}
 }
