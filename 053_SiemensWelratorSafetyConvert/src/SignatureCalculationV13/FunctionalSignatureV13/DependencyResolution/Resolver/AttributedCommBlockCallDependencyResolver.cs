@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         {
             // Unlike the base class, the EN offset applies only when the source is also
             // IFNodeInfo; otherwise EN is taken not to take up an index.
-            int num = fElement.SourceData.CallHasEn && fElement.SourceData is IFNodeInfo ? -1 : 0;
+            int paramIndex = fElement.SourceData.CallHasEn && fElement.SourceData is IFNodeInfo ? -1 : 0;
             foreach (TConn parameter in parameters)
             {
                 IAttributedFunctionalElement<TSource> functionalElement = (IAttributedFunctionalElement<TSource>) ((IParameterTargetsResolver<TConn>) fElement.SourceData).GetFunctionalElementByParameter(parameter);
@@ -73,10 +73,10 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 {
                     fElement.AddReferencedSignature((IFSignatureProvider) functionalElement.GetFElementFSignature(FSignatureType.ElementSignature));
                     IFSignatureProvider signatureProvider;
-                    if (this.TryGetCalleesParameterInterfaceRefSignature(fElement, BlockInterfaceSectionEnum.Input, num, out signatureProvider))
+                    if (this.TryGetCalleesParameterInterfaceRefSignature(fElement, BlockInterfaceSectionEnum.Input, paramIndex, out signatureProvider))
                         fElement.AddReferencedSignature(signatureProvider);
                 }
-                ++num;
+                ++paramIndex;
             }
         }
 
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         {
             // Outputs always use the Output section, whatever section the base method would have
             // been given.
-            int num = fElement.SourceData.HasPotentialRoutableOutput ? 1 : 0;
+            int paramIndex = fElement.SourceData.HasPotentialRoutableOutput ? 1 : 0;
             foreach (TConn parameter in parameters)
             {
                 IAttributedFunctionalElement<TSource> functionalElement = (IAttributedFunctionalElement<TSource>) ((IParameterTargetsResolver<TConn>) fElement.SourceData).GetFunctionalElementByParameter(parameter);
@@ -94,10 +94,10 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                     // call depends on the callee's parameter reference.
                     functionalElement.AddReferencedSignature((IFSignatureProvider) fElement.GetFElementFSignature(FSignatureType.ElementSignature));
                     IFSignatureProvider signatureProvider;
-                    if (this.TryGetCalleesParameterInterfaceRefSignature(fElement, BlockInterfaceSectionEnum.Output, num, out signatureProvider))
+                    if (this.TryGetCalleesParameterInterfaceRefSignature(fElement, BlockInterfaceSectionEnum.Output, paramIndex, out signatureProvider))
                         fElement.AddReferencedSignature(signatureProvider);
                 }
-                ++num;
+                ++paramIndex;
             }
         }
     }
