@@ -18,10 +18,10 @@ namespace Siemens.Welrator.Safety.Core.OfflineDataBasedUploadRegenerationService
                                                        IFCpuSigning cpuSigning)
     {
       // The sum wraps in uint arithmetic; for example 0xFFFFFFFF + 2 gives 1.
-      uint num = cpu.FunctionalHardwareSignatureExpected + cpu.SystemHardwareSignatureExpected;
+      uint expectedHardwareSignatureSum = cpu.FunctionalHardwareSignatureExpected + cpu.SystemHardwareSignatureExpected;
       // No reset is needed only when the expected and actual HWCC match each other and both equal
       // the expected hardware signature sum.
-      if (programInfo.HWCCexpected == programInfo.HWCCactual && programInfo.HWCCactual == num)
+      if (programInfo.HWCCexpected == programInfo.HWCCactual && programInfo.HWCCactual == expectedHardwareSignatureSum)
         return false;
       cpuSigning.ResetSignatures(cpu.ExtractEncapsulatedCoreObject());
       return true;
