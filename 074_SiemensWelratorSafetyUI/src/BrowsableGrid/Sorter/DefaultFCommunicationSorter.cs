@@ -67,11 +67,11 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Sorter
 			if (m_SortOrder == null)
 			{
 				m_SortOrder = new Dictionary<IFCommunication, int>();
-				int num = 0;
+				int index = 0;
 				// Add throws if the same communication appears twice in the list.
 				foreach (IFCommunication fCommunication in m_FCpu.FCommunications)
 				{
-					m_SortOrder.Add(fCommunication, num++);
+					m_SortOrder.Add(fCommunication, index++);
 				}
 			}
 		}
