@@ -252,26 +252,26 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI
                 }
             }
 
-            // num counts the leading ".." segments, for example 1 for "..\sub\f.ext".
-            int num = i;
+            // parentDirCount counts the leading ".." segments, for example 1 for "..\sub\f.ext".
+            int parentDirCount = i;
 
             string[] pathArray = path.Split(Path.DirectorySeparatorChar);
 
             StringBuilder s = new StringBuilder(string.Empty);
 
-            // When there are enough segments, num trailing ones are dropped: "..\sub\f.ext" with
+            // When there are enough segments, parentDirCount trailing ones are dropped: "..\sub\f.ext" with
             // "c:\path1\path2" keeps [c:, path1] and gives "c:\path1\sub\f.ext". More ".." than
             // segments clamps to the root, so "..\..\..\f.ext" with "c:\path1" gives "c:\f.ext".
-            switch (pathArray.Length - num >= 1)
+            switch (pathArray.Length - parentDirCount >= 1)
             {
                 case true:
                     {
-                        for (i = 0; i < pathArray.Length - num; i++)
+                        for (i = 0; i < pathArray.Length - parentDirCount; i++)
                         {
                             s.Append(pathArray[i] + Path.DirectorySeparatorChar);
                         }
 
-                        for (i = num; i < (pathRelArray.Length); i++)
+                        for (i = parentDirCount; i < (pathRelArray.Length); i++)
                         {
                             s.Append(pathRelArray[i] + Path.DirectorySeparatorChar);
                         }
@@ -282,7 +282,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI
                 default:
                     {
                         s.Append(refPathRoot);
-                        for (i = num; i < (pathRelArray.Length); i++)
+                        for (i = parentDirCount; i < (pathRelArray.Length); i++)
                         {
                             s.Append(pathRelArray[i] + Path.DirectorySeparatorChar);
                         }
