@@ -982,8 +982,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 IAreaData area = this.GridBody.GridData.RetrieveAreaData(this.GridBody.Selection[0]);
                 if (area != null)
                 {
-                    int num = (((object[])area.ContainedArea.RowIdentifiers).GetLength(0));
-                    for (int rowAreaIndex = 0; rowAreaIndex < num; rowAreaIndex++)
+                    int rowCount = (((object[])area.ContainedArea.RowIdentifiers).GetLength(0));
+                    for (int rowAreaIndex = 0; rowAreaIndex < rowCount; rowAreaIndex++)
                     {
                         CellDescription rowHeader = area[area.ContainedArea.ColumnIdentifiers[0], ((object[])area.ContainedArea.RowIdentifiers)[rowAreaIndex]];
                         if (rowHeader != null)
@@ -1119,21 +1119,21 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 IAreaData area = gridBody.GridData.RetrieveAreaData(gridBody.Selection[0]);
                 // The area data is indexed without a null check, unlike GetSelectedTexts.
                 CellDescription rowHeader = area[area.ContainedArea.ColumnIdentifiers[0], ((object[])area.ContainedArea.RowIdentifiers)[0]];
-                object obj = null;
+                object referringObject = null;
                 try
                 {
                     if (rowHeader != null && rowHeader.Content != null && rowHeader.Content.ReferringObject != null)
                     {
-                        obj = rowHeader.Content.ReferringObject;
+                        referringObject = rowHeader.Content.ReferringObject;
                     }
                 }
                 catch (SystemException excp)
                 {
                     TextSnapInDebug.LogException(this, excp);
                 }
-                if (obj != null)
+                if (referringObject != null)
                 {
-                    IHmiObject parent = obj as IHmiObject;
+                    IHmiObject parent = referringObject as IHmiObject;
                     if (parent != null)
                     {
                         parent = parent.Parent.GetHmiObject(context);
