@@ -47,22 +47,22 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
       IList<TemplateParameter> templateParameters,
       bool checkAllDefindTemplateParameters)
     {
-      bool flag = true;
+      bool allPassed = true;
       IDictionary<string, TemplateParameter> cardNameToTemplateParameter;
       IDictionary<string, TemplateParameter> typeNameToTemplateParameter;
       IDictionary<string, TemplateParameter> operationNameToTemplateParameter;
       if (!CheckGenericTemplateVariablesExist.TryGetTemplateParametersFromTemplateParameterInfos(templateParameters, out cardNameToTemplateParameter, out typeNameToTemplateParameter, out operationNameToTemplateParameter))
-        flag = false;
+        allPassed = false;
       IList<string> usedTemplateCardName;
       IList<string> usedTemplateTypeName;
       IList<string> usedTemplateOperationName;
       if (!CheckGenericTemplateVariablesExist.TryGetTemplateParametersFromLibraryParameterInfos(libParamInfos, out usedTemplateCardName, out usedTemplateTypeName, out usedTemplateOperationName))
-        flag = false;
+        allPassed = false;
       if (!CheckGenericTemplateVariablesExist.CheckAllUsedTemplateParamtersHaveDefinitions(cardNameToTemplateParameter, typeNameToTemplateParameter, operationNameToTemplateParameter, usedTemplateCardName, usedTemplateTypeName, usedTemplateOperationName))
-        flag = false;
+        allPassed = false;
       if (checkAllDefindTemplateParameters && !CheckGenericTemplateVariablesExist.CheckAllDefinedTemplateParametersAreUsed(cardNameToTemplateParameter, typeNameToTemplateParameter, usedTemplateCardName, usedTemplateTypeName))
-        flag = false;
-      return flag;
+        allPassed = false;
+      return allPassed;
     }
 
     private int GetEsVersionNeededByInstruction(IInstruction genericInterface)
@@ -88,7 +88,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
       out IDictionary<string, TemplateParameter> typeNameToTemplateParameter,
       out IDictionary<string, TemplateParameter> operationNameToTemplateParameter)
     {
-      bool flag = true;
+      bool succeeded = true;
       cardNameToTemplateParameter = (IDictionary<string, TemplateParameter>) new Dictionary<string, TemplateParameter>();
       typeNameToTemplateParameter = (IDictionary<string, TemplateParameter>) new Dictionary<string, TemplateParameter>();
       operationNameToTemplateParameter = (IDictionary<string, TemplateParameter>) new Dictionary<string, TemplateParameter>();
@@ -110,11 +110,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
           // An undefined template kind fails the check but the remaining entries are still
           // collected.
           case TemplateType.Undef:
-            flag = false;
+            succeeded = false;
             break;
         }
       }
-      return flag;
+      return succeeded;
     }
 
     private static bool TryGetTemplateParametersFromLibraryParameterInfos(
@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
       out IList<string> usedTemplateTypeName,
       out IList<string> usedTemplateOperationName)
     {
-      bool flag = true;
+      bool succeeded = true;
       usedTemplateCardName = (IList<string>) new List<string>();
       usedTemplateTypeName = (IList<string>) new List<string>();
       // Operation references are never collected, so this list stays empty and the operation part
@@ -137,7 +137,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
         if (!string.IsNullOrEmpty(libParamInfo.TemplateReferenceType) && !usedTemplateTypeName.Contains(libParamInfo.TemplateReferenceType.ToLowerInvariant()))
           usedTemplateTypeName.Add(libParamInfo.TemplateReferenceType.ToLowerInvariant());
       }
-      return flag;
+      return succeeded;
     }
 
     private static bool CheckAllUsedTemplateParamtersHaveDefinitions(
@@ -157,13 +157,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
       IDictionary<string, TemplateParameter> definition,
       IList<string> used)
     {
-      bool flag = true;
+      bool allExist = true;
       foreach (string str in (IEnumerable<string>) used)
       {
         if (!definition.ContainsKey(str.ToLowerInvariant()))
-          flag = false;
+          allExist = false;
       }
-      return flag;
+      return allExist;
     }
 
     private static bool CheckAllDefinedTemplateParametersAreUsed(
@@ -178,15 +178,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
 
     private static bool CheckAllKeysFromDictionaryExistInList(
       IDictionary<string, TemplateParameter> dict,
-      IList<string> list)
+      IList<string> usedNames)
     {
-      bool flag = true;
+      bool allUsed = true;
       foreach (string key in (IEnumerable<string>) dict.Keys)
       {
-        if (!list.Contains(key))
-          flag = false;
+        if (!usedNames.Contains(key))
+          allUsed = false;
       }
-      return flag;
+      return allUsed;
     }
   }
 }
