@@ -59,9 +59,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
             int halfArraySize = arrayToFold.Length / 2;
             byte[] foldedArray = new byte[halfArraySize];
 
-            for (int num = 0; num < halfArraySize; num++)
+            for (int index = 0; index < halfArraySize; index++)
             {
-                foldedArray[num] = (byte)(arrayToFold[num] ^ arrayToFold[num + halfArraySize]);
+                foldedArray[index] = (byte)(arrayToFold[index] ^ arrayToFold[index + halfArraySize]);
             }
 
             return foldedArray;
