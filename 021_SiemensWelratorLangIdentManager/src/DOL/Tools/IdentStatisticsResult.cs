@@ -29,13 +29,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 
         public int GetTotalIdentCount()
         {
-            int num = 0;
+            int totalIdentCount = 0;
             foreach (IdentBlockStatistics statistics in m_IdentBlockStatisticyByBlock.Values)
             {
-                num = num + statistics.GetTotalIdentCount();
+                totalIdentCount = totalIdentCount + statistics.GetTotalIdentCount();
             }
 
-            return num;
+            return totalIdentCount;
         }
 
         /// <summary>
@@ -109,22 +109,22 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
                 return m_TotalXRefs;
             }
 
-            int num = 0;
+            int totalXRefs = 0;
             foreach (IdentBlockStatistics blockStatistics in m_IdentBlockStatisticyByBlock.Values)
             {
-                num = num + blockStatistics.GetTotalNumberOfXrefLocations(hidden);
+                totalXRefs = totalXRefs + blockStatistics.GetTotalNumberOfXrefLocations(hidden);
             }
 
             if (hidden)
             {
-                m_HiddenTotalXRefs = num;
+                m_HiddenTotalXRefs = totalXRefs;
             }
             else
             {
-                m_TotalXRefs = num;
+                m_TotalXRefs = totalXRefs;
             }
 
-            return num;
+            return totalXRefs;
         }
 
         public IEnumerable<ICoreObject> GetAnalyzedBlocks()
