@@ -32,20 +32,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 				{
 					continue;
 				}
-				bool flag = false;
+				bool isUidDefined = false;
 				int value = 0;
 				// The UId check is suspended only while the declaration's general attributes are
 				// read, and turned back on at once so later imports still validate.
 				GeneralAttributesOpns.IsUIdCheckSuspended = true;
 				try
 				{
-					GeneralAttributesOpns.Import(xmlReader, string.Empty, ref flag, ref value);
+					GeneralAttributesOpns.Import(xmlReader, string.Empty, ref isUidDefined, ref value);
 				}
 				finally
 				{
 					GeneralAttributesOpns.IsUIdCheckSuspended = false;
 				}
-				if (flag)
+				if (isUidDefined)
 				{
 					// A declaration carrying its own UId becomes the parent for error reports, and
 					// this value also carries over to every later declaration in the loop.
