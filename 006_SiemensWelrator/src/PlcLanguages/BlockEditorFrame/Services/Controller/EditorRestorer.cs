@@ -47,13 +47,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
       /// </summary>
       public bool Open()
       {
-        bool flag = false;
+        bool opened = false;
         if (!this.m_EditorFrame.IsClosed)
         {
-          flag = true;
+          opened = true;
           this.m_EditorFrame.Activate(true);
         }
-        return flag;
+        return opened;
       }
     }
 
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
 
       public bool Open()
       {
-        bool flag = false;
+        bool opened = false;
         IList commandObjects = this.GetNewCommandObjectForTrigger();
         // A changed count means an entry could not be mapped to a replacement, so the trigger is
         // not opened with a partial object list.
@@ -106,17 +106,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
                 this.m_Trigger.CommandObjects.Add(commandObject);
             }
           }
-          flag = this.m_Opener.Open(this.m_Trigger);
+          opened = this.m_Opener.Open(this.m_Trigger);
         }
         // This is the fallback when the trigger could not open. It opens the editor's own block,
         // found again by its old name and target, but only if that block was deleted.
-        if (!flag && this.m_Block != null && this.m_Block.IsDeleted && this.m_BlockInfoCache.TryGetValue(this.m_Block, out EditorRestorer.OpenEditorAction.BlockInfo blockInfo))
+        if (!opened && this.m_Block != null && this.m_Block.IsDeleted && this.m_BlockInfoCache.TryGetValue(this.m_Block, out EditorRestorer.OpenEditorAction.BlockInfo blockInfo))
         {
           ICoreObject block = this.m_Locator.FindByName(blockInfo.Target, blockInfo.Name);
           if (block != null)
-            flag = this.m_Opener.Open(block);
+            opened = this.m_Opener.Open(block);
         }
-        return flag;
+        return opened;
       }
 
       /// <summary>
@@ -126,34 +126,34 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
       /// </summary>
       private IList GetNewCommandObjectForTrigger()
       {
-        IList list1 = (IList) this.m_BlockInfoCache.Values.Select<EditorRestorer.OpenEditorAction.BlockInfo, ICoreObject>((Func<EditorRestorer.OpenEditorAction.BlockInfo, ICoreObject>) (x => x.Block)).ToList<ICoreObject>();
-        IList list2 = (IList) new ArrayList(list1.Count);
-        bool flag = false;
-        foreach (object obj in list1)
+        IList cachedObjects = (IList) this.m_BlockInfoCache.Values.Select<EditorRestorer.OpenEditorAction.BlockInfo, ICoreObject>((Func<EditorRestorer.OpenEditorAction.BlockInfo, ICoreObject>) (x => x.Block)).ToList<ICoreObject>();
+        IList newCommandObjects = (IList) new ArrayList(cachedObjects.Count);
+        bool changed = false;
+        foreach (object entry in cachedObjects)
         {
-          if (obj is ICoreObject coreObject && coreObject.IsDeleted)
+          if (entry is ICoreObject coreObject && coreObject.IsDeleted)
           {
             ICoreObject block = (ICoreObject) null;
             if (this.m_BlockInfoCache.TryGetValue(coreObject, out EditorRestorer.OpenEditorAction.BlockInfo blockInfo))
               block = this.m_Locator.FindByName(blockInfo.Target, blockInfo.Name);
             if (block != null)
             {
-              flag = true;
-              list2.Add((object) block);
+              changed = true;
+              newCommandObjects.Add((object) block);
               continue;
             }
             // A deleted object without a replacement is dropped when it is not the first entry.
             // When the first entry has none, the loop stops, and the shorter list makes Open skip
             // the trigger.
-            if (!object.ReferenceEquals(obj, list1[0]))
+            if (!object.ReferenceEquals(entry, cachedObjects[0]))
               continue;
-            flag = true;
+            changed = true;
             break;
           }
           // Objects that are still alive are kept, along with any non-core entries.
-          list2.Add(obj);
+          newCommandObjects.Add(entry);
         }
-        return flag || list1.Count != list2.Count ? list2 : list1;
+        return changed || cachedObjects.Count != newCommandObjects.Count ? newCommandObjects : cachedObjects;
       }
 
       private class BlockInfo
@@ -211,15 +211,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
         if (editor == null)
           throw new ArgumentNullException(nameof (editor));
         EditorRestorer.OpenEditorAction action = new EditorRestorer.OpenEditorAction(editor, this.m_Locator, this.m_Opener);
-        List<IEditorFrame> list = editor.FrameGroup.GetFrames<IEditorFrame>().ToList<IEditorFrame>();
+        List<IEditorFrame> frames = editor.FrameGroup.GetFrames<IEditorFrame>().ToList<IEditorFrame>();
         // The first editor whose frame group holds the captured active frame takes over its role.
         // Clearing the frame makes later editors from the same group fall into the other branches.
-        if (list.Contains(this.m_ActiveEditorFrame))
+        if (frames.Contains(this.m_ActiveEditorFrame))
         {
           this.m_ActiveEditor = (EditorRestorer.IReopenAction) action;
           this.m_ActiveEditorFrame = (IEditorFrame) null;
         }
-        else if (list.Contains(this.m_DockedEditorFrame))
+        else if (frames.Contains(this.m_DockedEditorFrame))
         {
           this.m_DockedEditor = (EditorRestorer.IReopenAction) action;
           this.m_DockedEditorFrame = (IEditorFrame) null;
