@@ -65,12 +65,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             // Every stored value is marked as one cycle old first, so anything this pass does not
             // refresh keeps age one, while values returned by Update below get age zero.
             DebugValueContainerForDebugValueCollector.SetAllDebugValueAgeToOne();
-            List<int> list = new List<int>();
+            List<int> readUids = new List<int>();
             Dictionary<int, IOperand> dictionary = new Dictionary<int, IOperand>();
             foreach (KeyValuePair<int, IOperand> item in m_DelayedReadItems)
             {
                 dictionary.Add(item.Key, item.Value);
-                list.Add(item.Key);
+                readUids.Add(item.Key);
             }
 
             m_DelayedReadItems.Clear();
@@ -85,15 +85,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                     continue;
                 }
 
-                if (list.Contains(item2.Key))
+                if (readUids.Contains(item2.Key))
                 {
-                    list.Remove(item2.Key);
+                    readUids.Remove(item2.Key);
                 }
             }
 
             m_DelayedWriteItems.Clear();
-            List<ITEDebugElement> list2 = CollectDebugDetailNodes(uId);
-            foreach (ITEDebugElement item3 in list2)
+            List<ITEDebugElement> debugElements = CollectDebugDetailNodes(uId);
+            foreach (ITEDebugElement item3 in debugElements)
             {
                 if (item3 != null)
                 {
@@ -112,13 +112,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             Dictionary<int, IDebugValue>? results = null;
             // A null handler gives false and leaves results null, so nothing is updated; the
             // delayed lists have still been cleared above.
-            bool flag = monitorHandler?.Monitor(dictionary, jobResultAsync, out results) ?? false;
+            bool monitorSucceeded = monitorHandler?.Monitor(dictionary, jobResultAsync, out results) ?? false;
             if (results != null)
             {
-                Update(results, list);
+                Update(results, readUids);
             }
 
-            return flag;
+            return monitorSucceeded;
         }
 
         public void Update(Dictionary<int, IDebugValue>? results, List<int>? readUids)
@@ -264,42 +264,42 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         /// </summary>
         private List<ITEDebugElement> CollectDebugDetailNodes(int uId)
         {
-            List<ITEDebugElement> list = new List<ITEDebugElement>();
+            List<ITEDebugElement> debugElements = new List<ITEDebugElement>();
             IPLINode? pLINode = m_TextEditor.ViewLogic.PLTree.GetNodeFromUID(uId, null, true);
             IPLINode? parentBreakpointNode = GetParentBreakpointNode(pLINode);
-            int num = -1;
+            int lastLineNumber = -1;
             for (; pLINode != null; pLINode = pLINode.NextEditVisibleNode())
             {
                 int visibleLineNumber = pLINode.VisibleLineNumber;
                 // Further nodes on a line already handled are skipped; this relies on visible line
                 // numbers never decreasing along NextEditVisibleNode.
-                if (visibleLineNumber <= num)
+                if (visibleLineNumber <= lastLineNumber)
                 {
                     continue;
                 }
 
-                // The start line is always taken even when it holds a breakpoint (num is still -1
+                // The start line is always taken even when it holds a breakpoint (lastLineNumber is still -1
                 // there), so the scan cannot stop at once.
-                if (num >= 0 && m_TextEditor.ViewLogic.PLTree.GetBreakpointOfLine(visibleLineNumber, true) != null)
+                if (lastLineNumber >= 0 && m_TextEditor.ViewLogic.PLTree.GetBreakpointOfLine(visibleLineNumber, true) != null)
                 {
                     break;
                 }
 
-                List<ITEDebugElement> list2 = GetDebugDetailNodes(visibleLineNumber);
-                foreach (ITEDebugElement item in list2)
+                List<ITEDebugElement> lineElements = GetDebugDetailNodes(visibleLineNumber);
+                foreach (ITEDebugElement item in lineElements)
                 {
                     // With nested breakpoints on one line, only elements inside the breakpoint
                     // that encloses the start node are kept.
                     if (IsNodeInParentOrUnknow(item.DebugItem.Node, parentBreakpointNode))
                     {
-                        list.Add(item);
+                        debugElements.Add(item);
                     }
                 }
 
-                num = visibleLineNumber;
+                lastLineNumber = visibleLineNumber;
             }
 
-            return list;
+            return debugElements;
         }
 
         private IPLINode? GetParentBreakpointNode(IPLINode? node)
