@@ -111,10 +111,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 			{
 				return false;
 			}
-			bool flag = m_List.Remove(val);
-			if (!flag)
+			bool removed = m_List.Remove(val);
+			if (!removed)
 			{
-				return flag;
+				return removed;
 			}
 			m_Enumerator = m_List.GetEnumerator();
 			return true;
@@ -174,7 +174,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 			foreach (DebugValue debugValue in m_List ?? Enumerable.Empty<DebugValue>())
 			{
 				tisCloneList.SetToFirst();
-				bool flag = false;
+				bool found = false;
 				for (int i = 0; i < size; i++)
 				{
 					hasCommError = false;
@@ -187,11 +187,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 					{
 						DebugValue val = debugValue.Clone(nextValue, cloneJob);
 						debugValueList.Append(val);
-						flag = true;
+						found = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!found)
 				{
 					return null;
 				}
@@ -221,7 +221,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 			{
 				return null;
 			}
-			List<ModifyCollision> list = new List<ModifyCollision>();
+			List<ModifyCollision> collisions = new List<ModifyCollision>();
 			foreach (DebugValue debugValue in m_List)
 			{
 				if (debugValue.DataAddress != null)
@@ -231,13 +231,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 					item.collision = debugValue.DataAddress.Overlap(dataAddress);
 					if (item.collision != AddressCollision.NoCollision)
 					{
-						list.Add(item);
+						collisions.Add(item);
 					}
 				}
 			}
-			if (list.Count > 0)
+			if (collisions.Count > 0)
 			{
-				return list.ToArray();
+				return collisions.ToArray();
 			}
 			return null;
 		}
