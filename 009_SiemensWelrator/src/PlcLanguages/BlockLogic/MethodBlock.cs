@@ -189,14 +189,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             else if (attribute == "SetEnoFlagAutomatically")
             {
                 // The flag is parsed first and written only once it is known to be valid.
-                bool flag;
+                bool setEnoFlagAutomatically;
                 if (value is bool)
                 {
-                    flag = (bool)value;
+                    setEnoFlagAutomatically = (bool)value;
                 }
                 else if (value is string)
                 {
-                    flag = bool.Parse((string)value);
+                    setEnoFlagAutomatically = bool.Parse((string)value);
                 }
                 else
                 {
@@ -204,7 +204,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
 
                 // This flag is stored through the property adapter, not in the method data.
-                CoreObject.TryGetPropertyAdapter("PlcLanguages.BlockLogic.BRIVOBEXProperties.SetFlagAutomatically").PropertyValue = flag;
+                CoreObject.TryGetPropertyAdapter("PlcLanguages.BlockLogic.BRIVOBEXProperties.SetFlagAutomatically").PropertyValue = setEnoFlagAutomatically;
                 CoreObject.InvalidateFingerprint(FingerprintId.General);
             }
             else
