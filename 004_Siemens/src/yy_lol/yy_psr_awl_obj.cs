@@ -44,13 +44,13 @@ namespace yy_lol
 		public override yy_ref_obj[] yy_ref_factory_new_array(int yy_size)
 		{
 			// One extra slot is allocated, so a size of 10 gives 11 slots with indices 0 to 10.
-			yy_ref_obj[] array = new yy_ref_obj[yy_size + 1];
-			if (array == null)
+			yy_ref_obj[] yy_new_array = new yy_ref_obj[yy_size + 1];
+			if (yy_new_array == null)
 			{
 				yy_err_report(406);
 			}
 
-			return array;
+			return yy_new_array;
 		}
 
 		public override void yy_ref_factory_ast_delete(yy_ref_obj[] yy_ref)
@@ -90,8 +90,8 @@ namespace yy_lol
 
 		public override yy_ref_obj[] yy_ref_factory_grow_array(int yy_new_size, yy_ref_obj[] yy_old_array, int yy_old_size, int yy_copy_bottom, int yy_copy_top)
 		{
-			yy_ref_obj[] array = new yy_ref_obj[yy_new_size];
-			if (array == null)
+			yy_ref_obj[] yy_new_array = new yy_ref_obj[yy_new_size];
+			if (yy_new_array == null)
 			{
 				yy_err_report(406);
 				return null;
@@ -101,7 +101,7 @@ namespace yy_lol
 			// exceed either array's length.
 			for (int i = 0; i < yy_copy_bottom; i++)
 			{
-				array[i] = yy_old_array[i];
+				yy_new_array[i] = yy_old_array[i];
 			}
 
 			// Copies the top yy_copy_top entries to the end of the new array. With new size 20,
@@ -109,10 +109,10 @@ namespace yy_lol
 			// ranges stay null.
 			for (int j = 0; j < yy_copy_top; j++)
 			{
-				array[yy_new_size - yy_copy_top + j] = yy_old_array[yy_old_size - yy_copy_top + j];
+				yy_new_array[yy_new_size - yy_copy_top + j] = yy_old_array[yy_old_size - yy_copy_top + j];
 			}
 
-			return array;
+			return yy_new_array;
 		}
 
 		public override void yy_ref_factory_assign(yy_ref_obj yy_target, yy_ref_obj yy_source)
@@ -234,17 +234,17 @@ namespace yy_lol
 
 		public override int yy_ref_obj_size(int yy_ref_size, string yy_file, int yy_lineno)
 		{
-			int num = 0;
+			int yy_my_size = 0;
 			// Only a size of 0 matches yy_ref_sizeof_data. Any other size is reported with the
 			// caller's file and line, and 0 is still returned.
-			if (num != yy_ref_size)
+			if (yy_my_size != yy_ref_size)
 			{
 				yy_err.yy_err_number_string(out string num_str, yy_lineno);
 				yy_err.yy_err_number_string(out string num_str2, SS_);
 				yy_err_report(408, "yy_mypsr.cs", num_str2, yy_file, num_str);
 			}
 
-			return num;
+			return yy_my_size;
 		}
 
 		/// <summary>
