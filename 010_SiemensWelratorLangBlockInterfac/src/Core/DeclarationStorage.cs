@@ -2055,24 +2055,24 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
         /// </summary>
         public void SetError(MemberID memberID, MemberProperty propertyName, ICompileMessage error)
         {
-            var flag = this.ErrorStore.GetCompileState(propertyName, true);
+            var stateFlags = this.ErrorStore.GetCompileState(propertyName, true);
             // Clearing a value error also clears MemberErrors1. With no state bit set there is
             // nothing to clear and the store is not touched.
             if (error == null)
             {
                 if (propertyName == MemberProperty.Value)
                 {
-                    flag |= InterfaceState.MemberErrors1;
+                    stateFlags |= InterfaceState.MemberErrors1;
                 }
 
-                if (!Has(flag))
+                if (!Has(stateFlags))
                 {
                     return;
                 }
             }
             else if (CanWriteToObjectFrame)
             {
-                Set(flag);
+                Set(stateFlags);
             }
 
             // If error set, it is necassary to initialize the version if not done yet.
