@@ -137,7 +137,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
 		/// </summary>
 		internal static bool IsConnectedToLockedKHPBlock(ICodeBlock codeBlock)
 		{
-			bool flag = false;
+			bool isLocked = false;
 			if (codeBlock != null)
 			{
 				IIecplObjectProtection iecplObjectProtection = (IIecplObjectProtection)((ILanguageServiceProvider)codeBlock).GetLanguageService(typeof(IIecplObjectProtection));
@@ -149,13 +149,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
 					case ProtectionMode.KnowHowProtectWithWriteProtection:
 						if (!iecplObjectProtection.IsUnlocked)
 						{
-							flag = true;
+							isLocked = true;
 						}
 						break;
 					}
 				}
 			}
-			return flag;
+			return isLocked;
 		}
 
 		/// <summary>
