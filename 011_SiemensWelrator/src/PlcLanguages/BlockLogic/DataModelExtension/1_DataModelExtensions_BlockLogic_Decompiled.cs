@@ -434,8 +434,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DataModelExtension
             {
                 // The int returned by AddLink is handed back to the plugin as a uint index, the
                 // same index space that GetLinkedText and DeleteLinkedText accept.
-                int num = dataBagObject.AddLink(ExtensionDataBagBaseData.DataBagCoreTexts, (ICoreObject)coreText);
-                return (uint)num;
+                return (uint)dataBagObject.AddLink(ExtensionDataBagBaseData.DataBagCoreTexts, (ICoreObject)coreText);
             }
 
             internal StandardExtensionDataBagFullAccess(ICoreObject dataBagObject, Action signalModification)
