@@ -257,8 +257,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                     }
 
                     CheckImplicitConvertsPreCompile(null, statements, generateEn, enIdent, generateEno, enoIdent, pinInfos, plusFragment, pinToDebugInfo);
-                    List<IReference> list = GetCompileValueFromPinInfoList(pinInfos);
-                    m_InstructionCompiler.Append(statements, iEnum, generateEn, enIdent, generateEno, enoIdent, abbCopyObjs, templateValuesForInstructionCompiler, list, part.UId);
+                    List<IReference> compilerReferences = GetCompileValueFromPinInfoList(pinInfos);
+                    m_InstructionCompiler.Append(statements, iEnum, generateEn, enIdent, generateEno, enoIdent, abbCopyObjs, templateValuesForInstructionCompiler, compilerReferences, part.UId);
                     CheckImplicitConvertsPostCompile(statements, generateEn, enIdent, generateEno, enoIdent, pinInfos, !part.DisableENO, plusFragment, visitedConvertibleOperands);
                     part.Gate.PostProcessInstructionCompilerStatementList(ref statements, part);
                 }
@@ -409,13 +409,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 
         private static List<IReference> GetCompileValueFromPinInfoList(IList<IICCompileHelperPinInfo> pinsForCompile)
         {
-            List<IReference> list = new List<IReference>(pinsForCompile.Count);
-            for (int num = 0; num < pinsForCompile.Count; num++)
+            List<IReference> compilerReferences = new List<IReference>(pinsForCompile.Count);
+            for (int index = 0; index < pinsForCompile.Count; index++)
             {
-                list.Add(pinsForCompile[num].CompilerReference);
+                compilerReferences.Add(pinsForCompile[index].CompilerReference);
             }
 
-            return list;
+            return compilerReferences;
         }
 
         private static void AddLibraryParameterInfoToPinInfo(IList<IICCompileHelperPinInfo> pinsForCompile, ILibraryParameterInfo[] libraryParameterInfos)
