@@ -685,13 +685,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
             get
             {
                 // extra variable needed to avoid Nullable<bool>-conversion error
-                bool flag;
+                bool enFlag;
 
                 // extra variable needed to avoid Nullable<bool>-conversion error
-                flag = this.OldPolymorphicPart.EN ?? false;
+                enFlag = this.OldPolymorphicPart.EN ?? false;
                 // A null EN counts as false. OldPolymorphicPart must not be null here, or this
                 // throws.
-                return flag;
+                return enFlag;
             }
         }
 
@@ -703,11 +703,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
             get
             {
                 // extra variable needed to avoid Nullable<bool>-conversion error
-                bool flag;
+                bool enoFlag;
 
                 // extra variable needed to avoid Nullable<bool>-conversion error
-                flag = this.OldPolymorphicPart.ENO ?? false;
-                return flag;
+                enoFlag = this.OldPolymorphicPart.ENO ?? false;
+                return enoFlag;
             }
         }
 
@@ -729,12 +729,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
             set
             {
                 // extra variable needed to avoid Nullable<bool>-conversion error
-                bool flag;
+                bool enFlag;
 
                 // extra variable needed to avoid Nullable<bool>-conversion error
-                flag = value;
+                enFlag = value;
                 // A false assignment stores an explicit false, not null.
-                this.NewPolymorphicPart.EN = flag;
+                this.NewPolymorphicPart.EN = enFlag;
             }
         }
 
@@ -754,10 +754,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
             set
             {
                 // extra variable needed to avoid Nullable<bool>-conversion error
-                bool flag;
+                bool enoFlag;
                 // extra variable needed to avoid Nullable<bool>-conversion error
-                flag = value;
-                NewPolymorphicPart.ENO = flag;
+                enoFlag = value;
+                NewPolymorphicPart.ENO = enoFlag;
             }
         }
         #endregion Properties
