@@ -189,16 +189,16 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 				VerifyTargetsOfRoots(root, withSubPart);
 				// The same index is written back and passed to the business logic refresh, so
 				// cached subparts stay aligned with the stored order.
-				int num = coreObjectCollection.IndexOf(subPart);
-				Trace.WriteLine($"|    use at {num} of {root.GetName()} the part in {withSubPart.GetName()}");
-				coreObjectCollection[num] = withSubPart;
+				int index = coreObjectCollection.IndexOf(subPart);
+				Trace.WriteLine($"|    use at {index} of {root.GetName()} the part in {withSubPart.GetName()}");
+				coreObjectCollection[index] = withSubPart;
 				// Callers pass false only when no business logic object exists yet; otherwise the
 				// cached subpart lists go stale.
 				if (refreshBL)
 				{
-					RefreshSubPartInBusinessLogics(root, withSubPart, num);
+					RefreshSubPartInBusinessLogics(root, withSubPart, index);
 				}
-				return num;
+				return index;
 			}
 		}
 
