@@ -596,15 +596,15 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
                 newValue = newValues.GetNext();
             }
             //dispose the debugvalues
-            DebugExternal.IDebugValueList list = forceJob.GetValueList();
-            list.SetToFirst();
-            DebugExternal.IDebugValue test = list.GetNext();
+            DebugExternal.IDebugValueList debugValueList = forceJob.GetValueList();
+            debugValueList.SetToFirst();
+            DebugExternal.IDebugValue test = debugValueList.GetNext();
             while (test != null)
             {
                 test.DataAddress.Dispose();
                 test.Dispose();
 
-                test = list.GetNext();
+                test = debugValueList.GetNext();
             }
             newValues.Dispose();
             forceJob.Dispose();
@@ -890,18 +890,18 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             if (m_RunningDebugForceJob == null)
                 return false;
 
-            DebugExternal.IDebugValueList list = m_RunningDebugForceJob.GetValueList();
-            if (list == null)
+            DebugExternal.IDebugValueList debugValueList = m_RunningDebugForceJob.GetValueList();
+            if (debugValueList == null)
                 return false;
 
-            list.SetToFirst();
-            DebugExternal.IDebugValue value = list.GetNext();
+            debugValueList.SetToFirst();
+            DebugExternal.IDebugValue value = debugValueList.GetNext();
             while (value != null)
             {
                 DebugExternal.IDebugDataAddress address = value.DataAddress;
                 if (address != null && address == debugDataAddress)
                     return true;
-                value = list.GetNext();
+                value = debugValueList.GetNext();
             }
             return false;
         }
@@ -918,17 +918,17 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             if (m_RunningDebugForceJob == null)
                 return false;
 
-            DebugExternal.IDebugValueList list = m_RunningDebugForceJob.GetValueList();
-            if (list == null)
+            DebugExternal.IDebugValueList debugValueList = m_RunningDebugForceJob.GetValueList();
+            if (debugValueList == null)
                 return false;
 
-            list.SetToFirst();
-            DebugExternal.IDebugValue value = list.GetNext();
+            debugValueList.SetToFirst();
+            DebugExternal.IDebugValue value = debugValueList.GetNext();
             while (value != null)
             {
                 if (value == debugValue)
                     return true;
-                value = list.GetNext();
+                value = debugValueList.GetNext();
             }
             return false;
         }
@@ -1519,11 +1519,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             {
                 foreach (IMessageCell service in debugJobResultArgs.ErrorMessage.ChildrenMessage)
                 {
-                    var num = service.MessageNumber;
-                    if (num == 53412 // Ungültiger Verwender oder Quelle
-                        || num == 53415 // Verwender existiert nicht mehr
-                        || num == 53416 // Verwender hat seine ID gewechselt
-                        || num == 53422) // Steuerung in falschem Betriebszustand
+                    var messageNumber = service.MessageNumber;
+                    if (messageNumber == 53412 // Ungültiger Verwender oder Quelle
+                        || messageNumber == 53415 // Verwender existiert nicht mehr
+                        || messageNumber == 53416 // Verwender hat seine ID gewechselt
+                        || messageNumber == 53422) // Steuerung in falschem Betriebszustand
                         result |= andIt;
                 }
             }
