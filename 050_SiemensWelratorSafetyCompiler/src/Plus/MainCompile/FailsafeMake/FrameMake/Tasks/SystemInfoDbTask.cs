@@ -137,11 +137,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 				this.AddVariable("CommunicationaddressSignature", TypeClass.DWord, compileInterface);
 				// FoldersDeep counts qualifying folders at every depth. Zero folders also means no
 				// GroupSignatures struct is added.
-				int num = programBlocksFolder.FoldersDeep.Count(delegate(IFolder group)
+				int signatureFolderCount = programBlocksFolder.FoldersDeep.Count(delegate(IFolder group)
 				{
 					return group.GetSupplement<IFolderSignatureSupplement>().ProvidesFolderSignature;
 				});
-				if (num > 0 && num <= MaximumGroupLimit)
+				if (signatureFolderCount > 0 && signatureFolderCount <= MaximumGroupLimit)
 				{
 					this.AddGroup("GroupSignatures", programBlocksFolder, null, compileInterface, codedTree);
 				}
@@ -157,15 +157,15 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 		/// </summary>
 		private void AddGroup(string structName, IFolder group, ICompileInterfaceMember parentInterfaceMember, ICompileInterfaceEditSession compileInterface, ICodedTree codedTree)
 		{
-			int num = 0;
+			int childNumber = 0;
 			ICompileInterfaceMember newParent = this.AddStruct(structName, group, parentInterfaceMember, compileInterface, codedTree);
 			foreach (IFolder group2 in group.Folders.Where(delegate(IFolder f)
 			{
 				return f.GetSupplement<IFolderSignatureSupplement>().ProvidesFolderSignature;
 			}))
 			{
-				num++;
-				this.AddGroup("Group" + string.Format("_{0}", num), group2, newParent, compileInterface, codedTree);
+				childNumber++;
+				this.AddGroup("Group" + string.Format("_{0}", childNumber), group2, newParent, compileInterface, codedTree);
 			}
 		}
 		
@@ -214,15 +214,15 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 		/// </summary>
 		private void SetLevelCount(string str)
 		{
-			int num = str.Split(new char[]
+			int level = str.Split(new char[]
 			{
 				'.'
 			}).Length - 1;
-			if (!this.m_NumberOfGroupsPerLevel.ContainsKey(num))
+			if (!this.m_NumberOfGroupsPerLevel.ContainsKey(level))
 			{
-				this.m_NumberOfGroupsPerLevel.Add(num, 0);
+				this.m_NumberOfGroupsPerLevel.Add(level, 0);
 			}
-			this.m_NumberOfGroupsPerLevel[num]++;
+			this.m_NumberOfGroupsPerLevel[level]++;
 		}
 		
 		public void CleanUp()
