@@ -537,7 +537,7 @@ namespace Siemens.Welrator.Safety.Core
                 throw new ArgumentNullException("runtimegroupInfo");
             }
 
-            var list = new List<ICoreObject>(1);
+            var instanceDataBlocks = new List<ICoreObject>(1);
 
             IFCpu fCpu;
             FailsafeObjectFactory.TryCreate(controllerTarget, out fCpu);
@@ -551,13 +551,13 @@ namespace Siemens.Welrator.Safety.Core
                 {
                     ICoreObject safetyIdb = fInstanceData.ExtractEncapsulatedCoreObject();
 
-                    list.Add(safetyIdb);
+                    instanceDataBlocks.Add(safetyIdb);
 
-                    return list;
+                    return instanceDataBlocks;
                 }
             }
 
-            return list;
+            return instanceDataBlocks;
 
         } //end method GetInstanceDataBlock
 
@@ -1069,23 +1069,23 @@ namespace Siemens.Welrator.Safety.Core
             }
             else if (type == BlockClass.CyclicInterruptOrganizationBlock)
             {
-                int num = (curType != BlockClass.InvalidBlock) ? freeCallerNumber : numberInterrupt;
+                int interruptNumber = (curType != BlockClass.InvalidBlock) ? freeCallerNumber : numberInterrupt;
 
                 MultiLanguageString multiLanguageString =
                                     DefaultBlocknameService
                                                       .GetDefaultCyclicInterruptName(
                                                                              fCpu.ExtractEncapsulatedCoreObject(),
-                                                                             num, type);
+                                                                             interruptNumber, type);
 
                 if ( (string.IsNullOrEmpty(multiLanguageString.ToString())) && isFirstValidRtgToAdd)
                 {
-                    num = 35;
+                    interruptNumber = 35;
 
                     multiLanguageString =
                             DefaultBlocknameService
                                               .GetDefaultCyclicInterruptName(
                                                                 fCpu.ExtractEncapsulatedCoreObject(),
-                                                                num, type);
+                                                                interruptNumber, type);
                 }
 
                 return multiLanguageString.ToString();
