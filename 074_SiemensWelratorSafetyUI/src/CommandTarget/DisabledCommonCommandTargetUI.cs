@@ -66,16 +66,16 @@ namespace Siemens.Welrator.Safety.UI.CommandTarget
             {
                 throw new ArgumentNullException("updateUi");
             }
-            bool flag = IsResponsible(command.CommandID);
+            bool isResponsible = IsResponsible(command.CommandID);
             // Commands this target does not claim are left untouched, so another target can set
             // their state.
-            if (flag)
+            if (isResponsible)
             {
-                // When flag is true, this always gives disabled but visible.
-                updateUi.Enabled = !flag;
-                updateUi.Visible = flag;
+                // When isResponsible is true, this always gives disabled but visible.
+                updateUi.Enabled = !isResponsible;
+                updateUi.Visible = isResponsible;
             }
-            return flag;
+            return isResponsible;
         }
 
         private bool IsResponsible(string commandID)
