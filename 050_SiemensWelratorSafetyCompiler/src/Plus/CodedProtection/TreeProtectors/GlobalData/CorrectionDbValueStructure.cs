@@ -37,15 +37,15 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 
 		public void SetCorrectionBlockNumberIndex(uint index)
 		{
-			uint num = index;
+			uint blockNumberIndex = index;
 			// Setting the same number keeps the cached groups; a different number drops both so
 			// the next access reloads them for the new block.
-			if (num != m_CorrectionBlockNumberIndex)
+			if (blockNumberIndex != m_CorrectionBlockNumberIndex)
 			{
 				m_DbEntryCompileInterfaceMembers = null;
 				m_DbValueCompileInterfaceMembers = null;
 			}
-			m_CorrectionBlockNumberIndex = num;
+			m_CorrectionBlockNumberIndex = blockNumberIndex;
 		}
 
 		public ICompileInterfaceMember[] GetDbEntryCompileInterfaceMembers(int indexForDataBlockPerJumpLabel)
