@@ -576,14 +576,14 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 					}
 					// convert node text to the property type by using the property converter
 					// for the current property
-					object obj = propertyConverter.GetInstanceFromProperty(propX, node.InnerText);
+					object propertyValue = propertyConverter.GetInstanceFromProperty(propX, node.InnerText);
 
 					// A value that cannot be converted returns null, and the property then keeps
 					// its current value.
-					if (obj != null)
+					if (propertyValue != null)
 					{
 						// set the bar property with the new property
-						propX.SetValue(item, obj);
+						propX.SetValue(item, propertyValue);
 					}
 				}
 			}
@@ -608,7 +608,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 			return isPosition;
 		}
 
-		private void EnableBarLayout(bool flag)
+		private void EnableBarLayout(bool stopManagerUpdates)
 		{
 			if (context != null)
 			{
@@ -620,7 +620,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 
 				if (creator != null)
 				{
-					if (flag)
+					if (stopManagerUpdates)
 					{
 						// prevent updating of the managers until finished updating them.
 						creator.StopManagerUpdates();
