@@ -83,20 +83,20 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Co
         {
             // Counts every assigned controller, capable or not, so the connection limit below sees
             // the full number.
-            int num = AllAssignedPlcs.Count;
+            int plcCount = AllAssignedPlcs.Count;
             // More than two controllers is rejected unless the feature toggle allows it; "2" is
             // passed as the limit shown in the message.
-            if (num > 2 && !IntegratedSharedIAndIoDeviceService.IsCompileMoreThanTwoPlcsFeatureToggleEnabled)
+            if (plcCount > 2 && !IntegratedSharedIAndIoDeviceService.IsCompileMoreThanTwoPlcsFeatureToggleEnabled)
             {
                 return ConfigurationIsInvalid("CC_ERROR_PISD_CONSISTENCY_CHECK_PISD_MORE_THAN_TWO_PLCS_NOT_SUPPORTED", CurrentConfiguration, new string[1] { "2" });
             }
             // Fails if any assigned controller is not a capable target, comparing the capable
             // count with the total.
-            if (AllAssignedPlcs.Count((ICoreObject a) => IntegratedSharedIAndIoDeviceService.BelongsToIntegratedSharedCapableTarget(a)) != num)
+            if (AllAssignedPlcs.Count((ICoreObject a) => IntegratedSharedIAndIoDeviceService.BelongsToIntegratedSharedCapableTarget(a)) != plcCount)
             {
                 return ConfigurationIsInvalid("CC_ERROR_PISD_CONSISTENCY_CHECK_NON_CAPABLE_PLC_IN_PISD_SCENARIO_FOUND", CurrentConfiguration);
             }
-            if (!CheckSumOfInternalExternalPlcNumberNotExceedsMaxNumberAr(num, out var checkResult))
+            if (!CheckSumOfInternalExternalPlcNumberNotExceedsMaxNumberAr(plcCount, out var checkResult))
             {
                 return checkResult;
             }
@@ -115,8 +115,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Co
         {
             // Counts only capable controllers; the capability check follows, so this count is only
             // used once all of them are capable.
-            int num = AllAssignedPlcs.Count((ICoreObject a) => IntegratedSharedIAndIoDeviceService.BelongsToIntegratedSharedCapableTarget(a));
-            if (num > 2 && !IntegratedSharedIAndIoDeviceService.IsCompileMoreThanTwoPlcsFeatureToggleEnabled)
+            int capablePlcCount = AllAssignedPlcs.Count((ICoreObject a) => IntegratedSharedIAndIoDeviceService.BelongsToIntegratedSharedCapableTarget(a));
+            if (capablePlcCount > 2 && !IntegratedSharedIAndIoDeviceService.IsCompileMoreThanTwoPlcsFeatureToggleEnabled)
             {
                 return ConfigurationIsInvalid("CC_ERROR_PISD_CONSISTENCY_CHECK_PISD_MORE_THAN_TWO_PLCS_NOT_SUPPORTED", CurrentConfiguration, new string[1] { "2" });
             }
@@ -124,7 +124,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Co
             {
                 return ConfigurationIsInvalid("CC_ERROR_PISD_CONSISTENCY_CHECK_NON_CAPABLE_PLC_IN_PISD_SCENARIO_FOUND", CurrentConfiguration);
             }
-            if (!CheckSumOfInternalExternalPlcNumberNotExceedsMaxNumberAr(num, out var checkResult))
+            if (!CheckSumOfInternalExternalPlcNumberNotExceedsMaxNumberAr(capablePlcCount, out var checkResult))
             {
                 return checkResult;
             }
@@ -176,23 +176,23 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Co
             {
                 Siemens.Automation.CommonServices.ILocationNavigator navigator2 = null;
                 ISharedAccessInfo sharedAccessInfo2 = PnIoSharedConsistencySupportAspect.SharedDevice.SharedAccessInfo;
-                string text = string.Empty;
+                string subPathFragment = string.Empty;
                 // The navigation target depends on the device kind; if none matches, the navigator
                 // stays null and the error carries no location.
                 if (sharedAccessInfo2.BelongsToIntegratedSharedCapableIDeviceDrive)
                 {
-                    text = "CyclicDataExchange";
-                    navigator2 = PnIoSharedConsistencySupportAspect.LocationNavigatorProvider.ToInterfaceSubmodule("LogicalNet", text, null, null);
+                    subPathFragment = "CyclicDataExchange";
+                    navigator2 = PnIoSharedConsistencySupportAspect.LocationNavigatorProvider.ToInterfaceSubmodule("LogicalNet", subPathFragment, null, null);
                 }
                 else if (sharedAccessInfo2.BelongsToIntegratedSharedCapableIDevice)
                 {
-                    text = "PNOperatingModeMenu.sec_PnIDeviceCommunication";
-                    navigator2 = PnIoSharedConsistencySupportAspect.LocationNavigatorProvider.ToInterfaceSubmodule("LogicalNet", text, null, null);
+                    subPathFragment = "PNOperatingModeMenu.sec_PnIDeviceCommunication";
+                    navigator2 = PnIoSharedConsistencySupportAspect.LocationNavigatorProvider.ToInterfaceSubmodule("LogicalNet", subPathFragment, null, null);
                 }
                 else if (sharedAccessInfo2.BelongsToIntegratedSharedCapableIODevice)
                 {
-                    text = "ParameterMenu.sec_SharedAccess";
-                    navigator2 = PnIoSharedConsistencySupportAspect.LocationNavigatorProvider.ToHeadModuleIfPossible("LogicalNet", text, null, null);
+                    subPathFragment = "ParameterMenu.sec_SharedAccess";
+                    navigator2 = PnIoSharedConsistencySupportAspect.LocationNavigatorProvider.ToHeadModuleIfPossible("LogicalNet", subPathFragment, null, null);
                 }
                 checkResult = ConfigurationIsInvalid("CC_ERROR_PISD_CONSISTENCY_CHECK_PISD_TOO_MANY_INTERNAL_AND_EXTERNAL_PLCS_NOT_SUPPORTED", CurrentConfiguration, new object[1] { pnIoMaxNumberOfAR }, navigator2);
                 return false;
