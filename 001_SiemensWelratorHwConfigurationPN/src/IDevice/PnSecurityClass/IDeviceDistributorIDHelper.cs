@@ -193,8 +193,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PnSecurityClass
 				return false;
 			}
 			// Support needs both the interface attributes and a PnIoVersion of at least V2.45.
-			bool flag = IsDistirbutorIDSupportedByInterface(interfaceSubModule);
-			return IsGsdmlVersionValid(pnIoVersion) && flag;
+			bool isSupportedByInterface = IsDistirbutorIDSupportedByInterface(interfaceSubModule);
+			return IsGsdmlVersionValid(pnIoVersion) && isSupportedByInterface;
 		}
 
 		private static bool IsGsdmlVersionValid(string pnIoVersion)
