@@ -98,17 +98,17 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Factories
         /// </summary>
         public void CloseProjectConnections()
         {
-            IList<string> list = new List<string>();
+            IList<string> connectionIds = new List<string>();
             // Unsubscribing before Dispose stops the disposing handler from removing entries while
             // the dictionary is being enumerated; the ids are collected and removed after the loop
             // instead.
             foreach (IFailsafeConnection fConnection in FConnectionsDictionary.Values.Where(c => c is IDownUploadConnection || c is IGoOnlineConnection))
             {
-                list.Add(fConnection.FConnectionIdentifier);
+                connectionIds.Add(fConnection.FConnectionIdentifier);
                 fConnection.FailsafeConnectionDisposing -= OnFConnectionCanBeRemoved;
                 fConnection.Dispose();
             }
-            list.ForEach(c => FConnectionsDictionary.Remove(c));
+            connectionIds.ForEach(c => FConnectionsDictionary.Remove(c));
         }
 
         /// <summary>
@@ -123,15 +123,15 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Factories
                 throw new ArgumentNullException(nameof(loadConnection));
             }
             string uniqueDownUploadConnectionId = IdGenerator.GetUniqueDownUploadConnectionId(loadConnection.OfflineTarget);
-            bool flag = !FConnectionsDictionary.TryGetValue(uniqueDownUploadConnectionId, out fConnection);
+            bool needsNewConnection = !FConnectionsDictionary.TryGetValue(uniqueDownUploadConnectionId, out fConnection);
             // An unusable cached connection is removed from the cache and listeners are told, but
             // it is not disposed here.
-            if (!flag && !IsConnectionUsable(loadConnection, fConnection))
+            if (!needsNewConnection && !IsConnectionUsable(loadConnection, fConnection))
             {
                 DeleteConnection(uniqueDownUploadConnectionId, fConnection);
-                flag = true;
+                needsNewConnection = true;
             }
-            if (flag)
+            if (needsNewConnection)
             {
                 if (!CheckConnectionDataBeforeCreateFConnection(loadConnection.DomainServiceLoadConnection))
                 {
