@@ -96,11 +96,11 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
         {
             if (command == null)
                 throw new ArgumentNullException(nameof(command));
-            bool flag = false;
+            bool isResponsible = false;
             string str = command.CommandID;
             if (((str == "S7FP.DefinePassword") || (str == "S7FP.ModifyPassword")) || (str == "S7FP.RemovePassword"))
-                flag = true;
-            return flag;
+                isResponsible = true;
+            return isResponsible;
         }
 
         bool ICommandTarget.UpdateCommandUI(ICommand command, ICommandUIUpdate updateUI) => 
