@@ -38,13 +38,13 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 		{
 			get
 			{
-				long num = 0L;
+				long total = 0L;
 				// A cycle in the Parent links would make this loop endless.
 				for (ICalculationContext i = this; i != null; i = i.Parent)
 				{
-					num += i.Value;
+					total += i.Value;
 				}
-				return num;
+				return total;
 			}
 		}
 
