@@ -2222,13 +2222,13 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                                 var anzBoolCh = 0;
                                 var anzBoolByt = 0;
                                 var anzInt = 0;
-                                var num = 0;
+                                var channelNumber = 0;
                                 if (local.StartsWith("QBAD_I_", StringComparison.Ordinal))
                                 {
                                     // The suffix after "QBAD_I_" must be a plain integer.
                                     // int.Parse throws on any other text. The NumberFormatInfo
                                     // used is a fresh default instance, not the current culture.
-                                    num =
+                                    channelNumber =
                                         int.Parse(local.Replace("QBAD_I_",
                                                                   string.Empty),
                                                     format);
@@ -2239,14 +2239,14 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                                     // Only channels below 32 are looked up in the channel mask.
                                     // Higher channels keep bitChannel true and so never get the
                                     // mask warning.
-                                    if (num < 32)
+                                    if (channelNumber < 32)
                                     {
-                                        bitChannel = bg.IsBitSetInChannelMaskIn(num);
+                                        bitChannel = bg.IsBitSetInChannelMaskIn(channelNumber);
                                     }
                                 }
                                 else if (local.StartsWith("QBAD_O_", StringComparison.Ordinal))
                                 {
-                                    num =
+                                    channelNumber =
                                         int.Parse(local.Replace("QBAD_O_",
                                                                   string.Empty),
                                                     format);
@@ -2254,9 +2254,9 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                                     anzBoolCh = bg.AnzChannelBoolOut;
                                     anzBoolByt = bg.AnzBoolByteOut;
                                     anzInt = bg.AnzChannelIntOut;
-                                    if (num < 32)
+                                    if (channelNumber < 32)
                                     {
-                                        bitChannel = bg.IsBitSetInChannelMaskOut(num);
+                                        bitChannel = bg.IsBitSetInChannelMaskOut(channelNumber);
                                     }
                                 }
 
@@ -2265,13 +2265,13 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                                 // boolChannels) and [real + boolBytes*8, real + boolBytes*8 +
                                 // int). For example, real=2, boolCh=4, boolByt=1, int=3 allows
                                 // 0..5 and 10..12.
-                                if ((num >= 0) && (num < (anzReal + anzBoolCh)))
+                                if ((channelNumber >= 0) && (channelNumber < (anzReal + anzBoolCh)))
                                 {
                                     validNum = true;
                                 }
-                                else if (num >= (anzReal + (anzBoolByt * 8)))
+                                else if (channelNumber >= (anzReal + (anzBoolByt * 8)))
                                 {
-                                    if (num < ((anzReal + (anzBoolByt * 8)) + anzInt))
+                                    if (channelNumber < ((anzReal + (anzBoolByt * 8)) + anzInt))
                                     {
                                         validNum = true;
                                     }
