@@ -242,9 +242,9 @@ public class DeviceDateTimeSetting : TransferServiceControl, ITransferComSetttin
 					// without a dash; a date like 2000-01-01 would split into more parts and the
 					// bounds would be parsed from the wrong pieces. Parsing follows the current
 					// culture.
-					string[] array = ((string)property).Split('-');
-					minDate = DateTime.Parse(array[0]);
-					maxDate = DateTime.Parse(array[1]);
+					string[] bounds = ((string)property).Split('-');
+					minDate = DateTime.Parse(bounds[0]);
+					maxDate = DateTime.Parse(bounds[1]);
 					// These bounds replace the design-time range of 1900 to 2035 on the picker; if
 					// the property is missing, that range stays and minDate and maxDate stay at
 					// DateTime.MinValue, so every range check in this class passes.
@@ -306,10 +306,10 @@ public class DeviceDateTimeSetting : TransferServiceControl, ITransferComSetttin
 		try
 		{
 			ConnectEvents();
-			var (transferResults, num) = await transferService.GetRTDateTime(CommunicationSettings, CurrentDeviceOnlineAccess.IPAddress.ToString());
-			bool flag = transferResults == TransferResults.Success;
-			dateTime = num;
-			if (!flag)
+			var (transferResults, dateTimeTicks) = await transferService.GetRTDateTime(CommunicationSettings, CurrentDeviceOnlineAccess.IPAddress.ToString());
+			bool succeeded = transferResults == TransferResults.Success;
+			dateTime = dateTimeTicks;
+			if (!succeeded)
 			{
 				IDeviceOnlineAccess currentDeviceOnlineAccess = CurrentDeviceOnlineAccess;
 				if (currentDeviceOnlineAccess != null)
@@ -447,9 +447,9 @@ public class DeviceDateTimeSetting : TransferServiceControl, ITransferComSetttin
 		try
 		{
 			ConnectEvents();
-			bool flag = await transferService.SetRTDateTime(CommunicationSettings, CurrentDeviceOnlineAccess.IPAddress.ToString(), dateTime) == TransferResults.Success;
-			MultiLanguageString multiLanguageString = new MultiLanguageString(flag ? "dateTimeSettingSuccess.Text" : "dateTimeSettingFail.Text", typeof(DeviceDateTimeSetting), appliedDate);
-			if (!flag)
+			bool succeeded = await transferService.SetRTDateTime(CommunicationSettings, CurrentDeviceOnlineAccess.IPAddress.ToString(), dateTime) == TransferResults.Success;
+			MultiLanguageString multiLanguageString = new MultiLanguageString(succeeded ? "dateTimeSettingSuccess.Text" : "dateTimeSettingFail.Text", typeof(DeviceDateTimeSetting), appliedDate);
+			if (!succeeded)
 			{
 				IDeviceOnlineAccess currentDeviceOnlineAccess = CurrentDeviceOnlineAccess;
 				if (currentDeviceOnlineAccess != null)
@@ -463,7 +463,7 @@ public class DeviceDateTimeSetting : TransferServiceControl, ITransferComSetttin
 					multiLanguageString = transferService.GetLastErrorMessage();
 				}
 			}
-			OutputMessage(multiLanguageString, flag ? MessageLevels.Succeed : MessageLevels.Error);
+			OutputMessage(multiLanguageString, succeeded ? MessageLevels.Succeed : MessageLevels.Error);
 		}
 		finally
 		{
