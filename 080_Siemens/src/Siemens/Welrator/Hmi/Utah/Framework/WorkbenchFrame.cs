@@ -2052,7 +2052,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             }
         }
 
-        private void EnableBarLayout(bool flag)
+        private void EnableBarLayout(bool enable)
         {
             if (creator == null)
             {
@@ -2060,7 +2060,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             }
             if (creator != null)
             {
-                if (flag)
+                if (enable)
                 {
                     creator.StopManagerUpdates();
                 }
