@@ -694,7 +694,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding
 			}
 			else
 			{
-				int num = 0;
+				int processedColumns = 0;
 				string tempIdent;
 				foreach (string columnIdent in columnIdents)
 				{
@@ -725,7 +725,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding
 						// identifier is unknown.
 						throw new DataBindingException( "No Key" , DataBindingException.ReasonID.KeyNotFound );
 					}
-					num ++;
+					processedColumns ++;
 				}
 			}
 		}
