@@ -180,9 +180,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
             }
             attributeAccess.Reset();
 
-            bool flag = (interfaceObject.AttributeAccess.GetAnyAttribute<bool>("PnNetworkComponentDiagnosisSupported", attributeAccess, false));
+            bool networkDiagnosisSupported = (interfaceObject.AttributeAccess.GetAnyAttribute<bool>("PnNetworkComponentDiagnosisSupported", attributeAccess, false));
             // Written as a lowercase "true" or "false" so it matches the XML boolean form.
-            m_NetworkDiagSupp = flag.ToString().ToLowerInvariant();
+            m_NetworkDiagSupp = networkDiagnosisSupported.ToString().ToLowerInvariant();
 
             // Fills the preferred send clock, the reduction ratio lists and the send clock factor
             // lists in a single step.
@@ -322,10 +322,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
                 {
                     // Stops at the first virtual submodule with communication type 21. With no
                     // device, or no such submodule, the flag stays false.
-                    foreach (var obj in VirtualObjectsUtility.GetVirtualSubmodules(device).Select(tuple => tuple.Item3).ToList())
+                    foreach (var virtualSubmodule in VirtualObjectsUtility.GetVirtualSubmodules(device).Select(tuple => tuple.Item3).ToList())
                     {
                         // 21 is the enum value of AMCommunicationType_CF143
-                        if (obj.AttributeAccess.GetAnyAttribute<int>("AMCommunicationType", new AttributeAccessCode(), 0) == 21)
+                        if (virtualSubmodule.AttributeAccess.GetAnyAttribute<int>("AMCommunicationType", new AttributeAccessCode(), 0) == 21)
                         {
                             profiSafeConfigured = true;
                             break;
@@ -422,36 +422,36 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
             m_AdditionalForwardingRulesSupported = interfaceObject.AttributeAccess.GetAnyAttribute<bool>("PnAdditionalForwardingRulesSupported", attributeAccess.GetNew(), false);
         }
 
-        private void InitTimingProperties(IConfigObject obj, out string preferredSendclock, out IList<long> suppRR12NonPow, out IList<long> suppRR12Pow, out IList<long> suppRR3NonPow, out IList<long> suppRR3Pow)
+        private void InitTimingProperties(IConfigObject interfaceObject, out string preferredSendclock, out IList<long> suppRR12NonPow, out IList<long> suppRR12Pow, out IList<long> suppRR3NonPow, out IList<long> suppRR3Pow)
         {
             // RT (class 1/2) and IRT (class 3) send clock factors are kept apart, because each
             // goes into its own timing element.
-            List<long> sendClockFactorList = PnAttributeUtility.GetSupportedSendClockFactorList(obj, PnIoFrameClass.Rt);
-            List<long> rtC3SendClockFactorList = PnAttributeUtility.GetSupportedSendClockFactorList(obj, PnIoFrameClass.Irt);
+            List<long> sendClockFactorList = PnAttributeUtility.GetSupportedSendClockFactorList(interfaceObject, PnIoFrameClass.Rt);
+            List<long> rtC3SendClockFactorList = PnAttributeUtility.GetSupportedSendClockFactorList(interfaceObject, PnIoFrameClass.Irt);
 
             var attributeAccess = new AttributeAccessCode();
 
             // If the attribute is missing, 32 is used. The same value is written as
             // PreferredSendClock in both timing elements.
-            long preferredSendClockFactor = obj.AttributeAccess.GetAnyAttribute<long>("PnIoSendClockFactor", attributeAccess, 32L);
+            long preferredSendClockFactor = interfaceObject.AttributeAccess.GetAnyAttribute<long>("PnIoSendClockFactor", attributeAccess, 32L);
 
             preferredSendclock = Convert.ToString(preferredSendClockFactor);
 
-            suppRR12NonPow = PnAttributeUtility.GetSuppRRNonPowList(obj, PnIoFrameClass.Rt);
-            suppRR12Pow = PnAttributeUtility.GetSuppRRPowList(obj, PnIoFrameClass.Rt);
-            suppRR3NonPow = PnAttributeUtility.GetSuppRRNonPowList(obj, PnIoFrameClass.Irt);
-            suppRR3Pow = PnAttributeUtility.GetSuppRRPowList(obj, PnIoFrameClass.Irt);
+            suppRR12NonPow = PnAttributeUtility.GetSuppRRNonPowList(interfaceObject, PnIoFrameClass.Rt);
+            suppRR12Pow = PnAttributeUtility.GetSuppRRPowList(interfaceObject, PnIoFrameClass.Rt);
+            suppRR3NonPow = PnAttributeUtility.GetSuppRRNonPowList(interfaceObject, PnIoFrameClass.Irt);
+            suppRR3Pow = PnAttributeUtility.GetSuppRRPowList(interfaceObject, PnIoFrameClass.Irt);
 
             // A device without multiple send clock factor support advertises only the preferred
             // factor, in both lists.
-            if (IDeviceUtility.CanIDeviceSupportMultipleSCF(obj))
+            if (IDeviceUtility.CanIDeviceSupportMultipleSCF(interfaceObject))
             {
                 // From V2.33 on, a factor is kept only if it passes IsSendClockValid against the
                 // minimum device interval and the matching reduction ratio lists. Older targets
                 // take the full lists unfiltered.
                 if (m_GsdmlVersion.IsVersionSupported("V2.33"))
                 {
-                    long minDeviceInterval = GsdExportUtility.GetMinDeviceInterval(obj);
+                    long minDeviceInterval = GsdExportUtility.GetMinDeviceInterval(interfaceObject);
 
                     foreach (long sendClockFactor in sendClockFactorList)
                     {
