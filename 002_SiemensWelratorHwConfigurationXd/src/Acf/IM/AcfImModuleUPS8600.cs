@@ -153,12 +153,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
 
 		private void ConnectCurrentModuleWithBattery(IConfigObjectCollection upsModules, IAcfImPort srcAcfPort)
 		{
-			int num = -1;
+			int rackNumber = -1;
 			int positionNumber = AttributeUtilities.GetPositionNumber(upsModules[0]);
 			// The first UPS found in the main rack uses extension rack 1 and any other UPS uses
 			// rack 2. For example, if the first UPS sits at 3 and this one at 3, rack 1 is used.
-			num = this.PositionNumber == positionNumber ? 1 : 2;
-			IConfigBase rack = this.GetRack(num);
+			rackNumber = this.PositionNumber == positionNumber ? 1 : 2;
+			IConfigBase rack = this.GetRack(rackNumber);
 			if (null == rack)
 				return;
 			IConfigBase Battery = this.Get1stBattery(rack);
@@ -166,7 +166,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
 				return;
 			IConfigBase imPort = this.GetImPort(((IConfigObject)Battery).ConfigObject);
 			srcAcfPort.ConnectToImPort(imPort, false);
-			this.UpdateRackPositionNumbers(ConfigObject, num);
+			this.UpdateRackPositionNumbers(ConfigObject, rackNumber);
 		}
 
 		private void ConnectCurrentModuleWithUPS(IConfigObjectCollection upsModules, IAcfImPort srcAcfPort)
