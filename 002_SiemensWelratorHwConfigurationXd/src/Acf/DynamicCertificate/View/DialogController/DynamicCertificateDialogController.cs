@@ -296,8 +296,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
                     var isCertificateManagementRuntimeEnabled = m_ViewModel.EnableCertificateManagementRuntimeAdapter.PropertyValue;
                     if (isCertificateManagementRuntimeEnabled is bool)
                     {
-                        var flag = (bool)isCertificateManagementRuntimeEnabled;
-                        if (!flag)    //runtime is disabled
+                        var isRuntimeEnabled = (bool)isCertificateManagementRuntimeEnabled;
+                        if (!isRuntimeEnabled)    //runtime is disabled
                         {
                             // The info bar is added only to the picture container, and only while
                             // runtime management is off. In that branch the control stays visible.
@@ -935,8 +935,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
             // A missing adapter or a non-bool value counts as disabled.
             if (runTimeEnabled is bool)
             {
-                var flag = (bool)runTimeEnabled;
-                return flag;
+                return (bool)runTimeEnabled;
             }
 
             return false;
