@@ -201,26 +201,26 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
 
     private static bool isMasterFromASiLink(INodeBaseInfo node)
     {
-      bool flag = false;
+      bool isMaster = false;
       if (node != null)
       {
         INodeBaseInfo parent = node.Parent;
         if (parent != null)
-          flag = PBTunnelASiCPMaster.isHeadFromASiLink(parent);
+          isMaster = PBTunnelASiCPMaster.isHeadFromASiLink(parent);
       }
-      return flag;
+      return isMaster;
     }
 
     private static bool isHeadFromASiLink(INodeBaseInfo node)
     {
-      bool flag = false;
+      bool isHead = false;
       if (node != null)
       {
         INodeBaseInfo nodeBaseInfo = node.Parent;
         if (nodeBaseInfo != null)
-          flag = HWCheck.ASiCPMasterisDPASiLink(nodeBaseInfo);
+          isHead = HWCheck.ASiCPMasterisDPASiLink(nodeBaseInfo);
       }
-      return flag;
+      return isHead;
     }
 
     private void AddDummyASiSlavesto64(IList<IModule> modules, Peripherie peripherie)
