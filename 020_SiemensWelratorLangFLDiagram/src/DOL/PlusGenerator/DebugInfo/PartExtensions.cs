@@ -10,10 +10,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
 			part.AccessHelper.TryGetWire(pinName, out var wire);
 			// A variable-index operand forces ENO generation even when the ENO wire has fewer than
 			// two connections.
-			bool flag = !part.DisableENO && part.HasVariableIndexOperand();
+			bool indexForcesEno = !part.DisableENO && part.HasVariableIndexOperand();
 			// DisableENO always wins; otherwise ENO is needed when the wire branches to two or
 			// more connections or the index flag is set.
-			if (part.DisableENO || (wire == null || wire.AccessHelper.ConnectionCount < 2) && !flag)
+			if (part.DisableENO || (wire == null || wire.AccessHelper.ConnectionCount < 2) && !indexForcesEno)
 			{
 				return false;
 			}
@@ -47,9 +47,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
 		public static bool ShouldRloBeCalculated(this IFLDPart part)
 		{
 			bool disableENO = part.DisableENO;
-			bool flag = part.AccessHelper.HasEnoConnection();
+			bool hasEnoConnection = part.AccessHelper.HasEnoConnection();
 			// Only parts with ENO enabled and no ENO connection need their RLO calculated.
-			return !disableENO && !flag;
+			return !disableENO && !hasEnoConnection;
 		}
 	}
 }
