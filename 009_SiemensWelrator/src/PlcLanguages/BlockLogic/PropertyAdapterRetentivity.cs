@@ -272,16 +272,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             get
             {
-                IIECPLObject obj = this.IECPLObject;
+                IIECPLObject iecplObject = this.IECPLObject;
                 // Online blocks and blocks the user made read-only are disabled first; this
                 // assumes IECPLObject is not null, otherwise it throws.
-                if (obj is IOnlineBlock || obj.ObjectState.IsUserReadOnly)
+                if (iecplObject is IOnlineBlock || iecplObject.ObjectState.IsUserReadOnly)
                 {
                     return false;
                 }
 
                 // Hardware interface blocks are disabled unless they use only symbolic access.
-                if (!obj.OnlySymbolicAccess && (obj.Blocktype == BlockClass.HardwareInterface))
+                if (!iecplObject.OnlySymbolicAccess && (iecplObject.Blocktype == BlockClass.HardwareInterface))
                 {
                     return false;
                 }
@@ -289,7 +289,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // handling for plus data block
                 //  - optimizable data block is not possible to parameterize the retain attribute 
                 //  - DB on SFB is also not possible to parameterize the retain attribute 
-                IPlusDataBlock dataBlock = obj as IPlusDataBlock;
+                IPlusDataBlock dataBlock = iecplObject as IPlusDataBlock;
                 // Only data blocks have a source object; for code blocks sourceObject stays null
                 // and the check below is skipped.
                 IIECPLObject sourceObject = (null != dataBlock) ? dataBlock.SourceObject : null;
@@ -494,16 +494,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <returns>flag to be returned</returns>
         public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
         {
-            bool flag = false;
+            bool canConvert = false;
             if (destinationType == typeof(MultiLanguageString))
             {
-                flag = true;
+                canConvert = true;
             }
             else if (destinationType == typeof(string))
             {
-                flag = true;
+                canConvert = true;
             }
-            return flag;
+            return canConvert;
         }
 
         /// <summary>        
@@ -514,8 +514,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <returns>flag to be returned</returns>
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
         {
-            bool flag = false;
-            // Returns directly; flag stays false and is only returned for other types.
+            bool canConvert = false;
+            // Returns directly; canConvert stays false and is only returned for other types.
             if (sourceType == typeof(MultiLanguageString))
             {
                 return true;
@@ -524,7 +524,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 return true;
             }
-            return flag;
+            return canConvert;
         }
 
         /// <summary>
