@@ -307,13 +307,13 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder((int)blob.Length * 2);
             using (Stream stream = blob.GetStream())
             {
-                int num = stream.ReadByte();
-                while (num != -1)
+                int byteValue = stream.ReadByte();
+                while (byteValue != -1)
                 {
                     // X2 pads to two upper-case digits, so a byte of 5 becomes "05" and the output
                     // length stays even.
-                    stringBuilder.Append($"{num:X2}");
-                    num = stream.ReadByte();
+                    stringBuilder.Append($"{byteValue:X2}");
+                    byteValue = stream.ReadByte();
                 }
             }
             return stringBuilder.ToString();
@@ -470,14 +470,14 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
                 return null;
             }
             IMetaInfo meta = coreObject.Context.Meta;
-            IObjectTypeInfo[] array = new IObjectTypeInfo[filterByTypes.Length];
+            IObjectTypeInfo[] typeFilter = new IObjectTypeInfo[filterByTypes.Length];
             for (int i = 0; i < filterByTypes.Length; i++)
             {
                 // Each TypeId is resolved through the object's own context metadata, in the same
                 // order as given.
-                array[i] = meta.GetObjectType(filterByTypes[i]);
+                typeFilter[i] = meta.GetObjectType(filterByTypes[i]);
             }
-            return array;
+            return typeFilter;
         }
         public static IEnumerable<ICoreObject> EnumerateLinkedObjects(this ICoreObject coreObject, RelationId relationId, bool includeTRefs = false)
         {
