@@ -106,12 +106,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       action.Attributes = (GeneralAttributesOpns) new ActionAttributesOpns(xmlReader, parentUId);
       if (action.Attributes.IsUIdDefined)
         parentUId = action.Attributes.UId.ToString();
-      bool flag = false;
+      bool childConsumed = false;
       // After a child is consumed through Skip the reader already sits on the next node, so Read
       // is skipped for that iteration.
-      while (flag || xmlReader.Read())
+      while (childConsumed || xmlReader.Read())
       {
-        flag = false;
+        childConsumed = false;
         XmlReader xmlReader1 = (XmlReader) null;
         // Only start elements are checked; text, whitespace and end tags are passed over.
         if (xmlReader.IsStartElement())
@@ -129,11 +129,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 action.AccessTokenCommentList = (IList<AccessTokenCommentOpns>) new List<AccessTokenCommentOpns>();
               action.AccessTokenCommentList.Add(accessTokenCommentOpns);
               xmlReader.Skip();
-              flag = true;
+              childConsumed = true;
               break;
           }
           // Any child element other than token, comment, line comment or access is rejected.
-          if (!flag)
+          if (!childConsumed)
             throw new UserException("FeedbackOpenness", "Opns_Fbk_NotSupportedTagOrAttr", new MultilingualText[2]
             {
               (MultilingualText) xmlReader.Name,
