@@ -81,11 +81,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 				if (coreAttributes != null)
 				{
 					string deletedUdtName = coreAttributes.Name;
-					List<IIdent> list = new List<IIdent>();
+					List<IIdent> persistentIdents = new List<IIdent>();
 					// The persistent idents are copied into a list first because the loop changes
 					// ident state and sends events while iterating.
-					list.AddRange(this.MyIdentManager.IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(IDataTypeBlock), true));
-					foreach (ITypeOperandPrivate typeOperandPrivate in list)
+					persistentIdents.AddRange(this.MyIdentManager.IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(IDataTypeBlock), true));
+					foreach (ITypeOperandPrivate typeOperandPrivate in persistentIdents)
 					{
 						// The external link is synchronized before GetBlock is read, so the block
 						// test below sees the current link.
@@ -141,7 +141,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 			IList<IIdent> relatedIdentsForObject = IdentManagerInternalHelper.GetRelatedIdentsForObject(bobj.CoreObject, enumeratorForPersistentIdents);
 			// The related list is drawn from the persistent data type idents, so the count depends
 			// on what GetRelatedIdentsForObject finds among them for the core object.
-			bool flag = relatedIdentsForObject.Count > 1;
+			bool hasMergeDuplicates = relatedIdentsForObject.Count > 1;
 			foreach (IIdent ident in relatedIdentsForObject)
 			{
 				TypeOperand typeOperand = ident as TypeOperand;
@@ -150,7 +150,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 					// An operand is treated as a merge duplicate only while more than one ident is
 					// related to the same block; the first branch flags it and clears Ok and
 					// ReferenceInvalid, the second undoes the flag once the duplicate is gone.
-					if ((typeOperand.IdentState & IdentStates.RefInvalidMergedIdent) == IdentStates.Invalid && flag)
+					if ((typeOperand.IdentState & IdentStates.RefInvalidMergedIdent) == IdentStates.Invalid && hasMergeDuplicates)
 					{
 						IdentChangeTypes identChangeTypes = IdentChangeTypes.AllChanges;
 						typeOperand.IdentState |= IdentStates.RefInvalidMergedIdent;
@@ -159,7 +159,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 						eventDispatcher.AddChangedIdent(typeOperand, NotificationType.Create, identChangeTypes);
 						eventDispatcher.AddChangedIdent(typeOperand, NotificationType.Create, typeOperand.ExtendedChangeTypes);
 					}
-					if ((typeOperand.IdentState & IdentStates.RefInvalidMergedIdent) != IdentStates.Invalid && !flag)
+					if ((typeOperand.IdentState & IdentStates.RefInvalidMergedIdent) != IdentStates.Invalid && !hasMergeDuplicates)
 					{
 						typeOperand.IdentState &= ~IdentStates.RefInvalidMergedIdent;
 						// When removing the merge flag leaves no state bits at all, the operand
@@ -192,28 +192,28 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 
 		private List<NotificationChangeTypes> GetRelevantChangeTypes(IList<NotificationChangeTypes> changes)
 		{
-			List<NotificationChangeTypes> list = new List<NotificationChangeTypes>();
+			List<NotificationChangeTypes> relevantChangeTypes = new List<NotificationChangeTypes>();
 			if (changes.Contains(NotificationChangeTypes.InterfaceModified))
 			{
-				list.Add(NotificationChangeTypes.InterfaceModified);
+				relevantChangeTypes.Add(NotificationChangeTypes.InterfaceModified);
 			}
 			if (changes.Contains(NotificationChangeTypes.StructureModified))
 			{
-				list.Add(NotificationChangeTypes.StructureModified);
+				relevantChangeTypes.Add(NotificationChangeTypes.StructureModified);
 			}
 			if (changes.Contains(NotificationChangeTypes.Name))
 			{
-				list.Add(NotificationChangeTypes.Name);
+				relevantChangeTypes.Add(NotificationChangeTypes.Name);
 			}
 			if (changes.Contains(NotificationChangeTypes.UnitAccessibilityChanged))
 			{
-				list.Add(NotificationChangeTypes.UnitAccessibilityChanged);
+				relevantChangeTypes.Add(NotificationChangeTypes.UnitAccessibilityChanged);
 			}
 			if (changes.Contains(NotificationChangeTypes.UnitOfCodeElementChanged))
 			{
-				list.Add(NotificationChangeTypes.UnitOfCodeElementChanged);
+				relevantChangeTypes.Add(NotificationChangeTypes.UnitOfCodeElementChanged);
 			}
-			return list;
+			return relevantChangeTypes;
 		}
 
 		private void UpdateAssociateTagTableIdents(ICoreObject block, BlockClass blockType, IIdentEventDispatcher eventDispatcher, List<NotificationChangeTypes> changeTypes)
@@ -229,28 +229,28 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 				return;
 			}
 			RelationId dataTypeRefInverse = BasicDataTypeData.DataTypeRefInverse;
-			IList<ICoreObject> list = block.EnumerateLinkedObjects_ThenDispose(dataTypeRefInverse).ToList<ICoreObject>();
-			if (list.Count == 0)
+			IList<ICoreObject> linkedTags = block.EnumerateLinkedObjects_ThenDispose(dataTypeRefInverse).ToList<ICoreObject>();
+			if (linkedTags.Count == 0)
 			{
 				return;
 			}
-			IList<IIdent> list2 = this.MyIdentManager.IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(ISimpleAccess), true).ToList<IIdent>();
-			if (list2.Count == 0)
+			IList<IIdent> simpleAccessIdents = this.MyIdentManager.IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(ISimpleAccess), true).ToList<IIdent>();
+			if (simpleAccessIdents.Count == 0)
 			{
 				return;
 			}
-			IList<IIdent> list3 = new List<IIdent>();
+			IList<IIdent> matchingAccesses = new List<IIdent>();
 			// Matching accesses are collected first and adapted afterwards, so adapting cannot
 			// change the set being scanned.
-			foreach (SimpleAccess simpleAccess in list2)
+			foreach (SimpleAccess simpleAccess in simpleAccessIdents)
 			{
 				ICoreObject tagRef = simpleAccess.TagRef;
-				if (tagRef != null && list.Contains(tagRef))
+				if (tagRef != null && linkedTags.Contains(tagRef))
 				{
-					list3.Add(simpleAccess);
+					matchingAccesses.Add(simpleAccess);
 				}
 			}
-			foreach (SimpleAccess simpleAccess2 in list3)
+			foreach (SimpleAccess simpleAccess2 in matchingAccesses)
 			{
 				simpleAccess2.AdaptTriggeredByEvent(changeTypes, eventDispatcher);
 				IIdentEventDispatcher eventDispatcher2 = NotificationHelper.UpdateInternalReferences(simpleAccess2, eventDispatcher, this.MyIdentManager);
@@ -294,15 +294,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 					{
 						this.AdaptDataTypeBlockToBlockNameChange(bobj, dataTypeBlock, eventDispatcher, handleUnrelatedIdentsResult);
 					}
-					List<IIdent> list = this.BaseHandlerInstance.FindUnlinkedIdents(bobj);
-					if (list.Count > 0)
+					List<IIdent> unlinkedIdents = this.BaseHandlerInstance.FindUnlinkedIdents(bobj);
+					if (unlinkedIdents.Count > 0)
 					{
-						this.BaseHandlerInstance.AdaptIdentsToBlockNameChange(bobj, eventDispatcher, list, handleUnrelatedIdentsResult);
+						this.BaseHandlerInstance.AdaptIdentsToBlockNameChange(bobj, eventDispatcher, unlinkedIdents, handleUnrelatedIdentsResult);
 					}
-					List<ISimaticStorage> list2 = this.BaseHandlerInstance.FindUnlinkedSimaticStoragesForBlock(bobj);
-					if (list2.Count > 0)
+					List<ISimaticStorage> unlinkedStorages = this.BaseHandlerInstance.FindUnlinkedSimaticStoragesForBlock(bobj);
+					if (unlinkedStorages.Count > 0)
 					{
-						this.HandleUnrelatedWelratorStorageIdents(list2, eventDispatcher, handleUnrelatedIdentsResult);
+						this.HandleUnrelatedWelratorStorageIdents(unlinkedStorages, eventDispatcher, handleUnrelatedIdentsResult);
 					}
 				}
 			}
@@ -343,9 +343,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 				this.IdentDictionaryFacade.Remove(welratorStorage);
 				using (this.MyIdentManager.Transaction())
 				{
-					PathElement[] array = IdentManagerStaticHelper.AccessObjects2PathElements(welratorStorage.AccessObjects);
+					PathElement[] pathElements = IdentManagerStaticHelper.AccessObjects2PathElements(welratorStorage.AccessObjects);
 					CrossRefLocation crossRefLocation = welratorStorage.Locations.First<CrossRefLocation>();
-					Ident ident = this.MyIdentManager.MyIdentFactory.Impl.CreateIdent(new CrossRefLocation?(crossRefLocation), array, welratorStorage.Scope, welratorStorage.AccessModifier, false) as Ident;
+					Ident ident = this.MyIdentManager.MyIdentFactory.Impl.CreateIdent(new CrossRefLocation?(crossRefLocation), pathElements, welratorStorage.Scope, welratorStorage.AccessModifier, false) as Ident;
 					if (ident == null)
 					{
 						this.IdentDictionaryFacade.Add(welratorStorage);
@@ -373,17 +373,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 			// code-unit changes, and only with those change types passed on.
 			if (changes.Contains(NotificationChangeTypes.UnitAccessibilityChanged) || changes.Contains(NotificationChangeTypes.UnitOfCodeElementChanged))
 			{
-				List<NotificationChangeTypes> list = new List<NotificationChangeTypes>();
+				List<NotificationChangeTypes> relevantChangeTypes = new List<NotificationChangeTypes>();
 				if (changes.Contains(NotificationChangeTypes.UnitAccessibilityChanged))
 				{
-					list.Add(NotificationChangeTypes.UnitAccessibilityChanged);
+					relevantChangeTypes.Add(NotificationChangeTypes.UnitAccessibilityChanged);
 				}
 				if (changes.Contains(NotificationChangeTypes.UnitOfCodeElementChanged))
 				{
-					list.Add(NotificationChangeTypes.UnitOfCodeElementChanged);
+					relevantChangeTypes.Add(NotificationChangeTypes.UnitOfCodeElementChanged);
 				}
-				this.BaseHandlerInstance.UpdateAssociatedDBIdents(bobj.CoreObject, bobj.Blocktype, eventDispatcher, list);
-				this.UpdateAssociateTagTableIdents(bobj.CoreObject, bobj.Blocktype, eventDispatcher, list);
+				this.BaseHandlerInstance.UpdateAssociatedDBIdents(bobj.CoreObject, bobj.Blocktype, eventDispatcher, relevantChangeTypes);
+				this.UpdateAssociateTagTableIdents(bobj.CoreObject, bobj.Blocktype, eventDispatcher, relevantChangeTypes);
 			}
 		}
 
