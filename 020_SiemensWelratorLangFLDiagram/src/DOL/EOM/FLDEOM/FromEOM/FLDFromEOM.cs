@@ -128,7 +128,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.FromEOM
 		{
 			// Done returning true means success. The value is inverted into the result's Error
 			// flag.
-			bool flag = Done();
+			bool succeeded = Done();
 			// Convert is lazy, so ToList forces the conversion here. An unknown element type
 			// therefore throws at this point. A null feedback gives an empty list.
 			IList<IErrorInfoEOM> loggedErrors = Result.ErrorInfoCurrentToErrorInfoEOM.Convert(base.ErrorFeedback?.GetLoggedErrors()).ToList();
@@ -138,10 +138,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.FromEOM
 			// rather than an empty log.
 			if (changeLog != null && changeLog.MappedUIds != null && changeLog.MappedUIds.Count() > 0)
 			{
-				IList<Interfaces.ExchangeInterface.Logger.IMappedUIdEOM> list = new List<Interfaces.ExchangeInterface.Logger.IMappedUIdEOM>();
+				IList<Interfaces.ExchangeInterface.Logger.IMappedUIdEOM> mappedUIdsEOM = new List<Interfaces.ExchangeInterface.Logger.IMappedUIdEOM>();
 				foreach (IMappedUId mappedUId in changeLog.MappedUIds)
 				{
-					list.Add(new Result.MappedUIdEOM
+					mappedUIdsEOM.Add(new Result.MappedUIdEOM
 					{
 						OldUId = mappedUId.OldUId,
 						NewUId = mappedUId.NewUId
@@ -149,10 +149,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.FromEOM
 				}
 				changeLogEOM = new Result.ChangeLog
 				{
-					MappedUIds = list
+					MappedUIds = mappedUIdsEOM
 				};
 			}
-			return new Result.DoneResult(!flag, loggedErrors, changeLogEOM);
+			return new Result.DoneResult(!succeeded, loggedErrors, changeLogEOM);
 		}
 	}
 }
