@@ -325,10 +325,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
     private IAccessLookupResult LookInsideString(ILine member)
     {
       ITypeDataPrivate typeData = member.TypeData;
-      bool flag = ((ITypeData) typeData).IsType(TypeClass.String);
+      bool isString = ((ITypeData) typeData).IsType(TypeClass.String);
       // String headers are two characters wide. STRING uses 8-bit characters, so a 16-bit header;
       // WSTRING uses 16-bit characters, so a 32-bit header.
-      int charSize = flag ? 8 : 16;
+      int charSize = isString ? 8 : 16;
       int elementSize = 2 * charSize;
       // Any access that falls inside the header counts as an alignment hole on the string itself.
       if (this.m_Offset < elementSize)
@@ -340,7 +340,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       {
         new Common._TypeDataImpl.Dimension(1, ((ITypeData) typeData).MaxStringLength)
       };
-      TypeClass subType = flag ? TypeClass.Char : TypeClass.WChar;
+      TypeClass subType = isString ? TypeClass.Char : TypeClass.WChar;
       return this.LookInsideArray(member, charSize, subType, (IDimension[]) dimensions);
     }
 
