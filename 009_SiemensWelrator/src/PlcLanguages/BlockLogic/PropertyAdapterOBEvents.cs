@@ -37,9 +37,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // The attribute is split at its last dot into set name and attribute name, e.g.
             // "A.B.Prio" gives set "A.B" and name "Prio". A string without a dot makes LastIndexOf
             // return -1 and Substring throw.
-            int num = attribute.LastIndexOf('.');
-            m_AttributeSet = attribute.Substring(0, num);
-            m_AttributeName = attribute.Substring(num + 1, attribute.Length - num - 1);
+            int lastDotIndex = attribute.LastIndexOf('.');
+            m_AttributeSet = attribute.Substring(0, lastDotIndex);
+            m_AttributeName = attribute.Substring(lastDotIndex + 1, attribute.Length - lastDotIndex - 1);
         }
 
         object IPropertyAdapter.PropertyValue
