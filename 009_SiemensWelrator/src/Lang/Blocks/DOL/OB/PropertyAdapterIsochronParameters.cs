@@ -100,16 +100,16 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.OB
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
             List<float> cycleList = OBEventUtil.GetApplicationCycles(m_Block);
-            List<MultiLanguageString> list = new List<MultiLanguageString>();
+            List<MultiLanguageString> standardValues = new List<MultiLanguageString>();
 
             foreach (float value in cycleList)
             {
                 // Cycles come in microseconds and are offered in milliseconds, so 1000 is listed
                 // as "1".
-                list.Add((value / 1000f).ToString());
+                standardValues.Add((value / 1000f).ToString());
             }
 
-            return new StandardValuesCollection(list);
+            return new StandardValuesCollection(standardValues);
         }
 
         public override bool CanConvertTo(ITypeDescriptorContext? context, Type destinationType)
@@ -335,12 +335,12 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.OB
         /// <summary>
         /// Only the display number is used; name and index are thrown away.
         /// </summary>
-        private static bool GetIoSystemDisplayNumber(IBlock block, out uint num)
+        private static bool GetIoSystemDisplayNumber(IBlock block, out uint displayNumber)
         {
             uint index;
 
             List<uint> pips = OBEventUtilities.GetPipList(block);
-            bool result = HwcnUtilities.GetIoSystemCarrierData(block, out string name, out num, out index, pips);
+            bool result = HwcnUtilities.GetIoSystemCarrierData(block, out string name, out displayNumber, out index, pips);
             return result;
         }
 
