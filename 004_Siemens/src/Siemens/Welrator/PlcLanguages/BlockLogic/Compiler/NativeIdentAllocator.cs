@@ -374,15 +374,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 
             // The first free slot that passes the interference check is taken. HashSet order is
             // not specified, so which free slot is chosen is not fixed.
-            foreach (uint num in m_FreeList[ident.Location])
+            foreach (uint freeSlot in m_FreeList[ident.Location])
             {
-                if (IsInterfere(ident, num))
+                if (IsInterfere(ident, freeSlot))
                 {
                     continue;
                 }
                 else
                 {
-                    slotNum = num;
+                    slotNum = freeSlot;
                     return true;
                 }
             }
