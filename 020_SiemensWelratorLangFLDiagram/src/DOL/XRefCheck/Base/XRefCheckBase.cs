@@ -544,8 +544,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck.Base
         /// </summary>
         internal static void ShowMessageToUser(bool notify, XRefCheckNotifyTypeEnum notifyType, string message)
         {
-            var flag = GetNotifyTypeFlag(notifyType);
-            NotifyTypeMessage.showMessageToUser(true, flag, message);
+            NotifyTypeMessage.showMessageToUser(true, GetNotifyTypeFlag(notifyType), message);
         }
 
         private static NotifyTypeFlag GetNotifyTypeFlag(XRefCheckNotifyTypeEnum notifyType)
