@@ -10,8 +10,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 		/// </summary>
 		public void AddContext(int id, IPlusLoadContext context)
 		{
-			bool flag = this.m_Contexts.ContainsKey(id);
-			if (flag)
+			bool isStored = this.m_Contexts.ContainsKey(id);
+			if (isStored)
 			{
 				this.m_Contexts.Remove(id);
 			}
@@ -21,9 +21,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 		public IPlusLoadContext GetContext(int id)
 		{
 			// Returns null for an unknown id instead of throwing.
-			bool flag = !this.m_Contexts.ContainsKey(id);
+			bool isUnknown = !this.m_Contexts.ContainsKey(id);
 			IPlusLoadContext result;
-			if (flag)
+			if (isUnknown)
 			{
 				result = null;
 			}
@@ -46,8 +46,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 			{
 				// Every stored context is disposed, whether or not it has load context
 				// data.
-				bool flag = ipluLoadContext != null;
-				if (flag)
+				bool hasContext = ipluLoadContext != null;
+				if (hasContext)
 				{
 					(ipluLoadContext as IDisposable)?.Dispose();
 				}
