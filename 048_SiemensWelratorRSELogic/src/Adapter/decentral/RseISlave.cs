@@ -39,7 +39,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
 
     private static bool GetLocalAdressExistForTransferArea0(INodeBaseInfo nodeBaseInfo)
     {
-      bool flag = false;
+      bool localAddressExists = false;
       // Only the first child is checked, standing for transfer area 0; with no children the flag
       // stays false.
       if (nodeBaseInfo != null && nodeBaseInfo.Children.Count > 0)
@@ -47,9 +47,9 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
         ushort? dnnId = nodeBaseInfo.Children[0].NodeBase?.DnnId;
         // Ids of 49152 and above count as not local, so a missing node base or such an id disables
         // diagnosis.
-        flag = dnnId.HasValue && dnnId.Value < 49152;
+        localAddressExists = dnnId.HasValue && dnnId.Value < 49152;
       }
-      return flag;
+      return localAddressExists;
     }
 
     public override int GetNormalTextListId()
@@ -71,10 +71,10 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
     public override int GetProfibusAddress()
     {
       // -1 when there is no component info or node base.
-      int num = -1;
+      int profibusAddress = -1;
       if (this.ComponentInfo != null && this.ComponentInfo.NodeBase != null)
-        num = this.ComponentInfo.NodeBase.PBPhysicalAddress;
-      return num;
+        profibusAddress = this.ComponentInfo.NodeBase.PBPhysicalAddress;
+      return profibusAddress;
     }
 
     internal override IDictionary<MessageBandType, AlarmCategoryTypeId> SupportedMessageTypes
