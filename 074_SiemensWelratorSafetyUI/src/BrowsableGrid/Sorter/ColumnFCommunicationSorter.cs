@@ -41,14 +41,14 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Sorter
 			{
 				throw new ArgumentNullException("y");
 			}
-			int num = new FCommunicationCell(x, m_Column).CompareTo(new FCommunicationCell(y, m_Column));
+			int comparison = new FCommunicationCell(x, m_Column).CompareTo(new FCommunicationCell(y, m_Column));
 			// Any direction other than the enum's zero value is treated as descending and flips
 			// the sign of the cell comparison.
 			if (m_SortDirection != 0)
 			{
-				return num * -1;
+				return comparison * -1;
 			}
-			return num;
+			return comparison;
 		}
 
 		public override SortOrder[] GetSortOrders()
