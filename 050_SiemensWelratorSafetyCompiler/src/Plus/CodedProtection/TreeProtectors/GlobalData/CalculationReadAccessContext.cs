@@ -46,9 +46,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 
 		public long CorrectionValue()
 		{
-			long num = LastWrittenContext.Sum;
+			long lastWrittenSum = LastWrittenContext.Sum;
 			// Read 120 after a last write of 100 gives a correction of 20.
-			return ReadContext.Sum - num;
+			return ReadContext.Sum - lastWrittenSum;
 		}
 	}
 }
