@@ -185,18 +185,18 @@ namespace Siemens.Welrator.Safety.Core.OfflineDataBasedUploadRegenerationService
       }
       // Stays false if Regenerate throws, so the finally block treats an exception like a failed
       // run and resets signatures.
-      bool flag = false;
+      bool succeeded = false;
       try
       {
-        flag = Regenerate(allFBlocksWithInterfaceSignature, fCpu, overallFunctionalSignature, programInfo, onlineFccConfig, storageTransferStorage, Resolve<IChangeListenerBlFactory>().CreateRestoringUsedFObjectsCollector(fCpu));
+        succeeded = Regenerate(allFBlocksWithInterfaceSignature, fCpu, overallFunctionalSignature, programInfo, onlineFccConfig, storageTransferStorage, Resolve<IChangeListenerBlFactory>().CreateRestoringUsedFObjectsCollector(fCpu));
       }
       finally
       {
         // Runs even when Regenerate throws, so global dependent tags are always cleared after an
         // attempt.
-        ResetData(fCpu, flag);
+        ResetData(fCpu, succeeded);
       }
-      return flag;
+      return succeeded;
     }
     #endregion
     #region Private Methods
