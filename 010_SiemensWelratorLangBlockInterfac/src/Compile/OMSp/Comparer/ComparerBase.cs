@@ -100,9 +100,8 @@ internal class ComparerBase
 	/// </summary>
 	protected bool CompareMember(IMember onlineMember, IMember offlineMember)
 	{
-		bool num = onlineMember.Lid == offlineMember.Lid && onlineMember.CRC.Equals(offlineMember.CRC) && onlineMember.SmallType == offlineMember.SmallType;
-		bool flag = num;
-		return flag && CompareDataType((IDataType)onlineMember, (IDataType)offlineMember);
+		bool sameLidCrcAndSmallType = onlineMember.Lid == offlineMember.Lid && onlineMember.CRC.Equals(offlineMember.CRC) && onlineMember.SmallType == offlineMember.SmallType;
+		return sameLidCrcAndSmallType && CompareDataType((IDataType)onlineMember, (IDataType)offlineMember);
 	}
 
 	/// <summary>
@@ -117,13 +116,13 @@ internal class ComparerBase
 		}
 		if (onlineType is IArray)
 		{
-			IArray array = (IArray)onlineType;
-			IArray array2 = (IArray)offlineType;
-			if (!CompareDimensions(array.Dimensions, array2.Dimensions))
+			IArray onlineArray = (IArray)onlineType;
+			IArray offlineArray = (IArray)offlineType;
+			if (!CompareDimensions(onlineArray.Dimensions, offlineArray.Dimensions))
 			{
 				return false;
 			}
-			if (!ComparePadding(array.Padding, array2.Padding))
+			if (!ComparePadding(onlineArray.Padding, offlineArray.Padding))
 			{
 				return false;
 			}
