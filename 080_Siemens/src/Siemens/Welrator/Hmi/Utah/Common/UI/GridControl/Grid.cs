@@ -7234,7 +7234,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             selectionManager.SelectionManagerModeFinish(ref fin, false);
 
             AreaDescription autoFillOutArea = fin.AffectedArea;
-            int num = fin.NewInsertedRowInAutoFillOutMode;
+            int newInsertedRowCount = fin.NewInsertedRowInAutoFillOutMode;
 
             if (autoFillOutArea != null)
             {
@@ -7245,18 +7245,18 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                     isDefaultRow = true;
                 }
 
-                if (num > 0)
+                if (newInsertedRowCount > 0)
                 {
-                    MatrixChangeEventArgs matrixArgs = PrepareMatrixChangeEventArgs(MatrixChangeEventArgs.MatrixChangeType.Row, num, null);
+                    MatrixChangeEventArgs matrixArgs = PrepareMatrixChangeEventArgs(MatrixChangeEventArgs.MatrixChangeType.Row, newInsertedRowCount, null);
                     
                     // All rows of the fill are inserted as one transaction.
                     using (TransactionHelper th = new TransactionHelper(this, TransactionTask.MatrixChange, null, matrixArgs, false))
                     {
-                        object[] newIds = new object[num];
+                        object[] newIds = new object[newInsertedRowCount];
 
                         CreationHints creationHints = new CreationHints(autoFillOutArea.ColumnIdentifiers, true, Selection != null ? Selection.IsMultiRowsSelected(Columns) : false);
 
-                        newIds = AddRows(num, AreaDescription.BottomRow, newIds, false, creationHints);
+                        newIds = AddRows(newInsertedRowCount, AreaDescription.BottomRow, newIds, false, creationHints);
 
                         th.Good();
 
@@ -8050,13 +8050,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         protected override object GetService(Type serviceType)
         {
             // Services added to the grid win over those of the parent.
-            object obj = ServiceContainer.GetService(serviceType);
+            object service = ServiceContainer.GetService(serviceType);
 
-            if (obj == null)
+            if (service == null)
             {
-                obj = base.GetService(serviceType);
+                service = base.GetService(serviceType);
             }
-            return obj;
+            return service;
         }
 
         /// <summary>
