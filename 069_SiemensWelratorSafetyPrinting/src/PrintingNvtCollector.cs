@@ -144,8 +144,8 @@ namespace Siemens.Welrator.Safety.Printing
 				else
 				{
 					m_AllUsedUserNvts.Add(failsafeNvtData);
-					bool flag = IsDeveloperSettingActive(DevelopmentSettings.EmulateNvtPrintingEnabled);
-					if (flag)
+					bool emulateNvtPrinting = IsDeveloperSettingActive(DevelopmentSettings.EmulateNvtPrintingEnabled);
+					if (emulateNvtPrinting)
 					{
 						// With the emulation setting active, each user type is also listed as a
 						// system type with a placeholder version, so that section can be shown
