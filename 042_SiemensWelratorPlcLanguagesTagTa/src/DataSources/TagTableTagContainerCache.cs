@@ -338,12 +338,12 @@ namespace Siemens.Welrator.PlcLanguages.TagTableFingerprints.DataSources
           return s_RIDLIDPathForInvalidRuntimeIdentifier;
         // Every fragment is forced into little-endian order, so the same identifiers give the same
         // bytes, and the same fingerprint, whatever the byte order of the host.
-        bool flag = BitConverter.IsLittleEndian;
+        bool isLittleEndian = BitConverter.IsLittleEndian;
         byte[] fragmentRID = BitConverter.GetBytes(Tag.RuntimeIdentifier);
-        if (!flag)
+        if (!isLittleEndian)
           fragmentRID = fragmentRID.Reverse().ToArray();
         byte[] fragmentLIDCRC = BitConverter.GetBytes(Tag.LocalIdentifierCrc);
-        if (!flag)
+        if (!isLittleEndian)
           fragmentLIDCRC = fragmentLIDCRC.Reverse().ToArray();
         // With an invalid local identifier, the four zero bytes stand in the middle, so the result
         // is still RID, then four bytes, then CRC.
@@ -356,7 +356,7 @@ namespace Siemens.Welrator.PlcLanguages.TagTableFingerprints.DataSources
         {
           case 1:
             byte[] fragmentLID = BitConverter.GetBytes(localIdentifierPath[0]);
-            if (!flag)
+            if (!isLittleEndian)
               fragmentLID = fragmentLID.Reverse().ToArray();
             return CombineFragments(fragmentRID, fragmentLID, fragmentLIDCRC);
           default:
