@@ -178,9 +178,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 				return false;
 			}
 			// NoClosingBracket flags take part in the equality test as well.
-			bool flag = IsUIdDefined.Equals(((CommentAttributesOpns)other).IsUIdDefined) && UId.Equals(((CommentAttributesOpns)other).UId);
-			flag &= NoClosingBrackets.Equals(((CommentAttributesOpns)other).NoClosingBrackets) && NoClosingBracketsDefined.Equals(((CommentAttributesOpns)other).NoClosingBracketsDefined);
-			return flag & (Inserted.Equals(((CommentAttributesOpns)other).Inserted) && IsInsertedDefined.Equals(((CommentAttributesOpns)other).IsInsertedDefined));
+			bool isEqual = IsUIdDefined.Equals(((CommentAttributesOpns)other).IsUIdDefined) && UId.Equals(((CommentAttributesOpns)other).UId);
+			isEqual &= NoClosingBrackets.Equals(((CommentAttributesOpns)other).NoClosingBrackets) && NoClosingBracketsDefined.Equals(((CommentAttributesOpns)other).NoClosingBracketsDefined);
+			return isEqual & (Inserted.Equals(((CommentAttributesOpns)other).Inserted) && IsInsertedDefined.Equals(((CommentAttributesOpns)other).IsInsertedDefined));
 		}
 
 		public override bool Equals(object other)
