@@ -57,13 +57,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 
         public int GetTotalNumberOfXrefLocations(bool hidden)
         {
-            int num = 0;
+            int totalNumberOfXrefLocations = 0;
             foreach (IdentDetails identDetails in m_DetailsByIdent.Values)
             {
-                num = num + identDetails.GetTotalNumberOfXrefLocations(hidden);
+                totalNumberOfXrefLocations = totalNumberOfXrefLocations + identDetails.GetTotalNumberOfXrefLocations(hidden);
             }
 
-            return num;
+            return totalNumberOfXrefLocations;
         }
 
         public IIdentDetails GetIdentDetails(int identRefId)
