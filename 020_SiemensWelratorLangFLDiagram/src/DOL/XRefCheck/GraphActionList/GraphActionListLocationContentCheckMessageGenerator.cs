@@ -25,10 +25,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck.GraphActionList
         throw new ArgumentNullException(nameof (compileUnit));
       // A fresh buffer per call keeps messages from earlier units out of this one.
       this.m_Log = new StringBuilder();
-      bool flag = true;
+      bool nothingFound = true;
       // The network-number map is built from all compile units of the parent block so log lines
       // can name networks, not only ref ids.
-      bool result = this.LogMessages(wasRepairRun, blockRequiresCompile, flag, CheckXRefLocationContentBase.GetCompileUnitRefIdToNetworkNumberDict(compileUnit.Parent.CompileUnits), compileUnit, checkResultContainer, repairResultContainer);
+      bool result = this.LogMessages(wasRepairRun, blockRequiresCompile, nothingFound, CheckXRefLocationContentBase.GetCompileUnitRefIdToNetworkNumberDict(compileUnit.Parent.CompileUnits), compileUnit, checkResultContainer, repairResultContainer);
       message = this.m_Log.ToString();
       // Released so the log methods cannot append outside a GetMessage call.
       this.m_Log = (StringBuilder) null;
