@@ -86,10 +86,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.LogicGates
 
             if (errorMessage == null)
             {
-                int num = current.CountSons();
+                int sonCount = current.CountSons();
                 GateTypeInternal gateType = current.GateType;
 
-                if (num < 1)
+                if (sonCount < 1)
                 {
                     return new ErrorMessage(null, 23, gateType.ToString());
                 }
@@ -97,7 +97,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.LogicGates
                 // Walks the sons from the last one leftwards, exactly as many steps as CountSons
                 // returned.
                 IFLDNode n = current.Last;
-                for (; num > 0; num--)
+                for (; sonCount > 0; sonCount--)
                 {
                     if (!n.IsSetBoxNodeOrConnectedLeaf())
                     {
