@@ -783,10 +783,10 @@ namespace Siemens.Welrator.Lang.BlockInterface
 
             // The block attribute stores the opposite of retain: InitialWarmRestart set means not
             // retained.
-            bool flag     =  !retained;
+            bool initialWarmRestart     =  !retained;
             bool curValue =  db.GetBlockAttribute(Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute.InitialWarmRestart);
 
-            if (curValue == flag)   // Jump out if no change (to speed up Retain invalidation)
+            if (curValue == initialWarmRestart)   // Jump out if no change (to speed up Retain invalidation)
                 return;
 
             // Failsafe blocks reject switching to retained, but only after the no-change check, so
@@ -794,7 +794,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
             if (retained  &&  decl.IsFailsafe)
                 throw new System.NotSupportedException("setting global remanence on Safety blocks: " +decl.Name);
 
-            db.SetBlockAttribute(Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute.InitialWarmRestart, flag);
+            db.SetBlockAttribute(Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute.InitialWarmRestart, initialWarmRestart);
 
             DeclarationChanges changes = DeclarationChanges.GlobalRemanence;
             // Instance DBs report a separate change kind so dependent timestamps are updated
