@@ -399,18 +399,18 @@ namespace Siemens.Welrator.Lang.BlockInterface
             }
             ITypeData td = line.TypeData;
             TypeClass typeClass = td.OperandType;
-            int num = ComputeStructCount(typeClass);
+            int structCount = ComputeStructCount(typeClass);
             // An array adds one level on top of its element type's count, and each child line is
             // counted recursively.
             if (td.IsArray)
             {
-                num++;
+                structCount++;
             }
             foreach (ILine item in line.Lines)
             {
-                num += ComputeStructCount(item);
+                structCount += ComputeStructCount(item);
             }
-            return num;
+            return structCount;
         }
         /// <summary>
         /// Struct counts 2, UDT, FB and None count 0, and every other type counts 1.
