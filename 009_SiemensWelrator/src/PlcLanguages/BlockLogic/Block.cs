@@ -2306,9 +2306,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 {
                     if (autoNumberAdapter.PropertyValue.ToString().Equals( "false", System.StringComparison.OrdinalIgnoreCase ))
                     {
-                        int num;
+                        int blockNumber;
                         IPropertyAdapter numberAdapter = cont[s_NumberAttributeName];
-                        if (numberAdapter?.PropertyValue is null || !int.TryParse( numberAdapter.PropertyValue.ToString(), out num ) || num < 0)
+                        if (numberAdapter?.PropertyValue is null || !int.TryParse( numberAdapter.PropertyValue.ToString(), out blockNumber ) || blockNumber < 0)
                         {
                             throw new Siemens.Automation.CommonServices.UserException( s_FeedbackOpennessName, "Openness_FeedBack_AutoNumberingDisabledNoBlockNumber" );
                         }
