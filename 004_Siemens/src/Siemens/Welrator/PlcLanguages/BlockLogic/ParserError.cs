@@ -301,19 +301,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         public override bool yy_err_vreport(int yy_err_num, params object[] yy_err_args)
         {
-            int num = yy_err_num;
+            int errorNumber = yy_err_num;
             //translate backtrack error code in unit number which should be unreachable counting error table
             if ((yy_err_num > 0) && (yy_err_num <= yy_err_num_psr_bktrk_mode_))
                 //uses only lower 12 bit
-                num = yy_err_num | 4096;
+                errorNumber = yy_err_num | 4096;
 
             //FeedbackContext == null was for til so short errors not really supported
-            if ((FeedbackContext == null) && (yy_myerr_tbl_lookup.Getyy_errmsg_dflt_obj(num) != null)) 
+            if ((FeedbackContext == null) && (yy_myerr_tbl_lookup.Getyy_errmsg_dflt_obj(errorNumber) != null)) 
             {
                 //do add to the error table; but don't do a fatal error report
                 //to not generate a fatal error
                 yy_this_err_fatal_error_redir_obj = m_FatalErrorRedir;
-                bool reported = base.yy_err_vreport(num, yy_err_args); //may produce errors!
+                bool reported = base.yy_err_vreport(errorNumber, yy_err_args); //may produce errors!
                 return reported;
             }
 
