@@ -284,11 +284,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 			{
 				if (DeviceItemType.IsInterfaceSubmodule(coreObject) || coreObject.IsHSyncSupported())
 				{
-					bool flag = IsIdevice(coreObject, facade);
+					bool isIdevice = IsIdevice(coreObject, facade);
 					using ICoreObjectCollection coreObjectCollection2 = coreObject.GetLinkedObjects(HWObjectData.Elements);
 					if (coreObjectCollection2 != null)
 					{
-						AddSystemConstantOfSubCoreObject(blTags, hwIdentifierList, coreObjectCollection2, flag);
+						AddSystemConstantOfSubCoreObject(blTags, hwIdentifierList, coreObjectCollection2, isIdevice);
 					}
 				}
 			}
@@ -341,11 +341,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 			{
 				return new List<IBLTag>();
 			}
-			List<IBLTag> list = new List<IBLTag>();
+			List<IBLTag> virtualSlaveTags = new List<IBLTag>();
 			foreach (ICoreObject ioDevice in ioDevices)
 			{
 				ICoreObject parent = ioDevice.GetParent();
-				list.AddRange(GetVirtualSlaveTags(parent, VirtualSlavePositionNumbers.RemoteVirtualSlave));
+				virtualSlaveTags.AddRange(GetVirtualSlaveTags(parent, VirtualSlavePositionNumbers.RemoteVirtualSlave));
 			}
 			// The controller's parent's parent is the CPU whose support for tag-less system
 			// constants decides whether IO device rows are added.
@@ -354,10 +354,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 				foreach (ICoreObject item in ioDevices)
 				{
 					ICoreObject submodule = item.GetParent();
-					AddVirtualSubmoduleSystemTags(list, systemTagRowItems, submodule, null, VirtualSlavePositionNumbers.RemoteVirtualSlave);
+					AddVirtualSubmoduleSystemTags(virtualSlaveTags, systemTagRowItems, submodule, null, VirtualSlavePositionNumbers.RemoteVirtualSlave);
 				}
 			}
-			return list;
+			return virtualSlaveTags;
 		}
 
 		private IList<IBLTag> GetVirtualSlavesFromMasterSystem(ICoreObject interfaceSubmodule)
@@ -1164,8 +1164,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 				return blTags;
 			}
 			IHwcnBasicsFacade facadeHWCN = CoreObjectExtensions.LoadHwcnBasicsFacadeDlc(coreObject);
-			ICoreObject[] array = modules;
-			foreach (ICoreObject isDeviceModule in array)
+			foreach (ICoreObject isDeviceModule in modules)
 			{
 				using (ICoreObjectCollection linkedVSCol = isDeviceModule.GetLinkedObjects(DeviceItemBaseData.ConstantTags))
 				{
