@@ -478,22 +478,22 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
 
             // Dictionary key order is insertion order here, and it decides the byte sequence and
             // therefore the checksum.
-            foreach (uint num in failsafeVar.AllowedValues.Keys)
+            foreach (uint allowedValue in failsafeVar.AllowedValues.Keys)
             {
               // special case if only one element in the dictionary (required for F_iPar_CRC)
               if (failsafeVar.AllowedValues.Keys.Count == 1)
               {
-                AddBytes(strBytes, 2, num, false);
-                AddBytes(strBytes, 2, num, false);
+                AddBytes(strBytes, 2, allowedValue, false);
+                AddBytes(strBytes, 2, allowedValue, false);
               }
               else
               {
-                string requiredVal = failsafeVar.AllowedValues[num];
+                string requiredVal = failsafeVar.AllowedValues[allowedValue];
                 paraNameInBytes = encoding.GetBytes(requiredVal);
                 strBytes.AddRange(paraNameInBytes);
 
                 // add possible value
-                AddBytes(strBytes, 2, num, false);
+                AddBytes(strBytes, 2, allowedValue, false);
               }
             }
           }
