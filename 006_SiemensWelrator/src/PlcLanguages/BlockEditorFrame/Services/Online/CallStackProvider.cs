@@ -285,18 +285,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
       int uw;
       // A call node first tries to map the address as a call. If that fails, it falls back to the
       // language element at that address.
-      bool flag = isCallNode && debugBlockSupplier.GetCallFromSac((long) sacOfCallExecute, out nw, out uw) || debugBlockSupplier.GetLanguageElementFromSac((long) sacOfCallExecute, out nw, out uw);
-      int num = -1;
-      if (flag)
+      bool isMapped = isCallNode && debugBlockSupplier.GetCallFromSac((long) sacOfCallExecute, out nw, out uw) || debugBlockSupplier.GetLanguageElementFromSac((long) sacOfCallExecute, out nw, out uw);
+      int netIndex = -1;
+      if (isMapped)
       {
         ICompileUnitCollection compileUnits = codeBlock.CompileUnits;
         // The network number from the address is turned into a position in the collection. An
         // unknown network gives -1.
         ICompileUnit compileUnit = compileUnits.TryGetCompileUnit(nw);
         if (compileUnit != null)
-          num = compileUnits.IndexOf(compileUnit);
+          netIndex = compileUnits.IndexOf(compileUnit);
       }
-      return num;
+      return netIndex;
     }
 
     private sealed class OfflineState : CallStackProvider.State
@@ -386,7 +386,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
             bstackElementList.SetToFirst();
             for (int index = 0; index < size; ++index)
             {
-              bool flag;
+              bool isCallNode;
               BlockClass bc;
               int block;
               int offset;
@@ -396,16 +396,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
                 bstackElementList.GetNextBStackElement(out _, out bc, out block, out offset, out _, out _, out _, out _);
                 // Classic devices list the stack in reverse. Here every element except the first
                 // is a call node, and the list is turned round afterwards.
-                flag = index > 0;
+                isCallNode = index > 0;
               }
               else
               {
                 bstackElementList.GetStackElement(out bc, out block, out offset);
                 // On other devices every element except the last is a call node. The last one is
                 // the current position.
-                flag = index < size - 1;
+                isCallNode = index < size - 1;
               }
-              ICallStackItem callStackItem = this.CallStackProvider.CreateCallStackItem(bc, block, offset, flag);
+              ICallStackItem callStackItem = this.CallStackProvider.CreateCallStackItem(bc, block, offset, isCallNode);
               objList.Add(callStackItem);
             }
             if (this.m_IsClassicDevice)
@@ -475,7 +475,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
         {
           int size = callstack.Size;
           callstack.SetToFirst();
-          bool flag = false;
+          bool hasDb1Entry = false;
           List<ICallStackItem> callStack = new List<ICallStackItem>();
           for (int index = 0; index < size; ++index)
           {
@@ -486,11 +486,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
             // The stack is checked for any DB1 entry. Without one, an entry built from prog_ax_reg
             // is inserted at the top.
             if (bc == BlockClass.DB1)
-              flag = true;
+              hasDb1Entry = true;
             ICallStackItem callStackItem = this.CallStackProvider.CreateCallStackItem(bc, block, offset, true);
             callStack.Add(callStackItem);
           }
-          if (!flag)
+          if (!hasDb1Entry)
           {
             ICallStackItem callStackItem = this.CallStackProvider.CreateCallStackItem(BlockClass.DB1, prog_ax_reg, 0, true);
             // That entry goes at index 0, ahead of all stack entries.
