@@ -1476,13 +1476,13 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                             // are tried until one is free. This keeps every block in the CRC
                             // instead of silently dropping duplicates.
                             var i = 0;
-                            string num;
+                            string suffixedName;
                             do
                             {
-                                num = uniquename + "_" + i;
+                                suffixedName = uniquename + "_" + i;
                                 i++;
-                            } while (sortedBlocks.ContainsKey(num));        // is key there?
-                            sortedBlocks.Add(num, fBlkSum);                 // add new
+                            } while (sortedBlocks.ContainsKey(suffixedName));        // is key there?
+                            sortedBlocks.Add(suffixedName, fBlkSum);                 // add new
                         }
                     }
                 }
@@ -1508,7 +1508,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         /// </summary>
         private int CalcInitSig()
         {
-            ushort num = 0;
+            ushort initSig = 0;
 
             foreach (var block in GetBlockList().Values.OfType<IFBlock>())
             {
@@ -1539,7 +1539,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                             cseby = (ushort)loadableBlock.RecalculateChecksum(false);
                         }
 
-                        num = (ushort)(num ^ cseby);
+                        initSig = (ushort)(initSig ^ cseby);
                     }
                 }
             }
@@ -1547,12 +1547,12 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             // Folds the XOR of all block checksums into one 16-bit value and then swaps its two
             // bytes. For example, 0x12AB gives msbyte 0x12 and lsbyte 0xAB, so 0x12 + 0xAB * 256 =
             // 0xAB12. The mask only makes the 16-bit range explicit; a ushort already holds it.
-            num &= 0xffff;
-            byte msbyte = (byte)(num / 256);
-            byte lsbyte = (byte)(num % 256);
-            num = (ushort)(msbyte + (lsbyte * 256));
+            initSig &= 0xffff;
+            byte msbyte = (byte)(initSig / 256);
+            byte lsbyte = (byte)(initSig % 256);
+            initSig = (ushort)(msbyte + (lsbyte * 256));
 
-            return num;
+            return initSig;
         }
 
         public void CreateCompilationInfo()
@@ -2622,7 +2622,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             }
         }
 
-        private void GetPrintInfoFromBlockInfo(IFailsafeBlockInfo blockInfo, IFailsafePrintParameterData printInfo, List<IFailsafePrintDataParameter> list)
+        private void GetPrintInfoFromBlockInfo(IFailsafeBlockInfo blockInfo, IFailsafePrintParameterData printInfo, List<IFailsafePrintDataParameter> printParameters)
         {
             if (printInfo != null)
             {
@@ -2656,7 +2656,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 var usedblk = GetBlock(BlockClass.Datablock, CreateMyBlkName(useInstance));
                 var printParameter = new FailsafePrintDataParameter(call, instructionName, usedInNetwork, usedInRuntimegroup, paramName, paramValue, type, blockInfo.Block, usedblk);
 
-                list.Add(printParameter);
+                printParameters.Add(printParameter);
             }
         }
 
