@@ -162,22 +162,22 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 				throw new ArgumentNullException("externalXml");
 			}
 
-			int num = 0;
+			int identCount = 0;
 			var reader = XmlReader.Create(new StringReader(externalXml), XmlReaderSetting);
 			while (reader.ReadToFollowing("IdentContainer"))
 			{
 				if (reader.ReadToFollowing("Ident"))
 				{
-					num++;
+					identCount++;
 					while (reader.ReadToNextSibling("Ident"))
 					{
-						num++;
+						identCount++;
 					}
 				}
 			}
 
 			reader.Close();
-			return num;
+			return identCount;
 		}
 
 		/// <summary>
@@ -195,16 +195,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 				return;
 			}
 
-			var list = new List<CrossRefLocation>();
+			var patchedLocations = new List<CrossRefLocation>();
 			foreach (var xRefLocation in identData.XRefLocations)
 			{
 				int uId = xRefLocation.UId + uIdOffset;
 				int netId = ((xRefLocation.NetId == 0) ? compileUnitRefId : xRefLocation.NetId);
 				var location = new CrossRefLocation(xRefLocation.AccessKind, xRefLocation.LineNo, xRefLocation.Name ?? Normalized.IIdentXRefLocation_DefaultName, netId, xRefLocation.OperationId, uId, xRefLocation.Hidden);
-				list.Add(location);
+				patchedLocations.Add(location);
 			}
 
-			identData.XRefLocations = list;
+			identData.XRefLocations = patchedLocations;
 		}
 
 		private void PatchNetIdOfIdentData(IdentXmlType identData, int compileUnitRefId)
@@ -268,14 +268,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 							XmlAttribute xmlAttribute = item.Attributes["RefId"];
 							if (xmlAttribute != null && !string.IsNullOrEmpty(xmlAttribute.Value) && int.TryParse(xmlAttribute.Value, out int result) && result == 0)
 							{
-								int num = 1;
-								while (xmlRefIds.Contains(num) || ParentBaseIdentManager.Get(num) != null)
+								int newRefId = 1;
+								while (xmlRefIds.Contains(newRefId) || ParentBaseIdentManager.Get(newRefId) != null)
 								{
-									num++;
+									newRefId++;
 								}
 
-								xmlRefIds.Add(num);
-								xmlAttribute.Value = num.ToString(CultureInfo.InvariantCulture);
+								xmlRefIds.Add(newRefId);
+								xmlAttribute.Value = newRefId.ToString(CultureInfo.InvariantCulture);
 							}
 						}
 					}
@@ -325,13 +325,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
 		internal IAccessObject[] CreateAccessObjectsFromXml(IList<CrossRefLocation> xrefLocations, ImportExportFlags flags, List<AccessObjectXmlType> accessObjData)
 		{
-			List<IAccessObject> list = new List<IAccessObject>();
+			List<IAccessObject> accessObjects = new List<IAccessObject>();
 			foreach (AccessObjectXmlType accObjDatum in accessObjData)
 			{
-				list.Add(CreateAccessObjectFromXml(xrefLocations, flags, accObjDatum));
+				accessObjects.Add(CreateAccessObjectFromXml(xrefLocations, flags, accObjDatum));
 			}
 
-			return list.ToArray();
+			return accessObjects.ToArray();
 		}
 
 		/// <summary>
@@ -343,7 +343,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 		{
 			IImType instanceType = ImTypeFactory.CreateImTypeFromOperandType(accObjData.ImType.TypeClass);
 			IImType arrayType = ImTypeFactory.CreateArrayImTypeFromOperandType(accObjData.ImArrayType.TypeClass);
-			List<int> list = new List<int>();
+			List<int> indexRefIds = new List<int>();
 			foreach (IdentXmlType identDatum in accObjData.IndexIdents)
 			{
 				IList<CrossRefLocation> location = xrefLocations;
@@ -358,11 +358,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
 				identDatum.XRefLocations = location;
 				CreateEmbeddedIdentFromXml(out int refId, flags, identDatum, isIndex: true);
-				list.Add(refId);
+				indexRefIds.Add(refId);
 			}
 
 			// The bit size is taken from the instance type class.
-			return new AccessObject(accObjData.Name, list.ToArray(), instanceType, arrayType, 0u, (int)Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.IIECPLTypeSystemExtensions.TypeToBitsize(accObjData.ImType.TypeClass), accObjData.DerefFlagsValue, null);
+			return new AccessObject(accObjData.Name, indexRefIds.ToArray(), instanceType, arrayType, 0u, (int)Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.IIECPLTypeSystemExtensions.TypeToBitsize(accObjData.ImType.TypeClass), accObjData.DerefFlagsValue, null);
 		}
 
 		/// <summary>
@@ -494,7 +494,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 		/// </summary>
 		internal static List<CrossRefLocation> ReadCrossRefInfos(XmlReader reader, int compileUnitRefId)
 		{
-			List<CrossRefLocation> list = new List<CrossRefLocation>();
+			List<CrossRefLocation> crossRefLocations = new List<CrossRefLocation>();
 			reader.Read();
 			while (reader.Name != "CrossRefInfo")
 			{
@@ -564,12 +564,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 					}
 				}
 
-				list.Add(item);
+				crossRefLocations.Add(item);
 				reader.Read();
 			}
 
 			reader.Read();
-			return list;
+			return crossRefLocations;
 		}
 	}
 
