@@ -273,12 +273,12 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				return true;
 			}
 			bool securitySupported = Block.PLC.GetFeatureSet<IInternalFeatureSet>().IsSecuritySupported();
-			bool flag = Block.LoadableBinary?.IsBlockSecure ?? false;
+			bool isBlockSecure = Block.LoadableBinary?.IsBlockSecure ?? false;
 			if (Block.PLC.IsVPlc)
 			{
-				return flag;
+				return isBlockSecure;
 			}
-			if (flag != securitySupported)
+			if (isBlockSecure != securitySupported)
 			{
 				return false;
 			}
@@ -495,7 +495,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 
 		private bool CheckChangedImplementation(IList<IdentCheckResult> identsToCheck)
 		{
-			bool flag = true;
+			bool succeeded = true;
 			foreach (IdentCheckResult item in identsToCheck)
 			{
 				if (!item.IdentState.HasAny(IdentStates.IllegalAccessTypeForElement | IdentStates.MemberNotCompliant | IdentStates.Compliant))
@@ -504,25 +504,25 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				}
 				if (IdentManager.Get(item.RefId) is IInstruction instructionIdent)
 				{
-					flag &= CheckInstructionIdent(instructionIdent);
+					succeeded &= CheckInstructionIdent(instructionIdent);
 				}
 			}
-			if (flag)
+			if (succeeded)
 			{
-				flag = PatchBlockNumbers();
+				succeeded = PatchBlockNumbers();
 			}
-			if (flag)
+			if (succeeded)
 			{
 				AdaptChangedImplementationDetails();
 			}
-			return flag;
+			return succeeded;
 		}
 
 		private bool PatchBlockNumbers()
 		{
 			ICodeBlock codeBlock = Block as ICodeBlock;
-			bool flag = !CanAdaptKhpBlock();
-			if (flag && CompileInformation.BlockNumberModified && CompileInformation.BlockNumberAtLastCompileTime != Block.Number)
+			bool cannotAdaptKhpBlock = !CanAdaptKhpBlock();
+			if (cannotAdaptKhpBlock && CompileInformation.BlockNumberModified && CompileInformation.BlockNumberAtLastCompileTime != Block.Number)
 			{
 				RegisterBlockNumberChange(Block, CompileInformation.BlockNumberAtLastCompileTime);
 			}
@@ -530,7 +530,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				return true;
 			}
-			if (flag)
+			if (cannotAdaptKhpBlock)
 			{
 				foreach (KeyValuePair<IIECPLObject, int> batchedBlockNumberChange in m_PatchBlockNumbers)
 				{
@@ -639,12 +639,12 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				return true;
 			}
-			IList<IdentCheckResult> list = IdentManager.CheckIdentsForMake(false);
-			if (list.Count == 0)
+			IList<IdentCheckResult> identCheckResults = IdentManager.CheckIdentsForMake(false);
+			if (identCheckResults.Count == 0)
 			{
 				return true;
 			}
-			foreach (IdentCheckResult item in list)
+			foreach (IdentCheckResult item in identCheckResults)
 			{
 				if (m_IgnoreIdentsWithKnownState.Contains(item.RefId))
 				{
@@ -675,7 +675,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 					}
 				}
 			}
-			IdentManager.AdaptIdents(list);
+			IdentManager.AdaptIdents(identCheckResults);
 			return true;
 		}
 
@@ -853,11 +853,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			ISymbolFactory iSymbolFactory = Plc.DlcLocater().LoadDlc<ISymbolFactory>("Lang.Symbols.SemanticModel.SymbolFactory");
 			ISymbolLinker symbolLinker = iSymbolFactory.CreateLinkerInstance(SemanticTree);
 			string[] name = Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NamespaceUtilities.SplitNamespaceToParts(((IIdent)ident).Name);
-			List<DeclarationKind> list = new List<DeclarationKind>
+			List<DeclarationKind> declarationKinds = new List<DeclarationKind>
 			{
 				DeclarationKind.Variable
 			};
-			ISymbolLinkerMatchCondition matchCondition = iSymbolFactory.CreateDeclarationKindMatchCondition(list, true);
+			ISymbolLinkerMatchCondition matchCondition = iSymbolFactory.CreateDeclarationKindMatchCondition(declarationKinds, true);
 			IDeclaration declaration = symbolLinker.LinkSymbol(name, matchCondition).Declaration;
 			if (declaration == null)
 			{
@@ -1027,10 +1027,10 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				uint rid = blockParameterInfo.Type.Rid;
 				if ((rid & 0xFF000000u) == 2466250752u)
 				{
-					uint num = rid & 0xFFFF;
+					uint blockNumber = rid & 0xFFFF;
 					if (((IMemberBase)blockParameterInfo.GetMember())?.TypeData.GetExternalBlockLogic() is IIECPLObject iecplObject)
 					{
-						RegisterBlockNumberChange(iecplObject, (int)num);
+						RegisterBlockNumberChange(iecplObject, (int)blockNumber);
 					}
 				}
 			}
@@ -1051,10 +1051,10 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				return false;
 			}
-			bool flag = true;
+			bool succeeded = true;
 			if (state.Has(IdentStates.TiedSfCorOB))
 			{
-				flag &= RegisterBlockNumberChange(ident);
+				succeeded &= RegisterBlockNumberChange(ident);
 			}
 			if (state.Has(IdentStates.MemberNotFound))
 			{
@@ -1062,9 +1062,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				{
 					return false;
 				}
-				flag &= RegisterBlockStructureChange(ident);
+				succeeded &= RegisterBlockStructureChange(ident);
 			}
-			return flag;
+			return succeeded;
 		}
 
 		private bool CheckDbBlockIdent(ITypeOperand ident, IdentStates state, bool registerChanges = true)
@@ -1245,25 +1245,25 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				return false;
 			}
 			IUpdateCompileInformation compileInformation = CompileInformation;
-			bool flag = false;
+			bool binaryAdapted = false;
 			if (compileInformation.BlockNameModified)
 			{
 				PatchOwnBlockName();
 			}
 			if (compileInformation.BlockNumberModified && Block.PlcLibraryInfo == null && PatchOwnBlockNumber(compileInformation))
 			{
-				flag = true;
+				binaryAdapted = true;
 			}
 			if (m_CalleeListPatcher != null)
 			{
 				m_CalleeListPatcher.Update();
-				flag = true;
+				binaryAdapted = true;
 			}
 			UpdateOmSpTypeInfo();
-			ChangeTimestamps(flag);
+			ChangeTimestamps(binaryAdapted);
 			Block.CacheLoadMemorySize(true);
 			MakeUtilities.SetMakeLevel(((IBusinessLogicObject)Block).CoreObject, (MakeLevel)96, false);
-			if (!IsInterfaceUptodate || m_IdentsChanged || flag)
+			if (!IsInterfaceUptodate || m_IdentsChanged || binaryAdapted)
 			{
 				m_CompileLogger.LogResult("BL_ADAPTED_KHP_BLOCK_TO_TARGET", null);
 			}
@@ -1314,12 +1314,12 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				return;
 			}
-			List<byte[]> list = ((IBlockInterfaceOnline)BlockInterface).GenerateAndValidateOMSpBinaries();
-			if (list == null)
+			List<byte[]> omspBinaries = ((IBlockInterfaceOnline)BlockInterface).GenerateAndValidateOMSpBinaries();
+			if (omspBinaries == null)
 			{
 				throw new InvalidOperationException($"{this}: cannot retrieve OMSp-data");
 			}
-			if (!((IPlusLoadableBinary)Block.LoadableBinary).SetOmspStructData(list))
+			if (!((IPlusLoadableBinary)Block.LoadableBinary).SetOmspStructData(omspBinaries))
 			{
 				throw new InvalidOperationException($"{this}: cannot update OMSp-data");
 			}
@@ -1379,9 +1379,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				string name;
 				string reqVersion;
-				bool flag = (identState.Has(IdentStates.LinkedLibrary) ? VersionConflictInfo(ident, out name, out reqVersion) : ParentVersionConflictInfo(ident, out name, out reqVersion));
+				bool hasVersionConflict = (identState.Has(IdentStates.LinkedLibrary) ? VersionConflictInfo(ident, out name, out reqVersion) : ParentVersionConflictInfo(ident, out name, out reqVersion));
 				BlockLogicError blockLogicError = BlockLogicError.MissingBlockReference;
-				if (flag)
+				if (hasVersionConflict)
 				{
 					parameters = new object[2] { name, reqVersion };
 					blockLogicError = BlockLogicError.LibraryVersionConflict;
@@ -1414,17 +1414,17 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				return true;
 			}
-			object[] array = parameters ?? new object[2]
+			object[] messageParameters = parameters ?? new object[2]
 			{
 				string.Empty,
 				ident.Display()
 			};
-			if (lockedErrors != null && errorId.Equals("BL_KHP_STRUCTURAL_CHANGE_COMPILE") && !lockedErrors.Add((string)array.FirstOrDefault()))
+			if (lockedErrors != null && errorId.Equals("BL_KHP_STRUCTURAL_CHANGE_COMPILE") && !lockedErrors.Add((string)messageParameters.FirstOrDefault()))
 			{
 				return false;
 			}
 			ILocationNavigator locNav = GetLocationNavigator(ident);
-			LogMessage(locNav, errorId, array);
+			LogMessage(locNav, errorId, messageParameters);
 			return false;
 		}
 
@@ -1499,15 +1499,15 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				if (ident is IGlobalAccess ident3)
 				{
 					IDataBlock blockBL = ident3.GetBlockBL();
-					object[] array = new object[1]
+					object[] nameParameters = new object[1]
 					{
 						(blockBL != null) ? blockBL.Name : null
 					};
-					if (array[0] == null)
+					if (nameParameters[0] == null)
 					{
-						array[0] = ((IIdent)ident3).Display().RemoveQuotes(true);
+						nameParameters[0] = ((IIdent)ident3).Display().RemoveQuotes(true);
 					}
-					parameters = array;
+					parameters = nameParameters;
 				}
 				else
 				{
@@ -1659,7 +1659,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 		private void LogChangedName(int identRefId)
 		{
 			IIdent ident = ((IBaseIdentManager)IdentManager).Get(identRefId);
-			string text = ident.Display().RemoveQuotes(true);
+			string identName = ident.Display().RemoveQuotes(true);
 			string valueToDisplay = null;
 			if (ident is ITypeOperand typeOperand)
 			{
@@ -1669,7 +1669,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				int dBRefID = globalAccess.DBRefID;
 				ITypeOperand typeOperand2 = (ITypeOperand)((IBaseIdentManager)IdentManager).Get(dBRefID);
-				text = ((IIdent)typeOperand2).Display().RemoveQuotes(true);
+				identName = ((IIdent)typeOperand2).Display().RemoveQuotes(true);
 				valueToDisplay = typeOperand2.GetBlockBL().Name;
 			}
 			else if (ident is ISimpleAccess simpleAccess)
@@ -1680,7 +1680,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				valueToDisplay = constant.TagRef.GetName();
 			}
-			LogMessage("BL_KHP_NAMECHANGED_COMPILE", text, valueToDisplay);
+			LogMessage("BL_KHP_NAMECHANGED_COMPILE", identName, valueToDisplay);
 		}
 
 		private void LogChangedBlockNumber(int identRefId)
@@ -1781,8 +1781,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			}
 			ICompileUnitCollection compileUnits = codeBlock.CompileUnits;
 			ICompileUnit compileUnit = compileUnits.TryGetCompileUnit(netId);
-			int num = ((compileUnit != null) ? (compileUnits.IndexOf(compileUnit) + 1) : 0);
-			MultiLanguageString multiLanguageString = GetResString("HeadingNetworkLocationText", num);
+			int networkNumber = ((compileUnit != null) ? (compileUnits.IndexOf(compileUnit) + 1) : 0);
+			MultiLanguageString multiLanguageString = GetResString("HeadingNetworkLocationText", networkNumber);
 			NameObjectCollection commandArgs = new NameObjectCollection
 			{
 				{ "NetId", netId },
