@@ -439,18 +439,18 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
             }
             // Read once in the constructor; later changes to the parent slave are not picked up.
             m_xIsDPV0 = IsDPV0();
-            int num;
+            int additionalTextListId;
             // After the throw above, the container is never null here, so the fallback values
             // (normal list 1, no vendor list) are not reached.
             if (container != null)
             {
                 m_containerNormalTextListId = container.GetNormalTextListId();
-                num = container.GetAdditonalTextListId();
+                additionalTextListId = container.GetAdditonalTextListId();
             }
             else
             {
                 m_containerNormalTextListId = 1;
-                num = -1;
+                additionalTextListId = -1;
             }
             // The extended error text library is only used for DPV0 slaves whose container already
             // uses normal list 3; GetNormalTextListId then keeps 3.
@@ -459,7 +459,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
             m_xIsGSD = false;
             // Any vendor text list on the container switches the module to the GSD map, which adds
             // the slave diagnosis band.
-            if (num >= 0)
+            if (additionalTextListId >= 0)
             {
                 m_xIsGSD = true;
             }
@@ -475,29 +475,29 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
 
         public override bool IsHeadModule()
         {
-            bool flag;
+            bool isHeadModule;
             if (base.ComponentInfo.DeviceItemType != null)
             {
-                flag = base.ComponentInfo.DeviceItemType.Headmodule;
+                isHeadModule = base.ComponentInfo.DeviceItemType.Headmodule;
             }
             else
             {
-                flag = false;
+                isHeadModule = false;
             }
             // Any module under an AS-i master is treated as a head module, whatever its device
             // item type says.
-            if (!flag && m_xIsDP_ASiHead)
+            if (!isHeadModule && m_xIsDP_ASiHead)
             {
-                flag = true;
+                isHeadModule = true;
             }
             // The subtype names are only checked when neither of the earlier tests has already
             // found a head module.
-            if (!flag && base.ComponentInfo.Subtype != null)
+            if (!isHeadModule && base.ComponentInfo.Subtype != null)
             {
                 string value = base.ComponentInfo.Subtype.ToString();
-                flag = (DnnModule.EqualWithInvariantCulture("Internal.ISlave.Module", value) || DnnModule.EqualWithInvariantCulture("Internal.ISlave.Module.DriveHead", value));
+                isHeadModule = (DnnModule.EqualWithInvariantCulture("Internal.ISlave.Module", value) || DnnModule.EqualWithInvariantCulture("Internal.ISlave.Module.DriveHead", value));
             }
-            return flag;
+            return isHeadModule;
         }
 
         public bool IsIEPBHeadModul()
@@ -620,7 +620,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
         private bool IsFirstChildGSDML()
         {
             bool result;
-            int num;
+            int additionalTextListId;
             IComponent component = null;
             // Only the first child is checked. When it is missing or has no component, the
             // device's own base id decides.
@@ -629,23 +629,23 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
                 component = ComponentInfo.Children[0].AssociatedComponent;
                 if (component != null)
                 {
-                    num = component.GetAdditonalTextListId();
+                    additionalTextListId = component.GetAdditonalTextListId();
                 }
                 else
                 {
-                    num = base.GetAdditonalTextListId();
+                    additionalTextListId = base.GetAdditonalTextListId();
                 }
             }
             else
             {
-                num = base.GetAdditonalTextListId();
+                additionalTextListId = base.GetAdditonalTextListId();
             }
-            if (num >= 0)
+            if (additionalTextListId >= 0)
             {
                 result = true;
                 // The ABN is fetched only when a vendor list exists; GetGSDABN returns the initial
                 // value otherwise.
-                SetHashEntryABN(num, component);
+                SetHashEntryABN(additionalTextListId, component);
             }
             else
             {
@@ -693,24 +693,24 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
 
         public override int GetAdditonalTextListId()
         {
-            int num;
+            int additionalTextListId;
             if (m_xIsGSDML && ComponentInfo != null && ComponentInfo.Children != null && ComponentInfo.Children.Count > 0)
             {
                 IComponent associatedComponent = ComponentInfo.Children[0].AssociatedComponent;
                 if (associatedComponent != null)
                 {
-                    num = associatedComponent.GetAdditonalTextListId();
+                    additionalTextListId = associatedComponent.GetAdditonalTextListId();
                 }
                 else
                 {
-                    num = base.GetAdditonalTextListId();
+                    additionalTextListId = base.GetAdditonalTextListId();
                 }
             }
             else
             {
-                num = base.GetAdditonalTextListId();
+                additionalTextListId = base.GetAdditonalTextListId();
             }
-            return num;
+            return additionalTextListId;
         }
 
         public override string GetAdditonalTextListName()
@@ -771,7 +771,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
             // The starting value is -1 with an invalid address type, but some path below always
             // replaces it.
             ComponentInfoBaseGetAddressReturnValue result = new ComponentInfoBaseGetAddressReturnValue(-1, (AddressType)(-1));
-            bool flag = false;
+            bool headModuleFound = false;
             // Only the first head module found counts: its first submodule address is used, or
             // else the head module's own. The flag stops later head modules from overwriting it,
             // even though the outer loop goes on.
@@ -788,21 +788,21 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
                     {
                         // child2.Subtype is used without a null check, so every child of a head
                         // module must have a subtype.
-                        if (!flag && child2.Subtype.Submodule)
+                        if (!headModuleFound && child2.Subtype.Submodule)
                         {
                             result = GetAddressInfo(child2);
-                            flag = true;
+                            headModuleFound = true;
                             break;
                         }
                     }
-                    if (!flag)
+                    if (!headModuleFound)
                     {
                         result = GetAddressInfo(child);
-                        flag = true;
+                        headModuleFound = true;
                     }
                 }
             }
-            if (!flag)
+            if (!headModuleFound)
             {
                 // With no head module child, the device's own address is used, adjusted for DALRILIN
                 // motor starters.
