@@ -31,7 +31,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 throw new ArgumentNullException(nameof(fElement));
             // Inputs are counted from 0, but when the call has an EN connection that connection
             // comes first, so the counter starts at -1 and the first real input gets index 0.
-            int num = fElement.SourceData.CallHasEn ? -1 : 0;
+            int paramIndex = fElement.SourceData.CallHasEn ? -1 : 0;
             foreach (TConn input in fElement.SourceData.Connections.Inputs)
             {
                 // Each connection is mapped back to the element that drives it; a null result or
@@ -44,12 +44,12 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                     // upstream changes this call's signature.
                     fElement.AddReferencedSignature((IFSignatureProvider) functionalElement.GetFElementFSignature(FSignatureType.ElementSignature));
                     IFSignatureProvider signatureProvider;
-                    if (this.TryGetCalleesParameterInterfaceRefSignature(fElement, BlockInterfaceSectionEnum.Input, num, out signatureProvider))
+                    if (this.TryGetCalleesParameterInterfaceRefSignature(fElement, BlockInterfaceSectionEnum.Input, paramIndex, out signatureProvider))
                         fElement.AddReferencedSignature(signatureProvider);
                 }
                 // The counter advances for every connection, linked or not, so indices keep
                 // matching the declaration order in the callee's interface.
-                ++num;
+                ++paramIndex;
             }
         }
 
@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 throw new ArgumentNullException(nameof(parameters));
             // With a routable output present, index 0 is held for it and the listed parameters
             // start at 1.
-            int num = fElement.SourceData.HasPotentialRoutableOutput ? 1 : 0;
+            int paramIndex = fElement.SourceData.HasPotentialRoutableOutput ? 1 : 0;
             foreach (TConn parameter in parameters)
             {
                 IAttributedFunctionalElement<TSource> functionalElement = (IAttributedFunctionalElement<TSource>) ((IParameterTargetsResolver<TConn>) fElement.SourceData).GetFunctionalElementByParameter(parameter);
@@ -86,10 +86,10 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                     // interface reference.
                     functionalElement.AddReferencedSignature((IFSignatureProvider) fElement.GetFElementFSignature(FSignatureType.ElementSignature));
                     IFSignatureProvider signatureProvider;
-                    if (this.TryGetCalleesParameterInterfaceRefSignature(fElement, blockInterfaceSectionEnum, num, out signatureProvider))
+                    if (this.TryGetCalleesParameterInterfaceRefSignature(fElement, blockInterfaceSectionEnum, paramIndex, out signatureProvider))
                         fElement.AddReferencedSignature(signatureProvider);
                 }
-                ++num;
+                ++paramIndex;
             }
         }
 
@@ -142,7 +142,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             IFBlock calledBlock = fElement.SourceData.CalledBlock;
             if (calledBlock != null)
             {
-                int num = 0;
+                int indexOffset = 0;
                 if (!((ICallIdentDataAccess) fElement.SourceData.IdentDataAccess).IsPlainFBCall && blockInterfaceSectionEnum == BlockInterfaceSectionEnum.Output && this.FeFactory.GetBlockInterfaceAccessor().HasBlockReturnValueWithDataType(calledBlock) && calledBlock.FBlockExtension is IFPlainBlock)
                 {
                     if (paramIndex == 0)
@@ -151,12 +151,12 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                         sectionName = Lang.Model.Idents.Section.Return.ToString();
                     }
                     else
-                        num = 1;
+                        indexOffset = 1;
                 }
                 // This runs when the return-value branch was skipped or produced no member, using
                 // the offset set above.
                 if (dataMemberByIndex == null)
-                    dataMemberByIndex = this.FeFactory.GetBlockInterfaceAccessor().GetDataMemberByIndex(calledBlock.CompileInterface, blockInterfaceSectionEnum, paramIndex - num);
+                    dataMemberByIndex = this.FeFactory.GetBlockInterfaceAccessor().GetDataMemberByIndex(calledBlock.CompileInterface, blockInterfaceSectionEnum, paramIndex - indexOffset);
             }
             return dataMemberByIndex;
         }
