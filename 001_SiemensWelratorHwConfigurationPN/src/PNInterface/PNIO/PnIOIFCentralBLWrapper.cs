@@ -148,7 +148,7 @@ public class PnIOIFCentralBLWrapper : IDisposable
 
     public float GetCalcBandwidthForCyclicioData()
     {
-        float num = 0f;
+        float cyclicBandwidth = 0f;
         if (SdbUtility.IsSynchronized(m_InterfaceSubmodule, AttributeValues.PnInterfaceType.X500))
         {
             IConfigBase syncDomainOfInterface = NavigationUtilities.GetSyncDomainOfInterface(m_InterfaceSubmodule);
@@ -157,16 +157,16 @@ public class PnIOIFCentralBLWrapper : IDisposable
                 // This sequence runs before CalculatedBandwidthForCyclic is read, and that order
                 // has to stay.
                 acfSyncDomain.ExecuteCytatoAndSlcSequence(string.Empty);
-                num = Convert.ToSingle(acfSyncDomain.CalculatedBandwidthForCyclic) / m_MicroSecondsDivisor;
+                cyclicBandwidth = Convert.ToSingle(acfSyncDomain.CalculatedBandwidthForCyclic) / m_MicroSecondsDivisor;
             }
         }
         else if (m_InterfaceSubmodule.ConfigObject.AcfManager.GetSingleAcfByInterface(typeof(IBandwidthContainer)) is IBandwidthContainer bandwidthContainer)
         {
             // Without synchronization the figure is RT plus IRT bandwidth, e.g. 300000 + 200000
             // gives 0.5. It stays 0 when no bandwidth container is present.
-            num = Convert.ToSingle(bandwidthContainer.RTBandwidth + bandwidthContainer.IRTBandwidth) / m_MicroSecondsDivisor;
+            cyclicBandwidth = Convert.ToSingle(bandwidthContainer.RTBandwidth + bandwidthContainer.IRTBandwidth) / m_MicroSecondsDivisor;
         }
-        return num;
+        return cyclicBandwidth;
     }
 
     public float GetMaxBandwidthForCyclicIoData()
@@ -181,9 +181,9 @@ public class PnIOIFCentralBLWrapper : IDisposable
         // Without a sync domain, a stays 0, so the minimum is at most 0.
         if (PnAttributeUtility.GetAdjustedSyncRole(m_InterfaceSubmodule) == 0)
         {
-            float num = Utility.GetMaxIoCyclicBandwidth(AttributeUtilities.GetTransientPnSendClockFactor(m_InterfaceSubmodule), syncDomainOfInterface);
-            num /= m_MicroSecondsDivisor;
-            a = Math.Min(a, num);
+            float maxIoCyclicBandwidth = Utility.GetMaxIoCyclicBandwidth(AttributeUtilities.GetTransientPnSendClockFactor(m_InterfaceSubmodule), syncDomainOfInterface);
+            maxIoCyclicBandwidth /= m_MicroSecondsDivisor;
+            a = Math.Min(a, maxIoCyclicBandwidth);
         }
         return a;
     }
