@@ -280,13 +280,13 @@ public class EditManager : IDisposable
 		return changed;
 	}
 
-	private void CopyToEditTable(List<string> listResources, bool flag)
+	private void CopyToEditTable(List<string> listResources, bool isActive)
 	{
 		foreach (string resource in listResources)
 		{
 			if (!string.IsNullOrEmpty(resource) && !editResTable.ContainsKey(resource))
 			{
-				editResTable.Add(resource, flag);
+				editResTable.Add(resource, isActive);
 			}
 		}
 	}
