@@ -310,12 +310,12 @@ namespace Siemens.Welrator.Safety.UI.CommandTarget
 
         private bool IsValidSafetySystemVersion(IFCpu fCpu, bool logFeedback)
         {
-            bool flag = fCpu.FProgramSettings.FeatureIsSupported(SafetyFeature.Ssv21001);
-            if (!flag && logFeedback)
+            bool isSupported = fCpu.FProgramSettings.FeatureIsSupported(SafetyFeature.Ssv21001);
+            if (!isSupported && logFeedback)
             {
                 Resolve<IFeedbackService>().DefaultContext.Log("FeedbackFailsafeUI", "SsvIsNotSupported", DisplayStrategy.Task, new MessageCellParameters(null, fCpu.Name));
             }
-            return flag;
+            return isSupported;
         }
 
         private CommandResult DeleteFCommunications(ICommand command)
