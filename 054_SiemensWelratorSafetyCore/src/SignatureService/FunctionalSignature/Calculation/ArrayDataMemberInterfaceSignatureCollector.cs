@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
         public override void CollectForInterfaceSignature(IBisCalculationData bisCalculationData, uint interfacePos, IInterfaceMemberRelevancyChecker interfaceMemberRelevancyChecker, bool onlyExplicitValues, ValueDatas blockValues)
         {
             var datas = new ValueDatas();
-            uint num = 0U;
+            uint cellPosition = 0U;
             IDictionary<string, IFDataMember> childrenMember = new Dictionary<string, IFDataMember>();
             // Dictionary.Add throws if two children share a name.
             bisCalculationData.DataMember.Children.ForEach(t => childrenMember.Add(t.Name, t));
@@ -40,10 +40,10 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
                 var arrayCell = childrenMember[((IInterfaceMember)valuedArrayContainer).Name];
                 m_BlockInterfaceSignatureCalculator.CompileInterfaceMemberInterfaceSignatureCollectorFactory
                     .GetCompileInterfaceMemberInterfaceSignatureCalculator(m_BlockInterfaceSignatureCalculator, valuedArrayContainer)
-                    .CollectForInterfaceSignature(bisCalculationData.CreateForChild(arrayCell, valuedArrayContainer),num, interfaceMemberRelevancyChecker, onlyExplicitValues, datas);
+                    .CollectForInterfaceSignature(bisCalculationData.CreateForChild(arrayCell, valuedArrayContainer),cellPosition, interfaceMemberRelevancyChecker, onlyExplicitValues, datas);
                 // Each cell's position is zero-based and follows child order, so a three-cell
                 // array gets 0, 1 and 2. The array's own position is interfacePos.
-                ++num;
+                ++cellPosition;
             }
 
             //  --> array[1..2]{(1,...), (2,...)}     
