@@ -84,10 +84,10 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 
     public IGlobalContextLocalAccessSubRecord InsertCallRecord(GlobalContextLocalAccessSubItemType correctionType)
     {
-      int num;
-      if (!GlobalContextLocalAccessRecord.s_CallRecordLengthes.TryGetValue(correctionType, out num))
+      int callRecordLength;
+      if (!GlobalContextLocalAccessRecord.s_CallRecordLengthes.TryGetValue(correctionType, out callRecordLength))
         throw new ArgumentOutOfRangeException("correctionType");
-      return this.InsertRecord(correctionType, num);
+      return this.InsertRecord(correctionType, callRecordLength);
     }
 
     public IGlobalContextLocalAccessSubRecord InsertPropagationRecord()
