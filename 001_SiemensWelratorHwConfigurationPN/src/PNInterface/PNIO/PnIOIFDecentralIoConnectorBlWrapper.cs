@@ -1043,8 +1043,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 
       public bool IsFastStartUpEnabled()
       {
-         bool flag;
-         var retVal = m_InterfaceBLWrapper.IsFastStartUpEnabledOnInterface(out flag);
+         bool needsConnectorCheck;
+         var retVal = m_InterfaceBLWrapper.IsFastStartUpEnabledOnInterface(out needsConnectorCheck);
 
          if (!retVal)
          {
@@ -1055,7 +1055,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 
          // When the interface reports flag false, the result is true without consulting the
          // controller.
-         if (!flag)
+         if (!needsConnectorCheck)
          {
             return retVal;
          }
