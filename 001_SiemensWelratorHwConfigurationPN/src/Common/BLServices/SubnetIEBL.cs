@@ -122,8 +122,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.BLServices
             foreach (ICoreObject secondarySyncDomain in CoreObject.GetLinkedObjects(SubnetData.Domains))
             {
                 // A domain without the attribute reads as 0 and is compared as such.
-                byte num = ((IConfigObject)base.HwcnBasicsFacade.GetLeanConfigObject(secondarySyncDomain)).AttributeAccess.GetAnyAttribute<byte>("PnDomainType", new AttributeAccessCode(), 0);
-                if (num == Convert.ToByte(BusinessLogic.Constants.AttributeValues.PnDomainType.MasterDomain))
+                byte pnDomainType = ((IConfigObject)base.HwcnBasicsFacade.GetLeanConfigObject(secondarySyncDomain)).AttributeAccess.GetAnyAttribute<byte>("PnDomainType", new AttributeAccessCode(), 0);
+                if (pnDomainType == Convert.ToByte(BusinessLogic.Constants.AttributeValues.PnDomainType.MasterDomain))
                 {
                     RegisterLinkedBLService(secondarySyncDomain, subBLServiceKey, subBLServiceName);
                 }
