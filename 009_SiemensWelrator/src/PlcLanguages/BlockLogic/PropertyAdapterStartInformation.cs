@@ -91,18 +91,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             IOBType iOBType = ((ITargetInfoProvider)m_IECPLObject).PLC.MDD.OBTypes[subtype];
             m_StartInfoRelations = new PEDictionary<string, MultiLanguageString>();
             List<OBInterfaceType> oBInterfaceTypes = iOBType.OBInterfaceTypes;
-            MultiLanguageString[] array;
+            MultiLanguageString[] displayNames;
             // With at least one interface type, each display name becomes a standard value, keyed
             // by its type name. Duplicate type names make Add throw.
             if ((oBInterfaceTypes.Count >= 1))
             {
-                int num = 0;
-                array = new MultiLanguageString[oBInterfaceTypes.Count];
+                int index = 0;
+                displayNames = new MultiLanguageString[oBInterfaceTypes.Count];
                 foreach (OBInterfaceType item in oBInterfaceTypes)
                 {
-                    array[num] = item.displayname;
+                    displayNames[index] = item.displayname;
                     m_StartInfoRelations.Add(item.typename, item.displayname);
-                    num++;
+                    index++;
                 }
             }
             else
@@ -110,12 +110,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // Without listed interface types, the current interface kind is the single choice,
                 // shown by its own name.
                 string oBInterfaceType = OBInterfaceType;
-                array = new MultiLanguageString[1];
+                displayNames = new MultiLanguageString[1];
                 m_StartInfoRelations.Add(oBInterfaceType, new MultiLanguageString(oBInterfaceType));
-                array[0] = new MultiLanguageString(oBInterfaceType);
+                displayNames[0] = new MultiLanguageString(oBInterfaceType);
             }
 
-            m_ValueCollection = new StandardValuesCollection(array);
+            m_ValueCollection = new StandardValuesCollection(displayNames);
         }
 
         public event EventHandler<PropertyAdapterUpdateEventArgs> PropertyChanged;
@@ -132,8 +132,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // The flag is true when the adapter was made read-only or the block disallows
                 // property changes. Otherwise a read-only context or a PlcUA or S5-compatible
                 // environment also forces read-only.
-                bool flag = m_ReadOnly | !((IBlockBase)(IBlock)(object)IECPLObject).ArePropertiesModifyable;
-                if (!flag)
+                bool isReadOnly = m_ReadOnly | !((IBlockBase)(IBlock)(object)IECPLObject).ArePropertiesModifyable;
+                if (!isReadOnly)
                 {
                     ICoreContext context = ((IBusinessLogicObject)IECPLObject).CoreObject.Context;
                     if (context.IsReadOnly)
@@ -147,7 +147,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
                 }
 
-                return flag;
+                return isReadOnly;
             }
         }
 
@@ -375,24 +375,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // reference, so an equal but distinct MultiLanguageString gives the empty string.
             if (multiLanguage != null && m_StartInfoRelations.Count >= 2)
             {
-                List<string> list = new List<string>();
+                List<string> typeNames = new List<string>();
                 foreach (string key in m_StartInfoRelations.Keys)
                 {
-                    list.Add(key);
+                    typeNames.Add(key);
                 }
 
-                int num = 0;
+                int index = 0;
                 foreach (MultiLanguageString value2 in m_StartInfoRelations.Values)
                 {
                     // Keys and Values are both iterated and matched by index, so this relies on
                     // the dictionary enumerating them in the same order.
                     if (ReferenceEquals(multiLanguage, value2))
                     {
-                        empty = list[num];
+                        empty = typeNames[index];
                         break;
                     }
 
-                    num++;
+                    index++;
                 }
             }
 
