@@ -183,15 +183,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
 			}
 			// Sons after the first are numbered from 1 to look up the matching pin; a son that is
 			// not a contact is accepted only if that pin is a boolean input.
-			for (int num = 1; (son = son.Right) != null; num++)
+			for (int sonNumber = 1; (son = son.Right) != null; sonNumber++)
 			{
-				IFLDPartConnection connectionForNode = GetConnectionForNode(current, num);
-				bool flag = false;
+				IFLDPartConnection connectionForNode = GetConnectionForNode(current, sonNumber);
+				bool isBoolInput = false;
 				if (connectionForNode != null && connectionForNode.Pin.Dir == PinDirection.In && connectionForNode.Pin.Type == TypeClass.bool1)
 				{
-					flag = true;
+					isBoolInput = true;
 				}
-				if (!flag && son.GateType != GateTypeInternal.Contact)
+				if (!isBoolInput && son.GateType != GateTypeInternal.Contact)
 				{
 					return new ErrorMessage(null, 34, son.GateType.ToString(), gt.ToString());
 				}
