@@ -202,10 +202,10 @@ namespace Siemens.Welrator.Lang.Blocks.DAC.OB
 
           if (eventObjects != null && ((ICollection)eventObjects).Count == 1 && eventObjects[0].IsTypeOf(SynchronousCycleEventData.FullName))
           {
-            var isTyping = GetIoSystemDisplayNumber((IBlock)this.IECPLObject, out var num);
+            var isTyping = GetIoSystemDisplayNumber((IBlock)this.IECPLObject, out var ioSystemDisplayNumber);
             if (isTyping)
             {
-              hwcnConfiguredBusNumber = num;
+              hwcnConfiguredBusNumber = ioSystemDisplayNumber;
             }
           }
         }
@@ -219,14 +219,14 @@ namespace Siemens.Welrator.Lang.Blocks.DAC.OB
       }
     }
 
-    private bool GetIoSystemDisplayNumber(IBlock block, out uint num)
+    private bool GetIoSystemDisplayNumber(IBlock block, out uint ioSystemDisplayNumber)
     {
-      num = uint.MaxValue;
+      ioSystemDisplayNumber = uint.MaxValue;
       // The lookup is restricted to the partitions allowed for this block, read from the same
       // attribute as SynchronousPIP.
       var pipList = this.PipUtilities.GetPipListFromBinaryBlob((CoreBlob)((IExpandoAttributeAccess)(IBlock)this.IECPLObject).GetExpandoBlockAttribute("SyncCycleObAllowedPIP"));
 
-      bool succursfuly = HwcnUtilitiesFacade.GetIoSystemCarrierData(block, out string _, out num, out uint _, pipList);
+      bool succursfuly = HwcnUtilitiesFacade.GetIoSystemCarrierData(block, out string _, out ioSystemDisplayNumber, out uint _, pipList);
       if (succursfuly)
       {
         return true;
