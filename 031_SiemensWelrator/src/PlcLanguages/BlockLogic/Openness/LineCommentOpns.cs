@@ -191,26 +191,26 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 			{
 				return false;
 			}
-			bool flag = true;
+			bool areEqual = true;
 			// Two null attributes count as equal, while exactly one null makes the objects
 			// unequal; Text follows the same rule.
 			if (NumBLsIntegerAttribute != null && lineCommentOpns.NumBLsIntegerAttribute != null)
 			{
-				flag &= NumBLsIntegerAttribute.Equals(lineCommentOpns.NumBLsIntegerAttribute, false);
+				areEqual &= NumBLsIntegerAttribute.Equals(lineCommentOpns.NumBLsIntegerAttribute, false);
 			}
 			else if (NumBLsIntegerAttribute != null || lineCommentOpns.NumBLsIntegerAttribute != null)
 			{
-				flag = false;
+				areEqual = false;
 			}
 			if (Text != null && lineCommentOpns.Text != null)
 			{
-				flag &= Text.Equals(lineCommentOpns.Text, false);
+				areEqual &= Text.Equals(lineCommentOpns.Text, false);
 			}
 			else if (Text != null || lineCommentOpns.Text != null)
 			{
-				flag = false;
+				areEqual = false;
 			}
-			return flag;
+			return areEqual;
 		}
 
 		public override object Clone()
