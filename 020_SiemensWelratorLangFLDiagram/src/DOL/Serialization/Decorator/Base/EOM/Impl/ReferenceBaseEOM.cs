@@ -42,27 +42,27 @@ internal class ReferenceBaseEOM : IExchangeReferenceEOM, IFlushDataEOM, IUpdateD
 	/// </summary>
 	protected virtual bool FlushData()
 	{
-		bool flag = true;
+		bool succeeded = true;
 		if (m_ReferenceData == null)
 		{
 			ErrorFeedbackExtension.LogReferenceError(NetBase.ErrorFeedback, ErrorKind.ReferenceDoesNotExist);
-			flag = false;
+			succeeded = false;
 		}
 		// Ident data is passed both before and after the UId, so the exchange reference receives
 		// AddIdentData twice when it is set.
 		if (m_IdentData != null)
 		{
-			flag = flag && m_ReferenceExchangeToDecorate.AddIdentData(m_IdentData);
+			succeeded = succeeded && m_ReferenceExchangeToDecorate.AddIdentData(m_IdentData);
 		}
 		if (m_ReferenceData.UId.HasValue)
 		{
-			flag = flag && m_ReferenceExchangeToDecorate.AddUId(m_ReferenceData.UId.Value);
+			succeeded = succeeded && m_ReferenceExchangeToDecorate.AddUId(m_ReferenceData.UId.Value);
 		}
 		if (m_IdentData != null)
 		{
-			flag = flag && m_ReferenceExchangeToDecorate.AddIdentData(m_IdentData);
+			succeeded = succeeded && m_ReferenceExchangeToDecorate.AddIdentData(m_IdentData);
 		}
-		return flag;
+		return succeeded;
 	}
 
 	protected virtual bool UpdateData()
