@@ -19,16 +19,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
     protected override bool CanInstantiateSpecial(out InstantiationException reason)
     {
-      bool flag = base.CanInstantiateSpecial(out reason);
+      bool canInstantiate = base.CanInstantiateSpecial(out reason);
 
       // The version check runs only when the base check passes; if it then fails, reason stays as
       // the base call set it.
-      if (flag == true)
+      if (canInstantiate == true)
       {
-        flag = base.VersionObject.CanInstantiate((IBrowsable)(object)((ILogicObject)base.InstanceTarget).CoreObject);
+        canInstantiate = base.VersionObject.CanInstantiate((IBrowsable)(object)((ILogicObject)base.InstanceTarget).CoreObject);
       }
 
-      return flag;
+      return canInstantiate;
     }
   }
 }
