@@ -2066,12 +2066,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
             var declaration = Declaration;
             var pLCInfo = declaration.PLC;
             // On the first compile of the program, literal checks are suspended.
-            bool flag = pLCInfo.ProgramInfo != null && (ProgramInformation.GetNextBuildLevel(pLCInfo) == NextBuildLevel.FirstCompile);
+            bool isFirstCompile = pLCInfo.ProgramInfo != null && (ProgramInformation.GetNextBuildLevel(pLCInfo) == NextBuildLevel.FirstCompile);
             foreach (var validMember in validMembers)
             {
                 var memberOfId = validMember.MemberID.ToString();
                 var valueof = valuePartManager.Data[memberOfId];
-                if (!CanHaveValue(validMember, valueof) || (declaration.GetError(validMember.MemberID, MemberProperty.Value) == null && !IsValidValue(validMember, valueof) && !flag))
+                if (!CanHaveValue(validMember, valueof) || (declaration.GetError(validMember.MemberID, MemberProperty.Value) == null && !IsValidValue(validMember, valueof) && !isFirstCompile))
                 {
                     Logger.LogInvalidDataAtMember("value", valueof.DisplayText, memberOfId, true);
                     if (Repair)
