@@ -422,9 +422,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			{
 				// The loop walks backwards because deleting objects may shrink the linked
 				// collection while it is being iterated.
-				for (int num = ((System.Collections.ICollection)coreObjectCollection).Count - 1; num >= 0; num--)
+				for (int index = ((System.Collections.ICollection)coreObjectCollection).Count - 1; index >= 0; index--)
 				{
-					ICoreObject coreObject = coreObjectCollection[num];
+					ICoreObject coreObject = coreObjectCollection[index];
 					// Only supervision containers that are owned by this type, not yet deleted and
 					// not type references are removed. The interface rebuild recreates them.
 					if (!coreObject.IsDeleted && !coreObject.IsDeleting && !coreObject.IsTRef && coreObject.IsTypeOf(UDTTypeSupervisionContainerData.FullName))
