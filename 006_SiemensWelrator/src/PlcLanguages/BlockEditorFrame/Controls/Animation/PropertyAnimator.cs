@@ -169,10 +169,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.Animation
 					{
 						this.AnimationCycleStart(this, System.EventArgs.Empty);
 					}
-					long num = nowTicks - m_LastTicks;
+					long elapsedTicks = nowTicks - m_LastTicks;
 					// Ticks are 100 ns units, so dividing by 10000 gives milliseconds and by 1000
 					// more gives seconds; a 5 ms gap of 50000 ticks becomes a delta of 0.005.
-					float delta = (float)num / 10000f / 1000f;
+					float delta = (float)elapsedTicks / 10000f / 1000f;
 					bool hasAnimated = false;
 					System.Collections.Generic.List<IPropertyAnimation> finishedAnimatables = m_FinishedAnimatables;
 					// The loop walks a copy, because an animation's update may register or
