@@ -51,10 +51,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       }
       ICalleeListIndexRetriever indexRetriever = new CalleeListIndexRetriever();
       uint rid = (uint) (operandRef2.Operand as IOperand).Type.Rid;
-      bool flag = indexRetriever.IsBlockUDT(rid);
+      bool isBlockUDT = indexRetriever.IsBlockUDT(rid);
       // Block UDTs are compared by type index only on language level 6 or higher with ES level 14
       // or higher; other types fall back to a constant RID compare.
-      if (this.LanguageLevel >= 6 && this.ESLanguageLevelVersionOfPLC >= (byte) 14 && flag)
+      if (this.LanguageLevel >= 6 && this.ESLanguageLevelVersionOfPLC >= (byte) 14 && isBlockUDT)
       {
         this.GenerateCheckTypeIndexForUDT(instructionCompilerStatementList, indexRetriever, operandRef1, rid, false, operandRef2.UId);
       }
