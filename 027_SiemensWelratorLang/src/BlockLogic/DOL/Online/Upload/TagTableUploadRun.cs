@@ -75,12 +75,12 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload {
             Siemens.Welrator.PlcLanguages.SplTagService.ITagCache allTags;
             PlusUploadRun.TagModifiedTime value;
             Siemens.Welrator.PlcLanguages.Online.OnlineRid onlineRid;
-            System.Collections.Generic.IReadOnlyList<Siemens.Automation.DomainServices.IBLTag> list ;
-            System.Collections.Generic.IReadOnlyList<Siemens.Automation.DomainServices.IBLTag> list2 ;
-            System.Collections.Generic.IReadOnlyList<Siemens.Automation.DomainServices.IBLTag> list3;
-            System.Collections.Generic.IReadOnlyList<Siemens.Automation.DomainServices.IBLTag> list4;
-            System.Collections.Generic.IReadOnlyList<Siemens.Automation.DomainServices.IBLTag> list5;
-            System.Collections.Generic.IReadOnlyList<Siemens.Automation.DomainServices.IBLTag> list6;
+            System.Collections.Generic.IReadOnlyList<Siemens.Automation.DomainServices.IBLTag> inputTags ;
+            System.Collections.Generic.IReadOnlyList<Siemens.Automation.DomainServices.IBLTag> outputTags ;
+            System.Collections.Generic.IReadOnlyList<Siemens.Automation.DomainServices.IBLTag> markerTags;
+            System.Collections.Generic.IReadOnlyList<Siemens.Automation.DomainServices.IBLTag> timerTags;
+            System.Collections.Generic.IReadOnlyList<Siemens.Automation.DomainServices.IBLTag> counterTags;
+            System.Collections.Generic.IReadOnlyList<Siemens.Automation.DomainServices.IBLTag> constantTags;
             bool result = true;
             // Work happens for a full software upload, or when specific objects were requested;
             // otherwise nothing is touched and the result stays true.
@@ -112,34 +112,34 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload {
                     // so the first failure skips the rest and leaves later timestamps at their
                     // defaults.
                     onlineRid = c_InputTagsRid;
-                    result = TransformArea(onlineRid, m_UploadTagTables, plusTransformatorPrivate, downloadSetService, tagLidAmbiguityResolver, entityProvider, allTags, ref value.Input, out list );
+                    result = TransformArea(onlineRid, m_UploadTagTables, plusTransformatorPrivate, downloadSetService, tagLidAmbiguityResolver, entityProvider, allTags, ref value.Input, out inputTags );
                     // Tags created for inputs, outputs and markers are collected for PostUpload;
                     // timer and counter tags are not added to this list.
-                    m_UploadedEAMTags.AddRange(list);
+                    m_UploadedEAMTags.AddRange(inputTags);
                 }
                 if (result) {
                     onlineRid = c_OutputTagsRid;
-                    result = TransformArea(onlineRid, m_UploadTagTables, plusTransformatorPrivate, downloadSetService, tagLidAmbiguityResolver, entityProvider, allTags, ref value.Output, out list2);
-                    m_UploadedEAMTags.AddRange(list2);
+                    result = TransformArea(onlineRid, m_UploadTagTables, plusTransformatorPrivate, downloadSetService, tagLidAmbiguityResolver, entityProvider, allTags, ref value.Output, out outputTags);
+                    m_UploadedEAMTags.AddRange(outputTags);
                 }
                 if (result) {
                     onlineRid = c_MarkerTagsRid;
-                    result = TransformArea(onlineRid, m_UploadTagTables, plusTransformatorPrivate, downloadSetService, tagLidAmbiguityResolver, entityProvider, allTags, ref value.Marker, out list3);
-                    m_UploadedEAMTags.AddRange(list3);
+                    result = TransformArea(onlineRid, m_UploadTagTables, plusTransformatorPrivate, downloadSetService, tagLidAmbiguityResolver, entityProvider, allTags, ref value.Marker, out markerTags);
+                    m_UploadedEAMTags.AddRange(markerTags);
                 }
                 if (result) {
                     onlineRid = c_TimerTagsRid;
-                    result = TransformArea(onlineRid, m_UploadTagTables, plusTransformatorPrivate, downloadSetService, tagLidAmbiguityResolver, entityProvider, allTags, ref value.Timer, out list4);
+                    result = TransformArea(onlineRid, m_UploadTagTables, plusTransformatorPrivate, downloadSetService, tagLidAmbiguityResolver, entityProvider, allTags, ref value.Timer, out timerTags);
                 }
                 if (result) {
                     onlineRid = c_CounterTagsRid;
-                    result = TransformArea(onlineRid, m_UploadTagTables, plusTransformatorPrivate, downloadSetService, tagLidAmbiguityResolver, entityProvider, allTags, ref value.Counter, out list5);
+                    result = TransformArea(onlineRid, m_UploadTagTables, plusTransformatorPrivate, downloadSetService, tagLidAmbiguityResolver, entityProvider, allTags, ref value.Counter, out counterTags);
                 }
                 // Global constants use a RID obtained from the RID service instead of a fixed
                 // constant, and go through CreateConstants rather than CreateTags.
                 if (result) {
                     onlineRid = m_PlusUploadContext.RidService.GetEsInfoRid(c_GlobalConstantsInfoShape);
-                    result = TransformArea(onlineRid, m_UploadTagTables, plusTransformatorPrivate, downloadSetService, tagLidAmbiguityResolver, entityProvider, allTags, ref value.GlobalConstants, out list6, createConstants: true);
+                    result = TransformArea(onlineRid, m_UploadTagTables, plusTransformatorPrivate, downloadSetService, tagLidAmbiguityResolver, entityProvider, allTags, ref value.GlobalConstants, out constantTags, createConstants: true);
                 }
                 // Success logs every regenerated table; failure logs the requested objects
                 // instead, so a table is never logged both ways in one run. Add throws if a key is
@@ -186,15 +186,14 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload {
                 InterfaceIds = new string[1] { typeof(Siemens.Welrator.Lang.IFR.IIfrPostUploadAction).FullName },
                 Keywords = new string[1] { Siemens.Automation.DomainModel.EAMTZTagTableData.FullName }
             };
-            Siemens.Automation.Basics.IDlc[] array = dlcManager.Load(filter);
+            Siemens.Automation.Basics.IDlc[] postUploadActions = dlcManager.Load(filter);
             // Each distinct tag table is handled once even when it received many tags; every
             // loaded post-upload action is applied to it, and it is told whether this was a full
             // software upload.
             foreach (Siemens.Automation.ObjectFrame.ICoreObject tagTableCoreObject in m_UploadedEAMTags.Select((Siemens.Automation.DomainServices.IBLTag b) => b.TagTable).Distinct()) {
-                Siemens.Automation.Basics.IDlc[] array2 = array;
                 // Cast throws if a loaded module does not implement the post-upload action
                 // interface, although the filter asked for that interface.
-                foreach (Siemens.Welrator.Lang.IFR.IIfrPostUploadAction item in array2.Cast<Siemens.Welrator.Lang.IFR.IIfrPostUploadAction>()) {
+                foreach (Siemens.Welrator.Lang.IFR.IIfrPostUploadAction item in postUploadActions.Cast<Siemens.Welrator.Lang.IFR.IIfrPostUploadAction>()) {
                     item.AdaptIdentManagerFromOnline(tagTableCoreObject, m_UploadAction == Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Upload.PlusBlockConsistencyService.UploadActionEnum.SwComplete, func);
                 }
             }
@@ -275,13 +274,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload {
             Siemens.Automation.ObjectFrame.ICoreObject offlineTarget = m_LoadContext.LoadConnection.OfflineTarget;
             Siemens.Welrator.PlcLanguages.SplTagService.ISplTagService splTagService = (Siemens.Welrator.PlcLanguages.SplTagService.ISplTagService)offlineTarget.GetWorkingContext().DlcManager.Load("Siemens.Simatic.PlcLanguages.SplTagService");
             System.Collections.Generic.ICollection<Siemens.Automation.ObjectFrame.ICoreObject> allTagTables = splTagService.GetAllTagTables(offlineTarget);
-            System.Collections.Generic.List<Siemens.Automation.ObjectFrame.ICoreObject> list = new System.Collections.Generic.List<Siemens.Automation.ObjectFrame.ICoreObject>();
+            System.Collections.Generic.List<Siemens.Automation.ObjectFrame.ICoreObject> tagTablesToDelete = new System.Collections.Generic.List<Siemens.Automation.ObjectFrame.ICoreObject>();
             foreach (Siemens.Automation.ObjectFrame.ICoreObject item in allTagTables) {
                 if (!splTagService.IsDefaultTagTable(item)) {
-                    list.Add(item);
+                    tagTablesToDelete.Add(item);
                 }
             }
-            offlineTarget.Context.DeleteObjects(list.ToArray());
+            offlineTarget.Context.DeleteObjects(tagTablesToDelete.ToArray());
         }
 
         /// <summary>
@@ -408,9 +407,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload {
                 id.GetAttributeValue<System.DateTime>(typeof(Siemens.Welrator.Lang.Model.Blocks.IExpandoInformationData), "DownloadTime", out System.DateTime value);
                 // A download time that converts to 0 is not added to the download set; the area is
                 // still reported as successful.
-                ulong num = value.ConvertESToPLCTime();
-                if (num != 0 && downloadSetService != null) {
-                    downloadSetService.Add(num, new System.Collections.Generic.List<Siemens.Welrator.PlcLanguages.Online.OnlineID> {
+                ulong plcDownloadTime = value.ConvertESToPLCTime();
+                if (plcDownloadTime != 0 && downloadSetService != null) {
+                    downloadSetService.Add(plcDownloadTime, new System.Collections.Generic.List<Siemens.Welrator.PlcLanguages.Online.OnlineID> {
                         (Siemens.Welrator.PlcLanguages.Online.OnlineID)rid
                     });
                 }
@@ -448,8 +447,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload {
                     string name = value.Name;
                     // With no object list every online table is taken; otherwise only tables whose
                     // name matches a requested object, ignoring case.
-                    bool flag = m_ObjectsToUpload == null || m_ObjectsToUpload.Count((Siemens.Automation.ObjectFrame.ICoreObject u) => string.Compare(u.GetName(), name, System.StringComparison.InvariantCultureIgnoreCase) == 0) > 0;
-                    if (!flag) {
+                    bool isRequested = m_ObjectsToUpload == null || m_ObjectsToUpload.Count((Siemens.Automation.ObjectFrame.ICoreObject u) => string.Compare(u.GetName(), name, System.StringComparison.InvariantCultureIgnoreCase) == 0) > 0;
+                    if (!isRequested) {
                         continue;
                     }
                     Siemens.Automation.ObjectFrame.ICoreObject appropriateFolder = GetAppropriateFolder(uploadDestination, groupProvider, name, unitTagTablesEntity.UnitName);
