@@ -42,10 +42,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage {
             IEnumerator enumerator = values.GetEnumerator();
 
             while (enumerator.MoveNext()) {
-                object obj = enumerator.Current;
+                object boxedName = enumerator.Current;
                 // The boxed enum is unboxed to its underlying byte first, because the enum is
                 // declared as : byte.
-                IdentManagerPerformanceCounter.Names name = (IdentManagerPerformanceCounter.Names)((byte)obj);
+                IdentManagerPerformanceCounter.Names name = (IdentManagerPerformanceCounter.Names)((byte)boxedName);
                 yield return new Tuple<IdentManagerPerformanceCounter.Names, ulong>(name, pc.m_PerformanceCounters[(int)name]);
             }
             yield break;
@@ -56,8 +56,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage {
         /// wraps around to a small value.
         /// </summary>
         public void Increment(IdentManagerPerformanceCounter.Names performanceCounterName, ulong by = 1UL) {
-            int num = (int)performanceCounterName;
-            this.m_PerformanceCounters[num] += by;
+            this.m_PerformanceCounters[(int)performanceCounterName] += by;
         }
 
         public void Reset() {
