@@ -210,8 +210,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Loadable
           {
             uint u = (uint) this.RidService.GetBlockRid(substituteObject);
             // A block RID of 0 falls back to the block id as the value.
-            uint num = u == 0U ? (uint) allBlock.Id : u;
-            dictionary.Add(key, num);
+            dictionary.Add(key, u == 0U ? (uint) allBlock.Id : u);
           }
         }
       }
