@@ -2056,8 +2056,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
                             {
                                 foreach (Siemens.Automation.CommonServices.IMessageCell child in varJobResultArgs.ErrorMessage.ChildrenMessage)
                                 {
-                                    int num = child.MessageNumber;
-                                    switch (num)
+                                    switch (child.MessageNumber)
                                     {
                                         case 53348:
                                             this.GridActionHandler.InvokeGridAction("ForcenWithoutHWConfig");
