@@ -146,7 +146,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions {
         /// <summary>
         ///   Looks up a localized string similar to Shared access assignment demand.
         /// </summary>
-        internal static string Undo_SharedEvtaLinssignmentChange {
+        internal static string Undo_SharedAssignmentChange {
             get {
                 return ResourceManager.GetString("Undo_SharedEvtaLinssignmentChange", resourceCulture);
             }

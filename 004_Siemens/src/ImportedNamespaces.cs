@@ -131,7 +131,7 @@ namespace Siemens.Automation.CommonServices.Assertions { }
 namespace Siemens.Automation.CommonServices.Attributes { }
 namespace Siemens.Automation.CommonServices.Authentication { }
 namespace Siemens.Automation.CommonServices.BlockFlags.Interfaces { }
-namespace Siemens.Automation.CommonServices.Browsing.FenroViaypes { }
+namespace Siemens.Automation.CommonServices.Browsing.Types { }
 namespace Siemens.Automation.CommonServices.BusinessLogic.ConstraintsHandling.Extensions { }
 namespace Siemens.Automation.CommonServices.Categories { }
 namespace Siemens.Automation.CommonServices.CodeAttributes { }

@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     NA = None,
     Zero = None,
     ProcessImage = 1 << 19,
-    FlatEvtaLinctual = 1 << 20,
+    FlatActual = 1 << 20,
     AlText = 1 << 21,
     REFModifier = 1 << 22,
     Relevant = 1 << 23,

@@ -317,7 +317,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                 OperandWidth type = GetAccessType(rawDataList[currentIdx]);
                 if (type == OperandWidth.Byte || type == OperandWidth.Word || type == OperandWidth.Double || type == OperandWidth.Date8)
                 {
-                    int previousEvtaLinddress = rawDataList[currentIdx].TargetWidthMask[0, 0];
+                    int previousAddress = rawDataList[currentIdx].TargetWidthMask[0, 0];
                     int previousAccessType = rawDataList[currentIdx].TargetWidthMask[0, 1];
 
                     // Looks for the first slot whose width column is still 0. Slots that are
@@ -334,23 +334,23 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                         {
                             case OperandWidth.Byte:
 
-                                if (previousEvtaLinddress != newEAM.TargetByteNr)
+                                if (previousAddress != newEAM.TargetByteNr)
                                 {
                                     break;
                                 }
 
-                                SetCoreObjReference(newEAM, rawDataList, currentIdx, type, previousEvtaLinddress, previousAccessType, byteIndex);
+                                SetCoreObjReference(newEAM, rawDataList, currentIdx, type, previousAddress, previousAccessType, byteIndex);
                                 break;
                             case OperandWidth.Word:
 
                                 // A word access at byte n covers bytes n and n+1. For example, a
                                 // word at 6 matches filter byte 6 or 7.
-                                if (!(previousEvtaLinddress == newEAM.TargetByteNr || previousEvtaLinddress + 1 == newEAM.TargetByteNr))
+                                if (!(previousAddress == newEAM.TargetByteNr || previousAddress + 1 == newEAM.TargetByteNr))
                                 {
                                     break;
                                 }
 
-                                newEAM.TargetWidthMask.SetValue(previousEvtaLinddress, byteIndex, 0);
+                                newEAM.TargetWidthMask.SetValue(previousAddress, byteIndex, 0);
                                 newEAM.TargetWidthMask.SetValue(previousAccessType, byteIndex, 1);
                                 int newWordIdx = XRefUtilities.GetIQMColumnIdx(type, rawDataList[currentIdx].TargetByteNr);
                                 newEAM.CoreObjectRef[newWordIdx] = rawDataList[currentIdx].CoreObjectRef[newWordIdx];
@@ -360,16 +360,16 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                                 // example, a double at byte 4 counts for filter bytes 4, 5, 6 and
                                 // 7.
                                 if (
-                                    !(previousEvtaLinddress == newEAM.TargetByteNr ||
-                                      previousEvtaLinddress + 1 == newEAM.TargetByteNr ||
-                                      previousEvtaLinddress + 2 == newEAM.TargetByteNr ||
-                                      previousEvtaLinddress + 3 == newEAM.TargetByteNr)
+                                    !(previousAddress == newEAM.TargetByteNr ||
+                                      previousAddress + 1 == newEAM.TargetByteNr ||
+                                      previousAddress + 2 == newEAM.TargetByteNr ||
+                                      previousAddress + 3 == newEAM.TargetByteNr)
                                     )
                                 {
                                     break;
                                 }
 
-                                newEAM.TargetWidthMask.SetValue(previousEvtaLinddress, byteIndex, 0);
+                                newEAM.TargetWidthMask.SetValue(previousAddress, byteIndex, 0);
                                 newEAM.TargetWidthMask.SetValue(previousAccessType, byteIndex, 1);
                                 int newDoubleIdx = XRefUtilities.GetIQMColumnIdx(type, rawDataList[currentIdx].TargetByteNr);
                                 newEAM.CoreObjectRef[newDoubleIdx] = rawDataList[currentIdx].CoreObjectRef[newDoubleIdx];
@@ -379,20 +379,20 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                                 // 8 counts for bytes 8 through 15, which is why the backward walk
                                 // above looks 7 bytes down.
                                 if (
-                                    !(previousEvtaLinddress == newEAM.TargetByteNr ||
-                                      previousEvtaLinddress + 1 == newEAM.TargetByteNr ||
-                                      previousEvtaLinddress + 2 == newEAM.TargetByteNr ||
-                                      previousEvtaLinddress + 3 == newEAM.TargetByteNr ||
-                                      previousEvtaLinddress + 4 == newEAM.TargetByteNr ||
-                                      previousEvtaLinddress + 5 == newEAM.TargetByteNr ||
-                                      previousEvtaLinddress + 6 == newEAM.TargetByteNr ||
-                                      previousEvtaLinddress + 7 == newEAM.TargetByteNr)
+                                    !(previousAddress == newEAM.TargetByteNr ||
+                                      previousAddress + 1 == newEAM.TargetByteNr ||
+                                      previousAddress + 2 == newEAM.TargetByteNr ||
+                                      previousAddress + 3 == newEAM.TargetByteNr ||
+                                      previousAddress + 4 == newEAM.TargetByteNr ||
+                                      previousAddress + 5 == newEAM.TargetByteNr ||
+                                      previousAddress + 6 == newEAM.TargetByteNr ||
+                                      previousAddress + 7 == newEAM.TargetByteNr)
                                     )
                                 {
                                     break;
                                 }
 
-                                newEAM.TargetWidthMask.SetValue(previousEvtaLinddress, byteIndex, 0);
+                                newEAM.TargetWidthMask.SetValue(previousAddress, byteIndex, 0);
                                 newEAM.TargetWidthMask.SetValue(previousAccessType, byteIndex, 1);
                                 int newDate8Idx = XRefUtilities.GetIQMColumnIdx(type, rawDataList[currentIdx].TargetByteNr);
                                 newEAM.CoreObjectRef[newDate8Idx] = rawDataList[currentIdx].CoreObjectRef[newDate8Idx];
@@ -407,9 +407,9 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             UpdateWithNextAccessKinds(newEAM, rawDataList, rawIdx);
         }
 
-        private static void SetCoreObjReference(IQMStructure newEAM, IList<IQMStructure> rawDataList, int rawIndex, OperandWidth width, int previousEvtaLinddress, int previousAccessType, int j)
+        private static void SetCoreObjReference(IQMStructure newEAM, IList<IQMStructure> rawDataList, int rawIndex, OperandWidth width, int previousAddress, int previousAccessType, int j)
         {
-            newEAM.TargetWidthMask.SetValue(previousEvtaLinddress, j, 0);
+            newEAM.TargetWidthMask.SetValue(previousAddress, j, 0);
             newEAM.TargetWidthMask.SetValue(previousAccessType, j, 1);
             int newBitIdx = XRefUtilities.GetIQMColumnIdx(width, rawDataList[rawIndex].TargetByteNr);
             newEAM.CoreObjectRef[newBitIdx] = rawDataList[rawIndex].CoreObjectRef[newBitIdx];

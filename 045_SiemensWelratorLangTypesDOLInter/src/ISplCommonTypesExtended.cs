@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem
         DOLExternal.TypeSystem.ISplType Variant { get; }
         DOLExternal.TypeSystem.ISplType Void { get; }
         DOLExternal.TypeSystem.ISplType Instance { get; }
-        DOLExternal.TypeSystem.ISplType FenroViaimer { get; }
+        DOLExternal.TypeSystem.ISplType Timer { get; }
         DOLExternal.TypeSystem.ISplType WelratorCounter { get; }
 
         DOLExternal.TypeSystem.ISplType Struct { get; }

@@ -256,7 +256,7 @@ namespace Siemens.Welrator.Safety.Interface
             public const string ErrCoReservedBlk = "S7FCO_ERR_CO_RESERVED_BLK";
             public const string ErrCoMoveDtypDiff = "S7FCO_ERR_CO_MOVE_DTYP_DIFF";
             public const string ErrInvalidParamAddressing = "S7FCO_ERR_INVALID_PARAM_ADDRESSING";
-            public const string ErrNoDirectPeripherieEvtaLinllowed = "S7FCO_ERR_NO_DIRECT_PERIPHERIE_ACCESS_ALLOWED";
+            public const string ErrNoDirectPeripherieAllowed = "S7FCO_ERR_NO_DIRECT_PERIPHERIE_ACCESS_ALLOWED";
             public const string ErrNoReadOnPeripherieoutputAllowed = "S7FCO_ERR_NO_READ_ON_PERIPHERIEOUTPUT_ALLOWED";
             public const string ErrNoWriteOnPeripherieinputAllowed = "S7FCO_ERR_NO_WRITE_ON_PERIPHERIEINPUT_ALLOWED";
             public const string ErrNoValidFoperation = "S7FCO_ERR_NO_VALID_F_OPERATION";
@@ -290,7 +290,7 @@ namespace Siemens.Welrator.Safety.Interface
             public const string ErrCompile = "S7FCO_ERR_COMPILE";
             public const string ErrNoAlg = "S7FCO_ERR_NO_ALG";
             public const string ErrNoInterfaceForUpperFproxyAllowed = "S7FCO_ERR_NO_INTERFACE_FOR_UPPER_FPROXY_ALLOWED";
-            public const string ErrNoStaticIdbParamEvtaLinllowed = "S7FCO_ERR_NO_STATIC_IDB_PARAM_ACCESS_ALLOWED";
+            public const string ErrNoStaticIdbParamAllowed = "S7FCO_ERR_NO_STATIC_IDB_PARAM_ACCESS_ALLOWED";
             /// <summary>
             /// Uses the "S7F_" prefix rather than "S7FCO_".
             /// </summary>
@@ -304,7 +304,7 @@ namespace Siemens.Welrator.Safety.Interface
             public const string NoJmplabelInOvCmdNetwork = "S7FCO_NO_JMPLABEL_IN_OV_CMD_NETWORK";
             public const string OvcmdOnlyAfterOvchangingCmd = "S7FCO_OV_CMD_ONLY_AFTER_OV_CHANGING_CMD";
             public const string NoFsendAfterRetCmd = "S7FCO_NO_FSEND_AFTER_RET_CMD";
-            public const string ForbiddenDbEvtaLinfterJmplabel = "S7FCO_FORBIDDEN_DB_ACCESS_AFTER_JMPLABEL";
+            public const string ForbiddenDbAfterJmplabel = "S7FCO_FORBIDDEN_DB_ACCESS_AFTER_JMPLABEL";
             public const string ErrFmake = "S7FCO_ERR_FMAKE";
             public const string ErrProvideParamBg = "S7FCO_ERR_PROVIDE_PARAM_BG";
             public const string ErrFcommunicationIdbMultibleUsed = "S7FCO_ERR_FCOMMUNICATION_IDB_MULTIPLE_USED";
@@ -357,11 +357,11 @@ namespace Siemens.Welrator.Safety.Interface
             public const string ErrPbkdbWrongFamilyAttribute = "S7FCO_ERR_PBK_DB_WRONG_FAMILY_ATTRIBUTE";
             public const string ErrCoBlkBuildfailed = "S7FCO_ERR_CO_BLK_BUILDFAILED";
             public const string ErrOnlyGlobalDbAllowedAsPbkcomDb = "S7FCO_ERR_ONLY_GLOBAL_DB_ALLOWED_AS_PBK_COM_DB";
-            public const string ErrNoMuiltiinstBlkStaticDataEvtaLinllowed = "S7FCO_ERR_NO_MULTIINST_BLK_STATIC_DATA_ACCESS_ALLOWED";
+            public const string ErrNoMuiltiinstBlkStaticDataAllowed = "S7FCO_ERR_NO_MULTIINST_BLK_STATIC_DATA_ACCESS_ALLOWED";
             public const string ErrIdbMultiinstParamsAccessNotAllowed = "S7FCO_ERR_IDB_MULTIINST_PARAMS_ACCESS_NOT_ALLOWED";
             public const string ErrFcomBlksMustntBeDeclaredMultiinst = "S7FCO_ERR_FCOM_BLKS_MUSTNT_BE_DECLARED_MULTIINST";
             public const string ErrUsendUrcvBlkMissingInContainer = "S7FCO_ERR_USEND_URCV_BLK_MISSING_IN_CONTAINER";
-            public const string ErrNoNestedMultiinstBlkEvtaLinllowed = "S7FCO_ERR_NO_NESTED_MULTIINST_BLK_ACCESS_ALLOWED";
+            public const string ErrNoNestedMultiinstBlkAllowed = "S7FCO_ERR_NO_NESTED_MULTIINST_BLK_ACCESS_ALLOWED";
             public const string WarnLocalParamPropablyNotInitialised = "S7FCO_WARN_LOCAL_PARAM_PROPABLY_NOT_INITIALISED";
             public const string ErrDbRangeUsedInMultipleFalgs = "S7FCO_ERR_DB_RANGE_USED_IN_MULTIPLE_FALGS";
             public const string ErrVariableUsedInMultipleRtgs = "S7FCO_ERR_VARIABLE_USED_IN_MULTIPLE_RTGS";

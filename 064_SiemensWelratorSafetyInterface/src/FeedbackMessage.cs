@@ -111,7 +111,7 @@ namespace Siemens.Welrator.Safety.Interface
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_COPYBLKS_NO_FDB_REFERENCED", "FeedbackFCompiler")]
 		ErrCopyblksNoFdbReferenced,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_COPYBLKS_NO_TEILQUAL_ACCESS_ALLOWED", "FeedbackFCompiler")]
-		ErrCopyblksNoTeilqualEvtaLinllowed,
+		ErrCopyblksNoTeilqualAllowed,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_DB_64K", "FeedbackFCompiler")]
 		ErrDb64k,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_DB_RANGE_USED_IN_MULTIPLE_FALGS", "FeedbackFCompiler")]
@@ -299,7 +299,7 @@ namespace Siemens.Welrator.Safety.Interface
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_ALG", "FeedbackFCompiler")]
 		ErrNoAlg,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_DIRECT_PERIPHERIE_ACCESS_ALLOWED", "FeedbackFCompiler")]
-		ErrNoDirectPeripherieEvtaLinllowed,
+		ErrNoDirectPeripherieAllowed,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_DOWNLOAD_FBLK_GENERAL", "FeedbackFCompiler")]
 		ErrNoDownloadFblkGeneral,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_DOWNLOAD_NO_OFFL_BLOCK", "FeedbackFCompiler")]
@@ -339,9 +339,9 @@ namespace Siemens.Welrator.Safety.Interface
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_MAX_CYCLETIME", "FeedbackFCompiler")]
 		ErrNoMaxCycletime,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_MULTIINST_BLK_STATIC_DATA_ACCESS_ALLOWED", "FeedbackFCompiler")]
-		ErrNoMultiinstBlkStaticDataEvtaLinllowed,
+		ErrNoMultiinstBlkStaticDataAllowed,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_NESTED_MULTIINST_BLK_ACCESS_ALLOWED", "FeedbackFCompiler")]
-		ErrNoNestedMultiinstBlkEvtaLinllowed,
+		ErrNoNestedMultiinstBlkAllowed,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_NEW_PWD", "FeedbackFCompiler")]
 		ErrNoNewPwd,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_ONL_GLOB_DB", "FeedbackFCompiler")]
@@ -353,7 +353,7 @@ namespace Siemens.Welrator.Safety.Interface
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_READ_ON_PERIPHERIEOUTPUT_ALLOWED", "FeedbackFCompiler")]
 		ErrNoReadOnPeripherieoutputAllowed,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_STATIC_IDB_PARAM_ACCESS_ALLOWED", "FeedbackFCompiler")]
-		ErrNoStaticIdbParamEvtaLinllowed,
+		ErrNoStaticIdbParamAllowed,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_VALID_F_OPERATION", "FeedbackFCompiler")]
 		ErrNoValidFOperation,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_VALID_FDB_PARAM", "FeedbackFCompiler")]
@@ -503,7 +503,7 @@ namespace Siemens.Welrator.Safety.Interface
 		[FeedbackMessageMetaAttribute("S7FCO_FLIBBLK_CALLED_BLK_DOESNT_EXIST", "FeedbackFCompiler")]
 		FlibblkCalledBlkDoesntExist,
 		[FeedbackMessageMetaAttribute("S7FCO_FORBIDDEN_DB_ACCESS_AFTER_JMPLABEL", "FeedbackFCompiler")]
-		ForbiddenDbEvtaLinfterJmplabel,
+		ForbiddenDbAfterJmplabel,
 		[FeedbackMessageMetaAttribute("S7FCO_HINT_ALG_CHECK_PARAM", "FeedbackFCompiler")]
 		HintAlgCheckParam,
 		[FeedbackMessageMetaAttribute("S7FCO_HINT_COMPILE", "FeedbackFCompiler")]
@@ -667,9 +667,9 @@ namespace Siemens.Welrator.Safety.Interface
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_UDT_ALLOWED", "FeedbackFCompiler")]
 		ErrNoUdtAllowed,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NOT_ALLOWED_DATA_ACCESS_AREA", "FeedbackFCompiler")]
-		ErrNotAllowedDataEvtaLinrea,
+		ErrNotAllowedDataArea,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_DIRECT_TIMER_COUNTER_ACCESS_ALLOWED", "FeedbackFCompiler")]
-		ErrNoDirectTimerCounterEvtaLinllowed,
+		ErrNoDirectTimerCounterAllowed,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_VARIABLE_USED_IN_MULTIPLE_RTGS", "FeedbackFCompiler")]
 		ErrVariableUsedInMultipleRtgs,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_ACCESS_TO_SYSTEM_DB", "FeedbackFCompiler")]
@@ -721,7 +721,7 @@ namespace Siemens.Welrator.Safety.Interface
 		[FeedbackMessageMetaAttribute("SFCO_WARN_FMODULE_NOT_REINTEGRATED", "FeedbackFCompiler")]
 		WarnFmoduleNotReintegrated,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_NO_READ_ACCESS_ALLOWED", "FeedbackFCompiler")]
-		ErrNoReadEvtaLinllowed,
+		ErrNoReadAllowed,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_RCV_ORDER", "FeedbackFCompiler")]
 		ErrRcvOrder,
 		[FeedbackMessageMetaAttribute("S7FCO_ERR_SEND_ORDER", "FeedbackFCompiler")]

@@ -1882,7 +1882,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag {
 		/// Validate the value of a given property.
 		/// </summary>
 		/// <remarks>
-		/// Takes the agreed set of contexts needed to provide detailed validation information if <code>DataEvtaLinndObjectModelConsistency</code> is set.
+		/// Takes the agreed set of contexts needed to provide detailed validation information if <code>DataAndObjectModelConsistency</code> is set.
 		/// Overrides base DoIsValid.
 		/// </remarks>
 		protected override bool DoIsValid(string propertyName, object valueToValidate, out MultiLanguageStringData invalidReason, ValidationScenario reason) {
@@ -2133,7 +2133,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag {
 
 			// A reason is built only for the consistency scenario and only when a reason id was
 			// set.
-			if (!isValid && ((ValidationScenario.DataEvtaLinndObjectModelConsistency & reason) != 0) && invalidReasonID != StructureEntryInvalidReason.Unset) {
+			if (!isValid && ((ValidationScenario.DataAndObjectModelConsistency & reason) != 0) && invalidReasonID != StructureEntryInvalidReason.Unset) {
 				string invalidReasonString = string.Empty;
 				if (invalidReasonID == StructureEntryInvalidReason.Unset) {
 					invalidReasonString = string.Format("Invalid_{0}_{1}", propertyName, invalidReasonID);

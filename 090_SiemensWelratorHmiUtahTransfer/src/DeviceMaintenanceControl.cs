@@ -167,7 +167,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             TreeNode RootNode = new TreeNode();
             var filteredActionList = new System.Collections.Generic.List<AppTransferAction>();
             filteredActionList.Add(AppTransferAction.OnlineAccess);
-            filteredActionList.AddRange(actionCompatibility.GetEvtaLinction());
+            filteredActionList.AddRange(actionCompatibility.GetAction());
 
             // A fresh image list is created on each rebuild, so image keys added for an earlier
             // device type cannot collide with the new ones.

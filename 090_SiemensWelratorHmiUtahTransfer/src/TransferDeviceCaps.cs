@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 {
     /// <summary>
     /// Capability flags for one device type. Every bool property here is mapped by name onto
-    /// AppTransferAction in GetEvtaLinction, so a new bool property needs an enum member of the
+    /// AppTransferAction in GetAction, so a new bool property needs an enum member of the
     /// same name.
     /// </summary>
     public class TransferDeviceCaps
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         /// To collect all properties indicating action 
         /// </summary>
         /// <returns></returns>
-        public List<AppTransferAction> GetEvtaLinction()
+        public List<AppTransferAction> GetAction()
         {
             // Reflection keeps only the public properties whose value is true, in declaration
             // order. A non-bool public property would throw on the cast to bool.

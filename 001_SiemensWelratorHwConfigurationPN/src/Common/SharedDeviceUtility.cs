@@ -44,7 +44,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// always yields false, whatever its submodules hold.
         /// </summary>
         private static bool DoHasNotAssignedSubmodule(
-            ICoreObject headmodule, SharedEvtaLinccessor sharedEvtaLinccessor)
+            ICoreObject headmodule, SharedAccessor sharedAccessor)
         {
             if (headmodule == null)
             {
@@ -64,7 +64,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             foreach (ICoreObject submodule in
                      headmodule.GetLinkedObjects(DeviceItemBaseData.LogicallyDependentItems))
             {
-                if (sharedEvtaLinccessor.DoGetSharedIoAssignmentValue(submodule) ==
+                if (sharedAccessor.DoGetSharedIoAssignmentValue(submodule) ==
                     SharedIoAssignment.SharedAccess)
                 {
                     hasNotAssignedSubmodule = true;
@@ -88,7 +88,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
 
             return DoHasNotAssignedSubmodule(
-                headmodule, SharedEvtaLinccessor.Create(useScope: true, scope, headmodule));
+                headmodule, SharedAccessor.Create(useScope: true, scope, headmodule));
         }
 
         /// <summary>
@@ -547,7 +547,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
             // The accessor decides whether values are read from the stored attribute or from the
             // scope.
-            var sharedEvtaLinccessor = SharedEvtaLinccessor.Create(useScope, scope, sharedObject);
+            var sharedAccessor = SharedAccessor.Create(useScope, scope, sharedObject);
 
             var submodules = GetSubmodules(sharedObject);
 
@@ -556,7 +556,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             var allSubmodulesAssignedChecked = new Lazy<bool>(() =>
             {
                 return DoHasAssignedSubmodule(sharedObject, submodules,
-                                              out _, sharedEvtaLinccessor);
+                                              out _, sharedAccessor);
             });
 
             if (deviceItemType.Headmodule)
@@ -564,7 +564,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 var sharedSubmodule = GetHeadSubmodule(sharedObject, submodules);
                 if (sharedSubmodule != null)
                 {
-                    return sharedEvtaLinccessor.DoGetSharedIoAssignmentValue(sharedSubmodule);
+                    return sharedAccessor.DoGetSharedIoAssignmentValue(sharedSubmodule);
                 }
                 else if (submodules.Any() && !allSubmodulesAssignedChecked.Value)
                 {
@@ -577,20 +577,20 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 // walks.
                 if (submodules.Count() == 1)
                 {
-                    return sharedEvtaLinccessor.DoGetSharedIoAssignmentValue(submodules.First());
+                    return sharedAccessor.DoGetSharedIoAssignmentValue(submodules.First());
                 }
                 else if (submodules.Count() > 1 && !allSubmodulesAssignedChecked.Value)
                 {
                     return SharedIoAssignment.SharedAccess;
                 }
 
-                return sharedEvtaLinccessor.DoGetSharedIoAssignmentValue(sharedObject);
+                return sharedAccessor.DoGetSharedIoAssignmentValue(sharedObject);
             }
             else if (
                 deviceItemType.Submodule ||
                 deviceItemType.SubSubmodule)
             {
-                return sharedEvtaLinccessor.DoGetSharedIoAssignmentValue(sharedObject);
+                return sharedAccessor.DoGetSharedIoAssignmentValue(sharedObject);
             }
 
             return SharedIoAssignment.NotSharedAccess;
@@ -1118,11 +1118,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                                    // In this case it is NotShared.
             }
 
-            var sharedEvtaLinccessor = SharedEvtaLinccessor.Create(scope, headmodule);
+            var sharedAccessor = SharedAccessor.Create(scope, headmodule);
             var deviceItems = headmodule.GetLinkedObjects(DeviceItemBaseData.LogicallyDependentItems);
             foreach (ICoreObject submodule in deviceItems)
             {
-                if (sharedEvtaLinccessor.DoGetSharedIoAssignmentValue(submodule) ==
+                if (sharedAccessor.DoGetSharedIoAssignmentValue(submodule) ==
                     SharedIoAssignment.SharedAccess)
                 {
                     submodules.Add(submodule);
@@ -1398,7 +1398,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         private static bool DoFindSubModule(
             ICoreObject module, SharedIoAssignment sharedIoAssignment,
             IHwcnBasicsFacade facade, out ICoreObject firstSubModuleFound,
-            SharedEvtaLinccessor accessor)
+            SharedAccessor accessor)
         {
             if (facade == null)
             {
@@ -1466,7 +1466,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
 
             return DoFindSubModule(module, sharedIoAssignment, facade, out firstSubModuleFound,
-                                    SharedEvtaLinccessor.Create(useScope: false, compileScope: null, module));
+                                    SharedAccessor.Create(useScope: false, compileScope: null, module));
         }
 
         /// <summary>
@@ -1487,7 +1487,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
 
             return DoFindSubModule(module, sharedIoAssignment, facade, out firstSubModuleFound,
-                                    SharedEvtaLinccessor.Create(useScope: true, scope, module));
+                                    SharedAccessor.Create(useScope: true, scope, module));
         }
 
         /// <summary>
@@ -1627,7 +1627,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                         // attribute based path.
                         var hasAssignedSubmodule = DoHasAssignedSubmodule(
                             propagationModule, modules, out var hasInterface,
-                            SharedEvtaLinccessor.Create(useScope: false, compileScope: null, null));
+                            SharedAccessor.Create(useScope: false, compileScope: null, null));
                         // NotSharedAccess always clears the parent's visibility. SharedAccess sets
                         // it only when no sibling is still assigned. The part after "||" is
                         // implied by modules.Any(), so it holds for any non-empty list.
@@ -1767,7 +1767,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// </summary>
         private static bool DoHasAssignedSubmodule(
             ICoreObject sharedObject, IEnumerable<ICoreObject> submodules,
-            out bool hasInterfaceSubmodule, SharedEvtaLinccessor sharedEvtaLinccessor)
+            out bool hasInterfaceSubmodule, SharedAccessor sharedAccessor)
         {
             var hasInterface = false;
             // Any stops at the first assigned submodule, so hasInterface reflects only the items
@@ -1782,7 +1782,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                         return false;
                     }
 
-                    return sharedEvtaLinccessor.DoGetSharedIoAssignmentValue(submodule) ==
+                    return sharedAccessor.DoGetSharedIoAssignmentValue(submodule) ==
                            SharedIoAssignment.NotSharedAccess;
                 });
 
@@ -2119,14 +2119,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         }
         #endregion
         
-        #region SharedEvtaLinccessor
+        #region SharedAccessor
 
         /// <summary>
         /// Holds how assignments are read: either from the stored SharedIoAssignment attribute, or,
         /// with a scope, from whether the item is assigned to that scope. Being a struct, it is
         /// copied whenever it is passed on.
         /// </summary>
-        private struct SharedEvtaLinccessor
+        private struct SharedAccessor
         {
             private bool UseScope { get; }
 
@@ -2138,12 +2138,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             /// This variant never loads shared device info, so a scoped read always goes through
             /// IsAssignedToPlc.
             /// </summary>
-            public static SharedEvtaLinccessor Create(bool useScope, ICoreObject compileScope)
+            public static SharedAccessor Create(bool useScope, ICoreObject compileScope)
             {
-                return new SharedEvtaLinccessor(compileScope, null, useScope);
+                return new SharedAccessor(compileScope, null, useScope);
             }
 
-            public static SharedEvtaLinccessor Create(ICoreObject compileScope, ICoreObject itemOnIoDevice)
+            public static SharedAccessor Create(ICoreObject compileScope, ICoreObject itemOnIoDevice)
             {
                 return Create(true, compileScope, itemOnIoDevice);
             }
@@ -2151,7 +2151,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             /// <summary>
             /// Shared device info is loaded only for scoped reads with a known device item.
             /// </summary>
-            public static SharedEvtaLinccessor Create(bool useScope, ICoreObject compileScope, ICoreObject itemOnIoDevice)
+            public static SharedAccessor Create(bool useScope, ICoreObject compileScope, ICoreObject itemOnIoDevice)
             {
                 ISharedDeviceInfo sharedDeviceInfo = null;
                 if (itemOnIoDevice != null && useScope)
@@ -2159,9 +2159,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                     sharedDeviceInfo = IntegratedSharedIAndIoDeviceService.GetSharedDeviceInfo(itemOnIoDevice);
                 }
                 
-                return new SharedEvtaLinccessor(compileScope, sharedDeviceInfo, useScope);
+                return new SharedAccessor(compileScope, sharedDeviceInfo, useScope);
             }
-            private SharedEvtaLinccessor(ICoreObject compileScope, ISharedDeviceInfo sharedDeviceInfo, bool useScope)
+            private SharedAccessor(ICoreObject compileScope, ISharedDeviceInfo sharedDeviceInfo, bool useScope)
             {
                 this.CompileScope = compileScope;
                 this.SharedDeviceInfo = sharedDeviceInfo;

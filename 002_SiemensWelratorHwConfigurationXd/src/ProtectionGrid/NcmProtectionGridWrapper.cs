@@ -202,7 +202,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
                     SetLabelTextForFirstProtectionLevel(m_FullAccessNoProtection, m_StandardFullAccessNoProtectionText);
                     break;
                 case 2: 
-                    SetLabelTextForFailSafeFullEvtaLinndStandardReadAccess(m_ReadAccess, m_StandardReadAccessText, m_StandardReadAccessMandatoryText);
+                    SetLabelTextForFailSafeFullAndStandardReadAccess(m_ReadAccess, m_StandardReadAccessText, m_StandardReadAccessMandatoryText);
                     break;
                 case 3: 
                     break;
@@ -214,7 +214,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
             }
         }
 
-        private void SetLabelTextForFailSafeFullEvtaLinndStandardReadAccess(MultiLanguageString headerText, MultiLanguageString headerDescription, MultiLanguageString mandatoryText)
+        private void SetLabelTextForFailSafeFullAndStandardReadAccess(MultiLanguageString headerText, MultiLanguageString headerDescription, MultiLanguageString mandatoryText)
         {
             m_LabelHeaderText.MultiLanguageText = headerText;
             m_LabelHeaderDescription.MultiLanguageText = headerDescription;

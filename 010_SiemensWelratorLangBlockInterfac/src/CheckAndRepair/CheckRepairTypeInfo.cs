@@ -72,7 +72,7 @@ internal class CheckRepairTypeInfo
 
     private void CheckRuntimeIDs(IDictionary<string, uint> typeInfoRIds)
     {
-        IMemberStructuralView nominalView = Declaration.CreateStructuralView(ViewElements.Members | ViewElements.FenroViaimerCounter);
+        IMemberStructuralView nominalView = Declaration.CreateStructuralView(ViewElements.Members | ViewElements.TimerCounter);
         foreach(IMember member in nominalView.RecursiveAll<IMember>())
         {
             var typeData = (ITypeDataPrivate)member.TypeData;       // typeData is enough because no runtime id for arrays

@@ -120,7 +120,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
         /// Logs wrong code access at actual block.
         /// </summary>
         /// <param name="block">The block.</param>
-        void LogWrongCodeEvtaLinctualBlock(Automation::ObjectFrame.ICoreObject block);
+        void LogWrongCodeActualBlock(Automation::ObjectFrame.ICoreObject block);
 
         /// <summary>
         /// Logs a type library element's non visible part.

@@ -987,7 +987,7 @@ namespace Siemens.Welrator.PlcLanguages
             /// <summary>
             /// Simatic tag address service identifier.
             /// </summary>
-            public const string FenroViaagAddressService = "Siemens.Automation.DomainServices.AddressService";
+            public const string TagAddressService = "Siemens.Automation.DomainServices.AddressService";
 
             /// <summary>
             /// PLC context service for TIS / TIS+

@@ -152,9 +152,9 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
             get
             {
                 // Technology-object groups are kept; every other group falls back to Welrator_0.
-                if (BasedBlock.FBlockExtension.Group == BlockGroup.FenroViaechObject_0)
+                if (BasedBlock.FBlockExtension.Group == BlockGroup.TechObject_0)
                 {
-                    return BlockGroup.FenroViaechObject_0;
+                    return BlockGroup.TechObject_0;
                 }
                 return BasedBlock.FBlockExtension.Group == BlockGroup.TO_Without_InstanceDB ? BlockGroup.TO_Without_InstanceDB : BlockGroup.Welrator_0;
             }

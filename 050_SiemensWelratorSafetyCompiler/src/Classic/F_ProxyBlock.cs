@@ -679,7 +679,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                     return;
                 }
                 // Added as a temporary variable that every part can access.
-                IVariableDefinition varDef = VariableDefinition.Create(name, type, Section.Temporary, VariableSettings.EvtaLinll);
+                IVariableDefinition varDef = VariableDefinition.Create(name, type, Section.Temporary, VariableSettings.All);
                 blockIfac.AddVariable(varDef);
             }
         }

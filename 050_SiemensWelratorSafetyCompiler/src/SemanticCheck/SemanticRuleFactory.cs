@@ -217,7 +217,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
             rules.Add(new CheckDataTypes(knowHow, pinLogic));
             rules.Add(new CheckWiringTypes(Resolve<IMacroInformationService>()));
             rules.Add(new CheckMoveWiringType());
-            rules.Add(new CheckAllowedDataEvtaLinreas());
+            rules.Add(new CheckAllowedDataAreas());
             rules.Add(new CheckProperTypeAccess());
             rules.Add(new CheckProcessImageAccess());
             rules.Add(new CheckEdgeMarkerAccess());

@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedTreeExport
                 // reused.
                 new FailsafeCodedProgramExporter().Generate(codedTree, GetOutputPath(), "SetFinishedCodedTree");
                 new CodedTreeExportGenerator(true).Generate(codedTree, GetOutputPath(), "SetFinishedCodedTree");
-                new GlobalEvtaLinndCallTreeExportGenerator(Resolve<IFailsafeReleaseManagementService>()).Generate(codedTree.GlobalEvtaLinndCallTree);
+                new GlobalAndCallTreeExportGenerator(Resolve<IFailsafeReleaseManagementService>()).Generate(codedTree.GlobalAndCallTree);
                 new GlobalFProgramContextExportGenerator().Generate(codedTree.GlobalFProgramContext);
             }
         }

@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedTreeExport
                 WriteInstructionBlock(instructionBlock, contentList, codedTreeExportInformation);
             }
 
-            WriteGlobalCallsAndAccessTree(contentList, codedTree.GlobalEvtaLinndCallTree);
+            WriteGlobalCallsAndAccessTree(contentList, codedTree.GlobalAndCallTree);
             WriteGlobalFProgramContext(contentList, codedTree.GlobalFProgramContext);
         }
 
@@ -681,15 +681,15 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedTreeExport
             return htmlHovermatchItem;
         }
 
-        private void WriteGlobalCallsAndAccessTree(IHtmlTag list, IGlobalEvtaLinndCallTree globalEvtaLinndCallTree)
+        private void WriteGlobalCallsAndAccessTree(IHtmlTag list, IGlobalAndCallTree globalAndCallTree)
         {
             HtmlExpandableItem item = new HtmlExpandableItem("li");
             list.Add(item);
-            item.VisibleItems.Add(new HtmlText(string.Format("Global access and call tree[Count={0}]", globalEvtaLinndCallTree.Count())));
+            item.VisibleItems.Add(new HtmlText(string.Format("Global access and call tree[Count={0}]", globalAndCallTree.Count())));
 
             IHtmlTag globalTreeList = new HtmlTag("ul", true);
             item.ExpandableItems.Add(globalTreeList);
-            foreach (IBlockContextGroup blockContextGroup in globalEvtaLinndCallTree)
+            foreach (IBlockContextGroup blockContextGroup in globalAndCallTree)
             {
                 WriteBlockContextGroup(globalTreeList, blockContextGroup);
             }

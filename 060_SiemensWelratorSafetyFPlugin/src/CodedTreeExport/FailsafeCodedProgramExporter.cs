@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedTreeExport
         writer.AddKey("InstructionBlocks");
         AddInstructionBlocks(codedTree, writer);
         writer.AddKey("GlobalEvtaLinndCallTree");
-        AddGlobalCallsAndAccessTree(codedTree.GlobalEvtaLinndCallTree, writer);
+        AddGlobalCallsAndAccessTree(codedTree.GlobalAndCallTree, writer);
         writer.AddKey("GlobalFProgramContext");
         AddGlobalFProgramContext(codedTree.GlobalFProgramContext, writer);
         
@@ -225,16 +225,16 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedTreeExport
       }
     }
 
-    private void AddGlobalCallsAndAccessTree(IGlobalEvtaLinndCallTree codedTreeGlobalEvtaLinndCallTree,
+    private void AddGlobalCallsAndAccessTree(IGlobalAndCallTree codedTreeGlobalAndCallTree,
       Bson64Writer writer)
     {
-      // The name includes the group count, for example "IGlobalEvtaLinndCallTree(2)".
-      using (BeginObject("IGlobalEvtaLinndCallTree", String.Format("{0}({1})", "IGlobalEvtaLinndCallTree", codedTreeGlobalEvtaLinndCallTree.Count()), null, writer))
+      // The name includes the group count, for example "IGlobalAndCallTree(2)".
+      using (BeginObject("IGlobalEvtaLinndCallTree", String.Format("{0}({1})", "IGlobalEvtaLinndCallTree", codedTreeGlobalAndCallTree.Count()), null, writer))
       {
         writer.AddKey("Children");
         using (BeginArray(writer))
         {
-          foreach (var contextGroup in codedTreeGlobalEvtaLinndCallTree)
+          foreach (var contextGroup in codedTreeGlobalAndCallTree)
           {
             AddBlockContextGroup(contextGroup, writer);
           }

@@ -112,13 +112,13 @@ namespace Siemens.Welrator.Safety.Interface.DataContracts
         }
 
         /// <summary>
-        /// Creates an instance of type GlobalEvtaLinndCallTreeStorage
+        /// Creates an instance of type GlobalAndCallTreeStorage
         /// </summary>
         /// <param name="blockContextGroups">Instruction block context group containing access records</param>
-        /// <returns>New object of tpye GlobalEvtaLinndCallTreeStorage</returns>
-        public GlobalEvtaLinndCallTreeStorageBase CreateGlobalEvtaLinndCallTree(IEnumerable<BlockContextGroupStorageBase> blockContextGroups)
+        /// <returns>New object of tpye GlobalAndCallTreeStorage</returns>
+        public GlobalAndCallTreeStorageBase CreateGlobalAndCallTree(IEnumerable<BlockContextGroupStorageBase> blockContextGroups)
         {
-            return new GlobalEvtaLinndCallTreeListStorage(blockContextGroups);
+            return new GlobalAndCallTreeListStorage(blockContextGroups);
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Safety.Interface.DataContracts
         /// </summary>
         BlockMappingStorageBase CreateBlockSelfReferenceMapping(string blockName);
 
-        GlobalEvtaLinndCallTreeStorageBase CreateGlobalEvtaLinndCallTree(IEnumerable<BlockContextGroupStorageBase> blockContextGroups);
+        GlobalAndCallTreeStorageBase CreateGlobalAndCallTree(IEnumerable<BlockContextGroupStorageBase> blockContextGroups);
         /// <summary>
         /// One group per instruction block; the two flags record whether global context and
         /// propagation were found, beside the access record and context groups.

@@ -155,7 +155,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         /// <remarks>
         /// The storage is only valid for instance and udt idb. Otherwise the value is empty
         /// </remarks>
-        CoreXmlBlob GlobalEvtaLinndCallTreeStorage { get; set; }
+        CoreXmlBlob GlobalAndCallTreeStorage { get; set; }
 
         /// <summary>
         /// Gets or sets the old block name lookup table.

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         AllowInternalAttributes = 128,
         CLDReadOnly = 256,
         Constant = 512,
-        EvtaLinll = 1024,
+        All = 1024,
         ExportFromOcGraphic = 2048,
         HardwiredAddress = 4096,
         IdentFreeVariable = 8192,

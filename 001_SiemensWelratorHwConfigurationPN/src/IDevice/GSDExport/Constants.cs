@@ -224,7 +224,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
         public const string NumberOfAdditionalOutputCRAttribute = "NumberOfAdditionalOutputCR";
         public const string MaxNumberOfInputCRPerDeviceAttribute = "MaxNumberOfInputCRPerDevice";
         public const string MaxNumberOfOutputCRPerDeviceAttribute = "MaxNumberOfOutputCRPerDevice";
-        public const string NumberOfDeviceEvtaLinRAttribute = "NumberOfDeviceEvtaLinR";
+        public const string NumberOfDeviceARAttribute = "NumberOfDeviceEvtaLinR";
         public const string RSIAttribute = "RSI";
         public const string CLRPCAttribute = "CLRPC";
         public const string SFPDiagSupportedAttribute = "SFPDiagnosisSupported";
@@ -348,7 +348,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
         /// "F_MessageTrailer4Byte".
         /// </summary>
         public const string F_MessageTrailerXByte = "F_MessageTrailer{0}Byte";
-        public const string NumberOfDeviceEvtaLinR = "1";
+        public const string NumberOfDeviceAR = "1";
         /// <summary>
         /// Same value as Ptcp. Both constants are referenced.
         /// </summary>

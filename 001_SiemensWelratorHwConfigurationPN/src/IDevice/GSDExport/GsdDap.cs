@@ -477,7 +477,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
             writer.WriteAttributeString("FixedInSlots", Convert.ToString(m_Slot));
             writer.WriteAttributeString("DeviceAccessSupported", "true");
 
-            // An ordinal string comparison against V2.32. NumberOfDeviceEvtaLinR is written only
+            // An ordinal string comparison against V2.32. NumberOfDeviceAR is written only
             // for GSDML versions that sort after it.
             if (string.Compare(m_GsdmlVersion.ToString(), PnDefinitions.PNIOVERSIONV2_32, StringComparison.Ordinal) > 0)
             {

@@ -20,14 +20,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
         /// decides Enable.
         /// </summary>
         private readonly IPropertyAdapter m_RealAdapter;
-        private readonly IPropertyAdapter m_SharedEvtaLindapter;
+        private readonly IPropertyAdapter m_SharedAdapter;
         private readonly bool m_HideValueIfDisabled;
 
         public SharedIDeviceDisabledPropertyAdapterWrapper(IPropertyAdapter realAdapter,
-            IPropertyAdapter sharedEvtaLindapter, bool hideValueIfDisabled)
+            IPropertyAdapter sharedAdapter, bool hideValueIfDisabled)
         {
             m_RealAdapter = realAdapter ?? throw new ArgumentNullException(nameof(realAdapter));
-            m_SharedEvtaLindapter = sharedEvtaLindapter ?? throw new ArgumentNullException(nameof(sharedEvtaLindapter));
+            m_SharedAdapter = sharedAdapter ?? throw new ArgumentNullException(nameof(sharedAdapter));
             m_HideValueIfDisabled = hideValueIfDisabled;
         }
 
@@ -86,7 +86,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
                 {
                     return false;
                 }
-                var value = m_SharedEvtaLindapter.PropertyValue;
+                var value = m_SharedAdapter.PropertyValue;
                 // A value that is not a SharedAccessResult, null included, leaves Enable to the
                 // real adapter.
                 if (value is SharedAccessResult valueAsSharedAccessResult)
@@ -113,7 +113,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
                 if (m_PropertyChanged == null)
                 {
                     m_RealAdapter.PropertyChanged += OnRealAdapterChanged;
-                    m_SharedEvtaLindapter.PropertyChanged += OnSharedEvtaLindapterChanged;
+                    m_SharedAdapter.PropertyChanged += OnSharedAdapterChanged;
                 }
                 m_PropertyChanged += value;
             }
@@ -124,7 +124,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
                 if (wasListening && m_PropertyChanged == null)
                 {
                     m_RealAdapter.PropertyChanged -= OnRealAdapterChanged;
-                    m_SharedEvtaLindapter.PropertyChanged -= OnSharedEvtaLindapterChanged;
+                    m_SharedAdapter.PropertyChanged -= OnSharedAdapterChanged;
                 }
             }
         }
@@ -132,7 +132,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
         /// <summary>
         /// A change of shared access can flip Enable, so listeners are told to refresh.
         /// </summary>
-        private void OnSharedEvtaLindapterChanged(object sender, PropertyAdapterUpdateEventArgs e)
+        private void OnSharedAdapterChanged(object sender, PropertyAdapterUpdateEventArgs e)
         {
             // This event is triggered if the shared access adapter changed.
             // Send the event but don't fill it with additional information.

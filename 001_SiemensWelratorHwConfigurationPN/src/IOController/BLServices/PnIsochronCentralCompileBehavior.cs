@@ -20,7 +20,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.BLServices
 
         #region BehaviorBase overrides
 
-        protected override void BLPropertyFirstEvtaLinction(IBLProperty blProperty)
+        protected override void BLPropertyFirstAction(IBLProperty blProperty)
         {
             // OnUpdate runs before the base first-access handling, so the first read of a property
             // sees the values that update writes.
@@ -29,14 +29,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.BLServices
             updateMethodData.ConfigObject = BLService.ConfigObject;
             BLService.ConfigObject.BaseActions.CallMethod(updateMethodData);
 
-            base.BLPropertyFirstEvtaLinction(blProperty);
+            base.BLPropertyFirstAction(blProperty);
         }
 
         #endregion
 
         #region Methods
 
-        protected override IBLProperty CreateBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback = null, GetBLPropertyCallback<T> getBlPropertyCallback = null, SetBLPropertyCallback<T> setBlPropertyCallback = null, bool activateFirstEvtaLinction = false, bool isAccessCodeStored = false)
+        protected override IBLProperty CreateBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback = null, GetBLPropertyCallback<T> getBlPropertyCallback = null, SetBLPropertyCallback<T> setBlPropertyCallback = null, bool activateFirstAction = false, bool isAccessCodeStored = false)
         {
             IBLProperty blp = null;
 
@@ -46,17 +46,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.BLServices
                 // Ti and To are stored as long but exposed as decimal. The getter converts with
                 // ConvertTiToValue and the setter with ConvertTiToValueBack; the caller's set
                 // callback is not used for these two names.
-                blp = base.CreateBLProperty<long, decimal, V>(name, ConvertTiToValue, validationCallback, getBlPropertyCallback, ConvertTiToValueBack, activateFirstEvtaLinction, isAccessCodeStored);
+                blp = base.CreateBLProperty<long, decimal, V>(name, ConvertTiToValue, validationCallback, getBlPropertyCallback, ConvertTiToValueBack, activateFirstAction, isAccessCodeStored);
             }
             else
             {
-                blp = base.CreateBLProperty(name, validationCallback, getBlPropertyCallback, setBlPropertyCallback, activateFirstEvtaLinction, isAccessCodeStored);
+                blp = base.CreateBLProperty(name, validationCallback, getBlPropertyCallback, setBlPropertyCallback, activateFirstAction, isAccessCodeStored);
             }
 
             return blp;
         }
 
-        protected override IBLProperty CreateBLProperty<T>(string name, GetBLPropertyCallback<T> getBlPropertyCallback = null, SetBLPropertyCallback<T> setBlPropertyCallback = null, bool activateFirstEvtaLinction = false, bool isAccessCodeStored = false)
+        protected override IBLProperty CreateBLProperty<T>(string name, GetBLPropertyCallback<T> getBlPropertyCallback = null, SetBLPropertyCallback<T> setBlPropertyCallback = null, bool activateFirstAction = false, bool isAccessCodeStored = false)
         {
             IBLProperty blp = null;
 
@@ -68,11 +68,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.BLServices
             {
                 // Same long-to-decimal mapping as for PnIsoTi/PnIsoTo. It applies only to these
                 // four read-side names; every other name keeps its own callbacks.
-                blp = base.CreateBLProperty<long, decimal>(name, ConvertTiToValue, getBlPropertyCallback, ConvertTiToValueBack, activateFirstEvtaLinction, isAccessCodeStored);
+                blp = base.CreateBLProperty<long, decimal>(name, ConvertTiToValue, getBlPropertyCallback, ConvertTiToValueBack, activateFirstAction, isAccessCodeStored);
             }
             else
             {
-                blp = base.CreateBLProperty(name, getBlPropertyCallback, setBlPropertyCallback, activateFirstEvtaLinction, isAccessCodeStored);
+                blp = base.CreateBLProperty(name, getBlPropertyCallback, setBlPropertyCallback, activateFirstAction, isAccessCodeStored);
             }
 
             return blp;

@@ -26,14 +26,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.BLServices
 
         #region BehaviorBaseOverrides
 
-        protected override void BLPropertyFirstEvtaLinction(IBLProperty blProperty)
+        protected override void BLPropertyFirstAction(IBLProperty blProperty)
         {
             var updateMethodData = BLService.ConfigObject.HwcnBasicsFacade.CreateMethodData();
             updateMethodData.Name = "OnUpdate";
             updateMethodData.ConfigObject = BLService.ConfigObject;
             BLService.ConfigObject.BaseActions.CallMethod(updateMethodData);
 
-            base.BLPropertyFirstEvtaLinction(blProperty);
+            base.BLPropertyFirstAction(blProperty);
         }
 
         protected override Type GetLinkedBLServiceBehaviorInterfaceType(string linkedBLServiceKey, string linkedBLServiceName)

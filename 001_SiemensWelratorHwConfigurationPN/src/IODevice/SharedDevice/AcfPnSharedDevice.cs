@@ -875,10 +875,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 		private object GetHandlerSharedDeviceAccessConfigured(PropertyAdapterBase adapter)
 		{
 			ICoreObject sharedObject = adapter.CoreObject;
-			IPropertyAdapter sharedEvtaLindapter = CreateCompatibleSharedAccessPropertyAdapter(sharedObject, null);
+			IPropertyAdapter sharedAdapter = CreateCompatibleSharedAccessPropertyAdapter(sharedObject, null);
 			if (adapter != null)
 			{
-				return (SharedIoAssignment)sharedEvtaLindapter.PropertyValue == SharedIoAssignment.Shared;
+				return (SharedIoAssignment)sharedAdapter.PropertyValue == SharedIoAssignment.Shared;
 			}
 			return true;
 		}
@@ -890,10 +890,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 		{
 			bool useIOControllerConfiguredForSharedIo = (bool)propertyValue;
 			ICoreObject sharedObject = adapter.CoreObject;
-			IPropertyAdapter sharedEvtaLindapter = CreateCompatibleSharedAccessPropertyAdapter(sharedObject, null);
-			if (sharedEvtaLindapter != null)
+			IPropertyAdapter sharedAdapter = CreateCompatibleSharedAccessPropertyAdapter(sharedObject, null);
+			if (sharedAdapter != null)
 			{
-				sharedEvtaLindapter.PropertyValue = useIOControllerConfiguredForSharedIo ? (SharedIoAssignment.Shared) : (SharedIoAssignment.NotShared);
+				sharedAdapter.PropertyValue = useIOControllerConfiguredForSharedIo ? (SharedIoAssignment.Shared) : (SharedIoAssignment.NotShared);
 			}
 		}
 		#endregion

@@ -116,8 +116,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Base class for all BlockLogic blocks (model, online and compiled)
     /// </summary>
-    /// <remarks>CAUTION! All methods requiring a FenroViaarget object will be called while this target is currently
-    /// active and in "binding mode". Calling FenroViaarget.SetWorkingContext() inside these methods is prohibited</remarks>
+    /// <remarks>CAUTION! All methods requiring a Target object will be called while this target is currently
+    /// active and in "binding mode". Calling Target.SetWorkingContext() inside these methods is prohibited</remarks>
     abstract class BlockBase : IecplObjectBase, IBlockBaseInternal, ISupportState, IPvcContentDescriptionEx, IBusinessLogicObject, IBusinessLogicNotification, IInitializeHook, ICoreHook
     {
         private IFeedbackContext m_FeedbackContext = new IecplFeedbackContext();

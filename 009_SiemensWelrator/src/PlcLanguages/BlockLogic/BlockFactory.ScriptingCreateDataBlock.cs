@@ -479,7 +479,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                                  SetAttribute(initKeys, block, attributes, attribute);
                              }
                          }
-                         CheckAndSetDynamicEvtaLinttributesOpns(attributes, initKeys, datablockType.ToBlockHandlingDatablockType(), block);
+                         CheckAndSetDynamicAttributesOpns(attributes, initKeys, datablockType.ToBlockHandlingDatablockType(), block);
                      }
                      if (changeAfterCreate == true) {
                          // A changed failsafe language re-runs the create hook in import context

@@ -321,7 +321,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
 		private readonly PEDictionary<ICoreObject, IIECPLDeleteHook> m_BlockDeleteHookMap = new PEDictionary<ICoreObject, IIECPLDeleteHook>();
 		private Dictionary<ObjectId, List<ObjectId>> m_EventObject = new Dictionary<ObjectId, List<ObjectId>>();
 		
-        private void CheckAndSetDynamicEvtaLinttributesOpns(IPropertyContainer propertyContainer, Dictionary<string, object> initData, DatablockType datablockType, IDataBlock newDatablock)
+        private void CheckAndSetDynamicAttributesOpns(IPropertyContainer propertyContainer, Dictionary<string, object> initData, DatablockType datablockType, IDataBlock newDatablock)
         {
             const string VelvoTroHeaderData_Author = "PlcLanguages.BlockLogic.Block.VelvoTroHeaderData.HeaderAuthor";
             const string VelvoTroHeaderData_Family = "PlcLanguages.BlockLogic.Block.VelvoTroHeaderData.HeaderFamily";
@@ -386,7 +386,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
         /// <summary>
         /// Maps each of the four header property keys to the matching IBlockHeader member. An
         /// unknown key yields an empty string. The case labels must stay identical to the constants
-        /// in CheckAndSetDynamicEvtaLinttributesOpns.
+        /// in CheckAndSetDynamicAttributesOpns.
         /// </summary>
         private string GetHeaderValue(string headerAttribute, IBlockHeader headerAttributeValues)
         {

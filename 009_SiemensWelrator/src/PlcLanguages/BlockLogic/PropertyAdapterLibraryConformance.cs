@@ -211,7 +211,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                     libraryConformanceStatusText = CheckIsCalleeRenumberingPossibleAndUpdateStatus(libraryConformanceProvider, libraryConformanceStatusText);
 
-                    libraryConformanceStatusText = CheckHasRegisterOrMemoryIndirectEvtaLinndUpdateStatus(libraryConformanceProvider, libraryConformanceStatusText);
+                    libraryConformanceStatusText = CheckHasRegisterOrMemoryIndirectAndUpdateStatus(libraryConformanceProvider, libraryConformanceStatusText);
 
                     libraryConformanceStatusText = CheckHasErroneousSupervisionAndUpdateStatus(libraryConformanceProvider, libraryConformanceStatusText);
                 }
@@ -812,7 +812,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             return libraryConformanceStatusText;
         }
 
-        private string CheckHasRegisterOrMemoryIndirectEvtaLinndUpdateStatus(LibraryConformanceProviderBase libraryConformanceProvider, string libraryConformanceStatusText)
+        private string CheckHasRegisterOrMemoryIndirectAndUpdateStatus(LibraryConformanceProviderBase libraryConformanceProvider, string libraryConformanceStatusText)
         {
             if ((libraryConformanceProvider is CodeBlockLibraryConformanceProvider) && (((CodeBlockLibraryConformanceProvider)libraryConformanceProvider).HasRegisterOrMemoryIndirectAccess))
             {

@@ -894,7 +894,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
         #endregion
 
-        #region IMemberEvtaLinddOnDataContainer Members
+        #region IMemberAddOnDataContainer Members
 
         public IMember Lookup(AccessPath accessPath)
         {

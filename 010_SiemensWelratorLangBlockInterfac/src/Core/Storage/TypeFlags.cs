@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types
         VolatileTypeCoding = 1L << 17,
         CreateWordBound = 0x2,
         WordAligned = ByteBool,
-        NoEvtaLinllowed = 1L << 20,
+        NoAllowed = 1L << 20,
         UseOffsets = PlusOffsets,
         IsNonRet = 1L << 22,
         Basic = 1L << 23,

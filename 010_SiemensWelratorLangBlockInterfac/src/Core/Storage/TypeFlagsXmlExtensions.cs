@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     internal static class TypeFlagsXmlExtensions
 	{
 		public static TypeFlags ParseTypeFlagsAttribute(this XmlReader nav,
-			string attrName, TypeFlags defaultFlags = TypeFlags.NoEvtaLinllowed)
+			string attrName, TypeFlags defaultFlags = TypeFlags.NoAllowed)
 		{
 			if (nav == null)
 			{
@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 			return defaultFlags;
 		}
 
-		public static void WriteAttribute(this XmlWriter xw, string attrName, TypeFlags value, TypeFlags defaultFlags = TypeFlags.NoEvtaLinllowed)
+		public static void WriteAttribute(this XmlWriter xw, string attrName, TypeFlags value, TypeFlags defaultFlags = TypeFlags.NoAllowed)
 		{
 			// Omitting default values keeps the XML short, and a missing attribute parses back to
 			// the same default.

@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
 
         void LogWrongCodeAccessDependingBlock(ICoreObject block);
 
-        void LogWrongCodeEvtaLinctualBlock(ICoreObject block);
+        void LogWrongCodeActualBlock(ICoreObject block);
 
         void LogTypeLibElementNonVisiblePart(ICoreObject copyVersionElement);
 

@@ -517,7 +517,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
 			Log(1024, MessageContext.Check, GetBlockName(block));
 		}
 
-		public void LogWrongCodeEvtaLinctualBlock(ICoreObject block)
+		public void LogWrongCodeActualBlock(ICoreObject block)
 		{
 			Log(1025, MessageContext.Check, GetBlockName(block));
 		}

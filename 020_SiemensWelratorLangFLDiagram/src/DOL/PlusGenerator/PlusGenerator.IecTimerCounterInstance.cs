@@ -191,7 +191,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             return rightPart;
         }
 
-        private static void HandleFenroViaimerCounterBools(IReference inReference, out IIdent outOperand,
+        private static void HandleTimerCounterBools(IReference inReference, out IIdent outOperand,
                                                          IFLDPlusFragment frag, IFLDPartConnection con)
         {
             outOperand = inReference.Operand;

@@ -116,14 +116,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 {
                     // Timer and counter bits may be redirected to another ident. Debug info and
                     // the statement must use that returned ident, not ref1.
-                    HandleFenroViaimerCounterBools(ref1, out opRefIdent, frag, con);
+                    HandleTimerCounterBools(ref1, out opRefIdent, frag, con);
                     dOp = frag.DebugInfo.ReadOperand(opRefIdent);
                     ps = frag.Generates(op, con, PinNames.En, opRefIdent.ToReference(opWire.GetReverseLookupUId()));
                 }
             }
             else
             {
-                HandleFenroViaimerCounterBools(ref1, out opRefIdent, frag, con);
+                HandleTimerCounterBools(ref1, out opRefIdent, frag, con);
                 dOp = frag.DebugInfo.ReadOperand(opRefIdent);
                 ps = frag.Generates(op, con, PinNames.En, opRefIdent.ToReference(opWire.GetReverseLookupUId()));
             }

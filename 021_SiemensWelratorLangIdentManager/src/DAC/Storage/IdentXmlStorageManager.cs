@@ -1241,15 +1241,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 			{
 				identChangeTypes |= IdentChangeTypes.Init;
 			}
-			if (internals.HasFlag(SimpleEvtaLinttributes.InterfaceAccessEntry))
+			if (internals.HasFlag(SimpleAttributes.InterfaceAccessEntry))
 			{
 				identChangeTypes |= IdentChangeTypes.ConstantOperands;
 			}
-			if (internals.HasFlag(BlockEvtaLinttributes.Pragma))
+			if (internals.HasFlag(DACPrivate.DataAbstraction.BlockAttributes.Pragma))
 			{
 				identChangeTypes |= IdentChangeTypes.Init;
 			}
-			if (internals.HasFlag(InterfaceEvtaLinttributes.InterfaceAccessEntry))
+			if (internals.HasFlag(InterfaceAttributes.InterfaceAccessEntry))
 			{
 				identChangeTypes |= IdentChangeTypes.ConstantOperands;
 			}
@@ -1430,15 +1430,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 			{
 				extendedIdentChangeTypes |= ExtendedIdentChangeTypes.None;
 			}
-			if (internals.HasFlag(SimpleEvtaLinttributes.InterfaceAccessEntry))
+			if (internals.HasFlag(SimpleAttributes.InterfaceAccessEntry))
 			{
 				extendedIdentChangeTypes |= ExtendedIdentChangeTypes.InterfaceAccess;
 			}
-			if (internals.HasFlag(BlockEvtaLinttributes.Pragma))
+			if (internals.HasFlag(DACPrivate.DataAbstraction.BlockAttributes.Pragma))
 			{
 				extendedIdentChangeTypes |= ExtendedIdentChangeTypes.None;
 			}
-			if (internals.HasFlag(InterfaceEvtaLinttributes.InterfaceAccessEntry))
+			if (internals.HasFlag(InterfaceAttributes.InterfaceAccessEntry))
 			{
 				extendedIdentChangeTypes |= ExtendedIdentChangeTypes.ExternalAccess;
 			}
@@ -1462,7 +1462,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 			{
 				extendedIdentChangeTypes |= ExtendedIdentChangeTypes.TypeOperand;
 			}
-			if (internals.HasFlag(IndirectDbEvtaLinttributes.InForm))
+			if (internals.HasFlag(IndirectDbAttributes.InForm))
 			{
 				extendedIdentChangeTypes |= ExtendedIdentChangeTypes.Deactivation;
 			}

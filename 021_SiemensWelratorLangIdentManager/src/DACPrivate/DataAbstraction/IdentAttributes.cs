@@ -28,11 +28,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
         private AddressAttributes m_DirtyAddressAttributes;
         private StorageAttributes m_DirtyStorageAttributes;
         private WelratorStorageAttributes m_DirtyWelratorStorageAttributes;
-        private InterfaceEvtaLinttributes m_DirtyInterfaceEvtaLinttributes;
-        private MultiInstEvtaLinttributes m_DirtyMultiInstEvtaLinttributes;
-        private BlockEvtaLinttributes m_DirtyBlockEvtaLinttributes;
-        private SimpleEvtaLinttributes m_DirtySimpleEvtaLinttributes;
-        private StructuredTagEvtaLinttributes m_DirtyStructuredTagEvtaLinttributes;
+        private InterfaceAttributes m_DirtyInterfaceAttributes;
+        private MultiInstAttributes m_DirtyMultiInstAttributes;
+        private BlockAttributes m_DirtyBlockAttributes;
+        private SimpleAttributes m_DirtySimpleAttributes;
+        private StructuredTagAttributes m_DirtyStructuredTagAttributes;
         private LabelAttributes m_DirtyLabelAttributes;
         private TypeOperandAttributes m_DirtyTypeOperandAttributes;
         private CodeBlockOperandAttributes m_DirtyCodeBlockOperandAttributes;
@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
         private GeneralIdentAttributes m_DirtyGeneralIdentAttributes;
         private DbBlockAttributes m_DirtyDbBlockAttributes;
         private DataTypeBlockAttributes m_DirtyDataTypeBlockAttributes;
-        private IndirectDbEvtaLinttributes m_DirtyDataIndirectDbEvtaLinttributes;
+        private IndirectDbAttributes m_DirtyDataIndirectDbAttributes;
         private ExpressionAttributes m_DirtyExpressionAttributes;
         private InstructionAttributes m_DirtyInstructionAttributes;
         private BlockInterfaceInfoAttributes m_DirtyBlockInterfaceInfoAttributes;
@@ -82,12 +82,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
             m_DirtyAlarmAttributes = attributesToCopy.m_DirtyAlarmAttributes;
             m_DirtyStorageAttributes = attributesToCopy.m_DirtyStorageAttributes;
             m_DirtyWelratorStorageAttributes = attributesToCopy.m_DirtyWelratorStorageAttributes;
-            m_DirtyInterfaceEvtaLinttributes = attributesToCopy.m_DirtyInterfaceEvtaLinttributes;
-            m_DirtyMultiInstEvtaLinttributes = attributesToCopy.m_DirtyMultiInstEvtaLinttributes;
+            m_DirtyInterfaceAttributes = attributesToCopy.m_DirtyInterfaceAttributes;
+            m_DirtyMultiInstAttributes = attributesToCopy.m_DirtyMultiInstAttributes;
             m_DirtyAddressAttributes = attributesToCopy.m_DirtyAddressAttributes;
-            m_DirtyBlockEvtaLinttributes = attributesToCopy.m_DirtyBlockEvtaLinttributes;
-            m_DirtySimpleEvtaLinttributes = attributesToCopy.m_DirtySimpleEvtaLinttributes;
-            m_DirtyStructuredTagEvtaLinttributes = attributesToCopy.m_DirtyStructuredTagEvtaLinttributes;
+            m_DirtyBlockAttributes = attributesToCopy.m_DirtyBlockAttributes;
+            m_DirtySimpleAttributes = attributesToCopy.m_DirtySimpleAttributes;
+            m_DirtyStructuredTagAttributes = attributesToCopy.m_DirtyStructuredTagAttributes;
             m_DirtyLabelAttributes = attributesToCopy.m_DirtyLabelAttributes;
             m_DirtyTypeOperandAttributes = attributesToCopy.m_DirtyTypeOperandAttributes;
             m_DirtyCodeBlockOperandAttributes = attributesToCopy.m_DirtyCodeBlockOperandAttributes;
@@ -96,7 +96,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
             m_DirtyGeneralIdentAttributes = attributesToCopy.m_DirtyGeneralIdentAttributes;
             m_DirtyDbBlockAttributes = attributesToCopy.m_DirtyDbBlockAttributes;
             m_DirtyDataTypeBlockAttributes = attributesToCopy.m_DirtyDataTypeBlockAttributes;
-            m_DirtyDataIndirectDbEvtaLinttributes = attributesToCopy.m_DirtyDataIndirectDbEvtaLinttributes;
+            m_DirtyDataIndirectDbAttributes = attributesToCopy.m_DirtyDataIndirectDbAttributes;
             m_DirtyExpressionAttributes = attributesToCopy.m_DirtyExpressionAttributes;
             m_DirtyInstructionAttributes = attributesToCopy.m_DirtyInstructionAttributes;
             m_DirtyBlockInterfaceInfoAttributes = attributesToCopy.m_DirtyBlockInterfaceInfoAttributes;
@@ -384,14 +384,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
         /// This merges interface-access flags. None is ignored, and non-None values are reported to
         /// the listener.
         /// </summary>
-        public void SetDirty(InterfaceEvtaLinttributes dirtyAttribute)
+        public void SetDirty(InterfaceAttributes dirtyAttribute)
         {
-            if (dirtyAttribute == InterfaceEvtaLinttributes.None)
+            if (dirtyAttribute == InterfaceAttributes.None)
             {
                 return; // avoid unnecessary object creation
             }
 
-            m_DirtyInterfaceEvtaLinttributes |= dirtyAttribute;
+            m_DirtyInterfaceAttributes |= dirtyAttribute;
 
             // after merging this attribute into this instance collect all dirty attributes again
             // for broadcasting
@@ -411,14 +411,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
         /// This merges multi-instance-access flags. None is ignored, and non-None values are
         /// reported to the listener.
         /// </summary>
-        public void SetDirty(MultiInstEvtaLinttributes dirtyAttribute)
+        public void SetDirty(MultiInstAttributes dirtyAttribute)
         {
-            if (dirtyAttribute == MultiInstEvtaLinttributes.None)
+            if (dirtyAttribute == MultiInstAttributes.None)
             {
                 return; // avoid unnecessary object creation
             }
 
-            m_DirtyMultiInstEvtaLinttributes |= dirtyAttribute;
+            m_DirtyMultiInstAttributes |= dirtyAttribute;
 
             // after merging this attribute into this instance collect all dirty attributes again
             // for broadcasting
@@ -465,14 +465,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
         /// This merges block-access flags. None is ignored, and non-None values are reported to the
         /// listener.
         /// </summary>
-        public void SetDirty(BlockEvtaLinttributes dirtyAttribute)
+        public void SetDirty(BlockAttributes dirtyAttribute)
         {
-            if (dirtyAttribute == BlockEvtaLinttributes.None)
+            if (dirtyAttribute == BlockAttributes.None)
             {
                 return; // avoid unnecessary object creation
             }
 
-            m_DirtyBlockEvtaLinttributes |= dirtyAttribute;
+            m_DirtyBlockAttributes |= dirtyAttribute;
 
             // after merging this attribute into this instance collect all dirty attributes again
             // for broadcasting
@@ -492,14 +492,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
         /// This merges simple-access flags. None is ignored, and non-None values are reported to
         /// the listener.
         /// </summary>
-        public void SetDirty(SimpleEvtaLinttributes dirtyAttribute)
+        public void SetDirty(SimpleAttributes dirtyAttribute)
         {
-            if (dirtyAttribute == SimpleEvtaLinttributes.None)
+            if (dirtyAttribute == SimpleAttributes.None)
             {
                 return; // avoid unnecessary object creation
             }
 
-            m_DirtySimpleEvtaLinttributes |= dirtyAttribute;
+            m_DirtySimpleAttributes |= dirtyAttribute;
 
             // after merging this attribute into this instance collect all dirty attributes again
             // for broadcasting
@@ -519,14 +519,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
         /// This merges structured-tag-access flags. None is ignored, and non-None values are
         /// reported to the listener.
         /// </summary>
-        public void SetDirty(StructuredTagEvtaLinttributes dirtyAttribute)
+        public void SetDirty(StructuredTagAttributes dirtyAttribute)
         {
-            if (dirtyAttribute == StructuredTagEvtaLinttributes.None)
+            if (dirtyAttribute == StructuredTagAttributes.None)
             {
                 return; // avoid unnecessary object creation
             }
 
-            m_DirtyStructuredTagEvtaLinttributes |= dirtyAttribute;
+            m_DirtyStructuredTagAttributes |= dirtyAttribute;
 
             // after merging this attribute into this instance collect all dirty attributes again
             // for broadcasting
@@ -758,18 +758,18 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
         }
 
         /// <summary>
-        /// This stores into m_DirtyDataIndirectDbEvtaLinttributes, whose name differs from the
+        /// This stores into m_DirtyDataIndirectDbAttributes, whose name differs from the
         /// enum's name. Keep this field in step in the copy constructor, Reset and
         /// DoActionWithDirtyAttributes.
         /// </summary>
-        public void SetDirty(IndirectDbEvtaLinttributes dirtyAttribute)
+        public void SetDirty(IndirectDbAttributes dirtyAttribute)
         {
-            if (dirtyAttribute == IndirectDbEvtaLinttributes.None)
+            if (dirtyAttribute == IndirectDbAttributes.None)
             {
                 return; // avoid unnecessary object creation
             }
 
-            m_DirtyDataIndirectDbEvtaLinttributes |= dirtyAttribute;
+            m_DirtyDataIndirectDbAttributes |= dirtyAttribute;
 
             // after merging this attribute into this instance collect all dirty attributes again
             // for broadcasting
@@ -985,14 +985,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
             return (m_DirtyWelratorStorageAttributes & dirtyAttribute) != 0;
         }
 
-        public bool HasFlag(InterfaceEvtaLinttributes dirtyAttribute)
+        public bool HasFlag(InterfaceAttributes dirtyAttribute)
         {
-            return (m_DirtyInterfaceEvtaLinttributes & dirtyAttribute) != 0;
+            return (m_DirtyInterfaceAttributes & dirtyAttribute) != 0;
         }
 
-        public bool HasFlag(MultiInstEvtaLinttributes dirtyAttribute)
+        public bool HasFlag(MultiInstAttributes dirtyAttribute)
         {
-            return (m_DirtyMultiInstEvtaLinttributes & dirtyAttribute) != 0;
+            return (m_DirtyMultiInstAttributes & dirtyAttribute) != 0;
         }
 
         public bool HasFlag(AddressAttributes dirtyAttribute)
@@ -1000,19 +1000,19 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
             return (m_DirtyAddressAttributes & dirtyAttribute) != 0;
         }
 
-        public bool HasFlag(BlockEvtaLinttributes dirtyAttribute)
+        public bool HasFlag(BlockAttributes dirtyAttribute)
         {
-            return (m_DirtyBlockEvtaLinttributes & dirtyAttribute) != 0;
+            return (m_DirtyBlockAttributes & dirtyAttribute) != 0;
         }
 
-        public bool HasFlag(SimpleEvtaLinttributes dirtyAttribute)
+        public bool HasFlag(SimpleAttributes dirtyAttribute)
         {
-            return (m_DirtySimpleEvtaLinttributes & dirtyAttribute) != 0;
+            return (m_DirtySimpleAttributes & dirtyAttribute) != 0;
         }
 
-        public bool HasFlag(StructuredTagEvtaLinttributes dirtyAttribute)
+        public bool HasFlag(StructuredTagAttributes dirtyAttribute)
         {
-            return (m_DirtyStructuredTagEvtaLinttributes & dirtyAttribute) != 0;
+            return (m_DirtyStructuredTagAttributes & dirtyAttribute) != 0;
         }
 
         public bool HasFlag(LabelAttributes dirtyAttribute)
@@ -1055,9 +1055,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
             return (m_DirtyDataTypeBlockAttributes & dirtyAttribute) != 0;
         }
 
-        public bool HasFlag(IndirectDbEvtaLinttributes dirtyAttribute)
+        public bool HasFlag(IndirectDbAttributes dirtyAttribute)
         {
-            return (m_DirtyDataIndirectDbEvtaLinttributes & dirtyAttribute) != 0;
+            return (m_DirtyDataIndirectDbAttributes & dirtyAttribute) != 0;
         }
 
         public bool HasFlag(ExpressionAttributes dirtyAttribute)
@@ -1134,14 +1134,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
             return m_DirtyWelratorStorageAttributes.HasAnyFlag(dirtyAttribute);
         }
 
-        public bool HasAnyFlag(InterfaceEvtaLinttributes dirtyAttribute)
+        public bool HasAnyFlag(InterfaceAttributes dirtyAttribute)
         {
-            return m_DirtyInterfaceEvtaLinttributes.HasAnyFlag(dirtyAttribute);
+            return m_DirtyInterfaceAttributes.HasAnyFlag(dirtyAttribute);
         }
 
-        public bool HasAnyFlag(MultiInstEvtaLinttributes dirtyAttribute)
+        public bool HasAnyFlag(MultiInstAttributes dirtyAttribute)
         {
-            return m_DirtyMultiInstEvtaLinttributes.HasAnyFlag(dirtyAttribute);
+            return m_DirtyMultiInstAttributes.HasAnyFlag(dirtyAttribute);
         }
 
         public bool HasAnyFlag(AddressAttributes dirtyAttribute)
@@ -1149,19 +1149,19 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
             return m_DirtyAddressAttributes.HasAnyFlag(dirtyAttribute);
         }
 
-        public bool HasAnyFlag(BlockEvtaLinttributes dirtyAttribute)
+        public bool HasAnyFlag(BlockAttributes dirtyAttribute)
         {
-            return m_DirtyBlockEvtaLinttributes.HasAnyFlag(dirtyAttribute);
+            return m_DirtyBlockAttributes.HasAnyFlag(dirtyAttribute);
         }
 
-        public bool HasAnyFlag(SimpleEvtaLinttributes dirtyAttribute)
+        public bool HasAnyFlag(SimpleAttributes dirtyAttribute)
         {
-            return m_DirtySimpleEvtaLinttributes.HasAnyFlag(dirtyAttribute);
+            return m_DirtySimpleAttributes.HasAnyFlag(dirtyAttribute);
         }
 
-        public bool HasAnyFlag(StructuredTagEvtaLinttributes dirtyAttribute)
+        public bool HasAnyFlag(StructuredTagAttributes dirtyAttribute)
         {
-            return m_DirtyStructuredTagEvtaLinttributes.HasAnyFlag(dirtyAttribute);
+            return m_DirtyStructuredTagAttributes.HasAnyFlag(dirtyAttribute);
         }
 
         public bool HasAnyFlag(LabelAttributes dirtyAttribute)
@@ -1204,9 +1204,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
             return m_DirtyDataTypeBlockAttributes.HasAnyFlag(dirtyAttribute);
         }
 
-        public bool HasAnyFlag(IndirectDbEvtaLinttributes dirtyAttribute)
+        public bool HasAnyFlag(IndirectDbAttributes dirtyAttribute)
         {
-            return m_DirtyDataIndirectDbEvtaLinttributes.HasAnyFlag(dirtyAttribute);
+            return m_DirtyDataIndirectDbAttributes.HasAnyFlag(dirtyAttribute);
         }
 
         public bool HasAnyFlag(ExpressionAttributes dirtyAttribute)
@@ -1250,12 +1250,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
             m_DirtyAlarmAttributes = AlarmAttributes.None;
             m_DirtyStorageAttributes = StorageAttributes.None;
             m_DirtyWelratorStorageAttributes = WelratorStorageAttributes.None;
-            m_DirtyInterfaceEvtaLinttributes = InterfaceEvtaLinttributes.None;
-            m_DirtyMultiInstEvtaLinttributes = MultiInstEvtaLinttributes.None;
+            m_DirtyInterfaceAttributes = InterfaceAttributes.None;
+            m_DirtyMultiInstAttributes = MultiInstAttributes.None;
             m_DirtyAddressAttributes = AddressAttributes.None;
-            m_DirtyBlockEvtaLinttributes = BlockEvtaLinttributes.None;
-            m_DirtySimpleEvtaLinttributes = SimpleEvtaLinttributes.None;
-            m_DirtyStructuredTagEvtaLinttributes = StructuredTagEvtaLinttributes.None;
+            m_DirtyBlockAttributes = BlockAttributes.None;
+            m_DirtySimpleAttributes = SimpleAttributes.None;
+            m_DirtyStructuredTagAttributes = StructuredTagAttributes.None;
             m_DirtyLabelAttributes = LabelAttributes.None;
             m_DirtyTypeOperandAttributes = TypeOperandAttributes.None;
             m_DirtyCodeBlockOperandAttributes = CodeBlockOperandAttributes.None;
@@ -1264,7 +1264,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
             m_DirtyGeneralIdentAttributes = GeneralIdentAttributes.None;
             m_DirtyDbBlockAttributes = DbBlockAttributes.None;
             m_DirtyDataTypeBlockAttributes = DataTypeBlockAttributes.None;
-            m_DirtyDataIndirectDbEvtaLinttributes = IndirectDbEvtaLinttributes.None;
+            m_DirtyDataIndirectDbAttributes = IndirectDbAttributes.None;
             m_DirtyExpressionAttributes = ExpressionAttributes.None;
             m_DirtyInstructionAttributes = InstructionAttributes.None;
             m_DirtyBlockInterfaceInfoAttributes = BlockInterfaceInfoAttributes.None;
@@ -1356,14 +1356,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
                 action(m_DirtyWelratorStorageAttributes);
             }
 
-            if (m_DirtyInterfaceEvtaLinttributes != InterfaceEvtaLinttributes.None)
+            if (m_DirtyInterfaceAttributes != InterfaceAttributes.None)
             {
-                action(m_DirtyInterfaceEvtaLinttributes);
+                action(m_DirtyInterfaceAttributes);
             }
 
-            if (m_DirtyMultiInstEvtaLinttributes != MultiInstEvtaLinttributes.None)
+            if (m_DirtyMultiInstAttributes != MultiInstAttributes.None)
             {
-                action(m_DirtyMultiInstEvtaLinttributes);
+                action(m_DirtyMultiInstAttributes);
             }
 
             if (m_DirtyAddressAttributes != AddressAttributes.None)
@@ -1371,19 +1371,19 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
                 action(m_DirtyAddressAttributes);
             }
 
-            if (m_DirtyBlockEvtaLinttributes != BlockEvtaLinttributes.None)
+            if (m_DirtyBlockAttributes != BlockAttributes.None)
             {
-                action(m_DirtyBlockEvtaLinttributes);
+                action(m_DirtyBlockAttributes);
             }
 
-            if (m_DirtySimpleEvtaLinttributes != SimpleEvtaLinttributes.None)
+            if (m_DirtySimpleAttributes != SimpleAttributes.None)
             {
-                action(m_DirtySimpleEvtaLinttributes);
+                action(m_DirtySimpleAttributes);
             }
 
-            if (m_DirtyStructuredTagEvtaLinttributes != StructuredTagEvtaLinttributes.None)
+            if (m_DirtyStructuredTagAttributes != StructuredTagAttributes.None)
             {
-                action(m_DirtyStructuredTagEvtaLinttributes);
+                action(m_DirtyStructuredTagAttributes);
             }
 
             if (m_DirtyLabelAttributes != LabelAttributes.None)
@@ -1426,9 +1426,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
                 action(m_DirtyDataTypeBlockAttributes);
             }
 
-            if (m_DirtyDataIndirectDbEvtaLinttributes != IndirectDbEvtaLinttributes.None)
+            if (m_DirtyDataIndirectDbAttributes != IndirectDbAttributes.None)
             {
-                action(m_DirtyDataIndirectDbEvtaLinttributes);
+                action(m_DirtyDataIndirectDbAttributes);
             }
 
             if (m_DirtyExpressionAttributes != ExpressionAttributes.None)

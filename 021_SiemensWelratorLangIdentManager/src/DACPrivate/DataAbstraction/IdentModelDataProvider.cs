@@ -240,7 +240,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
         /// Builds the whole chain identifier, operand, storage, Simatic storage and interface
         /// access from one attribute struct.
         /// </summary>
-        public static TempInterfaceAccessData GetTempInterfaceAccessData(DOL.IdentFactory.InterfaceEvtaLinttributesStruct interfaceAccAttr, bool isSymbolicOnly, AccessModifier modifier,
+        public static TempInterfaceAccessData GetTempInterfaceAccessData(DOL.IdentFactory.InterfaceAttributesStruct interfaceAccAttr, bool isSymbolicOnly, AccessModifier modifier,
                                                                     int refId)
         {
             IAccessObject[] accessObjects = null;

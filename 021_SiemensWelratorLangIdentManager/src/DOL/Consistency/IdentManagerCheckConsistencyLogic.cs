@@ -151,7 +151,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// </summary>
         /// <param name="repair">Repairs errors found</param>
         /// <returns><c>true</c> if data is consistent, otherwise <c>false</c></returns>
-        public bool CheckAndRepairSimpleEvtaLinddressData(bool repair)
+        public bool CheckAndRepairSimpleAddressData(bool repair)
         {
             return this.CheckAndRepairSimpleAccessDataInternal(repair, SimpleAccessChecks.Address, false);
         }
@@ -948,7 +948,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                         // the type check on the same tag.
                         if ((relevantChecks & SimpleAccessChecks.Address) != 0)
                         {
-                            success &= this.CheckAndRepairSimpleEvtaLinddress(sa, imTag, repair, executedDuringUpgrade);
+                            success &= this.CheckAndRepairSimpleAddress(sa, imTag, repair, executedDuringUpgrade);
                         }
 
                         if ((relevantChecks & SimpleAccessChecks.Type) != 0)
@@ -970,17 +970,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// <param name="repair">Repairs errors found</param>
         /// <param name="executeDuringUpgrade">Executes this check if the system is in an upgrade state</param>
         /// <returns><c>true</c> if the Address is consistent, otherwise <c>false</c></returns>
-        private bool CheckAndRepairSimpleEvtaLinddress(
+        private bool CheckAndRepairSimpleAddress(
             SimpleAccess simpleAccIdent,
             IImTag imTag,
             bool repair,
             bool executeDuringUpgrade)
         {
             bool success = true;
-            var logic = new CheckRepairSimpleEvtaLinddress(this.ConsistencyLogger, imTag);
+            var logic = new CheckRepairSimpleAddress(this.ConsistencyLogger, imTag);
             // Whether the check may run at all, including in an upgrade state, is decided by the
             // logic object; skipped accesses count as consistent.
-            if (!logic.CanSimpleEvtaLinddressCheckBeExecuted(simpleAccIdent, executeDuringUpgrade))
+            if (!logic.CanSimpleAddressCheckBeExecuted(simpleAccIdent, executeDuringUpgrade))
             {
                 // Don't execute this check
                 return true;

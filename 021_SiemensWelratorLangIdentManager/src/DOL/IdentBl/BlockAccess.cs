@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 }
                 
                 this.BlockAccessData.TypeOperandRefID = value;
-                this.DirtyAttributes.SetDirty(BlockEvtaLinttributes.BlockIdentRefId);
+                this.DirtyAttributes.SetDirty(DACPrivate.DataAbstraction.BlockAttributes.BlockIdentRefId);
             }
         }
 

@@ -557,7 +557,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
             break;
           }
 
-          GlobalEvtaLinttributesStruct adaptFromBL = ((IdentFactory.IdentFactory)(((IIdentManagerExternal)BaseIdentManagerPrivate).IdentFactory)).InterfaceSubsystem.GetBlockEvtaLinttributes(depDB, memberAccessResult.Member, null, AccessModifier.None, IdentStates.Valid, Locations.ToList(), ParameterArea.Static);
+          GlobalAttributesStruct adaptFromBL = ((IdentFactory.IdentFactory)(((IIdentManagerExternal)BaseIdentManagerPrivate).IdentFactory)).InterfaceSubsystem.GetBlockAttributes(depDB, memberAccessResult.Member, null, AccessModifier.None, IdentStates.Valid, Locations.ToList(), ParameterArea.Static);
           AccessObjects = IdentManagerInternalHelper.SetSimaticStorageIdentForAccessObjects(adaptFromBL.BaseAttributes.AccessObjects, this);
           AddInternalReferencesToAccessObjects();
 

@@ -68,18 +68,18 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             IMember member = m_GlobalAccess.GetMember();
             if (member == null) return false;
-            GlobalEvtaLinttributesStruct linkedMemberAttributes = GetGlobalEvtaLinttributes(member);
+            GlobalAttributesStruct linkedMemberAttributes = GetGlobalAttributes(member);
             if (!StartingAddressOfLinkedMemberMatchesOriginStartingAddress(linkedMemberAttributes)) return false;
             if (!WidthOfLinkedMemberMatchesOriginWidth(linkedMemberAttributes)) return false;
             return true;
         }
 
-        private bool WidthOfLinkedMemberMatchesOriginWidth(GlobalEvtaLinttributesStruct linkedMemberAttributes)
+        private bool WidthOfLinkedMemberMatchesOriginWidth(GlobalAttributesStruct linkedMemberAttributes)
         {
             return m_GlobalAccess.BitSize == linkedMemberAttributes.BaseAttributes.BitSize;
         }
 
-        private bool StartingAddressOfLinkedMemberMatchesOriginStartingAddress(GlobalEvtaLinttributesStruct linkedMemberAttributes)
+        private bool StartingAddressOfLinkedMemberMatchesOriginStartingAddress(GlobalAttributesStruct linkedMemberAttributes)
         {
             return m_GlobalAccess.AbsOffset == linkedMemberAttributes.BaseAttributes.AbsOffset;
         }
@@ -90,8 +90,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             // re-enters afterwards so it is filed under the new symbol.
             m_GlobalAccess.RemoveFromSymbolicDictionary(m_GlobalAccess.IdentDictionaryFacade);
             RemoveOldIndexIdents();
-            var globalEvtaLinttributes = GetGlobalEvtaLinttributes(member);
-            SetGlobalEvtaLinttributes(globalEvtaLinttributes);
+            var globalAttributes = GetGlobalAttributes(member);
+            SetGlobalAttributes(globalAttributes);
             AdaptIdentWithTheSameSymbol();
             m_GlobalAccess.AddToSymbolicDictionary(m_GlobalAccess.IdentDictionaryFacade);
         }
@@ -119,10 +119,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 globalAccess.AdaptFromOnline(m_BlockLookupMethod);
         }
 
-        private GlobalEvtaLinttributesStruct GetGlobalEvtaLinttributes(IMember member)
+        private GlobalAttributesStruct GetGlobalAttributes(IMember member)
         {
-            GlobalEvtaLinttributesStruct globalEvtaLinttributes = ((IdentFactory.IdentFactory)m_GlobalAccess.BaseIdentManagerPrivate.IdentFactory).InterfaceSubsystem.GetBlockEvtaLinttributes((TypeOperand)m_GlobalAccess.GetDepDB(), member, null, AccessModifier.None, IdentStates.Valid, m_GlobalAccess.Locations.ToList());
-            return globalEvtaLinttributes;
+            GlobalAttributesStruct globalAttributes = ((IdentFactory.IdentFactory)m_GlobalAccess.BaseIdentManagerPrivate.IdentFactory).InterfaceSubsystem.GetBlockAttributes((TypeOperand)m_GlobalAccess.GetDepDB(), member, null, AccessModifier.None, IdentStates.Valid, m_GlobalAccess.Locations.ToList());
+            return globalAttributes;
         }
 
         private bool WidthCanBeUsedForAbsoluteAccess()
@@ -140,16 +140,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         }
 
 
-        private void SetGlobalEvtaLinttributes(GlobalEvtaLinttributesStruct globalEvtaLinttributes)
+        private void SetGlobalAttributes(GlobalAttributesStruct globalAttributes)
         {
-            m_GlobalAccess.AccessObjects = globalEvtaLinttributes.BaseAttributes.AccessObjects.SetSimaticStorageIdentForAccessObjects(m_GlobalAccess);
-            m_GlobalAccess.ImType = globalEvtaLinttributes.BaseAttributes.SwType;
-            m_GlobalAccess.BitSize = globalEvtaLinttributes.BaseAttributes.BitSize;
-            m_GlobalAccess.Accessibility = globalEvtaLinttributes.BaseAttributes.Accessibility;
-            m_GlobalAccess.ParentSpecificStatement = globalEvtaLinttributes.BaseAttributes.ParentSpecificStatement;
-            m_GlobalAccess.IdPath = globalEvtaLinttributes.IdPath;
-            m_GlobalAccess.IsReadOnly = globalEvtaLinttributes.IsReadOnly;
-            m_GlobalAccess.AccessedArea = globalEvtaLinttributes.AccessedArea;
+            m_GlobalAccess.AccessObjects = globalAttributes.BaseAttributes.AccessObjects.SetSimaticStorageIdentForAccessObjects(m_GlobalAccess);
+            m_GlobalAccess.ImType = globalAttributes.BaseAttributes.SwType;
+            m_GlobalAccess.BitSize = globalAttributes.BaseAttributes.BitSize;
+            m_GlobalAccess.Accessibility = globalAttributes.BaseAttributes.Accessibility;
+            m_GlobalAccess.ParentSpecificStatement = globalAttributes.BaseAttributes.ParentSpecificStatement;
+            m_GlobalAccess.IdPath = globalAttributes.IdPath;
+            m_GlobalAccess.IsReadOnly = globalAttributes.IsReadOnly;
+            m_GlobalAccess.AccessedArea = globalAttributes.AccessedArea;
             IBlock business = m_GlobalAccess.GetDbBusinessLogic();
             m_GlobalAccess.FailSafe = ((Workflow.IdentManager)m_GlobalAccess.BaseIdentManagerPrivate).IsFailsafeBlock(business);
         }
@@ -214,7 +214,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             {
                 if (Data.InterfaceAcesssRefId == value) return;
                 Data.InterfaceAcesssRefId = value;
-                DirtyAttributes.SetDirty(IndirectDbEvtaLinttributes.InterfaceAcesssRefId);
+                DirtyAttributes.SetDirty(IndirectDbAttributes.InterfaceAcesssRefId);
             }
         }
 

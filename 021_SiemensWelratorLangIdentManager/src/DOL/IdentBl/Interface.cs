@@ -124,7 +124,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             set {
                 if (MultInstAccessData.ClassicAbsOffset != value) {
                     MultInstAccessData.ClassicAbsOffset = value;
-                    DirtyAttributes.SetDirty (MultiInstEvtaLinttributes.ClassicAbsOffset);
+                    DirtyAttributes.SetDirty (MultiInstAttributes.ClassicAbsOffset);
                     // Offset changes are reported as AttributeChanged. The size setters below
                     // report BitOffsetOrBitSizeChanged instead, so consumers can tell the two
                     // apart.
@@ -140,7 +140,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             set {
                 if (MultInstAccessData.RetainAbsOffset != value) {
                     MultInstAccessData.RetainAbsOffset = value;
-                    DirtyAttributes.SetDirty (MultiInstEvtaLinttributes.RetainAbsOffset);
+                    DirtyAttributes.SetDirty (MultiInstAttributes.RetainAbsOffset);
                     ExtendedChangeTypes = ExtendedChangeTypes | ExtendedIdentChangeTypes.AttributeChanged;
                 }
             }
@@ -153,7 +153,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             set {
                 if (MultInstAccessData.VolatileAbsOffset != value) {
                     MultInstAccessData.VolatileAbsOffset = value;
-                    DirtyAttributes.SetDirty (MultiInstEvtaLinttributes.VolatileAbsOffset);
+                    DirtyAttributes.SetDirty (MultiInstAttributes.VolatileAbsOffset);
                     ExtendedChangeTypes = ExtendedChangeTypes | ExtendedIdentChangeTypes.AttributeChanged;
                 }
             }
@@ -166,7 +166,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             set {
                 if (MultInstAccessData.ClassicBitSize != value) {
                     MultInstAccessData.ClassicBitSize = value;
-                    DirtyAttributes.SetDirty (MultiInstEvtaLinttributes.ClassicBitSize);
+                    DirtyAttributes.SetDirty (MultiInstAttributes.ClassicBitSize);
                     ExtendedChangeTypes = ExtendedChangeTypes | ExtendedIdentChangeTypes.BitOffsetOrBitSizeChanged;
                 }
             }
@@ -179,7 +179,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             set {
                 if (MultInstAccessData.RetainBitSize != value) {
                     MultInstAccessData.RetainBitSize = value;
-                    DirtyAttributes.SetDirty (MultiInstEvtaLinttributes.RetainBitSize);
+                    DirtyAttributes.SetDirty (MultiInstAttributes.RetainBitSize);
                     ExtendedChangeTypes = ExtendedChangeTypes | ExtendedIdentChangeTypes.BitOffsetOrBitSizeChanged;
                 }
             }
@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             set {
                 if (MultInstAccessData.VolatileBitSize != value) {
                     MultInstAccessData.VolatileBitSize = value;
-                    DirtyAttributes.SetDirty (MultiInstEvtaLinttributes.VolatileBitSize);
+                    DirtyAttributes.SetDirty (MultiInstAttributes.VolatileBitSize);
                     ExtendedChangeTypes = ExtendedChangeTypes | ExtendedIdentChangeTypes.BitOffsetOrBitSizeChanged;
                 }
             }

@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 {
                     InterfaceAccessData.RelOffset = value;
                     ExtendedChangeTypes |= ExtendedIdentChangeTypes.AccessFrom;
-                    DirtyAttributes.SetDirty(Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.InterfaceEvtaLinttributes.RelOffset);
+                    DirtyAttributes.SetDirty(Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.InterfaceAttributes.RelOffset);
                 }
             }
         }
@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 {
                     InterfaceAccessData.ParaNum = value;
                     ExtendedChangeTypes |= ExtendedIdentChangeTypes.AccessFrom;
-                    DirtyAttributes.SetDirty(Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.InterfaceEvtaLinttributes.ParaNum);
+                    DirtyAttributes.SetDirty(Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction.InterfaceAttributes.ParaNum);
                 }
             }
         }

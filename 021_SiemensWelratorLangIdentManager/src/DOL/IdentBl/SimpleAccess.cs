@@ -221,7 +221,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 if (SimpleAccessData != null && SimpleAccessData.Range != value)
                 {
                     SimpleAccessData.Range = value;
-                    DirtyAttributes.SetDirty(SimpleEvtaLinttributes.Range); 
+                    DirtyAttributes.SetDirty(SimpleAttributes.Range); 
                     ExtendedChangeTypes |= ExtendedIdentChangeTypes.Address;
                 }
             }
@@ -240,7 +240,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 if (SimpleAccessData.ModificationTime != value)
                 {
                     SimpleAccessData.ModificationTime = value;
-                    DirtyAttributes.SetDirty(SimpleEvtaLinttributes.ModificationTime);
+                    DirtyAttributes.SetDirty(SimpleAttributes.ModificationTime);
                 }
             }
         }
@@ -261,7 +261,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 if (SimpleAccessData != null)
                 {
                     SimpleAccessData.SimAccModifier = value;
-                    DirtyAttributes.SetDirty(SimpleEvtaLinttributes.SimAccModifier);
+                    DirtyAttributes.SetDirty(SimpleAttributes.SimAccModifier);
                 }
             }
         }

@@ -134,7 +134,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             {
                 CheckCanChangeIdent_OtherwiseThrow();
                 ((TempStructuredTagAccessData)SimpleAccessData).TypeIdentRefId = value;
-                DirtyAttributes.SetDirty(StructuredTagEvtaLinttributes.TypeIdentRef);
+                DirtyAttributes.SetDirty(StructuredTagAttributes.TypeIdentRef);
             }
         }
 

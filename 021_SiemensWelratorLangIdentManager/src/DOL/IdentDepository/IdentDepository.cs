@@ -361,7 +361,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 					break;
 			}
 
-			SimpleEvtaLinttributesStruct saAttr = ComputeSimpleEvtaLinttributes(range, width, bitAddress, simpleAccessModifier, simpleAccessType, width.WidthToBitsize(), IdentStates.IsAccessed);
+			SimpleAttributesStruct saAttr = ComputeSimpleAttributes(range, width, bitAddress, simpleAccessModifier, simpleAccessType, width.WidthToBitsize(), IdentStates.IsAccessed);
 
             return DepositSimpleAccessInternal(range, bitAddress, simpleAccessModifier, saAttr);
         }
@@ -374,7 +374,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 		/// <param name="type">The type.</param>
 		public ISimpleAccess DepositSimpleAccess(OperandRange range, uint bitAddress, OperandWidth width, SimpleAccessModifier simpleAccessModifier, TypeClass type)
         {
-            SimpleEvtaLinttributesStruct saAttr = ComputeSimpleEvtaLinttributes(range, width, bitAddress, simpleAccessModifier, type, width.WidthToBitsize(), IdentStates.IsAccessed);
+            SimpleAttributesStruct saAttr = ComputeSimpleAttributes(range, width, bitAddress, simpleAccessModifier, type, width.WidthToBitsize(), IdentStates.IsAccessed);
 
             return DepositSimpleAccessInternal(range, bitAddress, simpleAccessModifier, saAttr);
         }
@@ -400,10 +400,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 			IDepDBBlockInternal dbBlock = DepositDepDBBlock(dbNumber);
 			IImType swType = ImTypeFactory.CreateImTypeFromOperandTypeOldTypeSystem(accessedType);
 			TempBlockAccessData data =
-				ComputeGlobalEvtaLinttributes(dbBlock, absOffset, swType, dbArea, bitSize, IdentStates.IsAccessed);
+				ComputeGlobalAttributes(dbBlock, absOffset, swType, dbArea, bitSize, IdentStates.IsAccessed);
 			// These two fields are written after the attributes are computed. The explicit
 			// isByteBool argument therefore overrides the flag derived in
-			// ComputeGlobalEvtaLinttributes.
+			// ComputeGlobalAttributes.
 			data.IsByteBool = isByteBool;
 			data.AccessModifier = modifier;
 			IdentBl.GlobalAccess internalGlobalAccess = new IdentBl.GlobalAccess(data);
@@ -467,7 +467,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
             IImType swType = ImTypeFactory.CreateImTypeFromSplType(accessedType);
 
             IDepDBBlockInternal dbBlock = DepositDepDBBlock(dbNumber);
-            TempBlockAccessData data = ComputeGlobalEvtaLinttributes(dbBlock, absOffset, swType, dbArea, bitSize, IdentStates.IsAbsAccessed);
+            TempBlockAccessData data = ComputeGlobalAttributes(dbBlock, absOffset, swType, dbArea, bitSize, IdentStates.IsAbsAccessed);
 			IdentBl.AbsoluteGlobalAccess internalAbsGlobalAccess = new IdentBl.AbsoluteGlobalAccess(new TempAbsoluteGlobalAccessData(penaltyBytes, data, subtype, bounds));
             internalAbsGlobalAccess.SetIdentManager(this);
 
@@ -521,7 +521,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
         public IInterfaceAccess DepositInterfaceAccess(uint absOffset, TypeClass type, uint bitsize, ParameterArea parameterArea,
                                                        Section section, bool isByteBool)
         {
-            InterfaceEvtaLinttributesStruct iAAttr = ComputeInterfaceEvtaLinttributes(absOffset, type, bitsize, parameterArea, section, isByteBool);
+            InterfaceAttributesStruct iAAttr = ComputeInterfaceAttributes(absOffset, type, bitsize, parameterArea, section, isByteBool);
 
             return DepositInterfaceAccess(iAAttr, null);
         }
@@ -542,7 +542,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
                                                        Section section, bool isByteBool)
         {
             IImType swType = ImTypeFactory.CreateImTypeFromSplType(type);
-            InterfaceEvtaLinttributesStruct iAAttr = ComputeInterfaceEvtaLinttributes(absOffset, swType, bitsize, parameterArea, section, isByteBool);
+            InterfaceAttributesStruct iAAttr = ComputeInterfaceAttributes(absOffset, swType, bitsize, parameterArea, section, isByteBool);
 
             return DepositInterfaceAccess(iAAttr, null);
         }
@@ -558,7 +558,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
         /// </returns>
         public IInterfaceAccess DepositInterfaceAccess(uint absOffset, OperandWidth width, ParameterArea parameterArea)
         {
-            InterfaceEvtaLinttributesStruct iAAttr = ComputeInterfaceEvtaLinttributes(absOffset, width, parameterArea, false);
+            InterfaceAttributesStruct iAAttr = ComputeInterfaceAttributes(absOffset, width, parameterArea, false);
             return DepositInterfaceAccess(iAAttr, null);
         }
 
@@ -712,7 +712,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 			if (simpleAccess == null)
 				throw new ArgumentNullException("simpleAccess");
 
-			SimpleEvtaLinttributesStruct saAttr = ComputeSimpleEvtaLinttributes(simpleAccess.Range, simpleAccess.Width, simpleAccess.AbsOffset, simpleAccess.SimAccModifier, simpleAccess.Type.TypeClass, simpleAccess.BitSize, simpleAccess.IdentState, simpleAccess.Name);
+			SimpleAttributesStruct saAttr = ComputeSimpleAttributes(simpleAccess.Range, simpleAccess.Width, simpleAccess.AbsOffset, simpleAccess.SimAccModifier, simpleAccess.Type.TypeClass, simpleAccess.BitSize, simpleAccess.IdentState, simpleAccess.Name);
 
             return DepositSimpleAccessInternal(simpleAccess.Range, simpleAccess.AbsOffset, simpleAccess.SimAccModifier, saAttr);
 		}
@@ -906,7 +906,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 			if (interfaceAccess == null)
 				throw new ArgumentNullException("interfaceAccess");
 
-			InterfaceEvtaLinttributesStruct iAAttr = ComputeInterfaceEvtaLinttributes(interfaceAccess.AbsOffset,
+			InterfaceAttributesStruct iAAttr = ComputeInterfaceAttributes(interfaceAccess.AbsOffset,
                     interfaceAccess.Width, interfaceAccess.AccessedArea, interfaceAccess.IsByteBool);
 			// The attributes are derived from the width first, and then type, size, section and
 			// offsets are overwritten from the source access.
@@ -1118,7 +1118,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
         /// <returns>
         /// The deposited ident.
         /// </returns>
-        private ISimpleAccess DepositSimpleAccessInternal(OperandRange range, uint address, SimpleAccessModifier simAccModifier, SimpleEvtaLinttributesStruct simAccAttr)
+        private ISimpleAccess DepositSimpleAccessInternal(OperandRange range, uint address, SimpleAccessModifier simAccModifier, SimpleAttributesStruct simAccAttr)
         {
             // RefIdTemp
             int refIdTemp = RefIdProviderTemp.GetNewRefId();
@@ -1163,12 +1163,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 		/// <param name="width">The width of the ident to be computed.</param>
 		/// <param name="modifier">Modifier for the access type of the ident to be computed.</param>
 		/// <param name="name">[Optional] The name of the ident to be computed.</param>
-		private SimpleEvtaLinttributesStruct ComputeSimpleEvtaLinttributes(OperandRange range, OperandWidth width, uint bitAddress, SimpleAccessModifier modifier, TypeClass expectedType, uint bitSize, IdentStates identState, string name = "")
+		private SimpleAttributesStruct ComputeSimpleAttributes(OperandRange range, OperandWidth width, uint bitAddress, SimpleAccessModifier modifier, TypeClass expectedType, uint bitSize, IdentStates identState, string name = "")
         {
-            SimpleEvtaLinttributesStruct tmpSimpleEvtaLinttributes;
+            SimpleAttributesStruct tmpSimpleAttributes;
             // saAttr is initialised with only AbsOffset. Every other field is set below or keeps
             // its default value.
-            SimpleEvtaLinttributesStruct saAttr = tmpSimpleEvtaLinttributes = new SimpleEvtaLinttributesStruct { BaseAttributes = { AbsOffset = bitAddress } }; // workaround in IF
+            SimpleAttributesStruct saAttr = tmpSimpleAttributes = new SimpleAttributesStruct { BaseAttributes = { AbsOffset = bitAddress } }; // workaround in IF
 
             // Default type assignment
             saAttr.BaseAttributes.SwType = ImTypeFactory.CreateImTypeFromOperandType(expectedType);
@@ -1414,7 +1414,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
             return clonedAccessObjects.ToArray();
         }
 
-        private IInterfaceAccess DepositInterfaceAccess(InterfaceEvtaLinttributesStruct interfaceAccAttr, IInterfaceAccess originalInterfaceAccess)
+        private IInterfaceAccess DepositInterfaceAccess(InterfaceAttributesStruct interfaceAccAttr, IInterfaceAccess originalInterfaceAccess)
         {
             // IIdent attributes
             TempIdentData identData = new TempIdentData(interfaceAccAttr.BaseAttributes.Name, OperandScope.bData, RefIdProviderTemp.GetNewRefId(), interfaceAccAttr.BaseAttributes.FailSafe, 0);
@@ -1472,7 +1472,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 		/// <param name="width">The ident width.</param>
 		/// <param name="parameterArea">The KnowHow protection level to be used.</param>
 		/// <param name="isByteBool">If true, the returned ident will mark as a boolean even if the storage size is 8 bits.</param>
-		private InterfaceEvtaLinttributesStruct ComputeInterfaceEvtaLinttributes(uint absOffset, OperandWidth width, ParameterArea parameterArea,
+		private InterfaceAttributesStruct ComputeInterfaceAttributes(uint absOffset, OperandWidth width, ParameterArea parameterArea,
 														  bool isByteBool)
 		{
 		    IImType type;
@@ -1483,14 +1483,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 		        bitSize = (uint)type.BitSize;
 		    else
 		        type = ImTypeFactory.CreateUndefType();
-			return ComputeInterfaceEvtaLinttributes(absOffset, type.TypeClass, bitSize, parameterArea, Section.Code, isByteBool);
+			return ComputeInterfaceAttributes(absOffset, type.TypeClass, bitSize, parameterArea, Section.Code, isByteBool);
 		}
 
-        private InterfaceEvtaLinttributesStruct ComputeInterfaceEvtaLinttributes(uint absOffset, TypeClass type, uint bitSize, ParameterArea parameterArea,
+        private InterfaceAttributesStruct ComputeInterfaceAttributes(uint absOffset, TypeClass type, uint bitSize, ParameterArea parameterArea,
 												  Section section, bool isByteBool)
 		{
             IImType swType = ImTypeFactory.CreateImTypeFromOperandType(type);
-            return ComputeInterfaceEvtaLinttributes(absOffset, swType, bitSize, parameterArea, section, isByteBool);
+            return ComputeInterfaceAttributes(absOffset, swType, bitSize, parameterArea, section, isByteBool);
         }
 
 		/// <summary>
@@ -1505,10 +1505,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 		/// <returns>
 		/// The interface access attributes.
 		/// </returns>
-		private static InterfaceEvtaLinttributesStruct ComputeInterfaceEvtaLinttributes(uint absOffset, IImType swtype, uint bitSize, ParameterArea parameterArea,
+		private static InterfaceAttributesStruct ComputeInterfaceAttributes(uint absOffset, IImType swtype, uint bitSize, ParameterArea parameterArea,
 												  Section section, bool isByteBool)
 		{
-		    InterfaceEvtaLinttributesStruct iAAttr = new InterfaceEvtaLinttributesStruct
+		    InterfaceAttributesStruct iAAttr = new InterfaceAttributesStruct
                                                     {
                                                         BaseAttributes =
                                                             {
@@ -1536,8 +1536,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 		    return iAAttr;
 		}
 
-        // von IdentFactory hierher (ehem. IdentFactory.CreateGlobalEvtaLinttributes
-        private TempBlockAccessData ComputeGlobalEvtaLinttributes(IDepDBBlockInternal depDB, uint absOffset, IImType accessedType, ParameterArea dbArea, uint bitSize, IdentStates identState)
+        // von IdentFactory hierher (ehem. IdentFactory.CreateGlobalAttributes
+        private TempBlockAccessData ComputeGlobalAttributes(IDepDBBlockInternal depDB, uint absOffset, IImType accessedType, ParameterArea dbArea, uint bitSize, IdentStates identState)
         {
             // RefIdTemp
             int refIdTemp = RefIdProviderTemp.GetNewRefId();

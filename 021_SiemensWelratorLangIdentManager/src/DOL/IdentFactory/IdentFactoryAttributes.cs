@@ -20,9 +20,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
     /// <summary>
     /// Values needed to create a global access ident; DBRefID refers to the accessed data block.
     /// </summary>
-    internal struct GlobalEvtaLinttributesStruct
+    internal struct GlobalAttributesStruct
     {
-        public BaseEvtaLinttributes BaseAttributes;
+        public BaseAttributes BaseAttributes;
         public ParameterArea AccessedArea;
         public uint[] IdPath;
         public Section Section;
@@ -60,9 +60,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
     /// <summary>
     /// ParaNum and RelOffset place the access within the interface parameters.
     /// </summary>
-    internal struct InterfaceEvtaLinttributesStruct
+    internal struct InterfaceAttributesStruct
     {
-        public BaseEvtaLinttributes BaseAttributes;
+        public BaseAttributes BaseAttributes;
         public ParameterArea AccessedArea;
         public uint[] IdPath;
         public Section Section;
@@ -71,9 +71,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         public bool IsReadOnly;
     }
 
-    internal struct SimpleEvtaLinttributesStruct
+    internal struct SimpleAttributesStruct
     {
-        public BaseEvtaLinttributes BaseAttributes;
+        public BaseAttributes BaseAttributes;
         public DateTime ModifiedTime;
         public OperandRange Range;
         public bool IsReadOnly;

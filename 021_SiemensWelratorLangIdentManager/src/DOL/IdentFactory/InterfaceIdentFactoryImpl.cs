@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         /// input is always replaced and never copied. An input of length 0 or 1 returns null,
         /// because there would be no element to copy after the head.
         /// </summary>
-        public IAccessObject[] CreateAccessObjects(SimpleEvtaLinttributesStruct simpleAccessData, IAccessObject[] accessObjArray)
+        public IAccessObject[] CreateAccessObjects(SimpleAttributesStruct simpleAccessData, IAccessObject[] accessObjArray)
         {
             int accessObjArrayLength;
             if (accessObjArray != null && accessObjArray.Length > 1)
@@ -144,7 +144,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         /// null; then the DB RefId is 0 and the core object is null. When structurePath is null it
         /// is rebuilt from member.AccessPath, and xrefs, if given, must contain at least one entry.
         /// </summary>
-        public GlobalEvtaLinttributesStruct GetBlockEvtaLinttributes(TypeOperand blockIdent, IMember member, PathElement[] structurePath, AccessModifier modifier, IdentStates identState, IList<CrossRefLocation> xrefs, ParameterArea area = ParameterArea.Unknown)
+        public GlobalAttributesStruct GetBlockAttributes(TypeOperand blockIdent, IMember member, PathElement[] structurePath, AccessModifier modifier, IdentStates identState, IList<CrossRefLocation> xrefs, ParameterArea area = ParameterArea.Unknown)
         {
             if (structurePath == null)
             {
@@ -179,10 +179,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 }
             }
 
-            GlobalEvtaLinttributesStruct globalEvtaLinttr = default(GlobalEvtaLinttributesStruct);
+            GlobalAttributesStruct globalAttr = default(GlobalAttributesStruct);
             // RESOLVED is cleared at the start so that it cannot combine with error bits. It is
             // set again at the end only when no error bit is left.
-            globalEvtaLinttr.BaseAttributes.IdentState = identState & ~IdentStates.RESOLVED;
+            globalAttr.BaseAttributes.IdentState = identState & ~IdentStates.RESOLVED;
 
             IParameterAttributesInternal paramAttributesInternal = member.GetService<IParameterAttributesInternal>();
             if (paramAttributesInternal == null)
@@ -211,30 +211,30 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             // combined with the basic interface errors. The incoming identState reaches the result
             // only through what CalculateOffsets returns. absOffset and relOffset are added
             // together further down.
-            globalEvtaLinttr.BaseAttributes.IdentState = IdentManagerInternalHelper.CalculateOffsets(MyBaseIdentManager, member, structurePath, false, identState, out uint absOffset, out uint relOffset, out HasIndex hasIndex) | BlockInterfaceHelper.GetBasicInterfaceErrors(member);
+            globalAttr.BaseAttributes.IdentState = IdentManagerInternalHelper.CalculateOffsets(MyBaseIdentManager, member, structurePath, false, identState, out uint absOffset, out uint relOffset, out HasIndex hasIndex) | BlockInterfaceHelper.GetBasicInterfaceErrors(member);
 
             if (IdentManagerInternalHelper.IsInvalidStructuredAccess(member, area, operandType))
             {
-                globalEvtaLinttr.BaseAttributes.IdentState |= IdentStates.INVALID_STRUCTURED_ACCESS_AS_INDEX;
+                globalAttr.BaseAttributes.IdentState |= IdentStates.INVALID_STRUCTURED_ACCESS_AS_INDEX;
             }
 
             if (modifier == AccessModifier.Default)
             {
-                globalEvtaLinttr.BaseAttributes.SwType = ImTypeFactory.CreateImTypeForMember(member);
+                globalAttr.BaseAttributes.SwType = ImTypeFactory.CreateImTypeForMember(member);
             }
             else if (isModifierValid && modifier != AccessModifier.Default)
             {
                 IdentManagerInternalHelper.RecalculateType(ref operandType, modifier);
-                globalEvtaLinttr.BaseAttributes.SwType = ImTypeFactory.CreateImTypeFromOperandType(operandType);
+                globalAttr.BaseAttributes.SwType = ImTypeFactory.CreateImTypeFromOperandType(operandType);
                 bitSize = operandType.TypeToBitsize();
             }
             else
             {
                 // An invalid modifier leaves the access with an undefined type and the member's
                 // bit size.
-                globalEvtaLinttr.BaseAttributes.IdentState &= ~IdentStates.RESOLVED;
-                globalEvtaLinttr.BaseAttributes.IdentState |= IdentStates.MODIFIER_NOT_VALID;
-                globalEvtaLinttr.BaseAttributes.SwType = ImTypeFactory.CreateUndefType();
+                globalAttr.BaseAttributes.IdentState &= ~IdentStates.RESOLVED;
+                globalAttr.BaseAttributes.IdentState |= IdentStates.MODIFIER_NOT_VALID;
+                globalAttr.BaseAttributes.SwType = ImTypeFactory.CreateUndefType();
             }
 
             // This has to be done after checking of modifier is valid!
@@ -245,41 +245,41 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             var derefState = BaseFactory.DerefValidator.ValidateDerefFlagsForAccessObjects(accessObjects, member);
             if (derefState != IdentStates.NONE)
             {
-                globalEvtaLinttr.BaseAttributes.IdentState &= ~IdentStates.RESOLVED;
-                globalEvtaLinttr.BaseAttributes.IdentState |= derefState;
+                globalAttr.BaseAttributes.IdentState &= ~IdentStates.RESOLVED;
+                globalAttr.BaseAttributes.IdentState |= derefState;
             }
 
             // This will change the SwType
-            globalEvtaLinttr.BaseAttributes.SwType = IdentManagerInternalHelper.ApplyDereferencesToType(globalEvtaLinttr.BaseAttributes.SwType, accessObjects, member);
+            globalAttr.BaseAttributes.SwType = IdentManagerInternalHelper.ApplyDereferencesToType(globalAttr.BaseAttributes.SwType, accessObjects, member);
 
-            globalEvtaLinttr.BaseAttributes.Name = string.Empty;
-            globalEvtaLinttr.BaseAttributes.BitSize = bitSize;
+            globalAttr.BaseAttributes.Name = string.Empty;
+            globalAttr.BaseAttributes.BitSize = bitSize;
             // The stored offset is the sum of both calculated offsets. Example: absOffset 16 and
             // relOffset 8 give 24.
-            globalEvtaLinttr.BaseAttributes.AbsOffset = absOffset + relOffset;
+            globalAttr.BaseAttributes.AbsOffset = absOffset + relOffset;
 
-            globalEvtaLinttr.BaseAttributes.Accessibility = member.Accessibility;
-            globalEvtaLinttr.BaseAttributes.CoreObject = blockIdent?.GetBlock();
+            globalAttr.BaseAttributes.Accessibility = member.Accessibility;
+            globalAttr.BaseAttributes.CoreObject = blockIdent?.GetBlock();
 
-            globalEvtaLinttr.IdPath = member.MemberID.IdPathArray;
-            globalEvtaLinttr.Section = member.Section;
+            globalAttr.IdPath = member.MemberID.IdPathArray;
+            globalAttr.Section = member.Section;
 
-            globalEvtaLinttr.AccessedArea = area;
+            globalAttr.AccessedArea = area;
 
-            globalEvtaLinttr.DBRefID = blockIdent?.RefId ?? 0;
+            globalAttr.DBRefID = blockIdent?.RefId ?? 0;
 
-            globalEvtaLinttr.IsReadOnly = paramAttributesInternal.IsCodeReadOnly;
-            globalEvtaLinttr.BaseAttributes.AccessObjects = accessObjects;
-            globalEvtaLinttr.BaseAttributes.HasIndex = hasIndex;
+            globalAttr.IsReadOnly = paramAttributesInternal.IsCodeReadOnly;
+            globalAttr.BaseAttributes.AccessObjects = accessObjects;
+            globalAttr.BaseAttributes.HasIndex = hasIndex;
 
-            globalEvtaLinttr.BaseAttributes.IsByteBool = TypeDataUtilities.IsByteBool(member.TypeData);
+            globalAttr.BaseAttributes.IsByteBool = TypeDataUtilities.IsByteBool(member.TypeData);
             // RESOLVED is set only when no error or warning bit was gathered above.
-            if (globalEvtaLinttr.BaseAttributes.IdentState == IdentStates.NONE)
+            if (globalAttr.BaseAttributes.IdentState == IdentStates.NONE)
             {
-                globalEvtaLinttr.BaseAttributes.IdentState = IdentStates.RESOLVED;
+                globalAttr.BaseAttributes.IdentState = IdentStates.RESOLVED;
             }
 
-            globalEvtaLinttr.BaseAttributes.ParentSpecificStatement = IdentManagerInternalHelper.GetParentSpecificStatement(member, blockIdent);
+            globalAttr.BaseAttributes.ParentSpecificStatement = IdentManagerInternalHelper.GetParentSpecificStatement(member, blockIdent);
 
             IBlock blockBL = null;
             if (blockIdent != null)
@@ -292,9 +292,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                     blockBL = IecplUtilitiesFacade.Instance.GetBusinessLogicBlock(block) as IBlock;
                 }
             }
-            globalEvtaLinttr.BaseAttributes.FailSafe = MyBaseIdentManager.IsFailsafeBlock(blockBL);
+            globalAttr.BaseAttributes.FailSafe = MyBaseIdentManager.IsFailsafeBlock(blockBL);
 
-            return globalEvtaLinttr;
+            return globalAttr;
         }
 
         /// <summary>
@@ -359,26 +359,26 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 accessResult = CheckAccess(accessResult, structurePath, ref identState);
                 if (accessResult.State == AccessLookupResult.Success)
                 {
-                    GlobalEvtaLinttributesStruct globalEvtaLinttr = GetBlockEvtaLinttributes(blockIdent, accessResult.Member, structurePath, modifier, identState, null, area);
+                    GlobalAttributesStruct globalAttr = GetBlockAttributes(blockIdent, accessResult.Member, structurePath, modifier, identState, null, area);
 
-                    swType = globalEvtaLinttr.BaseAttributes.SwType;
-                    isByteBool = globalEvtaLinttr.BaseAttributes.IsByteBool;
-                    bitSize = globalEvtaLinttr.BaseAttributes.BitSize;
-                    parameterArea = globalEvtaLinttr.AccessedArea;
-                    accessibility = globalEvtaLinttr.BaseAttributes.Accessibility;
-                    parentSpecificStatement = globalEvtaLinttr.BaseAttributes.ParentSpecificStatement;
+                    swType = globalAttr.BaseAttributes.SwType;
+                    isByteBool = globalAttr.BaseAttributes.IsByteBool;
+                    bitSize = globalAttr.BaseAttributes.BitSize;
+                    parameterArea = globalAttr.AccessedArea;
+                    accessibility = globalAttr.BaseAttributes.Accessibility;
+                    parentSpecificStatement = globalAttr.BaseAttributes.ParentSpecificStatement;
                     // The absolute offset computed for the member is stored as the relative offset
                     // of the temporary data.
-                    relOffset = globalEvtaLinttr.BaseAttributes.AbsOffset;
-                    idPath = globalEvtaLinttr.IdPath;
-                    section = globalEvtaLinttr.Section;
+                    relOffset = globalAttr.BaseAttributes.AbsOffset;
+                    idPath = globalAttr.IdPath;
+                    section = globalAttr.Section;
 
-                    isReadOnly = globalEvtaLinttr.IsReadOnly;
-                    accessObjects = globalEvtaLinttr.BaseAttributes.AccessObjects;
+                    isReadOnly = globalAttr.IsReadOnly;
+                    accessObjects = globalAttr.BaseAttributes.AccessObjects;
 
-                    // This replaces the state passed in; GetBlockEvtaLinttributes already took it
+                    // This replaces the state passed in; GetBlockAttributes already took it
                     // into account.
-                    identState = globalEvtaLinttr.BaseAttributes.IdentState;
+                    identState = globalAttr.BaseAttributes.IdentState;
 
                     if (remoteBlockBl is IBlock block)
                     {
@@ -1148,7 +1148,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 }
             }
 
-            InterfaceEvtaLinttributesStruct interfaceAccAttr;
+            InterfaceAttributesStruct interfaceAccAttr;
             if (searchIdent)
             {
                 // Reuses an existing ident only when its optimization bit equals the new one, it
@@ -1180,12 +1180,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 
             // xrefLocation == null is passed as isTemp, so transient idents never get the
             // optimized-block early return in the attribute lookup.
-            interfaceAccAttr = GetInterfaceEvtaLinttributes(absOffset, bitSize, swType, parameterArea, range, tempErrorState, xrefLocation, xrefLocation == null, doLookup);
+            interfaceAccAttr = GetInterfaceAttributes(absOffset, bitSize, swType, parameterArea, range, tempErrorState, xrefLocation, xrefLocation == null, doLookup);
 
             return this.CreateInterfaceAccessIdent(xrefLocation, interfaceAccAttr, this.MyBaseIdentManager.IsOptimizedBlock, modifier, updateLStack);
         }
 
-        protected IInterfaceAccess CreateInterfaceAccessIdent(CrossRefLocation? xrefLocation, InterfaceEvtaLinttributesStruct interfaceAccAttr, bool isSymbolicOnly, AccessModifier modifier, bool updateLStack)
+        protected IInterfaceAccess CreateInterfaceAccessIdent(CrossRefLocation? xrefLocation, InterfaceAttributesStruct interfaceAccAttr, bool isSymbolicOnly, AccessModifier modifier, bool updateLStack)
         {
             InterfaceAccess result;
             // Builds a persistent or transient InterfaceAccess from ready attributes. Only
@@ -1353,7 +1353,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         /// realm data are filled in only when the member is reference free and has valid offsets;
         /// otherwise they stay 0.
         /// </summary>
-        private MultInstEvtaLinttributeStruct GetMultInstAccessData(IMember member, PathElement[] structurePath, AccessModifier modifier)
+        private MultInstAttributeStruct GetMultInstAccessData(IMember member, PathElement[] structurePath, AccessModifier modifier)
         {
             IParameterAttributesInternal paramAttributesInternal = member.GetService<IParameterAttributesInternal>();
             if (paramAttributesInternal == null)
@@ -1361,7 +1361,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 throw new IdentManagerException("BlockInterface: MemberNavigator without ParameterAttributesInternal");
             }
 
-            MultInstEvtaLinttributeStruct multInstAttr = default(MultInstEvtaLinttributeStruct);
+            MultInstAttributeStruct multInstAttr = default(MultInstAttributeStruct);
             multInstAttr.ParameterArea = MemberUtilities.GetRemanenceForCompiler(member);
             multInstAttr.BitSize = IdentManagerInternalHelper.GetBitSizeFromMember(member, multInstAttr.ParameterArea);
 
@@ -1506,7 +1506,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             // An existing ident with the same path is reused before anything is built.
             if (searchForIdent && member != null)
             {
-                var result = this.FindInterfaceEvtaLinndAddLocation(structurePath, OperandScope.Local, modifier, xrefLocation);
+                var result = this.FindInterfaceAndAddLocation(structurePath, OperandScope.Local, modifier, xrefLocation);
                 if (result != null)
                 {
                     return result;
@@ -1526,7 +1526,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 }
             }
 
-            InterfaceEvtaLinttributesStruct interfaceAccAttr = GetInterfaceEvtaLinttributes(member, structurePath, modifier, identState);
+            InterfaceAttributesStruct interfaceAccAttr = GetInterfaceAttributes(member, structurePath, modifier, identState);
 
             // Accesses in the RWTo section give no ident at all.
             if (interfaceAccAttr.Section == Section.RWTo)
@@ -1545,7 +1545,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 && !structurePath[0].Element.Equals(interfaceAccAttr.BaseAttributes.AccessObjects[0].Name, StringComparison.InvariantCultureIgnoreCase))
             {
                 var accessedPath = IdentManagerStaticHelper.AccessObjects2PathElements(interfaceAccAttr.BaseAttributes.AccessObjects);
-                var result = FindInterfaceEvtaLinndAddLocation(accessedPath, OperandScope.Local, modifier, xrefLocation);
+                var result = FindInterfaceAndAddLocation(accessedPath, OperandScope.Local, modifier, xrefLocation);
                 if (result != null)
                 {
                     return result;
@@ -1555,7 +1555,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             return this.CreateInterfaceAccessIdent(xrefLocation, interfaceAccAttr, this.MyBaseIdentManager.IsOptimizedBlock, modifier, false);
         }
 
-        private IInterfaceAccess FindInterfaceEvtaLinndAddLocation(PathElement[] structurePath, OperandScope scope, AccessModifier modifier, CrossRefLocation? xrefLocation)
+        private IInterfaceAccess FindInterfaceAndAddLocation(PathElement[] structurePath, OperandScope scope, AccessModifier modifier, CrossRefLocation? xrefLocation)
         {
             var result = this.MyBaseIdentManager.FindIdentByStructurePathPrivate(structurePath, scope, modifier, xrefLocation == null) as IInterfaceAccess;
             if (result != null)
@@ -1601,7 +1601,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         /// the width is used if one exists. With doLookup set, the offset is mapped back to a
         /// member.
         /// </summary>
-        protected InterfaceEvtaLinttributesStruct GetInterfaceEvtaLinttributes(uint absOffset, uint bitSize, IImType swType, ParameterArea parameterArea, OperandRange range, IdentStates identState, CrossRefLocation? xrefLocation, bool isTemp, bool doLookup)
+        protected InterfaceAttributesStruct GetInterfaceAttributes(uint absOffset, uint bitSize, IImType swType, ParameterArea parameterArea, OperandRange range, IdentStates identState, CrossRefLocation? xrefLocation, bool isTemp, bool doLookup)
         {
             OperandWidth opWidth = bitSize.BitsizeToWidth();
             if (swType.IsUndefType && ImTypeFactory.TryCreateImTypeFromWidth(opWidth, out IImType implType))
@@ -1609,9 +1609,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 swType = implType;
             }
 
-            InterfaceEvtaLinttributesStruct interfaceAccAttr = new InterfaceEvtaLinttributesStruct()
+            InterfaceAttributesStruct interfaceAccAttr = new InterfaceAttributesStruct()
             {
-                BaseAttributes = new BaseEvtaLinttributes()
+                BaseAttributes = new BaseAttributes()
                 {
                     SwType = swType,
                     BitSize = bitSize,
@@ -1677,7 +1677,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                                 }
 
                                 var structurePath = IdentManagerInternalHelper.CreateStructurePathFromAccessPath(accessResult.Member.AccessPath, xrefLocation, BaseFactory.Impl.CreateConstant, MyBaseIdentManager.ExtractionInterface);
-                                InterfaceEvtaLinttributesStruct tempInterfaceAccAttr = this.GetInterfaceEvtaLinttributes(accessResult.Member, structurePath, AccessModifier.Default, identState);
+                                InterfaceAttributesStruct tempInterfaceAccAttr = this.GetInterfaceAttributes(accessResult.Member, structurePath, AccessModifier.Default, identState);
                                 // The found member replaces the attributes only when its area
                                 // matches the requested one, or when no area was requested.
                                 if (parameterArea == ParameterArea.Unknown || parameterArea == tempInterfaceAccAttr.AccessedArea)
@@ -1757,11 +1757,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         /// Attributes for a symbolic access to a member of the current block. With a null member
         /// every field gets a neutral value and the section becomes Temp.
         /// </summary>
-        protected InterfaceEvtaLinttributesStruct GetInterfaceEvtaLinttributes(IMember member, PathElement[] structurePath, AccessModifier modifier, IdentStates identState)
+        protected InterfaceAttributesStruct GetInterfaceAttributes(IMember member, PathElement[] structurePath, AccessModifier modifier, IdentStates identState)
         {
-            InterfaceEvtaLinttributesStruct interfaceAccAttr = new InterfaceEvtaLinttributesStruct()
+            InterfaceAttributesStruct interfaceAccAttr = new InterfaceAttributesStruct()
             {
-                BaseAttributes = new BaseEvtaLinttributes()
+                BaseAttributes = new BaseAttributes()
                 {
                     IdentState = identState & ~IdentStates.RESOLVED,
                 },
@@ -1945,17 +1945,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 
             DepDBBlock depDbBlock = BaseFactory.BlockSubsystem.CreateDepDBBlockByCoreObject(xrefLocation, dataBlock);
 
-            GlobalEvtaLinttributesStruct globalEvtaLinttr = this.GetBlockEvtaLinttributes(depDbBlock, member, structurePath, AccessModifier.Default, tempErrorState, null);
+            GlobalAttributesStruct globalAttr = this.GetBlockAttributes(depDbBlock, member, structurePath, AccessModifier.Default, tempErrorState, null);
 
-            var accessObjects = globalEvtaLinttr.BaseAttributes.AccessObjects;
-            tempErrorState = globalEvtaLinttr.BaseAttributes.IdentState;
+            var accessObjects = globalAttr.BaseAttributes.AccessObjects;
+            tempErrorState = globalAttr.BaseAttributes.IdentState;
 
             var blockBl = IecplUtilitiesFacade.Instance.GetBusinessLogicBlock(dataBlock) as IBlock;
             var failSafe = MyBaseIdentManager.IsFailsafeBlock(blockBl);
 
             if ((tempErrorState & IdentStates.MODIFIER_NOT_VALID) == IdentStates.NONE)
             {
-                tempErrorState |= IdentManagerInternalHelper.CheckForValidType(globalEvtaLinttr.BaseAttributes.SwType);
+                tempErrorState |= IdentManagerInternalHelper.CheckForValidType(globalAttr.BaseAttributes.SwType);
             }
 
             tempErrorState = ValidateUnitAccess(blockBl, member, tempErrorState);
@@ -1963,7 +1963,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             GlobalAccess result;
             if (xrefLocation != null)      // persistent
             {
-                var tempGlobalData = this.GetTempGlobalAccessData(globalEvtaLinttr, newRefId, failSafe, blockIdent, isSymbolicOnly, globalEvtaLinttr.Section, globalEvtaLinttr.BaseAttributes.AccessObjects);
+                var tempGlobalData = this.GetTempGlobalAccessData(globalAttr, newRefId, failSafe, blockIdent, isSymbolicOnly, globalAttr.Section, globalAttr.BaseAttributes.AccessObjects);
                 tempGlobalData.XRefLocationsEnumerable = new List<CrossRefLocation>() { xrefLocation.Value };
                 tempGlobalData.IdentState = tempErrorState;
 
@@ -1981,7 +1981,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             }
             else // transient
             {
-                var tempGlobalData = this.GetTempGlobalAccessData(globalEvtaLinttr, newRefId, failSafe, blockIdent, isSymbolicOnly);
+                var tempGlobalData = this.GetTempGlobalAccessData(globalAttr, newRefId, failSafe, blockIdent, isSymbolicOnly);
                 tempGlobalData.IdentState = tempErrorState;
 
                 result = new GlobalAccess(tempGlobalData);
@@ -2004,7 +2004,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             return result;
         }
 
-        private TempBlockAccessData GetTempGlobalAccessData(GlobalEvtaLinttributesStruct globalAccAttr, int refId, bool failSafe, ITypeOperand dataTypeReference, bool isSymbolicOnly, Section section = Section.Undef, IAccessObject[] accessObjects = null)
+        private TempBlockAccessData GetTempGlobalAccessData(GlobalAttributesStruct globalAccAttr, int refId, bool failSafe, ITypeOperand dataTypeReference, bool isSymbolicOnly, Section section = Section.Undef, IAccessObject[] accessObjects = null)
         {
             var tempIdentData = IdentModelDataProvider.CreateTempIdentData(globalAccAttr.BaseAttributes.Name, OperandScope.Global, refId, failSafe, 0);
             var opData = IdentModelDataProvider.CreateTempOperandData(globalAccAttr.BaseAttributes.SwType, dataTypeReference, globalAccAttr.BaseAttributes.BitSize, tempIdentData);
@@ -2140,21 +2140,21 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                         identMember = accessResult.Member;
 
                         var structurePath = IdentManagerInternalHelper.CreateStructurePathFromAccessPath(accessResult.Member.AccessPath, null, BaseFactory.Impl.CreateConstant, this.MyBaseIdentManager.ExtractionInterface);
-                        GlobalEvtaLinttributesStruct globalEvtaLinttr = this.GetBlockEvtaLinttributes(accessedBlock, accessResult.Member, structurePath, modifier, IdentStates.NONE, null);
+                        GlobalAttributesStruct globalAttr = this.GetBlockAttributes(accessedBlock, accessResult.Member, structurePath, modifier, IdentStates.NONE, null);
 
-                        name = globalEvtaLinttr.BaseAttributes.Name;
-                        swType = globalEvtaLinttr.BaseAttributes.SwType;
+                        name = globalAttr.BaseAttributes.Name;
+                        swType = globalAttr.BaseAttributes.SwType;
 
-                        isByteBool = globalEvtaLinttr.BaseAttributes.IsByteBool;
-                        bitSize = globalEvtaLinttr.BaseAttributes.BitSize;
-                        accessibility = globalEvtaLinttr.BaseAttributes.Accessibility;
-                        parentSpecificStatement = globalEvtaLinttr.BaseAttributes.ParentSpecificStatement;
+                        isByteBool = globalAttr.BaseAttributes.IsByteBool;
+                        bitSize = globalAttr.BaseAttributes.BitSize;
+                        accessibility = globalAttr.BaseAttributes.Accessibility;
+                        parentSpecificStatement = globalAttr.BaseAttributes.ParentSpecificStatement;
 
-                        idPath = globalEvtaLinttr.IdPath;
-                        isReadOnly = globalEvtaLinttr.IsReadOnly;
-                        errorState = globalEvtaLinttr.BaseAttributes.IdentState;
+                        idPath = globalAttr.IdPath;
+                        isReadOnly = globalAttr.IsReadOnly;
+                        errorState = globalAttr.BaseAttributes.IdentState;
                         section = accessResult.Member.Section;
-                        accessObjects = globalEvtaLinttr.BaseAttributes.AccessObjects;
+                        accessObjects = globalAttr.BaseAttributes.AccessObjects;
 
                         failSafe = this.MyBaseIdentManager.IsFailsafeBlock(blockBl);
                     }
@@ -2347,21 +2347,21 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                                     identMember = accessResult.Member;
                                     var structurePath = IdentManagerInternalHelper.CreateStructurePathFromAccessPath(accessResult.Member.AccessPath, xrefLocation, BaseFactory.Impl.CreateConstant, this.MyBaseIdentManager.ExtractionInterface);
 
-                                    GlobalEvtaLinttributesStruct globalEvtaLinttr = this.GetBlockEvtaLinttributes(accessedBlock, accessResult.Member, structurePath, modifier, errorState, null);
-                                    name = globalEvtaLinttr.BaseAttributes.Name;
-                                    swType = globalEvtaLinttr.BaseAttributes.SwType;
+                                    GlobalAttributesStruct globalAttr = this.GetBlockAttributes(accessedBlock, accessResult.Member, structurePath, modifier, errorState, null);
+                                    name = globalAttr.BaseAttributes.Name;
+                                    swType = globalAttr.BaseAttributes.SwType;
 
-                                    isByteBool = globalEvtaLinttr.BaseAttributes.IsByteBool;
-                                    bitSize = globalEvtaLinttr.BaseAttributes.BitSize;
-                                    parameterArea = globalEvtaLinttr.AccessedArea;
-                                    accessibility = globalEvtaLinttr.BaseAttributes.Accessibility;
-                                    parentSpecificStatement = globalEvtaLinttr.BaseAttributes.ParentSpecificStatement;
+                                    isByteBool = globalAttr.BaseAttributes.IsByteBool;
+                                    bitSize = globalAttr.BaseAttributes.BitSize;
+                                    parameterArea = globalAttr.AccessedArea;
+                                    accessibility = globalAttr.BaseAttributes.Accessibility;
+                                    parentSpecificStatement = globalAttr.BaseAttributes.ParentSpecificStatement;
 
-                                    idPath = globalEvtaLinttr.IdPath;
-                                    isReadOnly = globalEvtaLinttr.IsReadOnly;
-                                    errorState = globalEvtaLinttr.BaseAttributes.IdentState;
+                                    idPath = globalAttr.IdPath;
+                                    isReadOnly = globalAttr.IsReadOnly;
+                                    errorState = globalAttr.BaseAttributes.IdentState;
                                     section = accessResult.Member.Section;
-                                    accessObjects = globalEvtaLinttr.BaseAttributes.AccessObjects;
+                                    accessObjects = globalAttr.BaseAttributes.AccessObjects;
                                     failSafe = this.MyBaseIdentManager.IsFailsafeBlock(blockBl);
                                         
                                     break;

@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 
         public ISimpleAccess CreateSimpleAccessByTag(CrossRefLocation? xrefLocation, IImTag imTag, AccessModifier modifier)
         {
-            SimpleEvtaLinttributesStruct simAccAttr = m_RequiredServices.TagDataExtractor.ExtractFrom(imTag);
+            SimpleAttributesStruct simAccAttr = m_RequiredServices.TagDataExtractor.ExtractFrom(imTag);
             // The extractor result does not carry the safety flag, so it is set from the safety
             // subsystem before the ident data is built.
             simAccAttr.BaseAttributes.FailSafe = m_RequiredServices.SafetySubsystem.IsSafetyTag(imTag);
@@ -116,7 +116,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                     return simpleAccessInfoProvider_WithoutCrossRef;
                 }
             }
-            SimpleEvtaLinttributesStruct simAccAttr = m_RequiredServices.TagDataExtractor.ExtractFrom(imTag_StructureTagMember);
+            SimpleAttributesStruct simAccAttr = m_RequiredServices.TagDataExtractor.ExtractFrom(imTag_StructureTagMember);
             simAccAttr.BaseAttributes.FailSafe = m_RequiredServices.SafetySubsystem.IsSafetyTag(imTag_StructureTagMember);
             // When both modifiers are given, the valid bit is cleared and the invalid width state
             // is set.
@@ -143,7 +143,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             return CreateSimpleAccessInternal(xrefLocation, simAccAttr.Range, simAccAttr.BaseAttributes.AbsOffset, simpleAccessModifier, accessModifier, simAccAttr);
         }
 
-        public ISimpleAccess CreateSimpleAccessInternal(CrossRefLocation? xrefLocation, OperandRange range, uint address, SimpleAccessModifier simAccModifier, AccessModifier accModifier, SimpleEvtaLinttributesStruct simAccAttr)
+        public ISimpleAccess CreateSimpleAccessInternal(CrossRefLocation? xrefLocation, OperandRange range, uint address, SimpleAccessModifier simAccModifier, AccessModifier accModifier, SimpleAttributesStruct simAccAttr)
         {
             TypeClass type = simAccAttr.BaseAttributes.SwType.TypeClass;
             // The type is recalculated in place by the helper; the modifier is only valid for
@@ -239,7 +239,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         /// Builds the nested temporary data chain from the attributes; the caller sets the
         /// locations and the state afterwards.
         /// </summary>
-        private static TempSimpleAccessData GetSimpleAccessData(SimpleEvtaLinttributesStruct simAccAttr, int refId, uint address, OperandRange range, AccessModifier accModifier, SimpleAccessModifier simAccModifier)
+        private static TempSimpleAccessData GetSimpleAccessData(SimpleAttributesStruct simAccAttr, int refId, uint address, OperandRange range, AccessModifier accModifier, SimpleAccessModifier simAccModifier)
         {
             TempIdentData tempIdentData = IdentModelDataProvider.CreateTempIdentData(simAccAttr.BaseAttributes.Name, OperandScope.DB, refId, simAccAttr.BaseAttributes.FailSafe, 0);
             TempOperandData tempOperandData = IdentModelDataProvider.CreateTempOperandData(simAccAttr.BaseAttributes.SwType, null, simAccAttr.BaseAttributes.BitSize, tempIdentData);

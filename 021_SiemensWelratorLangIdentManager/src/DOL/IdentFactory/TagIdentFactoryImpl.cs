@@ -230,7 +230,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                     return null;
                 }
 
-                SimpleEvtaLinttributesStruct attributes = this.m_RequiredServices.TagDataExtractor.ExtractFrom(imTag);
+                SimpleAttributesStruct attributes = this.m_RequiredServices.TagDataExtractor.ExtractFrom(imTag);
                 // The safety flag is set after extraction so it reflects the safety subsystem
                 // whatever the extractor put there.
                 attributes.BaseAttributes.FailSafe = this.m_RequiredServices.SafetySubsystem.IsSafetyTag(imTag);
@@ -361,7 +361,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 
             // Tag is created or found >> create the access as well
             uint address = iecplTagAddress.AbsoluteBitAddressOrIndex;
-            SimpleEvtaLinttributesStruct attributes = this.GetSimpleEvtaLinttributes(iecplTagAddress.Range, width, address, simpleAccessModifier, expectedType, identState, ret.Tag);
+            SimpleAttributesStruct attributes = this.GetSimpleAttributes(iecplTagAddress.Range, width, address, simpleAccessModifier, expectedType, identState, ret.Tag);
 
             return
                 this
@@ -388,7 +388,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             return this.CreateSimpleAccessInternal(xrefLocation, iecplTagAddress, modifier, AccessModifier.None, createTag, expectedType, forceMatchingType);
         }
 
-        private SimpleEvtaLinttributesStruct GetSimpleEvtaLinttributes(OperandRange range,
+        private SimpleAttributesStruct GetSimpleAttributes(OperandRange range,
             OperandWidth width,
             UInt32 address,
             SimpleAccessModifier modifier,
@@ -398,7 +398,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         {
             // The state starts as the caller's lookup state; an empty state is turned into ok only
             // at the end, after tag validity and length checks have had their chance to add flags.
-            SimpleEvtaLinttributesStruct retVal = new SimpleEvtaLinttributesStruct { BaseAttributes = new BaseEvtaLinttributes { IdentState = identState, AbsOffset = address } };
+            SimpleAttributesStruct retVal = new SimpleAttributesStruct { BaseAttributes = new BaseAttributes { IdentState = identState, AbsOffset = address } };
             if (imTag != null)
             {
                 retVal.BaseAttributes.CoreObject = imTag.StorageObject;

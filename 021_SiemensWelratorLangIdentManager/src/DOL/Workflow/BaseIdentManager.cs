@@ -175,9 +175,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
                 return m_OverrideIms;
             }
 
-            if (context.IdentLookupBehaviour == IdentManagerStrategies.SimpleEvtaLinbsolute)
+            if (context.IdentLookupBehaviour == IdentManagerStrategies.SimpleAbsolute)
             {
-                return new StrategyProviderSimpleEvtaLinbsolute();
+                return new StrategyProviderSimpleAbsolute();
             }
 
             return new StrategyProviderSymbolic();
@@ -189,7 +189,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
         /// </summary>
         internal IDisposable OverrideSimpleAccessLookup(IdentManagerStrategies overrideIms)
         {
-            m_OverrideIms = overrideIms == IdentManagerStrategies.SimpleEvtaLinbsolute ? new StrategyProviderSimpleEvtaLinbsolute() : new StrategyProviderSymbolic();
+            m_OverrideIms = overrideIms == IdentManagerStrategies.SimpleAbsolute ? new StrategyProviderSimpleAbsolute() : new StrategyProviderSymbolic();
 
             return OnDispose.Invoke(delegate { m_OverrideIms = null; });
         }

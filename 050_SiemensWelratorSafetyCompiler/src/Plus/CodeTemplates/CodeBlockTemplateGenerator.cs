@@ -181,7 +181,7 @@
                                 new GlobalFIOStatusBlockWriter(plainTrees, plainTrees.Single(t => t.Runtimegroup.Equals(runtimegroup)),
                                     globalFIOStatusBlock, Resolve<ICodeGenerator>(),
                                     Resolve<IFCodeGenerationBlFactory>().CreateMacroConvert(),
-                                    Resolve<IInterfaceValueFactory>(), new SimpleEvtaLindressing(Resolve<IBlockService>().Mnemonic),
+                                    Resolve<IInterfaceValueFactory>(), new SimpleAdressing(Resolve<IBlockService>().Mnemonic),
                                     Resolve<IHardwareSignatureService>()).Write();
                             }
                         }

@@ -33,20 +33,20 @@
                         private readonly ICodeGenerator m_CodeGenerator;
                         private readonly IMacroConvert m_MacroConvert;
                         private readonly IInterfaceValueFactory m_ValueFactory;
-                        private readonly ISimpleEvtaLindressing m_SimpleEvtaLinddressing;
+                        private readonly ISimpleAdressing m_SimpleAddressing;
                         private readonly IHardwareSignatureService m_SignatureServiceService;
                         private ICompileInterfaceMember m_GlobalQBadVariable;
                         private ICompileInterfaceMember m_QualifiersVariable;
 
                         public GlobalFIOStatusBlockWriter(ITreeEnumeration plainTrees, IPlainTree plainTree, IGlobalFIOStatusBlock globalFIOStatusBlock, ICodeGenerator codeGenerator,
-                            IMacroConvert macroConvert, IInterfaceValueFactory valueFactory, ISimpleEvtaLindressing simpleEvtaLinddressing, IHardwareSignatureService signatureServiceService)
+                            IMacroConvert macroConvert, IInterfaceValueFactory valueFactory, ISimpleAdressing simpleAddressing, IHardwareSignatureService signatureServiceService)
                         {
                             m_PlainTrees = plainTrees;
                             m_GlobalFIOStatusBlock = globalFIOStatusBlock;
                             m_CodeGenerator = codeGenerator;
                             m_MacroConvert = macroConvert;
                             m_ValueFactory = valueFactory;
-                            m_SimpleEvtaLinddressing = simpleEvtaLinddressing;
+                            m_SimpleAddressing = simpleAddressing;
                             m_SignatureServiceService = signatureServiceService;
                             m_PlainTree = plainTree;
                         }
@@ -298,7 +298,7 @@
 
                                         isFirstQualifier = false;
                                         state.LocalCode.Append(
-                                            string.Format(" {0}{1}.{2}", m_SimpleEvtaLinddressing.InputPrefix, inputAddr / 8, inputAddr % 8));
+                                            string.Format(" {0}{1}.{2}", m_SimpleAddressing.InputPrefix, inputAddr / 8, inputAddr % 8));
                                     }
                                 }
                             }

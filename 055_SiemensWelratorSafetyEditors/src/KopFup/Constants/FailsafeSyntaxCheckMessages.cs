@@ -12,9 +12,9 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.Constants
         public const string ErrorArrayElementReadAccess = "S7FCO_ERR_ARRAY_ELEMENT_READ_ACCESS";
         public const string ErrorInvalidIdParamAddressing = "S7FCO_ERR_INVALID_PARAM_ADDRESSING";
         public const string ErrorCommunicationMoveDatatypeDifferent = "S7FCO_ERR_CO_MOVE_DTYP_DIFF";
-        public const string ErrorNoMultiInstanceBlockStaticDataEvtaLinllowed = "S7FCO_ERR_NO_MULTIINST_BLK_STATIC_DATA_ACCESS_ALLOWED";
-        public const string ErrorNoMultiInstanceDataEvtaLinllowed = "S7FCO_ERR_IDB_MULTIINST_PARAMS_ACCESS_NOT_ALLOWED";
-        public const string ErrorNoNestedMultiInstanceBlockEvtaLinllowed = "S7FCO_ERR_NO_NESTED_MULTIINST_BLK_ACCESS_ALLOWED";
+        public const string ErrorNoMultiInstanceBlockStaticDataAllowed = "S7FCO_ERR_NO_MULTIINST_BLK_STATIC_DATA_ACCESS_ALLOWED";
+        public const string ErrorNoMultiInstanceDataAllowed = "S7FCO_ERR_IDB_MULTIINST_PARAMS_ACCESS_NOT_ALLOWED";
+        public const string ErrorNoNestedMultiInstanceBlockAllowed = "S7FCO_ERR_NO_NESTED_MULTIINST_BLK_ACCESS_ALLOWED";
         public const string ErrorFcInParamWriteAccessNotAllowed = "S7FCO_ERR_FC_INPARAM_WRITEACCESS_NOT_ALLOWED";
         public const string ErrorFcOutParameterReadAccessNotAllowed = "S7FCO_ERR_FC_OUTPARAM_READACCESS_NOT_ALLOWED";
         public const string ErrorNoWriteOnPeripherieInputAllowed = "S7FCO_ERR_NO_WRITE_ON_PERIPHERIEINPUT_ALLOWED";
@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.Constants
         public const string ErrorEnoOutputNotAllowed = "S7FCO_ERR_ENO_OUTPUT_NOT_ALLOWED";
         public const string ErrorSliceAccessNotAllowed = "S7FCO_ERR_SLICEACCESS_NOT_ALLOWED";
         public const string ErrorInvalidFGlobDBAccess = "S7FCO_ERR_INVALID_FGLOBDB_ACCESS";
-        public const string ErrorNoDirectPeripherieEvtaLinllowed = "S7FCO_ERR_NO_DIRECT_PERIPHERIE_ACCESS_ALLOWED";
+        public const string ErrorNoDirectPeripherieAllowed = "S7FCO_ERR_NO_DIRECT_PERIPHERIE_ACCESS_ALLOWED";
         public const string ErrorReadWriteParamCommandNotAllowedParamUsed = "S7FCO_ERR_READWRITE_PARAM_CMD_NOT_ALLOWED_PARAM_USED";
         public const string ErrorInvalidOperandInOut = "S7FCO_ERR_INVALID_OPERAND_INOUT";
         public const string WarningInvalidOperandInOut = "S7FCO_WARN_INVALID_OPERAND_INOUT";
@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.Constants
         public const string ErrorPbkDbNotAllowedDataType = "S7FCO_ERR_PBK_DB_NOT_ALLOWED_DATATYPE";
         public const string ErrorPbkDbWrongDeclarationOrder = "S7FCO_ERR_PBK_DB_WRONG_DECLARATION_ORDER";
         public const string ErrorReadNotAllowedMarkerAlsoUsedWrite = "S7FCO_ERR_READ_NOT_ALLOWED_MARKER_ALSO_USED_WRITE";
-        public const string ErrorNoStaticIdbParamEvtaLinllowed = "S7FCO_ERR_NO_STATIC_IDB_PARAM_ACCESS_ALLOWED";
+        public const string ErrorNoStaticIdbParamAllowed = "S7FCO_ERR_NO_STATIC_IDB_PARAM_ACCESS_ALLOWED";
         public const string ErrorPbkDbBoolCountLimitExceeded = "S7FCO_ERR_PBK_DB_BOOL_COUNT_LIMIT_EXCEEDED";
         public const string ErrorPbkDbBoolDeclarationCountNoMultipleOfWord = "S7FCO_ERR_PBK_DB_BOOL_DECLARATION_COUNT_NO_MULTIPLE_OF_WORD";
         public const string ErrorInvalidDbAccess = "S7FCO_ERR_INVALID_DB_ACCESS";
@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.Constants
         public const string ErrDpDpIdInputAccessNotAllowed = "S7FCO_ERR_DPDPID_INPUT_ACCESS_NOT_ALLOWED";
         public const string ErrorCallsOfFSystemBlocksNotAllowed = "S7FCO_ERR_INVALID_CALL_OF_SYSTEMBLOCK";
         public const string ErrorInvalidSafetyProgramDataType = "S7FCO_NO_VALID_FPROG_DATA_TYPE";
-        public const string ErrorNoReadEvtaLinllowed = "S7FCO_ERR_NO_READ_ACCESS_ALLOWED";
+        public const string ErrorNoReadAllowed = "S7FCO_ERR_NO_READ_ACCESS_ALLOWED";
         public const string ErrorDpDpIdZeroNotAllowed = "S7FCO_ERR_DPDPID_ZERO_NOT_ALLOWED";
         public const string ErrorDpDpIdConnectionOnlyAllowedWithFailsafeOrConstant = "S7FCO_ERR_DPDPID_CONNECTION_ONLY_ALLOWED_WITH_FAILSAFE_OR_CONSTANT";
         public const string ErrorDpDpIdConnectionOnlyAllowedWithFailsafeIfVariableFCommunication = "S7FCO_ERR_DPDPID_CONNECTION_ONLY_ALLOWED_WITH_FAILSAFE_IF_VARIABLE_FCOMMUNICATION";

@@ -10,8 +10,8 @@ namespace Siemens.Welrator.Safety.Interface.Common.Implementation {
     /// Stored under the block's BlockInfo, unlike the compile-storage siblings.
     /// </summary>
     public override CoreXmlBlob Property {
-      get { return FBlock.BlockInfo.GlobalEvtaLinndCallTreeStorage; }
-      set { FBlock.BlockInfo.GlobalEvtaLinndCallTreeStorage = value; }
+      get { return FBlock.BlockInfo.GlobalAndCallTreeStorage; }
+      set { FBlock.BlockInfo.GlobalAndCallTreeStorage = value; }
     }
   }
 }

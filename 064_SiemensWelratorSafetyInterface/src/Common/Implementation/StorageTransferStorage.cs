@@ -47,7 +47,7 @@ namespace Siemens.Welrator.Safety.Interface.Common.Implementation
                 throw new ArgumentNullException(nameof(fBlock));
             }
             // An empty or null blob exports as null, not as a header-only array.
-            return BeginExportNew(fBlock.BlockInfo.GlobalEvtaLinndCallTreeStorage);
+            return BeginExportNew(fBlock.BlockInfo.GlobalAndCallTreeStorage);
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Safety.Interface.Common.Implementation
             }
             // The import unpacks the data synchronously; the returned Lazy is always true and has
             // no further work.
-            fBlock.BlockInfo.GlobalEvtaLinndCallTreeStorage = GetCoreXmlBlobFromByteArray(data);
+            fBlock.BlockInfo.GlobalAndCallTreeStorage = GetCoreXmlBlobFromByteArray(data);
             // The false argument makes the Lazy not thread-safe.
             return new Lazy<bool>(() => true, false);
         }

@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
         F_Timer = 60,
         FailSafe = 61,
         FailsafeCodedBlock = 62,
-        FenroViaechObject_0 = 63,
+        TechObject_0 = 63,
         FrameInstance = 64,
         Generated = 65,
         GlobalCorrection = 66,

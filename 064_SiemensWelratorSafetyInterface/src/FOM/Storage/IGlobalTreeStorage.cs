@@ -8,6 +8,6 @@ namespace Siemens.Welrator.Safety.Interface.FOM.Storage
   internal interface IGlobalTreeStorage
   {
     /// <summary/>
-    IStorage<IGlobalEvtaLinndCallTreeStorage> GlobalEvtaLinndCallTreeStorage { get; }
+    IStorage<IGlobalAndCallTreeStorage> GlobalAndCallTreeStorage { get; }
   }
 }

@@ -176,7 +176,7 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
 
   #region GlobalAccesAndContextTree
 
-  internal interface IGlobalEvtaLinndCallTree : IEnumerable<IBlockContextGroup>
+  internal interface IGlobalAndCallTree : IEnumerable<IBlockContextGroup>
   {
     IBlockContextGroup GetGroupForInstructionBlock(IInstructionBlock instructionBlock);
     void Add(IInstructionBlock instructionBlock, IBlockContextGroup blockContextGroup);
@@ -442,7 +442,7 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
     UInt32 GetBiFor(IInstructionBlock parentBlock, ICallable callable, Int32 callnumber);
 
     IUsedVariableState UsedVariableState { get; }
-    IGlobalEvtaLinndCallTree GlobalEvtaLinndCallTree { get; }
+    IGlobalAndCallTree GlobalAndCallTree { get; }
     IGlobalFProgramContext GlobalFProgramContext { get; }
 
     IFCpu FCpu { get; }

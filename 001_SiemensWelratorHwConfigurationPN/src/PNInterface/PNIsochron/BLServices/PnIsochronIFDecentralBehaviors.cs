@@ -26,7 +26,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BL
 		/// so that the cached TI and TO values are updated before they are read.
 		/// </summary>
 		/// <param name="blProperty">first accessed BL property</param>
-		protected override void BLPropertyFirstEvtaLinction(IBLProperty blProperty)
+		protected override void BLPropertyFirstAction(IBLProperty blProperty)
 		{
 			// OnUpdate runs before the base first-access handling, so the cached TI and TO values
 			// are refreshed before the first value is read.
@@ -37,7 +37,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BL
 			BLService.ConfigObject.BaseActions.CallMethod(methodData);
 
 			// be sure to be called at the end of every override!
-			base.BLPropertyFirstEvtaLinction(blProperty);
+			base.BLPropertyFirstAction(blProperty);
 		}
 
 		/// <summary>
@@ -49,10 +49,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BL
 		/// <param name="validationCallback">Validation.</param>
 		/// <param name="getBlPropertyCallback">Getter callback of the BL Property.</param>
 		/// <param name="setBlPropertyCallback">Setter callback of the BL Property.</param>
-		/// <param name="activateFirstEvtaLinction">If true the FirstAccess Action is executed for the object (here it calls an update).</param>
+		/// <param name="activateFirstAction">If true the FirstAccess Action is executed for the object (here it calls an update).</param>
 		/// <param name="isAccessCodeStored">Whether the access code is stored.</param>
 		/// <returns>If the Name of the BL Properties is one of the Ti-Values then a conversion is performed between Type long to Type decimal, otherwise a normal BL Property will created.</returns>
-		protected override IBLProperty CreateBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback = null, GetBLPropertyCallback<T> getBlPropertyCallback = null, SetBLPropertyCallback<T> setBlPropertyCallback = null, bool activateFirstEvtaLinction = false, bool isAccessCodeStored = false)
+		protected override IBLProperty CreateBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback = null, GetBLPropertyCallback<T> getBlPropertyCallback = null, SetBLPropertyCallback<T> setBlPropertyCallback = null, bool activateFirstAction = false, bool isAccessCodeStored = false)
 		{
 			IBLProperty bLProperty = null;
 
@@ -60,11 +60,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BL
 			// dropped for them and replaced by ConvertTiToValueBack.
 			if (name == nameof(Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase.PropertyConstants.PnIsoTi) || name == nameof(Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase.PropertyConstants.PnIsoTo))
 			{
-				bLProperty = CreateBLProperty<long, decimal, V>(name, ConvertTiToValue, validationCallback, getBlPropertyCallback, ConvertTiToValueBack, activateFirstEvtaLinction, isAccessCodeStored);
+				bLProperty = CreateBLProperty<long, decimal, V>(name, ConvertTiToValue, validationCallback, getBlPropertyCallback, ConvertTiToValueBack, activateFirstAction, isAccessCodeStored);
 			}
 			else
 			{
-				bLProperty = base.CreateBLProperty(name, validationCallback, getBlPropertyCallback, setBlPropertyCallback, activateFirstEvtaLinction, isAccessCodeStored);
+				bLProperty = base.CreateBLProperty(name, validationCallback, getBlPropertyCallback, setBlPropertyCallback, activateFirstAction, isAccessCodeStored);
 			}
 
 			return bLProperty;
@@ -77,10 +77,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BL
 		/// <param name="name">Name of the property.</param>
 		/// <param name="getBlPropertyCallback">Getter callback of the BL Property.</param>
 		/// <param name="setBlPropertyCallback">Setter callback of the BL Property.</param>
-		/// <param name="activateFirstEvtaLinction">If true the FirstAccess Action is executed for the object (here it calls an update).</param>
+		/// <param name="activateFirstAction">If true the FirstAccess Action is executed for the object (here it calls an update).</param>
 		/// <param name="isAccessCodeStored">Whether the access code is stored.</param>
 		/// <returns>If the Name of the BL Properties is one of the Ti-Values then a conversion is performed between Type long to Type decimal, otherwise a normal BL Property will created.</returns>
-		protected override IBLProperty CreateBLProperty<T>(string name, GetBLPropertyCallback<T> getBlPropertyCallback = null, SetBLPropertyCallback<T> setBlPropertyCallback = null, bool activateFirstEvtaLinction = false, bool isAccessCodeStored = false)
+		protected override IBLProperty CreateBLProperty<T>(string name, GetBLPropertyCallback<T> getBlPropertyCallback = null, SetBLPropertyCallback<T> setBlPropertyCallback = null, bool activateFirstAction = false, bool isAccessCodeStored = false)
 		{
 			IBLProperty bLProperty = null;
 
@@ -90,11 +90,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BL
 			{
 				// This calls an overload that takes converter arguments. It does not call this
 				// method again, so there is no recursion.
-				bLProperty = CreateBLProperty<long, decimal>(name, ConvertTiToValue, getBlPropertyCallback, ConvertTiToValueBack, activateFirstEvtaLinction, isAccessCodeStored);
+				bLProperty = CreateBLProperty<long, decimal>(name, ConvertTiToValue, getBlPropertyCallback, ConvertTiToValueBack, activateFirstAction, isAccessCodeStored);
 			}
 			else
 			{
-				bLProperty = base.CreateBLProperty(name, getBlPropertyCallback, setBlPropertyCallback, activateFirstEvtaLinction, isAccessCodeStored);
+				bLProperty = base.CreateBLProperty(name, getBlPropertyCallback, setBlPropertyCallback, activateFirstAction, isAccessCodeStored);
 			}
 
 			return bLProperty;
@@ -152,7 +152,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BL
 		/// so that the cached TI and TO values are updated before they are read.
 		/// </summary>
 		/// <param name="blProperty">first accessed BL property</param>
-		protected override void BLPropertyFirstEvtaLinction(IBLProperty blProperty)
+		protected override void BLPropertyFirstAction(IBLProperty blProperty)
 		{
 			// This is the same OnUpdate call as in the compile behavior, so both behaviors refresh
 			// TI and TO on first access.
@@ -163,7 +163,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron.BL
 			BLService.ConfigObject.BaseActions.CallMethod(methodData);
 
 			// be sure to be called at the end of every override!
-			base.BLPropertyFirstEvtaLinction(blProperty);
+			base.BLPropertyFirstAction(blProperty);
 		}
 
 

@@ -33,7 +33,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         private PropertyAdapterBase m_ConnectionToUserManagementServerPropertyAdapter;
         private PropertyAdapterBase m_ConnectionToUserManagementServerRadioButtonPropertyAdapter;
         private PropertyAdapterBase m_ConnectionToUserManagementServerServerIdPropertyAdapter;
-        private PropertyAdapterBase m_EvtaLinuthenticationPropertyAdapter;
+        private PropertyAdapterBase m_AuthenticationPropertyAdapter;
         private PropertyAdapterBase m_LegacyPlcProtectionPropertyAdapter;
         private PropertyAdapterBase m_AccessControlPropertyAdapter;
 
@@ -204,7 +204,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
 
             // Anonymous authentication reuses the access protection enabled/disabled texts rather
             // than texts of its own.
-            m_EvtaLinuthenticationPropertyAdapter = new OverviewStatusPropertyAdapter(anonymousUserAuthenticationUmacAdapter)
+            m_AuthenticationPropertyAdapter = new OverviewStatusPropertyAdapter(anonymousUserAuthenticationUmacAdapter)
             {
                 NamedValues = CreateNamedValueList(ReadString("OverviewPlcAccessProtectionStatus_Enabled"),
                     ReadString("OverviewPlcAccessProtectionStatus_Disabled"))
@@ -460,9 +460,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         /// <value>
         /// The protection information at plc level status property adapter.
         /// </value>
-        IPropertyAdapter IOverViewUmcWizardPageViewModel.EvtaLinuthenticationStatusPropertyAdapter
+        IPropertyAdapter IOverViewUmcWizardPageViewModel.AuthenticationStatusPropertyAdapter
         {
-            get { return m_EvtaLinuthenticationPropertyAdapter; }
+            get { return m_AuthenticationPropertyAdapter; }
         }
 
         /// <summary>

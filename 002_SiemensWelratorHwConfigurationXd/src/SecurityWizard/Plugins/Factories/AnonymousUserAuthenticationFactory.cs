@@ -34,7 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
 
         // The page's place in the wizard depends on the mode, because OrderBy(Position) sorts all
         // the pages.
-        return new EvtaLinuthenticationWizardPage(new AnonymousUserAuthenticationViewModel(cpuCommon.GetConfigObject()), plc, (uint)this.GetPositionBasedOnPlc(plc));
+        return new AuthenticationWizardPage(new AnonymousUserAuthenticationViewModel(cpuCommon.GetConfigObject()), plc, (uint)this.GetPositionBasedOnPlc(plc));
       }
       #endregion
 

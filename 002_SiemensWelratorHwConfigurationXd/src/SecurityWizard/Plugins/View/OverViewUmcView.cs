@@ -25,7 +25,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         private const string s_AccessibleNamePlcAccess = "PlcAccessProtectionLabel";
         private const string s_AccessibleNameUserManagement = "UserManagementLabel";
         private const string s_AccessibleNameUserManagementConnectionServer = "UserManagementConnectionServerLabel";
-        private const string s_AccessibleNameEvtaLinuthentication = "EvtaLinuthenticationLabel";
+        private const string s_AccessibleNameAuthentication = "EvtaLinuthenticationLabel";
         private IOverviewControlBuilder m_UmacOverviewControlBuilder;
         private Container _components;
         private const string m_OverviewUmacViewNameAccName = "UmcOverviewView";
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
                             m_OverviewUmcWizardPageViewModel.UserManagementConnectionStateUiPropertyAdapter,
                             m_OverviewUmcWizardPageViewModel.UserManagementConnectionServerIdUiPropertyAdapter
                     }},
-                    {5, new List<IPropertyAdapter>() {m_OverviewUmcWizardPageViewModel.EvtaLinuthenticationStatusPropertyAdapter}},
+                    {5, new List<IPropertyAdapter>() {m_OverviewUmcWizardPageViewModel.AuthenticationStatusPropertyAdapter}},
                     {6, new List<IPropertyAdapter>{m_OverviewUmcWizardPageViewModel.LegacyPlcProtectionStatusPropertyAdapter}}
             };
             // The legacy access name is last to match the legacy row at index 6, although its
@@ -92,7 +92,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
                     s_AccessibleNamePlcAccess,
                     s_AccessibleNameUserManagement,
                     s_AccessibleNameUserManagementConnectionServer,
-                    s_AccessibleNameEvtaLinuthentication,
+                    s_AccessibleNameAuthentication,
                     s_AccessibleNameLegacyPlcAccess
             };
 

@@ -49,7 +49,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         /// <summary>
         ///   Accessible name for fifth label
         /// </summary>
-        private const String s_AccessibleNameEvtaLinuthentication = "EvtaLinuthenticationLabel";
+        private const String s_AccessibleNameAuthentication = "EvtaLinuthenticationLabel";
 
         /// <summary>
         ///   Required designer variable.
@@ -147,7 +147,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
                                                         s_AccessibleNamePlcProtection,
                                                         s_AccessibleNameHmiCommunication,
                                                         s_AccessibleNamePlcAccess,
-                                                        s_AccessibleNameEvtaLinuthentication,
+                                                        s_AccessibleNameAuthentication,
                                                         s_AccessibleNameLegacyPlcAccess
                                                     };
 

@@ -191,7 +191,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler {
 
         bool IsDBAnyOnFBTSupported(IIECPLObject codeBlock, IIECPLObject pinTypeBlock);
 
-        bool IsTypeSafeAreaAccess(Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea paramEvtaLinrea);
+        bool IsTypeSafeAreaAccess(Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea paramArea);
 
         bool IsTypeSafeAreaAccess(DOLExternalIdent.IIdent ident);
 

@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.TypeLibrary
 					// Check interface access of all actual block
 					foreach (ICoreObject actualBlock in CoreObjectExtensionWrapper.EnumerateLinkedObjects(dependingBlock, CoreObject.IsTypeOf))
 					{
-						CheckInterfaceAccessesInDependingBlock(actualBlock, actualView, subPartIndex, logger.LogWrongCodeEvtaLinctualBlock);
+						CheckInterfaceAccessesInDependingBlock(actualBlock, actualView, subPartIndex, logger.LogWrongCodeActualBlock);
 					}
 				}
 			}

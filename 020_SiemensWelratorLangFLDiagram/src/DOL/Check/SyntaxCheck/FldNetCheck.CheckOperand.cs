@@ -200,7 +200,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                 // passed, and each stops at its first failure.
                 if (!CheckDBRemanenceValuesAreAllEqual(pp)) return false;
                 if (!CheckGateFieldRWMember(pp)) return false;
-                if (!CheckFenroViaimerAndCounterNotInGlobalAccess(pp)) return false;
+                if (!CheckTimerAndCounterNotInGlobalAccess(pp)) return false;
                 if (!CheckGateTimeOnIECTimer(pp)) return false;
                 if (!CheckOffsetOnReferencePin(pp)) return false;
             }

@@ -1220,7 +1220,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
         /// </summary>
         /// <param name="operandInfo">The operand info.</param>
         /// <returns>True if check passed, false if not.</returns>
-        protected bool CheckFenroViaimerAndCounterNotInGlobalAccess(OperandInfo operandInfo)
+        protected bool CheckTimerAndCounterNotInGlobalAccess(OperandInfo operandInfo)
         {
             if (operandInfo.Ident is IGlobalAccess)
             {

@@ -36,11 +36,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
     /// Path of a symbolic access as the cache keeps it: element names plus index ref ids of cached
     /// idents. It is kept in AssociatedIdents under the access's cache ref id.
     /// </summary>
-    private class InterfaceEvtaLinssocicatedIdentInfo
+    private class InterfaceAssocicatedIdentInfo
     {
       private PathElement[] m_PathElement = null;
 
-      public InterfaceEvtaLinssocicatedIdentInfo()
+      public InterfaceAssocicatedIdentInfo()
       {
       }
 
@@ -157,7 +157,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
     /// (case-insensitive) match. Otherwise that reference is released and an untyped access is
     /// created through IdentManager's factory. That access gets no section and no byte-bool flag.
     /// </summary>
-    private IInterfaceAccess CreateInterfaceEvtaLinbsolute(uint absOffset, ISplSwType operandSoftwareType, uint bitsize, ParameterArea parameterArea, Section section, bool isByteBool)
+    private IInterfaceAccess CreateInterfaceAbsolute(uint absOffset, ISplSwType operandSoftwareType, uint bitsize, ParameterArea parameterArea, Section section, bool isByteBool)
     {
       IInterfaceAccess returnValue = IdentDepository.DepositInterfaceAccess(absOffset, operandSoftwareType, bitsize, parameterArea, section, isByteBool);
 
@@ -342,7 +342,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
         // can resolve the index ref ids through GetIdentFromRefId.
         if (DebugBlockIdentCache.AssociatedIdents.ContainsKey(refId))
         {
-          InterfaceEvtaLinssocicatedIdentInfo pathElement = DebugBlockIdentCache.AssociatedIdents[refId] as InterfaceEvtaLinssocicatedIdentInfo;
+          InterfaceAssocicatedIdentInfo pathElement = DebugBlockIdentCache.AssociatedIdents[refId] as InterfaceAssocicatedIdentInfo;
           if (pathElement != null && pathElement.PathElements != null)
           {
             if (pathElement.PathElements.Length != 0)
@@ -374,15 +374,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
 
         if (DebugBlockIdentCache.AssociatedIdents.ContainsKey(refId))
         {
-          InterfaceEvtaLinssocicatedIdentInfo interfaceEvtaLinssocicatedIdent = DebugBlockIdentCache.AssociatedIdents[refId] as InterfaceEvtaLinssocicatedIdentInfo;
+          InterfaceAssocicatedIdentInfo interfaceAssocicatedIdent = DebugBlockIdentCache.AssociatedIdents[refId] as InterfaceAssocicatedIdentInfo;
 
-          for (int pathElementNo = 0; pathElementNo < interfaceEvtaLinssocicatedIdent.PathElements.Length; pathElementNo++)
+          for (int pathElementNo = 0; pathElementNo < interfaceAssocicatedIdent.PathElements.Length; pathElementNo++)
           {
             writer.WriteStartElement(InterfaceAccessHelper.xmlPathElement);
             // The name is encoded here and decoded with XmlConvert.DecodeName when read, so names
             // that are not valid XML names survive the round trip.
-            writer.WriteAttributeString(InterfaceAccessHelper.xmlName, Siemens.Welrator.PlcLanguages.XmlUtilities.XmlConvert.Instance.EncodeName(interfaceEvtaLinssocicatedIdent.PathElements[pathElementNo].Element));
-            string indexRefIdString = GetIndexRefIdsString(interfaceEvtaLinssocicatedIdent.PathElements[pathElementNo].Indices);
+            writer.WriteAttributeString(InterfaceAccessHelper.xmlName, Siemens.Welrator.PlcLanguages.XmlUtilities.XmlConvert.Instance.EncodeName(interfaceAssocicatedIdent.PathElements[pathElementNo].Element));
+            string indexRefIdString = GetIndexRefIdsString(interfaceAssocicatedIdent.PathElements[pathElementNo].Indices);
             writer.WriteElementString(InterfaceAccessHelper.xmlIndexRefIds, indexRefIdString);
             writer.WriteEndElement();
           }
@@ -429,7 +429,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
 
         ISplSwType operandType = SplTypes.GetCompatibilityWrapperFactory().CreateType(operandTypeClass, (uint)operandTypeChildTypeCount, operandTypeName);
 
-        result = CreateInterfaceEvtaLinbsolute(absOffset, operandType, operandBitSize, accessedArea, section, simaticStorageIsByteBool);
+        result = CreateInterfaceAbsolute(absOffset, operandType, operandBitSize, accessedArea, section, simaticStorageIsByteBool);
       }
       else if (reader.Name == InterfaceAccessHelper.xmlSymbolicElement)
       {
@@ -444,7 +444,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
 
         ReadIdentName(reader);
 
-        InterfaceEvtaLinssocicatedIdentInfo interfaceEvtaLinssocicatedIdent = new InterfaceEvtaLinssocicatedIdentInfo();
+        InterfaceAssocicatedIdentInfo interfaceAssocicatedIdent = new InterfaceAssocicatedIdentInfo();
         // A symbolic element without children cannot be rebuilt, so it is rejected.
         if (!reader.IsEmptyElement)
         {
@@ -479,7 +479,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
             reader.MoveToContent();
           }
 
-          interfaceEvtaLinssocicatedIdent.PathElements = newPathElements.ToArray();
+          interfaceAssocicatedIdent.PathElements = newPathElements.ToArray();
         }
         else
         {
@@ -490,19 +490,19 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
         // IdentManager. So each index ident from another ident manager is recreated here by its
         // kind: constant, simple access, global access, or a TEMP interface access at AbsOffset +
         // RelOffset. Any other kind throws NotImplementedException.
-        PathElement[] operandPath = new PathElement[interfaceEvtaLinssocicatedIdent.PathElements.Length];
+        PathElement[] operandPath = new PathElement[interfaceAssocicatedIdent.PathElements.Length];
 
-        for (int pathElementNo = 0; pathElementNo < interfaceEvtaLinssocicatedIdent.PathElements.Length; pathElementNo++)
+        for (int pathElementNo = 0; pathElementNo < interfaceAssocicatedIdent.PathElements.Length; pathElementNo++)
         {
           operandPath[pathElementNo] = new PathElement();
-          operandPath[pathElementNo].Element = interfaceEvtaLinssocicatedIdent.PathElements[pathElementNo].Element;
-          if (interfaceEvtaLinssocicatedIdent.PathElements[pathElementNo].Indices != null && interfaceEvtaLinssocicatedIdent.PathElements[pathElementNo].Indices.Length != 0)
+          operandPath[pathElementNo].Element = interfaceAssocicatedIdent.PathElements[pathElementNo].Element;
+          if (interfaceAssocicatedIdent.PathElements[pathElementNo].Indices != null && interfaceAssocicatedIdent.PathElements[pathElementNo].Indices.Length != 0)
           {
-            operandPath[pathElementNo].Indices = new int[interfaceEvtaLinssocicatedIdent.PathElements[pathElementNo].Indices.Length];
+            operandPath[pathElementNo].Indices = new int[interfaceAssocicatedIdent.PathElements[pathElementNo].Indices.Length];
 
-            for (int indexNo = 0; indexNo < interfaceEvtaLinssocicatedIdent.PathElements[pathElementNo].Indices.Length; indexNo++)
+            for (int indexNo = 0; indexNo < interfaceAssocicatedIdent.PathElements[pathElementNo].Indices.Length; indexNo++)
             {
-              IIdent indexIdent = DebugBlockIdentCache.GetIdentFromRefId(interfaceEvtaLinssocicatedIdent.PathElements[pathElementNo].Indices[indexNo]);
+              IIdent indexIdent = DebugBlockIdentCache.GetIdentFromRefId(interfaceAssocicatedIdent.PathElements[pathElementNo].Indices[indexNo]);
               // An index ident already in IdentManager keeps its own RefId.
               if (indexIdent.IdentManager != IdentManager)
               {
@@ -537,7 +537,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
 
         // The stored info keeps cache ref ids, not operandPath, so a later write emits ids that
         // the cache can resolve.
-        DebugBlockIdentCache.AssociatedIdents.Add(refId, interfaceEvtaLinssocicatedIdent);
+        DebugBlockIdentCache.AssociatedIdents.Add(refId, interfaceAssocicatedIdent);
 
         AddAccessModifierToPathElementArray(accessModifier, ref operandPath);
 
@@ -572,7 +572,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
       {
         if (interfaceAccessToCache.AccessObjects == null || interfaceAccessToCache.AccessObjects.Length == 0)
         {
-          returnValue = CreateInterfaceEvtaLinbsolute(interfaceAccessToCache.AbsOffset, interfaceAccessToCache.Type, interfaceAccessToCache.BitSize, interfaceAccessToCache.AccessedArea, interfaceAccessToCache.Section, interfaceAccessToCache.IsByteBool);
+          returnValue = CreateInterfaceAbsolute(interfaceAccessToCache.AbsOffset, interfaceAccessToCache.Type, interfaceAccessToCache.BitSize, interfaceAccessToCache.AccessedArea, interfaceAccessToCache.Section, interfaceAccessToCache.IsByteBool);
 
           // The copy must have the same binary coding and the same content as the source;
           // otherwise caching fails with an exception.
@@ -588,9 +588,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
       {
         if (interfaceAccessToCache.Section == Section.TEMP)
         {
-          returnValue = CreateInterfaceEvtaLinbsolute(interfaceAccessToCache.AbsOffset + interfaceAccessToCache.RelOffset, interfaceAccessToCache.Type, interfaceAccessToCache.BitSize, interfaceAccessToCache.AccessedArea, interfaceAccessToCache.Section, interfaceAccessToCache.IsByteBool);
+          returnValue = CreateInterfaceAbsolute(interfaceAccessToCache.AbsOffset + interfaceAccessToCache.RelOffset, interfaceAccessToCache.Type, interfaceAccessToCache.BitSize, interfaceAccessToCache.AccessedArea, interfaceAccessToCache.Section, interfaceAccessToCache.IsByteBool);
           // The absolute copy is kept only if it came from IdentDepository. A factory fallback
-          // from CreateInterfaceEvtaLinbsolute is released, and the access is then rebuilt from
+          // from CreateInterfaceAbsolute is released, and the access is then rebuilt from
           // its symbolic path below.
           if (returnValue != null && returnValue.IdentManager != IdentDepository)
           {
@@ -613,7 +613,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
         {
           PathElement[] operandPath = null;
 
-          InterfaceEvtaLinssocicatedIdentInfo associatedIdents = new InterfaceEvtaLinssocicatedIdentInfo();
+          InterfaceAssocicatedIdentInfo associatedIdents = new InterfaceAssocicatedIdentInfo();
 
           operandPath = new PathElement[interfaceAccessToCache.AccessObjects.Length];
           associatedIdents.PathElements = new PathElement[interfaceAccessToCache.AccessObjects.Length];

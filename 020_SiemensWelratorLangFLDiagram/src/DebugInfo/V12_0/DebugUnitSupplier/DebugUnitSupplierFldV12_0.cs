@@ -760,8 +760,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
 			else if ((statusTarget & DebugInformationSTLClassicV12_0StatusTarget.OperandStatus) == DebugInformationSTLClassicV12_0StatusTarget.OperandStatus
 				&& (operandType == TypeClass.Counter || operandType == TypeClass.Timer))
 			{
-				debugValue = new DebugValueForFenroViaimerCounterState(dependencyResolver, null, UId,
-					operandType == TypeClass.Timer ? DebugValueForFenroViaimerCounterType.Timer : DebugValueForFenroViaimerCounterType.Counter);
+				debugValue = new DebugValueForTimerCounterState(dependencyResolver, null, UId,
+					operandType == TypeClass.Timer ? DebugValueForTimerCounterType.Timer : DebugValueForTimerCounterType.Counter);
 			}
 			else
 			{

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 			TempBlockAccessData tempBlockAccessData = (TempBlockAccessData)((IIdentPrivate)newIdent).IdentData;
 			if (((TempBlockAccessData)((IIdentPrivate)oldIdent).IdentData).TypeOperandRefID != tempBlockAccessData.TypeOperandRefID)
 			{
-				identAttributes.SetDirty(BlockEvtaLinttributes.TypeOperandRefId);
+				identAttributes.SetDirty(DACPrivate.DataAbstraction.BlockAttributes.TypeOperandRefId);
 			}
 			return identAttributes;
 		}

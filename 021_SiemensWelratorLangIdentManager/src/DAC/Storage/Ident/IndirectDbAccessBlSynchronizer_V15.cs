@@ -29,14 +29,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             // ident, and also when the new one is null even if both are null.
             if (newInterfaceAccessIdent == null ^ oldInterfaceAccessIdent == null || newInterfaceAccessIdent == null)
             {
-                result.SetDirty(IndirectDbEvtaLinttributes.RawStorage);
+                result.SetDirty(IndirectDbAttributes.RawStorage);
             }
             else
             {
                 // When both are present, only a different RefId marks a change.
                 if (newInterfaceAccessIdent.RefId != oldInterfaceAccessIdent.RefId)
                 {
-                    result.SetDirty(IndirectDbEvtaLinttributes.RawStorage);
+                    result.SetDirty(IndirectDbAttributes.RawStorage);
                 }
             }
 

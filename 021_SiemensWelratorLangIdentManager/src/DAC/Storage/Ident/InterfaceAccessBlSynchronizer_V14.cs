@@ -27,12 +27,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 
             if (oldAccess.ParaNum != newAccess.ParaNum)
             {
-                identAttributes.SetDirty(InterfaceEvtaLinttributes.ParaNum);
+                identAttributes.SetDirty(InterfaceAttributes.ParaNum);
             }
 
             if (oldAccess.RelOffset != newAccess.RelOffset)
             {
-                identAttributes.SetDirty(InterfaceEvtaLinttributes.RelOffset);
+                identAttributes.SetDirty(InterfaceAttributes.RelOffset);
             }
 
             return identAttributes;
@@ -57,12 +57,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 
             if (oldAccess.ParaNum != newAccess.ParaNum)
             {
-                identAttributes.SetDirty(InterfaceEvtaLinttributes.ParaNum);
+                identAttributes.SetDirty(InterfaceAttributes.ParaNum);
             }
 
             if (oldAccess.RelOffset != newAccess.RelOffset)
             {
-                identAttributes.SetDirty(InterfaceEvtaLinttributes.RelOffset);
+                identAttributes.SetDirty(InterfaceAttributes.RelOffset);
             }
 
             return identAttributes;

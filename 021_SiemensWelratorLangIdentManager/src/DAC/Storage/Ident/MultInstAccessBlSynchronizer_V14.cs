@@ -23,31 +23,31 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             // attribute.
             if (oldMultInstAccess.MfbUDTRefId != newMultInstAccess.MfbUDTRefId)
             {
-                attribs.SetDirty(MultiInstEvtaLinttributes.MfbUDTRefId);
+                attribs.SetDirty(MultiInstAttributes.MfbUDTRefId);
             }
             if (oldMultInstAccess.ClassicAbsOffset != newMultInstAccess.ClassicAbsOffset)
             {
-                attribs.SetDirty(MultiInstEvtaLinttributes.ClassicAbsOffset);
+                attribs.SetDirty(MultiInstAttributes.ClassicAbsOffset);
             }
             if (oldMultInstAccess.RetainAbsOffset != newMultInstAccess.RetainAbsOffset)
             {
-                attribs.SetDirty(MultiInstEvtaLinttributes.RetainAbsOffset);
+                attribs.SetDirty(MultiInstAttributes.RetainAbsOffset);
             }
             if (oldMultInstAccess.VolatileAbsOffset != newMultInstAccess.VolatileAbsOffset)
             {
-                attribs.SetDirty(MultiInstEvtaLinttributes.VolatileAbsOffset);
+                attribs.SetDirty(MultiInstAttributes.VolatileAbsOffset);
             }
             if (oldMultInstAccess.ClassicBitSize != newMultInstAccess.ClassicBitSize)
             {
-                attribs.SetDirty(MultiInstEvtaLinttributes.ClassicBitSize);
+                attribs.SetDirty(MultiInstAttributes.ClassicBitSize);
             }
             if (oldMultInstAccess.RetainBitSize != newMultInstAccess.RetainBitSize)
             {
-                attribs.SetDirty(MultiInstEvtaLinttributes.RetainBitSize);
+                attribs.SetDirty(MultiInstAttributes.RetainBitSize);
             }
             if (oldMultInstAccess.VolatileBitSize != newMultInstAccess.VolatileBitSize)
             {
-                attribs.SetDirty(MultiInstEvtaLinttributes.VolatileBitSize);
+                attribs.SetDirty(MultiInstAttributes.VolatileBitSize);
             }
             return attribs;
         }

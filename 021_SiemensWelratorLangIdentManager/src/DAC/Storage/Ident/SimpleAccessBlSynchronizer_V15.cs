@@ -61,17 +61,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 
             if (oldSimpleAccessData.Range != newSimpleAccessData.Range)
             {
-                result.SetDirty(SimpleEvtaLinttributes.OperandRange);
+                result.SetDirty(SimpleAttributes.OperandRange);
             }
 
             if (oldSimpleAccessData.ModificationTime != newSimpleAccessData.ModificationTime)
             {
-                result.SetDirty(SimpleEvtaLinttributes.ModificationTime);
+                result.SetDirty(SimpleAttributes.ModificationTime);
             }
 
             if (oldSimpleAccessData.SimAccModifier != newSimpleAccessData.SimAccModifier)
             {
-                result.SetDirty(SimpleEvtaLinttributes.SimpleAccessModifier);
+                result.SetDirty(SimpleAttributes.SimpleAccessModifier);
             }
 
             // The tag is compared by reference, so two equal but separate objects are still marked

@@ -27,7 +27,7 @@ internal class StructuredTagAccessBlSynchronizer_V15 : SimpleAccessBlSynchronize
         var oldData = (TempStructuredTagAccessData)((IIdentPrivate)oldIdent).IdentData;
         if (oldData.TypeIdentRefId != newData.TypeIdentRefId)
         {
-            identAttributes.SetDirty(StructuredTagEvtaLinttributes.TypeIdentRefIdChanged);
+            identAttributes.SetDirty(StructuredTagAttributes.TypeIdentRefIdChanged);
         }
 
         // The type counts as unresolved only when its class is Invalid, its Rid is 0 and its name

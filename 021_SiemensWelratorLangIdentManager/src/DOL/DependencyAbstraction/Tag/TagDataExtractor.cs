@@ -44,12 +44,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag
         internal sealed class TagDataExtractorImpl
             : ITagDataExtractor
         {
-            public SimpleEvtaLinttributesStruct ExtractFrom(IImTag imTag)
+            public SimpleAttributesStruct ExtractFrom(IImTag imTag)
             {
                 // A null tag yields an empty, faulted result rather than null.
                 if (imTag == null) // caller also expects an object
                 {
-                    return CreateEmpty_SimpleEvtaLinttributesStruct();
+                    return CreateEmpty_SimpleAttributesStruct();
                 }
 
                 var iecplTagAddress = imTag.Address;
@@ -59,7 +59,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag
                 // BitSize comes from the data type length when the tag has a data type, otherwise
                 // from the address width. AbsOffset is computed from range, byte and bit by the
                 // helper.
-                var res = new SimpleEvtaLinttributesStruct
+                var res = new SimpleAttributesStruct
                 {
                     BaseAttributes =
                     {
@@ -89,11 +89,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag
                 return res;
             }
 
-            private static SimpleEvtaLinttributesStruct CreateEmpty_SimpleEvtaLinttributesStruct()
+            private static SimpleAttributesStruct CreateEmpty_SimpleAttributesStruct()
             {
                 // A defaulted struct with every field set explicitly; IS_FAULT_UNSPECIFIED marks
                 // it as coming from a missing tag, not a valid one.
-                var emptySa = default(SimpleEvtaLinttributesStruct);
+                var emptySa = default(SimpleAttributesStruct);
                 emptySa.BaseAttributes.Name = string.Empty;
                 emptySa.BaseAttributes.FailSafe = false;
                 // SwType gets an undefined type instead of null, so callers can read it without a

@@ -199,7 +199,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces
         [ReaderMode_ReadAllowed]
         ParameterArea AccessedArea { get; }
 
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         void SetIdPath(uint[] idPath);
     }
 

@@ -164,7 +164,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces
         /// Builds access objects from the simple access data on top of the access objects already
         /// created.
         /// </summary>
-        IAccessObject[] CreateAccessObjects(SimpleEvtaLinttributesStruct simpleAccessData, IAccessObject[] accessObjArray);
+        IAccessObject[] CreateAccessObjects(SimpleAttributesStruct simpleAccessData, IAccessObject[] accessObjArray);
      
         /// <summary>
         /// Get data block member FRC structure. This is important information for attribute creation.
@@ -175,7 +175,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces
         /// <param name="modifier">expected access modifier</param>
         /// <param name="identState">expected validation state of type identifier</param>
         /// <returns>a bunch of data block member info including structure path</returns>
-        GlobalEvtaLinttributesStruct GetBlockEvtaLinttributes(TypeOperand blockIdent, IMember member, PathElement[] structurePath, AccessModifier modifier, IdentStates identState,
+        GlobalAttributesStruct GetBlockAttributes(TypeOperand blockIdent, IMember member, PathElement[] structurePath, AccessModifier modifier, IdentStates identState,
             IList<CrossRefLocation> xrefs, ParameterArea area = ParameterArea.Undefined);
     }
 }

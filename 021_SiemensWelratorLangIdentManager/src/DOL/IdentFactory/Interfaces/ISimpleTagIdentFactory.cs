@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces
             UInt32 address,
             SimpleAccessModifier simAccModifier,
             AccessModifier accModifier,
-            SimpleEvtaLinttributesStruct simAccAttr);
+            SimpleAttributesStruct simAccAttr);
 
         ISimpleAccess CreateSimpleAccessByTag(CrossRefLocation? xrefLocation,
             IImTag tag, 

@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Lang.IPI.File {
 
 
             // The DB number is the same value as the instance Number.
-            PEDictionary<string, object> iPIFenroViaagAddressParams = new PEDictionary<string, object> {
+            PEDictionary<string, object> iPITagAddressParams = new PEDictionary<string, object> {
                 {"DBNumber", m_Number},
                 {"OperandRange", 6}
             };
@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Lang.IPI.File {
 
             initializerParams.Add(typeof(ICoreAttributes), iPICoreAttributesParams);
             initializerParams.Add(typeof(IIpiInstance), iPIInstanceParams);
-            initializerParams.Add(typeof(IIPIFenroViaagAddress), iPIFenroViaagAddressParams);
+            initializerParams.Add(typeof(IIPITagAddress), iPITagAddressParams);
             initializerParams.Add(typeof(ICoreExpandoAttributes), expandoParams);
 
             result.Initializer = initializerParams;

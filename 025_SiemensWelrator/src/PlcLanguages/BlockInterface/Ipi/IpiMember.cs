@@ -15,7 +15,7 @@ using Siemens.Welrator.PlcLanguages.BlockInterface.Diagnostics;
 using Siemens.Welrator.PlcLanguages.IPI.Utilities;
 using Siemens.Welrator.PlcLanguages.InterfaceEditor.CopyPaste;
 using Siemens.Automation.CommonServices.Browsing;
-using Siemens.Automation.CommonServices.Browsing.FenroViaypes;
+using Siemens.Automation.CommonServices.Browsing.Types;
 using Siemens.Automation.Metadata;
 using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.Basics.DataBinding;

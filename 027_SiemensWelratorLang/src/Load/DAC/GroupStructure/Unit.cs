@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Lang.Load.DAC.GroupStructure
     internal class Unit : IUnit
     {
         /// <summary>
-        /// An <see cref="IUnitStrategy"/> that adjusts the behavior of DataEvtaLinPI to the Unit Strategy.
+        /// An <see cref="IUnitStrategy"/> that adjusts the behavior of DataAPI to the Unit Strategy.
         /// </summary>
         private readonly IUnitStrategy m_UnitStrategy;
 
@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.Load.DAC.GroupStructure
         /// <summary>
         /// Initializes a new instance of the <see cref="Unit"/> class.
         /// </summary>
-        /// <param name="unitStrategy">An <see cref="IUnitStrategy"/> that adjusts the behavior of DataEvtaLinPI to the Unit Strategy.</param>
+        /// <param name="unitStrategy">An <see cref="IUnitStrategy"/> that adjusts the behavior of DataAPI to the Unit Strategy.</param>
         /// <param name="ridService">To compute <see cref="OnlineID"/>s for data blocks.</param>
         /// <param name="dacObjectFactory">An DacObjectFactory, used to create contained objects.</param>
         public Unit(IUnitStrategy unitStrategy, IRidService ridService, IDacObjectFactory dacObjectFactory)

@@ -261,7 +261,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// </summary>
         public virtual void Clear()
         {
-            Attributes = new EvtaLinttributesOpns();
+            Attributes = new AttributesOpns();
             Language = ProgrammingLanguage.STL;
             AccessCount = 0;
             IsNumBLsIntegerAttributeDefined = false;
@@ -367,7 +367,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             ValidateScope(access, language, createParams.ParentUid);
 
             createParams.OperandType = null;
-            createParams.Scope = ((EvtaLinttributesOpns)access.Attributes).Scope;
+            createParams.Scope = ((AttributesOpns)access.Attributes).Scope;
 
             IIdentDataEOM retVal = null;
 
@@ -529,7 +529,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             if (access.IsSymbolDefined)
             {
                 // A local-variable symbol that wraps an address in the Local area is rejected.
-                if (((EvtaLinttributesOpns)access.Attributes).Scope == OpnsOperandScope.LocalVariable &&
+                if (((AttributesOpns)access.Attributes).Scope == OpnsOperandScope.LocalVariable &&
                     access.Symbol.SymbolTInstanceT.IsAddressDefined &&
                     ((AddressAttributesOpns)access.Symbol.SymbolTInstanceT.Address.Attributes).Area == AreaOpns.Local)
                 {
@@ -570,7 +570,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             if (retVal == null && !access.IsStatuswordDefined)
             {
                 if (access.IsConstantDefined &&
-                    ((EvtaLinttributesOpns)access.Attributes).Scope == OpnsOperandScope.AlarmConstant)
+                    ((AttributesOpns)access.Attributes).Scope == OpnsOperandScope.AlarmConstant)
                 {
                     // valid 
                 }
@@ -627,41 +627,41 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             if (conditionOpns != default(ConditionOpns))
             {
                 accessOpns = new AccessOpns();
-                accessOpns.Attributes = EvtaLinttributesOpns.Fill(OpnsOperandScope.LocalVariable, null, 0, 0);
+                accessOpns.Attributes = AttributesOpns.Fill(OpnsOperandScope.LocalVariable, null, 0, 0);
                 FillNumBLIntegerAttribute(accessOpns, StatementNumBlCrIndex);
                 accessOpns.Statusword = StatuswordOpns.Fill(conditionOpns);
                 accessOpns.IsStatuswordDefined = true;
-                ((EvtaLinttributesOpns)accessOpns.Attributes).Scope = OpnsOperandScope.Statusword;
+                ((AttributesOpns)accessOpns.Attributes).Scope = OpnsOperandScope.Statusword;
             }
             else if ((statement.FirstOperand != null && statement.FirstOperand.OperandData.Label == null && STLAccessEOMExtension.IsIndirectAccess(statement.Access)) || statement.IsCompletionStateRange)
             {
                 // SaveConvert fills IStatementDataEOM for indirect access and range of completion states to descibe "$O[...]", "$S[...]", "R[...]"
                 accessOpns = new AccessOpns();
-                accessOpns.Attributes = EvtaLinttributesOpns.Fill(statement.FirstOperand.OperandData, statement.FirstOperand.UId, null);
+                accessOpns.Attributes = AttributesOpns.Fill(statement.FirstOperand.OperandData, statement.FirstOperand.UId, null);
                 FillNumBLIntegerAttribute(accessOpns, StatementNumBlCrIndex);
                 statement.CurrentTokenNumber = actTokenPosition;
                 accessOpns.Indirect = IndirectOpns.Fill(dependency, statement);
                 accessOpns.IsIndirectDefined = true;
 
                 actTokenPosition = statement.CurrentTokenNumber;
-                ((EvtaLinttributesOpns)accessOpns.Attributes).Scope = OpnsOperandScope.Address;
+                ((AttributesOpns)accessOpns.Attributes).Scope = OpnsOperandScope.Address;
             }
             else if (statement.FirstOperand != null && statement.CallInfo != null)
             {
                 accessOpns = new AccessOpns();
-                accessOpns.Attributes = EvtaLinttributesOpns.Fill(statement.FirstOperand.OperandData, statement.FirstOperand.UId, statement.CallInfo);
+                accessOpns.Attributes = AttributesOpns.Fill(statement.FirstOperand.OperandData, statement.FirstOperand.UId, statement.CallInfo);
                 FillNumBLIntegerAttribute(accessOpns, StatementNumBlCrIndex);
                 if (statement.CallInfo.IdentData.Instruction != null)
                 {
                     var instructionComments = LineCommentOpns.GetCommentDict(statement.CommentArray);
                     accessOpns.Instruction = InstructionOpns.Fill(dependency, statement.CallInfo, statement.SecondOperand, ref actTokenPosition, instructionComments);
                     accessOpns.IsInstructionDefined = true;
-                    var scope = ((EvtaLinttributesOpns)accessOpns.Attributes).Scope;
+                    var scope = ((AttributesOpns)accessOpns.Attributes).Scope;
                     // The scope is forced to Call unless it is already Call or CallWithType, so
                     // ValidateScope accepts the instruction.
                     if (scope != OpnsOperandScope.Call && scope != OpnsOperandScope.CallWithType)
                     {
-                        ((EvtaLinttributesOpns)accessOpns.Attributes).Scope = OpnsOperandScope.Call;
+                        ((AttributesOpns)accessOpns.Attributes).Scope = OpnsOperandScope.Call;
                     }
                 }
                 else if (statement.CallInfo.IdentData.Call != null)
@@ -669,7 +669,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     var callComments = LineCommentOpns.GetCommentDict(statement.CommentArray);
                     accessOpns.CallInfo = CallInfoOpns.Fill(dependency, statement.CallInfo, statement.SecondOperand, ref actTokenPosition, callComments);
                     accessOpns.IsCallInfoDefined = true;
-                    ((EvtaLinttributesOpns)accessOpns.Attributes).Scope = OpnsOperandScope.Call;
+                    ((AttributesOpns)accessOpns.Attributes).Scope = OpnsOperandScope.Call;
                 }
             }
             else if (statement.FirstOperand != null)
@@ -724,7 +724,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             }
             AccessOpns retVal = new AccessOpns();
             
-            retVal.Attributes = EvtaLinttributesOpns.Fill(identData, identUid, null);
+            retVal.Attributes = AttributesOpns.Fill(identData, identUid, null);
             retVal.Language = language;
             FillNumBLIntegerAttribute(retVal, IdentNumBlCrIndex);
             if (identData.Label != null)
@@ -735,7 +735,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             }
             else if (identData.Constant != null)
             {
-                retVal.Constant = ConstantOpns.Fill(identData, ((EvtaLinttributesOpns)retVal.Attributes).Scope, language);
+                retVal.Constant = ConstantOpns.Fill(identData, ((AttributesOpns)retVal.Attributes).Scope, language);
                 retVal.IsConstantDefined = true;
                 currentTokenNumber++;
             }
@@ -772,7 +772,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     currentTokenNumber++;
                     if (retVal.Attributes != null)
                     {
-                        ((EvtaLinttributesOpns)retVal.Attributes).Scope = OpnsOperandScope.Address;
+                        ((AttributesOpns)retVal.Attributes).Scope = OpnsOperandScope.Address;
                     }
                 }
             }
@@ -839,7 +839,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <param name="language">ProgrammingLanguage</param>
         private static void ValidateScope(AccessOpns access, ProgrammingLanguage language, string parentUId)
         {
-            var scope = ((EvtaLinttributesOpns)access.Attributes).Scope;
+            var scope = ((AttributesOpns)access.Attributes).Scope;
             var isValid = true;
             string opName = null;
 
@@ -981,10 +981,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <summary>
         /// Initializes a new instance of the <see cref="AccessOpns"/> class.
         /// </summary>
-        /// <param name="attributes">EvtaLinttributesOpns</param>
+        /// <param name="attributes">AttributesOpns</param>
         /// <param name="isDataTypeDefined">bool</param>
         /// <param name="dataTypeOpns">DataTypeOpns</param>
-        public AccessOpns(EvtaLinttributesOpns attributes, bool isDataTypeDefined, DataTypeOpns dataTypeOpns)
+        public AccessOpns(AttributesOpns attributes, bool isDataTypeDefined, DataTypeOpns dataTypeOpns)
         {
             Clear();
             Attributes = attributes;
@@ -996,11 +996,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <summary>
         /// Initializes a new instance of the <see cref="AccessOpns"/> class.
         /// </summary>
-        /// <param name="attributes">EvtaLinttributesOpns</param>
+        /// <param name="attributes">AttributesOpns</param>
         /// <param name="isConstantDefined">bool</param>
         /// <param name="constant">ConstantOpns</param>
         /// <param name="language">ProgrammingLanguage</param>
-        public AccessOpns(EvtaLinttributesOpns attributes, bool isConstantDefined, ConstantOpns constant, ProgrammingLanguage language)
+        public AccessOpns(AttributesOpns attributes, bool isConstantDefined, ConstantOpns constant, ProgrammingLanguage language)
             : this()
         {
             Attributes = attributes;
@@ -1012,11 +1012,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <summary>
         /// Initializes a new instance of the <see cref="AccessOpns"/> class.
         /// </summary>
-        /// <param name="attributes">EvtaLinttributesOpns</param>
+        /// <param name="attributes">AttributesOpns</param>
         /// <param name="isCallInfoDefined">bool</param>
         /// <param name="callInfo">CallInfoOpns</param>
         /// <param name="language">ProgrammingLanguage</param>
-        public AccessOpns(EvtaLinttributesOpns attributes, bool isCallInfoDefined, CallInfoOpns callInfo, ProgrammingLanguage language)
+        public AccessOpns(AttributesOpns attributes, bool isCallInfoDefined, CallInfoOpns callInfo, ProgrammingLanguage language)
             : this()
         {
             // An AccessCount of 1 exempts this access from the missing-UId check in Create outside
@@ -1031,11 +1031,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <summary>
         /// Initializes a new instance of the <see cref="AccessOpns"/> class.
         /// </summary>
-        /// <param name="attributes">EvtaLinttributesOpns</param>
+        /// <param name="attributes">AttributesOpns</param>
         /// <param name="isSymbolDefined">bool</param>
         /// <param name="symbol">SymbolOpns</param>
         /// <param name="language">ProgrammingLanguage</param>
-        public AccessOpns(EvtaLinttributesOpns attributes, bool isSymbolDefined, SymbolOpns symbol, ProgrammingLanguage language)
+        public AccessOpns(AttributesOpns attributes, bool isSymbolDefined, SymbolOpns symbol, ProgrammingLanguage language)
             : this()
         {
             Attributes = attributes;
@@ -1047,11 +1047,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <summary>
         /// Initializes a new instance of the <see cref="AccessOpns"/> class.
         /// </summary>
-        /// <param name="attributes">EvtaLinttributesOpns</param>
+        /// <param name="attributes">AttributesOpns</param>
         /// <param name="isLabelDefined">bool</param>
         /// <param name="label">LabelOpns</param>
         /// <param name="language">ProgrammingLanguage</param>
-        public AccessOpns(EvtaLinttributesOpns attributes, bool isLabelDefined, LabelOpns label, ProgrammingLanguage language)
+        public AccessOpns(AttributesOpns attributes, bool isLabelDefined, LabelOpns label, ProgrammingLanguage language)
             : this()
         {
             Attributes = attributes;
@@ -1063,11 +1063,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <summary>
         /// Initializes a new instance of the <see cref="AccessOpns"/> class.
         /// </summary>
-        /// <param name="attributes">EvtaLinttributesOpns</param>
+        /// <param name="attributes">AttributesOpns</param>
         /// <param name="isInstructionDefined">bool</param>
         /// <param name="instruction">InstructionOpns</param>
         /// <param name="language">ProgrammingLanguage</param>
-        public AccessOpns(EvtaLinttributesOpns attributes, bool isInstructionDefined, InstructionOpns instruction, ProgrammingLanguage language)
+        public AccessOpns(AttributesOpns attributes, bool isInstructionDefined, InstructionOpns instruction, ProgrammingLanguage language)
             : this()
         {
             Attributes = attributes;
@@ -1079,9 +1079,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <summary>
         /// Initializes a new instance of the <see cref="AccessOpns"/> class.
         /// </summary>
-        /// <param name="attributes">EvtaLinttributesOpns</param>
+        /// <param name="attributes">AttributesOpns</param>
         /// <param name="predefinedVariable">PredefinedVariableOpns</param>
-        public AccessOpns(EvtaLinttributesOpns attributes, PredefinedVariableOpns predefinedVariable, ProgrammingLanguage language)
+        public AccessOpns(AttributesOpns attributes, PredefinedVariableOpns predefinedVariable, ProgrammingLanguage language)
             : this()
         {
             Attributes = attributes;
@@ -1093,9 +1093,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <summary>
         /// Initializes a new instance of the <see cref="AccessOpns"/> class.
         /// </summary>
-        /// <param name="attributes">EvtaLinttributesOpns</param>
+        /// <param name="attributes">AttributesOpns</param>
         /// <param name="address">AddressOpns</param>
-        public AccessOpns(EvtaLinttributesOpns attributes, AddressOpns address, ProgrammingLanguage language)
+        public AccessOpns(AttributesOpns attributes, AddressOpns address, ProgrammingLanguage language)
             : this()
         {
             Attributes = attributes;
@@ -1120,7 +1120,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
             if (opns.Attributes != null)
             {
-                Attributes = (EvtaLinttributesOpns)((EvtaLinttributesOpns)opns.Attributes).Clone();
+                Attributes = (AttributesOpns)((AttributesOpns)opns.Attributes).Clone();
             }
             AccessCount = opns.AccessCount;
 
@@ -1252,7 +1252,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         internal static void ImportBRIVOBEX(System.Text.StringBuilder sb, XmlReader xmlReader, ISCLOpennessSupport BRIVOBEXOpennessSupport, string parentUid)
         {
-            EvtaLinttributesOpns evtaLinttributesOpns = new EvtaLinttributesOpns(xmlReader, parentUid);
+            AttributesOpns evtaLinttributesOpns = new AttributesOpns(xmlReader, parentUid);
             OpnsOperandScope operandScope = evtaLinttributesOpns.Scope;
 
             // BRIVOBEX import requires a UId. The error text depends on whether a parent UId is known.
@@ -1347,7 +1347,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         {
             AccessOpns retVal = new AccessOpns();
 
-            retVal.Attributes = EvtaLinttributesOpns.Fill(oNode, uidProvider.GetUId());
+            retVal.Attributes = AttributesOpns.Fill(oNode, uidProvider.GetUId());
             retVal.Language = ProgrammingLanguage.BRIVOBEX;
             switch (oNode.NodeType)
             {
@@ -1360,7 +1360,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     // them.
                     if (retVal.Attributes != null)
                     {
-                        retVal.Constant = ConstantOpns.Fill(oNode, ((EvtaLinttributesOpns)retVal.Attributes).Scope, uidProvider, retVal.Language);
+                        retVal.Constant = ConstantOpns.Fill(oNode, ((AttributesOpns)retVal.Attributes).Scope, uidProvider, retVal.Language);
                         retVal.IsConstantDefined = true;
                     }
                     break;
@@ -1383,7 +1383,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 case BRIVOBEXOpennessNodeType.GlobalVariable:
                 case BRIVOBEXOpennessNodeType.NamedValueConstant:
                 case BRIVOBEXOpennessNodeType.Address:
-                    retVal.Symbol = SymbolOpns.Fill(oNode, uidProvider, ((EvtaLinttributesOpns)retVal.Attributes).Scope);
+                    retVal.Symbol = SymbolOpns.Fill(oNode, uidProvider, ((AttributesOpns)retVal.Attributes).Scope);
                     retVal.IsSymbolDefined = true;
                     break;
                 default:
@@ -1427,8 +1427,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 return false;
             }
 
-            // Attributes must be an EvtaLinttributesOpns, otherwise the cast throws.
-            bool isEqual = ((EvtaLinttributesOpns)Attributes).Equals(tmpAccess.Attributes, isImport);
+            // Attributes must be an AttributesOpns, otherwise the cast throws.
+            bool isEqual = ((AttributesOpns)Attributes).Equals(tmpAccess.Attributes, isImport);
 
             isEqual &= Language.Equals(tmpAccess.Language);
             isEqual &= AccessCount.Equals(tmpAccess.AccessCount);

@@ -378,7 +378,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
                         opnsStructuredItems.StructuredItems.Add(
                             new AccessOpns(
-                                new EvtaLinttributesOpns(true, uidprovider.GetUId(), brivobexConst.ConstantData.Kind.ToString()),
+                                new AttributesOpns(true, uidprovider.GetUId(), brivobexConst.ConstantData.Kind.ToString()),
                                 true,
                                 new ConstantOpns(
                                     new ConstantAttributesOpns(uidprovider.GetUId()),

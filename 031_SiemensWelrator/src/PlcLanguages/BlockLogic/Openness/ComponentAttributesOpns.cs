@@ -966,7 +966,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                             // Constant indexes take three UIds, for the access, the constant and
                             // its type, before the value's UId, in this order.
                             AccessOpns access = new AccessOpns(
-                                    new EvtaLinttributesOpns(true, uidprovider.GetUId(), oConst.ConstantData.Kind.ToString()),
+                                    new AttributesOpns(true, uidprovider.GetUId(), oConst.ConstantData.Kind.ToString()),
                                     true,
                                     new ConstantOpns(
                                         new ConstantAttributesOpns(uidprovider.GetUId()),

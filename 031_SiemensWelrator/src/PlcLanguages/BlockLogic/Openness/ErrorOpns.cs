@@ -19,7 +19,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
     public class ExpressionOpns
     {
         public ExpressionAttributesOpns Attributes { get; set; }
-        public IList<EvtaLinndTokenOpns> EvtaLinndTokenList { get; set; }
+        public IList<AndTokenOpns> AndTokenList { get; set; }
         public IList<CommentGOpns> CommentGList { get; set; }
         public bool IsCommentGListDefined { get; set; }
         /// <summary>
@@ -35,7 +35,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 throw new ArgumentNullException("xmlReader");
             }
             ExpressionOpns expression = new ExpressionOpns();
-            expression.EvtaLinndTokenList = new List<EvtaLinndTokenOpns>();
+            expression.AndTokenList = new List<AndTokenOpns>();
             // This has to come before the loop: GetAttribute only sees the element the reader
             // currently sits on.
             expression.Attributes = ExpressionAttributesOpns.Import(xmlReader);
@@ -47,8 +47,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     {
                         case "Access":
                         case "Token":
-                            EvtaLinndTokenOpns accessToken = EvtaLinndTokenOpns.Import(xmlReader, parentUId, accessCount);
-                            expression.EvtaLinndTokenList.Add(accessToken);
+                            AndTokenOpns accessToken = AndTokenOpns.Import(xmlReader, parentUId, accessCount);
+                            expression.AndTokenList.Add(accessToken);
                             break;
                         case "Comment":
                         case "LineComment":

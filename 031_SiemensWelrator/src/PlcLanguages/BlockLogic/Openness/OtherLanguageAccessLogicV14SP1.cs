@@ -36,7 +36,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       // is not read again in this method.
       ConstantKindEOM kind = ConstantKindEOM.Normal;
       if (accessOpns.IsConstantDefined)
-        OpnsOperandScopeMapper.TryGetConstantKindEOM(((EvtaLinttributesOpns) accessOpns.Attributes).Scope, out kind);
+        OpnsOperandScopeMapper.TryGetConstantKindEOM(((AttributesOpns) accessOpns.Attributes).Scope, out kind);
       // For FUP the UId attribute is suppressed by clearing the flag on the object itself, so the
       // change outlives this call.
       if (language == ProgrammingLanguage.FUP)
@@ -311,7 +311,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       // BRIVOBEX access import is rejected outright.
       if (language == ProgrammingLanguage.BRIVOBEX)
         throw new BlockLogicException("Import method does not supported in BRIVOBEX language!");
-      access.Attributes = (GeneralAttributesOpns) new EvtaLinttributesOpns(xmlReader, parentUId);
+      access.Attributes = (GeneralAttributesOpns) new AttributesOpns(xmlReader, parentUId);
       access.Language = language;
       access.AccessCount = accessCount;
       // Child errors are reported against this access's own UId when it has one, or the caller's
@@ -320,10 +320,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         parentUId = access.Attributes.UId.ToString();
       // A predefined variable scope is allowed only for BRIVOBEX, and BRIVOBEX was already rejected above,
       // so that scope always fails here.
-      if (((EvtaLinttributesOpns) access.Attributes).Scope == OpnsOperandScope.PredefinedVariable && access.Language != ProgrammingLanguage.BRIVOBEX)
+      if (((AttributesOpns) access.Attributes).Scope == OpnsOperandScope.PredefinedVariable && access.Language != ProgrammingLanguage.BRIVOBEX)
         throw new UserException("FeedbackOpenness", "Opns_Fbk_WrongScopeConstellation", new MultilingualText[3]
         {
-          (MultilingualText) ((EvtaLinttributesOpns) access.Attributes).Scope.ToString(),
+          (MultilingualText) ((AttributesOpns) access.Attributes).Scope.ToString(),
           (MultilingualText) "Access",
           (MultilingualText) parentUId
         });

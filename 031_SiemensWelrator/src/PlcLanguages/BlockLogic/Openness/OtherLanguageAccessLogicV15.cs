@@ -27,15 +27,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         throw new ArgumentNullException(nameof (xmlReader));
       if (language == ProgrammingLanguage.BRIVOBEX)
         throw new BlockLogicException("Import method does not supported in BRIVOBEX language!");
-      access.Attributes = (GeneralAttributesOpns) new EvtaLinttributesOpns(xmlReader, parentUId);
+      access.Attributes = (GeneralAttributesOpns) new AttributesOpns(xmlReader, parentUId);
       access.Language = language;
       access.AccessCount = accessCount;
       if (access.Attributes.IsUIdDefined)
         parentUId = access.Attributes.UId.ToString();
-      if (((EvtaLinttributesOpns) access.Attributes).Scope == OpnsOperandScope.PredefinedVariable && access.Language != ProgrammingLanguage.BRIVOBEX)
+      if (((AttributesOpns) access.Attributes).Scope == OpnsOperandScope.PredefinedVariable && access.Language != ProgrammingLanguage.BRIVOBEX)
         throw new UserException("FeedbackOpenness", "Opns_Fbk_WrongScopeConstellation", new MultilingualText[3]
         {
-          (MultilingualText) ((EvtaLinttributesOpns) access.Attributes).Scope.ToString(),
+          (MultilingualText) ((AttributesOpns) access.Attributes).Scope.ToString(),
           (MultilingualText) "Access",
           (MultilingualText) parentUId
         });

@@ -394,7 +394,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     // These values are null when any part of the chain is missing, and the
                     // comparisons below then evaluate to false.
                     OpnsOperandScope? instanceScope = statementOpns.Access?.Instruction?.Instance?.SymbolTInstanceT.Attributes.Scope;
-                    OpnsOperandScope accessScope = ((EvtaLinttributesOpns)statementOpns.Access?.Attributes).Scope;
+                    OpnsOperandScope accessScope = ((AttributesOpns)statementOpns.Access?.Attributes).Scope;
                     int? componentCount = statementOpns.Access?.Instruction?.Instance?.SymbolTInstanceT.ComponentAndCommentList.Select(x => x.Component).ToList().Count;
 
                     setAsFirstOperand = secondOperandIdent != null &&
@@ -574,7 +574,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 if (statementOpns.IsAccessDefined)
                 {
                     OpnsOperandScope? instanceScope = statementOpns.Access?.Instruction?.Instance?.SymbolTInstanceT.Attributes.Scope;
-                    OpnsOperandScope accessScope = ((EvtaLinttributesOpns)statementOpns.Access?.Attributes).Scope;
+                    OpnsOperandScope accessScope = ((AttributesOpns)statementOpns.Access?.Attributes).Scope;
                     int? componentCount = statementOpns.Access?.Instruction?.Instance?.SymbolTInstanceT.ComponentAndCommentList.Select(x => x.Component).ToList().Count;
 
                     setAsFirstOperand = secondOperandIdent != null &&

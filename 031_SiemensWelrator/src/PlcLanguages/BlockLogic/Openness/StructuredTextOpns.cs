@@ -172,7 +172,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                             string pattern = dataType.UsedDefined ? OpnsOperandScope.UserType.ToString() : OpnsOperandScope.SystemType.ToString();
                             // Takes two UIds in this order, the first for the access and the
                             // second for the data type, so the numbering follows the node order.
-                            AccessOpns access = new AccessOpns(new EvtaLinttributesOpns(true, uidProvider.GetUId(), pattern),
+                            AccessOpns access = new AccessOpns(new AttributesOpns(true, uidProvider.GetUId(), pattern),
                                                                true,
                                                                new DataTypeOpns(oNode.Text, true, ProgrammingLanguage.EMPTY_BRIVOBEX, uidProvider.GetUId()))
                             { Language = ProgrammingLanguage.EMPTY_BRIVOBEX };
@@ -222,7 +222,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     case BRIVOBEXOpennessNodeType.Address:
                         {
                             // Absolute addresses are wrapped in an access whose scope is Address.
-                            AccessOpns access = new AccessOpns(new EvtaLinttributesOpns(true, uidProvider.GetUId(), OpnsOperandScope.Address.ToString())
+                            AccessOpns access = new AccessOpns(new AttributesOpns(true, uidProvider.GetUId(), OpnsOperandScope.Address.ToString())
                                                       , AddressOpns.FillAbsoluteAddress(oNode, uidProvider) // not symbolic address inside
                                                       , ProgrammingLanguage.EMPTY_BRIVOBEX);
                             structuredTextOpns.StructuredItems.Add(access);

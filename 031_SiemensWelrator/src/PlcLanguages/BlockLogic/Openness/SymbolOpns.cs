@@ -167,7 +167,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                             case BRIVOBEXOpennessNodeType.Constant:
                                 {
                                     ISCLOpennessConstant constant = (ISCLOpennessConstant)oNode;
-                                    AccessOpns accessOpns = new AccessOpns(new EvtaLinttributesOpns(true, uidprovider.GetUId(), constant.ConstantData.Kind.ToString()),
+                                    AccessOpns accessOpns = new AccessOpns(new AttributesOpns(true, uidprovider.GetUId(), constant.ConstantData.Kind.ToString()),
                                                                            true,
                                                                         new ConstantOpns(new ConstantAttributesOpns(uidprovider.GetUId()),
                                                                                          // dateType and value

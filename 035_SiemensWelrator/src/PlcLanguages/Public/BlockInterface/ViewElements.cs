@@ -256,7 +256,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         HmiUdtNaming = 1UL << 54,
         HiddenExternalSignature = None,
         GlobalRemanence = 1UL << 51,
-        FenroViaimerCounter = None,
+        TimerCounter = None,
         ExtendedExtMemNaming = 1UL << 57,
         Exports = None,
         ExportOffset = None,

@@ -1758,10 +1758,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.AutoFill
                 return this.SymbolicAutofill.SimpleAccessSymbolicIncrementIntoTargetLine(currSa, targetLine, multiplicator);
             }
 
-            return this.SimpleEvtaLinbsoluteIncrementIntoTargetLine(currSa, targetLine, multiplicator);
+            return this.SimpleAbsoluteIncrementIntoTargetLine(currSa, targetLine, multiplicator);
         }
 
-        private IIdent SimpleEvtaLinbsoluteIncrementIntoTargetLine(ISimpleAccess currSa, VarLine targetLine, uint multiplicator)
+        private IIdent SimpleAbsoluteIncrementIntoTargetLine(ISimpleAccess currSa, VarLine targetLine, uint multiplicator)
         {
             ICoreObject target = targetLine.Table.GetTarget();
             IBLDataType currTagDataType = this.IECPLDataTypeToBLTagDataType(currSa.Type.TypeClass, target);
@@ -1803,10 +1803,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.AutoFill
                 return this.SymbolicAutofill.SimpleAccessSymbolicDecrementIntoTargetLine(currSa, targetLine, multiplicator);
             }
 
-            return this.SimpleEvtaLinbsoluteDecrementIntoTargetLine(currSa, targetLine, multiplicator);
+            return this.SimpleAbsoluteDecrementIntoTargetLine(currSa, targetLine, multiplicator);
         }
 
-        private IIdent SimpleEvtaLinbsoluteDecrementIntoTargetLine(ISimpleAccess currSa, VarLine targetLine, uint multiplicator)
+        private IIdent SimpleAbsoluteDecrementIntoTargetLine(ISimpleAccess currSa, VarLine targetLine, uint multiplicator)
         {
             ICoreObject target = targetLine.Table.GetTarget();
             IBLDataType currTagDataType = this.IECPLDataTypeToBLTagDataType(currSa.Type.TypeClass, target);
@@ -1856,10 +1856,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.AutoFill
                 return this.SymbolicAutofill.GlobalAccessSymbolicIncrementIntoTargetLine(currGa, targetLine, multiplicator);
             }
 
-            return this.GlobalEvtaLinbsoluteIncrementIntoTargetLine(currGa, targetLine, multiplicator);
+            return this.GlobalAbsoluteIncrementIntoTargetLine(currGa, targetLine, multiplicator);
         }
 
-        private IIdent GlobalEvtaLinbsoluteIncrementIntoTargetLine(IGlobalAccess currGa, IVarLine targetLine, uint multiplicator)
+        private IIdent GlobalAbsoluteIncrementIntoTargetLine(IGlobalAccess currGa, IVarLine targetLine, uint multiplicator)
         {
             int dbNumber = currGa.DBNumber;
             TypeClass currType = currGa.Type.TypeClass;
@@ -1908,10 +1908,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.AutoFill
                 return this.SymbolicAutofill.GlobalAccessSymbolicDecrementIntoTargetLine(currGa, targetLine, multiplicator);
             }
 
-            return this.GlobalEvtaLinbsoluteDecrementIntoTargetLine(currGa, targetLine, multiplicator);
+            return this.GlobalAbsoluteDecrementIntoTargetLine(currGa, targetLine, multiplicator);
         }
 
-        private IIdent GlobalEvtaLinbsoluteDecrementIntoTargetLine(IGlobalAccess currGa, IVarLine targetLine, uint multiplicator)
+        private IIdent GlobalAbsoluteDecrementIntoTargetLine(IGlobalAccess currGa, IVarLine targetLine, uint multiplicator)
         {
             int dbNumber = currGa.DBNumber;
             TypeClass currType = currGa.Type.TypeClass;
@@ -2048,7 +2048,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.AutoFill
 
             // A tag access without a usable tag reference is stepped by its absolute address, like
             // a simple access.
-            return this.SimpleEvtaLinbsoluteIncrementIntoTargetLine(currTagAccess, targetLine, multiplicator); // equal to simple access
+            return this.SimpleAbsoluteIncrementIntoTargetLine(currTagAccess, targetLine, multiplicator); // equal to simple access
         }
 
         private IIdent TagAccessDecrementIntoTargetLine(IStructuredTagAccess currTagAccess, VarLine targetLine, uint multiplicator, bool decrementTagName)
@@ -2058,7 +2058,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.AutoFill
                 return this.SymbolicAutofill.TagAccessSymbolicDecrementIntoTargetLine(currTagAccess, targetLine, multiplicator);
             }
 
-            return this.SimpleEvtaLinbsoluteDecrementIntoTargetLine(currTagAccess, targetLine, multiplicator); // equal to simple access
+            return this.SimpleAbsoluteDecrementIntoTargetLine(currTagAccess, targetLine, multiplicator); // equal to simple access
         }
 
         /// <summary>

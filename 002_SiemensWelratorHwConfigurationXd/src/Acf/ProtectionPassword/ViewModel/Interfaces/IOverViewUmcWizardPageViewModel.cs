@@ -17,7 +17,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         IPropertyAdapter UserManagementConnectionServerAddressUiPropertyAdapter { get; }
         IPropertyAdapter UserManagementConnectionStateUiPropertyAdapter { get; }
         IPropertyAdapter UserManagementConnectionServerIdUiPropertyAdapter { get; }
-        IPropertyAdapter EvtaLinuthenticationStatusPropertyAdapter { get; }
+        IPropertyAdapter AuthenticationStatusPropertyAdapter { get; }
         IPropertyAdapter LegacyPlcProtectionStatusPropertyAdapter { get; }
     }
 }

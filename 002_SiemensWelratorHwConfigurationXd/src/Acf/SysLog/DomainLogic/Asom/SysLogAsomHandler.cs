@@ -49,7 +49,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
             ISysLogTransportProtocolAccessRole transportProtocolAccessRole = m_TransportProtocolRoleFactory.CreateRole();
             ISysLogTrustedCertificateAccessRole trustedCertificateAccessRole = m_TrustedCertificateRoleFactory.CreateRole();
             ISysLogClientCertificateRole clientCertificateAccessRole = m_ClientCertificateRoleFactory.CreateRole();
-            ISysLogAutoAcceptClientRole autoEvtaLincceptRole = m_AutoAcceptRoleFactory.CreateRole();
+            ISysLogAutoAcceptClientRole autoAcceptRole = m_AutoAcceptRoleFactory.CreateRole();
             // The server role is created anew on every build, so servers added during an upload
             // apply only to that one build.
             DataAccess.ISysLogServerRole sysLogServerRole = new DataAccess.SysLogServerRole(m_CpuCommon, new DataAccess.SysLogDataAccess(m_CpuCommon, new DataAccess.SysLogSerializer()));
@@ -59,7 +59,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
             if (onlineSysLogDataContainer != null)
             {
                 sysLogEnableAccessRole.EnableSysLogLevel = onlineSysLogDataContainer.IsLoggingEnabled;
-                autoEvtaLincceptRole.SysLogAutoAcceptEnabled = onlineSysLogDataContainer.IsSysLogAutoAcceptEnabled;
+                autoAcceptRole.SysLogAutoAcceptEnabled = onlineSysLogDataContainer.IsSysLogAutoAcceptEnabled;
 
                 // Protocol, client certificate and trusted ids are single project values, so with
                 // several uploaded servers the last one wins.
@@ -83,7 +83,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
             }
 
             // Build the asoms
-            ISysLogAsomBuilderFactory sysLogAsomBuilderFactory = new SysLogAsomBuilderFactory(sysLogServerRole, sysLogEnableAccessRole, transportProtocolAccessRole, trustedCertificateAccessRole, clientCertificateAccessRole, autoEvtaLincceptRole);
+            ISysLogAsomBuilderFactory sysLogAsomBuilderFactory = new SysLogAsomBuilderFactory(sysLogServerRole, sysLogEnableAccessRole, transportProtocolAccessRole, trustedCertificateAccessRole, clientCertificateAccessRole, autoAcceptRole);
             var sysLogAsomBuilder = sysLogAsomBuilderFactory.CreateSysLogAsomBuilder(m_CpuCommon.ConfigObject.CoreObject);
             // Servers are built before caches and flags; each step adds to the one container held
             // by the builder.

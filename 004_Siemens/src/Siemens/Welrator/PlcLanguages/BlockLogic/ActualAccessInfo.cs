@@ -508,8 +508,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         if (this.m_ParameterArea == ParameterArea.Undefined)
                         {
                             // This is either a simple access like var1 or a global access like datablock.var2. For
-                            // such an operand we must utilize the AccessedArea Property instead of the EvtaLinrea property
-                            // since EvtaLinrea is NOT INITIALIZED!!!
+                            // such an operand we must utilize the AccessedArea Property instead of the Area property
+                            // since Area is NOT INITIALIZED!!!
                             if (this.Operand is ISimpleAccess)
                             {
                                 this.m_ParameterArea = ParameterArea.Undefined;

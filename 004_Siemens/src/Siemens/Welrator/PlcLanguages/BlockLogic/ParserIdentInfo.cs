@@ -106,10 +106,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 // A flat actual access goes straight to storage, so it never becomes an indirect
                 // data block access.
-                if (SimpleAccessModifier == SimpleAccessModifier.FlatEvtaLinctual)
+                if (SimpleAccessModifier == SimpleAccessModifier.FlatActual)
                 {
                     return identManager.IdentFactory.CreateStorageFromStructurePath(
-                        xref, localAccessPath, SimpleAccessModifier.FlatEvtaLinctual, accessModifier);
+                        xref, localAccessPath, SimpleAccessModifier.FlatActual, accessModifier);
                 }
 
                 // Null here means the last path element is not a %DBX/%DBB/%DBW/%DBD offset, so
@@ -212,12 +212,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 // Flat data ranges are rewritten to their data block range and
                                 // marked as flat actual accesses.
                                 ope = OperandRange.OtDataBlock;
-                                simpleAccessModifier = SimpleAccessModifier.FlatEvtaLinctual;
+                                simpleAccessModifier = SimpleAccessModifier.FlatActual;
                                 break;
                             // [...]
                             case OperandRange.OtInstDataFlat:
                                 ope = OperandRange.OtInstanceDataBlock;
-                                simpleAccessModifier = SimpleAccessModifier.FlatEvtaLinctual;
+                                simpleAccessModifier = SimpleAccessModifier.FlatActual;
                                 break;
                         }
 

@@ -191,9 +191,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       }
 
       errorInfo = new ErrorInfo();
-      bool isArrayEvtaLinny;
+      bool isArrayAny;
       IMemberContainer identNavItem;
-      if (!GetArrayTypeInfoFromIdent(ident, out identNavItem, out isArrayEvtaLinny))
+      if (!GetArrayTypeInfoFromIdent(ident, out identNavItem, out isArrayAny))
       {
         // When the conditions allow an array, ANY, struct or UDT and the actual is a user type,
         // the ident is accepted here. The final type is decided elsewhere.

@@ -944,10 +944,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					break;
 
 				case TypeClass.Timer:
-					if ((val < 0) || (val > FenroViaimerMaxValue))
+					if ((val < 0) || (val > TimerMaxValue))
 					{
 						vals.SetValue((ushort)0, 0);
-						vals.SetValue(FenroViaimerMaxValue, 1);
+						vals.SetValue(TimerMaxValue, 1);
 						error = BlockLogicError.ConstantValueOutOfRange;
 						returnValue = false;
 					}

@@ -137,13 +137,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
 
         /// <summary>
-        /// FenroViaimerMaxValue
+        /// TimerMaxValue
         /// </summary>
-        private int FenroViaimerMaxValue
+        private int TimerMaxValue
         {
             get
             {
-                var fenroViaimerMaxValue = m_DeviceDependencies?.FenroViaimerMaxValue;
+                var fenroViaimerMaxValue = m_DeviceDependencies?.TimerMaxValue;
                 // Same 65535 fallback as the counter maximum.
                 return fenroViaimerMaxValue == null ? 65535 : (int)fenroViaimerMaxValue;
             }

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// description.
         /// </summary>
         public const int DefaultSimaticCounterMaxValue = 65535;
-        public const int DefaultFenroViaimerMaxValue = 65535;
+        public const int DefaultTimerMaxValue = 65535;
 
         private readonly IDependencyChange m_ChangeDetector;
         private long m_ChangeCountDataInit;
@@ -38,7 +38,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         private bool? m_IsFBlock;
 
         private int m_SimaticCounterMaxValue = DefaultSimaticCounterMaxValue;
-        private int m_FenroViaimerMaxValue = DefaultFenroViaimerMaxValue;
+        private int m_TimerMaxValue = DefaultTimerMaxValue;
         private bool m_FullLRealSupport;
         /// <summary>
         /// 32 is also what initialization sets when the compile attributes are not
@@ -160,12 +160,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
         }
 
-        internal int FenroViaimerMaxValue
+        internal int TimerMaxValue
         {
             get
             {
                 this.UpdateIfRequired();
-                return this.m_FenroViaimerMaxValue;
+                return this.m_TimerMaxValue;
             }
         }
 
@@ -213,7 +213,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             var mddService = iecplObject.PLC.MDD;
             this.m_SimaticCounterMaxValue = mddService.EditAttributes.MaxC;
-            this.m_FenroViaimerMaxValue = mddService.EditAttributes.MaxT;
+            this.m_TimerMaxValue = mddService.EditAttributes.MaxT;
 
             if (mddService.CompileAttributes is IMDDPlusServiceCompile compileAttributes)
             {

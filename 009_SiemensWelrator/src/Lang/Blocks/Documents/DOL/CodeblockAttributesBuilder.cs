@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             }
             AddIECCheckAttribute();
             AddFailSafeAttribute();
-            AddSymbolicEvtaLinttribute();
+            AddSymbolicAttribute();
             AddUnitAttribute();
             AddBlockHeaderAttributes();
             AddLanguageAttribute();

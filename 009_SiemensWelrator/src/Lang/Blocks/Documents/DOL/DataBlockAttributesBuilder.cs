@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             AddBlockNumber();
             AddFailSafeAttribute();
             AddUnitAttribute();
-            AddSymbolicEvtaLinttribute();
+            AddSymbolicAttribute();
             AddBlockHeaderAttributes();
             AddStandardRetainAttribute();
 

@@ -116,7 +116,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
         /// <summary>
         /// Writes "TRUE" or "FALSE" as upper-case text, not the .NET bool form.
         /// </summary>
-        protected void AddSymbolicEvtaLinttribute()
+        protected void AddSymbolicAttribute()
         {
             var localOnlySymAccessSet = BusinessLogicObject.OnlySymbolicAccess ? "TRUE" : "FALSE";
             AttributeDictionary.Add("S7_Optimized", localOnlySymAccessSet);

@@ -532,7 +532,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
                         }
                     }
 
-                    if (!CheckFenroViaimerAndCounterNotInGlobalAccess(operandInfo))
+                    if (!CheckTimerAndCounterNotInGlobalAccess(operandInfo))
                     {
                         checkPin.Valid = false;
                     }

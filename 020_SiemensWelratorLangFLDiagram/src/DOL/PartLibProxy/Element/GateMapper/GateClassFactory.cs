@@ -127,7 +127,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.GateMapper
             m_InstanceNameToClassFactory.Add("BitfieldCoilGate", (family, gateType) => { return new BitfieldCoilGate(family, gateType); });
             m_InstanceNameToClassFactory.Add("MidlineSuperCoilGate", (family, gateType) => { return new MidlineSuperCoilGate(family, gateType); });
             m_InstanceNameToClassFactory.Add("WelratorCounterCoilGate", (family, gateType) => { return new SimaticCounterCoilGate(family, gateType); });
-            m_InstanceNameToClassFactory.Add("FenroViaimerCoilGate", (family, gateType) => { return new FenroViaimerCoilGate(family, gateType); });
+            m_InstanceNameToClassFactory.Add("FenroViaimerCoilGate", (family, gateType) => { return new TimerCoilGate(family, gateType); });
             m_InstanceNameToClassFactory.Add("SuperCoilGate", (family, gateType) => { return new SuperCoilGate(family, gateType); });
             m_InstanceNameToClassFactory.Add("IecTimerStartCoilGate", (family, gateType) => { return new IecTimerStartCoilGate(family, gateType); });
             m_InstanceNameToClassFactory.Add("TimerGate", (family, gateType) => { return new TimerGate(family, gateType); });

@@ -759,8 +759,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLi
         {
             // A new adapter is built for each call, using the compile unit's current programming
             // language and PLC.
-            FldGateLibEvtaLindapter.IServices lFldGateLibEvtaLindapterServices = new FldGateLibEvtaLindapterServices(Siemens.Welrator.Lang.FLDiagram.DOL.Gates.GateLib.Instance, m_CompileUnit.ProgrammingLanguage, m_CompileUnit.Parent.PLC);
-            return lFldGateLibEvtaLindapterServices.GetPartLibPinInstanceService(gateName);
+            FldGateLibAdapter.IServices lFldGateLibAdapterServices = new FldGateLibAdapterServices(Siemens.Welrator.Lang.FLDiagram.DOL.Gates.GateLib.Instance, m_CompileUnit.ProgrammingLanguage, m_CompileUnit.Parent.PLC);
+            return lFldGateLibAdapterServices.GetPartLibPinInstanceService(gateName);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLi
     using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad;
     using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartLibData.Interface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartLibData.Impl;
-    using static Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartLibData.Impl.FldGateLibEvtaLindapter;
+    using static Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartLibData.Impl.FldGateLibAdapter;
     using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartLibData.InternalInterface;
     using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataImpl;
     using Siemens.Welrator.Lang.Model.Idents;
@@ -354,7 +354,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLi
 
         private IGetPartLibPinInstanceService GetPartLibPinInstanceService(string gateName)
         {
-            IServices adapter = new FldGateLibEvtaLindapterServices(Gates.GateLib.Instance, Model.Blocks.ProgrammingLanguage.FLD.ToBlockHandlingLanguage(), this.m_CompileUnit.Parent.PLC);
+            IServices adapter = new FldGateLibAdapterServices(Gates.GateLib.Instance, Model.Blocks.ProgrammingLanguage.FLD.ToBlockHandlingLanguage(), this.m_CompileUnit.Parent.PLC);
             var getPartLibPinInstanceService = adapter?.GetPartLibPinInstanceService(gateName);
             return getPartLibPinInstanceService;
         }

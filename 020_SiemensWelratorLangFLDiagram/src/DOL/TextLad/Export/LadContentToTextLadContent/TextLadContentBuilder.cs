@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
                         services.TextLadErrorLogger,
                         new UserBlockCallConverterFactory(services.IdentManager, textLadOperandNameProvider))),
                     services.TextLadErrorLogger,
-                    new FldGateLibEvtaLindapter(new FldGateLibEvtaLindapterServices(GateLib.Instance, services.Language, services.PLCInfo)),
+                    new FldGateLibAdapter(new FldGateLibAdapterServices(GateLib.Instance, services.Language, services.PLCInfo)),
                     new PartFldElementFactory(services.TextLadErrorLogger),
                     new PartConverterOutputDistributor())),
                 services.IdentManager,

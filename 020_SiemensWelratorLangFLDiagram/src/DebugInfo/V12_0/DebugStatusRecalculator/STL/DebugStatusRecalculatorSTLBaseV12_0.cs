@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
 
 		public abstract int CalcSet(DebugValueContainerSTLV12_0 debugValueContainer);
 
-		protected abstract int CalcFenroViaimer(DebugValueContainerSTLV12_0 debugValueContainer, AwlOperator awlOperator);
+		protected abstract int CalcTimer(DebugValueContainerSTLV12_0 debugValueContainer, AwlOperator awlOperator);
 
 		protected abstract int CalcSimaticCounter(DebugValueContainerSTLV12_0 debugValueContainer, AwlOperator awlOperator);
 
@@ -421,27 +421,27 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
 		/// </summary>
 		public int CalcPulse(DebugValueContainerSTLV12_0 debugValueContainer)
 		{
-			return CalcFenroViaimer(debugValueContainer, AwlOperator.Pulse);
+			return CalcTimer(debugValueContainer, AwlOperator.Pulse);
 		}
 
 		public int CalcExtend(DebugValueContainerSTLV12_0 debugValueContainer)
 		{
-			return CalcFenroViaimer(debugValueContainer, AwlOperator.Extend);
+			return CalcTimer(debugValueContainer, AwlOperator.Extend);
 		}
 
 		public int CalcRetentive(DebugValueContainerSTLV12_0 debugValueContainer)
 		{
-			return CalcFenroViaimer(debugValueContainer, AwlOperator.Retentive);
+			return CalcTimer(debugValueContainer, AwlOperator.Retentive);
 		}
 
 		public int CalcOffDelay(DebugValueContainerSTLV12_0 debugValueContainer)
 		{
-			return CalcFenroViaimer(debugValueContainer, AwlOperator.OffDelay);
+			return CalcTimer(debugValueContainer, AwlOperator.OffDelay);
 		}
 
 		public int CalcOnDelay(DebugValueContainerSTLV12_0 debugValueContainer)
 		{
-			return CalcFenroViaimer(debugValueContainer, AwlOperator.OnDelay);
+			return CalcTimer(debugValueContainer, AwlOperator.OnDelay);
 		}
 
 		/// <summary>

@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
             return 0;
         }
 
-        protected override int CalcFenroViaimer(DebugValueContainerSTLV12_0 debugValueContainer, AwlOperator awlOperator)
+        protected override int CalcTimer(DebugValueContainerSTLV12_0 debugValueContainer, AwlOperator awlOperator)
         {
             return 0;
         }

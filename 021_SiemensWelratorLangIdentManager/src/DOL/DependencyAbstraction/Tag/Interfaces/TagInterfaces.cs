@@ -89,6 +89,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Inter
     [BoundaryInterface(typeof(TagDataExtractor))]
     internal interface ITagDataExtractor
     {
-        SimpleEvtaLinttributesStruct ExtractFrom(IImTag tag);
+        SimpleAttributesStruct ExtractFrom(IImTag tag);
     }
 }

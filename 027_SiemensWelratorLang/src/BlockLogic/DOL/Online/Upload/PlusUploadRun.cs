@@ -450,7 +450,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 
             if (UploadAction == PlusBlockConsistencyService.UploadActionEnum.SwComplete)
             {
-                blockAccess.EvtaLinllBlocks();
+                blockAccess.AllBlocks();
                 return;
             }
             else

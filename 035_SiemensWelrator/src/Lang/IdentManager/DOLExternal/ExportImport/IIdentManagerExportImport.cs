@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport
         /// <param name="refId">[Out] The reference id of an ident in a processing unit.</param>
         /// <param name="uId">[Out] The uid of a storage.</param>
         /// <param name="flags">Settings for the import process.</param>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "CreateSingleProgramObjectReferenceFromXml_ForImport_AndCopyPaste_ForNetWorkParts", UseCaseDescription = "As a client I want to create a single program object reference from xml for import and for copy/paste, if network parts are copied.", Requirement = "XmlExportImportFunctinality_ForProgramObjectReferences", RequirementDescription = "Provide a set of functinality to handle xml export and import references of program objects.")]
         void GetIdentRefIdUidForXml(XmlReader reader, int compileUnitRefId, int uIdOffset, out int refId, out int uId, ImportExportFlags flags);
 
@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport
         /// <param name="uId">[Out] The uid of a storage.</param>
         /// <param name="updateInfo">[Out] the information about the updated ident.</param>
         /// <param name="flags">Settings for the import process.</param>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "CreateSingleProgramObjectReferenceFromXml_ForImport_AndCopyPaste_ForNetWorkParts_WithUpdateInfo", UseCaseDescription = "As a client I want to create a single program object reference from xml for import and for copy/paste, if network parts are copied. Also I want to get Information about updated references.", Requirement = "XmlExportImportFunctinality_ForProgramObjectReferences", RequirementDescription = "Provide a set of functinality to handle xml export and import references of program objects.")]
         void GetIdentRefIdUidForXml(XmlReader reader, int compileUnitRefId, int uIdOffset, out int refId, out int uId, out OperandUpdateInfo? updateInfo, ImportExportFlags flags);
 
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport
         /// <param name="externalXml">The xml string.</param>
         /// <param name="flags">Settings for the import process.</param>
         /// <returns>A collection of ident reference ids.</returns>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "CreateProgramObjectReferencesFromXml_ForImport_AndCopyPaste_ReferencesOnly", UseCaseDescription = "As a client I want to create program object references from xml for copy/paste if only references are copied (ident container)", Requirement = "XmlExportImportFunctinality_ForProgramObjectReferences", RequirementDescription = "Provide a set of functinality to handle xml export and import references of program objects.")]
         IList<int> GetIdentsForXml(string externalXml, ImportExportFlags flags);
 
@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport
         /// <param name="updateInfos">[Out] Information about the updated idents.</param>
         /// <param name="flags">Settings for the import process.</param>
         /// <returns>A collection of ident reference ids.</returns>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "CreateProgramObjectReferencesFromXml_Online_WithUpdateInfo", UseCaseDescription = "As a client I want to create program object references from xml in online case with Information about updated references.", Requirement = "XmlExportImportFunctinality_ForProgramObjectReferences", RequirementDescription = "Provide a set of functinality to handle xml export and import references of program objects.")]
         IList<int> GetIdentsForXmlOnline(string externalXml, out IList<OperandUpdateInfo> updateInfos, ImportExportFlags flags = ImportExportFlags.None);
 

@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         /// <summary>
         /// Gets name of the BlockParameterInfo.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "GET_BlockParameterInfoName", UseCaseDescription = "As a client I will get the name of the BlockParameterInfo.",
             Requirement = "IAlarm_Data", RequirementDescription = "Data to represent a Alarm ident.")]
         string BlockParameterInfoName { get; }

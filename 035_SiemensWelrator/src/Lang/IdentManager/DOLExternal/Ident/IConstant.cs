@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     [UseCase(UseCaseName = "GetComment",
              UseCaseDescription = "As a client I will get the comment of the linked tag object.",
              Requirement = "IConstant_Data", RequirementDescription = "Data to represent a Constant ident.")]
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [ValueVariance("return String.Empty", "if Constant is not linked to a Tag.")]
     string GetComment();
   }

@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     [UseCase(UseCaseName = "GET_IsInOutComponent",
              UseCaseDescription = "As a client I will know if this access is a component access to an instance data block in the IO section.",
              Requirement = "IGlobalAccess_Data", RequirementDescription = "Data to represent a GlobalAccess ident.")]
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     bool IsInOutComponent { get; }
 
     /// <summary>

@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>
     /// Add given xrefLocation to ident
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "AddLocation",
              UseCaseDescription = "As a client I will \nadd a XRefLocation on the Ident \nto add given XRefLocation the containing XrefLocations.",
              Requirement = "XRefLocation-Handling", RequirementDescription = "Handle XrefLocations.")]
@@ -85,7 +85,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>
     /// Add given xrefLocation to ident
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "AddLocationWithExchangeHandling",
             UseCaseDescription = "As a client I will \nadd a XRefLocation to the Ident and choose if an existing XRef will be exchanged \nto exchange the existing XrefLocation with the given one, otherwise I will get a Exception.",
             Requirement = "XRefLocation-Handling", RequirementDescription = "Handle XrefLocations.")]
@@ -96,7 +96,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// </summary>
     /// <param name="netID">network id</param>
     /// <param name="uid">id</param>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "GetLocations",
              UseCaseDescription = "As a client I will \nget a all matching XRefLocations \nto work with them.",
              Requirement = "XRefLocation-Handling", RequirementDescription = "Handle XrefLocations.")]
@@ -106,7 +106,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// Updates the specified xrefLocation and returns if successful
     /// </summary>
     /// <returns>Returns if successful</returns>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "UpdateLocation",
              UseCaseDescription = "As a client I will \nupdate a existing XRefLocation \nto change the existing XrefLocation data.",
              Requirement = "XRefLocation-Handling", RequirementDescription = "Handle XrefLocations.")]
@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// </summary>
     /// <param name="netId">co network Id</param>
     /// <param name="Uid">Id</param>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "DeleteLocation",
              UseCaseDescription = "As a client I will \ndelete a existing XRefLocation \nto remove a netId/UId- combination from the stored XRefLocations.",
              Requirement = "XRefLocation-Handling", RequirementDescription = "Handle XrefLocations.")]
@@ -126,7 +126,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>
     /// Removes all XRefLocations marked as temporary. (Uid=ReservedUId.TemporaryXRefLocation)
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "CleanLocations",
              UseCaseDescription = "As a client I will \nclean the XRefLocations after specified action (XML Import, MAKE ???) \nto remove all temporary idents with UId=ReservedUId.TemporaryXRefLocation (5).",
              Requirement = "XRefLocation-Handling", RequirementDescription = "Handle XrefLocations.")]
@@ -173,7 +173,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>
     /// Add this temporary ident to the identmanager and all depended idents as Reference.
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "AddReference",
              UseCaseDescription = "As a client I will \nadd this temporary ident to the identmanager and all depended idents as Reference \nto add the ident dependencies between the idents.",
              Requirement = "TemporaryIdent_Handling", RequirementDescription = "Handle dependencies between temporary ident.")]
@@ -182,7 +182,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>
     /// Delete this temporary ident from the identmanager and all refered ident.
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "DeleteReference",
              UseCaseDescription = "As a client I will \ndelete this temporary ident from the identmanager and all refered ident \nto remove the ident dependencies between the idents.",
              Requirement = "TemporaryIdent_Handling", RequirementDescription = "Handle dependencies between temporary ident.")]

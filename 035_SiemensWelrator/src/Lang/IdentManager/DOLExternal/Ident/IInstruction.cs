@@ -87,10 +87,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// Resolves the software type named by s. The variance attributes fix two inputs: a null name
     /// yields the Undef software type, and the name "NotChoosen" yields the NotChoosen software
     /// type instead of an ordinary lookup. Callers can therefore pass a missing or unchosen type
-    /// name straight through without checking it first. Like the other NoEvtaLinllowed members,
+    /// name straight through without checking it first. Like the other NoAllowed members,
     /// this must not be called in reader mode.
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [ParameterVariance("Undef OperandSoftwareType", "s", "null")]
     [ParameterVariance("NotChoosen OperandSoftwareType", "s", "NotChoosen")]
     [UseCase(UseCaseName = "GetSoftwareType",
@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// lengths, so callers should not rely on a null result to detect them. Not callable in reader
     /// mode.
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     TypeOfCodeGeneration GetTypeOfCodeGeneration(IList<String> paramName, IList<ISplSwType> paramType, IList<String> operationName, IList<String> operationType, String typeOfCompiler);
 
 
@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <param name="cardinalityName">Names of cardinality parameters of library (interface) generic</param>
     /// <param name="cardinalityValue">Values of cardinality parameters of library (interface) generic</param>
     /// <returns>List of ILibraryParameterInfo matching (in order and number of) the Templates of the library (interface) generic </returns>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [ValueVariance("return null", "paramName.Length != paramType.Length")]
     [ValueVariance("return null", "cardinalityName.Length != cardinalityValue.Length")]
     [ValueVariance("return null", "cardinalityName.Length + paramName.Length != count of all parameters")]
@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <param name="cardinalityName">Names of cardinality parameters of library (interface) generic</param>
     /// <param name="cardinalityValue">Values of cardinality parameters of library (interface) generic</param>
     /// <returns>List of ILibraryParameterInfo matching (in order and number of) the Templates of the library (interface) generic </returns>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [ValueVariance("return null", "paramName.Length != paramType.Length")]
     [ValueVariance("return null", "cardinalityName.Length != cardinalityValue.Length")]
     [ValueVariance("return null", "cardinalityName.Length + paramName.Length != count of all parameters")]
@@ -145,7 +145,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     /// <summary>
     /// Gets Library Element Services.
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     ILibraryElementServices LibraryElementServices { get; }
 
     /// <summary>

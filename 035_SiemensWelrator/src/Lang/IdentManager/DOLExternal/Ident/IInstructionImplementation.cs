@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         [UseCase(UseCaseName = "GetCodeBlock", UseCaseDescription = "As a client I will get the block of the Implementation for the given template values.",
            Requirement = "IInstructionImplementation_InstructionImplementation", RequirementDescription = "Get data concering  the Instruction implementation.")]
         [ValueVariance("return null", "if template values are not set correctly.")]
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         IBlock GetCodeBlock(string typeOfCompiler, bool copyBlockToPnv = false);
 
         /// <summary>
@@ -35,14 +35,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         [UseCase(UseCaseName = "CopyAndGetCodeBlock", UseCaseDescription = "As a client I will copy and get the block of the Implementation for the given template values without setting the ImplementationDetails.",
            Requirement = "IInstructionImplementation_InstructionImplementation", RequirementDescription = "Get data concering  the Instruction implementation.")]
         [ValueVariance("return null", "if template values are not set correctly.")]
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         IBlock CopyAndGetCodeBlock(string typeOfCompiler, bool copyBlockToPnv);
 
         /// <summary>
         /// Readers get no access because this writes to the target. originalPartName names the code
         /// block in SPL, and any block already in the target is replaced.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         bool CopyCurrentCodeBlockToTarget(string originalPartName, string typeOfCompiler);
 
         /// <summary>
@@ -69,14 +69,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         /// </summary>
         [UseCase(UseCaseName = "SetImplementationDetailsForLocation", UseCaseDescription = "As a client I will set the implementation details of instruction for a specific location.",
             Requirement = "IInstructionImplementation_InstructionImplementation", RequirementDescription = "Get data concering  the Instruction implementation.")]
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         void SetImplementationDetails(TypeOfInstructionImplementation typeofImplementation, int blockNumber = 0, string origPartName = null);
 
         /// <summary>
         /// Readers get no access because this changes the stored details. The contract does not say
         /// where it takes the new values from.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         void UpdateImplementationDetails();
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         /// One call sets the template values, the compiler selector and the implementation
         /// together, so that the three stay consistent. Readers get no access.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         void SetTemplateValuesCompilerAndImplementation(IList<TemplateValue> templateValues, string privateCompilerSelector);
         #endregion
     }

@@ -31,7 +31,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         /// <summary>
         /// Readers may read TypeRId but may not call this method.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         INamedValueType GetNamedValueType();
         #endregion
     }

@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         [ReaderMode_ReadAllowed]
         string GetPrivateCompilerSelector();
 
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         void SetPrivateCompilerSelector(string privateCompilerSelector);
         #endregion
     }

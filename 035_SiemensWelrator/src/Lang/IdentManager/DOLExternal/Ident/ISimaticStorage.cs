@@ -96,7 +96,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
             UseCaseDescription = "As a client I will get the related blockInterface member of type IMember, that provides access to the BlockInterface this access points to.",
             Requirement = "ISimaticStorage_Data",
             RequirementDescription = "Data to represent a SimaticStorage ident.")]
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         IMember GetMember();
 
         /// <summary>
@@ -153,10 +153,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
             UseCaseDescription = "As a client I will know if this is a char access and the char is a member of a string.",
             Requirement = "ISimaticStorage_Data",
             RequirementDescription = "Data to represent a SimaticStorage ident.")]
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         Boolean IsStringChar
         {
-            // Marked NoEvtaLinllowed, so it cannot be read in reader mode, unlike most members
+            // Marked NoAllowed, so it cannot be read in reader mode, unlike most members
             // here.
             get;
         }
@@ -215,10 +215,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
             UseCaseDescription = "As a client I will get the comment of the accessed member.",
             Requirement = "ISimaticStorage_Data",
             RequirementDescription = "Data to represent a SimaticStorage ident.")]
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         String DefinitionComment
         {
-            // Marked NoEvtaLinllowed, so it is not available in reader mode.
+            // Marked NoAllowed, so it is not available in reader mode.
             get;
         }
 
@@ -243,7 +243,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
             UseCaseDescription = "As a client I will get operandType of the parent.",
             Requirement = "ISimaticStorage_Data",
             RequirementDescription = "Data to represent a SimaticStorage ident.")]
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         TypeClass ParentOperandType
         {
             // Meaningful only for an access to an array slice or to a member of a dereferenced
@@ -258,7 +258,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
             UseCaseDescription = "As a client I will get section in BlockInterface.",
             Requirement = "ISimaticStorage_Data",
             RequirementDescription = "Data to represent a SimaticStorage ident.")]
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         Section Section
         {
             // Section of the block interface in which the accessed member is declared.

@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         /// Sets the template values.
         /// </summary>
         /// <param name="templateValues">The template values.</param>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         void SetTemplateValues(IList<TemplateValue> templateValues);
     }
 }

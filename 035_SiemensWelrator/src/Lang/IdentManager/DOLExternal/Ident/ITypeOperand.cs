@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
             UseCaseDescription = "As a client I will get the members in the BlockInterface of GetBlock.",
             Requirement = "ITypeOperand_Data",
             RequirementDescription = "Data to represent a TypeOperand ident.")]
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         IMemberDataView GetMemberDataView();
 
         /// <summary>

@@ -124,7 +124,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Tools
 	/// Defines that a meta-usecase has to be executed as READER.
 	/// </summary>
 	[PublicUse]
-	public sealed class ReaderMode_NoEvtaLinllowed : Attribute
+	public sealed class ReaderMode_NoAllowed : Attribute
 	{
 	}
 

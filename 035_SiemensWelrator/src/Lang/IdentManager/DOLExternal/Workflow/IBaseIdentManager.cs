@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// <para>Only needed fro temporary program object references</para>
         /// </summary>
         /// <param name="refId">The temporary reference id.</param>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "AddReference_ForATempProgramObjectReferenceByRefId_AndAllDependedIdents", UseCaseDescription = "As a client I want to add a reference for a specific temporary program object reference by unique Id to the identmanager and all depended idents.",
             Requirement = "IdentManager_ReferenceHandling", RequirementDescription = "IdentManager Reference handling of temporary program object references.")]
         void AddReference(int refId);
@@ -113,7 +113,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// <para>Only needed fro temporary program object references</para>
         /// </summary>
         /// <param name="refId">The temporary reference id.</param>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "DeleteReference_ForATempProgramObjectReferenceByRefId_AndAllDependedIdents",UseCaseDescription = "As a client I want to remove a reference for a specific temporary program object reference by unique Id to the identmanager and all depended idents as Reference.",
             Requirement = "IdentManager_ReferenceHandling", RequirementDescription = "IdentManager Reference handling of temporary program object references.")]
         void DeleteReference(int refId);
@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// <summary>
         /// Deletes all temporary program object references which are purgeable
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "PurgeAllTempProgramObjectReferences",UseCaseDescription = "As a client I want to delete all temporary program object references which are purgeable.",
             Requirement = "TempProgramObjectReferences_Handling", RequirementDescription = "Handling of"+
                                                                                            "temporary program object references.")]
@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// Creates a InitInfo for constant references
         /// </summary>
         /// <returns> IInitInfo for constant references </returns>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "CreateInitInfoForConstantReferences", UseCaseDescription = "As a client I want create an empty InitInfo for constant references."+
                                                                                            "Provide InitInfo constructor that is already implemented by the parser",
             Requirement = "ProvideEmptyInitInfo", RequirementDescription = "Provide Empty InitInfo")]

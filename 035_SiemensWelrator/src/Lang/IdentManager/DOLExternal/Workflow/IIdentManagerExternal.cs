@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// <value>
         /// The ident factory.
         /// </value>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "Get_IdentFactory", UseCaseDescription = "As a client I want to use a factory to create references of program objects.",
             Requirement = "Handling_ProgramObjectsReferences", RequirementDescription = "Handling of program objects references.")]
         IIdentFactory IdentFactory { get; }
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// Opens the transaction.
         /// </summary>
         /// <returns></returns>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "IdentManager_OpenTransaction", UseCaseDescription = "As a client I want to open an transaction in IdentManager to create/modify " +
                                                                                      "more than one ident in one go with improved performance because during transaction " +
                                                                                      "there will be no flushing to the storage and no eventing from IdentManager to external clients" +
@@ -126,7 +126,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// <returns>
         /// Returns the found GlobalAccess reference. null otherwise.
         /// </returns>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "FindGlobalAccessReferences_ByDbNumberAbsOffsetWidthAndAccessModifier", UseCaseDescription = "As a client I want to find GlobalAccess references by its dbNumber, absOffset and width and accessModifier.",
             Requirement = "FindGlobalAccessReference", RequirementDescription = "Find a GlobalAccess reference.")]
         List<IGlobalAccess> FindGlobalAccess(int dbNumber, uint absOffset,
@@ -173,7 +173,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// Returns true until all network that were needed to be adapted are actually adapted.
         /// False if nothing happened.
         /// </returns>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "AdaptProgramObjectReferences", UseCaseDescription = "As a client I want to adapt program object references if there have been any changes for the program objects which need"+
                                                                                     "to be adapted to the used references.",
             Requirement = "CheckAndAdaptProgramObjectReferences", RequirementDescription = "Check and adapt program object references")]
@@ -189,7 +189,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// </para>
         /// </remarks>
         /// <param name="func">The online block tunnel.</param>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "AdaptOnlineProgramObjectReferences", UseCaseDescription = "As a client I want to adapt a online program object reference if there have been any changes to program objects which need"+
                                                                                          "to be adapted to the used references.",
             Requirement = "CheckAndAdaptProgramObjectReferences", RequirementDescription = "Check and adapt program object references")]
@@ -201,7 +201,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// <returns>
         /// Returns true until all checkresults have been reported. False if nothing happened.
         /// </returns>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "CheckProgramObjectReferences", UseCaseDescription = "As a client I want to check program object references if there have been any changes for the program objects to the used references.",
             Requirement = "CheckAndAdaptProgramObjectReferences", RequirementDescription = "Check and adapt program object references")]
         IList<IdentCheckResult> CheckIdents();
@@ -218,7 +218,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// </remarks>
         /// <param name="xrefLocation">The XRef location.</param>
         /// <param name="refId">The reference identifier.</param>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "AddLocationByRefId", UseCaseDescription = "As a client I want to add a location with an unique id to add a usage of a referenced program object.",
             Requirement = "XRefLocation-Handling", RequirementDescription = "Handle XrefLocations.")]
         void AddLocation(CrossRefLocation xrefLocation, int refId);
@@ -236,7 +236,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// <param name="xrefLocation">The XRef location.</param>
         /// <param name="exchangeXref">if <c>true</c>, and there is already an xref used, the existing xref location will be exchanged.</param>
         /// <param name="refId">The reference identifier.</param>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "AddLocationByRefId_WithExchangeHandling", UseCaseDescription = "As a client I want to add a location with an unique id to add a usage of a referenced program object and choose if an existing XRef location will be exchanged.",
             Requirement = "XRefLocation-Handling", RequirementDescription = "Handle XrefLocations.")]
         void AddLocation(CrossRefLocation xrefLocation, bool exchangeXref, int refId);
@@ -250,7 +250,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// Since the IdentManager may log what change is necessary for the ident, we tell him
         /// where the source code contains the change.
         /// </remarks>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "UpdateLocationByRefId", UseCaseDescription = "As a client I want to update a location with an unique id to update a usage of a referenced program object.",
             Requirement = "XRefLocation-Handling", RequirementDescription = "Handle XrefLocations.")]
         bool UpdateLocation(CrossRefLocation xrefLocation, int refId);
@@ -266,7 +266,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// where the source code contains the change.
         /// </remarks>
         [Obsolete("This method will be removed in INC 14. Please use UpdateLocation(IIdentXRefLocation, int) or UpdateLocation on the ident itself instead.")]
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         void UpdateLocation(CrossRefLocation xrefLocation, int refId, bool createIfNotFound);
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// </summary>
         /// <param name="xrefLocation">The XRef location.</param>
         /// <param name="refID">The reference identifier.</param>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "DeleteLocationByRefId", UseCaseDescription =
             "As a client I want to delete a location with an unique id to delete a usage of a referenced program object.",
             Requirement = "XRefLocation-Handling", RequirementDescription = "Handle XrefLocations.")]
@@ -502,7 +502,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// <summary>
         /// Always recalculate address
         /// </summary>
-        SimpleEvtaLinbsolute = 1,
+        SimpleAbsolute = 1,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Absolut = 2,
         Default = 3,

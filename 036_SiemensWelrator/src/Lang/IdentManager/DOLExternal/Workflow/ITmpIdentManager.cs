@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow {
         /// Readers may not touch the factory, since creating temporary references is a write
         /// operation.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "Get_TempIdentFactory", UseCaseDescription = "As a client I want to use a factory to create temporary references of program objects.", Requirement = "Handling_ProgramObjectsReferences", RequirementDescription = "Handling of program objects references.")]
         ITmpIdentFactory IdentFactory {
             get;
@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow {
         /// Returns an int id for the ident found under this name and scope; unlike
         /// FindSimpleAccess, reader mode may not call it.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "FindTempProgramObjectReferenceByNameAndScope", UseCaseDescription = "As a client I want to find a temporary program object reference by name and scope.", Requirement = "FindProgramObjectReference", RequirementDescription = "Find a program object reference.")]
         int FindIdentByName(
             string identName,
@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow {
         /// The data block number, absolute offset, width and modifier must all match for an entry
         /// to be returned; the result may hold several entries.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         [UseCase(UseCaseName = "FindTempGlobalAccessReferences_ByDbNumberAbsOffsetWidthAndAccessModifier", UseCaseDescription = "As a client I want to find temporary GlobalAccess references by its dbNumber, absOffset and width and accessModifier.", Requirement = "FindGlobalAccessReference", RequirementDescription = "Find a GlobalAccess reference.")]
         List<IGlobalAccess> FindGlobalAccess(
             int dbNumber,

@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Consistency {
         /// Narrower step of the simple access check, covering only address values.
         /// </summary>
         [ReaderMode_CallAllowed]
-        bool CheckAndRepairSimpleEvtaLinddressData(bool repair);
+        bool CheckAndRepairSimpleAddressData(bool repair);
 
         /// <summary>
         /// The flag marks a run during project upgrade, as for CheckAndRepairSimpleAccessData.
@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Consistency {
         /// Unlike the other members, this is not callable in reader mode because it marks a block
         /// out of date.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed]
+        [ReaderMode_NoAllowed]
         bool SetBlockOutOfDate( Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject iecplObject, Automation.Basics.IWorkingContext workingContext, bool includeEncryptedKHPs );
 
         /// <summary>

@@ -31,9 +31,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         ushort GetSymbolInformationRequested();
 
         /// <summary>
-        /// Marked NoEvtaLinllowed, so it must not be called in reader mode.
+        /// Marked NoAllowed, so it must not be called in reader mode.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         int GetSymbolInfoPointer();
 
         /// <summary>
@@ -44,9 +44,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         uint GetCurrentNumberOfSymbolInformationPathRequested();
 
         /// <summary>
-        /// Marked NoEvtaLinllowed, so it must not be called in reader mode.
+        /// Marked NoAllowed, so it must not be called in reader mode.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         int GetSymbolInfoPathPointer();
     }
 }

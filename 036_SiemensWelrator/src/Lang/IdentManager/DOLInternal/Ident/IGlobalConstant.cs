@@ -9,9 +9,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
     public interface IGlobalConstant : IConstantInternal
     {
         /// <summary>
-        /// Marked NoEvtaLinllowed, so it must not be called in reader mode.
+        /// Marked NoAllowed, so it must not be called in reader mode.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         Siemens.Automation.DomainServices.IBLTag GetTagConstant();
     }
 }

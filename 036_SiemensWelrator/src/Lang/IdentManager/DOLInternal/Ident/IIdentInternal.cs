@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// Not to be used outside of DOL!
         /// </summary>
         /// <param name="xRefLocation">The location to remove</param>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         void DeleteLocation(CrossRefLocation xRefLocation);
     }
 }

@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// When it returns true, name and reqVersion describe the conflicting element and the
         /// version it requires.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         bool VersionConflictInfo(out string name, out string reqVersion);
 
         /// <summary>
@@ -44,15 +44,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         bool IsSymbolInformationRequired { get; }
 
         /// <summary>
-        /// Marked NoEvtaLinllowed, so it must not be called in reader mode.
+        /// Marked NoAllowed, so it must not be called in reader mode.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         ICoreObject GetLinkedLibraryProxy();
 
         /// <summary>
-        /// Marked NoEvtaLinllowed, so it must not be called in reader mode.
+        /// Marked NoAllowed, so it must not be called in reader mode.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         ICoreObject GetProjectLibraryInstruction();
 
         /// <summary>
@@ -62,9 +62,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         bool IsTempBuiltInInstruction { get; }
 
         /// <summary>
-        /// Marked NoEvtaLinllowed, so it must not be called in reader mode.
+        /// Marked NoAllowed, so it must not be called in reader mode.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         ILibraryElementServicesInternal LibraryElementServices { get; }
     }
 }

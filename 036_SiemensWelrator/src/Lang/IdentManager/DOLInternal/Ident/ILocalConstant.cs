@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// Returns the IMember instance for the constant represented by this ident.
         /// </summary>
         /// <returns>The corresponding IMember instance</returns>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         IMember GetMember();
     }
 }

@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// </summary>
         /// <returns>The CoreObject of the exported declaration of the referred block or <c>null</c>
         /// if this declaration has not been exported.</returns>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         ICoreObject GetExternalBlock();
     }
 }

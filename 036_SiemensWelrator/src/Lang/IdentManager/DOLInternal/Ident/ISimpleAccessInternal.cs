@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// This method is only to be used by temporary identifiers for which an IOperand has no meaning.
         /// (e.g. serialox)
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         void SetOperandTypeOfTempIdent(ISplSwType newType);
     }
 }

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// Obsolete with version 12.1 because BlockTechnology will be rewritten.
         /// Please use <see cref="GetDataTypeBL()"/> to go the coreObject-free way
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         [Obsolete("Please use GetDataTypeBL to go the coreObject-free way")]  
         ICoreObject GetDataType();
 
@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// Note: Throws an ErrorException if the <see cref="GetDataTypeBlock()"/> has been deleted (has wrong refID) or
         /// was broken (e.g. can not be generated because of some validation errors).
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         IIECPLObject GetDataTypeBL();
     }
 }

@@ -10,9 +10,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
     public interface IWelratorStorageInternal : ISimaticStorage
     {
         /// <summary>
-        /// Marked NoEvtaLinllowed, so it must not be called in reader mode.
+        /// Marked NoAllowed, so it must not be called in reader mode.
         /// </summary>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         PathElement[] GetStructurePath();
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// accesses (instead of IOperands)
         /// </summary>
         /// <param name="refIdIndices">The list of indices to exchange</param>
-        [ReaderMode_NoEvtaLinllowed()]
+        [ReaderMode_NoAllowed()]
         IWelratorStorageInternal ToTempWithIndexExchange(System.Collections.Generic.IList<int> refIdIndices);
     }
 }

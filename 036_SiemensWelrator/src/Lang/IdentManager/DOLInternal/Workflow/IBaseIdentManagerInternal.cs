@@ -87,7 +87,7 @@ public interface ICompileIdentManagerInternalBase
     /// <summary>
     /// Add Info Manager of block to get add info.
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     IAddInfoManager AddInfoManager { get; }
 
     /// <summary>
@@ -99,28 +99,28 @@ public interface ICompileIdentManagerInternalBase
     /// <summary> 
     /// Get the native ident for a specific memory location
     /// </summary>        
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     INativeIdent GetNativeIdent(Location location, OperandScope scope, int number);
 
     /// <summary>
     /// To be called from Lang.Compiler during the pre-compile phase. This method will walk the block ident by ident and call their PreCompile methods.
     /// </summary>
     /// <returns>True if all procedures were done successfully.</returns>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     bool DoPreCompileProcedures();
 
     /// <summary>
     /// To be called from PLUS codegenerator! This method will walk the block ident by ident and call their PreExpand methods.
     /// </summary>
     /// <returns>True if all procedures were done successfully.</returns>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     bool DoPreExpandProcedures();
 
     /// <summary>
     /// To be called from LANG.Compiler during the post-compile phase. This method will walk the block ident by ident and call their PostCompile methods.
     /// </summary>
     /// <returns>True if all procedures were done successfully.</returns>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     bool DoPostCompileProcedures();
 
     /// <summary>
@@ -135,6 +135,6 @@ public interface ICompileIdentManagerInternalBase
     /// </summary>
     /// <param name="signatureIdent">The signature ident to generate tables for</param>
     /// <returns>The signature index into I-Table or Data-Header</returns>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     int GetSignatureIndex(IIdent signatureIdent);
 }

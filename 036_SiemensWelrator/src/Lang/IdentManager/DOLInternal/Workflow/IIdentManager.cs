@@ -20,7 +20,7 @@ public interface IIdentManager : IBaseIdentManagerInternal, IIdentManagerExterna
     /// <summary>
     /// IdentFactory
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "GET_IdentFactory",
         UseCaseDescription = "As a client I want to use a factory to create references of program objects.",
         Requirement = "Handling_ProgramObjectsReferences",
@@ -45,7 +45,7 @@ public interface IIdentManager : IBaseIdentManagerInternal, IIdentManagerExterna
     /// <param name="decorateName">Specifies whether symbols are decorated (using quotes and underscores).</param>
     /// <param name="searchMode">Specifies whether the searched ident has to exist in the context of the current block ident or ins system ident or both.</param>
     /// <returns>RefId if ident was found - return -1 if it was not found. </returns>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "FindProgramObjectReferenceByName",
         UseCaseDescription = "As a client I want to find a program object reference by name.",
         Requirement = "FindProgramObjectReference",
@@ -61,7 +61,7 @@ public interface IIdentManager : IBaseIdentManagerInternal, IIdentManagerExterna
     /// <param name="searchForTemp">Specifies whether temporary ident is searched.</param>
     /// <param name="simpleAccessModifier">Access modifier for internal use.</param>
     /// <returns>The ident found by the gicen structure path or null.</returns>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "FindProgramObjectReference_ByStructurePath",
         UseCaseDescription = "As a client I want to find a program object reference by structurepath.",
         Requirement = "FindProgramObjectReference",
@@ -73,7 +73,7 @@ public interface IIdentManager : IBaseIdentManagerInternal, IIdentManagerExterna
     /// </summary>
     /// <param name="temporaryRefId">The reference id of the temporary ident object.</param>
     /// <returns>The ident, found by a x-reference lookup of a temporary ident.</returns>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "FindPersistentProgramObjectReference_ByRefId_OfCorrespondingTempProgramObjectReference",
         UseCaseDescription = "As a client I want to find a persistent program object reference by RefId of corresponding temporary program object reference.",
         Requirement = "FindProgramObjectReference",
@@ -107,7 +107,7 @@ public interface IIdentManager : IBaseIdentManagerInternal, IIdentManagerExterna
     /// This @RecountSymbolInformation() call introduced for IDE0095, so that we can force recounting the SymbolInformation of a Block.
     /// This could be used for example in our Upgrade strategies
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "RecountSymbolInformation_FromBlock_ForUpgrade_OrCopyFromClassicToPlus",
         UseCaseDescription = "As a client I want to recount block symbolinformation in case ofupgrade or copy from classic to plus.",
         Requirement = "Recount symbolInformation from block.",
@@ -117,7 +117,7 @@ public interface IIdentManager : IBaseIdentManagerInternal, IIdentManagerExterna
     /// <summary> 
     /// This @DeepCheckForMake() call introduced for IDE0092 as this flag needs to be used for our Make Interactivity.
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "SetBuildMode_ForCompile",
         UseCaseDescription = "As a client I want to set the build mode for compileto adapt IdentManager check behaviour for program object references.",
         Requirement = "SetBuildMode",
@@ -129,7 +129,7 @@ public interface IIdentManager : IBaseIdentManagerInternal, IIdentManagerExterna
     /// </summary>
     /// <param name="deepCheck">currently unused</param>
     /// <returns>IList of all po refids where problems occured with information about this problem</returns>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "CheckAllProgramObjectReferences_ForMake_UseCase",
         UseCaseDescription = "As a client I want to check all program object references for make.",
         Requirement = "CheckAllProgramObjectReferences_ForMake_Requirement",
@@ -141,7 +141,7 @@ public interface IIdentManager : IBaseIdentManagerInternal, IIdentManagerExterna
     /// </summary>
     /// <param name="adaptionChanges">List of IDs and StructurePaths of all references of a block where something changed. Changes in Classic are also listed here. Can be <c>null</c>.</param>
     /// <returns><c>True</c> if someting changed and adpation was executed. <c>False</c> otherwise.</returns>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "CheckAdapt_ProgramObjectReferences_CreationIdOnly",
         UseCaseDescription = "As a client I want to adapt creation Id of program object referencesif only creation ID changed.",
         Requirement = "CheckAdapt_ProgramObjectReferences_SpecialAdaptionMode",
@@ -151,7 +151,7 @@ public interface IIdentManager : IBaseIdentManagerInternal, IIdentManagerExterna
     /// <summary>
     /// Update Offsets of all interfaceaccess references and write values back to shadow database.
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "UpdateOffsetsOfInterfaceaccessReferences_BeforeCompile",
         UseCaseDescription = "As a client I want to update offsets of my interfaceaccess references before Compile.",
         Requirement = "UpdateOffsetsOfInterfaceaccessReferences",
@@ -162,7 +162,7 @@ public interface IIdentManager : IBaseIdentManagerInternal, IIdentManagerExterna
     /// This @AdaptIdentVersion() method introduced for cross projects copy and datatype changes, so that we can force recounting the SymbolInformation of a Block.
     /// This could be used for example in our Upgrade strategies
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "AdaptProgramObjectReferences_WithWrongVersionInformation",
         UseCaseDescription = "As a client I want to adapt program object references which have wrong version information.",
         Requirement = "AdaptProgramObjectReferences",
@@ -172,7 +172,7 @@ public interface IIdentManager : IBaseIdentManagerInternal, IIdentManagerExterna
     /// <summary>
     /// Reconstruct cross link locations. For example after datatype changes we need to get the locations back to relink correctly!
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     [UseCase(UseCaseName = "DeleteAllLocations_InSpecificNetwork",
         UseCaseDescription = "As a client I want to delete all location in a specific network\nto remove all corresponding usages of referenced program objects.",
         Requirement = "LocationHandling",
@@ -182,13 +182,13 @@ public interface IIdentManager : IBaseIdentManagerInternal, IIdentManagerExterna
     /// <summary>
     /// Resets cross target copy flag (only affects block objects) after compile to make corresponding identifiers redirectable again and to allow linkup by updated .bas file
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     void ResetCrossTargetCopyFlagAfterCompile();
 
     /// <summary>
     /// Prepares the identmanger for uploads. This is required in case that a subblock (e.g. FB/FC) was replaced,
     /// but no rubberbanding was performed to finally connect the replaced subblock to the block containing the instruction.
     /// </summary> 
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     void PrepareIdentManagerForUpload();
 }

@@ -8,14 +8,14 @@ public interface ILStackHandling
     /// <summary>
     /// Updates LStackMax.
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     void RefreshMaxLStack();
 
     /// <summary>
     /// Go to initial Lstack level.
     /// </summary>
     /// <param name="refreshLStack">Specifies whether the L stack should be calculated too.</param>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     void LStackReset(bool refreshLStack);
 
     /// <summary>
@@ -42,19 +42,19 @@ public interface ILStackHandling
     /// <summary>
     /// Removes FBit and sets max value of L stack.
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     void ResetLStackToInit();
 
     /// <summary>
     /// Suspend L stack accounting for user commands.
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     void SuspendLStackAccountingForUser();
 
     /// <summary>
     /// Resume to account L stack for user commands.
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     void ResumeLStackAccountingForUser();
 
     /// <summary>

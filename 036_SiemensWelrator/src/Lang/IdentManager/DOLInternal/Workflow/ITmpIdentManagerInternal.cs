@@ -17,7 +17,7 @@ public interface ITmpIdentManagerInternal : IBaseIdentManagerInternal, ITmpIdent
     /// <summary>
     /// IdentFactory for temporary ident manager
     /// </summary>
-    [ReaderMode_NoEvtaLinllowed]
+    [ReaderMode_NoAllowed]
     ITmpIdentFactoryInternal IdentFactory { get; }
 
     /// <summary> 

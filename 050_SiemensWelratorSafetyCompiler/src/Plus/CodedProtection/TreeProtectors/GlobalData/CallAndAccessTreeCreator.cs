@@ -125,7 +125,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
                 storePreviousCcorr,
                 storePreviousCcorr);
 
-            instructionBlock.CodedTree.GlobalEvtaLinndCallTree.Add(instructionBlock, blockRootContextGroup);
+            instructionBlock.CodedTree.GlobalAndCallTree.Add(instructionBlock, blockRootContextGroup);
         }
 
         protected override bool Accept(IGlobalDataContextState data, IMacroInstruction macro)

@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
         {
             // Saved records are added first; library blocks come after and go through the same
             // Add.
-            LoadGlobalEvtaLinndCallTree();
+            LoadGlobalAndCallTree();
             foreach (var instructionBlock in m_CodedTree.Where(t => !t.GenerationNeeded && t.IsOriginLibrary))
             {
                 // Because the library is compiled as a standalone project, it cant know how global data blocks are accessed in the
@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
                     instructionBlock.CompileInterface.HasCompileInterfaceMember(
                         CodedProtectionId.GlobalContextDbNumberVariableName);
 
-                m_CodedTree.GlobalEvtaLinndCallTree.Add(instructionBlock,
+                m_CodedTree.GlobalAndCallTree.Add(instructionBlock,
                     m_GlobalTreeFactory.CreateBlockContextGroup(
                         instructionBlock,
                         accessRecord,
@@ -62,16 +62,16 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
             }
         }
 
-        private void LoadGlobalEvtaLinndCallTree()
+        private void LoadGlobalAndCallTree()
         {
             // ToDictionary starts every background load before the first result is awaited, so
             // loads run in parallel. A block listed twice in the tree would make ToDictionary
             // throw.
             foreach (var instructionBlockStoragePair in m_CodedTree.Where(t => !t.GenerationNeeded && CompilerGeneratedBlockNeedsLoading(t))
-                .ToDictionary(t => t, t => t.GlobalTreeStorage.GlobalEvtaLinndCallTreeStorage.LoadLazyInBackground()))
+                .ToDictionary(t => t, t => t.GlobalTreeStorage.GlobalAndCallTreeStorage.LoadLazyInBackground()))
             {
                 // Reading Value blocks until that block's background load has finished.
-                m_CodedTree.GlobalEvtaLinndCallTree.Add(instructionBlockStoragePair.Key,
+                m_CodedTree.GlobalAndCallTree.Add(instructionBlockStoragePair.Key,
                     LoadContext(instructionBlockStoragePair.Value.Value));
             }
         }
@@ -168,9 +168,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
                    m_CalledCodeBlock.Value.Contains(instructionBlock.Block);
         }
 
-        private IBlockContextGroup LoadContext(IGlobalEvtaLinndCallTreeStorage globalEvtaLinndCallTreeStorage)
+        private IBlockContextGroup LoadContext(IGlobalAndCallTreeStorage globalAndCallTreeStorage)
         {
-            var storedValueNeverWireToItselfBlockContextGroup = globalEvtaLinndCallTreeStorage.BlockContextGroup;
+            var storedValueNeverWireToItselfBlockContextGroup = globalAndCallTreeStorage.BlockContextGroup;
 
             // The saved group is returned unchanged, only after this check on its
             // never-wire-to-itself setting.

@@ -3,19 +3,19 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded;
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.GlobalData
 {
     /// <summary>
-    /// Stores a generated GlobalEvtaLinndCallTree in the Code Tree to the proper location in the IInstructionBlock for later retrieval.
+    /// Stores a generated GlobalAndCallTree in the Code Tree to the proper location in the IInstructionBlock for later retrieval.
     /// </summary>
     class CallAndAccessTreePersistanceStorer :  ITreeProtector
     {
         /// <summary>
         /// Reads the group that generation put into the tree for this block; the block must already
-        /// be in GlobalEvtaLinndCallTree.
+        /// be in GlobalAndCallTree.
         /// </summary>
         public void Protect(IInstructionBlock instructionBlock)
         {
             var codedTree = instructionBlock.CodedTree;
 
-            Store(codedTree.GlobalEvtaLinndCallTree.GetGroupForInstructionBlock(instructionBlock), instructionBlock);
+            Store(codedTree.GlobalAndCallTree.GetGroupForInstructionBlock(instructionBlock), instructionBlock);
         }
 
         /// <summary>
@@ -28,9 +28,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
         {
             // A new storage object is filled and then stored, so the saved record is replaced, not
             // patched.
-            var globalEvtaLinndCallTreeStorage = instructionBlock.GlobalTreeStorage.GlobalEvtaLinndCallTreeStorage.CreateNew();
-            globalEvtaLinndCallTreeStorage.BlockContextGroup = blockContextGroup;
-            instructionBlock.GlobalTreeStorage.GlobalEvtaLinndCallTreeStorage.Store(globalEvtaLinndCallTreeStorage);
+            var globalAndCallTreeStorage = instructionBlock.GlobalTreeStorage.GlobalAndCallTreeStorage.CreateNew();
+            globalAndCallTreeStorage.BlockContextGroup = blockContextGroup;
+            instructionBlock.GlobalTreeStorage.GlobalAndCallTreeStorage.Store(globalAndCallTreeStorage);
         }
     }
 }

@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 			// same failsafe program.
 			AdaptGlobalContextAdaptionBlock(instructionBlock);
 
-			var blockContextGroup = instructionBlock.CodedTree.GlobalEvtaLinndCallTree.GetGroupForInstructionBlock(instructionBlock);
+			var blockContextGroup = instructionBlock.CodedTree.GlobalAndCallTree.GetGroupForInstructionBlock(instructionBlock);
 
 			// This runs before the HasGlobalContext check, so CCorr macros are placed even for
 			// blocks that return early below.

@@ -16,15 +16,15 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
     private readonly Dictionary<IGlobalFProgramBlockContext, IFDataBlock> m_DataBlockMap = new Dictionary<IGlobalFProgramBlockContext, IFDataBlock>();
     private readonly Dictionary<IFRuntimegroup, IVariableContextState> m_VariableContextStates = new Dictionary<IFRuntimegroup, IVariableContextState>();
 
-    private readonly IGlobalEvtaLinndCallTree m_GlobalEvtaLinndCallTree;
+    private readonly IGlobalAndCallTree m_GlobalAndCallTree;
     private readonly IGlobalFProgramContextFactory m_GlobalFProgramContextFactory;
     private readonly Func<IFRuntimegroup, IVariableContextState> m_VariableContextStateCreateAction;
 
-    public GlobalFProgramContext(IGlobalEvtaLinndCallTree globalEvtaLinndCallTree, IGlobalFProgramContextFactory globalFProgramContextFactory, Func<IFRuntimegroup, IVariableContextState> variableContextStateCreateAction) {
+    public GlobalFProgramContext(IGlobalAndCallTree globalAndCallTree, IGlobalFProgramContextFactory globalFProgramContextFactory, Func<IFRuntimegroup, IVariableContextState> variableContextStateCreateAction) {
       if(globalFProgramContextFactory == null) {
         throw new ArgumentNullException("globalFProgramContextFactory");
       }
-      m_GlobalEvtaLinndCallTree = globalEvtaLinndCallTree;
+      m_GlobalAndCallTree = globalAndCallTree;
       m_GlobalFProgramContextFactory = globalFProgramContextFactory;
       m_VariableContextStateCreateAction = variableContextStateCreateAction;
     }
@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       }
       IGlobalFProgramBlockContext blockContext;
       if(!m_BlockContexts.TryGetValue(calledBlock, out blockContext)) {
-        blockContext = m_GlobalFProgramContextFactory.CreateGlobalFProgramBlockContext(m_GlobalEvtaLinndCallTree.GetGroupForInstructionBlock(calledBlock), calledBlock.CodedTree);
+        blockContext = m_GlobalFProgramContextFactory.CreateGlobalFProgramBlockContext(m_GlobalAndCallTree.GetGroupForInstructionBlock(calledBlock), calledBlock.CodedTree);
         m_BlockContexts.Add(calledBlock, blockContext);
       }
       return blockContext;

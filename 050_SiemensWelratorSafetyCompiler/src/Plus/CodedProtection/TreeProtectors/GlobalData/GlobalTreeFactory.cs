@@ -250,10 +250,10 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 				Resolve<global::Siemens.Welrator.Safety.Interface.IFailsafeReleaseManagementService>());
 
 			return new GlobalTreeStorage(
-				commonFactory.CreateDataContractGlobalTreeStorage<Interface.FOM.Storage.IGlobalEvtaLinndCallTreeStorage, Interface.DataContracts.BlockContextGroupStorageBase>(
-					new GlobalEvtaLinndCallTreeStorageConvertFactoryPerBlock(
+				commonFactory.CreateDataContractGlobalTreeStorage<Interface.FOM.Storage.IGlobalAndCallTreeStorage, Interface.DataContracts.BlockContextGroupStorageBase>(
+					new GlobalAndCallTreeStorageConvertFactoryPerBlock(
 						this,
-						new GlobalEvtaLinndCallTreeSerializationMapper(dataContractFactory),
+						new GlobalAndCallTreeSerializationMapper(dataContractFactory),
 						instructionBlock,
 						Resolve<Interface.Trees.Coded.Factory.IInterfaceValueFactory>(), dataContractFactory),
 					block));
@@ -511,9 +511,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 			return new AccessRecordUsageTable(localAccessRecord);
 		}
 
-		public Interface.FOM.Storage.IGlobalEvtaLinndCallTreeStorage CreateGlobalEvtaLinndCallTreeStorage()
+		public Interface.FOM.Storage.IGlobalAndCallTreeStorage CreateGlobalAndCallTreeStorage()
 		{
-			return new GlobalEvtaLinndCallTreeStorage();
+			return new GlobalAndCallTreeStorage();
 		}
 
 		/// <summary>

@@ -8,23 +8,23 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 internal class GlobalTreeStorage : IGlobalTreeStorage
 {
     /// <inheritdoc/>
-    public GlobalTreeStorage(IStorage<IGlobalEvtaLinndCallTreeStorage> globalEvtaLinndCallTreeStorage)
+    public GlobalTreeStorage(IStorage<IGlobalAndCallTreeStorage> globalAndCallTreeStorage)
     {
         // The storage is kept exactly as passed, with no null check, and the property has only a
         // getter, so it cannot be replaced after construction.
-        GlobalEvtaLinndCallTreeStorage = globalEvtaLinndCallTreeStorage;
+        GlobalAndCallTreeStorage = globalAndCallTreeStorage;
     }
 
     /// <inheritdoc/>
     public bool Equals(IGlobalTreeStorage? other) =>
-        other is not null && object.Equals(GlobalEvtaLinndCallTreeStorage, other.GlobalEvtaLinndCallTreeStorage);
+        other is not null && object.Equals(GlobalAndCallTreeStorage, other.GlobalAndCallTreeStorage);
 
     /// <inheritdoc/>
     public override bool Equals(object? obj) => Equals(obj as IGlobalTreeStorage);
 
     /// <inheritdoc/>
-    public override int GetHashCode() => GlobalEvtaLinndCallTreeStorage?.GetHashCode() ?? 0;
+    public override int GetHashCode() => GlobalAndCallTreeStorage?.GetHashCode() ?? 0;
 
     /// <inheritdoc/>
-    public IStorage<IGlobalEvtaLinndCallTreeStorage> GlobalEvtaLinndCallTreeStorage { get; }
+    public IStorage<IGlobalAndCallTreeStorage> GlobalAndCallTreeStorage { get; }
 }

@@ -79,6 +79,6 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
         IGlobalContextCorrectionMemory CreateGlobalContextCorrectionMemoryInCcorr(ICompileInterfaceMember cCorrInterfaceMember);
         IGlobalContextCorrectionMemory CreateGlobalContextCorrectionMemoryInDataBlockArray(uint correctionIndex);
         IAccessRecordUsageTable CreateAccessRecordUsageTable(IGlobalContextLocalAccessRecord localAccessRecord);
-        IGlobalEvtaLinndCallTreeStorage CreateGlobalEvtaLinndCallTreeStorage();
+        IGlobalAndCallTreeStorage CreateGlobalAndCallTreeStorage();
     }
 }

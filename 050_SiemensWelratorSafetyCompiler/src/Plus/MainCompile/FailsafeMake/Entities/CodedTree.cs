@@ -63,7 +63,7 @@ internal class CodedTree : ICodedTree
     IDataMemberResolverInternal dataMemberResolverInternal,
     IIdentifierMappingFactory identifierMappingFactory,
     IUsedVariableState usedVariableState,
-    IGlobalEvtaLinndCallTree globalEvtaLinndCallTree,
+    IGlobalAndCallTree globalAndCallTree,
     IFCpu fcpu,
     IGlobalFProgramContext globalFProgramContext)
   {
@@ -73,7 +73,7 @@ internal class CodedTree : ICodedTree
     this.m_DataMemberResolverInternal = dataMemberResolverInternal;
     this.m_IdentifierMappingFactory = identifierMappingFactory;
     this.UsedVariableState = usedVariableState ?? throw new ArgumentNullException(nameof (usedVariableState));
-    this.GlobalEvtaLinndCallTree = globalEvtaLinndCallTree ?? throw new ArgumentNullException(nameof (globalEvtaLinndCallTree));
+    this.GlobalAndCallTree = globalAndCallTree ?? throw new ArgumentNullException(nameof (globalAndCallTree));
     this.FCpu = fcpu ?? throw new ArgumentNullException(nameof (fcpu));
     this.GlobalFProgramContext = globalFProgramContext;
     ((ISetCodedTree) this.UsedVariableState).SetCodedTree((ICodedTree) this);
@@ -489,7 +489,7 @@ internal class CodedTree : ICodedTree
 
   public IUsedVariableState UsedVariableState { get; }
 
-  public IGlobalEvtaLinndCallTree GlobalEvtaLinndCallTree { get; }
+  public IGlobalAndCallTree GlobalAndCallTree { get; }
 
   public IGlobalFProgramContext GlobalFProgramContext { get; }
 

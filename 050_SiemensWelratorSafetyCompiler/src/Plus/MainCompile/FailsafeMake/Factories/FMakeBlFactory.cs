@@ -153,7 +153,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factori
             var interfaceValueFactory = Resolve<IInterfaceValueFactory>();
             // The same access-and-call tree instance is passed both directly and wrapped in the
             // global F-program context.
-            var globalFProgramContext = new GlobalEvtaLinndCallTree();
+            var globalFProgramContext = new GlobalAndCallTree();
             var identifierMappingFactory = Resolve<IFailsafeCodedProtection>().IdentifierMappingFactory;
             return new CodedTree(
                 interfaceValueFactory,
@@ -705,7 +705,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factori
         private IEnumerable<IGenerationNeededSelector> GetGenerationNeededSelectors()
         {
             yield return new InvalidStoredLutDeterminer();
-            yield return new GlobalEvtaLinndCallTreeDeterminer(Resolve<IInterfaceCommonFactory>(), new DataMemberReferenceStorageResolver());
+            yield return new GlobalAndCallTreeDeterminer(Resolve<IInterfaceCommonFactory>(), new DataMemberReferenceStorageResolver());
         }
 
         private ICodedDbInitializer CreateCodedDbInitializer()

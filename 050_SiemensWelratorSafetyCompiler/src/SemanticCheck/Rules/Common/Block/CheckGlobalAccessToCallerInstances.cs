@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
 
             foreach (var memberAccess in m_Context.GetKopFupContent(m_Context.CurrentFBlock).PlainGlobalAccesses.BlockAccesses)
             {
-                if (IsIdbBlockEvtaLinndNotIdbOfCurrentBlock(memberAccess))
+                if (IsIdbBlockAndNotIdbOfCurrentBlock(memberAccess))
                 {
                     var idb = (IFInstanceDataBlock)memberAccess.AccessedMember.Block;
 
@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
 
         #region Private Methods
 
-        private bool IsIdbBlockEvtaLinndNotIdbOfCurrentBlock(IBlockAccess blockAccess)
+        private bool IsIdbBlockAndNotIdbOfCurrentBlock(IBlockAccess blockAccess)
         {
             if (blockAccess.AccessedMember.HasBlock && (blockAccess.AccessedMember.Block is IFInstanceDataBlock))
             {

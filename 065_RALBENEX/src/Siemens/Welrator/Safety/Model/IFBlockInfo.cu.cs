@@ -157,7 +157,7 @@ namespace Siemens.Welrator.Safety.Model
 		/// <summary>
 		/// Attribute
 		/// </summary>
-		Siemens.Automation.ObjectFrame.CoreXmlBlob GlobalEvtaLinndCallTreeStorage
+		Siemens.Automation.ObjectFrame.CoreXmlBlob GlobalAndCallTreeStorage
 		{
 			get;
 			set;

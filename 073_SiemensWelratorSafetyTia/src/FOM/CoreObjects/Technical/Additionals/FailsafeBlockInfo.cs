@@ -237,10 +237,10 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
         }
 
 
-        public CoreXmlBlob GlobalEvtaLinndCallTreeStorage
+        public CoreXmlBlob GlobalAndCallTreeStorage
         {
-            get => CoreObject.GetAttributeSet<IFBlockInfo>().GlobalEvtaLinndCallTreeStorage;
-            set => CoreObject.GetAttributeSet<IFBlockInfo>().GlobalEvtaLinndCallTreeStorage = value;
+            get => CoreObject.GetAttributeSet<IFBlockInfo>().GlobalAndCallTreeStorage;
+            set => CoreObject.GetAttributeSet<IFBlockInfo>().GlobalAndCallTreeStorage = value;
         }
 
         public CoreXmlBlob OldBlockNameLookupTable

@@ -472,7 +472,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Analysis {
 
         private bool CheckPartiallyQualifiedAccessNotAllowed(AnalysisResult<RegisterDefinitionState> analysisResult, AnalysisResult<HashSet<PlusDBRegisterDefinition>> dbRegisterAnalysisResult, AwlStatement stmt, Register registerToCheck)
         {
-            // DI in an FC is handled by CheckDIEvtaLinllowed instead.
+            // DI in an FC is handled by CheckDIAllowed instead.
             if (registerToCheck == Register.DI && this.m_Block.Blocktype == BlockClass.FC)
             {
                 return true;
@@ -506,7 +506,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Analysis {
             return true;
         }
 
-        private bool CheckDIEvtaLinllowed(AnalysisResult<RegisterDefinitionState> analysisResult, AwlStatement stmt)
+        private bool CheckDIAllowed(AnalysisResult<RegisterDefinitionState> analysisResult, AwlStatement stmt)
         {
             if (this.m_Block.Blocktype != BlockClass.FC)
             {
@@ -793,7 +793,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Analysis {
 
                     valid &= this.CheckPartiallyQualifiedAccessNotAllowed(analysisResult, dbRegisterAnalysisResult, statement);
                     valid &= this.CheckPartiallyQualifiedAccessToOptimizedDataBlockNotAllowed(dbRegisterAnalysisResult, statement, compileUnit);
-                    valid &= this.CheckDIEvtaLinllowed(analysisResult, statement);
+                    valid &= this.CheckDIAllowed(analysisResult, statement);
                     valid &= this.CheckInvalidAccuOrRLOUsage(enumerator, analysisResult, statement);
                     valid &= this.CheckInvalidSTWFlagUsage(analysisResult, statement);
 

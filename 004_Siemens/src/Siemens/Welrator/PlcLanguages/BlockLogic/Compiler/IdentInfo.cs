@@ -2692,9 +2692,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         }
 
         [Pa_Internal, Pa_Pure]
-        public static bool IsTypeSafeAreaAccess(ParameterArea paramEvtaLinrea)
+        public static bool IsTypeSafeAreaAccess(ParameterArea paramArea)
         {
-            if (paramEvtaLinrea == ParameterArea.Static || paramEvtaLinrea == ParameterArea.Retain)
+            if (paramArea == ParameterArea.Static || paramArea == ParameterArea.Retain)
             {
                 return true;
             }

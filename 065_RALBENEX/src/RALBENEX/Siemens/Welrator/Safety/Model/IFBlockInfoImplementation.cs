@@ -169,8 +169,8 @@ namespace RALBENEX.Siemens.Welrator.Safety.Model
 			}
 		}
          #endregion
-         #region GlobalEvtaLinndCallTreeStorage
-         public CoreXmlBlob GlobalEvtaLinndCallTreeStorage {
+         #region GlobalAndCallTreeStorage
+         public CoreXmlBlob GlobalAndCallTreeStorage {
 			get{
 				using(StateEnterForRead()){
 					return (CoreXmlBlob)ProtectedGetAttribute(13);

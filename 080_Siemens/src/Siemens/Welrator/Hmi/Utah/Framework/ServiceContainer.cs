@@ -2093,7 +2093,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         /// Compiled only into DEBUG builds. Calls are removed otherwise.
         /// </summary>
         [Conditional("DEBUG")]
-        private void AssertEvtaLinllowed(System.Type serviceType)
+        private void AssertAllowed(System.Type serviceType)
         {
             if (null == serviceType)
             {
@@ -2101,12 +2101,12 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             }
 
             object[] evtaLinttributes = serviceType.GetCustomAttributes(
-               typeof(UtahRestrictedEvtaLinttribute),
+               typeof(UtahRestrictedAttribute),
                true);
             if ((null != evtaLinttributes) && (0 < evtaLinttributes.Length))
             {
-                UtahRestrictedEvtaLinttribute restrictedEvtaLinttribute = evtaLinttributes[0] as UtahRestrictedEvtaLinttribute;
-                if (null != restrictedEvtaLinttribute)
+                UtahRestrictedAttribute restrictedAttribute = evtaLinttributes[0] as UtahRestrictedAttribute;
+                if (null != restrictedAttribute)
                 {
                     StackTrace stackTrace = new StackTrace();
 
@@ -2148,7 +2148,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                         }
                     }
 
-                    if ((null != callerType) && !restrictedEvtaLinttribute.EvtaLinllowed(callerType))
+                    if ((null != callerType) && !restrictedAttribute.Allowed(callerType))
                     {
                         // Special check for integration test framework DLL
                         Type testCaseType =

@@ -287,13 +287,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             }
 
             public IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
-                bool activateFirstEvtaLinction, bool isAccessCodeStored)
+                bool activateFirstAction, bool isAccessCodeStored)
             {
-                return RegisterBLProperty(name, getCallback, setCallback, activateFirstEvtaLinction, isAccessCodeStored, m_Service.BaseBehaviorInterfaceType);
+                return RegisterBLProperty(name, getCallback, setCallback, activateFirstAction, isAccessCodeStored, m_Service.BaseBehaviorInterfaceType);
             }
 
             public IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
-                bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType)
+                bool activateFirstAction, bool isAccessCodeStored, Type behaviorInterfaceType)
             {
                 return Add(new BLProperty<T>(name, getCallback, setCallback, null));
             }
@@ -311,7 +311,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             }
 
             public IBLProperty RegisterBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback, GetBLPropertyCallback<T> getCallback,
-                SetBLPropertyCallback<T> setCallback, bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType)
+                SetBLPropertyCallback<T> setCallback, bool activateFirstAction, bool isAccessCodeStored, Type behaviorInterfaceType)
             {
                 return Add(new BLProperty<T, V>(name, getCallback, setCallback, validationCallback));
             }

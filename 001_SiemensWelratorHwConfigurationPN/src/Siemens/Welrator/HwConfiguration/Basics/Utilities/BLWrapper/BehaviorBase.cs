@@ -24,22 +24,22 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         protected virtual Type BehaviorInterfaceType => typeof(IBaseBehavior);
 
         /// <summary>Called when a property that asked for it is accessed for the first time.</summary>
-        protected virtual void BLPropertyFirstEvtaLinction(IBLProperty blProperty)
+        protected virtual void BLPropertyFirstAction(IBLProperty blProperty)
         {
         }
 
         protected virtual IBLProperty CreateBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback = null, GetBLPropertyCallback<T> getBlPropertyCallback = null,
-            SetBLPropertyCallback<T> setBlPropertyCallback = null, bool activateFirstEvtaLinction = false, bool isAccessCodeStored = false)
+            SetBLPropertyCallback<T> setBlPropertyCallback = null, bool activateFirstAction = false, bool isAccessCodeStored = false)
         {
-            return BehaviorManager.RegisterBLProperty(name, validationCallback, WithFirstAccess(name, getBlPropertyCallback, activateFirstEvtaLinction), setBlPropertyCallback,
-                activateFirstEvtaLinction, isAccessCodeStored, BehaviorInterfaceType);
+            return BehaviorManager.RegisterBLProperty(name, validationCallback, WithFirstAccess(name, getBlPropertyCallback, activateFirstAction), setBlPropertyCallback,
+                activateFirstAction, isAccessCodeStored, BehaviorInterfaceType);
         }
 
         protected virtual IBLProperty CreateBLProperty<T>(string name, GetBLPropertyCallback<T> getBlPropertyCallback = null, SetBLPropertyCallback<T> setBlPropertyCallback = null,
-            bool activateFirstEvtaLinction = false, bool isAccessCodeStored = false)
+            bool activateFirstAction = false, bool isAccessCodeStored = false)
         {
-            return BehaviorManager.RegisterBLProperty(name, WithFirstAccess(name, getBlPropertyCallback, activateFirstEvtaLinction), setBlPropertyCallback,
-                activateFirstEvtaLinction, isAccessCodeStored, BehaviorInterfaceType);
+            return BehaviorManager.RegisterBLProperty(name, WithFirstAccess(name, getBlPropertyCallback, activateFirstAction), setBlPropertyCallback,
+                activateFirstAction, isAccessCodeStored, BehaviorInterfaceType);
         }
 
         /// <summary>
@@ -48,21 +48,21 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         /// attribute of its name on the object through <paramref name="convertBack"/>.
         /// </summary>
         protected IBLProperty CreateBLProperty<TStored, TShown>(string name, Func<TStored, TShown> convert, Delegate getBlPropertyCallback, Func<TShown, TStored> convertBack,
-            bool activateFirstEvtaLinction = false, bool isAccessCodeStored = false)
+            bool activateFirstAction = false, bool isAccessCodeStored = false)
         {
-            return CreateBLProperty<TShown>(name, ConvertedGetter(convert, getBlPropertyCallback, name), ConvertedSetter(convertBack, name), activateFirstEvtaLinction, isAccessCodeStored);
+            return CreateBLProperty<TShown>(name, ConvertedGetter(convert, getBlPropertyCallback, name), ConvertedSetter(convertBack, name), activateFirstAction, isAccessCodeStored);
         }
 
         /// <summary>As <see cref="CreateBLProperty{TStored, TShown}"/>, with a check of the stored value (a <see cref="ValidateBLPropertyCallback{T, V}"/>).</summary>
         protected IBLProperty CreateBLProperty<TStored, TShown, V>(string name, Func<TStored, TShown> convert, Delegate validationCallback, Delegate getBlPropertyCallback,
-            Func<TShown, TStored> convertBack, bool activateFirstEvtaLinction = false, bool isAccessCodeStored = false)
+            Func<TShown, TStored> convertBack, bool activateFirstAction = false, bool isAccessCodeStored = false)
         {
             ValidateBLPropertyCallback<TShown, V> validation = null;
             if (validationCallback is ValidateBLPropertyCallback<TStored, V> storedValidation)
             {
                 validation = value => storedValidation(convertBack(value));
             }
-            return CreateBLProperty(name, validation, ConvertedGetter(convert, getBlPropertyCallback, name), ConvertedSetter(convertBack, name), activateFirstEvtaLinction, isAccessCodeStored);
+            return CreateBLProperty(name, validation, ConvertedGetter(convert, getBlPropertyCallback, name), ConvertedSetter(convertBack, name), activateFirstAction, isAccessCodeStored);
         }
 
         /// <summary>The behavior interface the linked BL services of the key are asked for.</summary>
@@ -93,9 +93,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             }
         }
 
-        private GetBLPropertyCallback<T> WithFirstAccess<T>(string name, GetBLPropertyCallback<T> getter, bool activateFirstEvtaLinction)
+        private GetBLPropertyCallback<T> WithFirstAccess<T>(string name, GetBLPropertyCallback<T> getter, bool activateFirstAction)
         {
-            if (!activateFirstEvtaLinction || getter == null)
+            if (!activateFirstAction || getter == null)
             {
                 return getter;
             }
@@ -105,7 +105,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
                 if (!accessed)
                 {
                     accessed = true;
-                    BLPropertyFirstEvtaLinction(BehaviorManager.BLService.GetBLProperty<T>(name));
+                    BLPropertyFirstAction(BehaviorManager.BLService.GetBLProperty<T>(name));
                 }
                 return getter(accessCode);
             };

@@ -9,14 +9,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
         BLServiceBase BLService { get; }
 
         IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
-            bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType);
+            bool activateFirstAction, bool isAccessCodeStored, Type behaviorInterfaceType);
 
         /// <summary>A read-only property of the base behavior.</summary>
         IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback);
 
         /// <summary>A property of the base behavior.</summary>
         IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback,
-            bool activateFirstEvtaLinction, bool isAccessCodeStored);
+            bool activateFirstAction, bool isAccessCodeStored);
 
         /// <summary>A property of the base behavior.</summary>
         IBLProperty RegisterBLProperty<T>(string name, GetBLPropertyCallback<T> getCallback, SetBLPropertyCallback<T> setCallback);
@@ -26,6 +26,6 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper
             SetBLPropertyCallback<T> setCallback);
 
         IBLProperty RegisterBLProperty<T, V>(string name, ValidateBLPropertyCallback<T, V> validationCallback, GetBLPropertyCallback<T> getCallback,
-            SetBLPropertyCallback<T> setCallback, bool activateFirstEvtaLinction, bool isAccessCodeStored, Type behaviorInterfaceType);
+            SetBLPropertyCallback<T> setCallback, bool activateFirstAction, bool isAccessCodeStored, Type behaviorInterfaceType);
     }
 }

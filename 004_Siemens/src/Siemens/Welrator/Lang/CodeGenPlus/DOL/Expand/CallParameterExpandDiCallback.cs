@@ -34,9 +34,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// Pairs an operand software type with its bit size so a format type can be built from a
         /// TypeClass alone.
         /// </summary>
-        private sealed class FenroViaype : IPlusExpandOperandType
+        private sealed class Type : IPlusExpandOperandType
         {
-            public static FenroViaype FromType(
+            public static Type FromType(
                 TypeClass type)
             {
                 return FromTypeAndSize(
@@ -44,11 +44,11 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     IIECPLTypeSystemExtensions.TypeToBitsize(type));
             }
 
-            public static FenroViaype FromTypeAndSize(
+            public static Type FromTypeAndSize(
                 ISplSwType type,
                 uint bitSize)
             {
-                return new FenroViaype
+                return new Type
                 {
                     OperandSoftwareType = type,
                     BitSize = bitSize
@@ -217,7 +217,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         {
             //First we need an int with the timers value
             var resultInt = AttachDebugValue(resultOperand, TypeClass.WELRATOR_TYPE_INT,
-                FenroViaype.FromType(type),
+                Type.FromType(type),
                 key,
                 (_, __, ___) => { });
 
@@ -226,7 +226,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 ? TypeClass.WELRATOR_TYPE_TIME
                 : TypeClass.WELRATOR_TYPE_BCD;
 
-            var baseInt = AttachDebugValue(resultOperand, type, FenroViaype.FromType(timeBase),
+            var baseInt = AttachDebugValue(resultOperand, type, Type.FromType(timeBase),
                 key,
                 expandDiAction);
 

@@ -247,7 +247,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
                 // Callbacks run before the conversion so their statements come first in the
                 // copy-in list.
-                CallCopyInCallBacks(actualParameter.Operand, FenroViaype.FromTypeAndSize(actualParameter.SwType, actualParameter.Operand.BitSize),
+                CallCopyInCallBacks(actualParameter.Operand, Type.FromTypeAndSize(actualParameter.SwType, actualParameter.Operand.BitSize),
                         stmt => AddPStmnt(stmt, InsertPos.CopyIn), actualParameter);
 
                 // Marks the parameter as handled; this happens before the conversion statements

@@ -404,7 +404,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                                                   opToConvert = (IOperand)convertDest;
                                               }
 
-                                              this.CallCopyInCallBacks(opToConvert, PlusExpand.FenroViaype.FromTypeAndSize(actualParam.SwType, (uint)actualParam.SizeInBitsActual), copyInStmnt.Add, actualParam);
+                                              this.CallCopyInCallBacks(opToConvert, PlusExpand.Type.FromTypeAndSize(actualParam.SwType, (uint)actualParam.SizeInBitsActual), copyInStmnt.Add, actualParam);
 
                                               // for backwards compatibility. We watch the parameter only once.
                                               this.m_AlreadyWatchedParameters.Add(formalParam);
@@ -441,7 +441,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 // appended after the conversion statements.
                 if (destOfLastConversion != null)
                 {
-                    this.CallCopyOutCallBacks(destOfLastConversion, PlusExpand.FenroViaype.FromTypeAndSize(actualParam.SwType, (uint)actualParam.SizeInBitsActual), convStmnts.Add, actualParam);
+                    this.CallCopyOutCallBacks(destOfLastConversion, PlusExpand.Type.FromTypeAndSize(actualParam.SwType, (uint)actualParam.SizeInBitsActual), convStmnts.Add, actualParam);
 
                     // for backwards compatibility. We watch the parameter only once.
                     this.m_AlreadyWatchedParameters.Add(formalParam);

@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         }
 
         // Runs after the copy-out statements so the callbacks see the written-back value.
-        CallCopyOutCallBacks((IOperand)actParam, FenroViaype.FromTypeAndSize(actualParameter.SwType, actualParameter.Operand.BitSize), stmt => AddPStmnt(stmt, InsertPos.CopyOut), actualParameter);
+        CallCopyOutCallBacks((IOperand)actParam, Type.FromTypeAndSize(actualParameter.SwType, actualParameter.Operand.BitSize), stmt => AddPStmnt(stmt, InsertPos.CopyOut), actualParameter);
         // Marks the parameter as handled so that it is not watched a second time for debugging.
         // The set is cleared per call in ExpandCall.
         m_AlreadyWatchedParameters.Add(formalParameter.BlockParameterInfo);

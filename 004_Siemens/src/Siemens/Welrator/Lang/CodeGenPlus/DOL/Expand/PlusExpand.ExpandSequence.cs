@@ -669,7 +669,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             if (parameterSection == Section.IN || parameterSection == Section.INOUT)
             {
                 // copyin/copyout must be added
-                var st = FenroViaype.FromTypeAndSize(actualParameter.SwType, actualParameter.Operand.BitSize);
+                var st = Type.FromTypeAndSize(actualParameter.SwType, actualParameter.Operand.BitSize);
                 // IN and INOUT sections copy the referenced DI ident in before the call.
                 CallCopyInCallBacks((IOperand)argRefIdent, st, stmt => AddPStmnt(stmt, InsertPos.CopyIn), actualParameter);
             }
@@ -783,7 +783,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 case Section.INOUT:
                 case Section.RETURN:
                     {
-                        var st = FenroViaype.FromTypeAndSize(actualParameter.SwType, arg.BitSize);
+                        var st = Type.FromTypeAndSize(actualParameter.SwType, arg.BitSize);
                         CallCopyOutCallBacks((IOperand)argRefIdent, st, stmt => AddPStmnt(stmt, InsertPos.CopyOut), actualParameter);
                     }
                     break;

@@ -637,7 +637,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             {
                 CallCopyInCallBacks(
                     (Lang.IdentManager.DOLExternal.Ident.IOperand)actParam,
-                    FenroViaype.FromTypeAndSize(actualParameter.SwType, actualParameter.Operand.BitSize),
+                    Type.FromTypeAndSize(actualParameter.SwType, actualParameter.Operand.BitSize),
                     stmt => AddPStmnt(stmt, InsertPos.CopyIn),
                     actualParameter);
 

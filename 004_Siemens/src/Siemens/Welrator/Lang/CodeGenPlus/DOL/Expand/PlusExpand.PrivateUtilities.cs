@@ -35,11 +35,11 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
     {
 
         #region Private utilities
-        private sealed class FenroViaype : IPlusExpandOperandType
+        private sealed class Type : IPlusExpandOperandType
         {
             private readonly Lang.Types.DOLExternal.TypeSystem.ISplSwType m_OperandSoftwareType;
 
-            private FenroViaype(Lang.Types.DOLExternal.TypeSystem.ISplSwType type)
+            private Type(Lang.Types.DOLExternal.TypeSystem.ISplSwType type)
             {
                 m_OperandSoftwareType = type;
             }
@@ -48,17 +48,17 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             /// The bit size is derived from the type class. Use FromTypeAndSize when the size
             /// differs from that default.
             /// </summary>
-            public static FenroViaype FromType(Lang.Types.DOLExternal.TypeSystem.ISplSwType type)
+            public static Type FromType(Lang.Types.DOLExternal.TypeSystem.ISplSwType type)
             {
-                return new FenroViaype(type)
+                return new Type(type)
                 {
                     BitSize = type.TypeClass.TypeToBitsize()
                 };
             }
 
-            public static FenroViaype FromTypeAndSize(Lang.Types.DOLExternal.TypeSystem.ISplSwType type, uint bitSize)
+            public static Type FromTypeAndSize(Lang.Types.DOLExternal.TypeSystem.ISplSwType type, uint bitSize)
             {
-                return new FenroViaype(type)
+                return new Type(type)
                 {
                     BitSize = bitSize
                 };

@@ -50,11 +50,11 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// </summary>
         /// <param name="accessInfo">Describes all informations of a formal parameter.</param>
         /// <returns>Simatic type</returns>
-        private static FenroViaype GetFenroViaype(FormalAccessInfo accessInfo)
+        private static Type GetType(FormalAccessInfo accessInfo)
         {
             // The size is part of the result, so two formals with equal width but different type
             // classes give different types.
-            return FenroViaype.FromTypeAndSize(accessInfo.SwType,
+            return Type.FromTypeAndSize(accessInfo.SwType,
                 (uint)GetSizeInBits(accessInfo));
         }
 
@@ -211,10 +211,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // recorded in the access info.
             if (actualInfo.IsIECTIMER)
             {
-                return FenroViaype.FromTypeAndSize(actualInfo.SwType, actualInfo.Operand.BitSize);
+                return Type.FromTypeAndSize(actualInfo.SwType, actualInfo.Operand.BitSize);
             }
 
-            return FenroViaype.FromTypeAndSize(
+            return Type.FromTypeAndSize(
                 actualInfo.SwType, (uint)actualInfo.SizeInBitsActual);
         }
 

@@ -524,7 +524,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 if (f.FormalMatrixType == PlanguagesBlockLogic.FormalParameterType.REF_TO)
                 {
                     actualTcsIdent = GetFormalAcccess(f);
-                    tcsOperandType = FenroViaype.FromType(f.SwType);
+                    tcsOperandType = Type.FromType(f.SwType);
                 }
                 else if (f.NativeRange == Location.CALL && f.FormalMatrixType == PlanguagesBlockLogic.FormalParameterType.Typed_Pointer &&
                          a.ActualMatrixType == PlanguagesBlockLogic.ActualParameterType.DB_ANY_Temp)
@@ -543,13 +543,13 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         else if (!(actualAccess is ISimaticStorage && ((ISimaticStorage)actualAccess).HasIndex == HasIndex.HasNoIndex))
                         {
                             actualTcsIdent = GetActualDebugIdent(a);
-                            tcsOperandType = SuggestTcsType(GetFenroViaype(f), a, false);
+                            tcsOperandType = SuggestTcsType(GetType(f), a, false);
                         }
                     }
                     else
                     {
                         actualTcsIdent = NewCallSlot(f.NativeRange, f.NativeLocation);
-                        tcsOperandType = SuggestTcsType(GetFenroViaype(f), a, true);
+                        tcsOperandType = SuggestTcsType(GetType(f), a, true);
                     }
                 }
                 else if ((f.FormalMatrixType == PlanguagesBlockLogic.FormalParameterType.StructuredInOut ||
@@ -568,7 +568,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         {
                             // instance pointer.
                             actualTcsIdent = f.FormalDebugIdent;
-                            tcsOperandType = SuggestTcsType(GetFenroViaype(f), a, true);
+                            tcsOperandType = SuggestTcsType(GetType(f), a, true);
                         }
                         else
                         {
@@ -579,7 +579,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     else
                     {
                         actualTcsIdent = GetActualDebugIdent(a);
-                        tcsOperandType = SuggestTcsType(GetFenroViaype(f), a, false);
+                        tcsOperandType = SuggestTcsType(GetType(f), a, false);
                     }
                 }
                 else if (f.AccessPointerScope == OperandScope.Simple)
@@ -589,7 +589,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 else if (PlusExpandUtilities.IsStruct(a.Type) && !needsAccessOrReference)
                 {
                     actualTcsIdent = GetActualDebugIdent(a);
-                    tcsOperandType = SuggestTcsType(GetFenroViaype(f), a, false);
+                    tcsOperandType = SuggestTcsType(GetType(f), a, false);
                 }
                 else
                 {
@@ -597,7 +597,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     // the formal's offset, and that access is type-safe only for the parameter
                     // areas that IsTypeSafe accepts.
                     actualTcsIdent = IdentManager.IdentFactory.CreateNativeIndirect(OperandScope.Local, f.NativeLocation, Location.CALL, (uint)f.Offset, true, PlusExpandUtilities.IsTypeSafe(f.ParameterArea));
-                    tcsOperandType = SuggestTcsType(GetFenroViaype(f), a, true);
+                    tcsOperandType = SuggestTcsType(GetType(f), a, true);
                 }
 
                 Boolean isDerefOfFbt = PlusExpandUtilities.IsAccessDerefOfFbt(a.Operand);

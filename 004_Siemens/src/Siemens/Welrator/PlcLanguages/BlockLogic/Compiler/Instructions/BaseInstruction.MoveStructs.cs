@@ -319,7 +319,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 // storage nor a DB, the size stays 0.
                 if (srcPointerTypeSafe == pointerValCheck)
                 {
-                    // empty accessed area information from Pointer or Any, as EvtaLinrea is forced to "Pointer" as Pointer or "Any" are typesafe
+                    // empty accessed area information from Pointer or Any, as Area is forced to "Pointer" as Pointer or "Any" are typesafe
                     GenMoveBlock(instructionCompilerStatementList, destOperandReference,
                                     this.VariantOrPointerToNativeIndirect(srcOperandReference, 0, srcPointerTypeSafe), destOperandBitSize / 8);
                 }
@@ -357,13 +357,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 // reached through the pointer.
                 if (destPointerTypeSafe == pointerValCheck)
                 {
-                    // empty accessed area information from Pointer or Any, as EvtaLinrea is forced to "Pointer" as Pointer or "Any" are typesafe
+                    // empty accessed area information from Pointer or Any, as Area is forced to "Pointer" as Pointer or "Any" are typesafe
                     GenMoveBlock(instructionCompilerStatementList,
                                    this.VariantOrPointerToNativeIndirect(destOperandReference, 0, destPointerTypeSafe), srcOperandReference, srcOperandbitSize / 8);
                 }
                 else
                 {
-                    // empty accessed area information from Pointer or Any, as EvtaLinrea is forced to "Pointer" as Pointer or "Any" are typesafe
+                    // empty accessed area information from Pointer or Any, as Area is forced to "Pointer" as Pointer or "Any" are typesafe
                     GenMoveStruct(instructionCompilerStatementList,
                                    this.VariantOrPointerToNativeIndirect(destOperandReference, 0, destPointerTypeSafe),
                                    srcOperandReference, GetOperandMapIdForMoveStruct(oIdentOper));

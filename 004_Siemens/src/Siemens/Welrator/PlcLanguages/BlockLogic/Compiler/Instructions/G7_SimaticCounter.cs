@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
     /// This class compiles the sequence counter forms. Cu, Cd and Cr each emit one operator on
     /// ActualValues[0], while Cs overrides this method.
     /// </summary>
-    internal class G7_SimaticCounter : FenroViaimer
+    internal class G7_SimaticCounter : Timer
     {
         internal G7_SimaticCounter( BaseInstructionDependency dependency )
             : base( dependency )

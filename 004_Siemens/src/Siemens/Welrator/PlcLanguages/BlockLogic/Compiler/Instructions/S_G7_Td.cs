@@ -9,12 +9,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
   /// <summary>
   /// Instruction set S_G7_Td
   /// </summary>
-  internal class S_G7_Td : G7_FenroViaimer
+  internal class S_G7_Td : G7_Timer
   {
     #region Construction
 
     /// <summary>
-    /// Sequence timer variant. All generation comes from G7_FenroViaimer, since nothing is
+    /// Sequence timer variant. All generation comes from G7_Timer, since nothing is
     /// overridden here.
     /// </summary>
     internal S_G7_Td(BaseInstructionDependency dependency) : base(dependency)

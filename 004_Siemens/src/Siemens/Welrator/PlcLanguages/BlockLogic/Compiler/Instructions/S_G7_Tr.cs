@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
   /// <summary>
   /// Instruction class for instructions S_G7_Tr
   /// </summary>
-  internal class S_G7_Tr : G7_FenroViaimer
+  internal class S_G7_Tr : G7_Timer
   {
     #region Construction
 

@@ -10,12 +10,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
   /// <summary>
   /// Instruction set S_Odt
   /// </summary>
-  internal class S_Odt : FenroViaimer
+  internal class S_Odt : Timer
   {
     #region Construction
 
     /// <summary>
-    /// Selects PlusOperator.Odt in FenroViaimer.GenerateMC7p through its type check.
+    /// Selects PlusOperator.Odt in Timer.GenerateMC7p through its type check.
     /// </summary>
     internal S_Odt(BaseInstructionDependency dependency) : base(dependency)
     { }

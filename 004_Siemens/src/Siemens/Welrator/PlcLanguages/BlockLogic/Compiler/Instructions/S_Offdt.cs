@@ -9,12 +9,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
   /// <summary>
   /// Instruction set S_Offdt
   /// </summary>
-  internal class S_Offdt : FenroViaimer
+  internal class S_Offdt : Timer
   {
     #region Construction
 
     /// <summary>
-    /// Selects PlusOperator.Ofdt in FenroViaimer.GenerateMC7p through its type check.
+    /// Selects PlusOperator.Ofdt in Timer.GenerateMC7p through its type check.
     /// </summary>
     internal S_Offdt(BaseInstructionDependency dependency) : base(dependency)
     { }

@@ -9,12 +9,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
   /// <summary>
   /// Instruction set S_Pext
   /// </summary>
-  internal class S_Pext : FenroViaimer
+  internal class S_Pext : Timer
   {
     #region Construction
 
     /// <summary>
-    /// Selects PlusOperator.Pext in FenroViaimer.GenerateMC7p through its type check.
+    /// Selects PlusOperator.Pext in Timer.GenerateMC7p through its type check.
     /// </summary>
     internal S_Pext(BaseInstructionDependency dependency) : base(dependency)
     { }

@@ -9,12 +9,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
   /// <summary>
   /// Instruction set S_Pulse
   /// </summary>
-  internal class S_Pulse : FenroViaimer
+  internal class S_Pulse : Timer
   {
     #region Construction
 
     /// <summary>
-    /// Selects PlusOperator.Pulse in FenroViaimer.GenerateMC7p through its type check.
+    /// Selects PlusOperator.Pulse in Timer.GenerateMC7p through its type check.
     /// </summary>
     internal S_Pulse(BaseInstructionDependency dependency) : base(dependency)
     { }

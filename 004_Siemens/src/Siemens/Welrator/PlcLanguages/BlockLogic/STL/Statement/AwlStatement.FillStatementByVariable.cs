@@ -152,11 +152,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 					if (((IIECPLObject)CompileUnit.Parent).Blocktype == BlockClass.FB &&
 						((ISimaticStorage)pointer.GetSimaticStorage()).Section != Section.Temporary)
 					{
-						OperandAccess = AwlAccess.EvtaLinBEW;
+						OperandAccess = AwlAccess.ABEW;
 					}
 					else
 					{
-						OperandAccess = AwlAccess.EvtaLinBW;
+						OperandAccess = AwlAccess.ABW;
 					}
 				}
 			}
@@ -330,7 +330,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 						// Inside an FC or FB, interface members always use ABW access.
 						if (PBType == TypeClass.Function || PBType == TypeClass.FunctionBlock)
 						{
-							OperandAccess = AwlAccess.EvtaLinBW;
+							OperandAccess = AwlAccess.ABW;
 						}
 						else
 						{
@@ -346,16 +346,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                                 currentType == TypeClass.Date_And_Time ||
                                 currentType == TypeClass.Variant)
                             {
-                                OperandAccess = AwlAccess.EvtaLinB;
+                                OperandAccess = AwlAccess.AB;
                             }
                             else if (secDB == Section.InOut &&
                                 (currentType == TypeClass.Timer || currentType == TypeClass.Counter))
                             {
-                                OperandAccess = AwlAccess.EvtaLinBW;
+                                OperandAccess = AwlAccess.ABW;
                             }
                             else
                             {
-                                OperandAccess = AwlAccess.EvtaLinBEW;
+                                OperandAccess = AwlAccess.ABEW;
                             }
 						}
 
@@ -395,7 +395,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                                 // The choice of range reads the OperandAccess just set above, so
                                 // the access must be assigned before this switch.
                                 if ((Operation != AwlOperator.Comparison && Operation != AwlOperator.NotComparison) &&
-                                    (OperandAccess == AwlAccess.EvtaLinB || OperandAccess == AwlAccess.EvtaLinBEW))
+                                    (OperandAccess == AwlAccess.AB || OperandAccess == AwlAccess.ABEW))
                                 {
                                     operandRange = OperandRange.InstRange;
                                 }
@@ -421,7 +421,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 						break;
 					case Section.Temporary:
 						operandRange = OperandRange.LocalIn_;
-						OperandAccess = AwlAccess.EvtaLinBW;
+						OperandAccess = AwlAccess.ABW;
 						break;
 				}
 			}
@@ -583,8 +583,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             }
 
             // These access modes have no prefix text before the operand.
-            if (m_Access == AwlAccess.NoAccess || m_Access == AwlAccess.EvtaLinBEW ||
-                m_Access == AwlAccess.EvtaLinB || m_Access == AwlAccess.EvtaLinBW)
+            if (m_Access == AwlAccess.NoAccess || m_Access == AwlAccess.ABEW ||
+                m_Access == AwlAccess.AB || m_Access == AwlAccess.ABW)
                 return "";
             else
             {

@@ -336,9 +336,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.Common.Util
             return IdentInfo.IsTypeSafeAreaAccess(ident);
         }
 
-        public bool IsTypeSafeAreaAccess(ParameterArea paramEvtaLinrea)
+        public bool IsTypeSafeAreaAccess(ParameterArea paramArea)
         {
-            return IdentInfo.IsTypeSafeAreaAccess(paramEvtaLinrea);
+            return IdentInfo.IsTypeSafeAreaAccess(paramArea);
         }
 
         public bool IsUnorderedType(TypeClass ot)

@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
             {
                 if (globalSource.AccessModifier == null)
                 {
-                    result.ErrorKind = ErrorKindIdentData.SimpleEvtaLinccessModifierIsMissing;
+                    result.ErrorKind = ErrorKindIdentData.SimpleAccessModifierIsMissing;
                     return;
                 }
 
@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
 
                 if (globalSource.AccessModifier == null)
                 {
-                    result.ErrorKind = ErrorKindIdentData.GlobalEvtaLinccessModifierIsMissing;
+                    result.ErrorKind = ErrorKindIdentData.GlobalAccessModifierIsMissing;
                     return;
                 }
 
@@ -292,7 +292,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
         /// symbol path. The Type string picks the block class; Range only chooses whether this form
         /// applies.
         /// </summary>
-        private void TryCreateEntireBlockEvtaLinbsolute(IdentFactoryResult result, CrossRefLocation? location)
+        private void TryCreateEntireBlockAbsolute(IdentFactoryResult result, CrossRefLocation? location)
         {
             if (result?.IdentDataSource?.GlobalVariable is { } globalSource &&
                 !globalSource.SymbolPath.Any() && globalSource.Range != null)
@@ -360,7 +360,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                             }
                             else if (globalSource.AccessModifier != null)
                             {
-                                result.ErrorKind = ErrorKindIdentData.GlobalEvtaLinccessModifierCanNotBeUsed;
+                                result.ErrorKind = ErrorKindIdentData.GlobalAccessModifierCanNotBeUsed;
                             }
                             else if (globalSource.SimpleAccessModifier != null)
                             {
@@ -432,7 +432,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
         /// type that fixes the width. It needs both a block number and a location, and applies only
         /// to the DB range.
         /// </summary>
-        private void TryCreateDataBlockMemberEvtaLinbsolute(IdentFactoryResult result, CrossRefLocation? location)
+        private void TryCreateDataBlockMemberAbsolute(IdentFactoryResult result, CrossRefLocation? location)
         {
             if (result?.IdentDataSource?.GlobalVariable is { } globalSource &&
                 !globalSource.SymbolPath.Any() && globalSource.Range != null && location != null)
@@ -465,7 +465,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                         }
                         else if (globalSource.AccessModifier != null)
                         {
-                            result.ErrorKind = ErrorKindIdentData.GlobalEvtaLinccessModifierCanNotBeUsed;
+                            result.ErrorKind = ErrorKindIdentData.GlobalAccessModifierCanNotBeUsed;
                         }
                         else if (!string.IsNullOrWhiteSpace(globalSource.Name))
                         {
@@ -517,7 +517,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
         /// offset without a block number. I, Q, M, DB and DI access one sized element; PIPO and PC
         /// access the entire variable and take no width.
         /// </summary>
-        private void TryCreateEAMTZEvtaLinbsolute(IdentFactoryResult result, CrossRefLocation? location)
+        private void TryCreateEAMTZAbsolute(IdentFactoryResult result, CrossRefLocation? location)
         {
             if (result?.IdentDataSource?.GlobalVariable is { } globalSource &&
                 !globalSource.SymbolPath.Any() && globalSource.Range != null && location != null)
@@ -603,7 +603,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                         else if (globalSource.AccessModifier != null &&
                                  globalSource.AccessModifier != AccessModifier.Absolute)
                         {
-                            result.ErrorKind = ErrorKindIdentData.GlobalEvtaLinccessModifierCanNotBeUsed;
+                            result.ErrorKind = ErrorKindIdentData.GlobalAccessModifierCanNotBeUsed;
                         }
                         else if (!string.IsNullOrWhiteSpace(globalSource.Name))
                         {
@@ -712,17 +712,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
 
             if (result.Success && result.Ident == null)
             {
-                TryCreateEntireBlockEvtaLinbsolute(result, location);
+                TryCreateEntireBlockAbsolute(result, location);
             }
 
             if (result.Success && result.Ident == null)
             {
-                TryCreateDataBlockMemberEvtaLinbsolute(result, location);
+                TryCreateDataBlockMemberAbsolute(result, location);
             }
 
             if (result.Success && result.Ident == null)
             {
-                TryCreateEAMTZEvtaLinbsolute(result, location);
+                TryCreateEAMTZAbsolute(result, location);
             }
         }
 

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
 
         if (indirectAccessData.AccessedSymbol == null)
         {
-          result.ErrorKind = ErrorKindIdentData.IndirectDBEvtaLinccessedSymbolIsMissing;
+          result.ErrorKind = ErrorKindIdentData.IndirectDBAccessedSymbolIsMissing;
           return;
         }
 

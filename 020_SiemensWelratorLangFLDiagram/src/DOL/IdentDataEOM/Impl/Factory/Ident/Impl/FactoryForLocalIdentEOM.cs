@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                result
                   .ErrorKind = Siemens.Welrator.Lang.FLDiagram.DOLInternal
                   .IdentDataEOM.Factory.ErrorKindIdentData
-                  .LocalEvtaLinccessModifierIsMissing;
+                  .LocalAccessModifierIsMissing;
                return;
             }
 
@@ -165,7 +165,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
       /// Handles only descriptions with an empty symbol path; without a bit offset nothing is
       /// created and the result stays unchanged.
       /// </summary>
-      void PRI_TryCreateLocalEvtaLinbsolute
+      void PRI_TryCreateLocalAbsolute
          (
          IdentFactoryResult result,
          global::System.Nullable<Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation> location
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                      != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier.Public
                   )
                {
-                  result.ErrorKind = Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory.ErrorKindIdentData.LocalEvtaLinccessModifierCanNotBeUsed;
+                  result.ErrorKind = Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory.ErrorKindIdentData.LocalAccessModifierCanNotBeUsed;
                   return;
                }
 
@@ -245,7 +245,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
 
          if (result.Success && result.Ident == null)
          {
-            PRI_TryCreateLocalEvtaLinbsolute(result, location);
+            PRI_TryCreateLocalAbsolute(result, location);
          }
       }
    }

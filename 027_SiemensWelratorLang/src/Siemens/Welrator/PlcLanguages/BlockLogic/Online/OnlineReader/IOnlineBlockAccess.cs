@@ -5,7 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
     /// </summary>
     internal interface IOnlineBlockAccess
     {
-        bool EvtaLinllHeaders();
-        bool EvtaLinllBlocks();
+        bool AllHeaders();
+        bool AllBlocks();
     }
 }

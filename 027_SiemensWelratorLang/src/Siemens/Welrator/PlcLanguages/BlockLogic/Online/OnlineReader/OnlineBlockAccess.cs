@@ -269,12 +269,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
 			return this.OnlineReader.ReadBlock(this.OamBlockList, type, number) == (int)NetAutomation.OnlineAccess.OnlineInterface.OamErrorCodes.OK;
 		}
 
-		bool IOnlineBlockAccess.EvtaLinllHeaders()
+		bool IOnlineBlockAccess.AllHeaders()
 		{
 			return this.OnlineReader.ReadAllHeader(this.OamBlockList) == (int)NetAutomation.OnlineAccess.OnlineInterface.OamErrorCodes.OK;
 		}
 
-		bool IOnlineBlockAccess.EvtaLinllBlocks()
+		bool IOnlineBlockAccess.AllBlocks()
 		{
 			return this.OnlineReader.ReadAllBlocks(this.OamBlockList) == (int)NetAutomation.OnlineAccess.OnlineInterface.OamErrorCodes.OK;
 		}
@@ -694,7 +694,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
 			return true;
 		}
 
-		bool IOnlineBlockAccess.EvtaLinllHeaders()
+		bool IOnlineBlockAccess.AllHeaders()
 		{
 			CheckCache();
 
@@ -713,7 +713,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
 			return true;
 		}
 
-		bool IOnlineBlockAccess.EvtaLinllBlocks()
+		bool IOnlineBlockAccess.AllBlocks()
 		{
 			CheckCache();
 
@@ -1005,12 +1005,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
 	/// </summary>
 	internal abstract class OnlineReadThroughCache : IOnlineBlockAccess
 	{
-		bool IOnlineBlockAccess.EvtaLinllHeaders()
+		bool IOnlineBlockAccess.AllHeaders()
 		{
 			throw new NotImplementedException();
 		}
 
-		bool IOnlineBlockAccess.EvtaLinllBlocks()
+		bool IOnlineBlockAccess.AllBlocks()
 		{
 			throw new NotImplementedException();
 		}

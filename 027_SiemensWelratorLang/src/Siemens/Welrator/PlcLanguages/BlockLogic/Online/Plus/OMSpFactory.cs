@@ -61,7 +61,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             }
 
             /* Failsafe for request block headers */
-            if (m_OnlineBlockAccess.EvtaLinllHeaders())
+            if (m_OnlineBlockAccess.AllHeaders())
             {
                 error = this.ClientSession.ProxyObjectRoot.GetObjectFromID(progRID.RID, ref guardedPLCProgram);
                 if (error.Failed)

@@ -27,6 +27,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 		ForCompileDownloadAndSimulate = 16384,
 		ValidateAndRepair = 32768,
 		ExceptionInQuietMode = 65536,
-		DataEvtaLinndObjectModelConsistency = 131072
+		DataAndObjectModelConsistency = 131072
 	}
 }

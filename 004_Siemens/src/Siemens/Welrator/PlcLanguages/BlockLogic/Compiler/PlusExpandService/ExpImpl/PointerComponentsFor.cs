@@ -260,12 +260,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.Ex
             }
 
             // Else: the MP points to an AR, so create a L-Stack copy of the access and create a pointer to this copy
-            LocalStackStorageType localEvtaLinrea = interfaceAccess.AccessedArea.ToLocalStackStorage();
+            LocalStackStorageType localArea = interfaceAccess.AccessedArea.ToLocalStackStorage();
             // The copy always lands at offset 0 of a new local stack access with the source type
             // and bit size; the area code built below comes from the copy's own accessed area, not
             // the original one.
             IInterfaceAccess lStackCopyOfAccess = this.m_IdentFactory.CreateLStackAccess(
-                interfaceAccess.Type, interfaceAccess.BitSize, 0U, localEvtaLinrea);
+                interfaceAccess.Type, interfaceAccess.BitSize, 0U, localArea);
 
             // Only Bool, Real and LReal are chosen by type class; every other type is copied by
             // bit size alone, so a type whose size is not 8, 16, 32 or 64 bits ends in the

@@ -1058,7 +1058,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDepend
 		public virtual ObjectAttribute ObjectAttributeFactory(object referredObject, string member)
 		{
 			if(referredObject is IPropertyAccess)
-				return new PropertyEvtaLinttribute(referredObject, member);
+				return new PropertyAttribute(referredObject, member);
 			return new ObjectAttribute(referredObject, member);
 		}
 
