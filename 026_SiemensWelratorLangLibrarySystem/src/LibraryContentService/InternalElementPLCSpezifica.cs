@@ -66,11 +66,11 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 				// duplicates are not counted. With equal lengths, {"A","A","B"} on the other copy
 				// and {"A","B","B"} here pass, because every entry of the other copy occurs
 				// somewhere here.
-				List<string> list = new List<string>(NeededSdTs);
+				List<string> ownNeededSdTs = new List<string>(NeededSdTs);
 				string[] neededSdTs = internalElementPLCSpezifica.NeededSdTs;
-				foreach (string text in neededSdTs)
+				foreach (string neededSdt in neededSdTs)
 				{
-					if (!list.Contains(text))
+					if (!ownNeededSdTs.Contains(neededSdt))
 					{
 						throw new BlockLogicException("NeededSDTs for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " are inconsistent stored");
 					}
@@ -310,17 +310,17 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 				// Each value is a space-separated list of names, compared in any order. Splitting
 				// on a single space keeps empty entries, so "A B" yields two names while "A  B"
 				// yields three ("A", "", "B"), and the counts then differ.
-				string[] array = internalElementPLCSpezifica.SpecificName["SFB"].Split(' ');
-				string[] array2 = SpecificName["SFB"].Split(' ');
-				if (array.Length != array2.Length)
+				string[] otherSfbNames = internalElementPLCSpezifica.SpecificName["SFB"].Split(' ');
+				string[] ownSfbNames = SpecificName["SFB"].Split(' ');
+				if (otherSfbNames.Length != ownSfbNames.Length)
 				{
 					throw new BlockLogicException("Number of SpecificName 'SFB' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " is inconsistent stored");
 				}
-				List<string> list2 = new List<string>(array);
-				List<string> list3 = new List<string>(array2);
-				foreach (string item in list2)
+				List<string> otherSfbNameList = new List<string>(otherSfbNames);
+				List<string> ownSfbNameList = new List<string>(ownSfbNames);
+				foreach (string item in otherSfbNameList)
 				{
-					if (!list3.Contains(item))
+					if (!ownSfbNameList.Contains(item))
 					{
 						throw new BlockLogicException("SpecificName 'SFB' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " are inconsistent stored");
 					}
@@ -336,17 +336,17 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 				{
 					throw new BlockLogicException("SpecificName 'SFC' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " are inconsistent stored");
 				}
-				string[] array3 = internalElementPLCSpezifica.SpecificName["SFC"].Split(' ');
-				string[] array4 = SpecificName["SFC"].Split(' ');
-				if (array3.Length != array4.Length)
+				string[] otherSfcNames = internalElementPLCSpezifica.SpecificName["SFC"].Split(' ');
+				string[] ownSfcNames = SpecificName["SFC"].Split(' ');
+				if (otherSfcNames.Length != ownSfcNames.Length)
 				{
 					throw new BlockLogicException("Number of SpecificName 'SFC' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " is inconsistent stored");
 				}
-				List<string> list4 = new List<string>(array3);
-				List<string> list5 = new List<string>(array4);
-				foreach (string item2 in list4)
+				List<string> otherSfcNameList = new List<string>(otherSfcNames);
+				List<string> ownSfcNameList = new List<string>(ownSfcNames);
+				foreach (string item2 in otherSfcNameList)
 				{
-					if (!list5.Contains(item2))
+					if (!ownSfcNameList.Contains(item2))
 					{
 						throw new BlockLogicException("SpecificName 'SFC' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " are inconsistent stored");
 					}
@@ -362,17 +362,17 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 				{
 					throw new BlockLogicException("SpecificName 'FB' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " are inconsistent stored");
 				}
-				string[] array5 = internalElementPLCSpezifica.SpecificName["FB"].Split(' ');
-				string[] array6 = SpecificName["FB"].Split(' ');
-				if (array5.Length != array6.Length)
+				string[] otherFbNames = internalElementPLCSpezifica.SpecificName["FB"].Split(' ');
+				string[] ownFbNames = SpecificName["FB"].Split(' ');
+				if (otherFbNames.Length != ownFbNames.Length)
 				{
 					throw new BlockLogicException("Number of SpecificName 'FB' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " is inconsistent stored");
 				}
-				List<string> list6 = new List<string>(array5);
-				List<string> list7 = new List<string>(array6);
-				foreach (string item3 in list6)
+				List<string> otherFbNameList = new List<string>(otherFbNames);
+				List<string> ownFbNameList = new List<string>(ownFbNames);
+				foreach (string item3 in otherFbNameList)
 				{
-					if (!list7.Contains(item3))
+					if (!ownFbNameList.Contains(item3))
 					{
 						throw new BlockLogicException("SpecificName 'FB' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " are inconsistent stored");
 					}
@@ -388,17 +388,17 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 				{
 					throw new BlockLogicException("SpecificName 'FC' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " are inconsistent stored");
 				}
-				string[] array7 = internalElementPLCSpezifica.SpecificName["FC"].Split(' ');
-				string[] array8 = SpecificName["FC"].Split(' ');
-				if (array7.Length != array8.Length)
+				string[] otherFcNames = internalElementPLCSpezifica.SpecificName["FC"].Split(' ');
+				string[] ownFcNames = SpecificName["FC"].Split(' ');
+				if (otherFcNames.Length != ownFcNames.Length)
 				{
 					throw new BlockLogicException("Number of SpecificName 'FC' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " is inconsistent stored");
 				}
-				List<string> list8 = new List<string>(array7);
-				List<string> list9 = new List<string>(array8);
-				foreach (string item4 in list8)
+				List<string> otherFcNameList = new List<string>(otherFcNames);
+				List<string> ownFcNameList = new List<string>(ownFcNames);
+				foreach (string item4 in otherFcNameList)
 				{
-					if (!list9.Contains(item4))
+					if (!ownFcNameList.Contains(item4))
 					{
 						throw new BlockLogicException("SpecificName 'FC' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " are inconsistent stored");
 					}
@@ -414,17 +414,17 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 				{
 					throw new BlockLogicException("SpecificName 'SDT' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " are inconsistent stored");
 				}
-				string[] array9 = internalElementPLCSpezifica.SpecificName["SDT"].Split(' ');
-				string[] array10 = SpecificName["SDT"].Split(' ');
-				if (array9.Length != array10.Length)
+				string[] otherSdtNames = internalElementPLCSpezifica.SpecificName["SDT"].Split(' ');
+				string[] ownSdtNames = SpecificName["SDT"].Split(' ');
+				if (otherSdtNames.Length != ownSdtNames.Length)
 				{
 					throw new BlockLogicException("Number of SpecificName 'SDT' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " is inconsistent stored");
 				}
-				List<string> list10 = new List<string>(array9);
-				List<string> list11 = new List<string>(array10);
-				foreach (string item5 in list10)
+				List<string> otherSdtNameList = new List<string>(otherSdtNames);
+				List<string> ownSdtNameList = new List<string>(ownSdtNames);
+				foreach (string item5 in otherSdtNameList)
 				{
-					if (!list11.Contains(item5))
+					if (!ownSdtNameList.Contains(item5))
 					{
 						throw new BlockLogicException("SpecificName 'SDT' for Version-Guid: " + versionGuid.ToString() + " for PLC: " + plc + " are inconsistent stored");
 					}
