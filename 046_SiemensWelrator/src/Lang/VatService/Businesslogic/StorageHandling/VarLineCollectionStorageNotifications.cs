@@ -103,14 +103,14 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 			{
 				return;
 			}
-			List<ILinkChange> list = new List<ILinkChange>(objectChanges.GetChangedLinks());
-			if (list.Count == 0)
+			List<ILinkChange> changedLinks = new List<ILinkChange>(objectChanges.GetChangedLinks());
+			if (changedLinks.Count == 0)
 			{
 				return;
 			}
 			IList<ICoreObject> deletedVarItemDataList;
 			SortedList<int, ICoreObject> addedVarItemDataList;
-			this.CollectChangedVarItemData(list, out addedVarItemDataList, out deletedVarItemDataList);
+			this.CollectChangedVarItemData(changedLinks, out addedVarItemDataList, out deletedVarItemDataList);
 			// Under the V14_0 storage version any added or removed aggregated item is refused with
 			// an exception, so a table there keeps the items it already had.
 			if (StorageVersion.Current.Equals(StorageVersion.V14_0) && (!deletedVarItemDataList.IsNullOrEmpty<ICoreObject>() || !addedVarItemDataList.IsNullOrEmpty<KeyValuePair<int, ICoreObject>>()))
@@ -132,20 +132,20 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 			this.m_UpdateCollectionAction(addedItems, deletedItems);
 			// Listeners get a plain list in index order, taken from the sorted values. It is null
 			// only when no sorted list was built.
-			List<IVarLineStorage> list2 = (addedItems != null) ? new List<IVarLineStorage>(addedItems.Values) : null;
+			List<IVarLineStorage> addedItemList = (addedItems != null) ? new List<IVarLineStorage>(addedItems.Values) : null;
 			// The container notification decides which of the two events is raised; the other one
 			// stays silent for this change.
 			if (notificationType == NotificationType.UpdateBLNotification)
 			{
 				if (this.m_CollectionChangedUpdateBL != null)
 				{
-					this.m_CollectionChangedUpdateBL(this, list2, deletedItems);
+					this.m_CollectionChangedUpdateBL(this, addedItemList, deletedItems);
 					return;
 				}
 			}
 			else if (notificationType == NotificationType.WriteNotification && this.m_CollectionChangedWrite != null)
 			{
-				this.m_CollectionChangedWrite(this, list2, deletedItems);
+				this.m_CollectionChangedWrite(this, addedItemList, deletedItems);
 			}
 		}
 
@@ -181,10 +181,10 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 
 		private IList<IVarLineStorage> GetDeletedItems(IList<ICoreObject> deletedVarItemDataList)
 		{
-			IList<IVarLineStorage> list = new List<IVarLineStorage>();
+			IList<IVarLineStorage> deletedLines = new List<IVarLineStorage>();
 			if (deletedVarItemDataList == null || deletedVarItemDataList.Count == 0)
 			{
-				return list;
+				return deletedLines;
 			}
 			foreach (ICoreObject varData in deletedVarItemDataList)
 			{
@@ -194,10 +194,10 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 				{
 					// Removed lines are collected across all removed items in the order the items
 					// were reported.
-					Siemens.Welrator.PlcLanguages.Utilities.Collections.AddRange<IVarLineStorage>(list, collection);
+					Siemens.Welrator.PlcLanguages.Utilities.Collections.AddRange<IVarLineStorage>(deletedLines, collection);
 				}
 			}
-			return list;
+			return deletedLines;
 		}
 
 		private SortedList<int, IVarLineStorage> GetAddedItems(SortedList<int, ICoreObject> addedVarItemDataList)
@@ -210,15 +210,15 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 			foreach (KeyValuePair<int, ICoreObject> keyValuePair in addedVarItemDataList)
 			{
 				IVarItemXml varItemXml = this.m_GetVarItemXmlFunc(keyValuePair.Value);
-				IList<IVarLineStorage> list = varItemXml.ReadXmlItems();
-				if (list != null && list.Count > 0)
+				IList<IVarLineStorage> itemLines = varItemXml.ReadXmlItems();
+				if (itemLines != null && itemLines.Count > 0)
 				{
-					for (int i = 0; i < list.Count; i++)
+					for (int i = 0; i < itemLines.Count; i++)
 					{
 						// Each line's key is its item's BaseIndex plus its offset, so items with
 						// BaseIndex 4 and 7, holding three and two lines, give keys 4, 5, 6 and 7,
 						// 8. Items whose ranges overlap make Add throw.
-						sortedList.Add(varItemXml.BaseIndex + i, list[i]);
+						sortedList.Add(varItemXml.BaseIndex + i, itemLines[i]);
 					}
 				}
 			}
@@ -229,12 +229,12 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 		{
 			// The items are copied into a list before the collection is disposed, so callers never
 			// enumerate a disposed collection.
-			IList<ICoreObject> list = new List<ICoreObject>(varItemCollection.Count);
+			IList<ICoreObject> varItemDataList = new List<ICoreObject>(varItemCollection.Count);
 			foreach (ICoreObject item in varItemCollection)
 			{
-				list.Add(item);
+				varItemDataList.Add(item);
 			}
-			return list;
+			return varItemDataList;
 		}
 
 		private void SubscribeNotificationsForVarItemDataChildren(NotificationType notificationsType)
