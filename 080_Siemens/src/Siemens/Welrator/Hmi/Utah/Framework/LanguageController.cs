@@ -192,8 +192,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 				IConfiguration config = (IConfiguration)this.context.GetService(typeof(IConfiguration));
 				// Only satellite folders are considered; installed Windows cultures and registry
 				// languages are not filtered in.
-				CultureInfo[] cultureInfoArray = this.allExistingCulturesFromSatellites;
-				return cultureInfoArray;
+				return this.allExistingCulturesFromSatellites;
 			} // PossibleCultures
 		} // PossibleCultures
 
