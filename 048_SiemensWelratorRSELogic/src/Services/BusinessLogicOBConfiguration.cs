@@ -313,15 +313,15 @@ namespace Siemens.Welrator.Rse.Logic.Services
         {
             // The copy keeps list1's order; list2 entries not in list1 are appended. Duplicates
             // already inside list2 are not removed, because only list1 is checked.
-            List<T> list3 = new List<T>(list1);
+            List<T> mergedList = new List<T>(list1);
             foreach (T element in list2)
             {
                 if (false == list1.Contains(element))
                 {
-                    list3.Add(element);
+                    mergedList.Add(element);
                 }
             }
-            return list3;
+            return mergedList;
         }
 
         private void LogErrorMessageForOBNumbers(List<int> obNumbers, string messageId, IFeedbackLog compileOutputLog)
