@@ -61,19 +61,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         public override bool Equals(object obj)
         {
             // An object of another type or a null argument returns false.
-            SymbolTInstanceTElementOpns obj2 = obj as SymbolTInstanceTElementOpns;
-            if (obj2 == null) return false;
+            SymbolTInstanceTElementOpns other = obj as SymbolTInstanceTElementOpns;
+            if (other == null) return false;
             // Every defined flag and every part must match; the parts are compared through the
             // helper so that null values can be compared with each other.
             bool areEquals = true;
-            areEquals &= IsAbsoluteOffsetDefined == obj2.IsAbsoluteOffsetDefined;
-            areEquals &= IsCommentGListDefined == obj2.IsCommentGListDefined;
-            areEquals &= IsComponentDefined == obj2.IsComponentDefined;
-            areEquals &= IsTokenDefined == obj2.IsTokenDefined;
-            areEquals &= OpnsStaticHelper2.AreObjectsEquals(AbsoluteOffset, obj2.AbsoluteOffset);
-            areEquals &= OpnsStaticHelper2.AreObjectsEquals(CommentGList, obj2.CommentGList);
-            areEquals &= OpnsStaticHelper2.AreObjectsEquals(Component, obj2.Component);
-            areEquals &= OpnsStaticHelper2.AreObjectsEquals(Token, obj2.Token);
+            areEquals &= IsAbsoluteOffsetDefined == other.IsAbsoluteOffsetDefined;
+            areEquals &= IsCommentGListDefined == other.IsCommentGListDefined;
+            areEquals &= IsComponentDefined == other.IsComponentDefined;
+            areEquals &= IsTokenDefined == other.IsTokenDefined;
+            areEquals &= OpnsStaticHelper2.AreObjectsEquals(AbsoluteOffset, other.AbsoluteOffset);
+            areEquals &= OpnsStaticHelper2.AreObjectsEquals(CommentGList, other.CommentGList);
+            areEquals &= OpnsStaticHelper2.AreObjectsEquals(Component, other.Component);
+            areEquals &= OpnsStaticHelper2.AreObjectsEquals(Token, other.Token);
             return areEquals;
         }
 
