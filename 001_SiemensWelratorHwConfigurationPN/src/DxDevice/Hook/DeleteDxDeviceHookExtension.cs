@@ -106,9 +106,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Hook
                     {
                         if (objs != null && objs.Count > 0)
                         {
-                            foreach (var obj in objs)
+                            foreach (var directDataExchange in objs)
                             {
-                                ICoreObject dxObject = ((ICoreObject)obj).GetLinkedObject(HwConfiguration.IOData.Model.DirectDataExchangeBaseData.Consumer, GetLinkedObjectsFlags.GetTargetObject);
+                                ICoreObject dxObject = ((ICoreObject)directDataExchange).GetLinkedObject(HwConfiguration.IOData.Model.DirectDataExchangeBaseData.Consumer, GetLinkedObjectsFlags.GetTargetObject);
                                 if (dxObject != null)
                                 {
                                     interfaces.Add(dxObject);
@@ -127,10 +127,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Hook
                         {
                             int objsCount = objs.Count;
                             List<ICoreObject> objsToDelete = new List<ICoreObject>(objsCount);
-                            foreach (ICoreObject obj in objs)
+                            foreach (ICoreObject directDataExchange in objs)
                             {
-                                objsToDelete.Add(obj);
-                                ICoreObject parentObject = obj.GetParent();
+                                objsToDelete.Add(directDataExchange);
+                                ICoreObject parentObject = directDataExchange.GetParent();
                                 if (parentObject != null && !interfaces.Contains(parentObject))
                                 {
                                     interfaces.Add(parentObject);
@@ -171,26 +171,26 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Hook
             }
             using (ICoreObjectCollection objs1 = interfaceObj.GetLinkedObjects(HwConfiguration.Model.DeviceItemData.DeviceItems, GetLinkedObjectsFlags.GetTargetObject))
             {
-                foreach (ICoreObject obj1 in objs1)
+                foreach (ICoreObject deviceItem in objs1)
                 {
                     bool pnIsLocalVirtualIDevice = false;
-                    if (CoreAttributeAccess.GetAttribute<bool>(obj1, "PnIsLocalVirtualIDevice",
+                    if (CoreAttributeAccess.GetAttribute<bool>(deviceItem, "PnIsLocalVirtualIDevice",
                                                               typeof(HwConfiguration.Model.IPersistentExpandoData).FullName,
                                                               out pnIsLocalVirtualIDevice, false, false) != HwConfiguration.Basics.Basics.CoreAttributeAccess.AccessCode.OK)
                     {
-                        using (ICoreObjectCollection objs2 = obj1.GetLinkedObjects(Automation.DomainModel.HWObjectData.DeviceItems, GetLinkedObjectsFlags.GetReferencingObjects))
+                        using (ICoreObjectCollection objs2 = deviceItem.GetLinkedObjects(Automation.DomainModel.HWObjectData.DeviceItems, GetLinkedObjectsFlags.GetReferencingObjects))
                         {
-                            foreach (var obj2 in objs2)
+                            foreach (var referencingItem in objs2)
                             {
-                                using (ICoreObjectCollection objs3 = ((ICoreObject)obj2).GetLinkedObjects(Automation.DomainModel.HWObjectData.DeviceItems, GetLinkedObjectsFlags.GetReferencingObjects))
+                                using (ICoreObjectCollection objs3 = ((ICoreObject)referencingItem).GetLinkedObjects(Automation.DomainModel.HWObjectData.DeviceItems, GetLinkedObjectsFlags.GetReferencingObjects))
                                 {
                                     if (objs3 != null && objs3.Count > 0)
                                     {
-                                        foreach (ICoreObject obj3 in objs3)
+                                        foreach (ICoreObject secondLevelReferencingItem in objs3)
                                         {
-                                            DeletePartnerDxDeviceObject(obj3, HwConfiguration.Model.ConfigDeviceItemData.TransferDeviceItems,
+                                            DeletePartnerDxDeviceObject(secondLevelReferencingItem, HwConfiguration.Model.ConfigDeviceItemData.TransferDeviceItems,
                                                                             HwConfiguration.Model.ConfigDeviceItemData.TransferredIOData);
-                                            DeletePartnerDxDeviceObject(obj3, HwConfiguration.Model.ConfigDeviceItemData.TransferredIOData,
+                                            DeletePartnerDxDeviceObject(secondLevelReferencingItem, HwConfiguration.Model.ConfigDeviceItemData.TransferredIOData,
                                                                             HwConfiguration.Model.ConfigDeviceItemData.TransferDeviceItems);
                                         }
                                     }
@@ -218,12 +218,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Hook
                     int objsCount = objs.Count;
                     List<ICoreObject> objsToDelete = new List<ICoreObject>(objsCount);
                     List<ICoreObject> objParents = new List<ICoreObject>(objsCount);
-                    foreach (ICoreObject obj in objs)
+                    foreach (ICoreObject referencingObject in objs)
                     {
-                        objsToDelete.Add(obj);
+                        objsToDelete.Add(referencingObject);
                         // The grandparent is captured before any deletion, because the parent may
                         // be deleted in the next loop and could then no longer be navigated.
-                        objParents.Add(((ICoreObject)obj).GetParent().GetParent());
+                        objParents.Add(referencingObject.GetParent().GetParent());
                     }
 
                     for (int i = 0; i < objsCount; i++)
@@ -296,15 +296,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Hook
                         List<string> modes = new List<string>(objs.Count);
                         if (objs != null && objs.Count > 0)
                         {
-                            foreach (ICoreObject obj in objs)
+                            foreach (ICoreObject deviceItem in objs)
                             {
                                 string subtype_sender = string.Empty;
                                 string subtype_receiver = string.Empty;
                                 // Both reads return the same Subtype value. The matches below are
                                 // case-sensitive substring tests, so a subtype containing both
                                 // words sets both flags.
-                                CoreAttributeAccess.GetAttribute<string>(obj, "Subtype", typeof(ICoreAttributes).FullName, out subtype_sender, string.Empty, false);
-                                CoreAttributeAccess.GetAttribute<string>(obj, "Subtype", typeof(ICoreAttributes).FullName, out subtype_receiver, string.Empty, false);
+                                CoreAttributeAccess.GetAttribute<string>(deviceItem, "Subtype", typeof(ICoreAttributes).FullName, out subtype_sender, string.Empty, false);
+                                CoreAttributeAccess.GetAttribute<string>(deviceItem, "Subtype", typeof(ICoreAttributes).FullName, out subtype_receiver, string.Empty, false);
 
                                 bool isSender = (subtype_sender.Contains("Sender")) ? true : false;
                                 bool isReceiver = (subtype_receiver.Contains("Receiver")) ? true : false;
