@@ -83,7 +83,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 throw new ArgumentNullException("xmlReader");
             }
 
-            IList<MultiLanguageTextOpns> list = new List<MultiLanguageTextOpns>();
+            IList<MultiLanguageTextOpns> multiLanguageTexts = new List<MultiLanguageTextOpns>();
             while (xmlReader.NodeType == XmlNodeType.Element && xmlReader.Name == "MultiLanguageText")
             {
                 var multiLanguageTextReader = xmlReader.ReadSubtree();
@@ -92,7 +92,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 if (xmlReader.IsEmptyElement)
                 {
                     xmlReader.Read();
-                    list.Add(multilingualItem);
+                    multiLanguageTexts.Add(multilingualItem);
                 }
                 else
                 {
@@ -102,12 +102,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     {
                         xmlReader.Read();
                     }
-                    list.Add(multilingualItem);
+                    multiLanguageTexts.Add(multilingualItem);
                     xmlReader.Read();
                 }
             }
 
-            return list;
+            return multiLanguageTexts;
         }
 
         public override void Import(XmlReader xmlReader, ProgrammingLanguage language, string parentUId, object extraParams = null)
@@ -165,7 +165,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         internal static IList<MultiLanguageTextOpns> Fill(
             IDictionary<CultureInfo, string> comment, ProgrammingLanguage language = ProgrammingLanguage.AWL, UIdProvider uidProvider = null)
         {
-            IList<MultiLanguageTextOpns> list = new List<MultiLanguageTextOpns>();
+            IList<MultiLanguageTextOpns> multiLanguageTexts = new List<MultiLanguageTextOpns>();
             // Cultures are sorted by name with an ordinal comparison, so the export order is
             // deterministic whatever order the dictionary holds.
             var orderedComment = comment.ToList().OrderBy(keyValuePair => keyValuePair.Key.Name, StringComparer.Ordinal);
@@ -183,11 +183,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                         multilingualItem.Attributes.IsUIdDefined = true;
                     }
                     multilingualItem.Value = curMultiLanguageText.Value;
-                    list.Add(multilingualItem);
+                    multiLanguageTexts.Add(multilingualItem);
                 }
             }
 
-            return list;
+            return multiLanguageTexts;
         }
 
         public override object Clone()
@@ -234,13 +234,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         public override bool Equals(object obj)
         {
             // Objects of another type return false.
-            var obj2 = obj as MultiLanguageTextOpns;
-            if (obj2 == null)
+            var other = obj as MultiLanguageTextOpns;
+            if (other == null)
             {
                 return false;
             }
 
-            return Value == obj2.Value && OpnsStaticHelper2.AreObjectsEquals(Attributes, obj2.Attributes);
+            return Value == other.Value && OpnsStaticHelper2.AreObjectsEquals(Attributes, other.Attributes);
         }
 
         public override bool Equals(object obj, bool isImport)
