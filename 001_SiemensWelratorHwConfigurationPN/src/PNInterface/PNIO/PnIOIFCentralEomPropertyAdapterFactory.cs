@@ -68,29 +68,29 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
       /// </summary>
       public override IList<string> GetAllPropertyAdapterNames()
       {
-         var list = base.GetAllPropertyAdapterNames();
-         list.Add(s_Sendclock);
-         list.Add(s_CalcBandwidthCyclicIoData);
-         list.Add(s_MaxBandwidthCyclicIoData);
+         var adapterNames = base.GetAllPropertyAdapterNames();
+         adapterNames.Add(s_Sendclock);
+         adapterNames.Add(s_CalcBandwidthCyclicIoData);
+         adapterNames.Add(s_MaxBandwidthCyclicIoData);
          using (var wrapper = new PnIOIFCentralBLWrapper(CurrentObject))
          {
             if (wrapper.IsDeviceExchangeWithoutMmcSupported())
             {
-               list.Add(s_DeviceReplacementWithoutMmc);
+               adapterNames.Add(s_DeviceReplacementWithoutMmc);
                if (wrapper.IsPnAllowOverwriteNoIActiveAttributeFound() && wrapper.GetDeviceExchange())
                {
-                  list.Add(s_PermitOverwriting);
+                  adapterNames.Add(s_PermitOverwriting);
                }
             }
             if (wrapper.IsSendClockAlignmentSupported() && !wrapper.IsDecentralPDEV())
             {
                if (wrapper.IsControllerSyncMaster() || !wrapper.IsPartOfSyncDomainWithSynchronizedParticipants())
                {
-                  list.Add(s_SendclockAlignment);
+                  adapterNames.Add(s_SendclockAlignment);
                }
             }
          }
-         return list;
+         return adapterNames;
       }
 
       /// <summary>
@@ -99,14 +99,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
       /// </summary>
       public override IList<string> GetAllPropertyAdapterNamesForPriority()
       {
-         var list = base.GetAllPropertyAdapterNames();
-         list.Add(s_Sendclock);
-         list.Add(s_CalcBandwidthCyclicIoData);
-         list.Add(s_MaxBandwidthCyclicIoData);
-         list.Add(s_DeviceReplacementWithoutMmc);
-         list.Add(s_PermitOverwriting);
-         list.Add(s_SendclockAlignment);
-         return list;
+         var adapterNames = base.GetAllPropertyAdapterNames();
+         adapterNames.Add(s_Sendclock);
+         adapterNames.Add(s_CalcBandwidthCyclicIoData);
+         adapterNames.Add(s_MaxBandwidthCyclicIoData);
+         adapterNames.Add(s_DeviceReplacementWithoutMmc);
+         adapterNames.Add(s_PermitOverwriting);
+         adapterNames.Add(s_SendclockAlignment);
+         return adapterNames;
       }
 
       public override IPropertyAdapter GetPropertyAdapter(string name)
