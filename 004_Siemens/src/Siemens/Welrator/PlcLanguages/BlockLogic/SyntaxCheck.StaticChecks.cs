@@ -46,7 +46,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 	{
 		public static bool IsAllowedTypeForFBParam(TypeClass type, Section identSection, bool isPlusTarget)
 		{
-			bool flag = true;
+			bool isAllowed = true;
 			// In the static section BLOCK_FB and BLOCK_FC fall through untouched and stay allowed,
 			// while in every other section they are rejected whatever the target.
 			if (identSection == Section.Static) {
@@ -60,7 +60,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					case TypeClass.UDT:
 					case TypeClass.DTL:
 						if (!isPlusTarget) {
-							flag = false;
+							isAllowed = false;
 						}
 						break;
 				}
@@ -68,7 +68,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				switch (type) {
 					case TypeClass.BLOCK_FB:
 					case TypeClass.BLOCK_FC:
-						flag = false;
+						isAllowed = false;
 						break;
 					case TypeClass.POINTER:
 					case TypeClass.ANY:
@@ -77,17 +77,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					case TypeClass.COUNTER:
 					case TypeClass.TIMER:
 						if (!isPlusTarget) {
-							flag = false;
+							isAllowed = false;
 						}
 						break;
 					default:
 						if (type >= TypeClass.AT && type <= TypeClass.SYS_TIME_TICK && !isPlusTarget) {
-							flag = false;
+							isAllowed = false;
 						}
 						break;
 				}
 			}
-			return flag;
+			return isAllowed;
 		}
 		private static bool IsAllowedTypeForFCParaOnFCBlock(TypeClass type, bool isPlusTarget)
 		{
@@ -154,26 +154,26 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// The explicit cast turns a null ident into null, so this test also covers a
 				// missing ident. Unindexed character access is never rejected.
 				if (simaticStorage != null && simaticStorage.HasIndex == HasIndex.Yes) {
-					bool flag = false;
+					bool hasArrayOnPath = false;
 					// Character access is rejected if an array appears anywhere on the path: the
 					// top type, any base access object, or any member up the parent chain.
 					if (simaticStorage.TopType == TypeClass.ARRAY) {
-						flag = true;
+						hasArrayOnPath = true;
 					} else {
 						using (IEnumerator<IBaseAccessObject> enumerator = ((IEnumerable<IBaseAccessObject>)simaticStorage.BaseAccessObjects).GetEnumerator()) {
 							while (enumerator.MoveNext()) {
 								if (enumerator.Current.Type.TypeClass == TypeClass.ARRAY) {
-									flag = true;
+									hasArrayOnPath = true;
 									break;
 								}
 							}
 						}
-						if (!flag) {
+						if (!hasArrayOnPath) {
 							IMember member = simaticStorage.GetMember();
 							while (member != null) {
 								IMemberBase memberBase = member;
 								if (memberBase.TypeData.IsArray) {
-									flag = true;
+									hasArrayOnPath = true;
 									break;
 								}
 								// The walk stops at the first parent that is not an IMember.
@@ -184,7 +184,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 							}
 						}
 					}
-					if (flag) {
+					if (hasArrayOnPath) {
 						errorInfo = new ErrorInfo(uid, BlockLogicError.Identifier5139, new object[0]);
 						return false;
 					}
@@ -220,19 +220,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		}
 		public static LibElementSpecificSyntaxCheckResult ResolveResultOfLibElementSpecificSyntaxCheck(int uid, ILibElementSpecificSyntaxCheckData[] paramOfInterest, ILibElementSpecificSyntaxCheckData[] paramToBeChecked, IErrorLogger errorLogger)
 		{
-			List<LibElementSpecificSyntaxCheckResult> list = new List<LibElementSpecificSyntaxCheckResult>();
-			list.Add(SyntaxCheck.AddErrorMessageToFeedbackFromSpecificSyntaxCheck(uid, paramOfInterest, errorLogger));
-			list.Add(SyntaxCheck.AddErrorMessageToFeedbackFromSpecificSyntaxCheck(uid, paramToBeChecked, errorLogger));
+			List<LibElementSpecificSyntaxCheckResult> checkResults = new List<LibElementSpecificSyntaxCheckResult>();
+			checkResults.Add(SyntaxCheck.AddErrorMessageToFeedbackFromSpecificSyntaxCheck(uid, paramOfInterest, errorLogger));
+			checkResults.Add(SyntaxCheck.AddErrorMessageToFeedbackFromSpecificSyntaxCheck(uid, paramToBeChecked, errorLogger));
 			// Both arrays are checked first, so errors from both reach the logger even when the
 			// first already failed. The merged result takes the worst outcome in the order Failed,
 			// Incompatible, EnumTypeRequiresSplTypeConversion, NoProblems.
-			if (list.Contains(LibElementSpecificSyntaxCheckResult.Failed)) {
+			if (checkResults.Contains(LibElementSpecificSyntaxCheckResult.Failed)) {
 				return LibElementSpecificSyntaxCheckResult.Failed;
 			}
-			if (list.Contains(LibElementSpecificSyntaxCheckResult.Incompatible)) {
+			if (checkResults.Contains(LibElementSpecificSyntaxCheckResult.Incompatible)) {
 				return LibElementSpecificSyntaxCheckResult.Incompatible;
 			}
-			if (list.Contains(LibElementSpecificSyntaxCheckResult.EnumTypeRequiresSplTypeConversion)) {
+			if (checkResults.Contains(LibElementSpecificSyntaxCheckResult.EnumTypeRequiresSplTypeConversion)) {
 				return LibElementSpecificSyntaxCheckResult.EnumTypeRequiresSplTypeConversion;
 			}
 			return LibElementSpecificSyntaxCheckResult.NoProblems;
@@ -312,10 +312,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			CheckTypeExceptionRule checkTypeExceptionRule;
 			PinDirection defaultPinDirection = PinDirection.Unspecified;
-			List<DataTypeConditions> list = new List<DataTypeConditions>();
+			List<DataTypeConditions> dataTypeConditions = new List<DataTypeConditions>();
 			// This overload fills in an unspecified pin direction, an empty condition list, false
 			// and a void type, and discards the exception rule reported back.
-			return this.CompareBasisTypes(ident, identType, pinTypeArray, gateException, defaultPinDirection, list, false, GetSplType(0, TypeClass.void_, ""), out checkTypeExceptionRule);
+			return this.CompareBasisTypes(ident, identType, pinTypeArray, gateException, defaultPinDirection, dataTypeConditions, false, GetSplType(0, TypeClass.void_, ""), out checkTypeExceptionRule);
 		}
 	}
 }
