@@ -130,9 +130,9 @@ namespace Siemens.Welrator.Lang.Blocks.DAC.OB
         uint hwcnDelayTime = 0;
         long isoTCAValue;
 
-        List<uint> list = OBEventUtilities.GetPipList((IBlock)this.IECPLObject);
+        List<uint> pipList = OBEventUtilities.GetPipList((IBlock)this.IECPLObject);
 
-        if (HwcnUtilities.TryGetIsoTcaValid((IBlock)this.IECPLObject, out isoTCAValue, list))
+        if (HwcnUtilities.TryGetIsoTcaValid((IBlock)this.IECPLObject, out isoTCAValue, pipList))
         {
           // The long from the hardware configuration is cast to uint without a range check.
           hwcnDelayTime = (uint)isoTCAValue;
@@ -181,8 +181,8 @@ namespace Siemens.Welrator.Lang.Blocks.DAC.OB
         // event. The event attribute is written first and the hardware configuration second, and
         // value is truncated to 32 bits in both places.
         this.GetSynchronousCycleEventData().TCA_Start = (uint)value;
-        List<uint> list = OBEventUtilities.GetPipList((IBlock)this.IECPLObject);
-        HwcnUtilities.SetTcaStart((IBlock)this.IECPLObject, (uint)value, list);
+        List<uint> pipList = OBEventUtilities.GetPipList((IBlock)this.IECPLObject);
+        HwcnUtilities.SetTcaStart((IBlock)this.IECPLObject, (uint)value, pipList);
       }
     }
 
