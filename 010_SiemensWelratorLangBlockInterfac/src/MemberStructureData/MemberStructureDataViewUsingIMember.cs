@@ -373,7 +373,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
             IMemberStructureData current = foundMember;
             int offset = offsetToRoot;
 
-            List<IStructureItem> list = new List<IStructureItem>();
+            List<IStructureItem> structureItems = new List<IStructureItem>();
 
             // The walk goes up the parent chain for as long as each ancestor starts at the same
             // offset as the found member. With offsetToRoot 16, a parent starting at 16 is added,
@@ -384,7 +384,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
                 IStructureItem infos = Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider.UnifiedStructureItemBase.CreateStructureItem(current);
                 if (infos != null)
                 {
-                    list.Add(infos);
+                    structureItems.Add(infos);
                 }
 
                 current = current.UnifiedParent as IMemberStructureData;
@@ -410,7 +410,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
                 }
             }
 
-            return list;
+            return structureItems;
         }
 
         /// <inheritdoc />
@@ -473,18 +473,18 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         {
             get
             {
-                IIECPLObject obj = Declaration.BlockLogicObject;
+                IIECPLObject blockLogicObject = Declaration.BlockLogicObject;
                 // For library elements a name stored in the expando attribute takes precedence
                 // over the block name. A library element's object must support
                 // IExpandoAttributeAccess, or this cast throws.
                 if (IsLibraryElement)
                 {
-                    IExpandoAttributeAccess expandoObject = (IExpandoAttributeAccess)obj;
+                    IExpandoAttributeAccess expandoObject = (IExpandoAttributeAccess)blockLogicObject;
                     string customerName = expandoObject.GetExpandoBlockAttribute("CustomerTypePartName") as string;
                     if (customerName != null)
                         return customerName;
                 }
-                return obj.Name;
+                return blockLogicObject.Name;
             }
         }
 
@@ -555,10 +555,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         {
             List<ValueTuple<string, uint>> result = new List<ValueTuple<string, uint>>();
             // An object without an IECPL object yields an empty list instead of null.
-            var obj = CoreObjectOfBlock.GetIECPLObject();
-            if (obj != null)
+            var iecplObject = CoreObjectOfBlock.GetIECPLObject();
+            if (iecplObject != null)
             {
-                foreach (IDataBlock db in obj.InstanceDBs)
+                foreach (IDataBlock db in iecplObject.InstanceDBs)
                 {
                     result.Add(new ValueTuple<string, uint>(db.Name, (uint)db.RId));
                 }
@@ -595,14 +595,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         {
             get
             {
-                var obj = Declaration.BlockLogicObject;
+                var blockLogicObject = Declaration.BlockLogicObject;
                 var name = ((IMemberStructureDataBase)UnifiedMemberView).Name;
-                var interfaceModified = obj.TimeStamps.InterfaceModified;
-                var versionId = obj.PlcLibraryInfo?.VersionGuid;
+                var interfaceModified = blockLogicObject.TimeStamps.InterfaceModified;
+                var versionId = blockLogicObject.PlcLibraryInfo?.VersionGuid;
                 // A block without library info gets Guid.Empty as its version, so every
                 // non-library block compares equal on this key.
                 var versionGuid = versionId.HasValue ? (Guid)versionId.Value : Guid.Empty;
-                var targetPlcFwInst = obj.PLC.ControllerTarget.Id.ToString();
+                var targetPlcFwInst = blockLogicObject.PLC.ControllerTarget.Id.ToString();
 
                 // The cached context info is rebuilt only when the name, interface timestamp,
                 // library version or controller target id differs from the cached one. Otherwise
@@ -614,12 +614,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
                     m_ContextInfo.VersionGuid != versionGuid ||
                     m_ContextInfo.PlcFwVersion != targetPlcFwInst)
                 {
-                    var blockType = obj.Blocktype.ToString();
+                    var blockType = blockLogicObject.Blocktype.ToString();
                     m_ContextInfo = new BlockContextInfo(blockType,
                                                          name,
                                                          blockType,
                                                          (Declaration.BlockTypeFamily == BlockTypeFamily.ArrayDataBlock),
-                                                         obj.GetIpiInstanceId(),
+                                                         blockLogicObject.GetIpiInstanceId(),
                                                          interfaceModified,
                                                          versionGuid,
                                                          targetPlcFwInst);
