@@ -43,16 +43,16 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 				{
 					return null;
 				}
-				List<IBaseComparison> list = new List<IBaseComparison>();
+				List<IBaseComparison> childComparisons = new List<IBaseComparison>();
 				foreach (IMember item in ((IMemberContainer)InterfaceItem).Children)
 				{
 					NameObjectCollection options = Options;
 					// Array members get their own comparison subclass; every other child uses this
 					// class, so nested members are compared recursively.
 					InterfaceItemComparison childComparison = (((IMemberBase)item).TypeData.IsArray ? new ArrayInterfaceItemComparison(item, options, m_CompareCulture) : new InterfaceItemComparison(item, options, m_CompareCulture));
-					list.Add(childComparison);
+					childComparisons.Add(childComparison);
 				}
-				return list;
+				return childComparisons;
 			}
 		}
 
@@ -463,12 +463,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 			}
 			// Flags enum ToString gives names joined by ", " in ascending value order, so this
 			// returns the lowest set flag. Example: Name|DataType gives "Name".
-			string[] array = Conflict.ToString().Split(new char[] { ',' });
-			if (array.Length == 0)
+			string[] conflictNames = Conflict.ToString().Split(new char[] { ',' });
+			if (conflictNames.Length == 0)
 			{
 				return string.Empty;
 			}
-			return array[0];
+			return conflictNames[0];
 		}
 
 		public void SetTypeConflict()
