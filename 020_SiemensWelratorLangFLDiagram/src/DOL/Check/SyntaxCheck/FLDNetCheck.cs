@@ -153,9 +153,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
       {
          // Init runs only after the constructor has finished, so it sees every member already
          // assigned; callers get an instance only through this factory.
-         var obj = new FldNetCheck(identManager, compileUnit, net, errorLogger, syntaxCheckerAndParserContainer);
-         obj.Init();
-         return obj;
+         var netCheck = new FldNetCheck(identManager, compileUnit, net, errorLogger, syntaxCheckerAndParserContainer);
+         netCheck.Init();
+         return netCheck;
       }
 
       private FldNetCheck(IIdentManager identManager, ICompileUnit compileUnit, IFLDNet net, IErrorLogger errorLogger, IFLDNetSyntaxCheckAndParserContainer syntaxCheckerAndParserContainer)
@@ -219,9 +219,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 
       internal static IFLDNetCheck CreateInstanceForAWLCheck(ICompileUnit compileUnit, IErrorLogger errorLogger)
       {
-         var obj = new FldNetCheck(compileUnit, errorLogger);
-         obj.Init();
-         return obj;
+         var netCheck = new FldNetCheck(compileUnit, errorLogger);
+         netCheck.Init();
+         return netCheck;
       }
 
       /// <summary>
