@@ -38,9 +38,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 			// A generic instruction is invalid if any of its type-kind template parameters cannot
 			// be resolved to a type list for the IECPL library. Non-type parameters are not
 			// checked.
-			for (int num = 0; num < genericInterface.TemplateParameterInfo.Length; num++)
+			for (int parameterIndex = 0; parameterIndex < genericInterface.TemplateParameterInfo.Length; parameterIndex++)
 			{
-				TemplateParameter templateParameter = genericInterface.TemplateParameterInfo[num];
+				TemplateParameter templateParameter = genericInterface.TemplateParameterInfo[parameterIndex];
 				if (templateParameter.Type == TemplateType.Type && genericInterface.LibraryElementServices.GetTemplateParameterTypes(templateParameter.Name, "Siemens.Simatic.IECPL") == null)
 				{
 					return true;
@@ -59,9 +59,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 			}
 			// The first pin that has an operand and is not a value-specifier pin supplies both
 			// ids. If there is no such pin, or inputs is null, both ids stay 0.
-			for (int num = 0; num < inputs.Length; num++)
+			for (int pinIndex = 0; pinIndex < inputs.Length; pinIndex++)
 			{
-				IFLGPin iflgpin = inputs[num];
+				IFLGPin iflgpin = inputs[pinIndex];
 				if (iflgpin.Operand != null && iflgpin.Specifier != PinSpecifiers.Value)
 				{
 					refId = iflgpin.Operand.RefId;
@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 
 		private static bool CheckXRefLocation(IEnumerable<CrossRefLocation> xrefLocations, CrossRefLocation xRef)
 		{
-			bool flag = false;
+			bool found = false;
 			foreach (CrossRefLocation crossRefLocation in xrefLocations)
 			{
 				// A stored location with a null or empty Name matches a reference whose Name is
@@ -85,20 +85,20 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 					// that also matches on UId ends the search.
 					if (crossRefLocation.UId == xRef.UId)
 					{
-						flag = true;
+						found = true;
 						break;
 					}
 				}
 			}
-			return flag;
+			return found;
 		}
 
 		private bool CheckMovePinWithConstantOnInput(int[] refIdsMove, TypeClass identType)
 		{
-			bool flag = false;
-			for (int num = 0; num < refIdsMove.Length; num++)
+			bool isValidConstant = false;
+			for (int index = 0; index < refIdsMove.Length; index++)
 			{
-				IIdent ident = this.IdentManager.Get(refIdsMove[num]);
+				IIdent ident = this.IdentManager.Get(refIdsMove[index]);
 				// Only identifiers that are IConstant and also have constant scope are checked.
 				// Other refIds are skipped.
 				if (ident != null && ident is IConstant && ident.Scope == OperandScope.Constant)
@@ -109,16 +109,16 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 					{
 						return false;
 					}
-					flag = this.CheckConstant(((IConstant)ident).ConstantValue, identType);
+					isValidConstant = this.CheckConstant(((IConstant)ident).ConstantValue, identType);
 					// The loop stops at the first constant that passes the check. If the array is
 					// empty or contains no constants, the result is false.
-					if (flag)
+					if (isValidConstant)
 					{
 						break;
 					}
 				}
 			}
-			return flag;
+			return isValidConstant;
 		}
 
 		private static ISplSwType[] GetAliasTypes(ISplSwType type)
@@ -133,12 +133,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 		/// </summary>
 		private static ISplSwType[] GetExtendedHWTypesForVariant(ISplSwType[] typesVariant)
 		{
-			List<ISplSwType> list = new List<ISplSwType>(typesVariant);
-			List<TypeClass> list2 = HWOperandTypeMapping.RetrieveDependentTypes((from a in typesVariant
+			List<ISplSwType> extendedTypes = new List<ISplSwType>(typesVariant);
+			List<TypeClass> dependentTypes = HWOperandTypeMapping.RetrieveDependentTypes((from a in typesVariant
 				select a.TypeClass).ToList<TypeClass>());
-			list.AddRange(from a in list2
+			extendedTypes.AddRange(from a in dependentTypes
 				select a.ToOperandSoftwareType(false));
-			return list.ToArray();
+			return extendedTypes.ToArray();
 		}
 
 		private string[] CheckMDDTypes(string[] allTypes)
@@ -148,17 +148,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 
 		private string[] CheckMDDTypes(string[] allTypes, string gate)
 		{
-			List<string> list = new List<string>();
+			List<string> supportedTypes = new List<string>();
 			// When no target type list is loaded, or the list is empty, the input array is
 			// returned unchanged with no filtering and no gate handling.
 			if (this.TypesOnTarget != null && this.TypesOnTarget.Count > 0)
 			{
-				for (int num = 0; num < allTypes.Length; num++)
+				for (int index = 0; index < allTypes.Length; index++)
 				{
 					// Types are upper-cased with the invariant culture so that the gate rules and
 					// the target lookup see one spelling, for example "Variant" becomes "VARIANT".
 					// The original spelling is what gets added to the result.
-					string typeName = allTypes[num].ToUpper(CultureInfo.InvariantCulture);
+					string typeName = allTypes[index].ToUpper(CultureInfo.InvariantCulture);
 					// The relational gates never offer VARIANT. EQ and NE offer it only from
 					// language level 6 upward. Any other gate, including the empty string from the
 					// one-argument overload, applies no gate rule.
@@ -183,14 +183,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 					}
 					if (this.IsTypeOnCPUSupported(typeName))
 					{
-						list.Add(allTypes[num]);
+						supportedTypes.Add(allTypes[index]);
 					}
 					else if (typeName.Equals("???"))
 					{
-						list.Add(allTypes[num]);
+						supportedTypes.Add(allTypes[index]);
 					}
 				}
-				return list.ToArray();
+				return supportedTypes.ToArray();
 			}
 			return allTypes;
 		}
@@ -281,8 +281,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 			}
 			// This part is reached for non-constants and invalid identifiers too. Only a
 			// real-typed pin whose input text parses as a double needs its format handled.
-			double num;
-			return IdentInfo.IsAnyReal(expectedType) && double.TryParse(inputText, out num);
+			double parsedValue;
+			return IdentInfo.IsAnyReal(expectedType) && double.TryParse(inputText, out parsedValue);
 		}
 
 		bool ISyntaxCheckForFLGPossiblePinTypes.IsDynamicBox(IFLGElement owner, out int refId)
@@ -292,12 +292,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 
 		ISplSwType[] ISyntaxCheckForFLGPossiblePinTypes.DetermineInstanceOnPolymorphicBox(IFLGElement owner, bool isPlusTarget, out TypeClass blockType)
 		{
-			int num;
-			Guid guid;
-			string text;
+			int blockNr;
+			Guid blockVersionGuid;
+			string blockName;
 			// The instance number, GUID and name produced by the full overload are discarded.
 			// Callers through this interface only need the types and the block type.
-			return this.DetermineInstanceOnPolymorphicBox(owner, isPlusTarget, out num, out blockType, out guid, out text);
+			return this.DetermineInstanceOnPolymorphicBox(owner, isPlusTarget, out blockNr, out blockType, out blockVersionGuid, out blockName);
 		}
 
 		IFLGPin[] ISyntaxCheckForFLGPossiblePinTypes.GetAllPinsFromOwner(IFLGElement owner)
