@@ -238,8 +238,8 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
         {
           // Keeps the text before the first dot. For example "V2.1" becomes "V2"; a version with
           // no dot is kept whole.
-          var array = version.Split('.');
-          listAsMajorVersions.Add(array[0]);
+          var versionParts = version.Split('.');
+          listAsMajorVersions.Add(versionParts[0]);
         }
         return listAsMajorVersions;
       }
@@ -346,7 +346,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 
     private List<string> GetLibraryVersionsList()
     {
-      var list = new List<string>();
+      var versions = new List<string>();
 
       // The lookup throws if this LibGuid is not registered in the table, and CreatedByLibVersion
       // must not be null in either branch.
@@ -354,39 +354,39 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
       {
         // When the flag for this library is set, the stored version strings are returned
         // unchanged, in the order created-by first, then using-by.
-        list.Add(CreatedByLibVersion);
+        versions.Add(CreatedByLibVersion);
 
         foreach (string version in UsingByLibVersionList)
         {
-          list.Add(version);
+          versions.Add(version);
         }
       }
       else
       {
-        var array = CreatedByLibVersion.Split('.');
+        var versionParts = CreatedByLibVersion.Split('.');
         // Drops the first character before parsing the major number. For example "V3.2" gives 3,
         // which is then shown with the first minor listed for major 3. The parse throws if the
         // remainder is not an integer.
-        int majorVersion = int.Parse(array[0].Remove(0, 1));
+        int majorVersion = int.Parse(versionParts[0].Remove(0, 1));
         // The created-by major must exist in the table; a missing major throws here.
         int minorVersion = LcsResourceManager.LibGuidHtMajorVersionMinorVersionHt[LibGuid][majorVersion][0];
-        list.Add(LcsResourceManager.MajorMinorVersionToDisplayVersion(majorVersion, minorVersion));
+        versions.Add(LcsResourceManager.MajorMinorVersionToDisplayVersion(majorVersion, minorVersion));
 
         foreach (string version in UsingByLibVersionList)
         {
-          array = version.Split('.');
-          majorVersion = int.Parse(array[0].Remove(0, 1));
+          versionParts = version.Split('.');
+          majorVersion = int.Parse(versionParts[0].Remove(0, 1));
           // Unlike the created-by version, a using-by major that is missing from the table is
           // skipped without error.
           if (LcsResourceManager.LibGuidHtMajorVersionMinorVersionHt[LibGuid].TryGetValue(majorVersion, out var minorList))
           {
             minorVersion = minorList[0];            
-            list.Add(LcsResourceManager.MajorMinorVersionToDisplayVersion(majorVersion, minorVersion));
+            versions.Add(LcsResourceManager.MajorMinorVersionToDisplayVersion(majorVersion, minorVersion));
           }
         }
       }
 
-      return list;
+      return versions;
     }
 
     /// ***************************************************************************
@@ -679,9 +679,9 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
         {
           throw new BlockLogicException("Number of UsingByLibVersions for Version-Guid: " + VersionGuid.ToString() + " is inconsistent stored");
         }
-        foreach (string obj in internalElementNode.UsingByLibVersionList)
+        foreach (string usingByVersion in internalElementNode.UsingByLibVersionList)
         {
-          if (!UsingByLibVersionList.Contains(obj))
+          if (!UsingByLibVersionList.Contains(usingByVersion))
           {
             throw new BlockLogicException("Different settings for UsingByLibVersion for Version-Guid: " + VersionGuid.ToString() + ". Please set equal information!");
           }
