@@ -425,8 +425,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
                 // Both NoSync and UseConnectionDataForSync items count here, but
                 // GetObjectsToSynchronize collects only NoSync items.
                 IEnumerable<IPlusDownloadItem> synchronizeItems = loadContext.LoadContextData.DownloadItems.Values
-                    .Where(obj => obj.SyncDescription == PlusDownloadSyncDescription.NoSync ||
-                        obj.SyncDescription == PlusDownloadSyncDescription.UseConnectionDataForSync);
+                    .Where(item => item.SyncDescription == PlusDownloadSyncDescription.NoSync ||
+                        item.SyncDescription == PlusDownloadSyncDescription.UseConnectionDataForSync);
                 return synchronizeItems.Count() > 0;
             }
 
@@ -470,11 +470,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
             IEnumerable<IPlusDownloadItem> synchronizeItems = loadContext.LoadContextData.GetItems(PlusDownloadSyncDescription.NoSync);
 
-            foreach (IPlusDownloadItem obj in synchronizeItems)
+            foreach (IPlusDownloadItem synchronizeItem in synchronizeItems)
             {
                 // Only items with an OnlineRid can be mapped to a block class and number. Other
                 // items are skipped.
-                var oid = obj.Id as OnlineRid;
+                var oid = synchronizeItem.Id as OnlineRid;
 
                 if (oid == null)
                 {
@@ -1034,10 +1034,10 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
             foreach (var downloadItem in downloadItems)
             {
-                var obj = downloadItem.Id as OnlineRid;
-                if (obj != null)
+                var onlineRid = downloadItem.Id as OnlineRid;
+                if (onlineRid != null)
                 {
-                    var onlineObject = loadContext.LoadContextData.OnlineModel.GetOnlineObject(obj);
+                    var onlineObject = loadContext.LoadContextData.OnlineModel.GetOnlineObject(onlineRid);
                     if (onlineObject != null && onlineObject.ClassObject.IsClass(2574u))
                     {
                         object correctValue =
@@ -1165,13 +1165,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
             foreach (var downloadItem in blocksWithChanges)
             {
-                var obj = downloadItem.Id as OnlineRid;
-                if (obj != null)
+                var onlineRid = downloadItem.Id as OnlineRid;
+                if (onlineRid != null)
                 {
-                    var offlineObject = loadContext.LoadContextData.OfflineModel.GetOfflineObject(obj);
+                    var offlineObject = loadContext.LoadContextData.OfflineModel.GetOfflineObject(onlineRid);
                     if (offlineObject != null)
                     {
-                        var onlineObject = loadContext.LoadContextData.OnlineModel.GetOnlineObject(obj);
+                        var onlineObject = loadContext.LoadContextData.OnlineModel.GetOnlineObject(onlineRid);
                         var sourceData = offlineObject.GetAttributeSet(typeof(IGeneralBlockSourceData), false) as IGeneralBlockSourceData;
 
                         if (sourceData != null && onlineObject != null && onlineObject.ClassObject.IsClass(2538u))
