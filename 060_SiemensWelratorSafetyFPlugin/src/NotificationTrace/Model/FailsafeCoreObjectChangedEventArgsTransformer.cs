@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace.Model
         {
             var failsafeCoreObjectChangedEventArgs = failsafeObjectChangedEventArgs as IFailsafeCoreObjectChangedEventArgs;
 
-            var list = new List<INotificationTraceGenericChangeEntry>();
+            var changeEntries = new List<INotificationTraceGenericChangeEntry>();
 
             if (failsafeCoreObjectChangedEventArgs != null)
             {
@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace.Model
                     // as the list is, since a transaction stores entries in a hash set.
                     foreach (var linkChange in failsafeCoreObjectChangedEventArgs.ObjectChanges.GetChangedLinks())
                     {
-                        list.Add(CreateGenericChangeEntry(
+                        changeEntries.Add(CreateGenericChangeEntry(
                             ChangeDescriptionGenerator.GetChangeDescription(linkChange),
                             failsafeCoreObjectChangedEventArgs,
                             failsafeObjectChangedEventBaseTraceInfo));
@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace.Model
 
                     foreach (var attributeChange in failsafeCoreObjectChangedEventArgs.ObjectChanges.GetChangedAttributes())
                     {
-                        list.Add(CreateGenericChangeEntry(
+                        changeEntries.Add(CreateGenericChangeEntry(
                             ChangeDescriptionGenerator.GetChangeDescription(attributeChange),
                             failsafeCoreObjectChangedEventArgs,
                             failsafeObjectChangedEventBaseTraceInfo));
@@ -46,7 +46,7 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace.Model
                 }
             }
 
-            return list;
+            return changeEntries;
         }
 
         /// <summary>
