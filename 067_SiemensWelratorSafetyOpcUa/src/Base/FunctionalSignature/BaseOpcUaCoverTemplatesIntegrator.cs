@@ -62,8 +62,8 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.FunctionalSignature
       BlockTemplate blockTemplate = this.GetBlockTemplate(baseOpcUaCoverBlockInfoAccessor.GetBlockType());
       // Materialized to a list so the mappings are fetched once before any integration changes
       // state.
-      List<TemplateMapping> list = this.GetByteIndexedUdtMemberTemplateMappings(blockTemplate, targetBlock, byteIndexedUdtMember.TypeClassPair, baseOpcUaCoverBlockInfoAccessor.GetDirectionType()).ToList<TemplateMapping>();
-      foreach (TemplateMapping templateMapping in list)
+      List<TemplateMapping> templateMappings = this.GetByteIndexedUdtMemberTemplateMappings(blockTemplate, targetBlock, byteIndexedUdtMember.TypeClassPair, baseOpcUaCoverBlockInfoAccessor.GetDirectionType()).ToList<TemplateMapping>();
+      foreach (TemplateMapping templateMapping in templateMappings)
         this.IntegrateUdtMemberTemplateMapping(blockTemplate, targetTemplate, templateMapping, byteIndexedUdtMember, baseOpcUaCoverBlockInfoAccessor);
     }
 
