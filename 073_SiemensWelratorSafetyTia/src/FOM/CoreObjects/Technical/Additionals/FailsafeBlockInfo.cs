@@ -71,9 +71,9 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
             }
             // Adds to the stored array and then writes the whole array back through the setter, so
             // the change reaches the attribute set rather than relying on the in-place Add alone.
-            var array = this.FCalleeParameterPrintData; 
-            array.Add(calleeParameterPrintDataElement);
-            FCalleeParameterPrintData = array;
+            var printDataElements = this.FCalleeParameterPrintData; 
+            printDataElements.Add(calleeParameterPrintDataElement);
+            FCalleeParameterPrintData = printDataElements;
         }
 
 
@@ -83,9 +83,9 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
             // HasFCalleeParameterPrintData stays true after clearing.
             if (HasFCalleeParameterPrintData)
             {
-                var array = this.FCalleeParameterPrintData;
-                array.Clear();
-                FCalleeParameterPrintData = array; 
+                var printDataElements = this.FCalleeParameterPrintData;
+                printDataElements.Clear();
+                FCalleeParameterPrintData = printDataElements; 
             }
         }
 
