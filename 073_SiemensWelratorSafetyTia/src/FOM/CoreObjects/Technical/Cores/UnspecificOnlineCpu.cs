@@ -86,8 +86,8 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
                 {
                     // The invocation list is copied to an array first, because unregistering
                     // changes the event while the loop runs.
-                    OperationModeChangedDelegate[] array = OperationModeChangedInternal.GetInvocationList().OfType<OperationModeChangedDelegate>().ToArray();
-                    foreach (OperationModeChangedDelegate handler in array)
+                    OperationModeChangedDelegate[] registeredHandlers = OperationModeChangedInternal.GetInvocationList().OfType<OperationModeChangedDelegate>().ToArray();
+                    foreach (OperationModeChangedDelegate handler in registeredHandlers)
                     {
                         UnregisterOperationModeEventHandler(handler);
                     }
