@@ -43,21 +43,21 @@ namespace Siemens.Welrator.Safety.UI
         public IList<ICoreObject> GetOfflineTargets(IProgrammableDevice fCpu)
         {
             var encapsulatedCoreObject = fCpu.ExtractEncapsulatedCoreObject();
-            var list = new List<ICoreObject>();
+            var offlineTargets = new List<ICoreObject>();
 
             // An H system yields both PLCs, PLC1 first; any other device yields just its own core
             // object.
             if (m_HSystemInfo.IsHSystem(encapsulatedCoreObject))
             {
-                list.Add(m_HSystemInfo.GetPLC1(encapsulatedCoreObject));
-                list.Add(m_HSystemInfo.GetPLC2(encapsulatedCoreObject));
+                offlineTargets.Add(m_HSystemInfo.GetPLC1(encapsulatedCoreObject));
+                offlineTargets.Add(m_HSystemInfo.GetPLC2(encapsulatedCoreObject));
             }
             else
             {
-                list.Add(encapsulatedCoreObject);
+                offlineTargets.Add(encapsulatedCoreObject);
             }
 
-            return list;
+            return offlineTargets;
         }
 
         /// <summary>
