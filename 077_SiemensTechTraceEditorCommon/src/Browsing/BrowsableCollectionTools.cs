@@ -48,19 +48,19 @@ namespace Siemens.TechTrace.Editor.Common.Browsing
         /// </summary>
         public static CollectionFlag ToCollectionFlag(this BrowsableCollectionBehavior behavior)
         {
-            var flag = CollectionFlag.None;
+            var collectionFlag = CollectionFlag.None;
 
             switch (behavior)
             {
             case BrowsableCollectionBehavior.LazyLoading:
-                flag = CollectionFlag.LazyLoading;
+                collectionFlag = CollectionFlag.LazyLoading;
                 break;
             case BrowsableCollectionBehavior.FillCollectionAsynchronous:
-                flag = CollectionFlag.FillCollectionAsynchronous;
+                collectionFlag = CollectionFlag.FillCollectionAsynchronous;
                 break;
             }
 
-            return flag;
+            return collectionFlag;
         }
     }
 }
