@@ -1223,8 +1223,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                 foreach (RootObjectInfo info in merger.GetRootObjectInfos())
                 {
                     pasteable = false;
-                    ArrayList list = AddHandleAndAlternates(null, info);
-                    foreach (HmiObjectHandle handle in list)
+                    ArrayList handleAndAlternates = AddHandleAndAlternates(null, info);
+                    foreach (HmiObjectHandle handle in handleAndAlternates)
                     {
                         // We are not interested with HmiDevices inside the clipboard
                         if (handle.HmiType == HmiTypeManaged)
@@ -1785,10 +1785,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
 
             if (merger != null && merger.HasHmiObjects)
             {
-                IList list = merger.GetRootObjects();
+                IList rootObjects = merger.GetRootObjects();
                 // Only exactly one non-empty root handle is pasted. This matches the single-object
                 // rule in MergerContainsAssignableHandle.
-                if (list != null && list.Count == 1 && (list[0] is HmiObjectHandle) && ((HmiObjectHandle)list[0] != HmiObjectHandle.Empty))
+                if (rootObjects != null && rootObjects.Count == 1 && (rootObjects[0] is HmiObjectHandle) && ((HmiObjectHandle)rootObjects[0] != HmiObjectHandle.Empty))
                 {
                     using (new TransactionHelper(myResourceManager.GetString("PasteUndo"), transactionHost))
                     {
@@ -1871,9 +1871,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                     for (int i = 0; i < rootObjectInfos.Count; i++)
                     {
                         // We are not interested with HmiDevices inside the clipboard
-                        ArrayList list = AddHandleAndAlternates(null, rootObjectInfos[i] as RootObjectInfo);
+                        ArrayList handleAndAlternates = AddHandleAndAlternates(null, rootObjectInfos[i] as RootObjectInfo);
                         bool found = false;
-                        foreach (HmiObjectHandle handle in list)
+                        foreach (HmiObjectHandle handle in handleAndAlternates)
                         {
                             // The handle or alternate of this grid's managed type is chosen. If
                             // none exists, the first entry is used, so every root object gives one
@@ -1885,9 +1885,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                                 break;
                             }
                         }
-                        if (!found && list.Count > 0)
+                        if (!found && handleAndAlternates.Count > 0)
                         {
-                            handles.Add(list[0]);
+                            handles.Add(handleAndAlternates[0]);
                         }
                     }
 
@@ -2115,20 +2115,20 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                     ReproductionResultArgs resultArgs = ((object[])this.pastePostProcessingStore.Arguments)[0] as ReproductionResultArgs;
                     if (resultArgs != null && resultArgs.Operation == ReproductionResultArgs.ReproductionOperation.Paste)
                     {
-                        ArrayList list = new ArrayList();
+                        ArrayList rowIdentifiers = new ArrayList();
                         foreach(HmiObjectHandle handle in resultArgs.HandleArray)
                         {
-                            list.Add(UtahDependencies.HmiObjectViewData.ConvertToRowIdentifier(handle, context));
+                            rowIdentifiers.Add(UtahDependencies.HmiObjectViewData.ConvertToRowIdentifier(handle, context));
                         }
                         if (RowHeader != null)
                         {
                             // The new rows are selected in the row header when one exists,
                             // otherwise in the body.
-                            RowHeader.CreateSelection(AreaDescription.AllColumns, list.ToArray());
+                            RowHeader.CreateSelection(AreaDescription.AllColumns, rowIdentifiers.ToArray());
                         }
                         else
                         {
-                            Body.CreateSelection(AreaDescription.AllColumns, list.ToArray());
+                            Body.CreateSelection(AreaDescription.AllColumns, rowIdentifiers.ToArray());
                         }
                     }
                 }
@@ -2183,14 +2183,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                 if (IsSerializedPropertyInDataObject(dataObject, propertyDescriptor))
                 {
                     // The propertyDescriptor has data of the correct type
-                    object obj = dataObject.GetData(propertyDescriptor.PropertyType.FullName, false);
+                    object serializedValue = dataObject.GetData(propertyDescriptor.PropertyType.FullName, false);
                     object referringObject = GetReferringObject(grid, cellArea);
                     // The value is validated and the read-only state checked before writing. Null
                     // or read-only objects are skipped silently.
-                    if (referringObject != null && IsValid(referringObject, cellArea.ColumnIdentifiers[0], obj)
+                    if (referringObject != null && IsValid(referringObject, cellArea.ColumnIdentifiers[0], serializedValue)
                         && !IsReadOnly(referringObject, cellArea.ColumnIdentifiers[0]))
                     {
-                        propertyDescriptor.SetValue(referringObject, obj);
+                        propertyDescriptor.SetValue(referringObject, serializedValue);
                     }
                 }
                 else if (IsTextFormatPresent(dataObject))
@@ -2442,19 +2442,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                         }
                     }
                 }
-                ArrayList list = null;
+                ArrayList arguments = null;
                 if (commandArgs.Arguments != null)
                 {
-                    list = new ArrayList((object[])commandArgs.Arguments);
+                    arguments = new ArrayList((object[])commandArgs.Arguments);
                 }
                 else
                 {
-                    list = new ArrayList();
+                    arguments = new ArrayList();
                 }
                 // If no unselected row follows, Empty is stored, and post-processing then selects
                 // BottomRow.
-                list.Insert(0, new ReproductionResultArgs(new HmiObjectHandle[] { nextObject }, ReproductionResultArgs.ReproductionOperation.Delete));
-                commandArgs.Arguments = list.ToArray();
+                arguments.Insert(0, new ReproductionResultArgs(new HmiObjectHandle[] { nextObject }, ReproductionResultArgs.ReproductionOperation.Delete));
+                commandArgs.Arguments = arguments.ToArray();
             }
         }
 
@@ -2514,14 +2514,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                 ReproductionResultArgs resultArgs = ((object[])args.Arguments)[0] as ReproductionResultArgs;
                 if (resultArgs != null && resultArgs.Operation == ReproductionResultArgs.ReproductionOperation.Delete)
                 {
-                    ArrayList list = new ArrayList();
+                    ArrayList rowIdentifiers = new ArrayList();
                     foreach (HmiObjectHandle o in resultArgs.HandleArray)
                     {
                         if (o == HmiObjectHandle.Empty)
                         {
                             // Empty, or a handle with no row any more, falls back to BottomRow so
                             // that some row is still selected.
-                            list.Add(AreaDescription.BottomRow);
+                            rowIdentifiers.Add(AreaDescription.BottomRow);
                         }
                         else
                         {
@@ -2530,16 +2530,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                             {
                                 rowIdent = AreaDescription.BottomRow;
                             }
-                            list.Add(rowIdent);
+                            rowIdentifiers.Add(rowIdent);
                         }
                     }
                     if (RowHeader != null)
                     {
-                        RowHeader.CreateSelection(AreaDescription.AllColumns, list.ToArray());
+                        RowHeader.CreateSelection(AreaDescription.AllColumns, rowIdentifiers.ToArray());
                     }
                     else
                     {
-                        Body.CreateSelection(AreaDescription.AllColumns, list.ToArray());
+                        Body.CreateSelection(AreaDescription.AllColumns, rowIdentifiers.ToArray());
                     }
                 }
             }
