@@ -1278,8 +1278,7 @@ public abstract partial class GridViewBase : UTAHForm, Framework.Resources.IView
 
                 for (int i = currentIndex; i < gridData.GetRowCount () && i < currentIndex + OneSection; i++)
                 {
-                    object obj = gridData.RowFromIndex (i);
-                    SearchObjList.Add (obj);
+                    SearchObjList.Add (gridData.RowFromIndex (i));
                 }
 
                 int size = Math.Min (OneSection, total - currentIndex);
@@ -1301,8 +1300,7 @@ public abstract partial class GridViewBase : UTAHForm, Framework.Resources.IView
                 // it is read from currentIndex downwards.
                 for (int i = currentIndex; i >= 0 && i > currentIndex - OneSection; i--)
                 {
-                    object obj = gridData.RowFromIndex (i);
-                    SearchObjList.Insert (0, obj);
+                    SearchObjList.Insert (0, gridData.RowFromIndex (i));
                 }
 
                 // The section holds at most 100 rows and never reaches below row 0, e.g. index 30
@@ -1898,13 +1896,13 @@ public abstract partial class GridViewBase : UTAHForm, Framework.Resources.IView
             if (StringSet != null)
             {
                 PropertyDescriptor property = null;
-                object obj = currentCell.CellData.Content.ReferringObject;
+                object referringObject = currentCell.CellData.Content.ReferringObject;
                 string theMemberName = currentCell.CellData.Content.MemberName;
                 object theValue = null;
 
                 try
                 {
-                    property = TypeDescriptor.GetProperties (obj) [theMemberName];
+                    property = TypeDescriptor.GetProperties (referringObject) [theMemberName];
                 }
 
                 catch (OutOfMemoryException)
@@ -1924,7 +1922,7 @@ public abstract partial class GridViewBase : UTAHForm, Framework.Resources.IView
 
                 if (property != null)
                 {
-                    theValue = property.GetValue (obj);
+                    theValue = property.GetValue (referringObject);
                 }
 
                 string readString = string.Empty;
@@ -1974,9 +1972,9 @@ public abstract partial class GridViewBase : UTAHForm, Framework.Resources.IView
                     }
 
                     // find replace might set text object of a property
-                    else if (obj.GetType() == TypeResolver.TextObject && theMemberName != "ReferenceHost")
+                    else if (referringObject.GetType() == TypeResolver.TextObject && theMemberName != "ReferenceHost")
                     {
-                        if (obj is IBaseText objText && objText.IsFormattedText)
+                        if (referringObject is IBaseText objText && objText.IsFormattedText)
                         {
                             string fmtText = readString;
                             ArrayList texts = GetListOfPlainText (fmtText);
