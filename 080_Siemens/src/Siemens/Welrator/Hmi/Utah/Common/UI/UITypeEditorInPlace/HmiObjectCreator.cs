@@ -81,10 +81,10 @@ internal static class HmiObjectCreator
             // GetMember may return several overloads. Only the first one is checked.
             if (member != null && member.Length != 0)
             {
-                ApplicableTypes[] array = (ApplicableTypes[])Attribute.GetCustomAttributes(member[0], typeof(ApplicableTypes));
-                if (array != null)
+                ApplicableTypes[] applicableTypesAttributes = (ApplicableTypes[])Attribute.GetCustomAttributes(member[0], typeof(ApplicableTypes));
+                if (applicableTypesAttributes != null)
                 {
-                    foreach (ApplicableTypes applicableTypes in array)
+                    foreach (ApplicableTypes applicableTypes in applicableTypesAttributes)
                     {
                         // Only the first entry of Types is compared. Later entries never match.
                         if (applicableTypes.Types[0] == targetType)
@@ -181,21 +181,21 @@ internal static class HmiObjectCreator
     private static string RetrieveFilter(Type selectedItemType, Type targetType, string propertyName)
     {
         // Returns an empty string, not null, when nothing matches.
-        string text = string.Empty;
+        string filter = string.Empty;
 
         if (null != selectedItemType && propertyName != null)
         {
             MemberInfo[] member = selectedItemType.GetMember(propertyName);
             if (member != null && member.Length != 0)
             {
-                ApplicableTypes[] array = (ApplicableTypes[])Attribute.GetCustomAttributes(member[0], typeof(ApplicableTypes));
-                if (array != null)
+                ApplicableTypes[] applicableTypesAttributes = (ApplicableTypes[])Attribute.GetCustomAttributes(member[0], typeof(ApplicableTypes));
+                if (applicableTypesAttributes != null)
                 {
-                    foreach (ApplicableTypes applicableTypes in array)
+                    foreach (ApplicableTypes applicableTypes in applicableTypesAttributes)
                     {
                         if (applicableTypes.Types[0] == targetType)
                         {
-                            text = applicableTypes.InitialFilter;
+                            filter = applicableTypes.InitialFilter;
                             break;
                         }
                     }
@@ -203,6 +203,6 @@ internal static class HmiObjectCreator
             }
         }
 
-        return text;
+        return filter;
     }
 }
