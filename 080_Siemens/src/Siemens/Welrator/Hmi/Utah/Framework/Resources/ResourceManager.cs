@@ -232,7 +232,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		{
 			SetWorkbenchFrame();
 
-			object obj = null;
+			object resource = null;
 
 			// The Edit and Frame cases read the owner's own "<TypeName>.xml" rather than
 			// descriptionFile.
@@ -241,23 +241,23 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 			switch (resourceType)
 			{
 				case ResourceType.Edit:
-					obj = GetGenerator(GeneratorType.Edit).Generate(resourceName, XMLFile);
+					resource = GetGenerator(GeneratorType.Edit).Generate(resourceName, XMLFile);
 					break;
 				
 				case ResourceType.Frame :
-					obj = GetGenerator(GeneratorType.Frame).Generate(resourceName, XMLFile);
+					resource = GetGenerator(GeneratorType.Frame).Generate(resourceName, XMLFile);
 					break;
 
 				case ResourceType.MenuItem :					
-					obj = GetGenerator(GeneratorType.Menu).Generate(resourceName, descriptionFile);
+					resource = GetGenerator(GeneratorType.Menu).Generate(resourceName, descriptionFile);
 					break;
 
 				case ResourceType.ToolBar :					
-					obj = GetGenerator(GeneratorType.ToolBar).Generate(descriptionFile);
+					resource = GetGenerator(GeneratorType.ToolBar).Generate(descriptionFile);
 					break;
 
 				case ResourceType.ProgressDialog :
-					obj = GetGenerator(GeneratorType.ProgressDialog).Generate(resourceName, descriptionFile);
+					resource = GetGenerator(GeneratorType.ProgressDialog).Generate(resourceName, descriptionFile);
 					break;
 			}
 
@@ -266,9 +266,9 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 				ResourcesActivator.StoreActiveResourcesFromXml(destinationID.Name + ".xml", destinationID.FullName);
 			}
 
-			AddResourceToTable(obj as IResource, destinationID);
+			AddResourceToTable(resource as IResource, destinationID);
 
-			return obj as IResource;
+			return resource as IResource;
 		}		
 
 		/// <summary>
