@@ -139,12 +139,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 				}
 				return result;
 			}
-			string list = textTypen.StartsWith(TextTypesStart, StringComparison.Ordinal) ? textTypen.Substring(TextTypesStart.Length) : textTypen;
-			if (list.EndsWith(TextTypesEnd, StringComparison.Ordinal))
+			string textTypeLines = textTypen.StartsWith(TextTypesStart, StringComparison.Ordinal) ? textTypen.Substring(TextTypesStart.Length) : textTypen;
+			if (textTypeLines.EndsWith(TextTypesEnd, StringComparison.Ordinal))
 			{
-				list = list.Substring(0, list.Length - TextTypesEnd.Length);
+				textTypeLines = textTypeLines.Substring(0, textTypeLines.Length - TextTypesEnd.Length);
 			}
-			foreach (string type in list.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries))
+			foreach (string type in textTypeLines.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				if (primaryTextTypes.Contains(type))
 				{
