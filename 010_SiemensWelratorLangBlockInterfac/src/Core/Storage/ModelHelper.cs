@@ -1737,17 +1737,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             var rootPart1 = decl.RootPart;
             var otherRootPart = otherRoot.GetService<XmlPartRoot>();
 
-            var array1 = rootPart1.StructuralConstantManager.Constants.ToArray();
-            var array2 = otherRootPart.StructuralConstantManager.Constants.ToArray();
+            var constants = rootPart1.StructuralConstantManager.Constants.ToArray();
+            var otherConstants = otherRootPart.StructuralConstantManager.Constants.ToArray();
             var inconsistentConstants = new PEDictionary<string, KeyValuePair<string, string>>();
-            // Assumes otherRoot holds at least as many constants, in the same order; array2 is
-            // indexed by array1's positions.
-            if (array1 != null && array1.Length != 0)
+            // Assumes otherRoot holds at least as many constants, in the same order; otherConstants is
+            // indexed by the positions of constants.
+            if (constants != null && constants.Length != 0)
             {
-                for (int i = 0; i < array1.Length; i++)
+                for (int i = 0; i < constants.Length; i++)
                 {
-                    IStructuralConstant c1 = array1[i];
-                    IStructuralConstant c2 = array2[i];
+                    IStructuralConstant c1 = constants[i];
+                    IStructuralConstant c2 = otherConstants[i];
                     if (c1.Value != c2.Value)
                     {
                         inconsistentConstants.Add(c1.Name, new KeyValuePair<string, string>(c1.Value, c2.Value));
