@@ -194,21 +194,21 @@ namespace Siemens.Welrator.Safety.Utilities.BusinessLogic
                 throw new ArgumentNullException("targetBlock");
             }
 
-            List<ICoreObject> list = Siemens.Welrator.Lang.PLInternal.BlockInterface.InterfaceModelHelper.EnumerateBlocksUsedInBlockInterface(((IFObject)targetBlock).ExtractEncapsulatedCoreObject(), false, true, true).ToList();
-            List<IOfflineBlockBase> list2 = list.Select((ICoreObject t) => failsafeObjectFactory.Create<IOfflineBlockBase>(t)).Concat(new List<IOfflineBlockBase> { targetBlock }).ToList();
+            List<ICoreObject> usedBlocks = Siemens.Welrator.Lang.PLInternal.BlockInterface.InterfaceModelHelper.EnumerateBlocksUsedInBlockInterface(((IFObject)targetBlock).ExtractEncapsulatedCoreObject(), false, true, true).ToList();
+            List<IOfflineBlockBase> keptBlocks = usedBlocks.Select((ICoreObject t) => failsafeObjectFactory.Create<IOfflineBlockBase>(t)).Concat(new List<IOfflineBlockBase> { targetBlock }).ToList();
             // Single throws unless the failsafe program has exactly one runtime group.
             fCpu.FailsafeProgram.Runtimegroups.Single().Delete();
             // Except compares the full block list against the kept list, so the target and its
             // interface dependencies survive and all others are deleted.
-            failsafeObjectFactory.Delete(((ICpuBase)fCpu).GetAllBlocks().Except(list2));
+            failsafeObjectFactory.Delete(((ICpuBase)fCpu).GetAllBlocks().Except(keptBlocks));
             // When the target depends on nothing and still sits in the program block folder, the
             // folder two levels above the safety compiler blocks folder is deleted as well.
-            if (!list.Any() && ((IFolder)((IProgrammableDevice)fCpu).ProgamBlockFolder).BlocksDeep.Contains(targetBlock))
+            if (!usedBlocks.Any() && ((IFolder)((IProgrammableDevice)fCpu).ProgamBlockFolder).BlocksDeep.Contains(targetBlock))
             {
                 ((IProgrammableDevice)fCpu).ProgamBlockFolder.SafetyCompilerBlocksFolder.ParentFolder.ParentFolder.Delete();
             }
 
-            return list.Any();
+            return usedBlocks.Any();
         }
 
         /// <summary>
