@@ -640,12 +640,12 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         {
             // If the element type returns itself as the service, this proxy is handed out instead,
             // so callers see the array scaling and not the bare element type.
-            object obj = baseHmiObject.GetService(serviceType);
+            object service = baseHmiObject.GetService(serviceType);
             // The comparison is a reference comparison, because both operands are typed as
             // reference types.
-            if (obj != (IHmiDataType)baseHmiObject)
+            if (service != (IHmiDataType)baseHmiObject)
             {
-                return obj;
+                return service;
             }
             else
             {
