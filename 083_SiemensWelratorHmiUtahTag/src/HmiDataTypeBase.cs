@@ -591,15 +591,15 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                 case InternalDataTypes.Float:
                 case InternalDataTypes.Double:
                 {
-                    ArrayList list = new ArrayList(floatChars);
-                    list.Add('e');
-                    list.Add('E');
+                    ArrayList validCharacterList = new ArrayList(floatChars);
+                    validCharacterList.Add('e');
+                    validCharacterList.Add('E');
                     // Sign and decimal characters come from the given culture, so with a
                     // comma-decimal culture ',' is allowed and '.' is not.
-                    list.AddRange(valueCultureInfo.NumberFormat.NegativeSign.ToCharArray());
-                    list.AddRange(valueCultureInfo.NumberFormat.PositiveSign.ToCharArray());
-                    list.AddRange(valueCultureInfo.NumberFormat.NumberDecimalSeparator.ToCharArray());
-                    validCharacters = (char[])list.ToArray(typeof(char));
+                    validCharacterList.AddRange(valueCultureInfo.NumberFormat.NegativeSign.ToCharArray());
+                    validCharacterList.AddRange(valueCultureInfo.NumberFormat.PositiveSign.ToCharArray());
+                    validCharacterList.AddRange(valueCultureInfo.NumberFormat.NumberDecimalSeparator.ToCharArray());
+                    validCharacters = (char[])validCharacterList.ToArray(typeof(char));
                     break;
                 }
             }
