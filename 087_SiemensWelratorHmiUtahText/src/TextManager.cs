@@ -81,9 +81,9 @@ namespace Siemens.Welrator.Hmi.Utah.Text
       {
         if (0 < staticCollection.Count)
         {
-          foreach (object obj in staticCollection)
+          foreach (object hmiObject in staticCollection)
           {
-            if (((IHmiObject) obj).BaseHmiObject is FormattedBaseText baseHmiObject)
+            if (((IHmiObject) hmiObject).BaseHmiObject is FormattedBaseText baseHmiObject)
               baseHmiObject.MigrationAddBackReferences(baseHmiObject.ReferencedHmiObjects);
           }
         }
@@ -107,19 +107,19 @@ namespace Siemens.Welrator.Hmi.Utah.Text
       BaseText baseText = (BaseText) null;
       if (property != null)
       {
-        object obj = property.GetValue(referencingObject);
-        if (obj is HmiObjectHandle)
-          baseText = ((HmiObjectHandle) obj).GetHmiObject(this.Context) as BaseText;
+        object propertyValue = property.GetValue(referencingObject);
+        if (propertyValue is HmiObjectHandle)
+          baseText = ((HmiObjectHandle) propertyValue).GetHmiObject(this.Context) as BaseText;
       }
-      object obj1 = (object) null;
+      object isFormattedText = (object) null;
       if (baseText != null)
-        obj1 = baseText.IsFormattedText;
+        isFormattedText = baseText.IsFormattedText;
       else if (property != null && property.Attributes != null && property.Attributes[typeof (TextObjectPropertiesAttribute)] is TextObjectPropertiesAttribute propertiesAttribute)
-        obj1 = propertiesAttribute.IsFormattedText;
-      if (obj1 != null && obj1 is bool)
+        isFormattedText = propertiesAttribute.IsFormattedText;
+      if (isFormattedText != null && isFormattedText is bool)
       {
-        if (source is IHmiText hmiText && ((IBaseText) hmiText).IsFormattedText != (bool) obj1)
-          ((IFormattedBaseText) hmiText).ConvertText((bool) obj1);
+        if (source is IHmiText hmiText && ((IBaseText) hmiText).IsFormattedText != (bool) isFormattedText)
+          ((IFormattedBaseText) hmiText).ConvertText((bool) isFormattedText);
       }
       if (source is BaseText)
         ((BaseText) source).ChangeTextType(TextTypeId.Undefined, false);
