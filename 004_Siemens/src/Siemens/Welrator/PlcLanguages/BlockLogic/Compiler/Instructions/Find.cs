@@ -99,30 +99,30 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       // string case
       if (constant.ConstantValue.DataType == TypeClass.String)
       {
-        var array = constant.ConstantValue.StringVal;
-        if (array.Length != 3)
+        var stringVal = constant.ConstantValue.StringVal;
+        if (stringVal.Length != 3)
         {
           return false; // no single char array
         }
 
-        return (array[0] == 1 &&
-                array[1] == 1);
+        return (stringVal[0] == 1 &&
+                stringVal[1] == 1);
       }
 
       // wstring case
       if (constant.ConstantValue.DataType == TypeClass.Wstring)
       {
-        var array = constant.ConstantValue.StringVal;
+        var stringVal = constant.ConstantValue.StringVal;
 
-        if (array.Length != 6)
+        if (stringVal.Length != 6)
         {
           return false; // no single char array
         }
 
-        return (array[0] == 0 &&
-                array[1] == 1 &&
-                array[2] == 0 &&
-                array[3] == 1);
+        return (stringVal[0] == 0 &&
+                stringVal[1] == 1 &&
+                stringVal[2] == 0 &&
+                stringVal[3] == 1);
       }
 
       // Constants that are neither String nor Wstring throw instead of returning false.
@@ -150,10 +150,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         initInfo.WordVal = (ushort)((singleCharString.StringVal[4] << 8) | singleCharString.StringVal[5]);
       }
 
-      IConstant constant = CompilerTempIdentProvider.IdentManager.IdentFactory.CreateConstant(
+      return CompilerTempIdentProvider.IdentManager.IdentFactory.CreateConstant(
         null, String.Empty, initInfo, FormatFlags.Default);
-
-      return constant;
     }
 
     #endregion
