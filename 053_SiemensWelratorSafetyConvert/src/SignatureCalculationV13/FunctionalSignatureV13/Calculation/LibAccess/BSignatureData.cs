@@ -56,8 +56,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
       FailsafeFixedBSignatureType signatureType = this.FixedBSignatureType;
       // Free gives "F" and every other kind gives "L", so a free entry a with index 3 shows as
       // "a[3]_F".
-      string str2 = str1 + "_" + (signatureType == FailsafeFixedBSignatureType.Free ? "F" : "L");
-      return str2;
+      return str1 + "_" + (signatureType == FailsafeFixedBSignatureType.Free ? "F" : "L");
     }
   }
 }
