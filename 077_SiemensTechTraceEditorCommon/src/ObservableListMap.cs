@@ -484,12 +484,12 @@ namespace Siemens.TechTrace.Editor.Common
 
     private IList<TElement> GetElements(IList items)
     {
-      var list = new PEList<TElement>( items.Count );
+      var elements = new PEList<TElement>( items.Count );
       // Each entry is cast to TSource, so a wrong item type throws InvalidCastException.
       foreach (TSource sourceItem in items)
-        list.Add(this.GetElement(sourceItem));
+        elements.Add(this.GetElement(sourceItem));
 
-      return list;
+      return elements;
     }
 
     private static TElement GetItem(Object value)
@@ -506,11 +506,11 @@ namespace Siemens.TechTrace.Editor.Common
 
     private IList<TElement> RemoveElements(IList items)
     {
-      var list = new PEList<TElement>( items.Count );
+      var removedElements = new PEList<TElement>( items.Count );
       foreach (TSource sourceItem in items)
-        list.Add(this.RemoveElement(sourceItem));
+        removedElements.Add(this.RemoveElement(sourceItem));
 
-      return list;
+      return removedElements;
     }
   }
 }
