@@ -114,10 +114,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 
         object IServiceProvider.GetService( Type serviceType )
         {
-            object obj = null;
+            object service = null;
             if (serviceType == typeof(IHmiObject))
-                obj = hmiObject;
-            return obj;
+                service = hmiObject;
+            return service;
         }
 
         public bool IsValid(string propertyName, object valueToValidate)
@@ -351,10 +351,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         {
             if (serviceType == typeof(IHmiLimitsService))
                 return this;
-            object obj = null;
+            object service = null;
             if (serviceType == typeof(IHmiObject))
-                obj = hmiObject;
-            return obj;
+                service = hmiObject;
+            return service;
         }
 
         public bool IsValid(string propertyName, out MultiLanguageStringData invalidReason)
@@ -369,10 +369,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             if ((hmiObject != null) && (propertyName != null) && (propertyName.CompareTo(SerializationNames.TagHandle) == 0) && (valueToValidate is HmiObjectHandle))
             {
                 HmiObjectHandle handle = (HmiObjectHandle)valueToValidate;
-                IHmiObject obj = handle.GetHmiObject(hmiObject.Context);
-                if (obj != null)
+                IHmiObject resolvedObject = handle.GetHmiObject(hmiObject.Context);
+                if (resolvedObject != null)
                 {
-                    IHmiTag tag = obj.BaseHmiObject as IHmiTag;
+                    IHmiTag tag = resolvedObject.BaseHmiObject as IHmiTag;
                     // A tag with ArrayCount above 1 is rejected; a handle that resolves to
                     // nothing, or to a non-tag, passes. The cast assumes every IHmiTag is also an
                     // IHmiArray.
@@ -394,10 +394,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             if ((hmiObject != null) && (propertyName != null) && (propertyName.CompareTo(SerializationNames.TagHandle) == 0) && (valueToValidate is HmiObjectHandle))
             {
                 HmiObjectHandle handle = (HmiObjectHandle)valueToValidate;
-                IHmiObject obj = handle.GetHmiObject(hmiObject.Context);
-                if (obj != null)
+                IHmiObject resolvedObject = handle.GetHmiObject(hmiObject.Context);
+                if (resolvedObject != null)
                 {
-                    IHmiTag tag = obj.BaseHmiObject as IHmiTag;
+                    IHmiTag tag = resolvedObject.BaseHmiObject as IHmiTag;
                     if (tag != null && ((IHmiArray)tag).ArrayCount > 1)
                     {
                         return false;
@@ -806,10 +806,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         {
             if (serviceType == typeof(IHmiLimitsService))
                 return this;
-            object obj = null;
+            object service = null;
             if (serviceType == typeof(IHmiObject))
-                obj = hmiObject;
-            return obj;
+                service = hmiObject;
+            return service;
         }
 
         #endregion
@@ -828,10 +828,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             if ((hmiObject != null) && (propertyName != null) && (propertyName.CompareTo(SerializationNames.TagHandle) == 0) && (valueToValidate is HmiObjectHandle))
             {
                 HmiObjectHandle handle = (HmiObjectHandle)valueToValidate;
-                IHmiObject obj = handle.GetHmiObject(hmiObject.Context);
-                if (obj != null)
+                IHmiObject resolvedObject = handle.GetHmiObject(hmiObject.Context);
+                if (resolvedObject != null)
                 {
-                    IHmiTag tag = obj.BaseHmiObject as IHmiTag;
+                    IHmiTag tag = resolvedObject.BaseHmiObject as IHmiTag;
                     if (tag != null && ((IHmiArray)tag).ArrayCount > 1)
                     {
                         return false;
@@ -847,10 +847,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             if ((hmiObject != null) && (propertyName != null) && (propertyName.CompareTo(SerializationNames.TagHandle) == 0) && (valueToValidate is HmiObjectHandle))
             {
                 HmiObjectHandle handle = (HmiObjectHandle)valueToValidate;
-                IHmiObject obj = handle.GetHmiObject(hmiObject.Context);
-                if (obj != null)
+                IHmiObject resolvedObject = handle.GetHmiObject(hmiObject.Context);
+                if (resolvedObject != null)
                 {
-                    IHmiTag tag = obj.BaseHmiObject as IHmiTag;
+                    IHmiTag tag = resolvedObject.BaseHmiObject as IHmiTag;
                     if (tag != null && ((IHmiArray)tag).ArrayCount > 1)
                     {
                         return false;
