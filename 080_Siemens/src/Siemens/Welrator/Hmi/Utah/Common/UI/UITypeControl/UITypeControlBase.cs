@@ -4315,14 +4315,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
                             // Set the values to the destination object.
                             PropertyDescriptor descr = properties[name];
                             if(descr != null) {
-                                object obj = forwardProperties[key];
-                                if(obj != null) {
-                                    if(descr.Converter.CanConvertFrom(obj.GetType())) {
-                                        obj = descr.Converter.ConvertFrom(obj);
+                                object forwardedValue = forwardProperties[key];
+                                if(forwardedValue != null) {
+                                    if(descr.Converter.CanConvertFrom(forwardedValue.GetType())) {
+                                        forwardedValue = descr.Converter.ConvertFrom(forwardedValue);
                                     }
                                 }
                                 try {
-                                    descr.SetValue(destObj, obj);
+                                    descr.SetValue(destObj, forwardedValue);
                                 }
                                 catch(Exception e) {
                                     CheckRethrowGlobalExceptions(this, e);
