@@ -444,7 +444,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
                     {
                         if (item.IsFolder)
                         {
-                            object obj = item.GetFolder;
+                            object folder = item.GetFolder;
                         }
                     }
                     catch (InvalidCastException castException)
