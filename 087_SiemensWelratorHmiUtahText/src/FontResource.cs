@@ -253,12 +253,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
         public ICollection<string> GetLanguages()
         {
-            List<string> list = new List<string>(fontTable.Count);
-            foreach (string text in fontTable.Keys)
+            List<string> languages = new List<string>(fontTable.Count);
+            foreach (string languageName in fontTable.Keys)
             {
-                list.Add(text);
+                languages.Add(languageName);
             }
-            return list;
+            return languages;
         }
         #endregion
 
@@ -302,11 +302,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 }
                 foreach (DictionaryEntry dictionaryEntry in fontTable)
                 {
-                    string text = (string)dictionaryEntry.Key;
-                    if (fontResource.fontTable.ContainsKey(text))
+                    string languageName = (string)dictionaryEntry.Key;
+                    if (fontResource.fontTable.ContainsKey(languageName))
                     {
                         Font font = (Font)dictionaryEntry.Value;
-                        Font font2 = fontResource.fontTable[text] as Font;
+                        Font font2 = fontResource.fontTable[languageName] as Font;
                         if (font != font2)
                         {
                             if (font != null && font2 != null)
