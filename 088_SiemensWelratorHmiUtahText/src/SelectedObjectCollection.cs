@@ -154,12 +154,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 }
                 else
                 {
-                    object obj = opdPair.GetProperty("FontStyle");
-                    if (obj != null && obj is FontStyle)
+                    object fontStyleValue = opdPair.GetProperty("FontStyle");
+                    if (fontStyleValue != null && fontStyleValue is FontStyle)
                     {
                         // Bits from objects without a font are ORed in, unlike the AND used
                         // between fonts.
-                        fontStyle |= (FontStyle) obj;
+                        fontStyle |= (FontStyle) fontStyleValue;
                     }
                 }
             }
@@ -230,28 +230,28 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
             foreach(ObjectPropertyDescriptorPair opdPair in this)
             {
-                object obj = opdPair.GetProperty("FontStyle");
-                if (obj != null && obj is FontStyle)
+                object fontStyleValue = opdPair.GetProperty("FontStyle");
+                if (fontStyleValue != null && fontStyleValue is FontStyle)
                 {
                     retVal = true;
                     // Style bits are ORed onto the value passed in, so the caller sets its
                     // starting value.
-                    style |= (FontStyle) obj;
+                    style |= (FontStyle) fontStyleValue;
                 }
             }
 
             return retVal;
         }
 
-        private PropertyDescriptor GetPropertyDescriptor(PropertyHandle propHandle, object obj, IDictionary cache)
+        private PropertyDescriptor GetPropertyDescriptor(PropertyHandle propHandle, object selectedObject, IDictionary cache)
         {
             string fullName = null;
 
             // Objects with their own type descriptor can expose different properties per instance,
             // so they skip the per-type cache and are looked up every time.
-            if (obj is ICustomTypeDescriptor == false)
+            if (selectedObject is ICustomTypeDescriptor == false)
             {
-                fullName = obj.GetType().FullName;
+                fullName = selectedObject.GetType().FullName;
                 // A cached null means this type was already found to lack the property, so the
                 // lookup is skipped.
                 if (cache.Contains(fullName))
@@ -263,7 +263,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             // handle font pair specially
             if (propHandle.PropertyName == "Font")
             {
-                AttributeCollection attrCollFont = TypeDescriptor.GetAttributes(obj, true);
+                AttributeCollection attrCollFont = TypeDescriptor.GetAttributes(selectedObject, true);
                 if (attrCollFont != null)
                 {
                     Attribute attrFont = attrCollFont[typeof(FontPropertyNameAttribute)];
@@ -274,7 +274,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                         {
                             // The attribute on the object names which property supplies its font,
                             // so "Font" may resolve to a property with a different name.
-                            PropertyDescriptor pdName = TypeDescriptor.GetProperties(obj, true)[propName.FontPropertyName];
+                            PropertyDescriptor pdName = TypeDescriptor.GetProperties(selectedObject, true)[propName.FontPropertyName];
                             if (pdName != null)
                             {
                                 // don't cache font properties, since there might be different dynamic text dicts involved
@@ -291,7 +291,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 }
             }
 
-            PropertyDescriptorCollection pdColl = TypeDescriptor.GetProperties(obj, propHandle.PropertyAttributes, true);
+            PropertyDescriptorCollection pdColl = TypeDescriptor.GetProperties(selectedObject, propHandle.PropertyAttributes, true);
             if (pdColl != null)
             {
                 PropertyDescriptor pdTmp = pdColl[propHandle.PropertyName];
