@@ -188,17 +188,17 @@ namespace Siemens.Welrator.Hmi.Utah.ValueAxis
             PropertyResults result;
             // The value is read from the proxy first, then from this manager's own property, then
             // the HmiYValueAxis default applies if it is still null.
-            object obj = proxy.GetProperty("MaxNrOfYAxes", out result);
+            object maxNrOfYAxes = proxy.GetProperty("MaxNrOfYAxes", out result);
             if (result != PropertyResults.Success)
             {
-                obj = (this as IPropertyAccess)["MaxNrOfYAxes"];
+                maxNrOfYAxes = (this as IPropertyAccess)["MaxNrOfYAxes"];
             }
 
-            if (obj == null)
+            if (maxNrOfYAxes == null)
             {
                 return HmiYValueAxis.MaxNrOfYAxes;
             }
-            return Convert.ToInt32(obj);
+            return Convert.ToInt32(maxNrOfYAxes);
         }
 
         /// <summary>
