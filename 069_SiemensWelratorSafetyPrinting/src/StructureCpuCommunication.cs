@@ -148,8 +148,8 @@ namespace Siemens.Welrator.Safety.Printing
 
                 // The field order must follow descriptionsProfibus. The layout writes the fields
                 // by index 0 to 4 under those headers.
-                string[] array = new string[]{instructionAndBlockName,dpDpId, laddr, timeout, calingRuntimegroupBlockNetwork };
-                profibus.Add(CreatePrintElementWithObject(array));
+                string[] rowFields = new string[]{instructionAndBlockName,dpDpId, laddr, timeout, calingRuntimegroupBlockNetwork };
+                profibus.Add(CreatePrintElementWithObject(rowFields));
             }
 
             #endregion // Profibus
@@ -183,9 +183,9 @@ namespace Siemens.Welrator.Safety.Printing
                 string timeout = entry.GetValueEthernetTimeout();
                 string callingRuntimegroupBlockNetwork = entry.SecondaryKey;
 
-                string[] array = new string[]
+                string[] rowFields = new string[]
                 { instructionAndBlockName,rid, id, timeout, callingRuntimegroupBlockNetwork };
-                ethernet.Add(CreatePrintElementWithObject(array));
+                ethernet.Add(CreatePrintElementWithObject(rowFields));
             }
 
             #endregion // Ethernet
@@ -216,9 +216,9 @@ namespace Siemens.Welrator.Safety.Printing
                 string generic = entry.GetValueThirdPartyGeneric();
                 string callingRuntimegroupBlockNetwork = entry.SecondaryKey;
 
-                string[] array = new string[]
+                string[] rowFields = new string[]
                 { instructionAndBlockName,generic, callingRuntimegroupBlockNetwork };
-                thirdParty.Add(CreatePrintElementWithObject(array));
+                thirdParty.Add(CreatePrintElementWithObject(rowFields));
             }
 
             #endregion
@@ -293,9 +293,9 @@ namespace Siemens.Welrator.Safety.Printing
 
                 string calingRuntimegroupBlockNetwork = entry.SecondaryKey;
 
-                string[] array = new string[]
+                string[] rowFields = new string[]
                 {instructionAndBlockName, dpDpId, laddr, timeout, calingRuntimegroupBlockNetwork};
-                profibus.Add(CreatePrintElementWithObject(array));
+                profibus.Add(CreatePrintElementWithObject(rowFields));
             }
 
             #endregion // Profibus
