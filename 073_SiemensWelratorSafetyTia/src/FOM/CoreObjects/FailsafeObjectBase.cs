@@ -401,12 +401,12 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects
         /// <returns>The supplement interface type.</returns>
         public TSupplement GetSupplement<TSupplement>() where TSupplement : class, IFSupplementObject
         {
-            if (!FailsafeObjectFactory.TryCreate(this, out TSupplement obj))
+            if (!FailsafeObjectFactory.TryCreate(this, out TSupplement supplement))
             {
                 // Returns null when the factory cannot create the supplement for this object.
                 return default(TSupplement);
             }
-            return obj;
+            return supplement;
         }
 
         #endregion
@@ -745,8 +745,8 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects
             {
                 // Iterates a snapshot, so the result does not depend on the linked collection
                 // changing during the walk.
-                ICoreObject[] array = linkedObjects.ToArray();
-                foreach (ICoreObject item in array)
+                ICoreObject[] snapshot = linkedObjects.ToArray();
+                foreach (ICoreObject item in snapshot)
                 {
                     // Recursion follows the same relation into every linked folder. A folder's
                     // descendants are added before the folder itself, and the folder is still
