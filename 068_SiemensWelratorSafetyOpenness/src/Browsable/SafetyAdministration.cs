@@ -77,11 +77,11 @@ namespace Siemens.Welrator.Safety.Openness.Browsable
 
             if (relationName == "Siemens.Welrator.Safety.Openness.Relations.SafetyAdministration.Settings")
             {
-                List<SafetySettings> list = new List<SafetySettings>();
+                List<SafetySettings> settings = new List<SafetySettings>();
                 // The settings relation always holds exactly one element wrapping the FCpu's
                 // program settings.
-                list.Add(new SafetySettings(this, WorkingContext, m_FCpu.FProgramSettings, m_FCpu));
-                browsableCollection = new BrowsableCollection(list.ToArray(), collectionBehavior);
+                settings.Add(new SafetySettings(this, WorkingContext, m_FCpu.FProgramSettings, m_FCpu));
+                browsableCollection = new BrowsableCollection(settings.ToArray(), collectionBehavior);
             }
 
 
