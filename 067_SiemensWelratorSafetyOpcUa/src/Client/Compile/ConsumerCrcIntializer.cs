@@ -18,9 +18,9 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.Compile
         public UInt32 Calculate()
         {
             // The buffer is all zeros; only its length changes the result.
-            var array = new byte[GetArraylength()];
+            var buffer = new byte[GetArraylength()];
 
-            return Siemens.Welrator.Safety.OpcUa.Base.FOpcUaCrcCalculator.CRC32_Forward(array);
+            return Siemens.Welrator.Safety.OpcUa.Base.FOpcUaCrcCalculator.CRC32_Forward(buffer);
         }
 
         /// <summary>
