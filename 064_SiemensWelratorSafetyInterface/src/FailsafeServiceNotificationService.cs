@@ -90,8 +90,8 @@ namespace Siemens.Welrator.Safety.Interface
         /// </summary>
         public void DisposeServices()
         {
-            var array = GetArrayOfControllerTargetServices();
-            foreach (var target in array)
+            var targets = GetArrayOfControllerTargetServices();
+            foreach (var target in targets)
                 DisposeService(target.Id);
         }
 
