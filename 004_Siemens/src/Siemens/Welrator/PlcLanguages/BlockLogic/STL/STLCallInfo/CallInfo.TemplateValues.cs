@@ -131,52 +131,52 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 		{
 			cardName = new List<string>();
 			cardValue = new List<int>();
-			List<string> list = new List<string>();
-			List<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType> list2 = new List<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType>();
-			List<string> list3 = new List<string>();
-			List<string> list4 = new List<string>();
+			List<string> templateTypeNames = new List<string>();
+			List<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType> templateTypes = new List<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType>();
+			List<string> templateOperationNames = new List<string>();
+			List<string> templateOperations = new List<string>();
 			foreach (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType value in TemplateType.Values)
 			{
-				list2.Add(value);
+				templateTypes.Add(value);
 			}
 			foreach (string key in TemplateType.Keys)
 			{
-				list.Add(key);
+				templateTypeNames.Add(key);
 			}
 			foreach (string value2 in TemplateOperation.Values)
 			{
-				list4.Add(value2);
+				templateOperations.Add(value2);
 			}
 			foreach (string key2 in TemplateOperation.Keys)
 			{
-				list3.Add(key2);
+				templateOperationNames.Add(key2);
 			}
 			// An empty, INVALID or zero first template type makes all type and operation lists
 			// null. The library service then computes cardinalities without template information.
-			if (list2.Count == 0 || list2[0].TypeClass == TypeClass.INVALID || list2[0].TypeClass == 0)
+			if (templateTypes.Count == 0 || templateTypes[0].TypeClass == TypeClass.INVALID || templateTypes[0].TypeClass == 0)
 			{
-				list2 = null;
-				list = null;
-				list4 = null;
-				list3 = null;
+				templateTypes = null;
+				templateTypeNames = null;
+				templateOperations = null;
+				templateOperationNames = null;
 			}
 			foreach (TemplateParameter item in GenericInterface.TemplateParameterInfo)
 			{
 				if (item.Type == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplateType.Cardinality)
 				{
 					// When no template compiler is set, the IEC compiler is used.
-					int num = ((IInstructionInternal)GenericInterface).LibraryElementServices.GetTemplateCardinality(item.Name, list, list2, list3, list4, TemplateCompiler ?? "Siemens.Simatic.IECPL");
-					if (num == -1)
+					int cardinality = ((IInstructionInternal)GenericInterface).LibraryElementServices.GetTemplateCardinality(item.Name, templateTypeNames, templateTypes, templateOperationNames, templateOperations, TemplateCompiler ?? "Siemens.Simatic.IECPL");
+					if (cardinality == -1)
 					{
 						// -1 from the library service means no answer, so the instruction's
 						// display name is used for the statement-list lookup instead.
-						num = TemplateValuesSTL.CardinalityForInstruction(((IIdent)GenericInterface).Display());
+						cardinality = TemplateValuesSTL.CardinalityForInstruction(((IIdent)GenericInterface).Display());
 					}
 					// A non-positive result falls back to the parameter's Min. For example, a
 					// result of 0 with Min 2 gives cardinality 2.
-					num = ((num > 0) ? num : item.Min);
+					cardinality = ((cardinality > 0) ? cardinality : item.Min);
 					cardName.Add(item.Name);
-					cardValue.Add(num);
+					cardValue.Add(cardinality);
 				}
 			}
 		}
@@ -208,55 +208,55 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 			{
 				return;
 			}
-			List<string> list = new List<string>();
-			List<int> list2 = new List<int>();
+			List<string> oldCardName = new List<string>();
+			List<int> oldCardValue = new List<int>();
 			foreach (int value2 in TemplateCardinality.Values)
 			{
-				list2.Add(value2);
+				oldCardValue.Add(value2);
 			}
 			foreach (string key in TemplateCardinality.Keys)
 			{
-				list.Add(key);
+				oldCardName.Add(key);
 			}
 			GetTemplateCardinality(out var cardName, out var cardValue);
 			// Both names and values must match in order. Otherwise the parameters are rebuilt.
-			if (cardName.SequenceEqual(list) && cardValue.SequenceEqual(list2))
+			if (cardName.SequenceEqual(oldCardName) && cardValue.SequenceEqual(oldCardValue))
 			{
 				return;
 			}
-			List<string> list3 = new List<string>();
-			List<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType> list4 = new List<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType>();
+			List<string> templateTypeNames = new List<string>();
+			List<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType> templateTypes = new List<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType>();
 			foreach (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType value3 in TemplateType.Values)
 			{
-				list4.Add(value3);
+				templateTypes.Add(value3);
 			}
 			foreach (string key2 in TemplateType.Keys)
 			{
-				list3.Add(key2);
+				templateTypeNames.Add(key2);
 			}
-			Siemens.Welrator.PlcLanguages.PLInterface.ILibraryParameterInfo[] libraryParameterInfosAfterExpandBIISorted = GenericInterface.GetLibraryParameterInfosAfterExpandBIISorted(list3.ToArray(), list4.ToArray(), cardName.ToArray(), cardValue.ToArray());
+			Siemens.Welrator.PlcLanguages.PLInterface.ILibraryParameterInfo[] libraryParameterInfosAfterExpandBIISorted = GenericInterface.GetLibraryParameterInfosAfterExpandBIISorted(templateTypeNames.ToArray(), templateTypes.ToArray(), cardName.ToArray(), cardValue.ToArray());
 			if (libraryParameterInfosAfterExpandBIISorted == null)
 			{
 				return;
 			}
 			// Existing actual parameters move to the slot of the new expanded parameter with the
 			// same name. Those without a match are deleted, and new slots stay null.
-			Parameter[] array = new Parameter[libraryParameterInfosAfterExpandBIISorted.Length];
+			Parameter[] newPara = new Parameter[libraryParameterInfosAfterExpandBIISorted.Length];
 			for (int k = 0; k < m_LibraryParameterExpanded.Length; k++)
 			{
-				bool flag = false;
-				int num = 0;
-				while (num < array.Length)
+				bool found = false;
+				int newIndex = 0;
+				while (newIndex < newPara.Length)
 				{
-					if (libraryParameterInfosAfterExpandBIISorted[num].Name == m_LibraryParameterExpanded[k].Name)
+					if (libraryParameterInfosAfterExpandBIISorted[newIndex].Name == m_LibraryParameterExpanded[k].Name)
 					{
-						array[num] = m_Para[k];
-						flag = true;
+						newPara[newIndex] = m_Para[k];
+						found = true;
 						break;
 					}
-					num++;
+					newIndex++;
 				}
-				if (!flag)
+				if (!found)
 				{
 					DeleteParameter(m_Para[k]);
 				}
@@ -269,7 +269,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 			// The new cardinalities, parameters, count and expanded infos are committed together
 			// so that they stay index-aligned.
 			TemplateCardinality = dictionary;
-			m_Para = array;
+			m_Para = newPara;
 			ParaNum = m_Para.Length;
 			m_LibraryParameterExpanded = libraryParameterInfosAfterExpandBIISorted;
 		}
@@ -298,24 +298,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 			}
 			for (int i = 0; m_Para != null && i < m_Para.Length; i++)
 			{
-				string text = null;
+				string connectedParam = null;
 				for (int j = 0; j < newActualValues.Length; j++)
 				{
 					// Names are matched case-insensitively. The first match wins.
 					if (LibraryParameterExpanded[i].Name.ToUpperInvariant() == newActualValues[j].ToUpperInvariant())
 					{
-						text = connectedParams[j];
+						connectedParam = connectedParams[j];
 						break;
 					}
 				}
-				if (text != null)
+				if (connectedParam != null)
 				{
 					Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent operand = null;
 					// Each carried-over value is parsed with a fresh UId, and the text is read
 					// according to the formal parameter's type class.
 					CrossRefLocation operandXRefLocation = OperandGenerator.GetOperandXRefLocation(AwlOperator.NOP, CompileUnit.RefID, UidProvider.GetUId());
 					ISplSwType formalSWType = GetFormalSWType(i + 1);
-					Parser.Operand(text, out operand, out var _, operandXRefLocation, formalSWType.TypeClass);
+					Parser.Operand(connectedParam, out operand, out var _, operandXRefLocation, formalSWType.TypeClass);
 					// An old operand is replaced only when the new text parses. Its
 					// cross-reference location is removed first so that it leaves no stale entry.
 					if (operand != null)
@@ -350,8 +350,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 			string dlcServiceId = ((IInstructionInternal)GenericInterface).LibraryElementServices.GetDlcServiceId();
 			if (!string.IsNullOrEmpty(dlcServiceId))
 			{
-				object obj = ((IBaseIdentManagerInternal)IdentManager).WorkingContext.DlcManager.Load(dlcServiceId, false);
-				if (obj is ILibElementSpecificSyntaxCheckFactory libElementSpecificSyntaxCheckFactory && libElementSpecificSyntaxCheckFactory.CreateSyntaxCheck(GenericInterface) is ILibElementSpecificSyntaxCheck libElementSpecificSyntaxCheck)
+				object dlcService = ((IBaseIdentManagerInternal)IdentManager).WorkingContext.DlcManager.Load(dlcServiceId, false);
+				if (dlcService is ILibElementSpecificSyntaxCheckFactory libElementSpecificSyntaxCheckFactory && libElementSpecificSyntaxCheckFactory.CreateSyntaxCheck(GenericInterface) is ILibElementSpecificSyntaxCheck libElementSpecificSyntaxCheck)
 				{
 					libElementSpecificSyntaxCheck.Init((IIdentManagerExternal)IdentManager, ErrorObject.FeedbackContext);
 					paramToBeChecked = libElementSpecificSyntaxCheck.GetParametersToBeChecked();
@@ -390,17 +390,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 			}
 		}
 
-		private void AddComment(Siemens.Welrator.PlcLanguages.BlockLogic.TokenList list, int paraNum)
+		private void AddComment(Siemens.Welrator.PlcLanguages.BlockLogic.TokenList tokenList, int paraNum)
 		{
 			// A comment is attached only to an existing actual parameter (1-based, within both
 			// ParaNum and Para) and only when the current token is a comment.
-			if (paraNum != 0 && paraNum <= ParaNum && paraNum <= Para.Length && list.Current.IsComment())
+			if (paraNum != 0 && paraNum <= ParaNum && paraNum <= Para.Length && tokenList.Current.IsComment())
 			{
-				Siemens.Welrator.PlcLanguages.BlockLogic.CommentItem commentItem = Siemens.Welrator.PlcLanguages.BlockLogic.STXSyntaxCheck.HandleComment(list.Current, list.CurrentIndex);
+				Siemens.Welrator.PlcLanguages.BlockLogic.CommentItem commentItem = Siemens.Welrator.PlcLanguages.BlockLogic.STXSyntaxCheck.HandleComment(tokenList.Current, tokenList.CurrentIndex);
 				// The comment is converted in place, its position is taken from the token index,
 				// and it replaces the current token.
-				commentItem.CommentPosition = list.CurrentIndex;
-				list.Current = commentItem;
+				commentItem.CommentPosition = tokenList.CurrentIndex;
+				tokenList.Current = commentItem;
 				SetActParaComment(paraNum, commentItem);
 			}
 		}
