@@ -312,7 +312,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
         private Siemens.Automation.OMSPlus.Managed.Error RecreateIfr(
           Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus.IAsDataMapper splAsObject,
           uint aid,
-          List<string> list)
+          List<string> ifrStrings)
         {
             Siemens.Automation.OMSPlus.Managed.Value result;
             Siemens.Automation.OMSPlus.Managed.Error error = splAsObject.GetAttribute(aid, out result);
@@ -359,7 +359,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                         // than the array has elements.
                         string str = this.IfrManagerOnline.RecreateSparseArrayIFR(result, type, iter.ElementKey);
                         if (!string.IsNullOrEmpty(str))
-                            list.Add(str);
+                            ifrStrings.Add(str);
                         iter.Next();
                     }
                 }
@@ -802,11 +802,11 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                 if (dataResult.Failed)
                     return dataResult.ToOmspError();
                 byte[] byteArray = this.IfrManagerOnline.UncompressByteArray(Siemens.Welrator.PlcLanguages.PLInterface.DictTypes.THT_INIT_IFR, compressedInitData);
-                List<string> list = new List<string>();
-                error = this.RecreateIfr(splAsObject, 2546U, list);
+                List<string> ifrStrings = new List<string>();
+                error = this.RecreateIfr(splAsObject, 2546U, ifrStrings);
                 if (error.Failed)
                     return error;
-                string ifrString = list.Count == 0 ? (string)null : list[0];
+                string ifrString = ifrStrings.Count == 0 ? (string)null : ifrStrings[0];
                 if (!((Siemens.Welrator.Lang.PLInternal.BlockInterface.IBlockInterfaceOnline)iecplObject.BlockInterface).RegenerateFromIFR(byteArray, ifrString))
                 {
                     error.CompleteCode = -21L;
@@ -954,11 +954,11 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                 // code binaries are handled.
                 if (esObject.IsTypeOf(Siemens.Welrator.Lang.Model.Blocks.UserTypeData.FullName))
                 {
-                    List<string> list = new List<string>();
-                    error = this.RecreateIfr(splAsObject, 7564U, list);
+                    List<string> ifrStrings = new List<string>();
+                    error = this.RecreateIfr(splAsObject, 7564U, ifrStrings);
                     if (error.Failed)
                         return error;
-                    Siemens.Welrator.Lang.IFR.IfrBlockExtensionDataSupport.Deserialize((Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject)iecplObject, (IList<string>)list, (IList<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>)new List<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>());
+                    Siemens.Welrator.Lang.IFR.IfrBlockExtensionDataSupport.Deserialize((Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject)iecplObject, (IList<string>)ifrStrings, (IList<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>)new List<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>());
                     Siemens.Welrator.PlcLanguages.BlockLogic.IInternalUserDataType internalUserDataType = (Siemens.Welrator.PlcLanguages.BlockLogic.IInternalUserDataType)iecplObject;
                     Siemens.Welrator.Lang.Blocks.DOLExternal.IPlusTypeLoadableBinary loadablePlusBinary = internalUserDataType.GetOrCreateLoadablePlusBinary();
                     loadablePlusBinary.WorkMemoryRequired = (long)workMemorySize;
@@ -1383,13 +1383,13 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
 
         private void CreateObConstants(Siemens.Automation.ObjectFrame.ICoreObject esObject)
         {
-            var obj = ((Siemens.Welrator.PlcLanguages.Utilities.IIecplBusinessLogicFacade)this.LoadContext.IecplFacade).GetBusinessLogicBlock(esObject) as Siemens.Welrator.PlcLanguages.BlockLogic.IPlusCodeBlock;
-            Siemens.Welrator.PlcLanguages.BlockLogic.IOBConstantManger languageService = obj != null ? Siemens.Welrator.PlcLanguages.BlockLogic.InternalUtilities.GetLanguageService<Siemens.Welrator.PlcLanguages.BlockLogic.IOBConstantManger>((Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject)obj) : (Siemens.Welrator.PlcLanguages.BlockLogic.IOBConstantManger)null;
+            var plusCodeBlock = ((Siemens.Welrator.PlcLanguages.Utilities.IIecplBusinessLogicFacade)this.LoadContext.IecplFacade).GetBusinessLogicBlock(esObject) as Siemens.Welrator.PlcLanguages.BlockLogic.IPlusCodeBlock;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IOBConstantManger languageService = plusCodeBlock != null ? Siemens.Welrator.PlcLanguages.BlockLogic.InternalUtilities.GetLanguageService<Siemens.Welrator.PlcLanguages.BlockLogic.IOBConstantManger>((Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject)plusCodeBlock) : (Siemens.Welrator.PlcLanguages.BlockLogic.IOBConstantManger)null;
             if (languageService == null)
                 return;
             // A constant tag is always created. A name stored in the OB_ConstantName expando is
             // cleared and then applied as the tag's name.
-            languageService.CreateConstantTag(obj);
+            languageService.CreateConstantTag(plusCodeBlock);
             Siemens.Automation.ObjectFrame.IGenericAttributeSet iecplExpandoData = esObject.GetIECPLExpandoData();
             string attribute = iecplExpandoData.GetAttribute("OB_ConstantName") as string;
             if (string.IsNullOrEmpty(attribute))
