@@ -2892,12 +2892,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     if (!String.IsNullOrEmpty(folderData.Subtype) &&
                         folderData.Subtype.ToLower(System.Globalization.CultureInfo.InvariantCulture).Contains("folder"))
                     {
-                        var list = GetSfcSfbOnlineCodeBlocks(onlineCodeBlock);
-                        foreach (var obj in list)
+                        var folderBlocks = GetSfcSfbOnlineCodeBlocks(onlineCodeBlock);
+                        foreach (var folderBlock in folderBlocks)
                         {
-                            if (!ret.Contains(obj))
+                            if (!ret.Contains(folderBlock))
                             {
-                                ret.Add(obj);
+                                ret.Add(folderBlock);
                             }
                         }
                     }
