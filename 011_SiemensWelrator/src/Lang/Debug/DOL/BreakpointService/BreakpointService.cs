@@ -1551,15 +1551,15 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
 
         protected IBreakPoint[] GetBreakpointsInBlock(ObjectId blockId)
         {
-            var list = new List<IBreakPoint>();
+            var breakpoints = new List<IBreakPoint>();
             foreach (IBreakPoint bp in m_BreakpointList)
             {
                 if (bp.BreakPointAddress.Block.Id == blockId)
                 {
-                    list.Add(bp);
+                    breakpoints.Add(bp);
                 }
             }
-            return list.ToArray();
+            return breakpoints.ToArray();
         }
 
         protected string GetStringResource(string resId)
@@ -2577,8 +2577,8 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
         {
             // Setting the property first removes any earlier temporary breakpoint.
             TemporaryBreakpoint = breakpoint;
-            IBreakPoint[] list = { breakpoint };
-            return InstallBreakPoints(list, runTo);
+            IBreakPoint[] breakpoints = { breakpoint };
+            return InstallBreakPoints(breakpoints, runTo);
         }
 
         /// <summary>
@@ -3099,15 +3099,15 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
 
         private IBreakPoint[] GetBreakpointsInNetwork(ICoreObject block, int netId)
         {
-            var list = new List<IBreakPoint>();
+            var breakpoints = new List<IBreakPoint>();
             foreach (IBreakPoint bp in m_BreakpointList)
             {
                 if (bp.BreakPointAddress.Block.Id == block.Id && bp.BreakPointAddress.NetId == netId)
                 {
-                    list.Add(bp);
+                    breakpoints.Add(bp);
                 }
             }
-            return list.ToArray();
+            return breakpoints.ToArray();
         }
 
         private void AttachBlockIfItIsNew(ICoreObject block)
