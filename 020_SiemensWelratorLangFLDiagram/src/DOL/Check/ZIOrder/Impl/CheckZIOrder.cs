@@ -19,9 +19,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.ZIOrder.Impl
   {
     public static IZICheckResult Check(IZIOrderDependency dependency)
     {
-      var obj = new CheckZIOrder(dependency);
-      obj.Check();
-      return obj.Result;
+      var checker = new CheckZIOrder(dependency);
+      checker.Check();
+      return checker.Result;
     }
 
     /// <summary>
@@ -31,9 +31,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.ZIOrder.Impl
     /// </summary>
     public static bool Repair(IZIOrderDependency dependency)
     {
-      var obj = new CheckZIOrder(dependency);
-      obj.Repair();
-      return obj.Result.Error == false;
+      var checker = new CheckZIOrder(dependency);
+      checker.Repair();
+      return checker.Result.Error == false;
     }
 
     /// <summary>
