@@ -316,23 +316,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
             }
             // The indexer throws KeyNotFoundException if the attribute is not in initData. Callers
             // pass keys taken from initData.
-            object obj = initData[attribute];
-            if (obj == null) {
+            object attributeValue = initData[attribute];
+            if (attributeValue == null) {
                 return;
             }
-            if (obj is string && ad.PropertyType != typeof(string)) {
+            if (attributeValue is string && ad.PropertyType != typeof(string)) {
                 System.ComponentModel.TypeConverter converter = ad.TypeConverter;
-                string str = obj as string;
+                string str = attributeValue as string;
                 // An empty string is not converted and stays a string for a non-string property.
                 if (converter != null && !string.IsNullOrEmpty(str)) {
-                    obj = converter.ConvertFromString(str);
+                    attributeValue = converter.ConvertFromString(str);
                 }
             }
-            if (obj != null) {
+            if (attributeValue != null) {
                 // CreationTime is written on the core attributes instead of through the adapter,
                 // and skips the read-only check.
                 if (attribute == typeof(Siemens.Automation.ObjectFrame.ICoreAttributes).FullName + ".CreationTime") {
-                    ((Siemens.Automation.ObjectFrame.BusinessLogic.IBusinessLogicObject)newDatablock).CoreObject.GetCoreAttributes().CreationTime = (System.DateTime)obj;
+                    ((Siemens.Automation.ObjectFrame.BusinessLogic.IBusinessLogicObject)newDatablock).CoreObject.GetCoreAttributes().CreationTime = (System.DateTime)attributeValue;
                     return;
                 }
 
@@ -341,7 +341,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                 if (attribute == "PlcLanguages.BlockLogic.Block.Optimization")
                     return;
 
-                ad.PropertyValue = obj;
+                ad.PropertyValue = attributeValue;
             }
         }
 
@@ -512,23 +512,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
 
                                     var instanceAd = container[attribute];
                                     if (instanceAd != null) {
-                                        object obj = initData[attribute];
-                                        if (obj != null) {
-                                            if (obj is string && instanceAd.PropertyType != typeof(string)) {
+                                        object attributeValue = initData[attribute];
+                                        if (attributeValue != null) {
+                                            if (attributeValue is string && instanceAd.PropertyType != typeof(string)) {
                                                 System.ComponentModel.TypeConverter converter = instanceAd.TypeConverter;
                                                 // Unlike SetAttribute, an empty string is passed to
                                                 // the converter here as well.
                                                 if (converter != null) {
-                                                    obj = converter.ConvertFromString((string)obj);
+                                                    attributeValue = converter.ConvertFromString((string)attributeValue);
                                                 }
                                             }
-                                            if (obj != null) {
+                                            if (attributeValue != null) {
                                                 if (attribute == typeof(Siemens.Automation.ObjectFrame.ICoreAttributes).FullName + ".CreationTime") {
-                                                    ((Siemens.Automation.ObjectFrame.BusinessLogic.IBusinessLogicObject)udt).CoreObject.GetCoreAttributes().CreationTime = (System.DateTime)obj;
+                                                    ((Siemens.Automation.ObjectFrame.BusinessLogic.IBusinessLogicObject)udt).CoreObject.GetCoreAttributes().CreationTime = (System.DateTime)attributeValue;
                                                 }
                                                 else {
                                                     CheckReadOnlyAttributeOpns(instanceAd);
-                                                    instanceAd.PropertyValue = obj;
+                                                    instanceAd.PropertyValue = attributeValue;
                                                 }
                                             }
                                         }
