@@ -193,10 +193,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // payload longer than 8 bytes falls back to Uint64Val.
                 if (DataType == TypeClass.String || DataType == TypeClass.WString)
                 {
-                    byte[] array = StringVal;
-                    if (array != null)
+                    byte[] stringBytes = StringVal;
+                    if (stringBytes != null)
                     {
-                        int length = array.Length;
+                        int length = stringBytes.Length;
                         UInt64 result = 0;
                         int offset = 0;
 
@@ -220,28 +220,28 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 result = 0;
                                 break;
                             case 1:
-                                result = array[2 + offset];
+                                result = stringBytes[2 + offset];
                                 break;
                             case 2:
-                                result = (UInt64)((array[2 + offset] << 8) + array[3 + offset]);
+                                result = (UInt64)((stringBytes[2 + offset] << 8) + stringBytes[3 + offset]);
                                 break;
                             case 3:
-                                result = (UInt64)((array[2 + offset] << 16) + (array[3 + offset] << 8) + array[4 + offset]);
+                                result = (UInt64)((stringBytes[2 + offset] << 16) + (stringBytes[3 + offset] << 8) + stringBytes[4 + offset]);
                                 break;
                             case 4:
-                                result = (UInt64)(UInt32)((array[2 + offset] << 24) + (array[3 + offset] << 16) + (array[4 + offset] << 8) + array[5 + offset]);
+                                result = (UInt64)(UInt32)((stringBytes[2 + offset] << 24) + (stringBytes[3 + offset] << 16) + (stringBytes[4 + offset] << 8) + stringBytes[5 + offset]);
                                 break;
                             case 5:
-                                result = (UInt64)(((UInt64)array[2 + offset] << 32) + ((UInt64)array[3 + offset] << 24) + ((UInt64)array[4 + offset] << 16) + ((UInt64)array[5 + offset] << 8) + (UInt64)array[6 + offset]);
+                                result = (UInt64)(((UInt64)stringBytes[2 + offset] << 32) + ((UInt64)stringBytes[3 + offset] << 24) + ((UInt64)stringBytes[4 + offset] << 16) + ((UInt64)stringBytes[5 + offset] << 8) + (UInt64)stringBytes[6 + offset]);
                                 break;
                             case 6:
-                                result = (UInt64)(((UInt64)array[2 + offset] << 40) + ((UInt64)array[3 + offset] << 32) + ((UInt64)array[4 + offset] << 24) + ((UInt64)array[5 + offset] << 16) + ((UInt64)array[6 + offset] << 8) + (UInt64)array[7 + offset]);
+                                result = (UInt64)(((UInt64)stringBytes[2 + offset] << 40) + ((UInt64)stringBytes[3 + offset] << 32) + ((UInt64)stringBytes[4 + offset] << 24) + ((UInt64)stringBytes[5 + offset] << 16) + ((UInt64)stringBytes[6 + offset] << 8) + (UInt64)stringBytes[7 + offset]);
                                 break;
                             case 7:
-                                result = (UInt64)(((UInt64)array[2 + offset] << 48) + ((UInt64)array[3 + offset] << 40) + ((UInt64)array[4 + offset] << 32) + ((UInt64)array[5 + offset] << 24) + ((UInt64)array[6 + offset] << 16) + ((UInt64)array[7 + offset] << 8) + array[8 + offset]);
+                                result = (UInt64)(((UInt64)stringBytes[2 + offset] << 48) + ((UInt64)stringBytes[3 + offset] << 40) + ((UInt64)stringBytes[4 + offset] << 32) + ((UInt64)stringBytes[5 + offset] << 24) + ((UInt64)stringBytes[6 + offset] << 16) + ((UInt64)stringBytes[7 + offset] << 8) + stringBytes[8 + offset]);
                                 break;
                             case 8:
-                                result = (UInt64)(((UInt64)array[2 + offset] << 56) + ((UInt64)array[3 + offset] << 48) + ((UInt64)array[4 + offset] << 40) + ((UInt64)array[5 + offset] << 32) + ((UInt64)array[6 + offset] << 24) + ((UInt64)array[7 + offset] << 16) + ((UInt64)array[8 + offset] << 8) + array[9 + offset]);
+                                result = (UInt64)(((UInt64)stringBytes[2 + offset] << 56) + ((UInt64)stringBytes[3 + offset] << 48) + ((UInt64)stringBytes[4 + offset] << 40) + ((UInt64)stringBytes[5 + offset] << 32) + ((UInt64)stringBytes[6 + offset] << 24) + ((UInt64)stringBytes[7 + offset] << 16) + ((UInt64)stringBytes[8 + offset] << 8) + stringBytes[9 + offset]);
                                 break;
                         }
                         if (length <= 8)
@@ -282,10 +282,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // gives 0x41424344. A longer payload returns UIntVal.
                 if (DataType == TypeClass.String || DataType == TypeClass.WString)
                 {
-                    byte[] array = StringVal;
-                    if (array != null)
+                    byte[] stringBytes = StringVal;
+                    if (stringBytes != null)
                     {
-                        int length = array.Length;
+                        int length = stringBytes.Length;
                         UInt32 result = 0;
                         int offset = 0;
 
@@ -304,16 +304,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 result = 0;
                                 break;
                             case 1:
-                                result = array[2 + offset];
+                                result = stringBytes[2 + offset];
                                 break;
                             case 2:
-                                result = (UInt32)((array[2 + offset] << 8) + array[3 + offset]);
+                                result = (UInt32)((stringBytes[2 + offset] << 8) + stringBytes[3 + offset]);
                                 break;
                             case 3:
-                                result = (UInt32)((array[2 + offset] << 16) + (array[3 + offset] << 8) + array[4 + offset]);
+                                result = (UInt32)((stringBytes[2 + offset] << 16) + (stringBytes[3 + offset] << 8) + stringBytes[4 + offset]);
                                 break;
                             case 4:
-                                result = (UInt32)((array[2 + offset] << 24) + (array[3 + offset] << 16) + (array[4 + offset] << 8) + array[5 + offset]);
+                                result = (UInt32)((stringBytes[2 + offset] << 24) + (stringBytes[3 + offset] << 16) + (stringBytes[4 + offset] << 8) + stringBytes[5 + offset]);
                                 break;
                         }
                         if (length <= 4)
