@@ -86,17 +86,17 @@ namespace Siemens.Welrator.Lang.Build.DAC
 
 		private List<ISplMakeDependency> GetStructuralDependenciesOfBlock(ICoreObject coreObject)
 		{
-			List<ISplMakeDependency> list = new List<ISplMakeDependency>();
+			List<ISplMakeDependency> dependencyInfos = new List<ISplMakeDependency>();
 			IEnumerable<ICoreObject> allExternals = GetAllExternals(coreObject);
 			foreach (ICoreObject externalCoreObject in allExternals)
 			{
 				ICoreObject usedBlock = GetUsedBlock(coreObject, externalCoreObject);
 				if (usedBlock != null)
 				{
-					UpdateDependencyInfo(usedBlock, list, SplMakeDependencyType.Structural);
+					UpdateDependencyInfo(usedBlock, dependencyInfos, SplMakeDependencyType.Structural);
 				}
 			}
-			return list;
+			return dependencyInfos;
 		}
 
 		private void UpdateBodyDependenciesOfBlock(ICoreObject coreObject, List<ISplMakeDependency> dependencyInfos)
@@ -175,14 +175,14 @@ namespace Siemens.Welrator.Lang.Build.DAC
 		/// </summary>
 		private ICollection<ISplMakeDependency> GetTagDependencies(ICoreObject coreObject)
 		{
-			List<ISplMakeDependency> list = new List<ISplMakeDependency>();
+			List<ISplMakeDependency> dependencyInfos = new List<ISplMakeDependency>();
 			IBLTag iBLTag = coreObject.GetService<IBLTag>();
 			if (iBLTag.DataType == null || !iBLTag.IsStructuredRootTag())
 			{
-				return list;
+				return dependencyInfos;
 			}
-			UpdateDependencyInfo(iBLTag.DataType.CoreObject, list, SplMakeDependencyType.Structural);
-			return list;
+			UpdateDependencyInfo(iBLTag.DataType.CoreObject, dependencyInfos, SplMakeDependencyType.Structural);
+			return dependencyInfos;
 		}
 
 		private ISplMakeDependency GetSplMakeDependency(ICoreObject coreObject, SplMakeDependencyType dependencyType)
