@@ -79,33 +79,33 @@ namespace Siemens.Welrator.Lang.Common.Notification.MetaNotificationBrokerImpl
 
         private IEnumerable<INotificationNode> GetNotificationNodes(IMetaSubscription metaSubscription)
         {
-            var list = new List<INotificationNode>();
+            var notificationNodes = new List<INotificationNode>();
 
             INotificationNode typeNotificationNode = GetTypeNotificationNode(metaSubscription);
-            list.Add(typeNotificationNode);
+            notificationNodes.Add(typeNotificationNode);
 
             if (!metaSubscription.Description.CategorisedCoreTextBackRelations.IsNullOrEmpty())
             {
                 INotificationNode coreTextNotificationNode = GetCoreTextNotificationNode(metaSubscription);
-                list.Add(coreTextNotificationNode);
+                notificationNodes.Add(coreTextNotificationNode);
             }
 
-            return list;
+            return notificationNodes;
         }
 
         private IList<INotificationNode> TryGetNotificationNodes(IMetaSubscription metaSubscription)
         {
-            var list = new List<INotificationNode>();
+            var notificationNodes = new List<INotificationNode>();
 
             if (TryGetNotificationNode(metaSubscription, out INotificationNode typeNotificationNode))
-                list.Add(typeNotificationNode);
+                notificationNodes.Add(typeNotificationNode);
 
             // The core text node is shared, so removing from it is harmless when this subscription
             // never joined it.
             if (TryGetCoreTextNotificationNode(metaSubscription, out INotificationNode coreTextNotificationNode))
-                list.Add(coreTextNotificationNode);
+                notificationNodes.Add(coreTextNotificationNode);
 
-            return list;
+            return notificationNodes;
         }
 
         private void RemoveEmptyNodes(IEnumerable<INotificationNode> nodes)
