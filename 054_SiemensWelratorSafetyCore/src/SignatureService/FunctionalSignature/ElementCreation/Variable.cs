@@ -138,9 +138,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
 				}
 
 				// A copy is returned, so callers cannot change the internal list.
-				var list = this.AdditionalElementList.ToList();
-				list.Insert(this.m_MainElementIndex, this.m_Element);
-				return list;
+				var elements = this.AdditionalElementList.ToList();
+				elements.Insert(this.m_MainElementIndex, this.m_Element);
+				return elements;
 			}
 		}
 
