@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace.Model
         {
             var NVTArgs = failsafeObjectChangedEventArgs as IFailsafeNvtChangedEventArgs;
 
-            var list = new List<INotificationTraceGenericChangeEntry>();
+            var changeEntries = new List<INotificationTraceGenericChangeEntry>();
 
             if (NVTArgs != null)
             {
@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace.Model
                 {
                     foreach (var change in NVTArgs.ObjectChangeEventArgs.ChangeInfosForNamedValueTypes)
                     {
-                        list.Add(CreateGenericChangeEntry(
+                        changeEntries.Add(CreateGenericChangeEntry(
                             ChangeDescriptionGenerator.GetChangeDescription(change, NVTArgs.CausingObject),
                             failsafeObjectChangedEventArgs,
                             failsafeObjectChangedEventBaseTraceInfo));
@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace.Model
                 }
             }
 
-            return list;
+            return changeEntries;
         }
 
         protected override NotificationTransactionType GetNotificationTransactionType(IFailsafeObjectChangedEventArgs failsafeObjectChangedEventArgs)
