@@ -58,8 +58,8 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.Integration
         {
             // Throws if "nodeData" is missing; any type not matched below is treated as not
             // safety-relevant.
-            var obj = inputData["nodeData"];
-            switch (obj)
+            var nodeData = inputData["nodeData"];
+            switch (nodeData)
             {
                 case UaNodeSet nodeSet:
                 {
