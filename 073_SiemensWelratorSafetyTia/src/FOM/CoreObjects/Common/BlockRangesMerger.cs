@@ -123,24 +123,24 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Common
         private bool[] NumberRangeToArray(IEnumerable<BlockRange> ranges)
         {
             // The maximum number of a Failsafe block is 65535
-            var array = new bool[65536];
+            var blockRangeArray = new bool[65536];
             foreach (var range in ranges)
             {
-                FillArray(array, range);
+                FillArray(blockRangeArray, range);
             }
 
-            return array;
+            return blockRangeArray;
         }
 
         /// <summary>
         /// Bounds must lie in 0 to 65535, or the array access throws. A range whose lower bound
         /// exceeds its upper bound marks nothing.
         /// </summary>
-        private void FillArray(bool[] array, BlockRange r)
+        private void FillArray(bool[] blockRangeArray, BlockRange r)
         {
             for (var i = r.LowerBound; i <= r.UpperBound; i++)
             {
-                array[i] = true;
+                blockRangeArray[i] = true;
             }
         }
 
