@@ -67,39 +67,39 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.CoreBuilders
 			// all builders. fomTechnicalCoreObjectsBlFactory is not null-checked and goes only to
 			// the last builder.
 			FBlockExtensionBuilderData builderData = new FBlockExtensionBuilderData(failsafeObjectFactory, fomFunctionalObjectsBlFactory, fomCoreObjectsBlFactory, failsafeBlockIdentityStorage, additionalsFactory, new BlockCandidateFinder(), interfaceCommonFactory.CreatePlainCodedLinkLogic());
-			List<IFSupplementBuilder> list = new List<IFSupplementBuilder>();
+			List<IFSupplementBuilder> builders = new List<IFSupplementBuilder>();
 			// Registration order is the list order consumers see. The specific builders come
 			// before the general extension builders, FBlockExtension and BlockExtension, which
 			// accept broad sets of blocks.
-			AddBuilder(list, new FCodedRtgComDbBuilder(builderData));
-			AddBuilder(list, new FCodedSystemDbBuilder(builderData));
-			AddBuilder(list, new FCodedSystemInstanceDbBuilder(builderData));
-			AddBuilder(list, new FCodedSystemBlockBuilder(builderData));
-			AddBuilder(list, new FCodedLibraryBlockBuilder(builderData));
-			AddBuilder(list, new FCodedLogicBlockBuilder(builderData));
-			AddBuilder(list, new FPlainLibraryBlockBuilder(builderData));
-			AddBuilder(list, new FPlainRtgComDBBuilder(builderData));
-			AddBuilder(list, new FPlainSourceBlockBuilder(builderData));
-			AddBuilder(list, new FPlainLibrarySourceBlockBuilder(builderData));
-			AddBuilder(list, new FPlainSourceDbBuilder(builderData));
-			AddBuilder(list, new FPlainSourceInstanceDbBuilder(builderData));
-			AddBuilder(list, new FPlainLogicBlockBuilder(builderData));
-			AddBuilder(list, new FFrameLibraryBlockBuilder(builderData));
-			AddBuilder(list, new FIoModuleDriverInstanceBuilder(builderData, supplementCachingFailsafeObjectFactory));
-			AddBuilder(list, new FIoModuleDriverSchemaBuilder(builderData, supplementCachingFailsafeObjectFactory));
-			AddBuilder(list, new FIoModuleLibDriverSchemaBuilder(builderData, supplementCachingFailsafeObjectFactory));
-			AddBuilder(list, new FSystemInfoDbBuilder(builderData));
-			AddBuilder(list, new CommunicationCoverSchemaBuilder(builderData));
-			AddBuilder(list, new CommunicationCoverInstanceBuilder(builderData));
-			AddBuilder(list, new FCpuComBlockBuilder(builderData));
-			AddBuilder(list, new CpuCommunicationInstanceBuilder(builderData));
-			AddBuilder(list, new FFrameLogicBlockBuilder(builderData));
-			AddBuilder(list, new FBlockExtensionBuilder(builderData));
-			AddBuilder(list, new StandardLibraryBlockExtensionBuilder(builderData));
-			AddBuilder(list, new BlockExtensionBuilder(builderData));
-			AddBuilder(list, new CpuSwUnitBuilder(fomTechnicalCoreObjectsBlFactory));
+			AddBuilder(builders, new FCodedRtgComDbBuilder(builderData));
+			AddBuilder(builders, new FCodedSystemDbBuilder(builderData));
+			AddBuilder(builders, new FCodedSystemInstanceDbBuilder(builderData));
+			AddBuilder(builders, new FCodedSystemBlockBuilder(builderData));
+			AddBuilder(builders, new FCodedLibraryBlockBuilder(builderData));
+			AddBuilder(builders, new FCodedLogicBlockBuilder(builderData));
+			AddBuilder(builders, new FPlainLibraryBlockBuilder(builderData));
+			AddBuilder(builders, new FPlainRtgComDBBuilder(builderData));
+			AddBuilder(builders, new FPlainSourceBlockBuilder(builderData));
+			AddBuilder(builders, new FPlainLibrarySourceBlockBuilder(builderData));
+			AddBuilder(builders, new FPlainSourceDbBuilder(builderData));
+			AddBuilder(builders, new FPlainSourceInstanceDbBuilder(builderData));
+			AddBuilder(builders, new FPlainLogicBlockBuilder(builderData));
+			AddBuilder(builders, new FFrameLibraryBlockBuilder(builderData));
+			AddBuilder(builders, new FIoModuleDriverInstanceBuilder(builderData, supplementCachingFailsafeObjectFactory));
+			AddBuilder(builders, new FIoModuleDriverSchemaBuilder(builderData, supplementCachingFailsafeObjectFactory));
+			AddBuilder(builders, new FIoModuleLibDriverSchemaBuilder(builderData, supplementCachingFailsafeObjectFactory));
+			AddBuilder(builders, new FSystemInfoDbBuilder(builderData));
+			AddBuilder(builders, new CommunicationCoverSchemaBuilder(builderData));
+			AddBuilder(builders, new CommunicationCoverInstanceBuilder(builderData));
+			AddBuilder(builders, new FCpuComBlockBuilder(builderData));
+			AddBuilder(builders, new CpuCommunicationInstanceBuilder(builderData));
+			AddBuilder(builders, new FFrameLogicBlockBuilder(builderData));
+			AddBuilder(builders, new FBlockExtensionBuilder(builderData));
+			AddBuilder(builders, new StandardLibraryBlockExtensionBuilder(builderData));
+			AddBuilder(builders, new BlockExtensionBuilder(builderData));
+			AddBuilder(builders, new CpuSwUnitBuilder(fomTechnicalCoreObjectsBlFactory));
 			// Read-only wrapper, so consumers cannot change the registrations after construction.
-			m_Builders = list.AsReadOnly();
+			m_Builders = builders.AsReadOnly();
 		}
 
 		/// <summary>
