@@ -385,9 +385,9 @@ namespace Siemens.Welrator.Safety.UI
         /// <summary>
         /// CoreObject-Preparation before given to command (mainSafety=core)
         /// </summary>
-        private ICoreObject PrepareInputValue(object obj)
+        private ICoreObject PrepareInputValue(object inputValue)
         {
-            return obj as ICoreObject;
+            return inputValue as ICoreObject;
         }
         #endregion
         #region change commands
@@ -558,16 +558,16 @@ namespace Siemens.Welrator.Safety.UI
         {
             // Lists every instance block of the main safety function block that exposes
             // IBrowsable; entries without that interface are skipped.
-            List<IBrowsable> list = new List<IBrowsable>();
+            List<IBrowsable> rootCollection = new List<IBrowsable>();
             foreach (IFInstanceDataBlock idb in GetAllMainSafetyIdbs())
             {
                 IBrowsable browse = idb.ExtractEncapsulatedCoreObject() as IBrowsable;
                 if (browse != null)
                 {
-                    list.Add(browse);
+                    rootCollection.Add(browse);
                 }
             }
-            return list;
+            return rootCollection;
         }
     }
 }
