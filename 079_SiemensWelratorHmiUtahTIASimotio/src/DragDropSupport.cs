@@ -167,12 +167,12 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 	  }
 
 	  int retValue = 0;
-	  string[] list = destinationItem.ChildhmiTypes;
+	  string[] childHmiTypes = destinationItem.ChildhmiTypes;
 	  string temp = treeHandler.ItemTypes.GetUtahHmiType(type);
 	  // Finally the dragged type must be one of the destination's allowed child HMI types.
-	  for(int i=0;list != null && retValue == 0 && i<list.GetLength(0);i++)
+	  for(int i=0;childHmiTypes != null && retValue == 0 && i<childHmiTypes.GetLength(0);i++)
 	  {
-		if (list[i] == temp)
+		if (childHmiTypes[i] == temp)
 		{
 		  // Drag and Drop supported
 		  retValue = 1;
