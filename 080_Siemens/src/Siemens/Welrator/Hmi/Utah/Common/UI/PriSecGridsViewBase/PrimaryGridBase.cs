@@ -64,20 +64,20 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.PriSecGridsViewBase
 					Cell selectedCell = selectedCells[nCell];
 					if (selectedCell!=null)
 					{
-						object obj = null;
+						object referringObject = null;
 						try
 						{
 							// A cell whose content cannot be read is logged and skipped, so its
 							// entry in the result stays null.
-							obj = selectedCell.CellData.Content.ReferringObject;
+							referringObject = selectedCell.CellData.Content.ReferringObject;
 						}
 						catch (SystemException exception)
 						{
 							PriSecGridsViewBaseDebug.LogException(this,exception);
 						}
-						if (obj != null)
+						if (referringObject != null)
 						{
-							IHmiObject hmiObject = obj as IHmiObject;
+							IHmiObject hmiObject = referringObject as IHmiObject;
 							if (hmiObject != null)
 							{
 								// Hmi objects are passed to the secondary grid as their handle,
@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.PriSecGridsViewBase
 							}
 							else
 							{
-								this.rightGridBase.LeftSelectHmiObjectHandle = obj;
+								this.rightGridBase.LeftSelectHmiObjectHandle = referringObject;
 							}
 							// The result lines up with the input by index; entries for null or
 							// unreadable cells stay null.
