@@ -267,10 +267,10 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                     var memberSelectorFilter = dataTypeManager.GetMemberSelectorFilter("AsIdFilter", "SINAMICS Drive");
                     var nameFilter = new MemberSelector(new IMemberSelectorFilter[]{new ExcludeFilter(true, true, true),
                         new NameFilter(dataType),memberSelectorFilter});
-                    var list = DAHelper.LoadObjects(dataTypeManager, nameFilter, true);
-                    if (list.Count > 0)
+                    var matchingDataTypes = DAHelper.LoadObjects(dataTypeManager, nameFilter, true);
+                    if (matchingDataTypes.Count > 0)
                     {
-                        return (list[0] as IHmiObject).Handle;
+                        return (matchingDataTypes[0] as IHmiObject).Handle;
                     }
                     else
                     {
