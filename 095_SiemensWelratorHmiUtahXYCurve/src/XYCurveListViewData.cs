@@ -206,8 +206,8 @@ namespace Siemens.Welrator.Hmi.Utah.XYCurve
             {
                 // based on the list item given, we have
                 // to create a object of the same type
-                var obj = ConvertToIHmiObject(args.StartingRowId);
-                if (obj is IPropertyAccess hmiObjectParameterProperties)
+                var startingRowObject = ConvertToIHmiObject(args.StartingRowId);
+                if (startingRowObject is IPropertyAccess hmiObjectParameterProperties)
                 {
                     // we now have a XYCurve object, but we
                     // need its parameters and values
@@ -215,7 +215,7 @@ namespace Siemens.Welrator.Hmi.Utah.XYCurve
                     if (props != null)
                     {
                         // make sure we have a XYCurve object
-                        if (obj.BaseHmiObject is IHmiXYCurve curve)
+                        if (startingRowObject.BaseHmiObject is IHmiXYCurve curve)
                         {
                             // we want to find the data type of the control
                             if (typeDescr.Instance is XYTrendView trendViewCtrl)
@@ -252,7 +252,7 @@ namespace Siemens.Welrator.Hmi.Utah.XYCurve
                     // The new curve is created with the selected curve's name; props can still be
                     // null here when the row has no Properties dictionary.
                     args.NewObject = manager.CreateHmiObject(parent,
-                                                             obj.Name,
+                                                             startingRowObject.Name,
                                                              props);
 
                     if (args.NewObject.BaseHmiObject is HmiXYCurve hmiCurve)
