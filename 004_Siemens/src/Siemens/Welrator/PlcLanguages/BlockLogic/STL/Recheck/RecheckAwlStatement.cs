@@ -214,7 +214,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
                 {
                     if (member.ContainsComments)
                     {
-                        List<TokenBase> list = new List<TokenBase>();
+                        List<TokenBase> nonCommentElements = new List<TokenBase>();
                         for (int i = 0; i < member.InnerElements.Length; i++)
                         {
                             TokenBase innerElement = member.InnerElements[i];
@@ -228,11 +228,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
                             }
                             else
                             {
-                                list.Add(innerElement);
+                                nonCommentElements.Add(innerElement);
                             }
                             this.CurrentTokenNumber++;
                         }
-                        member.InnerElements = list.ToArray();
+                        member.InnerElements = nonCommentElements.ToArray();
                     }
                     else
                     {
@@ -1128,16 +1128,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
         /// <returns></returns>
         private RecheckError CheckSpecialOperand(Mnemonic mnemonic)
         {
-            Condition flag;
+            Condition condition;
             string op = this.TokenInfos.Current.Value.ToUpperInvariant();
             if (this.Operation >= AwlOperator.And && this.Operation <= AwlOperator.QassignR || this.Operation == AwlOperator.LoadIndirect)
             {
                 if (this.TokenInfos.Current.Type == TokenType.Separator)
                 {
                     this.AddNumBLsCRs(NumBlCrIndex.Range, this.TokenInfos.Current);
-                    if (AwlTables.GetInstance(mnemonic).FlagsToCondtion(op, out flag))
+                    if (AwlTables.GetInstance(mnemonic).FlagsToCondtion(op, out condition))
                     {
-                        this.StatementCondition = flag;
+                        this.StatementCondition = condition;
                     }
                     else
                     {
@@ -1186,10 +1186,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
             }
             else
             {
-                if (AwlTables.GetInstance(mnemonic).FlagsToCondtion(op, out flag))
+                if (AwlTables.GetInstance(mnemonic).FlagsToCondtion(op, out condition))
                 {
                     this.AddNumBLsCRs(NumBlCrIndex.Range, this.TokenInfos.Current);
-                    this.StatementCondition = flag;
+                    this.StatementCondition = condition;
                     return null;
                 }
                 else if (op == "ACCU1"
@@ -1664,13 +1664,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
         /// <summary>
         /// PopFirstList
         /// </summary>
-        /// <param name="list"></param>
-        private void PopFirstList(TokenList list)
+        /// <param name="tokenList"></param>
+        private void PopFirstList(TokenList tokenList)
         {
             // The token number grows only when a token was actually removed.
-            if (list.Count > 0)
+            if (tokenList.Count > 0)
             {
-                list.PopFirst();
+                tokenList.PopFirst();
 
                 this.CurrentTokenNumber++;
             }
@@ -1683,15 +1683,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
         private void AddIdentInformationComments(TokenBase identInfoDest)
         {
             TokenBase comment = null;
-            TokenBase[] array = identInfoDest.InnerElements;
-            for (int i = 0; i < array.Length; i++)
+            TokenBase[] innerElements = identInfoDest.InnerElements;
+            for (int i = 0; i < innerElements.Length; i++)
             {
-                comment = array[i];
+                comment = innerElements[i];
                 if (comment.IsComment())
                 {
                     // Each comment is replaced by the instance that AddComment returns; every
                     // inner element takes one token number.
-                    array[i] = this.AddComment(comment);
+                    innerElements[i] = this.AddComment(comment);
                 }
                 this.CurrentTokenNumber++;
             }
