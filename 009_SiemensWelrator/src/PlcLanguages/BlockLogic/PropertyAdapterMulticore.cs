@@ -100,23 +100,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			get
 			{
-				object obj = null;
+				object propertyValue = null;
 				// Without event data, scripting mode receives -1 and the UI receives "---" as a
 				// placeholder.
 				IOrganizationBlockEventDataAttributes eventDataFromOB = GetEventDataFromOB<IOrganizationBlockEventDataAttributes>(this.IECPLObject as IPlusCodeBlock);
 				if (eventDataFromOB != null)
 				{
-					obj = eventDataFromOB.TaskGroupName;
+					propertyValue = eventDataFromOB.TaskGroupName;
 				}
 				else if (IsOpennessModeActive())
 				{
-					obj = -1;
+					propertyValue = -1;
 				}
 				else
 				{
-					obj = "---";
+					propertyValue = "---";
 				}
-				return obj;
+				return propertyValue;
 			}
 			set
 			{
@@ -348,28 +348,28 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// The value must be the stored group name as a string, otherwise the cast throws. A
 			// number that is neither core 1 nor core 2 is shown with the default caption.
 			uint taskGroup = TaskGroupMapper.GetNumber((string)value);
-			object obj = taskGroup;
+			object result = taskGroup;
 			if (destinationType == typeof(MultiLanguageString))
 			{
 				if (taskGroup == TaskGroupMapper.GetNumber(TaskGroupMapper.UserCore1))
 				{
-					obj = m_TaskGroups[TaskGroupMapper.GetNumber(TaskGroupMapper.UserCore1)];
+					result = m_TaskGroups[TaskGroupMapper.GetNumber(TaskGroupMapper.UserCore1)];
 				}
 				else if (taskGroup == TaskGroupMapper.GetNumber(TaskGroupMapper.UserCore2))
 				{
-					obj = m_TaskGroups[TaskGroupMapper.GetNumber(TaskGroupMapper.UserCore2)];
+					result = m_TaskGroups[TaskGroupMapper.GetNumber(TaskGroupMapper.UserCore2)];
 				}
 				else
 				{
-					obj = m_TaskGroups[TaskGroupMapper.GetNumber(TaskGroupMapper.Default)];
+					result = m_TaskGroups[TaskGroupMapper.GetNumber(TaskGroupMapper.Default)];
 				}
 			}
 			else if (destinationType == typeof(string))
 			{
 				// String conversion yields the group number, not its name.
-				obj = taskGroup.ToString();
+				result = taskGroup.ToString();
 			}
-			return obj;
+			return result;
 		}
 
 		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
