@@ -80,8 +80,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 return new List<ISplSwType>();
             }
 
-            List<ISplSwType> list = GetTemplateParameterTypeValues(node, templateParameterName1, templateParameterName2, templateParameterTyp2, filterCodeBlock, genIf.Version.ToString(), controllerTarget, typeOfCompiler, LibraryElementNamespace.WhiteList, libraryElement, true);
-            return list;
+            return GetTemplateParameterTypeValues(node, templateParameterName1, templateParameterName2, templateParameterTyp2, filterCodeBlock, genIf.Version.ToString(), controllerTarget, typeOfCompiler, LibraryElementNamespace.WhiteList, libraryElement, true);
         }
 
         private List<ISplSwType> GetTemplateParameterTypeValues
@@ -368,7 +367,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 return new List<string>();
             }
 
-            List<string> list = new List<string>();
+            List<string> operations = new List<string>();
             foreach (XmlNode codeNode in target.ChildNodes)
             {
                 if (codeNode.HasChildNodes && this.FilterCodeBlock(codeNode, ref codeBlockName, versionGuid, controllerTarget))
@@ -400,9 +399,9 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                                 {
                                     foreach (string operation in valueAttribute.Value.Split(new char[] { ' ' }))
                                     {
-                                        if (!list.Contains(operation))
+                                        if (!operations.Contains(operation))
                                         {
-                                            list.Add(operation);
+                                            operations.Add(operation);
                                         }
                                     }
                                 }
@@ -412,7 +411,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 }
             }
 
-            return list;
+            return operations;
         }
 
         private static int GetNumberFromAbsoluteFilterCodeBlock(string filterCodeBlock, int prefixSignsToRemove)
