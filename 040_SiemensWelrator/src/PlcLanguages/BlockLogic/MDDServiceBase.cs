@@ -98,7 +98,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         protected List<int> GetListFromRangeList(string element, bool mandatory)
         {
-            List<int> list = new List<int>();
+            List<int> values = new List<int>();
 
             if (!TryGetMddProperty(element, out IList<IRangeEntry<int>> rangeList))
             {
@@ -108,7 +108,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 {
                     throw new InvalidOperationException("Error getting " + element + " from " + m_MddProperties.ConfigObjectTypeName + "!");
                 }
-                return list;
+                return values;
             }
 
             foreach (var range in rangeList)
@@ -119,13 +119,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 // Capacity grows by the element count of each range before it is filled, so each
                 // range costs at most one reallocation. A range 3-5 adds 3 (5 - 3 + 1).
-                list.Capacity += range.MaxValue - range.MinValue + 1;
+                values.Capacity += range.MaxValue - range.MinValue + 1;
 
                 for (var value = range.MinValue; value <= range.MaxValue; value++)
-                    list.Add(value);
+                    values.Add(value);
             }
 
-            return list;
+            return values;
         }
 
         protected PEDictionary<int, int> GetListFromRangeListWithFloats(string element, bool mandatory)
@@ -232,7 +232,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         protected byte[] GetByteListFromRangeList(string element, bool mandatory)
         {
-            List<byte> list = new List<byte>(8);
+            List<byte> values = new List<byte>(8);
 
             // When the property is missing and not mandatory, an empty array is returned.
             if (!TryGetMddProperty(element, out IList<IRangeEntry<byte>> rangeList))
@@ -251,12 +251,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // so the cast below keeps it unchanged.
                     for (int value = range.MinValue; value <= range.MaxValue; value++)
                     {
-                        list.Add((byte)value);
+                        values.Add((byte)value);
                     }
                 }
             }
 
-            return list.ToArray();
+            return values.ToArray();
         }
 
         protected MDDMinMax GetRange(string element)
@@ -264,9 +264,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // A missing property throws InvalidOperationException.
             var range = GetMddPropertyOrThrow<IRangeEntry<int>>(element);
 
-            var result = new MDDMinMax(range);
-            
-            return result;
+            return new MDDMinMax(range);
         }
 
         /// <summary>
