@@ -38,15 +38,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         public virtual byte[] ToByteArray
         {
             get {
-                var list = new List<byte>();
-                list.AddRange(header);
+                var bytes = new List<byte>();
+                bytes.AddRange(header);
 
                 foreach (var item in listSubBlocks)
                 {
-                    list.AddRange(item);
+                    bytes.AddRange(item);
                 }
 
-                return list.ToArray();
+                return bytes.ToArray();
             }
         }
 
@@ -131,15 +131,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         {
             get
             {
-                List<byte> list = new List<byte>();
-                list.AddRange(header);
+                List<byte> bytes = new List<byte>();
+                bytes.AddRange(header);
 
                 foreach (var item in listSubBlocks)
                 {
-                    list.AddRange(item);
+                    bytes.AddRange(item);
                 }
 
-                return list.ToArray();
+                return bytes.ToArray();
             }
         }
 
