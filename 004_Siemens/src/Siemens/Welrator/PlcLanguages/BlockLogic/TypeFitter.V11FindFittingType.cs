@@ -117,22 +117,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     if (!hashSet2.Contains(typeClass2))
                     {
                         // The candidates are copied to an array because the search methods take
-                        // arrays. array[0] is the fallback, and it is the first element in the
+                        // arrays. candidates[0] is the fallback, and it is the first element in the
                         // set's enumeration order, which HashSet does not define.
-                        TypeClass[] array = new TypeClass[hashSet2.Count];
-                        hashSet2.CopyTo(array);
+                        TypeClass[] candidates = new TypeClass[hashSet2.Count];
+                        hashSet2.CopyTo(candidates);
                         switch (cpuClass)
                         {
                             case PlcScope.S71500:
                             case PlcScope.S71500MP:
-                                typeClass2 = this.FindFittingTypesS71500(typeClass2, array, array[0]);
+                                typeClass2 = this.FindFittingTypesS71500(typeClass2, candidates, candidates[0]);
                                 break;
                             case PlcScope.S7200:
-                                typeClass2 = this.FindFittingTypesS71200(typeClass2, array, array[0], false);
+                                typeClass2 = this.FindFittingTypesS71200(typeClass2, candidates, candidates[0], false);
                                 break;
                             case PlcScope.URTS300:
                             case PlcScope.Classic:
-                                typeClass2 = this.FindFittingTypesClassic(typeClass2, array, array[0]);
+                                typeClass2 = this.FindFittingTypesClassic(typeClass2, candidates, candidates[0]);
                                 break;
                         }
                     }
@@ -292,11 +292,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 {
                     throw new System.ArgumentNullException("possibleTypes");
                 }
-                // num counts the operand types not yet handled. Each matched type decrements it,
+                // unhandledTypeCount counts the operand types not yet handled. Each matched type decrements it,
                 // so the method stops once every operand type has narrowed the set. Operand types
                 // without a step here are never counted down, so all remaining checks still run
                 // for them.
-                int num = typeSet.Count;
+                int unhandledTypeCount = typeSet.Count;
                 // Pointer, Any, Variant and ARRAY are checked first. For them the set is narrowed
                 // by the single type rather than by a sequence, so mixing one of them with other
                 // operands usually empties the set.
@@ -305,7 +305,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     TypeFitter.IntersectWithType(possibleTypes, TypeClass.Pointer);
                     // An empty set cannot be narrowed further, so returning early gives the same
                     // result and skips the remaining lookups.
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -313,7 +313,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.Any))
                 {
                     TypeFitter.IntersectWithType(possibleTypes, TypeClass.Any);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -321,7 +321,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.Variant))
                 {
                     TypeFitter.IntersectWithType(possibleTypes, TypeClass.Variant);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -329,7 +329,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.ARRAY))
                 {
                     TypeFitter.IntersectWithType(possibleTypes, TypeClass.ARRAY);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -337,14 +337,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // From here each operand type intersects the set with its own 1500 sequence. A
                 // candidate survives only if it lies in the sequence of every operand type
                 // present. Example: operands { Int, DInt } first keep the DInt sequence, then the
-                // Int sequence. num goes 2 to 1 to 0, and the method returns after the Int step.
+                // Int sequence. unhandledTypeCount goes 2 to 1 to 0, and the method returns after the Int step.
                 if (typeSet.Contains(TypeClass.Real))
                 {
                     // Real is handled before the integer and bit-string steps. Reordering the
                     // steps changes which step empties the set first, but not the final
                     // intersection, because intersection does not depend on order.
                     possibleTypes.IntersectWith(TypeFitterV11.s_RealSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -352,7 +352,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.LTIME))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_LTimeSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -360,7 +360,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.LTOD))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_LTODSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -368,7 +368,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.LInt))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_LIntSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -376,7 +376,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.LDT))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_LDTSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -384,7 +384,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.DTL))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_DTLSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -392,7 +392,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.DT))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_DTSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -400,7 +400,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.ULInt))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_ULIntSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -408,7 +408,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.LWord))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_LWordSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -416,7 +416,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.DInt))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_DIntSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -424,7 +424,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.TIME))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_TimeSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -432,7 +432,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.TOD))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_TODSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -440,7 +440,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.Int))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_IntSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -448,7 +448,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.SInt))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_SIntSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -456,7 +456,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.DATE))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_DateSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -464,7 +464,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.UDInt))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_UDIntSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -472,7 +472,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.Dword))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_DWordSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -480,7 +480,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.WChar))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_WCharSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -488,7 +488,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.Char))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_CharSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -496,7 +496,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.UInt))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_UIntSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -504,7 +504,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.Word))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_WordSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
@@ -512,7 +512,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (typeSet.Contains(TypeClass.USInt))
                 {
                     possibleTypes.IntersectWith(TypeFitterV11.s_USIntSequenceS71500);
-                    if (possibleTypes.Count == 0 || --num == 0)
+                    if (possibleTypes.Count == 0 || --unhandledTypeCount == 0)
                     {
                         return;
                     }
