@@ -662,7 +662,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
             }
 
             bool isValid = true;
-            var list = new List<Part>();
+            var parts = new List<Part>();
             bool isInsideString = false;
             int brackets = 0;
             int index = 0;
@@ -706,7 +706,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
                         if (!isInsideString && brackets == 0)
                         {
                             string substring = text.Substring(index, i - index);
-                            if (!ParsePart(substring, list))
+                            if (!ParsePart(substring, parts))
                             {
                                 isValid = false;
                             }
@@ -727,12 +727,12 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
             if (index <= text.Length)
             {
                 string substring = text.Substring(index, i - index);
-                if (!ParsePart(substring, list))
+                if (!ParsePart(substring, parts))
                 {
                     isValid = false;
                 }
             }
-            return new SymbolicInfo(text, isValid, new PartList(list));
+            return new SymbolicInfo(text, isValid, new PartList(parts));
         }
 
         private static Part ParsePart(string input, out bool isValid)
@@ -824,11 +824,11 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
             return new Part(name, isSKZ, arrayAccess);
         }
 
-        private static bool ParsePart(string input, List<Part> list)
+        private static bool ParsePart(string input, List<Part> parts)
         {
             bool isValid;
             var part = ParsePart(input, out isValid);
-            list.Add(part);
+            parts.Add(part);
             return isValid;
         }
 
@@ -838,7 +838,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
         /// </summary>
         private static bool ScanArrayAccess(string input, out ArrayAccess result)
         {
-            var list = new List<string>(8);
+            var indices = new List<string>(8);
             bool isValid = true;
             bool isInsideString = false;
             int brackets = 0;
@@ -869,7 +869,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
                             if (brackets == 0)
                             {
                                 string s = input.Substring(index, i - index);
-                                list.Add(s.Trim());
+                                indices.Add(s.Trim());
                                 index = i + 1;
                             }
                             else if (brackets < 0)
@@ -882,7 +882,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
                         if (!isInsideString && brackets == 1)
                         {
                             string s = input.Substring(index, i - index);
-                            list.Add(s.Trim());
+                            indices.Add(s.Trim());
                             index = i + 1;
                         }
                         break;
@@ -902,10 +902,10 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.EditableXRef.Resolver
             if (brackets > 0)
             {
                 string s = input.Substring(index, i - index);
-                list.Add(s.Trim());
+                indices.Add(s.Trim());
             }
 
-            result = new ArrayAccess(list);
+            result = new ArrayAccess(indices);
             return isValid;
         }
     }
