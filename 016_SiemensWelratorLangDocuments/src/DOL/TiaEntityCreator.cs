@@ -90,9 +90,9 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 		return (IIECPLObject)(object)codeBlock;
 	}
 
-	private void SetupCompilerSettings(ICodeBlock obj, NameObjectCollection blockAttributes)
+	private void SetupCompilerSettings(ICodeBlock codeBlock, NameObjectCollection blockAttributes)
 	{
-		ICompilerSettings compilerSettings = ((IBlock)obj).GetCompilerSettings();
+		ICompilerSettings compilerSettings = ((IBlock)codeBlock).GetCompilerSettings();
 		// SetEnoFlagAutomatically is written as text; when it is missing, "false" is stored, so
 		// the setting is always written.
 		if (Siemens.Welrator.PlcLanguages.Utilities.Toolbox.EnumerableExtensions.Contains((IEnumerable)blockAttributes, (object)"SetEnoFlagAutomatically"))
@@ -375,14 +375,14 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 
 	private string RemoveDollarsPlusDoubleQuotesFromName(string typeName)
 	{
-		string text = typeName;
-		if (text != null && text.IsQuoted())
+		string name = typeName;
+		if (name != null && name.IsQuoted())
 		{
-			text = StringHelper.RemoveDoubleQuotes(text);
+			name = StringHelper.RemoveDoubleQuotes(name);
 		}
 		// "$$" is replaced before "$\"", so an escaped dollar followed by a quote is not read as
 		// an escaped quote.
-		return text?.Replace("$$", "$").Replace("$\"", "\"");
+		return name?.Replace("$$", "$").Replace("$\"", "\"");
 	}
 
 	/// <summary>
@@ -414,10 +414,10 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 	{
 		if (splObject != null)
 		{
-			object obj = blockAttributes["Accessibility"];
-			if (obj != null)
+			object accessibility = blockAttributes["Accessibility"];
+			if (accessibility != null)
 			{
-				SetAccessSpecifier(splObject, obj.ToString());
+				SetAccessSpecifier(splObject, accessibility.ToString());
 			}
 			if (isNamespaceSupported)
 			{
@@ -524,24 +524,24 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 		// -1 is passed when no Number attribute is given; a value that cannot be converted makes
 		// Convert.ToInt32 throw.
 		int result = -1;
-		object obj = blockAttributes["Number"];
-		if (obj != null)
+		object number = blockAttributes["Number"];
+		if (number != null)
 		{
-			result = Convert.ToInt32(obj);
+			result = Convert.ToInt32(number);
 		}
 		return result;
 	}
 
 	private ProgrammingLanguage GetLanguage(NameObjectCollection blockAttributes)
 	{
-		object obj = blockAttributes["Language"];
+		object language = blockAttributes["Language"];
 		object typePostfix = blockAttributes["TypePostfix"];
 		// A missing or unknown language falls back to the same value used for BRIVOBEX; FBD and LAD
 		// pick a separate value when TypePostfix is present.
 		ProgrammingLanguage result = (ProgrammingLanguage)4;
-		if (obj != null)
+		if (language != null)
 		{
-			switch (obj.ToString().ToUpper(CultureInfo.InvariantCulture))
+			switch (language.ToString().ToUpper(CultureInfo.InvariantCulture))
 			{
 			case "FBD":
 				result = ((typePostfix != null) ? ((ProgrammingLanguage)33) : ((ProgrammingLanguage)3));
