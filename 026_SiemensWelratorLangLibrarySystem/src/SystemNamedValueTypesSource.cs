@@ -57,13 +57,13 @@ internal class SystemNamedValueTypesSource : INamedValueTypesSource, INamedValue
 
 	IList<INamedValueType> INamedValueTypesLookup.GetNamedValueTypes()
 	{
-		IList<INamedValueType> list = new List<INamedValueType>();
+		IList<INamedValueType> namedValueTypes = new List<INamedValueType>();
 		foreach (ISystemLibraryElement systemLibraryElement in m_DocumentLibraryElementsInfoProvider.GetSystemLibraryElements(m_SwTarget, LibraryElementKind.NamedValueType))
 		{
 			INamedValueType businessLogic = m_DocumentLibraryElementsInfoProvider.GetBusinessLogic<INamedValueType>(systemLibraryElement);
-			list.Add(businessLogic);
+			namedValueTypes.Add(businessLogic);
 		}
-		return list;
+		return namedValueTypes;
 	}
 
 	IList<INamedValueType> INamedValueTypesLookup.GetNamedValueTypes(string fqn)
@@ -133,10 +133,10 @@ internal class SystemNamedValueTypesSource : INamedValueTypesSource, INamedValue
 			// entity name alone is used, and a null entity becomes "".
 			if (!c.Namespace.IsNullOrEmpty())
 			{
-				string obj = c.Namespace;
-				string text = ".";
+				string namespaceName = c.Namespace;
+				string separator = ".";
 				string entityName = c.EntityName;
-				fqn = obj + text + entityName;
+				fqn = namespaceName + separator + entityName;
 			}
 			else
 			{
@@ -186,18 +186,18 @@ internal class SystemNamedValueTypesSource : INamedValueTypesSource, INamedValue
 
 	private ChangedNamedValueTypesEventArgs GetChangedNamedValueTypesEventArgs(LibraryElementChangeEventArgs eventArgs)
 	{
-		List<IChangeInfoNamedValueType> list = new List<IChangeInfoNamedValueType>();
+		List<IChangeInfoNamedValueType> changeInfos = new List<IChangeInfoNamedValueType>();
 		foreach (ISystemLibraryElement addedSystemLibraryElement in eventArgs.AddedSystemLibraryElements)
 		{
 			INamedValueType businessLogic = m_DocumentLibraryElementsInfoProvider.GetBusinessLogic<INamedValueType>(addedSystemLibraryElement);
-			list.Add(new ChangeInfoNamedValueTypePrivate(ChangedProperty.Added, businessLogic, new List<IChangeInfoNamedValue>()));
+			changeInfos.Add(new ChangeInfoNamedValueTypePrivate(ChangedProperty.Added, businessLogic, new List<IChangeInfoNamedValue>()));
 		}
 		foreach (ISystemLibraryElement removedSystemLibraryElement in eventArgs.RemovedSystemLibraryElements)
 		{
 			INamedValueType businessLogic2 = m_DocumentLibraryElementsInfoProvider.GetBusinessLogic<INamedValueType>(removedSystemLibraryElement);
-			list.Add(new ChangeInfoNamedValueTypePrivate(ChangedProperty.Removed, businessLogic2, new List<IChangeInfoNamedValue>()));
+			changeInfos.Add(new ChangeInfoNamedValueTypePrivate(ChangedProperty.Removed, businessLogic2, new List<IChangeInfoNamedValue>()));
 		}
-		return new ChangedNamedValueTypesEventArgs(list, GetChangeReason(eventArgs.Action));
+		return new ChangedNamedValueTypesEventArgs(changeInfos, GetChangeReason(eventArgs.Action));
 	}
 
 	/// <summary>
@@ -224,12 +224,12 @@ internal class SystemNamedValueTypesSource : INamedValueTypesSource, INamedValue
 
 	private IList<INamedValueType> GetNamedValueTypes(LibraryIdentifier fullyQualifiedName)
 	{
-		IList<INamedValueType> list = new List<INamedValueType>();
+		IList<INamedValueType> namedValueTypes = new List<INamedValueType>();
 		ISystemLibraryElement systemLibraryElement = m_DocumentLibraryElementsInfoProvider.TryGetSystemLibraryElement(m_SwTarget, LibraryElementKind.NamedValueType, fullyQualifiedName);
 		if (systemLibraryElement != null)
 		{
-			list.Add(m_DocumentLibraryElementsInfoProvider.GetBusinessLogic<INamedValueType>(systemLibraryElement));
+			namedValueTypes.Add(m_DocumentLibraryElementsInfoProvider.GetBusinessLogic<INamedValueType>(systemLibraryElement));
 		}
-		return list;
+		return namedValueTypes;
 	}
 }
