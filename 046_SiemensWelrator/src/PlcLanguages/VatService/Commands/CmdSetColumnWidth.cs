@@ -27,9 +27,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands {
 			// Keys that are not supported columns are skipped; a value that is not an int throws
 			// on the cast.
 			for (int i = 0; i < command.Arguments.AllKeys.Length; i++) {
-				string text = command.Arguments.AllKeys[i];
-				if (VarTableLayoutDefinitions.IsColumnSupported(text)) {
-					varTable.SetColumnWidth(text, (int)command.Arguments[text]);
+				string columnKey = command.Arguments.AllKeys[i];
+				if (VarTableLayoutDefinitions.IsColumnSupported(columnKey)) {
+					varTable.SetColumnWidth(columnKey, (int)command.Arguments[columnKey]);
 				}
 			}
 			commandResult.ReturnCode = Siemens.Automation.CommonServices.CommandReturnCodes.Executed;
@@ -44,59 +44,59 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands {
 				throw new global::System.ArgumentNullException("command");
 			}
 			CmdSetColumnWidth.CheckCommand(command);
-			List<string> list = new List<string>();
+			List<string> headingNames = new List<string>();
 			for (int i = 0; i < command.Arguments.AllKeys.Length; i++) {
 				// Both status bitmap columns map to the same "Status" heading, so setting both
 				// puts the name in the text twice.
 				if (string.Compare("Status1BMP", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0 || string.Compare("Status2BMP", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-					list.Add("Heading.ColDisplayName.Status");
+					headingNames.Add("Heading.ColDisplayName.Status");
 				} else {
 					if (string.Compare("TagName", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-						list.Add("Heading.ColDisplayName.TagName");
+						headingNames.Add("Heading.ColDisplayName.TagName");
 					} else {
 						if (string.Compare("Address", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-							list.Add("Heading.ColDisplayName.Address");
+							headingNames.Add("Heading.ColDisplayName.Address");
 						} else {
 							if (string.Compare("Format", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-								list.Add("Heading.ColDisplayName.DisplayFormat");
+								headingNames.Add("Heading.ColDisplayName.DisplayFormat");
 							} else {
 								if (string.Compare("MonitorValue", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-									list.Add("Heading.ColDisplayName.MonitorValue");
+									headingNames.Add("Heading.ColDisplayName.MonitorValue");
 								} else {
 									if (string.Compare("MonitorTrigger", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-										list.Add("Heading.ColDisplayName.MonitorTrigger");
+										headingNames.Add("Heading.ColDisplayName.MonitorTrigger");
 									} else {
 										if (string.Compare("ModifyTrigger", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-											list.Add("Heading.ColDisplayName.ModifyTrigger");
+											headingNames.Add("Heading.ColDisplayName.ModifyTrigger");
 										} else {
 											if (string.Compare("ModifyValue", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-												list.Add("Heading.ColDisplayName.ModifyValue");
+												headingNames.Add("Heading.ColDisplayName.ModifyValue");
 											} else {
 												// The bitmap parts of the modify and force value
 												// columns are also named "Status" rather than after
 												// their value column.
 												if (string.Compare("ModifyValueBMP2", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-													list.Add("Heading.ColDisplayName.Status");
+													headingNames.Add("Heading.ColDisplayName.Status");
 												} else {
 													if (string.Compare("ModifyValueCheckBox", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-														list.Add("Heading.ColDisplayName.ModifyValueCheckbox");
+														headingNames.Add("Heading.ColDisplayName.ModifyValueCheckbox");
 													} else {
 														if (string.Compare("ForceValue", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-															list.Add("Heading.ColDisplayName.ForceValue");
+															headingNames.Add("Heading.ColDisplayName.ForceValue");
 														} else {
 															if (string.Compare("ForceValueBMP2", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-																list.Add("Heading.ColDisplayName.Status");
+																headingNames.Add("Heading.ColDisplayName.Status");
 															} else {
 																if (string.Compare("ForceValueCheckBox", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-																	list.Add("Heading.ColDisplayName.ForceValueCheckbox");
+																	headingNames.Add("Heading.ColDisplayName.ForceValueCheckbox");
 																} else {
 																	if (string.Compare("Comment", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-																		list.Add("Heading.ColDisplayName.Comment");
+																		headingNames.Add("Heading.ColDisplayName.Comment");
 																	} else {
 																		// Keys matching none of these names add no text,
 																		// though Execute may still apply their widths.
 																		if (string.Compare("TagComment", command.Arguments.AllKeys[i], StringComparison.Ordinal) == 0) {
-																			list.Add("Heading.ColDisplayName.TagComment");
+																			headingNames.Add("Heading.ColDisplayName.TagComment");
 																		}
 																	}
 																}
@@ -115,19 +115,19 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands {
 			}
 			// The resource string takes one argument; with no recognised key it stays an empty
 			// string.
-			object[] array = new object[1];
-			array[0] = string.Empty;
-			if (list.Count > 0) {
-				array[0] = new Siemens.Automation.Basics.MultiLanguageString(list[0], "Siemens.Simatic.Lang.VATViewer.dll", "Siemens.Simatic.PlcLanguages.VATViewer.VATViewerView");
-				for (int j = 1; j < list.Count; j++) {
+			object[] descriptionArguments = new object[1];
+			descriptionArguments[0] = string.Empty;
+			if (headingNames.Count > 0) {
+				descriptionArguments[0] = new Siemens.Automation.Basics.MultiLanguageString(headingNames[0], "Siemens.Simatic.Lang.VATViewer.dll", "Siemens.Simatic.PlcLanguages.VATViewer.VATViewerView");
+				for (int j = 1; j < headingNames.Count; j++) {
 					// Each further name is appended to the text already built, with ", " in
 					// between; with three keys this gives "A, B, C".
-					array[0] = (Siemens.Automation.Basics.MultiLanguageString)(array[0]?.ToString() + ", ") + new Siemens.Automation.Basics.MultiLanguageString(list[j], "Siemens.Simatic.Lang.VATViewer.dll", "Siemens.Simatic.PlcLanguages.VATViewer.VATViewerView");
+					descriptionArguments[0] = (Siemens.Automation.Basics.MultiLanguageString)(descriptionArguments[0]?.ToString() + ", ") + new Siemens.Automation.Basics.MultiLanguageString(headingNames[j], "Siemens.Simatic.Lang.VATViewer.dll", "Siemens.Simatic.PlcLanguages.VATViewer.VATViewerView");
 				}
 			}
-			simpleDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnWidth", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
-			detailedDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnWidth", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
-			tooltipText = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnWidth", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", array);
+			simpleDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnWidth", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", descriptionArguments);
+			detailedDescription = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnWidth", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", descriptionArguments);
+			tooltipText = new Siemens.Automation.Basics.MultiLanguageString("DescriptionSetColumnWidth", "Siemens.Simatic.Lang.VatService.dll", "Siemens.Simatic.PlcLanguages.VatService.Resource.VatService", descriptionArguments);
 		}
 		/// <summary>
 		/// Widths are stored as a parameter of the table, so undo restores the previous widths.
