@@ -173,9 +173,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
                     return new CommandResult(retCode);
                 }
 
-                foreach (var obj in command.CommandObjects)
+                foreach (var commandObject in command.CommandObjects)
                 {
-                    if (obj is ICoreObject item)
+                    if (commandObject is ICoreObject item)
                     {
                         // Only a project node is accepted. Any other selected object just shows a
                         // warning and does not change the return code.
@@ -324,10 +324,10 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
             // The files found are project archives whose extension starts with "ap", searched in
             // all subfolders.
             string path = GetLocalPath("$/TIA/dev/TM5_SPL_Safety/src/S7F");
-            var list = new List<string>();
+            var fileNames = new List<string>();
             foreach (var file in new System.IO.DirectoryInfo(path).GetFiles("*.ap*", System.IO.SearchOption.AllDirectories))
             {
-                list.Add(file.Name);
+                fileNames.Add(file.Name);
             }
 
             // Any existing output file is overwritten. The folder must already exist, or
@@ -336,8 +336,8 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
             {
                 // The list is sorted by full file name before the extensions are stripped. For
                 // example, "Demo.ap15" is written as the line "Demo,".
-                list.Sort();
-                list.ForEach(t => sw.WriteLine("{0},", System.IO.Path.GetFileNameWithoutExtension(t)));
+                fileNames.Sort();
+                fileNames.ForEach(t => sw.WriteLine("{0},", System.IO.Path.GetFileNameWithoutExtension(t)));
             }
 
             MessageBox.Show("The enumeration creation was successful", @"The result was stored at C:\temp\enums.txt", "Creation successful", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -393,9 +393,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
 
             if (command.CommandObjects != null && command.CommandObjects.Count != 0)
             {
-                foreach (var obj in command.CommandObjects)
+                foreach (var commandObject in command.CommandObjects)
                 {
-                    if (obj is ICoreObject item)
+                    if (commandObject is ICoreObject item)
                     {
                         // Type references are skipped. Only real objects are opened.
                         if (!item.IsTRef)
