@@ -409,9 +409,9 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.FAddressAssignment
 
                     // associate again with RowHide
                     var model = (ArrayList) RowCellAssoc[child];
-                    var obj = new RowHeaderObject(string.Empty);
+                    var rowHeader = new RowHeaderObject(string.Empty);
                     model.Add(child);
-                    model.Add(obj);
+                    model.Add(rowHeader);
 
                     // Guarded because expanding a row twice would otherwise add the same key to
                     // the hierarchy table again.
@@ -544,12 +544,12 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.FAddressAssignment
             var item = (IAssignFAddressGridDataItem) newRowIdent;
 
             // resharper is nagging again - we need the variable later on
-            var obj = new RowHeaderObject(string.Empty);
+            var rowHeader = new RowHeaderObject(string.Empty);
             // Passes null for the unaffected columns regardless of the argument.
             IAreaData retVal = base.InsertRow(startingRowIdent, directionFlag, item, null);
             var model = (ArrayList) RowCellAssoc[item];
             model.Add(item);
-            model.Add(obj);
+            model.Add(rowHeader);
 
             HierarchyAssociation.Add(item, 1);
 
@@ -558,13 +558,13 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.FAddressAssignment
             {
                 foreach (IAssignFAddressGridDataItem child in item.Children)
                 {
-                    obj = new RowHeaderObject(string.Empty);
+                    rowHeader = new RowHeaderObject(string.Empty);
                     // Each child is anchored on the row inserted before it, so the children follow
                     // the parent in order; the returned area is that of the last child.
                     retVal = base.InsertRow(((object[]) retVal.ContainedArea.RowIdentifiers)[0], directionFlag, child, null);
                     model = (ArrayList) RowCellAssoc[child];
                     model.Add(child);
-                    model.Add(obj);
+                    model.Add(rowHeader);
 
                     HierarchyAssociation.Add(child, 2);
                 }
