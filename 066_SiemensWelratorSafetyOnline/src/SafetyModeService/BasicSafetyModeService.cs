@@ -615,7 +615,7 @@ namespace Siemens.Welrator.Safety.Online.SafetyModeService
 
 		private List<int> CheckIfRtgsAreRunning(IEnumerable<IFOnlineCtrl1Idb> ctrl1Idbs, Dictionary<string, long> maxTimSfcOfRtg)
 		{
-			List<int> list = new List<int>();
+			List<int> rtgNumbers = new List<int>();
 			foreach (IFOnlineCtrl1Idb item in ctrl1Idbs)
 			{
 				if (!m_IsThreadAbort)
@@ -626,28 +626,28 @@ namespace Siemens.Welrator.Safety.Online.SafetyModeService
 					// an abort is flagged, nothing more is added, so the list may be incomplete.
 					if (!string.IsNullOrEmpty(name) && maxTimSfcOfRtg.ContainsKey(name) && CompareMaxTims(maxTimSfcOfRtg[name], item.MaxTimSfc))
 					{
-						list.Add(GetRtgNumber(item));
+						rtgNumbers.Add(GetRtgNumber(item));
 					}
 				}
 			}
-			return list;
+			return rtgNumbers;
 		}
 
 		private int GetRtgNumber(IFOnlineCtrl1Idb onlineCtrl1Idb)
 		{
 			string rtgName = GetRtgName(onlineCtrl1Idb);
-			string text = "FALG";
+			string prefix = "FALG";
 			string family = onlineCtrl1Idb.Family;
 			if (!string.IsNullOrEmpty(rtgName) && !string.IsNullOrEmpty(family))
 			{
 				if (family.Equals("Safety11", StringComparison.InvariantCultureIgnoreCase))
 				{
-					text = "FRTG";
+					prefix = "FRTG";
 				}
 				// The prefix is skipped by length only and is not checked. The rest is parsed as
 				// hex, so "FRTG1A" gives 26. Both prefixes are four characters long, so either one
 				// skips the same amount. A suffix that is not hex gives 0.
-				if (!int.TryParse(rtgName.Substring(text.Length), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out int result))
+				if (!int.TryParse(rtgName.Substring(prefix.Length), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out int result))
 				{
 					return 0;
 				}
