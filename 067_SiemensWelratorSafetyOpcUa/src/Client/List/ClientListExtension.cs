@@ -114,17 +114,17 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.List
                 // Each node id is paired by position with the provider at the same index. This
                 // assumes the lookup returns providers in the same order as the data nodes, and at
                 // least as many.
-                var list = dataNodes.OfType<ListDataNode>().Select(x => x.NodeId).ToList();
+                var nodeIds = dataNodes.OfType<ListDataNode>().Select(x => x.NodeId).ToList();
 
                 if (BaseService.TryCoreLookup(ids, out var providers))
                 {
-                    for (var i = 0; i < list.Count; i++)
+                    for (var i = 0; i < nodeIds.Count; i++)
                     {
                         // Only providers of this subtype ever got a consumer on insert, so others
                         // are skipped here.
                         if (providers[i].GetSubtype() == "OpcUa.ClientSafetyProviderList")
                         {
-                            ClientCommander.RemoveConsumer(CommandProcessor, fcpu, providers[i], list[i]);
+                            ClientCommander.RemoveConsumer(CommandProcessor, fcpu, providers[i], nodeIds[i]);
                         }
                     }
                 }
