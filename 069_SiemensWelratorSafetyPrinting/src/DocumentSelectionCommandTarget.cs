@@ -209,8 +209,7 @@ namespace Siemens.Welrator.Safety.Printing
 		//     «Instance»Der Command, mit dessen Hilfe der ICoreObject gefunden wird.
 		private ICoreObject GetControllerTargetFromCommand(ICommand command)
 		{
-			object obj = command.Arguments["FCpu"];
-			return (ICoreObject)obj;
+			return (ICoreObject)command.Arguments["FCpu"];
 		}
 
 		/// <summary>
