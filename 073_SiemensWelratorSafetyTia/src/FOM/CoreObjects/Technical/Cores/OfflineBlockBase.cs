@@ -351,12 +351,12 @@ internal class OfflineBlockBase<T> : CommonBlockBase<T>, IOfflineBlockBase, ICom
     public IEnumerable<IFCompileUnit> GetCompileUnits()
     {
         IFomTechnicalCoreObjectsBlFactory fomTechnicalCoreObjectsBlFactory = BlockData.FomTechnicalCoreObjectsBlFactory;
-        List<IFCompileUnit> list = new List<IFCompileUnit>();
+        List<IFCompileUnit> compileUnits = new List<IFCompileUnit>();
         foreach (ICompileUnit compileUnit in ((IBlock)Block).CompileUnits)
         {
-            list.Add(fomTechnicalCoreObjectsBlFactory.CreateCompileUnit(compileUnit));
+            compileUnits.Add(fomTechnicalCoreObjectsBlFactory.CreateCompileUnit(compileUnit));
         }
-        return list;
+        return compileUnits;
     }
 
     /// <summary>
