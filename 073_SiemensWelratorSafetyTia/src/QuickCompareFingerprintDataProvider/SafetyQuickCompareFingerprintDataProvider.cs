@@ -18,8 +18,7 @@ namespace Siemens.Welrator.Safety.Tia.QuickCompareFingerprintDataProvider
             var safetyQuickCompareFingerprintDataProviderFactory =
                 Resolve<ISafetyQuickCompareFingerprintDataProviderFactory>();
             var quickCompareBl = safetyQuickCompareFingerprintDataProviderFactory.CreateQuickCompareBL();
-            var list = quickCompareBl.GetFingerprintData(connection);
-            return list;
+            return quickCompareBl.GetFingerprintData(connection);
         }
 
         protected override void OnPostAttach()
