@@ -89,10 +89,10 @@ namespace Siemens.Welrator.Safety.UI.WebUsers
 
         private List<string> GetUsers(IWebAdminSource source, StringComparer comparer)
         {
-            var list = source.GetUsers();
+            var users = source.GetUsers();
             // Nulls are dropped because null is reserved as the end-of-list sentinel in
             // UserMergeState.
-            return list.Where(x => x != null).OrderBy(x => x, comparer).ToList();
+            return users.Where(x => x != null).OrderBy(x => x, comparer).ToList();
         }
 
         /// <summary>
