@@ -605,19 +605,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDepend
                 try
                 {
                     // First evaluate the reffered Object 
-                    object obj = base.Content.ReadAttribute();
+                    object referredValue = base.Content.ReadAttribute();
                     // A null value leaves the cell without a monitored object for its own member.
-                    if (obj != null)
+                    if (referredValue != null)
                     {
                         // monitored property values are Hmi objects?
-                        IHmiObject refValueObj = obj as IHmiObject;
+                        IHmiObject refValueObj = referredValue as IHmiObject;
                         if (refValueObj == null)
                         {
                             // A handle is resolved through the manager host; other value types are
                             // tried through the property's TypeConverter.
-                            if (obj is HmiObjectHandle)
+                            if (referredValue is HmiObjectHandle)
                             {
-                                refValueObj = ((HmiObjectHandle)obj).GetHmiBaseObject(this.ManagerHost);
+                                refValueObj = ((HmiObjectHandle)referredValue).GetHmiBaseObject(this.ManagerHost);
                             }
                             else
                             {
