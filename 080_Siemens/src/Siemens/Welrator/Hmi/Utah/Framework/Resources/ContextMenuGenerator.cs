@@ -818,10 +818,10 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
                   {
                      return;
                   }
-                  object obj = propertyConverter.GetInstanceFromProperty(prop, childNode.InnerText);
-                  if (obj != null)
+                  object propertyValue = propertyConverter.GetInstanceFromProperty(prop, childNode.InnerText);
+                  if (propertyValue != null)
                   {
-                     prop.SetValue(contextMenu, obj);
+                     prop.SetValue(contextMenu, propertyValue);
                   }
                }
             }
