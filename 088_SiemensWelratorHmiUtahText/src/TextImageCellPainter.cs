@@ -50,12 +50,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 				// from the associated column.
 				if( (null != AssociatedCell) && (null != AssociatedCell.CellData) && (null != AssociatedCell.CellData.Content) && ( null != AssociatedCell.AssociatedColumn ))
 				{                     
-					object obj = AssociatedCell.CellData.Content.ReadAttribute();
-					if(obj is HmiObjectHandle)
+					object cellValue = AssociatedCell.CellData.Content.ReadAttribute();
+					if(cellValue is HmiObjectHandle)
 					{
                         // Only a handle that resolves to an internal image is painted; any other
                         // content leaves the cell as the base drew it.
-                        IHmiInternalImage image = ((HmiObjectHandle)obj).GetHmiObject(uiTypeAdapter.Context) as IHmiInternalImage;
+                        IHmiInternalImage image = ((HmiObjectHandle)cellValue).GetHmiObject(uiTypeAdapter.Context) as IHmiInternalImage;
 						if (image != null)
 						{
 							PaintImage(g, image);
