@@ -413,8 +413,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig
                 return;
 
             // The initializer bytes are wrapped as they are, without parsing.
-            CoreBlob obj = new CoreBlob(attributeData.Value as byte[]);
-            data.CurrentObject.AttributeAccess.SetAnyAttribute<CoreBlob>("DnsAddressContainer", obj);
+            CoreBlob dnsAddressBlob = new CoreBlob(attributeData.Value as byte[]);
+            data.CurrentObject.AttributeAccess.SetAnyAttribute<CoreBlob>("DnsAddressContainer", dnsAddressBlob);
             initData.SetHandled("DnsAddressContainer");
         }
 
@@ -580,7 +580,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig
             if (exchangeData == null)
                 return;
 
-            object obj2 = exchangeData.CustomArguments["PnDnsAddressContainer"];
+            object addressContainerArgument = exchangeData.CustomArguments["PnDnsAddressContainer"];
             object oPnDnsConfigNameResolve = exchangeData.CustomArguments["PnDnsConfigNameResolve"];
             // Convert.ToInt32(null) yields 0, so a source without a name-resolve entry reads as 0
             // here.
@@ -590,7 +590,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig
             //Cpu only supports dnsname resolve config
             bool isDnsOnlySupportedSrc = PnDnsConfigUtility.IsNameBasedAddressForDnsSupported(exchangeData.CurrentObject);
 
-            PnDnsAddressContainer addressContainerObj = obj2 as PnDnsAddressContainer;
+            PnDnsAddressContainer addressContainerObj = addressContainerArgument as PnDnsAddressContainer;
 
             //exchange old CPU to new CPU -> only dnsContainer exits -> no NameResolve in old CPU
             if (exchangeData.CustomArguments?["PnDnsAddressContainer"] == null)
