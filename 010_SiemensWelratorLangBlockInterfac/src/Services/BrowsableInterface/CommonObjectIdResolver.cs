@@ -63,17 +63,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.BrowsableInterface
 			// describe the same shared element.
 			left = left.ReplaceLastArrayIndex(right.IndicesNoClone[0]);
 			// The shared element is counted once, e.g. depth 3 and depth 2 give a path of 4.
-			uint[] array = new uint[left.Depth + right.Depth - 1];
-			Array.Copy(left.IdPathNoClone, 0, array, 0, left.Depth - 1);
-			Array.Copy(right.IdPathNoClone, 0, array, left.Depth - 1, right.Depth);
-			int[][] array2 = new int[left.Depth + right.Depth - 1][];
+			uint[] idPath = new uint[left.Depth + right.Depth - 1];
+			Array.Copy(left.IdPathNoClone, 0, idPath, 0, left.Depth - 1);
+			Array.Copy(right.IdPathNoClone, 0, idPath, left.Depth - 1, right.Depth);
+			int[][] indices = new int[left.Depth + right.Depth - 1][];
 			if (left.IndicesNoClone != null)
 			{
 				// Left without indices leaves the leading index entries null.
-				Array.Copy(left.IndicesNoClone, 0, array2, 0, left.Depth - 1);
+				Array.Copy(left.IndicesNoClone, 0, indices, 0, left.Depth - 1);
 			}
-			Array.Copy(right.IndicesNoClone, 0, array2, left.Depth - 1, right.Depth);
-			return new MemberID(array, array2);
+			Array.Copy(right.IndicesNoClone, 0, indices, left.Depth - 1, right.Depth);
+			return new MemberID(idPath, indices);
 		}
 	}
 }
