@@ -74,10 +74,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       /// target or version info counts as compatible. On some compatible paths the target is still
       /// flagged for revalidation.
       /// </summary>
-      private static bool TargetsAreInterfaceCopyCompatible(ICoreObject obj1, ICoreObject obj2)
+      private static bool TargetsAreInterfaceCopyCompatible(ICoreObject sourceBlock, ICoreObject targetBlock)
       {
-         ITargetInfoContainer targetInfo1 = IecplUtilities.GetTargetInfo(obj1);
-         ITargetInfoContainer targetInfo2 = IecplUtilities.GetTargetInfo(obj2);
+         ITargetInfoContainer targetInfo1 = IecplUtilities.GetTargetInfo(sourceBlock);
+         ITargetInfoContainer targetInfo2 = IecplUtilities.GetTargetInfo(targetBlock);
          if (targetInfo1 == null || targetInfo2 == null)
             return true;
 
@@ -91,7 +91,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          if (versionInfo1.IsClassicPLC && versionInfo2.IsClassicPLC)
          {
             if (versionInfo1.PlcScope != versionInfo2.PlcScope)
-               ForceRevalidateBlockInterface(obj2);
+               ForceRevalidateBlockInterface(targetBlock);
 
             return true;
          }
@@ -100,11 +100,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          {
             // Across scopes, only a user data type moved between a classic controller and a 1500
             // stays compatible, with revalidation. Every other scope change needs a reset.
-            if (obj2.IsExactTypeOf(UserTypeData.TypeId) &&
+            if (targetBlock.IsExactTypeOf(UserTypeData.TypeId) &&
                 ((versionInfo1.IsClassicPLC && versionInfo2.PlcScope == PlcScope.Plc1500) ||
                  (versionInfo2.IsClassicPLC && versionInfo1.PlcScope == PlcScope.Plc1500)))
             {
-               ForceRevalidateBlockInterface(obj2);
+               ForceRevalidateBlockInterface(targetBlock);
                return true;
             }
             return false;
@@ -114,14 +114,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          // of the H-system flag also forces revalidation.
          if (versionInfo1.FwVersion != versionInfo2.FwVersion)
          {
-            if (!Is1200PlcFirmwareInterfaceCompatible(obj2, versionInfo2, versionInfo1))
+            if (!Is1200PlcFirmwareInterfaceCompatible(targetBlock, versionInfo2, versionInfo1))
                return false;
 
-            ForceRevalidateBlockInterface(obj2);
+            ForceRevalidateBlockInterface(targetBlock);
          }
          else if (targetInfo1.HSystem != targetInfo2.HSystem)
          {
-            ForceRevalidateBlockInterface(obj2);
+            ForceRevalidateBlockInterface(targetBlock);
          }
 
          return true;
@@ -131,7 +131,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       /// The switch decides per block class, and for data types per data block kind, whether
       /// offsets may be reset at all. Classes that are not listed fall through to true.
       /// </summary>
-      private static bool CanResetOffsets(ICoreObject obj1, BlockClass dosType)
+      private static bool CanResetOffsets(ICoreObject block, BlockClass dosType)
       {
          switch (dosType)
          {
@@ -139,19 +139,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             case BlockClass.DB:
             case BlockClass.Parameter:
                // Library elements do not require an update of the block interface
-               if (obj1.IsLibElement())
+               if (block.IsLibElement())
                   return false;
                break;
             case BlockClass.Library:
                // LNKODxxx copies of master copies in the library and LDE copies for control blocks of the library do not update their offsets
-               if (obj1.IsInsideMasterCopies() && obj1.GetLibraryRootPart() != null)
+               if (block.IsInsideMasterCopies() && block.GetLibraryRootPart() != null)
                   return false;
                break;
             case BlockClass.UserType:
             case BlockClass.OptionalDataType:
                return false;
             case BlockClass.DataType:
-               DatablockType type = obj1.GetAttributeSet<IGeneralDataBlockSourceData>().Type;
+               DatablockType type = block.GetAttributeSet<IGeneralDataBlockSourceData>().Type;
                switch (type)
                {
                   case DatablockType.Instance:
@@ -164,7 +164,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                      RelationId relationId = (type == DatablockType.ArrayInstance)
                         ? DataBlockData.IsGeneratedFrom
                         : DataBlockData.GeneratedFromMaster;
-                     ICoreObject linkedObject = obj1.GetLinkedObject(relationId);
+                     ICoreObject linkedObject = block.GetLinkedObject(relationId);
                      // Hint: LDEs and LDEs of array instances are always in the library
                      return linkedObject == null || linkedObject.IsLibElement() == false;
                   case DatablockType.GlobalNotOptimized:
@@ -237,16 +237,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          }
       }
 
-      private static bool TargetsAreInterfaceCompatible(VelvoTroVersionInfo version1, ICoreObject obj2)
+      private static bool TargetsAreInterfaceCompatible(VelvoTroVersionInfo version1, ICoreObject targetBlock)
       {
-         ITargetInfoContainer targetInfo2 = IecplUtilities.GetTargetInfo(obj2);
+         ITargetInfoContainer targetInfo2 = IecplUtilities.GetTargetInfo(targetBlock);
          if (targetInfo2 == null)
             return true;
          VelvoTroVersionInfo version2 = targetInfo2.VersionInfo;
          if (version1 == null || version2 == null || 
              version1.FwVersion == version2.FwVersion)
             return true;
-         return Is1200PlcFirmwareInterfaceCompatible(obj2, version2, version1);
+         return Is1200PlcFirmwareInterfaceCompatible(targetBlock, version2, version1);
       }
 
       /// <summary>
@@ -255,15 +255,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       /// M&amp;T brings no interface relevant changes compared to an S7-1200 and S7-1200G device. So at the end
       /// those PLCs have identical interfaces, only M&amp;T blocks are not available on classic PLCs.
       /// </summary>
-      /// <param name="obj2"></param>
+      /// <param name="targetBlock"></param>
       /// <param name="version2"></param>
       /// <param name="version1"></param>
       /// <returns></returns>
-      private static bool Is1200PlcFirmwareInterfaceCompatible(ICoreObject obj2, VelvoTroVersionInfo version2, VelvoTroVersionInfo version1)
+      private static bool Is1200PlcFirmwareInterfaceCompatible(ICoreObject targetBlock, VelvoTroVersionInfo version2, VelvoTroVersionInfo version1)
       {
          // Only an unprotected 1200 target can be incompatible. Firmware 4 and above counts as the
          // Motion variant. For example, V3.x against V4.x returns false.
-         if (version2.PlcScope == PlcScope.Plc1200 && (!obj2.IsKnowHowProtected()))
+         if (version2.PlcScope == PlcScope.Plc1200 && (!targetBlock.IsKnowHowProtected()))
          {
             bool isPlc1Mt;
             if (version1.CheckVersion(4, -1) >= 0)
