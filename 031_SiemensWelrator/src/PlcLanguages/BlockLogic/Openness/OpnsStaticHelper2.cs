@@ -66,7 +66,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             // zero at that index. A zero count is therefore never written as an attribute.
             if ((s_NumBLs != null) && (s_NumBLs.Length > (int)index) && (s_NumBLs[(int)index] != 0))
             {
-                return AttributeTagHandlerOpns<Int32>.Fill(AttributeTypeOpns.Integer, "NumBLs", (Int32)(s_NumBLs[(int)index]), true);
+                return AttributeTagHandlerOpns<Int32>.Fill(AttributeTypeOpns.Integer, "NumBLs", s_NumBLs[(int)index], true);
             }
             else
             {
