@@ -146,7 +146,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 				OperationID = operationID,
 				ParentUid = parentUId
 			};
-			IList<ICommentItemEOM> list = new List<ICommentItemEOM>();
+			IList<ICommentItemEOM> comments = new List<ICommentItemEOM>();
 			if (parameter.IsTopCommentListDefined)
 			{
 				if (OpnsStaticHelper2.IsKopFup(language))
@@ -162,7 +162,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 				// CommentGOpns.Create advances the position by ref. It is copied back so that the
 				// access which follows is numbered after the top comments.
 				int actPosition = createParameters.ActPosition;
-				list = list.Concat(CommentGOpns.Create(parameter.TopCommentList, dependency, ref actPosition, language, parentUId)).ToList();
+				comments = comments.Concat(CommentGOpns.Create(parameter.TopCommentList, dependency, ref actPosition, language, parentUId)).ToList();
 				createParameters.ActPosition = actPosition;
 			}
 			if (parameter.IsAccessDefined)
@@ -198,15 +198,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 					int actPosition = createParameters.ActPosition;
 					// The advanced position is not written back, since nothing is numbered after
 					// the bottom comments.
-					list = list.Concat(CommentGOpns.Create(parameter.BottomCommentList, dependency, ref actPosition, language, createParameters.ParentUid)).ToList();
+					comments = comments.Concat(CommentGOpns.Create(parameter.BottomCommentList, dependency, ref actPosition, language, createParameters.ParentUid)).ToList();
 				}
-				callInfo.SetActPara(((ParameterAttributesOpns)(object)parameter.Attributes).Name, createParameters.Uid, list, identData);
+				callInfo.SetActPara(((ParameterAttributesOpns)(object)parameter.Attributes).Name, createParameters.Uid, comments, identData);
 				return;
 			}
 			// A parameter made only of top comments is still registered, with no operand data.
 			if (parameter.IsTopCommentListDefined)
 			{
-				callInfo.SetActPara(((ParameterAttributesOpns)(object)parameter.Attributes).Name, createParameters.Uid, list, null);
+				callInfo.SetActPara(((ParameterAttributesOpns)(object)parameter.Attributes).Name, createParameters.Uid, comments, null);
 			}
 		}
 
@@ -314,10 +314,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 				int commentcount = 0;
 				if (commentDict != null && commentDict.Count > 0)
 				{
-					IList<CommentGOpns> list = CommentGOpns.Fill(commentDict, ref commentcount, false);
-					if (list != null && list.Count > 0)
+					IList<CommentGOpns> topComments = CommentGOpns.Fill(commentDict, ref commentcount, false);
+					if (topComments != null && topComments.Count > 0)
 					{
-						parameterOpns.TopCommentList = list;
+						parameterOpns.TopCommentList = topComments;
 						parameterOpns.IsTopCommentListDefined = true;
 					}
 				}
@@ -330,10 +330,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 					// Create.
 					if (commentDict != null && commentDict.Count > 0)
 					{
-						IList<CommentGOpns> list2 = CommentGOpns.Fill(commentDict, ref commentcount, true);
-						if (list2 != null && list2.Count > 0)
+						IList<CommentGOpns> bottomComments = CommentGOpns.Fill(commentDict, ref commentcount, true);
+						if (bottomComments != null && bottomComments.Count > 0)
 						{
-							parameterOpns.BottomCommentList = list2;
+							parameterOpns.BottomCommentList = bottomComments;
 							parameterOpns.IsBottomCommentListDefined = true;
 						}
 					}
