@@ -62,13 +62,13 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic
         throw new ArgumentNullException(nameof (context));
       // Both lists are materialized before any update, so the attribute changes made below run
       // over a fixed snapshot of the blocks found on every controller.
-      List<IFCodeBlock> list1 = this.GetAllFCodeBlocks(context).ToList<IFCodeBlock>();
-      List<IFDataBlock> list2 = this.GetAllFDataBlocks(context).ToList<IFDataBlock>();
-      this.UpdateFBlockAttributesAndSubtyp((IEnumerable<IFBlock>) list1);
-      this.UpdateFBlockAttributesAndSubtyp((IEnumerable<IFBlock>) list2);
+      List<IFCodeBlock> codeBlocks = this.GetAllFCodeBlocks(context).ToList<IFCodeBlock>();
+      List<IFDataBlock> dataBlocks = this.GetAllFDataBlocks(context).ToList<IFDataBlock>();
+      this.UpdateFBlockAttributesAndSubtyp((IEnumerable<IFBlock>) codeBlocks);
+      this.UpdateFBlockAttributesAndSubtyp((IEnumerable<IFBlock>) dataBlocks);
       // Idents are adapted only for code blocks, and only after every code and data block has had
       // its failsafe attributes set.
-      this.UpdateIdents((IEnumerable<IFCodeBlock>) list1);
+      this.UpdateIdents((IEnumerable<IFCodeBlock>) codeBlocks);
     }
 
     void IFailsafeBasicBlockLogic.ForceUpdateBlockStatusIcons(IFCpu fCpu)
