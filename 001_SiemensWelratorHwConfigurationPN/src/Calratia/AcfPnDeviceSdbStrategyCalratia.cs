@@ -385,10 +385,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Calratia
         {
             // Keyplugs are skipped. Sorting by position number gives the alias order, and a
             // duplicate position number makes SortedDictionary.Add throw.
-            var list = PnNavigationUtility.GetModulesFromInterfaceSubmodule(interfaceSubmodule.CoreObject, null);
+            var modules = PnNavigationUtility.GetModulesFromInterfaceSubmodule(interfaceSubmodule.CoreObject, null);
 
             var sortedDict = new SortedDictionary<int, ICoreObject>();
-            foreach (var item in list)
+            foreach (var item in modules)
             {
                 if (PnIsochronUtilities.GetSubType(item) == "CALRATIA.Keyplug")
                     continue;
