@@ -150,7 +150,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 
 		private IEnumerable<ICoreObject> GetVirtualDevices()
 		{
-			List<ICoreObject> list = new List<ICoreObject>();
+			List<ICoreObject> virtualDevices = new List<ICoreObject>();
 			// A sender area lives under the single sender virtual device, while a receiver area
 			// may sit under any of several receiver devices.
 			if (m_TransferArea.IoType == DxDevice.Constants.TransferAreaIoType.Sender)
@@ -158,7 +158,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 				ICoreObject virtualDeviceSender = m_pnDxUtilityHelper.GetVirtualDeviceSender(InterfaceSubModule);
 				if (virtualDeviceSender != null)
 				{
-					list.Add(virtualDeviceSender);
+					virtualDevices.Add(virtualDeviceSender);
 				}
 			}
 			if (m_TransferArea.IoType == DxDevice.Constants.TransferAreaIoType.Receiver)
@@ -166,10 +166,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 				IEnumerable<ICoreObject> virtualDeviceReceivers = m_pnDxUtilityHelper.GetVirtualDeviceReceivers(InterfaceSubModule);
 				if (virtualDeviceReceivers != null && virtualDeviceReceivers.Count() > 0)
 				{
-					list.AddRange(virtualDeviceReceivers);
+					virtualDevices.AddRange(virtualDeviceReceivers);
 				}
 			}
-			return list;
+			return virtualDevices;
 		}
 
 		private void DeleteTransferAreaFromSenderSide()
