@@ -394,11 +394,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase
         {
             ICompositeAttribute tiToListAttribute = this.ConfigObject.AttributeAccess.GetAnyAttribute("Xdd:PnIsoTiToCalcMode/Enumerated", code, (ICompositeAttribute)null);
             IConfigBase controllerObj = this.GetBLProperty<IConfigBase>(PropertyConstants.ControllerObject).PropertyValue;
-            List<NamedValue> list = new List<NamedValue>();
+            List<NamedValue> tiToModes = new List<NamedValue>();
             // Without an enumeration attribute an empty list is returned rather than null.
             if (tiToListAttribute == null)
             {
-                return list;
+                return tiToModes;
             }
 
             foreach (ICompositeAttribute item in tiToListAttribute.Children)
@@ -436,12 +436,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.IsochronBase
                 {
                     if (description != null)
                     {
-                        list.Add(new NamedValue(new MultiLanguageString(description.ToString(), enumVal), enumVal));
+                        tiToModes.Add(new NamedValue(new MultiLanguageString(description.ToString(), enumVal), enumVal));
                     }
                 }
             }
 
-            return list;
+            return tiToModes;
         }
 
         protected AttributeAccessCode SetTiToModeBLP(uint value)
