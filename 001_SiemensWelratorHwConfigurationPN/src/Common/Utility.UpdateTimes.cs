@@ -624,7 +624,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
 
             // A null frame list ends the method without logging.
-            List<IPnFrameData> list = controllerInterface.GetAllPnFrameDataOfController()?.ToList();
+            List<IPnFrameData> frames = controllerInterface.GetAllPnFrameDataOfController()?.ToList();
             IFeedbackContext feedbackContext = controllerInterface.ConfigObject.HwcnBasicsFacade.FeedbackService.DefaultContext;
 
             var devices = ((IConfigObject)controller).GetIoDevicesOfIoController();
@@ -650,13 +650,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 };
             }
 
-            if (list == null)
+            if (frames == null)
             {
                 return;
             }
 
             Dictionary<IConfigBase, float> ioConnectorsInAutomaticMode = new Dictionary<IConfigBase, float>();
-            foreach (IPnFrameData pnFrameData in list)
+            foreach (IPnFrameData pnFrameData in frames)
             {
                 foreach (int coreId in pnFrameData.CoreIds)
                 {
