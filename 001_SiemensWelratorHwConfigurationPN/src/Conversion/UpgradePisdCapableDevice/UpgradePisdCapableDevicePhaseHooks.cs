@@ -32,9 +32,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.UpgradePisdCap
                 case "UpgradeToPisdCapableDevice_CreateMissingConnectorsIDevice":
                     return CreateMissingConnectorsIDevice(requests.Where(a => a.ConfigObject != null).Select(a => a.ConfigObject.ConfigObject));
                 case "UpgradeToPisdCapableDevice_FixPnIoIntegratedSharedDeviceCapableFlag":
-                    var obj = requests.ToArray();
+                    var requestArray = requests.ToArray();
                     // Only the first request is used; an empty batch returns false.
-                    return obj.Any() && FixPnIoIntegratedSharedDeviceCapableFlag(obj[0].CoreObject);
+                    return requestArray.Any() && FixPnIoIntegratedSharedDeviceCapableFlag(requestArray[0].CoreObject);
                 default:
                     throw new ArgumentException("Unexpected request type \"" + requestType + "\"");
             }
