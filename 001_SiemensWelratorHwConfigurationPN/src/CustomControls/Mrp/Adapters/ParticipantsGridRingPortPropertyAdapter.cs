@@ -97,8 +97,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Mrp.Adapte
 			ICoreObject otherRingPortValue = SelectPortFor(GetOtherRingportName(), ports);
 			// A null other port keeps every entry. For example, if MrpRingport2 holds port X, the
 			// list for MrpRingport1 leaves out X.
-			List<Basics.Basics.Actions.NamedValue> list = BLWrapper.GetFilteredRingPortComboBoxValues(configObject, (ICoreObject portCoreObj) => otherRingPortValue == null || portCoreObj.Id != otherRingPortValue.Id) as List<Basics.Basics.Actions.NamedValue>;
-			NamedValues = list;
+			NamedValues = BLWrapper.GetFilteredRingPortComboBoxValues(configObject, (ICoreObject portCoreObj) => otherRingPortValue == null || portCoreObj.Id != otherRingPortValue.Id) as List<Basics.Basics.Actions.NamedValue>;
 			base.PropertyValue = SelectPortFor(base.PropertyName, ports);
 		}
 
