@@ -270,8 +270,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Conta
                 }
 
                 // The notification handle in Item1 is reused as is; only the adapter list is new.
-                var obj = new KeyValuePair<ICoreObject, Tuple<IHwcnNotification, IList<IHwcnCommonCommandPropertyAdapter>>>(keyValuePair.Key, Tuple.Create<IHwcnNotification, IList<IHwcnCommonCommandPropertyAdapter>>(keyValuePair.Value.Item1, adapter));
-                propertyAdapterToNotifyCopy.Add(obj);
+                propertyAdapterToNotifyCopy.Add(new KeyValuePair<ICoreObject, Tuple<IHwcnNotification, IList<IHwcnCommonCommandPropertyAdapter>>>(keyValuePair.Key, Tuple.Create<IHwcnNotification, IList<IHwcnCommonCommandPropertyAdapter>>(keyValuePair.Value.Item1, adapter)));
             }
 
             return propertyAdapterToNotifyCopy;
