@@ -557,10 +557,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig.UI
                     }
 
                     // Only the first command object is inspected as the selection list.
-                    var list = command.CommandObjects.Count > 0 ? command.CommandObjects[0] as System.Collections.IList : null;
-                    if(list != null)
+                    var selection = command.CommandObjects.Count > 0 ? command.CommandObjects[0] as System.Collections.IList : null;
+                    if(selection != null)
                     {
-                        foreach (var item in list)
+                        foreach (var item in selection)
                         {
                             if (item is IEmptyRowIdentifier)
                             {
