@@ -126,7 +126,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                 }
                 // This array fills the two format arguments of the "Undo_AddNew" resource: the
                 // heading text, then the name of the item being added.
-                object[] obj = new object[2];
+                object[] formatArguments = new object[2];
                 string commandID = command.CommandID;
                 if (commandID == m_DeleteCommand)
                 {
@@ -142,7 +142,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                     tooltipText = (MultiLanguageString)"default";
                     return;
                 }
-                obj[0] = Utility.GetResourceString("Heading_Station_IoSystems");
+                formatArguments[0] = Utility.GetResourceString("Heading_Station_IoSystems");
                 IoSystemBrowsable ioSystemBrowsable = command.Arguments["IoSystemBrowsable"] as IoSystemBrowsable;
                 if (ioSystemBrowsable != null)
                 {
@@ -151,16 +151,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                     // instead.
                     if (ioSystemBrowsable.ControllerSubmodule != null)
                     {
-                        obj[1] = AttributeUtilities.GetName(ioSystemBrowsable.ControllerSubmodule);
+                        formatArguments[1] = AttributeUtilities.GetName(ioSystemBrowsable.ControllerSubmodule);
                     }
                     else
                     {
-                        obj[1] = AttributeUtilities.GetName(ioSystemBrowsable.IoSystem);
+                        formatArguments[1] = AttributeUtilities.GetName(ioSystemBrowsable.IoSystem);
                     }
                 }
-                // If the IoSystemBrowsable argument is missing, obj[1] stays null, and the
+                // If the IoSystemBrowsable argument is missing, formatArguments[1] stays null, and the
                 // description is still built with the heading only.
-                simpleDescription = new MultiLanguageString("Undo_AddNew", typeof(PNFunctions), obj);
+                simpleDescription = new MultiLanguageString("Undo_AddNew", typeof(PNFunctions), formatArguments);
                 detailedDescription = (MultiLanguageString)"ReturnDetailedDescription";
                 tooltipText = (MultiLanguageString)"ReturnTooltipText";
             }
