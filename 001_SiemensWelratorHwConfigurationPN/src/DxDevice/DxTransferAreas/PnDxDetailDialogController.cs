@@ -2833,12 +2833,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
       List<string> strStates = new List<string> { PnDxAddressMapColumnSetup.GetRelationTypeString(2), PnDxAddressMapColumnSetup.GetRelationTypeString(32), PnDxAddressMapColumnSetup.GetRelationTypeString(12) };
 
       // State
-      List<NamedValue> list = new List<NamedValue>();
+      List<NamedValue> relationTypes = new List<NamedValue>();
       for (int i = 0; i < strStates.Count; ++i)
       {
-        list.Add(new NamedValue((MultiLanguageString)strStates[i], i.ToString()));
+        relationTypes.Add(new NamedValue((MultiLanguageString)strStates[i], i.ToString()));
       }
-      return list;
+      return relationTypes;
     }
 
     /// <summary> Gets a property adapter for the <c>Relation Name</c> property.</summary>
