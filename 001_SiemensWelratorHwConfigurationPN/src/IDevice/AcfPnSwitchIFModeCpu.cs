@@ -609,18 +609,18 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 		{
 			long result = 0L;
 			ICoreObject iODevice = NavigationUtilities.GetIODevice(configAttributes.ConfigObject.CoreObject, null);
-			List<IPnFrameData> list = null;
+			List<IPnFrameData> frames = null;
 			if (iODevice != null)
 			{
-				list = NavigationUtilities.GetPnFrameDataListOfIODevice((IConfigObject)iODevice.GetConfigObject(), false, null);
+				frames = NavigationUtilities.GetPnFrameDataListOfIODevice((IConfigObject)iODevice.GetConfigObject(), false, null);
 			}
 			// With no device or no frame data the update time is 0.
-			if (list != null && list.Count > 0)
+			if (frames != null && frames.Count > 0)
 			{
 				// The first frame's send clock factor times its reduction ratio times 31.25,
 				// truncated to long. For example, 32 × 4 × 31.25 = 4000, and 1 × 1 × 31.25 gives
 				// 31.
-				result = (long)((float)list[0].SendClockFactor * (float)list[0].DeviceLocalReductionRatio * 31.25f);
+				result = (long)((float)frames[0].SendClockFactor * (float)frames[0].DeviceLocalReductionRatio * 31.25f);
 			}
 			return result;
 		}
