@@ -746,10 +746,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 				// add protocol
 				if (sharedAccess.SharedIoAssignmentPropertyAdapter.PropertyValue != null)
 				{
-					object obj = sharedAccess.SharedIoAssignmentPropertyAdapter.TypeConverter.ConvertTo(sharedAccess.SharedIoAssignmentPropertyAdapter.PropertyValue, typeof(string));
-					if (obj != null)
+					object accessText = sharedAccess.SharedIoAssignmentPropertyAdapter.TypeConverter.ConvertTo(sharedAccess.SharedIoAssignmentPropertyAdapter.PropertyValue, typeof(string));
+					if (accessText != null)
 					{
-						section.AddProperty("Access", manager.GetString("Heading_SharedColumn_Access", printData.Culture), obj.ToString(), null, 2, false, 100, printItem);
+						section.AddProperty("Access", manager.GetString("Heading_SharedColumn_Access", printData.Culture), accessText.ToString(), null, 2, false, 100, printItem);
 					}
 				}
 				rowNumber++;
