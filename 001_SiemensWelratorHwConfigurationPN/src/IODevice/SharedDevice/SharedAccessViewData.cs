@@ -154,10 +154,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
             if (rowIdentifier != null && this.RowCellAssoc.Contains(rowIdentifier))
             {
                 ArrayList row = this.RowCellAssoc[rowIdentifier] as ArrayList;
-                object obj = row[0];
-                if (obj is SharedAccessGridItem)
+                object firstCell = row[0];
+                if (firstCell is SharedAccessGridItem)
                 {
-                    SharedAccessGridItem item = obj as SharedAccessGridItem;
+                    SharedAccessGridItem item = firstCell as SharedAccessGridItem;
                     return item.Parent;
                 }
             }
