@@ -402,11 +402,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                     // A missing PnIoOperatingMode attribute reads as 0.
                     PnIoOperatingMode currentMode = (PnIoOperatingMode)cpu.AttributeAccess.GetAnyAttribute<uint>("PnIoOperatingMode",
                                                                                                                        new AttributeAccessCode(), 0);
-                    List<PnIoOperatingMode> list = AttributeUtilities.GetPnIoOperatingModesSupported(cpu.ConfigObject);
+                    List<PnIoOperatingMode> supportedModes = AttributeUtilities.GetPnIoOperatingModesSupported(cpu.ConfigObject);
 
                     // The switch happens only if the mode list supports IO controller/IO device.
                     // In this branch no IO controller is created during this call.
-                    if (currentMode == PnIoOperatingMode.ioDevice && list.Contains(PnIoOperatingMode.ioControllerIoDevice))
+                    if (currentMode == PnIoOperatingMode.ioDevice && supportedModes.Contains(PnIoOperatingMode.ioControllerIoDevice))
                     {
                         // The router technology is essential, set it automatically to IO controller/IO device if
                         // an IO-Device object is inserted into the project when applicable
@@ -726,11 +726,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         {
             bool isExist = false;
             // An empty collection yields false.
-            foreach (IConfigObject obj in deviceItems)
+            foreach (IConfigObject deviceItem in deviceItems)
             {
-                Siemens.Welrator.HwConfiguration.Basics.Acf.IAcf acfIOController = obj.AcfManager.GetAcfByName(s_AcfPnIOControllerBase);
+                Siemens.Welrator.HwConfiguration.Basics.Acf.IAcf acfIOController = deviceItem.AcfManager.GetAcfByName(s_AcfPnIOControllerBase);
 				// IO-Controller function on CP 400 2nd generation is not separately lockable on the CP400 device, therefore it is always available and needed because of this function the module is set as optional by this lock state
-                Siemens.Welrator.HwConfiguration.Basics.Acf.IAcf acfIOControllerCP400 = obj.AcfManager.GetAcfByName(s_AcfCp400PnioController);
+                Siemens.Welrator.HwConfiguration.Basics.Acf.IAcf acfIOControllerCP400 = deviceItem.AcfManager.GetAcfByName(s_AcfCp400PnioController);
                 // Either ACF counts as an existing IO controller.
                 if (acfIOController != null || acfIOControllerCP400 != null)
                 {
