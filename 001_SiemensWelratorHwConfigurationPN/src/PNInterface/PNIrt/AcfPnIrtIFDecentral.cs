@@ -482,12 +482,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Corresponds to the standard.")]
         private void GenericMethodGetPDIRData(IMethodData methodData)
         {
-            var obj = methodData.ConfigObject;
+            var configObject = methodData.ConfigObject;
             // The SDB strategy acf must exist on the object. The "as" result is used without a
             // null check.
-            var pnSdbServiceService = obj.AcfManager.GetSingleAcfByInterface(typeof(IPnDeviceSdbStrategy)) as IPnDeviceSdbStrategy;
+            var pnSdbServiceService = configObject.AcfManager.GetSingleAcfByInterface(typeof(IPnDeviceSdbStrategy)) as IPnDeviceSdbStrategy;
             var moduleInfoSdb = pnSdbServiceService.GetModules();
-            methodData.ReturnValue = Utility.GetPDIRDataPlus(obj, pnSdbServiceService, moduleInfoSdb);
+            methodData.ReturnValue = Utility.GetPDIRDataPlus(configObject, pnSdbServiceService, moduleInfoSdb);
         }
 
 
@@ -582,16 +582,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
             if (args != null &&
                 args.Relation.Id == DeviceItemBaseData.DeviceItemToAssignedArTwo)
             {
-                IConfigBase obj = e.ConfigObject;
+                IConfigBase configObject = e.ConfigObject;
 
                 // singleton connector as target of a sharedDevice
-                bool isIppWithoutSingleton = ProjectIntegratedSharedDeviceService.GetAssignedConnectors(obj).Count >= 2;
+                bool isIppWithoutSingleton = ProjectIntegratedSharedDeviceService.GetAssignedConnectors(configObject).Count >= 2;
                 // The reset to class RT happens only when two or more connectors are still
                 // assigned after the link is removed, which is the shared-device case. With fewer
                 // connectors, the RT class is left unchanged.
                 if (isIppWithoutSingleton)
                 {
-                    using (var blService = BLServiceFactory.GetBLService<IBaseBehavior>(obj, "PnIrtIFDecentralBL"))
+                    using (var blService = BLServiceFactory.GetBLService<IBaseBehavior>(configObject, "PnIrtIFDecentralBL"))
                     {
                         // Writing through the BL service, not the raw attribute, lets the
                         // business-logic rules tied to RtClass run on the change.
