@@ -92,7 +92,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrp
 
 		public override IList<string> GetAllPropertyAdapterNames()
 		{
-			List<string> list = new List<string>();
+			List<string> adapterNames = new List<string>();
 			
 			// Nothing is listed unless MRP is supported and the interface belongs to a media
 			// redundancy domain.
@@ -103,17 +103,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrp
 				// off again.
 				if (IsAlternativeRedundancy() == false)
 				{
-					list.Add(s_MediaRedundancyRole);
+					adapterNames.Add(s_MediaRedundancyRole);
 					// Diagnostic alarms are only listed when the interface takes part in the ring
 					// and at least one selected ring port reports link state diagnosis capability.
 					if (GetMrpRole() != PnMrpRole.NONE && RingPortHasDiagCapability() == true)
 					{
-						list.Add(s_MrpDiagnosticInterrupts);
+						adapterNames.Add(s_MrpDiagnosticInterrupts);
 					}
 				}
-				list.Add(s_AlternativeRedundancy);
+				adapterNames.Add(s_AlternativeRedundancy);
 			}
-			return list;
+			return adapterNames;
 		}
 
 		/// <summary>
