@@ -675,20 +675,20 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
                     if (containerOfTarget == null)
                     {
                         AttributeAccessCode accessCode = new AttributeAccessCode();
-                        foreach (IConfigObject obj in hwObjects)
+                        foreach (IConfigObject module in hwObjects)
                         {
                             accessCode.Reset();
                             // Undeletable modules are unlocked first, otherwise the delete action
                             // would keep them.
-                            if (obj.AttributeAccess.GetAnyAttribute<bool>("IsUndeletable", accessCode) && accessCode.IsOkay)
+                            if (module.AttributeAccess.GetAnyAttribute<bool>("IsUndeletable", accessCode) && accessCode.IsOkay)
                             {
-                                obj.AttributeAccess.SetAnyAttribute("IsUndeletable", false);
+                                module.AttributeAccess.SetAnyAttribute("IsUndeletable", false);
                             }
-                            IActionData deleteActionData = obj.ConfigObject.HwcnBasicsFacade.CreateActionData();
+                            IActionData deleteActionData = module.ConfigObject.HwcnBasicsFacade.CreateActionData();
 
-                            deleteActionData.Init(obj.ConfigObject.HwcnBasicsFacade.FeedbackService.DefaultContext);
-                            deleteActionData.AddObject(obj.ConfigObject.CoreObject);
-                            IActionManager actionManagerDelete = obj.ConfigObject.HwcnBasicsFacade.CreateDeleteActionManager();
+                            deleteActionData.Init(module.ConfigObject.HwcnBasicsFacade.FeedbackService.DefaultContext);
+                            deleteActionData.AddObject(module.ConfigObject.CoreObject);
+                            IActionManager actionManagerDelete = module.ConfigObject.HwcnBasicsFacade.CreateDeleteActionManager();
                             actionManagerDelete.Execute(deleteActionData);
                         }
                         container.AttributeAccess.SetAnyAttribute<string>("InvisiblePositionNumbers", "1-32;4096");
@@ -1488,11 +1488,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
 
             byte[] b = new Byte[32];
 
-            foreach (ICoreObject obj in coreObjects)
+            foreach (ICoreObject coreObject in coreObjects)
             {
-                if (obj != null && IsHeadModule(obj.GetConfigObject().ConfigObjectType))
+                if (coreObject != null && IsHeadModule(coreObject.GetConfigObject().ConfigObjectType))
                 {
-                    String name = ((IConfigObject)obj.GetConfigObject()).AttributeAccess.GetAnyAttribute<string>("Name", accessCode, String.Empty).Trim();
+                    String name = coreObject.GetConfigObject().AttributeAccess.GetAnyAttribute<string>("Name", accessCode, String.Empty).Trim();
 
                     /*check and prevent the moduleName to exceed length > 24
                     * Currently limiting the Hardware object name to be restricted to 24 characters as TypeName is the basis for Name , and the Max supported length for the HW name is 24
@@ -1678,15 +1678,15 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
                 totalBlocks++;
             }
 
-            object obj = gsdModule.AttributeAccess.GetGenericAttribute("ConfigIdentifier", accessCode);
-            if (obj == null)
+            object configIdentifierValue = gsdModule.AttributeAccess.GetGenericAttribute("ConfigIdentifier", accessCode);
+            if (configIdentifierValue == null)
             {
                 // When the attribute access returns nothing, the value is read directly from the
                 // persistent expando data set.
-                CoreAttributeAccess.GetAttribute<object>(gsdModule.CoreObject, "ConfigIdentifier", "Siemens.Simatic.HwConfiguration.Model.IPersistentExpandoData", out obj, null, true);
+                CoreAttributeAccess.GetAttribute<object>(gsdModule.CoreObject, "ConfigIdentifier", "Siemens.Simatic.HwConfiguration.Model.IPersistentExpandoData", out configIdentifierValue, null, true);
             }
 
-            CoreBlob configIdentifier = obj as CoreBlob;
+            CoreBlob configIdentifier = configIdentifierValue as CoreBlob;
             byte[] configIdentifierList = null;
             int configIdentifierLength = 0;
             if (configIdentifier != null && configIdentifier.Length > 0)
@@ -1831,10 +1831,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
                     ICoreObjectCollection hwObjects = coreObject.GetLinkedObjects(HWObjectData.Elements);
                     if (hwObjects != null && hwObjects.Count > 0)
                     {
-                        foreach (ICoreObject obj in hwObjects)
+                        foreach (ICoreObject module in hwObjects)
                         {
                             int positionNumber = 0;
-                            IDeviceItemData deviceItemData = (IDeviceItemData)obj.GetAttributeSet(typeof(IDeviceItemData), false);
+                            IDeviceItemData deviceItemData = (IDeviceItemData)module.GetAttributeSet(typeof(IDeviceItemData), false);
 
                             if (deviceItemData != null)
                             {
@@ -1845,17 +1845,17 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
                             // handlers or runtime attributes.
                             if (positionNumber != 4096)
                             {
-                                if (IsHeadModule(obj.GetConfigObject().ConfigObjectType))
+                                if (IsHeadModule(module.GetConfigObject().ConfigObjectType))
                                 {
-                                    obj.GetConfigObject().BaseActions.CopyInit -= CopyInitHM;
-                                    obj.GetConfigObject().BaseActions.MoveInit -= MoveInitHM;
+                                    module.GetConfigObject().BaseActions.CopyInit -= CopyInitHM;
+                                    module.GetConfigObject().BaseActions.MoveInit -= MoveInitHM;
 
-                                    obj.GetConfigObject().BaseActions.CopyInit += CopyInitHM;
-                                    obj.GetConfigObject().BaseActions.MoveInit += MoveInitHM;
+                                    module.GetConfigObject().BaseActions.CopyInit += CopyInitHM;
+                                    module.GetConfigObject().BaseActions.MoveInit += MoveInitHM;
                                 }
-                                AddAttributePnsubSlotNumber(obj.GetConfigObject());
-                                AddGetSlotBlockMethod(obj.GetConfigObject());
-                                AddDiagnosticsCapabilitiesToGsdPASlave(obj);
+                                AddAttributePnsubSlotNumber(module.GetConfigObject());
+                                AddGetSlotBlockMethod(module.GetConfigObject());
+                                AddDiagnosticsCapabilitiesToGsdPASlave(module);
                             }
                         }
                         hwObjects.Dispose();
