@@ -76,13 +76,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Par
             if (!string.IsNullOrEmpty(parameter))
             {
                 AttributeAccessCode code = new AttributeAccessCode();
-                var array = configObject.AttributeAccess.GetArrayAttribute<string>(parameter, code, null);
-                if (code.IsOkay && array != null && array.Length > 0)
+                var arrayAttribute = configObject.AttributeAccess.GetArrayAttribute<string>(parameter, code, null);
+                if (code.IsOkay && arrayAttribute != null && arrayAttribute.Length > 0)
                 {
-                    for (int i = 0; i < (int)array.Length; i++)
+                    for (int i = 0; i < arrayAttribute.Length; i++)
                     {
                         string value = null;
-                        array.TryGetValue(i, out value);
+                        arrayAttribute.TryGetValue(i, out value);
                         attributes.Add(value);
                     }
                 }
