@@ -25,9 +25,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             this.IsValid = true;
-            var obj = methodBlock.GetBlock();
+            var methodCoreObject = methodBlock.GetBlock();
             // A block from a tref has no usable object id, so OwnOjectId stays null for it.
-            if (obj == null || obj.IsTRef)
+            if (methodCoreObject == null || methodCoreObject.IsTRef)
             {
                 // ownership of method in tref is imported from somewhere else and therefore has no valid object id
                 this.OwnOjectId = null;
@@ -35,13 +35,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             else
             {
                 // Method is not from tref - it is loaded into the context and must be handled
-                this.OwnOjectId = obj.Id;
+                this.OwnOjectId = methodCoreObject.Id;
             }
             // The method number is truncated to 16 bits before the index lookup, and the looked up
             // index is truncated to 16 bits as well.
             var methodNumber = (ushort)methodBlock.Number;
-            // obj may be null here; it is passed on to the method service as it is.
-            this.MethodIndex = (ushort)service.GetIndexFromMethodList(obj, methodNumber);
+            // methodCoreObject may be null here; it is passed on to the method service as it is.
+            this.MethodIndex = (ushort)service.GetIndexFromMethodList(methodCoreObject, methodNumber);
             this.ClassNumber = methodBlock.GetParentClassBlockNumber();
             this.ParameterModified = methodBlock.ParameterModified;
         }
