@@ -3175,12 +3175,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         private bool IsWronglyAutoNumberedBlock()
         {
-            foreach (var obj in this.BlockList)
+            foreach (var block in this.BlockList)
             {
-                if (obj.IsTypeOf(CodeBlockData.FullName) ||
-                    obj.IsTypeOf(DataBlockData.FullName))
+                if (block.IsTypeOf(CodeBlockData.FullName) ||
+                    block.IsTypeOf(DataBlockData.FullName))
                 {
-                    IGeneralBlockSourceData dataBlock = obj.GetAttributeSet<IGeneralBlockSourceData>();
+                    IGeneralBlockSourceData dataBlock = block.GetAttributeSet<IGeneralBlockSourceData>();
                     if (dataBlock.AutoNumber &&
                         this.CurrentBlockNumber == dataBlock.Number &&
                         (int)this.CurrentBlockType == (int)dataBlock.BlockType)
