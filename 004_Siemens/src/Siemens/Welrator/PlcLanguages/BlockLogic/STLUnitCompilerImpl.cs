@@ -1129,29 +1129,29 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		//-------------------------------------------------------------------------
 		private static XmlReader[] GetAwlIFRSchema(Mnemonic mnemonic)
 		{
-			var list = new System.Collections.Generic.List<XmlReader>();
+			var schemaReaders = new System.Collections.Generic.List<XmlReader>();
 
 			var assembly = BlockLogicResource.Assembly;
-			list.Add(new XmlTextReader(assembly.GetManifestResourceStream("Siemens.Simatic.PlcLanguages.BlockLogic._Resource.AwlTypes.xsd")));
+			schemaReaders.Add(new XmlTextReader(assembly.GetManifestResourceStream("Siemens.Simatic.PlcLanguages.BlockLogic._Resource.AwlTypes.xsd")));
 
 			// The language-specific types schema is added before AWLSCL.xsd and the language
 			// schema after it.
 			string SchemeName = "";
 			if (mnemonic == Mnemonic.German)
 			{
-				list.Add(new XmlTextReader(assembly.GetManifestResourceStream("Siemens.Simatic.PlcLanguages.BlockLogic._Resource.AwlTypesGerman.xsd")));
+				schemaReaders.Add(new XmlTextReader(assembly.GetManifestResourceStream("Siemens.Simatic.PlcLanguages.BlockLogic._Resource.AwlTypesGerman.xsd")));
 				SchemeName = "Siemens.Simatic.PlcLanguages.BlockLogic._Resource.AWL_GERMAN.xsd";
 			}
 			else
 			{
-				list.Add(new XmlTextReader(assembly.GetManifestResourceStream("Siemens.Simatic.PlcLanguages.BlockLogic._Resource.AwlTypesInternational.xsd")));
+				schemaReaders.Add(new XmlTextReader(assembly.GetManifestResourceStream("Siemens.Simatic.PlcLanguages.BlockLogic._Resource.AwlTypesInternational.xsd")));
 				SchemeName = "Siemens.Simatic.PlcLanguages.BlockLogic._Resource.AWL_INTERNATIONAL.xsd";
 			}
 
-			list.Add(new XmlTextReader(assembly.GetManifestResourceStream("Siemens.Simatic.PlcLanguages.BlockLogic._Resource.AWLSCL.xsd")));
-			list.Add(new XmlTextReader(assembly.GetManifestResourceStream(SchemeName)));
+			schemaReaders.Add(new XmlTextReader(assembly.GetManifestResourceStream("Siemens.Simatic.PlcLanguages.BlockLogic._Resource.AWLSCL.xsd")));
+			schemaReaders.Add(new XmlTextReader(assembly.GetManifestResourceStream(SchemeName)));
 
-			return list.ToArray();
+			return schemaReaders.ToArray();
 		}
 
 		//-------------------------------------------------------------------------
