@@ -238,8 +238,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		public bool CheckVariableIndexCompile(int uid, IIdent ident, GateCheckExceptionRule gateException, ProgrammingLanguage convertToLanguage, out List<ErrorInfo> errorInfoList)
 		{
 			// The compile variant discards the highlight ranges.
-			CharacterRange[] array;
-			return CheckVariableIndexInternal(uid, ident, gateException, true, convertToLanguage, out errorInfoList, out array);
+			CharacterRange[] highlightArray;
+			return CheckVariableIndexInternal(uid, ident, gateException, true, convertToLanguage, out errorInfoList, out highlightArray);
 		}
 
 		[Obsolete("use InitValue(string valueString, TypeClass expectedType, out IInitInfo initValue)")]
@@ -314,10 +314,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				using (IdentManager.Register(IdentManagerRegisterMode.DontRegister))
 				{
                     IIdent ident;
-                    int[] array;
+                    int[] errorColumns;
 					// A parse failure returns null rather than throwing. The index array from the
 					// parser is discarded.
-					if (!instance.Operand(operandString, out ident, out array, xRefLocation))
+					if (!instance.Operand(operandString, out ident, out errorColumns, xRefLocation))
 					{
 						return null;
 					}
@@ -455,8 +455,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// per pair, each pair naming the ref id to remove it from.
 			CrossRefLocation xrefLocation = default(CrossRefLocation);
 			xrefLocation.NetId = compileUnit.RefID;
-			LocationPair[] array = locationPairArray;
-			foreach (LocationPair locationPair in array)
+			foreach (LocationPair locationPair in locationPairArray)
 			{
 				xrefLocation.UId = locationPair.UId;
 				IdentManager.DeleteLocation(xrefLocation, locationPair.RefId);
