@@ -32,65 +32,65 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// </returns>
 		public ISplSwType[] GetTypesForAny(TypeClass expectedType)
 		{
-			List<ISplSwType> list;
+			List<ISplSwType> types;
 			if (((ITargetInfoProvider)IECPLObject).PLC.IsClassicPLC)
 			{
 				// The static arrays are copied into a new list, so the additions below never
 				// change them.
-				list = new List<ISplSwType>(s_TypesForAnyS7300400);
+				types = new List<ISplSwType>(s_TypesForAnyS7300400);
 				if (expectedType == TypeClass.AnySimatic)
 				{
 					// Counter and Timer are offered only on classic PLCs and only for AnySimatic.
-					list.Add(GetSplType(0, TypeClass.Counter, "Counter"));
-					list.Add(GetSplType(0, TypeClass.Timer, "Timer"));
+					types.Add(GetSplType(0, TypeClass.Counter, "Counter"));
+					types.Add(GetSplType(0, TypeClass.Timer, "Timer"));
 				}
 			}
 			else
 			{
 				if ((((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.plc1200))
 				{
-					list = new List<ISplSwType>(s_TypesForAnyS71200);
+					types = new List<ISplSwType>(s_TypesForAnyS71200);
 					// WChar and WString need a 1200 of version 4.1 or later; the 64-bit types also
 					// need failsafe or library writer mode.
 					if (Compiler.IdentInfo.CheckIsPLC1200Version41OrLater(IECPLObject))
 					{
-						list.Add(GetSplType(0, TypeClass.WChar, "WChar"));
-						list.Add(GetSplType(0, TypeClass.WString, "WString"));
+						types.Add(GetSplType(0, TypeClass.WChar, "WChar"));
+						types.Add(GetSplType(0, TypeClass.WString, "WString"));
 
 						if (IsCodedFailsafeBlockOrLibWriterMode)
 						{
-							list.Add(GetSplType(0, TypeClass.LInt, "LInt"));
-							list.Add(GetSplType(0, TypeClass.ULInt, "ULInt"));
-							list.Add(GetSplType(0, TypeClass.LWord, "LWord"));
+							types.Add(GetSplType(0, TypeClass.LInt, "LInt"));
+							types.Add(GetSplType(0, TypeClass.ULInt, "ULInt"));
+							types.Add(GetSplType(0, TypeClass.LWord, "LWord"));
 						}
 					}
 				}
 				else if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.plc1200G2)
 				{
-					list = new List<ISplSwType>(s_TypesForAnyS71200G2);
+					types = new List<ISplSwType>(s_TypesForAnyS71200G2);
 				}
 				else
 				{
-					list = new List<ISplSwType>(s_TypesForAnyS71500);
+					types = new List<ISplSwType>(s_TypesForAnyS71500);
 				}
 				// Applies to every non-classic family, including both 1200 variants, but only in
 				// failsafe or library writer mode.
 				if (IsCodedFailsafeBlockOrLibWriterMode)
 				{
-					list.Add(GetSplType(0, TypeClass.FbtRef, "FBTRef"));
-					list.Add(GetSplType(0, TypeClass.VRef, "VRef"));
+					types.Add(GetSplType(0, TypeClass.FbtRef, "FBTRef"));
+					types.Add(GetSplType(0, TypeClass.VRef, "VRef"));
 				}
 			}
 			// The requested type itself is appended last, for every family.
 			if (expectedType == TypeClass.AnySimatic)
 			{
-				list.Add(GetSplType(0, TypeClass.AnySimatic, "Any"));
+				types.Add(GetSplType(0, TypeClass.AnySimatic, "Any"));
 			}
 			else if (expectedType == TypeClass.Pointer)
 			{
-				list.Add(GetSplType(0, TypeClass.Pointer, "Pointer"));
+				types.Add(GetSplType(0, TypeClass.Pointer, "Pointer"));
 			}
-			return list.ToArray();
+			return types.ToArray();
 		}
 
 		/// <summary>
@@ -103,29 +103,29 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			// Starts from the Variant types with no conditions, then adds the parameter-only
 			// types.
-			List<ISplSwType> list = new List<ISplSwType>(GetTypesForVariant(new List<DataTypeConditions>()));
+			List<ISplSwType> types = new List<ISplSwType>(GetTypesForVariant(new List<DataTypeConditions>()));
 			// Timer, Counter and block types are offered only for plc1500 scope.
 			if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.plc1500)
 			{
-				list.Add(GetSplType(0, TypeClass.Timer, "Timer"));
-				list.Add(GetSplType(0, TypeClass.Counter, "Counter"));
-				list.Add(GetSplType(0, TypeClass.Block_FC, "Block_FC"));
-				list.Add(GetSplType(0, TypeClass.Block_FB, "Block_FB"));
+				types.Add(GetSplType(0, TypeClass.Timer, "Timer"));
+				types.Add(GetSplType(0, TypeClass.Counter, "Counter"));
+				types.Add(GetSplType(0, TypeClass.Block_FC, "Block_FC"));
+				types.Add(GetSplType(0, TypeClass.Block_FB, "Block_FB"));
 			}
-			list.Add(GetSplType(0, TypeClass.Multi_FB, "Multi_FB"));
-			list.Add(GetSplType(0, TypeClass.Multi_FBT, "Multi_FBT"));
-			list.Add(GetSplType(0, TypeClass.Multi_SFB, "Multi_SFB"));
-			list.Add(GetSplType(0, TypeClass.Multi_UDT, "Multi_UDT"));
-            list.Add(GetSplType(0, TypeClass.Multi_SDT, "Multi_SDT"));
-            list.Add(GetSplType(0, TypeClass.Pointer, "Pointer"));
-			list.Add(GetSplType(0, TypeClass.INSTANCE, "INSTANCE"));
-			list.Add(GetSplType(0, TypeClass.VRef, "VRef"));
-			list.Add(GetSplType(0, TypeClass.FbtRef, "FBTRef"));
-			list.Add(GetSplType(0, TypeClass.VAREF, "VAREF"));
-			list.Add(GetSplType(0, TypeClass.ARRAYDBHEADER, "ArrayDBHeader"));
-			list.Add(GetSplType(0, TypeClass.GENERALDBHEADER, "GeneralDBHeader"));
-			list.Add(GetSplType(0, TypeClass.DBHEADER, "DBHeader"));
-			return list.ToArray();
+			types.Add(GetSplType(0, TypeClass.Multi_FB, "Multi_FB"));
+			types.Add(GetSplType(0, TypeClass.Multi_FBT, "Multi_FBT"));
+			types.Add(GetSplType(0, TypeClass.Multi_SFB, "Multi_SFB"));
+			types.Add(GetSplType(0, TypeClass.Multi_UDT, "Multi_UDT"));
+            types.Add(GetSplType(0, TypeClass.Multi_SDT, "Multi_SDT"));
+            types.Add(GetSplType(0, TypeClass.Pointer, "Pointer"));
+			types.Add(GetSplType(0, TypeClass.INSTANCE, "INSTANCE"));
+			types.Add(GetSplType(0, TypeClass.VRef, "VRef"));
+			types.Add(GetSplType(0, TypeClass.FbtRef, "FBTRef"));
+			types.Add(GetSplType(0, TypeClass.VAREF, "VAREF"));
+			types.Add(GetSplType(0, TypeClass.ARRAYDBHEADER, "ArrayDBHeader"));
+			types.Add(GetSplType(0, TypeClass.GENERALDBHEADER, "GeneralDBHeader"));
+			types.Add(GetSplType(0, TypeClass.DBHEADER, "DBHeader"));
+			return types.ToArray();
 		}
 
 		/// <summary>
