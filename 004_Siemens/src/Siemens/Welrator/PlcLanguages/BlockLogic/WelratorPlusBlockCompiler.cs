@@ -796,24 +796,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // Output order is fixed: the BIE set (STL case) or the JMP_BIE (non-STL case), then
             // the return. At most one of the first two is ever created, so the array holds zero or
             // two statements.
-            var list = new List<PlusStatement>();
+            var exitStatements = new List<PlusStatement>();
 
             if (setBie != null)
             {
-                list.Add(setBie);
+                exitStatements.Add(setBie);
             }
 
             if (setBidTrue != null)
             {
-                list.Add(setBidTrue);
+                exitStatements.Add(setBidTrue);
             }
 
             if (ret != null)
             {
-                list.Add(ret);
+                exitStatements.Add(ret);
             }
 
-            return list.ToArray();
+            return exitStatements.ToArray();
         }
 
         #region ######### JumpAddOn
