@@ -201,7 +201,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             item = "Type: " + type.Name;
             m_RawTreeContent.Add(item);
 
-            var list = new SortedList<string, string>();
+            var propertyLines = new SortedList<string, string>();
 
             // Walks from the concrete type up to object, listing each level's own properties
             // (DeclaredOnly) under a "BaseType:" header so that inherited members appear once, at
@@ -304,14 +304,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
 
                         // The SortedList orders each level's properties by name; a property name
                         // appearing twice at one level would make Add throw.
-                        list.Add(propInfo.Name, string.Format("  {0} = {1}", propInfo.Name, propStr));
+                        propertyLines.Add(propInfo.Name, string.Format("  {0} = {1}", propInfo.Name, propStr));
                     }
                 }
 
-                while (list.Count > 0)
+                while (propertyLines.Count > 0)
                 {
-                    m_RawTreeContent.Add(list.Values[0]);
-                    list.RemoveAt(0);
+                    m_RawTreeContent.Add(propertyLines.Values[0]);
+                    propertyLines.RemoveAt(0);
                 }
 
                 type = type.BaseType;
