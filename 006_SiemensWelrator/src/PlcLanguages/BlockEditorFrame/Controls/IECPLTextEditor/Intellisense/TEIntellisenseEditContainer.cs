@@ -213,8 +213,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             if (keywords != null)
             {
                 // copy the list, don't use the same reference
-                var list = new List<IIntellisenseKeyword>(keywords);
-                m_IntellisenseSupport.Keywords = list;
+                m_IntellisenseSupport.Keywords = new List<IIntellisenseKeyword>(keywords);
             }
             if (customSolutions != null)
             {
