@@ -77,11 +77,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
                 filters);
             #endregion
             // Sorting by fully qualified name keeps the list order stable between calls.
-            var list = hits.OrderBy(a => a.FullyQualifiedName).ToList();
+            var sortedHits = hits.OrderBy(a => a.FullyQualifiedName).ToList();
 
             // Returns null rather than an empty collection when nothing matches, as the other
             // strategies do.
-            if (list.Count == 0)
+            if (sortedHits.Count == 0)
             {
                 return null;
             }
@@ -93,7 +93,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 			// A null namespace is replaced by an empty one, so each solution gets a namespace to
 			// compare against.
 			string contextNamespace = context.NamespaceOfStartingScope() ?? string.Empty;
-			return SolutionCollection.FromDeclarationCollection(list, declaration => new TagDeclarationSolution(contextNamespace, declaration, displayStringProvider));
+			return SolutionCollection.FromDeclarationCollection(sortedHits, declaration => new TagDeclarationSolution(contextNamespace, declaration, displayStringProvider));
 		}
 
 		#region intellisense filters
