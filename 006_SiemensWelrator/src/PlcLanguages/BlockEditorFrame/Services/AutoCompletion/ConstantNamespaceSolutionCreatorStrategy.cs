@@ -66,16 +66,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 
 				filters.ToList());
 			#endregion
-			var list = hits.OrderBy(a => a.FullyQualifiedName).ToList();
+			var sortedHits = hits.OrderBy(a => a.FullyQualifiedName).ToList();
 
-            if (list.Count == 0)
+            if (sortedHits.Count == 0)
             {
                 return null;
             }
 
             // Unlike the code block strategy, the solutions are made without a context namespace
             // or display string provider.
-            return SolutionCollection.FromDeclarationCollection(list, element => new TagDeclarationSolution(element));
+            return SolutionCollection.FromDeclarationCollection(sortedHits, element => new TagDeclarationSolution(element));
         }
 
         /// <summary>
