@@ -165,9 +165,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 		/// Examines a given input token.
 		/// </summary>
 		/// <param name="input">The input.</param>
-		/// <param name="list">The list.</param>
+		/// <param name="parts">The list.</param>
 		/// <returns>An indicator whether the scan operation succeeded.</returns>
-		private static bool ParsePart(string input, List<Part> list)
+		private static bool ParsePart(string input, List<Part> parts)
 		{
 			string identifier = string.Empty;
 			bool hasQuotes = false;
@@ -303,7 +303,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 			//
 			Part part = new Part(identifier, hasQuotes, isRef, arrayAccess);
 			// The part is added even when invalid so the caller still sees every segment.
-			list.Add(part);
+			parts.Add(part);
 
 			return valid;
 		}
@@ -316,7 +316,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 		/// <returns>An indicator whether the scan operation succeeded.</returns>
 		private static bool ScanArrayAccess(string input, out ArrayAccess result)
 		{
-			List<string> list = new List<string>(8);
+			List<string> elements = new List<string>(8);
 			bool valid = true;
 			bool quotation = false;
 			int arrayIndexerCount = 0;
@@ -358,7 +358,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 								// Trimmed so spacing around indexes is dropped; an empty pair "[]"
 								// adds one empty element.
 								string element = input.Substring(index, count - index);
-								list.Add(element.Trim());
+								elements.Add(element.Trim());
 								index = count + 1;
 							}
 							else if (arrayIndexerCount < 0)
@@ -376,7 +376,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 						if (!quotation && arrayIndexerCount == 1)
 						{
 							string element = input.Substring(index, count - index);
-							list.Add(element.Trim());
+							elements.Add(element.Trim());
 							index = count + 1;
 						}
 
@@ -404,10 +404,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 			if (arrayIndexerCount > 0)
 			{
 				string element = input.Substring(index, count - index);
-				list.Add(element.Trim());
+				elements.Add(element.Trim());
 			}
 
-			result = new ArrayAccess(list);
+			result = new ArrayAccess(elements);
 			return valid;
 		}
 	}
