@@ -33,14 +33,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services
     {
       // A missing scope provider makes every check fail, so the result is Unkown.
       var scopeProvider = coreObject.GetCoreService(typeof(IObjectScopeProvider)) as IObjectScopeProvider;      
-      var list = new List<string>(0);
+      var scopeTypes = new List<string>(0);
 
-      list.Clear();
-      list.Add("Persistence");
-      list.Add("Project");
-      list.Add("Target");
+      scopeTypes.Clear();
+      scopeTypes.Add("Persistence");
+      scopeTypes.Add("Project");
+      scopeTypes.Add("Target");
       // Objects under Persistence/Project/Target split into online or offline by IsOnlineObject.
-      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(list))
+      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(scopeTypes))
       {
         if (coreObject.IsOnlineObject())
         {
@@ -52,64 +52,64 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services
         }
       }
       
-      list.Clear();
-      list.Add("Persistence");
-      list.Add("LifeList");
-      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(list))
+      scopeTypes.Clear();
+      scopeTypes.Add("Persistence");
+      scopeTypes.Add("LifeList");
+      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(scopeTypes))
       {
         return CoreObjectOrigin.Lifelist;
       }
 
-      list.Clear();
-      list.Add("Persistence");
-      list.Add("Library");
-      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(list))
+      scopeTypes.Clear();
+      scopeTypes.Add("Persistence");
+      scopeTypes.Add("Library");
+      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(scopeTypes))
       {
         return CoreObjectOrigin.Library;
       }
 
-      list.Clear();
-      list.Add("Persistence");
-      list.Add("CardReader");
-      list.Add("MemoryCard");
-      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(list))
+      scopeTypes.Clear();
+      scopeTypes.Add("Persistence");
+      scopeTypes.Add("CardReader");
+      scopeTypes.Add("MemoryCard");
+      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(scopeTypes))
       {
         return CoreObjectOrigin.MemoryCard;
       }
 
       // The "File" path under CardReader maps to the same origin as "MemoryCard".
-      list.Clear();
-      list.Add("Persistence");
-      list.Add("CardReader");
-      list.Add("File");
-      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(list))
+      scopeTypes.Clear();
+      scopeTypes.Add("Persistence");
+      scopeTypes.Add("CardReader");
+      scopeTypes.Add("File");
+      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(scopeTypes))
       {
         return CoreObjectOrigin.MemoryCard;
       }
 
-      list.Clear();
-      list.Add("Persistence");
-      list.Add("CardReader");
-      list.Add("MicroMemoryCard");
-      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(list))
+      scopeTypes.Clear();
+      scopeTypes.Add("Persistence");
+      scopeTypes.Add("CardReader");
+      scopeTypes.Add("MicroMemoryCard");
+      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(scopeTypes))
       {
         return CoreObjectOrigin.MicroMemoryCard;
       }
 
-      list.Clear();
-      list.Add("Persistence");
-      list.Add("CardReader");
-      list.Add("WindowsFileSystem");
-      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(list))
+      scopeTypes.Clear();
+      scopeTypes.Add("Persistence");
+      scopeTypes.Add("CardReader");
+      scopeTypes.Add("WindowsFileSystem");
+      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(scopeTypes))
       {
         return CoreObjectOrigin.SecureDigitalCard;
       }
 
       // Any other Persistence path that matched none of the earlier prefixes is treated as an
       // online project.
-      list.Clear();
-      list.Add("Persistence");
-      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(list))
+      scopeTypes.Clear();
+      scopeTypes.Add("Persistence");
+      if (scopeProvider != null && scopeProvider.ScopePath.StartsWithScopeTypes(scopeTypes))
       {
         return CoreObjectOrigin.OnlineProject;
       }
