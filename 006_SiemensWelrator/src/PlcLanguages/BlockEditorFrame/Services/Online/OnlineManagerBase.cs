@@ -868,17 +868,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
 			BlockClass blockClass = BlockEditorLogic.CodeBlock.Blocktype;
 			int blockNumber = BlockEditorLogic.CodeBlock.Number;
 			// Temporary idents are skipped.
-			List<IIdent> list = new List<IIdent>();
+			List<IIdent> idents = new List<IIdent>();
 			foreach (IIdent ident in e.Idents)
 			{
 				if (!ident.IsTemporaryIdent() && BlockEditorLogic.CodeBlock.Blocktype == blockClass && BlockEditorLogic.CodeBlock.Number == blockNumber)
 				{
-					list.Add(ident);
+					idents.Add(ident);
 				}
 			}
-			if (list.Count > 0)
+			if (idents.Count > 0)
 			{
-				HandleMarkStateChanges(new MarkStatesEventArgs(list));
+				HandleMarkStateChanges(new MarkStatesEventArgs(idents));
 			}
 		}
 
