@@ -857,10 +857,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace
         /* fall through */
       }
 
-      string[] array = Enum.GetNames(typeof(FindReplaceOption));
-      foreach (string text in array)
+      foreach (string optionName in Enum.GetNames(typeof(FindReplaceOption)))
       {
-        FindReplaceOption option = (FindReplaceOption)Enum.Parse(typeof(FindReplaceOption), text);
+        FindReplaceOption option = (FindReplaceOption)Enum.Parse(typeof(FindReplaceOption), optionName);
         // All is skipped, and every other option is set one by one.
         if (option != FindReplaceOption.All)
         {
