@@ -475,8 +475,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 
 			ICodeBlock codeBlock = null;
-			object obj = initialValues["IsTextLadImport"];
-			if (obj is bool && (bool)obj)
+			object isTextLadImportValue = initialValues["IsTextLadImport"];
+			if (isTextLadImportValue is bool && (bool)isTextLadImportValue)
 			{ 
 				// Import TextLad progCycleBlocks in special way that reuses the attributes of already existing progCycleBlocks (copied from insert dialog)
 				codeBlock = OrganisationBlockCreationUtil.CopyProgramCycleblock(parent, name, language, initialValues);
@@ -546,9 +546,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					// wins, and -1 marks a failed probe.
 					foreach (MinMax minMax in iOBType.Numbers)
 					{
-						for (long num = minMax.minimum; num <= minMax.maximum; num += 1L)
+						for (long candidateNumber = minMax.minimum; candidateNumber <= minMax.maximum; candidateNumber += 1L)
 						{
-							number = GetNextFreeBlockNumber(controllerTarget, BlockClass.OB, (int)num);
+							number = GetNextFreeBlockNumber(controllerTarget, BlockClass.OB, (int)candidateNumber);
 							if (iOBType.IsValidNumber(number))
 							{
 								break;
@@ -883,8 +883,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			else
 			{
 				BlockClass type2;
-				ushort num;
-				if (!BlockLookupUtil.TryParseBlockAddress(name, out type2, out num))
+				ushort blockNumber;
+				if (!BlockLookupUtil.TryParseBlockAddress(name, out type2, out blockNumber))
 				{
 					return null;
 				}
@@ -892,7 +892,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					return null;
 				}
-				return onlineBlockService.GetBlockObject(controllerTarget, type2, (int)num);
+				return onlineBlockService.GetBlockObject(controllerTarget, type2, (int)blockNumber);
 			}
 		}
 	}
