@@ -216,23 +216,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.NotificationBroker
 			}
 			// The object is looked up on each call; the registrations that already exist are kept,
 			// so only the missing types are added.
-			var obj = Broker.CoreContext.LookupInstance(m_CoreObjectId);
+			var coreObject = Broker.CoreContext.LookupInstance(m_CoreObjectId);
 			if (m_WriteNotificationId == NotificationId.InvalidId)
 			{
 				m_WriteNotificationId = 
-                    NotificationService.SubscribeNotification(NotificationType.Write, s_ChangesOfInterest, obj, OnChangeHandler);
+                    NotificationService.SubscribeNotification(NotificationType.Write, s_ChangesOfInterest, coreObject, OnChangeHandler);
 			}
 
 			if (m_UpdBlNotificationId == NotificationId.InvalidId)
 			{
 				m_UpdBlNotificationId = 
-                    NotificationService.SubscribeNotification(NotificationType.Update, s_ChangesOfInterest, obj, OnChangeHandler);
+                    NotificationService.SubscribeNotification(NotificationType.Update, s_ChangesOfInterest, coreObject, OnChangeHandler);
 			}
 
 			if (m_ReadNotificationId == NotificationId.InvalidId)
 			{
 				m_ReadNotificationId = 
-                    NotificationService.SubscribeNotification(NotificationType.Read, s_ChangesOfInterest, obj, OnChangeHandler);
+                    NotificationService.SubscribeNotification(NotificationType.Read, s_ChangesOfInterest, coreObject, OnChangeHandler);
 			}
 		}
 
