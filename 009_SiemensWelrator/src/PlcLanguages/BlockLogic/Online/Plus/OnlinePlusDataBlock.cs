@@ -348,10 +348,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			if (blockInterface != null)
 			{
 				bool initialValuesChanged = false;
-				object obj = ((IExpandoAttributeAccess)this).GetExpandoBlockAttribute("InitialValuesChanged");
-				if (obj != null)
+				object initialValuesChangedAttribute = ((IExpandoAttributeAccess)this).GetExpandoBlockAttribute("InitialValuesChanged");
+				if (initialValuesChangedAttribute != null)
 				{
-					initialValuesChanged = (bool)obj;
+					initialValuesChanged = (bool)initialValuesChangedAttribute;
 				}
 
 				var structureSignature = Lang.BlockInterface.DOL.Services.MemoryLayoutSignature.SignatureFacade.Instance.GetStructureSignature(CoreObject);
