@@ -276,8 +276,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
 
             foreach (var usages in usagesByUId)
             {
-                var list = usages.Value;
-                if (list.Count <= 1)
+                var usagesWithSameUId = usages.Value;
+                if (usagesWithSameUId.Count <= 1)
                 {
                     continue;
                 }
@@ -287,7 +287,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
                 if (Repair)
                 {
                     memberPathChanged = true;
-                    AssignNewUIds(constant, list);
+                    AssignNewUIds(constant, usagesWithSameUId);
                 }
                 else
                 {
