@@ -217,15 +217,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.Comparer
     /// </summary>
     private static TypeInfo GetTypeInfo(Object typeInfoContainer, uint rid)
     {
-      var obj = new Object();
+      var typeObject = new Object();
       // A failed lookup or a failed binding returns null, which the caller treats as incompatible.
-      if (typeInfoContainer.GetObjectFromID(rid, ref obj).Failed)
+      if (typeInfoContainer.GetObjectFromID(rid, ref typeObject).Failed)
       {
         return null;
       }
 
       var typeInfo = new TypeInfo();
-      if (typeInfo.SetObject(obj).Failed)
+      if (typeInfo.SetObject(typeObject).Failed)
       {
         return null;
       }
