@@ -174,8 +174,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     {
       get
       {
-        var obj = Block;
-        return obj == null ? null : IecplUtilities.GetIECPLObject(obj);
+        var block = Block;
+        return block == null ? null : IecplUtilities.GetIECPLObject(block);
       }
     }
 
