@@ -1981,15 +1981,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
          }
          else
          {
-            var list = new List<string>(4);
+            var parameters = new List<string>(4);
             foreach (var name in reader.EnumerateSubElements())
             {
                if (name == "Param")
-                  list.Add( reader["info"] );
+                  parameters.Add( reader["info"] );
                reader.Skip();
             }
-            if (list.Count != 0)
-               msg.Parameters = list.ToArray();
+            if (parameters.Count != 0)
+               msg.Parameters = parameters.ToArray();
          }
          return msg;
       }
