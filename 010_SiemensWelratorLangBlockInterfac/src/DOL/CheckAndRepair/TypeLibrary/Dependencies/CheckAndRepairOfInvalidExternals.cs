@@ -60,9 +60,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.TypeLibrary.De
                 if (depRootPair.Value == null)
                 {
                     // The expected copy version object isn't a dependency of the current type lib element !
-                    var obj = LibraryObjectWrapper.FindDependencyByName(copyVersionElement, curExtType.Name);
+                    var dependency = LibraryObjectWrapper.FindDependencyByName(copyVersionElement, curExtType.Name);
 
-                    if (obj == null)
+                    if (dependency == null)
                     {
                         // Adds the part's name in parentheses only when a stored part exists;
                         // otherwise it passes null.
@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.TypeLibrary.De
                     }
                     else
                     {
-                        depRootPair = CoreObjectExtensionWrapper.MakePair(LibraryObjectWrapper.GetLibraryRootPart(obj), obj.GetLinkedObject(Automation.ObjectFrame.CoreObject.VisiblePartInverse));
+                        depRootPair = CoreObjectExtensionWrapper.MakePair(LibraryObjectWrapper.GetLibraryRootPart(dependency), dependency.GetLinkedObject(Automation.ObjectFrame.CoreObject.VisiblePartInverse));
                     }
                 }
 
