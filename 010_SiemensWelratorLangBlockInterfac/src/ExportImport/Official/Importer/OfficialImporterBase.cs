@@ -486,24 +486,24 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             if (attributeList == null || !attributeList.HasChildren)
                 return;
             IUserAttributeService memberAttrService = member.GetService<IUserAttributeService>();
-            IList<UDA> list = (memberAttrService != null) ? memberAttrService.SupportedAttributes : null;
-            if (list == null || list.Count <= 0)
+            IList<UDA> supportedAttributes = (memberAttrService != null) ? memberAttrService.SupportedAttributes : null;
+            if (supportedAttributes == null || supportedAttributes.Count <= 0)
                 return;
 
             foreach (XPathNavigator xPathNavigator in attributeList.SelectChildren(XPathNodeType.Element)) {
-                string text = xPathNavigator.GetAttribute("Name", "");
+                string attributeName = xPathNavigator.GetAttribute("Name", "");
                 string attribute = xPathNavigator.GetAttribute("SystemDefined", "");
                 bool systemDefined;
                 bool.TryParse(attribute, out systemDefined);
 
                 // Only system-defined entries that the service supports are applied here. All
                 // other entries were already checked in ValidateAttributeList.
-                if(!systemDefined || !memberAttrService.IsAttributeSupported(text))
+                if(!systemDefined || !memberAttrService.IsAttributeSupported(attributeName))
                     continue;
 
-                foreach (UDA uda in list) {
-                    if (text.Equals(uda.Name)) {
-                        OfficialImporterBase.CheckAndSetAttributeValue(member, xPathNavigator, memberAttrService, uda, text);
+                foreach (UDA uda in supportedAttributes) {
+                    if (attributeName.Equals(uda.Name)) {
+                        OfficialImporterBase.CheckAndSetAttributeValue(member, xPathNavigator, memberAttrService, uda, attributeName);
                         break;
                     }
                 }
@@ -1653,8 +1653,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
         }
 
         protected virtual MemberID GetMemberId(IMemberContainer parent, int memberId) {
-            List<uint> list = new List<uint>(parent.MemberID.IdPath) { (uint)memberId };
-            return new MemberID(list.ToArray());
+            List<uint> idPath = new List<uint>(parent.MemberID.IdPath) { (uint)memberId };
+            return new MemberID(idPath.ToArray());
         }
 
         protected void ProcessLocalID(XPathNavigator node, IMember member) {
