@@ -274,8 +274,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
 
             static ArrayTypePropertyContainer()
             {
-                List<string> list = new List<string> { s_BoundsPropertyName, s_ElementDataTypePropertyName };
-                s_PropertyNames = list.AsReadOnly();
+                List<string> propertyNames = new List<string> { s_BoundsPropertyName, s_ElementDataTypePropertyName };
+                s_PropertyNames = propertyNames.AsReadOnly();
             }
 
             public ArrayTypePropertyContainer(TypeProperty typeProperty)
