@@ -53,15 +53,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 // falls back to a unique variant of the requested name.
                 if ( ValidateName(newNameValidated) != null) 
                 {
-                    var list = ParentPrivate.Children ;
-                    if ( list == null)
+                    var siblings = ParentPrivate.Children ;
+                    if ( siblings == null)
                         throw new InvalidOperationException("cannot change the name of '" + this.Name + "' to '" + newNameValidated + "'");
-                    var newNameProposed = list.GetUniqueName( newNameValidated);
+                    var newNameProposed = siblings.GetUniqueName( newNameValidated);
                     
                     // Validation already rejected this name, so getting it back unchanged would
                     // reuse it; the "_1" suffix forces a different candidate.
                     if ( newNameProposed == newNameValidated)
-                        newNameProposed = list.GetUniqueName( newNameValidated + "_1");
+                        newNameProposed = siblings.GetUniqueName( newNameValidated + "_1");
                     
                     newNameValidated = newNameProposed;
                 }
@@ -81,9 +81,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             if (complMessageFromExtension == null)
                 return null;
 
-            var msgReturn = new CompilerMessage(complMessageFromExtension);
-
-            return msgReturn;
+            return new CompilerMessage(complMessageFromExtension);
         }
 
         string IDataMemberUI.ProposeName(string oldName, int memberCreationNumber)
