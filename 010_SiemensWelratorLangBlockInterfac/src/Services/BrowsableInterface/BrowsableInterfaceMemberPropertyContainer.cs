@@ -206,9 +206,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.BrowsableInterface
 			get
 			{
 				// Member properties come first, followed by the structure provider properties.
-				List<string> list = new List<string>(m_MemberPropertyContainer.Properties);
-				list.AddRange(StructureProviderPropertyContainer.Properties);
-				return list;
+				List<string> properties = new List<string>(m_MemberPropertyContainer.Properties);
+				properties.AddRange(StructureProviderPropertyContainer.Properties);
+				return properties;
 			}
 		}
 
