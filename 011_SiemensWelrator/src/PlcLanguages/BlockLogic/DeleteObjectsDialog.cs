@@ -64,14 +64,14 @@ internal class DeleteObjectsDialog : DialogWindow, IDeleteObjectsDialog
 		base.MultiLanguageText = new MultiLanguageString("BL_BLOCK_DELETE_TITLE", "Siemens.Simatic.Lang.BlockLogic", "Siemens.Simatic.PlcLanguages.BlockLogic.FeedbackBlocklogic");
 		// label2's resource text holds two variants separated by '|': the first without a CPU DB,
 		// the second with one. With plusCpuDB set, the text must contain a '|'.
-		string[] array = label2.Text.Split(Convert.ToChar("|"));
+		string[] textVariants = label2.Text.Split(Convert.ToChar("|"));
 		if (plusCpuDB)
 		{
-			label2.Text = array[1];
+			label2.Text = textVariants[1];
 		}
 		else
 		{
-			label2.Text = array[0];
+			label2.Text = textVariants[0];
 		}
 		label2.Font = ThemeManager.Instance.GetTheme().Font.MsgCore;
 		panel1.BackColor = ThemeManager.Instance.GetTheme().Color.DialogDark;
