@@ -437,9 +437,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         public List<string> FetchDuplicateTypeNames()
         {
             // A copy is returned because the list is cleared right after.
-            List<string> list = new List<string>(m_DuplicateTypeNameInfos);
+            List<string> duplicateTypeNames = new List<string>(m_DuplicateTypeNameInfos);
             m_DuplicateTypeNameInfos.Clear();
-            return list;
+            return duplicateTypeNames;
         }
 
         /// <summary>
