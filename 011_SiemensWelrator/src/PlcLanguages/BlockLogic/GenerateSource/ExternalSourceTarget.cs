@@ -81,40 +81,40 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
 
         private ICoreObject FindSourceByName(string sourceName)
         {
-            var list = m_NameService.Lookup(sourceName);
+            var sources = m_NameService.Lookup(sourceName);
             // Exactly one match is required; zero or several matches throw instead of picking one.
-            if (1 != list.Length)
+            if (1 != sources.Length)
             {
                 throw new BlockLogicException(String.Format(
                     "Found {0} external sources with the name {1}, but it should be only one.",
-                    list.Length, sourceName));
+                    sources.Length, sourceName));
             }
-            return (ICoreObject)list[0];
+            return (ICoreObject)sources[0];
         }
 
         /// <see cref="IExternalSourceTarget.IsExternalSourceExistsUnderPlcOrAnotherUnit"/>
         public bool IsExternalSourceExistsUnderPlcOrAnotherUnit(string existingExternalSourceName)
         {
-            ICoreObject obj = FindSourceByName(existingExternalSourceName);
+            ICoreObject source = FindSourceByName(existingExternalSourceName);
             // Units are compared by name: true when the existing source belongs to another unit
             // than this folder.
-            return this.m_ExternalSourceFolder.GetBaseUnitData().GetName() != obj.GetBaseUnitData().GetName();
+            return this.m_ExternalSourceFolder.GetBaseUnitData().GetName() != source.GetBaseUnitData().GetName();
         }
 
         /// <see cref="IExternalSourceTarget.OverwriteExternalSource(string, string)"/> />
         public IExternalSource OverwriteExternalSource(string name, string sourceFilePath)
         {
-            ICoreObject obj = FindSourceByName(name);
+            ICoreObject source = FindSourceByName(name);
 
-            SetFile(obj, sourceFilePath);
+            SetFile(source, sourceFilePath);
 
             // Raised after the file content is replaced, with the id of the overwritten object.
             if (OverwrittenSource != null)
             {
-                OverwrittenSource(this, obj.Id);
+                OverwrittenSource(this, source.Id);
             }
 
-            return new ExternalSource(obj, m_NameService);
+            return new ExternalSource(source, m_NameService);
         }
 
         /// <see cref="IExternalSourceTarget.CreateSourceInstance(string)"/>
