@@ -159,7 +159,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         public void CleanupInstructionProxies(ICoreObject targetScope)
         {
             ICoreObject programBlocksFolder = GetProgramBlocksFolder(targetScope);
-            var list = new List<ICoreObject>(16);
+            var unusedProxies = new List<ICoreObject>(16);
 
             // A proxy is collected only when no instruction points to it and nothing derives from
             // it. Proxies with either link stay.
@@ -168,12 +168,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (!item.HasLinks(IECPLInstructionProxyData.InstructionToInstrProxyInverse) &&
                     !item.HasLinks(IECPLInstructionProxyData.DerivesTo))
                 {
-                    list.Add(item);
+                    unusedProxies.Add(item);
                 }
             }
 
             // This is called even when the list is empty, which is an array of length zero.
-            programBlocksFolder.Context.DeleteObjects(list.ToArray());
+            programBlocksFolder.Context.DeleteObjects(unusedProxies.ToArray());
         }
 
         /// <see cref="IIECPLSystemfolderService.GetSystemblocksRootfolder(ICoreObject)" />
