@@ -127,7 +127,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
       /// </summary>
       IEnumerable<ICoreObject> IHandleSystemDataTypeAdditionalObjects.GetAdditionalSystemDataTypeObjects(ICoreObject instanceCoreObject)
       {
-         var list = new System.Collections.Generic.List<ICoreObject>();
+         var additionalObjects = new System.Collections.Generic.List<ICoreObject>();
 
          foreach ( TypeLibElementDependency dependency in LibraryTypeHelper .GetFbFcMfbIdents (instanceCoreObject ))
          {
@@ -137,15 +137,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             // skipped without error.
             if ( blockCoreObject != null  && LibraryTypeHelper .IsDerivedFromSystem (blockCoreObject, out ICoreObject iecplLibTypDataCoreObject ))
             {
-               list.Add(blockCoreObject);
+               additionalObjects.Add(blockCoreObject);
 
-               list.AddRange(GetNestedSDTObjects(iecplLibTypDataCoreObject));  
+               additionalObjects.AddRange(GetNestedSDTObjects(iecplLibTypDataCoreObject));  
             }
          }
 
          // Duplicates are removed because two blocks can share the same nested data type, which
          // would otherwise be listed once for each path to it.
-         return list.Distinct ();
+         return additionalObjects.Distinct ();
       }
 
       /// <summary>
