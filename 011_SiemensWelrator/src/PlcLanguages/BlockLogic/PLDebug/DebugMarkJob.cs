@@ -118,7 +118,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 
             #endregion Parameter Check
 
-            List<IDebugMarkValue> list = new List<IDebugMarkValue>();
+            List<IDebugMarkValue> markValues = new List<IDebugMarkValue>();
 
             ITisValueList valueList = ((ITisMarkJob)TisJob).GetMarks(tisDataAddress, out Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Marks marks);
 
@@ -137,7 +137,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                         {
                             DebugValue debugMarkValue = new DebugValue();
                             debugMarkValue.InitMarkValue(tisValue, (DebugDevice)Device);
-                            list.Add(debugMarkValue);
+                            markValues.Add(debugMarkValue);
                         }
                     }
                 }
@@ -167,15 +167,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                         {
                             DebugValue debugMarkValue = new DebugValue();
                             debugMarkValue.InitMarkValue(tisValue, (DebugDevice)Device);
-                            list.Add(debugMarkValue);
+                            markValues.Add(debugMarkValue);
                         }
                     }
                 }
             }
 
-            DebugMark mark = new DebugMark(marks, list.ToArray());
-
-            return mark;
+            return new DebugMark(marks, markValues.ToArray());
         }
 
         bool Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.IDebugMarkJob.HasBreakJob(IDebugCodeAddress codeAddress,
