@@ -868,8 +868,8 @@ namespace Siemens.Welrator.Lang.Make.DOL
             var linker = symbolFactory.CreateLinkerInstance(SemanticTree);
             var parts = NamespaceUtilities.SplitNamespaceToParts(ident.Name);
 
-            var list = new List<DeclarationKind>() { DeclarationKind.VariableDeclaration };
-            var criteria = symbolFactory.CreateDeclarationKindMatchCondition(list, true);
+            var declarationKinds = new List<DeclarationKind>() { DeclarationKind.VariableDeclaration };
+            var criteria = symbolFactory.CreateDeclarationKindMatchCondition(declarationKinds, true);
             var resolution = linker.LinkSymbol(parts, criteria);
 
             var variableDeclaration = resolution.Declaration;
