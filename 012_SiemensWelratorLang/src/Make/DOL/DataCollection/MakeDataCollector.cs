@@ -193,10 +193,10 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection
 				}
 				if (DeltaCompileCollector.SeqMap?.Count > 0)
 				{
-					List<ICoreObject> list = new List<ICoreObject>();
+					List<ICoreObject> sequenceBlocks = new List<ICoreObject>();
 					// Only the first sequence entry of SeqMap is expanded here.
-					list.AddRange(GetSequence(DeltaCompileCollector.SeqMap.Keys[0], DeltaCompileCollector.SeqMap.Values[0]));
-					foreach (ICoreObject item3 in list)
+					sequenceBlocks.AddRange(GetSequence(DeltaCompileCollector.SeqMap.Keys[0], DeltaCompileCollector.SeqMap.Values[0]));
+					foreach (ICoreObject item3 in sequenceBlocks)
 					{
 						if (IsMakeRelevant(item3) && !result.Contains(item3))
 						{
