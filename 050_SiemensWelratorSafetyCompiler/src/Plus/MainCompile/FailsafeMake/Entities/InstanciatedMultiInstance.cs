@@ -35,11 +35,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
                 // Parent data members come first, in Parents order, and the instance data block is
                 // always added last. So the list is never empty, and First and Last always
                 // resolve.
-                var list = new List<IBlockEvtalinble>();
-                list.AddRange(MultiInstance.Parents.Where(t => t.AreYouA(DataMemberContext.multiInstanceBlock)).Select(parent => codedTree.GetOrCreateEvtalinble<IBlockEvtalinble>(parent)));
-                list.Add(codedTree.GetOrCreateEvtalinble<IBlockEvtalinble>((IFDataBlock)DataBlock));
+                var parentEvtalinbles = new List<IBlockEvtalinble>();
+                parentEvtalinbles.AddRange(MultiInstance.Parents.Where(t => t.AreYouA(DataMemberContext.multiInstanceBlock)).Select(parent => codedTree.GetOrCreateEvtalinble<IBlockEvtalinble>(parent)));
+                parentEvtalinbles.Add(codedTree.GetOrCreateEvtalinble<IBlockEvtalinble>((IFDataBlock)DataBlock));
 
-                return list.AsReadOnly();
+                return parentEvtalinbles.AsReadOnly();
             }, false);
         }
 
