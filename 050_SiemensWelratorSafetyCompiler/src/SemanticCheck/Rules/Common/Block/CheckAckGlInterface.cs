@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
             }
 
             var fBlock = context.CurrentFBlock;
-            var list = new List<IFeedbackEntry>();
+            var feedbackEntries = new List<IFeedbackEntry>();
             // Blocks without statics, or not meeting every condition of IsSafetyUserBlock, produce
             // no feedback.
             if (IsSafetyUserBlock(fBlock.FBlockExtension) && fBlock.BlockInterface.HasStatics)
@@ -34,12 +34,12 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
                 {
                     if (!IsMultiInstanceInterfaceUsed(fDataMember, context) && IsAckGlMultiInstanceDeep(fDataMember))
                     {
-                        CreateFeedbackMessage(fDataMember, context, list);
+                        CreateFeedbackMessage(fDataMember, context, feedbackEntries);
                     }
                 }
             }
 
-            return list;
+            return feedbackEntries;
         }
 
         private bool IsSafetyUserBlock(IFBlockExtension fBlockExtension)
