@@ -125,8 +125,7 @@ internal class CheckPeripheryChannelCompliance : ISemanticRule
                 // array; a false result means no feedback even if descriptions came back.
                 if (CallFPeripherieAccessChannelCompliance(peripheryAccess, out var feedbackDescriptions) && feedbackDescriptions != null)
                 {
-                    IFeedbackDescription[] array = feedbackDescriptions;
-                    foreach (IFeedbackDescription feedbackDescription in array)
+                    foreach (IFeedbackDescription feedbackDescription in feedbackDescriptions)
                     {
                         // Everything is an error except the specific channel warning message,
                         // which is downgraded to a warning.
