@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
 	{
 		public List<IFeedbackEntry> Check(ISemanticContext context)
 		{
-			List<IFeedbackEntry> list = new List<IFeedbackEntry>();
+			List<IFeedbackEntry> feedbackEntries = new List<IFeedbackEntry>();
 			IFRuntimegroup runtimegroup = ((IPlainTreeBase)context.CurrentPlainTree).Runtimegroup;
 			foreach (IFRuntimegroup runtimegroup2 in context.CurrentCpu.FailsafeProgram.Runtimegroups)
 			{
@@ -22,10 +22,10 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
 				if (runtimegroup2 != runtimegroup && runtimegroup.MainBlocks.MainSafetyBlock == runtimegroup2.MainBlocks.MainSafetyBlock)
 				{
 					IFeedbackEntry item = FeedbackEntryFactory.CreateFeedbackEntry(context.Section, Siemens.Automation.CommonServices.MessageClass.Error, Siemens.Welrator.Safety.Interface.FeedbackMessage.MainSafetyBlockDuplicated, ((IPlainTreeBase)context.CurrentPlainTree).Runtimegroup, FeedbackEditorDefinitionFactory.CreateSAEDefinition(((IPlainTreeBase)context.CurrentPlainTree).Runtimegroup));
-					list.Add(item);
+					feedbackEntries.Add(item);
 				}
 			}
-			return list;
+			return feedbackEntries;
 		}
 	}
 }
