@@ -85,12 +85,12 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         {
             if (context.HasModule)
             {
-                var list = new List<byte>();
+                var crcInput = new List<byte>();
                 // BitConverter uses the machine byte order, so the CRC input depends on platform
                 // endianness (little-endian on usual .NET hosts).
-                list.AddRange(BitConverter.GetBytes(constant));
-                list.AddRange(BitConverter.GetBytes(codedIdentificationStartValues.GetCrcSeedSupportedValue(context.Module)));
-                return Crc32.Calc(list.ToArray());
+                crcInput.AddRange(BitConverter.GetBytes(constant));
+                crcInput.AddRange(BitConverter.GetBytes(codedIdentificationStartValues.GetCrcSeedSupportedValue(context.Module)));
+                return Crc32.Calc(crcInput.ToArray());
             }
             throw new FunctionalSignatureException("Requested the identifier of an moduledriver without module information");
         }
