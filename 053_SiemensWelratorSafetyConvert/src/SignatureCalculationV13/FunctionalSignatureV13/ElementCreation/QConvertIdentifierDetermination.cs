@@ -72,12 +72,12 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 
         private uint CalculateForQConvert(QConvertInfo qConvertInfo)
         {
-            var list = new List<byte>();
-            list.AddRange(BitConverter.GetBytes(QConvertConstant));
+            var crcInput = new List<byte>();
+            crcInput.AddRange(BitConverter.GetBytes(QConvertConstant));
             // The byte length depends on the type of QConvertIndex, and changing that type changes
             // every identifier.
-            list.AddRange(BitConverter.GetBytes(qConvertInfo.QConvertIndex));
-            return Crc32.Calc(list.ToArray());
+            crcInput.AddRange(BitConverter.GetBytes(qConvertInfo.QConvertIndex));
+            return Crc32.Calc(crcInput.ToArray());
         }
     }
 }
