@@ -96,9 +96,9 @@ namespace Siemens.Welrator.Safety.Core
                 else
                 {
                     // Create new.
-                    var obj = RuntimegroupCommunicationInfo.CreateInstance(parent.Context, parent);
+                    var communicationInfo = RuntimegroupCommunicationInfo.CreateInstance(parent.Context, parent);
 
-                    runtimegroupCommunication = m_FailsafeObjectFactory.Create<IFRuntimegroupCommunication>(obj);
+                    runtimegroupCommunication = m_FailsafeObjectFactory.Create<IFRuntimegroupCommunication>(communicationInfo);
                 }
 
                 runtimegroupCommunication.SetCommunicationBlock(communicationDb);
