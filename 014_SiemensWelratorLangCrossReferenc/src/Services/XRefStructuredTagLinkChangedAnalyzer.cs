@@ -24,12 +24,11 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
         {
             get
             {
-                var list = new List<string>
+                return new List<string>
                 {
                     UserTypeData.FullName,
                     EAMTZTagData.FullName
                 };
-                return list;
             }
         }
 
