@@ -22,12 +22,12 @@ namespace Siemens.Welrator.Lang.CrossReference.Services
         {
             get
             {
-                var list = new List<string>();
-                list.Add(CodeBlockData.FullName);
-                list.Add(DataBlockData.FullName);
-                list.Add(UserTypeData.FullName);
-                list.Add(InterfaceVersionRootData.FullName);
-                return list;
+                var relevantTypes = new List<string>();
+                relevantTypes.Add(CodeBlockData.FullName);
+                relevantTypes.Add(DataBlockData.FullName);
+                relevantTypes.Add(UserTypeData.FullName);
+                relevantTypes.Add(InterfaceVersionRootData.FullName);
+                return relevantTypes;
             }
         }
 
