@@ -136,17 +136,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
 
         public override List<IPlusStatement> GenerateList(IInstructionGenerator helper, IIdentManager identManager, IIdent srcIdent, IIdent dstIdent, bool genEN, bool genENO)
         {
-            var list = new List<IPlusStatement>(1);
+            var statements = new List<IPlusStatement>(1);
             // The init statement comes first so the destination holds a valid value before the
             // conversion writes to it.
             IPlusStatement initOutputStatement = InitOutput(helper, dstIdent, genEN);
             if (initOutputStatement != null)
             {
-                list.Add(initOutputStatement);
+                statements.Add(initOutputStatement);
             }
             IPlusStatement setStatement = GenerateAfterInit(helper, srcIdent, dstIdent, genEN, genENO);
-            list.Add(setStatement);
-            return list;
+            statements.Add(setStatement);
+            return statements;
         }
 
         /// <summary>
