@@ -120,9 +120,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
         /// </summary>
         public virtual List<IPlusStatement> GenerateList(IInstructionGenerator helper, IIdentManager identManager, IIdent srcIdent, IIdent dstIdent, bool genEN, bool genENO)
         {
-            var list = new List<IPlusStatement>(1);
-            list.Add(Generate(helper, srcIdent, dstIdent, genEN, genENO));
-            return list;
+            var statements = new List<IPlusStatement>(1);
+            statements.Add(Generate(helper, srcIdent, dstIdent, genEN, genENO));
+            return statements;
         }
 
         /// <summary>
