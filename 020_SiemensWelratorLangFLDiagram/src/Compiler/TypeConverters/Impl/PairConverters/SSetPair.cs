@@ -45,14 +45,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
 
 		public override List<IPlusStatement> GenerateList(IInstructionGenerator helper, IIdentManager identManager, IIdent srcIdent, IIdent dstIdent, bool genEN, bool genENO)
 		{
-			List<IPlusStatement> list = new List<IPlusStatement>(1);
+			List<IPlusStatement> statements = new List<IPlusStatement>(1);
 			// Exactly one statement is produced; EN and ENO are set again after base generation so
 			// this pair's flags are what take effect.
 			IPlusStatement st = base.Generate(helper, srcIdent, dstIdent, genEN, genENO);
-			list.Add(st);
+			statements.Add(st);
 			st.Cond = genEN;
 			st.Eno = genENO;
-			return list;
+			return statements;
 		}
 
 		/// <summary>
