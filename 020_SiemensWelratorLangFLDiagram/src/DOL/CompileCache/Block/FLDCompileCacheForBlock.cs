@@ -86,7 +86,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.CompileCache.Block
         /// <returns>The cache object</returns>
         public static IFLDCompileCacheForBlock Create(ICodeBlock codeBlock, bool addToCompileContext = true)
         {
-            var obj = new FLDCompileCacheForBlock(codeBlock);
+            var blockCache = new FLDCompileCacheForBlock(codeBlock);
 
             // The compile context is fetched even when it is not used; codeBlock is not
             // null-checked here, so a null block fails on this line before the constructor's check
@@ -97,10 +97,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.CompileCache.Block
                 // Registering makes this instance the block's shared cache; with
                 // addToCompileContext false the caller owns a private cache that other users of
                 // the compile context will not see.
-                context.AddService<IFLDCompileCacheForBlock>(obj);
+                context.AddService<IFLDCompileCacheForBlock>(blockCache);
             }
 
-            return obj;
+            return blockCache;
         }
         #endregion
         #region IFLDCompileCacheForBlock implementation
