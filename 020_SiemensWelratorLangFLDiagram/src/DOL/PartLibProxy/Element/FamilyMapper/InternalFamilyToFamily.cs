@@ -35,14 +35,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.FamilyMapper
             // template parameter array at all.
             if (fldInternalFamily.TemplateVariables != null && fldInternalFamily.TemplateVariables.Length != 0)
             {
-                List<IFamilyTemplateInfo> list = new List<IFamilyTemplateInfo>();
+                List<IFamilyTemplateInfo> templateInfos = new List<IFamilyTemplateInfo>();
                 TemplateParameter[] templateVariables = fldInternalFamily.TemplateVariables;
                 foreach (TemplateParameter item in templateVariables)
                 {
-                    list.Add(new FamilyTemplateInfo(item.Type, item.Pos, item.Name));
+                    templateInfos.Add(new FamilyTemplateInfo(item.Type, item.Pos, item.Name));
                 }
 
-                familyCreation.CreateTemplateParameterInfoArray(list.ToArray());
+                familyCreation.CreateTemplateParameterInfoArray(templateInfos.ToArray());
             }
         }
 
