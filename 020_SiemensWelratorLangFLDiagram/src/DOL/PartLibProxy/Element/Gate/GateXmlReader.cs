@@ -641,14 +641,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Gate
             }
             ReadAndMoveToContent();
 
-            var list = new List<InternalGateCommand>();
+            var commands = new List<InternalGateCommand>();
             while (NodeType != XmlNodeType.EndElement)
             {
                 if(GetNodeName() == "Command")
                 {
                     var element = ReadNodeCommand(newInternalGate);
                     if (element != null) {
-                        list.Add(element);
+                        commands.Add(element);
                     }
                 } else
                 {
@@ -659,7 +659,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Gate
             // Commands is replaced, not appended, so a second Commands element discards the first
             // one's entries. An empty Commands element returns early and leaves Commands
             // unchanged.
-            newInternalGate.Commands = list;
+            newInternalGate.Commands = commands;
 
             ReadEndElementAndMoveToContent();
         }
