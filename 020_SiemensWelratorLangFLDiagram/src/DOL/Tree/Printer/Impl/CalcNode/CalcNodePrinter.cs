@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Printer.Impl.CalcNode
 
         protected override IList<string> GenerateOutputText()
         {
-            var list = new List<string> {
+            var outputText = new List<string> {
                     "NodeType=" + CalcNode.GetType().Name,
                     string.Format("NodeId={0}", CalcNode.NodeId)
             };
@@ -50,9 +50,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Printer.Impl.CalcNode
                 {
                     // A word is skipped if it repeats an entry already listed or is a substring of
                     // the NodeType entry, e.g. part of the type name.
-                    if (!list.Contains(item) && !list[0].Contains(item))
+                    if (!outputText.Contains(item) && !outputText[0].Contains(item))
                     {
-                        list.Add(item);
+                        outputText.Add(item);
                     }
                 }
             }
@@ -64,21 +64,21 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Printer.Impl.CalcNode
                 var input = InputNode.InConnection.Wire.AccessHelper.GetReferences().FirstOrDefault()?.Ident;
                 if (input != null)
                 {
-                    list.Add("Input=" + GetStringForIdent(input));
+                    outputText.Add("Input=" + GetStringForIdent(input));
                 }
 
                 if (InputNode.Output != null)
                 {
-                    list.Add("Output=" + GetStringForIdent(InputNode.Output));
+                    outputText.Add("Output=" + GetStringForIdent(InputNode.Output));
                 }
             }
 
             if (StorageNode?.StorageSlot != null)
             {
-                list.Add("StorageSlot=" + GetStringForIdent(StorageNode.StorageSlot));
+                outputText.Add("StorageSlot=" + GetStringForIdent(StorageNode.StorageSlot));
             }
 
-            return list;
+            return outputText;
         }
         /// <summary>
         /// Virtual and native idents are printed as Scope-Location-Number with the RefId in
