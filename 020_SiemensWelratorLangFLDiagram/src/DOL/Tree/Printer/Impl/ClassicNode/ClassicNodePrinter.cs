@@ -50,19 +50,19 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Printer.Impl.ClassicNode
         protected override IList<string> GenerateOutputText()
         {
             var node = m_Node;
-            var list = new List<string>();
-            list.Add(string.Format("{0}={1}", "GateType", node.GateType));
-            if (node.Ident != null) { list.Add("Ident=" + Print(node.Ident)); }
-            if (node.XRefLocation != null) { list.Add("XRefLocation=" + Print(node.XRefLocation)); }
+            var outputText = new List<string>();
+            outputText.Add(string.Format("{0}={1}", "GateType", node.GateType));
+            if (node.Ident != null) { outputText.Add("Ident=" + Print(node.Ident)); }
+            if (node.XRefLocation != null) { outputText.Add("XRefLocation=" + Print(node.XRefLocation)); }
             // Only true is printed, so a missing Negated entry means false.
-            if (node.Negated) { list.Add(string.Format("{0}={1}", "Negated", node.Negated)); }
+            if (node.Negated) { outputText.Add(string.Format("{0}={1}", "Negated", node.Negated)); }
             // Unknown edge types are skipped, so SrcType and DestType appear only when they carry
             // a real value.
-            if (node.SrcType != FLDEdgeType.Unknown) { list.Add(string.Format("{0}={1}", "SrcType", node.SrcType)); }
-            if (node.DestType != FLDEdgeType.Unknown) { list.Add(string.Format("{0}={1}", "DestType", node.DestType)); }
-            if (node.GenericInterface != null) { list.Add("GenericInterface=" + Print(node.GenericInterface)); }
-            if (node.BlockInterface != null) { list.Add("BlockInterface=" + Print(node.BlockInterface)); }
-            return list;
+            if (node.SrcType != FLDEdgeType.Unknown) { outputText.Add(string.Format("{0}={1}", "SrcType", node.SrcType)); }
+            if (node.DestType != FLDEdgeType.Unknown) { outputText.Add(string.Format("{0}={1}", "DestType", node.DestType)); }
+            if (node.GenericInterface != null) { outputText.Add("GenericInterface=" + Print(node.GenericInterface)); }
+            if (node.BlockInterface != null) { outputText.Add("BlockInterface=" + Print(node.BlockInterface)); }
+            return outputText;
         }
 
         private string Print(IIdent ident)
@@ -75,9 +75,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Printer.Impl.ClassicNode
             // The runtime type name is shown instead of the ident's value, so two idents of one
             // type differ only by RefId, e.g. "X (RefId: 7)".
             var T = ident.GetType().Name;
-            var s = T + string.Format(" (RefId: {0})", ident.RefId);
-
-            return s;
+            return T + string.Format(" (RefId: {0})", ident.RefId);
         }
 
         private string Print(CrossRefLocation? xRefLocation)
@@ -90,15 +88,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Printer.Impl.ClassicNode
             // Zero line and operation numbers, empty names and a false Hidden flag are dropped;
             // each kept part ends in ", " except XRefHidden, so the text may end with a trailing
             // comma.
-            var s = string.Format("AccessKind={0}, ", c.AccessKind)
+            return string.Format("AccessKind={0}, ", c.AccessKind)
                 + (c.LineNo == 0 ? string.Empty : string.Format("LineNo={0}, ", c.LineNo))
                 + (string.IsNullOrEmpty(c.Name) ? string.Empty : "Name=" + c.Name + ", ")
                 + string.Format("NetID={0}, ", c.NetId)
                 + (c.OperationId == 0 ? string.Empty : string.Format("OperationID={0}, ", c.OperationId))
                 + string.Format("UID={0}, ", c.UId)
                 + (!c.Hidden ? string.Empty : string.Format("XRefHidden={0}", c.Hidden));
-
-            return s;
         }
 
         /// <summary>
