@@ -42,7 +42,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.TreeWrapperV12_0
             get
             {
                 // A fresh list on each read; empty, never null, when the base has none.
-                List<DebugInformationReferenceClassicV12_0> list = new List<DebugInformationReferenceClassicV12_0>();
+                List<DebugInformationReferenceClassicV12_0> referenceList = new List<DebugInformationReferenceClassicV12_0>();
 
                 if (base.ReferenceList != null)
                 {
@@ -50,11 +50,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.TreeWrapperV12_0
                     {
                         // A hard cast here: a reference of another type throws
                         // InvalidCastException rather than becoming null.
-                        list.Add((DebugInformationReferenceClassicV12_0)item);
+                        referenceList.Add((DebugInformationReferenceClassicV12_0)item);
                     }
                 }
 
-                return list;
+                return referenceList;
             }
         }
 
