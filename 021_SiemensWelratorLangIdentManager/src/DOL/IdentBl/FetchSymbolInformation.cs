@@ -37,11 +37,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
             bool expandoSymbolInformationRequired = GetExpandoAttribute("IecplSymbolInformationRequired", expando);
 
-            var symbolInformation = ExpandoAttributeToTypeOfSymbolInformation(
+            return ExpandoAttributeToTypeOfSymbolInformation(
                 GetExpandoAttribute("IecplSymbolInformationPathRequired", expando), 
                 expandoSymbolInformationRequired);
-
-            return symbolInformation;
         }
 
         /// <summary>
@@ -99,12 +97,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             bool ret = false;
             
-            object obj = genericAttributeSet.GetAttribute(expandoAttributeString);
-            if (obj != null)
+            object attributeValue = genericAttributeSet.GetAttribute(expandoAttributeString);
+            if (attributeValue != null)
             {
                 // A missing attribute reads as false; a present value that is not a bool makes
                 // this cast throw InvalidCastException.
-                ret = (bool)obj;
+                ret = (bool)attributeValue;
             }
 
             return ret;
