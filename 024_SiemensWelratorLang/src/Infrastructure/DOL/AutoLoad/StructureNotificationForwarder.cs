@@ -361,10 +361,10 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOL.AutoLoad
       PEList<IBlockInterfaceNotificationChanges> changedMembers = changes.GetChangedMembers();
       if (changedMembers.Count == 0)
         return;
-      List<ItemData> list = ((IEnumerable<ItemData>) this.m_Handler.TransformMemberInformationContainerToItemId(changedMembers)).ToList<ItemData>();
-      this.m_Handler.RaiseChangedEvent(notificationType, changes.ChangeTypes, (IEnumerable<ItemData>) list);
+      List<ItemData> changedItems = ((IEnumerable<ItemData>) this.m_Handler.TransformMemberInformationContainerToItemId(changedMembers)).ToList<ItemData>();
+      this.m_Handler.RaiseChangedEvent(notificationType, changes.ChangeTypes, (IEnumerable<ItemData>) changedItems);
       // Each member change is also stored per item for the next read notification.
-      foreach (ItemData itemData in list)
+      foreach (ItemData itemData in changedItems)
         this.m_Handler.SaveChangedEvent(NotificationType.Read, changeTypes, itemData.Id);
     }
   }
