@@ -199,9 +199,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Ipi
             get
             {
                 // Own adapter names come first, followed by the structure-provider names.
-                List<string> list = new List<String>(s_adapterNames);
-                list.AddRange(m_StructureProviderPropertyContainer.Properties);
-                return list;
+                List<string> properties = new List<String>(s_adapterNames);
+                properties.AddRange(m_StructureProviderPropertyContainer.Properties);
+                return properties;
             }
         }
 
