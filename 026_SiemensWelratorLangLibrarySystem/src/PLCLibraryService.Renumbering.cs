@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
             List<ICoreObject> copiedParts,
             IDictionary<ICoreObject, IDictionary<TypeClass, List<UInt16>>> patchedBlocksFxFromNumHt)
         {
-            var list = new List<CallUpdateInfo>();
+            var callUpdateInfos = new List<CallUpdateInfo>();
             // Two IsDerivedFrom hops are needed: the first reaches the pseudo call, and the second
             // reaches the library code block whose DependsOn links list the callees.
             var pseudoCall = libraryCodeBlock.GetLinkedObject(CoreLibraryType.IsDerivedFrom);
@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                                                                         " in renumeration storage  for Partname:" +
                                                                         partName + " is invalid!")
                                                                 };
-                                                            list.Add(new CallUpdateInfo(
+                                                            callUpdateInfos.Add(new CallUpdateInfo(
                                                                 type, originalNumber, actualNumber));
                                                         }
                                                     }
@@ -164,7 +164,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
             // The first pass runs with the flag set to true and returns the updates it could not
             // apply. The second pass retries only those with the flag false, so each call update
             // is attempted at most twice.
-            var notFoundCallUpdateInfos = PlcLibUtils.PatchCall(patcher, list, true, patchedBlocksFxFromNumHt,
+            var notFoundCallUpdateInfos = PlcLibUtils.PatchCall(patcher, callUpdateInfos, true, patchedBlocksFxFromNumHt,
                 libraryCodeBlock);
             PlcLibUtils.PatchCall(patcher, notFoundCallUpdateInfos, false, patchedBlocksFxFromNumHt,
                 libraryCodeBlock);
