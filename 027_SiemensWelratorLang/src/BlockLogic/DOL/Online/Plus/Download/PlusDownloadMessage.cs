@@ -420,20 +420,19 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
         }
 
         var existsTagTablesToDownload = this.m_DownloadContext.LoadContextData.DownloadItems.Values.Any(
-            obj => {
-                   bool cbItemIsTagTable = (obj is PlusLoadContextData.PlusDownloadTagTable);
+            item => {
+                   bool cbItemIsTagTable = (item is PlusLoadContextData.PlusDownloadTagTable);
                    if (cbItemIsTagTable)
                    {
                      // A tag table that is IdenticalOnline does not count as a change. Any other
                      // tag table suppresses the BL_TAGS line.
-                     if (obj.CompareState == PlusDownloadCompareState.IdenticalOnline)
+                     if (item.CompareState == PlusDownloadCompareState.IdenticalOnline)
                      {
                        return false;    // Exclude cases where there is nothing to be changed
                      }
                    }
 
-                   bool cbItemIsTagTableAndHasChanges = cbItemIsTagTable;
-                   return cbItemIsTagTableAndHasChanges;
+                   return cbItemIsTagTable;
                } );
         if (existsTagTablesToDownload)
         {
@@ -444,14 +443,14 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
       var documentRidManager = new DocumentRidManager(this.m_DownloadContext.RidService);
 
       int numberOfItemsWithDifference = this.m_DownloadContext.LoadContextData.DownloadItems.Values.Where(
-          obj => {
+          item => {
                  // Only areas and constants that are Different count. The document container ES
                  // source info item is excluded, so document changes alone do not raise BL_TAGS.
-                 if (obj is PlusLoadContextData.PlusDownloadArea || obj is PlusLoadContextData.PlusDownloadConstants)
+                 if (item is PlusLoadContextData.PlusDownloadArea || item is PlusLoadContextData.PlusDownloadConstants)
                  {
-                   if (obj.CompareState == PlusDownloadCompareState.Different)
+                   if (item.CompareState == PlusDownloadCompareState.Different)
                    {
-                     return !documentRidManager.IsDocumentContainerEsSourceInfoRid((OnlineRid)obj.Id);
+                     return !documentRidManager.IsDocumentContainerEsSourceInfoRid((OnlineRid)item.Id);
                    }
                  }
                  return false;
@@ -480,7 +479,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     private bool SupportsOnlineTagTables()
     {
       return
-          this.m_DownloadContext.LoadContextData.DownloadItems.Values.Any(obj => (obj is PlusLoadContextData.PlusDownloadTagTable));
+          this.m_DownloadContext.LoadContextData.DownloadItems.Values.Any(item => (item is PlusLoadContextData.PlusDownloadTagTable));
     }
 
     private bool ShowCpuDbMessage()
@@ -867,11 +866,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
       foreach (var downloadItem in this.m_DownloadContext.LoadContextData.DownloadItems.Values)
       {
-        var obj = this.m_DownloadContext.LoadContextData.OfflineModel.GetOfflineObject(downloadItem.Id);
+        var offlineObject = this.m_DownloadContext.LoadContextData.OfflineModel.GetOfflineObject(downloadItem.Id);
 
-        if (obj != null)
+        if (offlineObject != null)
         {
-          if (failSafeClassifier.IsInDomain(obj) == ClassifierResult.On)
+          if (failSafeClassifier.IsInDomain(offlineObject) == ClassifierResult.On)
           {
             failSafeRidList.Add(downloadItem.Id);
           }
