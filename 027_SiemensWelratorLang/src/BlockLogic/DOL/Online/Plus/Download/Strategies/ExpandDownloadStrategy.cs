@@ -31,11 +31,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             var itemsToExpand = downloadData.GetItems(PlusDownloadAction.Fail);
             foreach(var item in itemsToExpand)
             {
-                var obj = downloadData.GetOfflineItem(item.Id);
-                if(obj == null)
+                var offlineItem = downloadData.GetOfflineItem(item.Id);
+                if(offlineItem == null)
                     continue;
 
-                var attrSet = obj.GetAttributeSet(typeof(Lang.Model.Blocks.IGeneralBlockSourceData), false) as Lang.Model.Blocks.IGeneralBlockSourceData;
+                var attrSet = offlineItem.GetAttributeSet(typeof(Lang.Model.Blocks.IGeneralBlockSourceData), false) as Lang.Model.Blocks.IGeneralBlockSourceData;
 
                 if (attrSet == null)
                     continue;
@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                 {
                     // Only code blocks from the cross reference are considered; other using
                     // objects are ignored.
-                    var listOfUsages = xref.DetermineUsagesOfBlock(obj);
+                    var listOfUsages = xref.DetermineUsagesOfBlock(offlineItem);
                     foreach (var temp in listOfUsages)
                     {
                         if(!temp.IsTypeOf(typeof(Lang.Model.Blocks.CodeBlockData)))
