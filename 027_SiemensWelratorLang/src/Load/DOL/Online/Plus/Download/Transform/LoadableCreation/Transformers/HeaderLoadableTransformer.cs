@@ -41,12 +41,12 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Loadable
             TransformEsInfo(description, builder);
             // Every unit is cast to ISwUnit, so a unit of any other type throws here instead of
             // being skipped.
-            List<string> list = description.Units.Select(x => ((Siemens.Welrator.Lang.ProgUnit.DOLExternal.ISwUnit)x).Name).ToList<string>();
+            List<string> unitNames = description.Units.Select(x => ((Siemens.Welrator.Lang.ProgUnit.DOLExternal.ISwUnit)x).Name).ToList<string>();
             // A non-empty unit list makes this a container download naming those units; an empty
             // list falls through to a patch header with no names.
-            if (list.Count > 0)
+            if (unitNames.Count > 0)
             {
-                builder.SetHeader(LoadableType.SwContainers, list);
+                builder.SetHeader(LoadableType.SwContainers, unitNames);
                 return DataAccessResult.Success();
             }
             builder.SetHeader(LoadableType.Patch, null);
