@@ -784,8 +784,8 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
                         continue;
                     }
 
-                    Object obj = null;
-                    error = PlcProgram.ObjectGuarded.GetObjectFromID((uint) onlineRid, ref obj);
+                    Object proxyObject = null;
+                    error = PlcProgram.ObjectGuarded.GetObjectFromID((uint) onlineRid, ref proxyObject);
                     // An item already missing from the proxy is skipped rather than treated as a
                     // failure.
                     if ((int) error.Code == NoSuchObjectIdError)
@@ -799,9 +799,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
                             return error;
                         }
 
-                        if (!objectsToDeleteMainBlocks.ContainsKey(obj.RID.RID))
+                        if (!objectsToDeleteMainBlocks.ContainsKey(proxyObject.RID.RID))
                         {
-                            objectsToDeleteMainBlocks.Add(obj.RID.RID, obj);
+                            objectsToDeleteMainBlocks.Add(proxyObject.RID.RID, proxyObject);
                         }
                     }
                 }
@@ -819,8 +819,8 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
                         continue;
                     }
 
-                    Object obj = null;
-                    error = PlcProgram.ObjectGuarded.GetObjectFromID((uint) onlineRid, ref obj);
+                    Object proxyObject = null;
+                    error = PlcProgram.ObjectGuarded.GetObjectFromID((uint) onlineRid, ref proxyObject);
                     if ((int) error.Code == NoSuchObjectIdError)
                     {
                         error = default(Error);
@@ -832,9 +832,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
                             return error;
                         }
 
-                        if (!objectsToDeleteEvents.ContainsKey(obj.RID.RID))
+                        if (!objectsToDeleteEvents.ContainsKey(proxyObject.RID.RID))
                         {
-                            objectsToDeleteEvents.Add(obj.RID.RID, obj);
+                            objectsToDeleteEvents.Add(proxyObject.RID.RID, proxyObject);
                         }
                     }
                 }
@@ -852,8 +852,8 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
                         continue;
                     }
 
-                    Object obj = null;
-                    error = PlcProgram.ObjectGuarded.GetObjectFromID((uint) onlineRid, ref obj);
+                    Object proxyObject = null;
+                    error = PlcProgram.ObjectGuarded.GetObjectFromID((uint) onlineRid, ref proxyObject);
                     if ((int) error.Code == NoSuchObjectIdError)
                     {
                         error = default(Error);
@@ -865,9 +865,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
                             return error;
                         }
 
-                        if (!objectsToDeleteNotUsed.ContainsKey(obj.RID.RID))
+                        if (!objectsToDeleteNotUsed.ContainsKey(proxyObject.RID.RID))
                         {
-                            objectsToDeleteNotUsed.Add(obj.RID.RID, obj);
+                            objectsToDeleteNotUsed.Add(proxyObject.RID.RID, proxyObject);
                         }
                     }
                 }
@@ -918,9 +918,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
                 }
             }
 
-            foreach (var obj in objectsToDeleteNotUsed.Values)
+            foreach (var proxyObject in objectsToDeleteNotUsed.Values)
             {
-                OnlineRid rid = (OnlineRid)obj.RID;
+                OnlineRid rid = (OnlineRid)proxyObject.RID;
                 if (!LoadContextData.DownloadItems.ContainsKey(rid))
                 {
                     LoadContextData.DownloadItems.Add(rid,
@@ -932,7 +932,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
                 }
 
                 // delete blocks in the OMS proxy tree, because we don't want them to be downloaded
-                error = PlcProgram.ObjectGuarded.DeleteChildObject(obj);
+                error = PlcProgram.ObjectGuarded.DeleteChildObject(proxyObject);
                 if (error.Failed)
                 {
                     error = default(Error);
@@ -1503,8 +1503,8 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
             Object objectToDelete = null;
             while (objIterator.CurrentObject != null)
             {
-                var obj = objIterator.CurrentObject;
-                var rid = obj.RID;
+                var proxyTypeInfo = objIterator.CurrentObject;
+                var rid = proxyTypeInfo.RID;
                 var proxyRid = rid.RID;
                 //do not add IO Areas and they will not be part of delete list.
                 if (proxyRid != (uint) LoadContext.RidService.GetConfiguredTypeRid((OnlineRid) (uint) Ids.omlPio_PersistentI) &&
@@ -1518,13 +1518,13 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
 
                     using (var timestampValue = new Value())
                     {
-                        obj.GetVariable(new Aid(CfTimestampAid), timestampValue);
+                        proxyTypeInfo.GetVariable(new Aid(CfTimestampAid), timestampValue);
                         timestampValue.GetValue(ref timestampProxy);
                     }
 
                     using (var sizeValue = new Value())
                     {
-                        obj.GetVariable(new Aid(CfSizeAid), sizeValue);
+                        proxyTypeInfo.GetVariable(new Aid(CfSizeAid), sizeValue);
                         sizeValue.GetValue(ref sizeProxy);
                     }
 
@@ -1732,9 +1732,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
                 // never leaves half a set behind in the configured types container.
                 if (!done)
                 {
-                    foreach (var obj in createdTypeInfos)
+                    foreach (var createdTypeInfo in createdTypeInfos)
                     {
-                        ConfiguredTypes.ObjectGuarded.DeleteChildObject(obj);
+                        ConfiguredTypes.ObjectGuarded.DeleteChildObject(createdTypeInfo);
                     }
 
                     createdTypeInfos.Clear();
@@ -1819,7 +1819,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
 
             var esObject = LoadContextData.OfflineModel.GetOfflineEvent(desc.Name);
 
-            Object obj = null;
+            Object eventObject = null;
             uint classRid = (uint)((IGlobalRidService)LoadContext.RidService).GetEventClassRid(esObject);
             uint eventRid = (uint)((IGlobalRidService)LoadContext.RidService).GetEventRid(esObject);
             // An event rid of 0 means no handler was found. The event is then created with a rid
@@ -1827,12 +1827,12 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
             if (eventRid == 0)
             {
                 //The handler could not be found, so we save the event in the root folder
-                error = rootObj.CreateChildObject(new Rid(classRid), ref obj);
+                error = rootObj.CreateChildObject(new Rid(classRid), ref eventObject);
             }
             else
             {
                 var placement = new ObjectPlacement { NewPosition = PlacementHint.AddLast };
-                error = rootObj.CreateChildObject(new Rid(classRid), ref obj, new Composition(), placement, new Rid(eventRid));
+                error = rootObj.CreateChildObject(new Rid(classRid), ref eventObject, new Composition(), placement, new Rid(eventRid));
             }
 
             if (error.Failed)
@@ -1840,9 +1840,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
                 return error;
             }
 
-            obj.Name = desc.Name;
+            eventObject.Name = desc.Name;
             // Store rid in Object Description so it can be used as key when the event is fetched in the Insert Phase
-            desc.Id = (OnlineRid)obj.RID;
+            desc.Id = (OnlineRid)eventObject.RID;
             
             return error;
         }
