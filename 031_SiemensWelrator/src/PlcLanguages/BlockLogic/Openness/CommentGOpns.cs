@@ -76,8 +76,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 case "Blank":
                     // NewLine and Blank are read only to consume them; the result is dropped, so
                     // the returned object has neither flag set.
-                    var list = new List<IOpnsClass>();
-                    StructuredOpnsClass.ImportCommonStructuredItems(xmlReader, list, language, parentUId, null);
+                    var droppedItems = new List<IOpnsClass>();
+                    StructuredOpnsClass.ImportCommonStructuredItems(xmlReader, droppedItems, language, parentUId, null);
                     break;
             }
 
