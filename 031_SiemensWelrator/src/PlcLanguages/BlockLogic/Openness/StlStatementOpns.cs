@@ -463,10 +463,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             // HEADER COMMENTS
             if (commentDict != null && commentDict.Count > 0)
             {
-                IList<CommentGOpns> list = CommentGOpns.Fill(commentDict, ref actPosition, false);
-                if (list != null && list.Count > 0)
+                IList<CommentGOpns> headerComments = CommentGOpns.Fill(commentDict, ref actPosition, false);
+                if (headerComments != null && headerComments.Count > 0)
                 {
-                    stlStatement.CommentsBeforeLabelDeclaration = list;
+                    stlStatement.CommentsBeforeLabelDeclaration = headerComments;
                     stlStatement.IsCommentsBeforeLabelDeclarationDefined = true;
                 }
             }
@@ -496,10 +496,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             if (commentDict != null && commentDict.Count > 0)
             {
                 // The flag tells the comment fill whether no operand follows.
-                IList<CommentGOpns> list = CommentGOpns.Fill(commentDict, ref actPosition, statement.FirstOperand == null);
-                if (list != null && list.Count > 0)
+                IList<CommentGOpns> commentsAfterToken = CommentGOpns.Fill(commentDict, ref actPosition, statement.FirstOperand == null);
+                if (commentsAfterToken != null && commentsAfterToken.Count > 0)
                 {
-                    stlStatement.CommentsAfterStlToken = list;
+                    stlStatement.CommentsAfterStlToken = commentsAfterToken;
                     stlStatement.IsCommentsAfterStlTokenDefined = true;
                 }
             }
@@ -861,44 +861,44 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         public override bool Equals(object obj, bool isImport)
         {
             // A non-statement argument returns false.
-            var obj2 = obj as StlStatementOpns;
+            var other = obj as StlStatementOpns;
 
-            if (obj2 == null)
+            if (other == null)
             {
                 return false;
             }
 
-            bool equals = Attributes.Equals(obj2.Attributes);
+            bool equals = Attributes.Equals(other.Attributes);
 
-            equals &= IsAccessDefined == obj2.IsAccessDefined;
+            equals &= IsAccessDefined == other.IsAccessDefined;
 
             // Access, label and token are compared only when this side holds one; the defined
             // flags compared before cover mismatches in presence.
             if (Access != null)
             {
-                equals &= Access.Equals(obj2.Access, isImport);
+                equals &= Access.Equals(other.Access, isImport);
             }
 
-            equals &= IsCommentsAfterStlTokenDefined == obj2.IsCommentsAfterStlTokenDefined;
+            equals &= IsCommentsAfterStlTokenDefined == other.IsCommentsAfterStlTokenDefined;
 
-            equals &= OpnsStaticHelper2.AreObjectsEquals(CommentsAfterStlToken, obj2.CommentsAfterStlToken);
+            equals &= OpnsStaticHelper2.AreObjectsEquals(CommentsAfterStlToken, other.CommentsAfterStlToken);
 
-            equals &= IsCommentsBeforeLabelDeclarationDefined == obj2.IsCommentsBeforeLabelDeclarationDefined;
+            equals &= IsCommentsBeforeLabelDeclarationDefined == other.IsCommentsBeforeLabelDeclarationDefined;
 
-            equals &= OpnsStaticHelper2.AreObjectsEquals(CommentsBeforeLabelDeclaration, obj2.CommentsBeforeLabelDeclaration);
+            equals &= OpnsStaticHelper2.AreObjectsEquals(CommentsBeforeLabelDeclaration, other.CommentsBeforeLabelDeclaration);
 
-            equals &= IsLabelDeclarationDefined == obj2.IsLabelDeclarationDefined;
+            equals &= IsLabelDeclarationDefined == other.IsLabelDeclarationDefined;
 
             if (LabelDeclaration != null)
             {
-                equals &= LabelDeclaration.Equals(obj2.LabelDeclaration, isImport);
+                equals &= LabelDeclaration.Equals(other.LabelDeclaration, isImport);
             }
 
-            equals &= IsStlTokenDefined == obj2.IsStlTokenDefined;
+            equals &= IsStlTokenDefined == other.IsStlTokenDefined;
 
             if (StlToken != null)
             {
-                equals &= StlToken.Equals(obj2.StlToken, isImport);
+                equals &= StlToken.Equals(other.StlToken, isImport);
             }
 
             return equals;
