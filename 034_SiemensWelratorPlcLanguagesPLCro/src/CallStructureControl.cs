@@ -377,8 +377,8 @@ theme = Siemens.Automation.UI.Theming.ThemeManager.Instance.GetTheme();resources
             else if (item.Ident == null
                 && item.XRefBlockType == PSConstants.XRefCallBlockType.Interface)
             {
-                ICoreObject obj = item.Parent.CoreIecplObject.AccessService<ICoreObject>();
-                IStructureRoot structureRoot = obj.GetService<IStructureRoot>();
+                ICoreObject parentCoreObject = item.Parent.CoreIecplObject.AccessService<ICoreObject>();
+                IStructureRoot structureRoot = parentCoreObject.GetService<IStructureRoot>();
                 // A missing structure root leaves structureItem null instead of throwing.
                 IStructureItem structureItem = structureRoot?.TryFindStructureItem(item.XRefLocationInfo.Name);
                 b = DlcExtensions.GetService<IBrowsable>(structureItem);
@@ -1172,12 +1172,12 @@ theme = Siemens.Automation.UI.Theming.ThemeManager.Instance.GetTheme();resources
                 if (attributes != null)
                 {
                     string targetCPUName = attributes.Name;
-                    object[] list = { targetCPUName };
+                    object[] formatArguments = { targetCPUName };
                     MultiLanguageString newToolHeaderName =
                         new MultiLanguageString(
                             s_CallStructureHeader,
                             typeof(ProgramStructureGridResource),
-                            list);
+                            formatArguments);
 
                     m_Palette.MultiLanguageCaption = newToolHeaderName;
                 }
