@@ -580,8 +580,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             // so this covers the Bit0 to Bit7 ids.
             if (attributeId.StartsWith(AssignmentConstants.IQMBit))
             {
-                long value = CheckBit(attributeId);
-                return value;
+                return CheckBit(attributeId);
             }
 
             switch (attributeId)
@@ -1654,8 +1653,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         {
             // The id is looked up in the context of the object passed in, which here is the target
             // program. The result may be null, and the caller checks for that.
-            var obj = addressRangeController.Context.LookupInstance(id);
-            return obj;
+            return addressRangeController.Context.LookupInstance(id);
         }
 
         /// <summary>
