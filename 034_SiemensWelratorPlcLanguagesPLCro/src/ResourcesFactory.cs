@@ -162,10 +162,10 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                     {
                         m_IDomainGrid = collContext.AssociatedDomainGrid as IDomainGrid;
 
-                        var obj = m_IDomainGrid as IServiceProvider;
-                        if (obj != null)
+                        var serviceProvider = m_IDomainGrid as IServiceProvider;
+                        if (serviceProvider != null)
                         {
-                            LocalSelectionProvider = obj.GetService<ILocalSelectionProvider>();
+                            LocalSelectionProvider = serviceProvider.GetService<ILocalSelectionProvider>();
                         }
                     }
 
