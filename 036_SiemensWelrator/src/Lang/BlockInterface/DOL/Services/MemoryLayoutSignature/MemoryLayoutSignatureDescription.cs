@@ -40,9 +40,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.Services.MemoryLayoutSignatur
 		private static ulong SignatureValueFromBuffer(byte[] signatureBuffer)
 		{
 			// A null buffer reads as 0. A buffer shorter than eight bytes makes ToUInt64 throw.
-			var array = signatureBuffer?.Take(sizeof(UInt64)).ToArray() ?? new byte [sizeof(UInt64)];
+			var valueBytes = signatureBuffer?.Take(sizeof(UInt64)).ToArray() ?? new byte [sizeof(UInt64)];
 
-			return BitConverter.ToUInt64(array, 0);
+			return BitConverter.ToUInt64(valueBytes, 0);
 		}
 
 		/// <summary>
