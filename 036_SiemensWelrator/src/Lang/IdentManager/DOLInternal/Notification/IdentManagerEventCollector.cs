@@ -257,11 +257,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Notification
                 }
                 else
                 {
-                    var list = new List<OperandUpdateInfo>
+                    var networkInfos = new List<OperandUpdateInfo>
                     {
                         operandUpdateInfo
                     };
-                    myAdaptedIdentsHt.Add(item.NetId, list);
+                    myAdaptedIdentsHt.Add(item.NetId, networkInfos);
                 }
             }
         }
