@@ -33,13 +33,13 @@ namespace Siemens.Welrator.PlcLanguages.Consistency.XRef
 		public IEnumerable<IXRefOwner> GetXRefOwners()
 		{
 			// The list holds at most one owner and is empty when the factory returns null.
-			List<IXRefOwner> list = new List<IXRefOwner>();
+			List<IXRefOwner> owners = new List<IXRefOwner>();
 			IXRefOwner xrefOwner = XRefOwnerFactory.CreateForVAT(this.m_CoreObject, this.m_WorkingContext);
 			if (xrefOwner != null)
 			{
-				list.Add(xrefOwner);
+				owners.Add(xrefOwner);
 			}
-			return list;
+			return owners;
 		}
 
 		public IIdentManager GetIdentManager()
