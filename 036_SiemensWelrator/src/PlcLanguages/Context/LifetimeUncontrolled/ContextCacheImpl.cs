@@ -13,13 +13,12 @@ namespace Siemens.Welrator.PlcLanguages.Context.LifetimeUncontrolled
         {
             // The dictionary is created on the first Add, so a cache that never had anything added
             // reports false.
-            bool? num = m_ServiceDictionary?.ContainsKey(typeof(T));
-            if (num == null)
+            bool? isRegistered = m_ServiceDictionary?.ContainsKey(typeof(T));
+            if (isRegistered == null)
             {
                 return false;
             }
-            bool value = num.Value;
-            return value;
+            return isRegistered.Value;
         }
 
         T IContextCacheAccessor.Get<T>()
@@ -38,8 +37,8 @@ namespace Siemens.Welrator.PlcLanguages.Context.LifetimeUncontrolled
                     // The creator runs once per type; its result replaces the entry so later calls
                     // return the same instance. A creator returning null makes the CacheEntry
                     // constructor throw.
-                    var obj = (T)cacheEntry.CreatorFunc.Invoke();
-                    cacheEntry = new CacheEntry(obj);
+                    var createdInstance = (T)cacheEntry.CreatorFunc.Invoke();
+                    cacheEntry = new CacheEntry(createdInstance);
                     m_ServiceDictionary[typeof(T)] = cacheEntry;
                     return (T)cacheEntry.Instance;
                 }
