@@ -195,8 +195,8 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
             {
                 // The stored array is copied into a list, so the loop enumerates that copy rather
                 // than the value the service returned.
-                var list = new List<string>(SettingsService.GetValue<string[]>(settingsId));
-                foreach (var element in list)
+                var storedEntries = new List<string>(SettingsService.GetValue<string[]>(settingsId));
+                foreach (var element in storedEntries)
                 {
                     switch (buttonActionType)
                     {
