@@ -661,15 +661,15 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
 
     private ICoreObject GetSelectedCoreObject(ICommand cmd, int pos)
     {
-      object obj = cmd.CommandObjects[pos];
+      object commandObject = cmd.CommandObjects[pos];
 
-      ICoreObject result = obj as ICoreObject;
+      ICoreObject result = commandObject as ICoreObject;
       // Objects that are not core objects may still expose one as a service; anything else yields
       // null.
-      if (!(obj is ICoreObject))
+      if (!(commandObject is ICoreObject))
       {
-        IServiceProvider serviceProvider = obj as IServiceProvider;
-        if (!(obj is IServiceProvider))
+        IServiceProvider serviceProvider = commandObject as IServiceProvider;
+        if (!(commandObject is IServiceProvider))
         {
           return null;
         }
