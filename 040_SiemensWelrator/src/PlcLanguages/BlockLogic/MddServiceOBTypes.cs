@@ -71,10 +71,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				return result;
 			}
-			string[] array = typename.Split(new char[] { '.' });
-			for (int i = array.Length; i > 0; i--)
+			string[] typeNameParts = typename.Split(new char[] { '.' });
+			for (int i = typeNameParts.Length; i > 0; i--)
 			{
-				string key = GetTypeName(i, array);
+				string key = GetTypeName(i, typeNameParts);
 				if (m_ObTypes.TryGetValue(key, out result))
 				{
 					break;
@@ -89,16 +89,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// </summary>
 		private static string GetTypeName(int partCounts, string[] typeNameParts)
 		{
-			string text = string.Empty;
+			string typeName = string.Empty;
 			for (int i = 0; i < partCounts; i++)
 			{
-				text += typeNameParts[i];
+				typeName += typeNameParts[i];
 				if (i < partCounts - 1)
 				{
-					text += ".";
+					typeName += ".";
 				}
 			}
-			return text;
+			return typeName;
 		}
 
 		public IEnumerable<string> DisplayNames
