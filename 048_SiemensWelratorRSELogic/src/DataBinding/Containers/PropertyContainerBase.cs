@@ -118,12 +118,12 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.Containers
         /// </summary>
         private IList<String> GetPropertyNames()
         {
-            List<String> list = new List<String>();
+            List<String> propertyNames = new List<String>();
             foreach (String objectProperty in m_Adapters.Keys)
             {
-                list.Add(objectProperty);
+                propertyNames.Add(objectProperty);
             }
-            return list;
+            return propertyNames;
         }
 
         private void RegisterEvents()
