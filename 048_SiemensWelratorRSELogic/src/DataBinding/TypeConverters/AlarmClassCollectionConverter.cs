@@ -66,11 +66,11 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.TypeConverters
         public override object ConvertTo(ITypeDescriptorContext context,
                                                 CultureInfo culture, object value, Type destinationType)
         {
-            object obj = string.Empty;
+            object alarmClassName = string.Empty;
 
             // Conversion is not possible to the value.
             if (value == null)
-                return obj;
+                return alarmClassName;
 
             // A value that is not an int makes this cast throw InvalidCastException.
             int globalId = (int) value;
@@ -82,11 +82,11 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.TypeConverters
                 foreach (IAlarmClass alarmClass in alarmClasses)
                 {
                     if (globalId == alarmClass.GlobalId)
-                        obj = alarmClass.Name;
+                        alarmClassName = alarmClass.Name;
                 }
             }
 
-            return (obj);
+            return (alarmClassName);
         }
 
         public override object ConvertFrom(ITypeDescriptorContext context,
