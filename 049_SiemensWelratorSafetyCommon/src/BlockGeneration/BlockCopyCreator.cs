@@ -35,14 +35,14 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
 			// The source is copied as one object into its own parent, so the copy ends up next to
 			// the original.
 			ICoreObject coreObject = SourceBlock.ExtractEncapsulatedCoreObject();
-			ICoreObject[] array = coreObject.Context.CopyObjects(new ICoreObject[1]
+			ICoreObject[] copies = coreObject.Context.CopyObjects(new ICoreObject[1]
 			{
 				coreObject
 			}, coreObject.GetParent());
 			// If the copy returns nothing, CreatedBlock is left unset.
-			if (array != null && array.Length != 0)
+			if (copies != null && copies.Length != 0)
 			{
-				CreatedBlock = (IecplUtilitiesWrapper.GetInstance().GetBusinessLogicBlock(array[0]) as IBlock);
+				CreatedBlock = (IecplUtilitiesWrapper.GetInstance().GetBusinessLogicBlock(copies[0]) as IBlock);
 			}
 		}
 
