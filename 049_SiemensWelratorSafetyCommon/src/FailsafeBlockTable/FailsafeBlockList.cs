@@ -441,11 +441,11 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
 
     public List<IFailsafeBlockListElement> GetListElements(bool getSubfolders)
     {
-      var list = new List<IFailsafeBlockListElement>();
+      var elements = new List<IFailsafeBlockListElement>();
 
       foreach (var block in m_Blocks)
       {
-        list.Add(block);
+        elements.Add(block);
       }
 
       if (getSubfolders)
@@ -454,12 +454,12 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
         {
           foreach (var sublistblock in subFolder.GetListElements(true))
           {
-            list.Add(sublistblock);
+            elements.Add(sublistblock);
           }
         }
       }
 
-      return list;
+      return elements;
     }
 
     public List<IFailsafeBlockListElement> GetFailsafeListElements(bool getSubfolders)
