@@ -123,14 +123,14 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			}
 			// A library-kind UDT that is already in change state 1 is skipped unless a rebuild is
 			// requested.
-			if (!makeContext.Selection.Rebuild && udt.Kind == (BlockKind)1 && udt.CurrentChangeState == (ChangeState)1)
+			if (!makeContext.Selection.Rebuild && udt.Kind == BlockKind.PlcLibElement && udt.CurrentChangeState == ChangeState.UpToDate)
 			{
-				return (MakeState)1;
+				return MakeState.OK;
 			}
 			bool isValid = udt.BuildInfo.ValidateOnCompile(new IecplFeedbackContext(makeContext.Log));
 			if (!isValid)
 			{
-				return (MakeState)15;
+				return MakeState.Error;
 			}
 			bool isSuccessful = true;
 			CompileResult compileResult;
@@ -142,7 +142,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 				IBLBlockInterfaceInternal iBLBlockInterfaceInternal = (IBLBlockInterfaceInternal)(object)udt.BlockInterface;
 				iBLBlockInterfaceInternal.MakeMode = makeContext.Selection.MakeMode;
 				// The argument is true for every make scope except scope 1.
-				compileResult = iBLBlockInterfaceInternal.AdaptAndCompile(makeContext.Selection.Scope != (MakeScope)1);
+				compileResult = iBLBlockInterfaceInternal.AdaptAndCompile(makeContext.Selection.Scope != MakeScope.EditorCompile);
 				if (compileResult.Messages.Count > 0)
 				{
 					makeContext.Log.LogBlockInterfaceMessages(compileResult);
@@ -151,7 +151,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			}
 			// The change state is set before the binary and the caches are updated, so those steps
 			// see the result of this compile.
-			udt.CurrentChangeState = (isSuccessful ? ((ChangeState)1) : ((ChangeState)2));
+			udt.CurrentChangeState = (isSuccessful ? (ChangeState.UpToDate) : (ChangeState.Binary));
 			IPlusTypeLoadableBinary plusTypeLoadableBinary = ((IInternalUserDataType)udt).GetOrCreateLoadablePlusBinary();
 			if (plusTypeLoadableBinary != null)
 			{
@@ -162,11 +162,11 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			OMSUtilities.CacheLoadMemorySize(udt, isSuccessful);
 			if (!isSuccessful)
 			{
-				return (MakeState)15;
+				return MakeState.Error;
 			}
 			makeContext.Log.LogSingleMessage("BL_COMPILE_TYPE_UPDATED");
 			CheckConsistencyOnCompile(udt, makeContext.Log);
-			return (MakeState)1;
+			return MakeState.OK;
 		}
 
 		public bool CompileBlock(IBlock block, bool updateDependencies)
@@ -200,7 +200,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			}
 			// Kinds 0 and 2 report that the interface is unchanged; every other kind reports a
 			// change.
-			bool isInterfaceChanged = block.Kind != 0 && block.Kind != (BlockKind)2;
+			bool isInterfaceChanged = block.Kind != 0 && block.Kind != BlockKind.Safety;
 			IUpdateCompileInformation languageService = block.GetLanguageService<IUpdateCompileInformation>();
 			languageService.UpdateAttributesAfterCompile(markDependentBlocks: true, isInterfaceChanged);
 			return true;
@@ -319,11 +319,11 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			}
 			// The password-based dynamic binding is removed unless protection is on, the target
 			// supports it, and the serial number assignment is 1.
-			if (copyProtectionMode == (BindingMode)0 || !featureSet.IsDynamicBindingWithPasswordSupported() || generalBindingData.CopyProtectionAssignment != (AssignSerialNumber)1)
+			if (copyProtectionMode == BindingMode.NoBinding || !featureSet.IsDynamicBindingWithPasswordSupported() || generalBindingData.CopyProtectionAssignment != AssignSerialNumber.Auto)
 			{
 				plusCodeBlock.RemoveDynamicBindingWithPassword();
 			}
-			if (copyProtectionMode == (BindingMode)2 && !featureSet.IsBindingToSDCardSupported())
+			if (copyProtectionMode == BindingMode.BindToSDCard && !featureSet.IsBindingToSDCardSupported())
 			{
 				((IBlockBase)plusCodeBlock).FeedbackContext?.Log("FeedbackBlocklogic", "BL_ERROR_BINDING_TO_MC_NOT_SUPPORTED", DisplayStrategy.Basic);
 				return false;
@@ -383,7 +383,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			{
 				// The OPC UA accessibility is reset when the target lacks language feature 43; for
 				// blocks that are not plus DBs the attribute is removed.
-				if (plusDataBlock.DBAccessibleFromOPCUA && !((ITargetInfoProvider)db).PLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>().IsLanguageFeatureSupported((LanguageFeature)43))
+				if (plusDataBlock.DBAccessibleFromOPCUA && !((ITargetInfoProvider)db).PLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>().IsLanguageFeatureSupported(LanguageFeature.SupportsDisablingDBAccessForOPCUA))
 				{
 					plusDataBlock.DBAccessibleFromOPCUA = false;
 				}
@@ -491,7 +491,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 		{
 			// A low latency violation turns an otherwise successful compile into a failure.
 			isSuccessful &= CheckLowLatency(block);
-			block.CurrentChangeState = (isSuccessful ? ((ChangeState)1) : ((ChangeState)2));
+			block.CurrentChangeState = (isSuccessful ? (ChangeState.UpToDate) : (ChangeState.Binary));
 			block.TimeStamps.Set(TimestampType.CompileTime, compileTime);
 			block.FirePropertyChangedEvent(typeof(IGeneralBlockResultData).FullName, "CompileTime");
 			block.RefreshLibraryTypeConformance();
@@ -508,7 +508,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 
 		private static bool CheckLowLatency(IBlockInternal block)
 		{
-			if (block.Has((ResourceType)2) && !block.IsLowLatencySupported())
+			if (block.Has(ResourceType.LowLatency) && !block.IsLowLatencySupported())
 			{
 				MessageCellParameters parameters = new MessageCellParameters(StandardLocationNavigator.Create(block), block.Name);
 				((IBlockBase)block).FeedbackContext?.Log("FeedbackBlocklogic", "BL_ERROR_LOW_LATENCY_NOT_SUPPORTED", DisplayStrategy.All, parameters);
@@ -615,14 +615,14 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			// A missing or unsupported PLC is not treated as an error; it returns state 1.
 			if (plc == null || !plc.IsSupported)
 			{
-				return (MakeState)1;
+				return MakeState.OK;
 			}
 			OpnsStaticHelper.CheckTargetOfflineAndThrowException(plc.ControllerTarget);
 			if (!ReleaseManagementUtils.CheckInstalledProducts(plc.ControllerTarget, log.FeedbackContext, log.RootMessage))
 			{
-				return (MakeState)31;
+				return MakeState.PackageMissing;
 			}
-			return (MakeState)0;
+			return MakeState.Continue;
 		}
 
 		bool IBlockCompileSupportGeneralMake.DoMakeCompileBeforeDownload { get; set; }
@@ -699,7 +699,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 		[ExcludeFromCodeCoverage]
 		byte[] IBlockCompileSupportProtectedCompiler.GetFamilyKey(IPlusCodeBlock compileBlock)
 		{
-			return (compileBlock?.LoadableBinary as IPlusLoadableCodeBlockBinary)?.GetFamilyKey((PlusBinaryType)1);
+			return (compileBlock?.LoadableBinary as IPlusLoadableCodeBlockBinary)?.GetFamilyKey(PlusBinaryType.Plc);
 		}
 
 		[ExcludeFromCodeCoverage]
@@ -728,7 +728,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			}
 			VELVOTROInfo plc = ((ITargetInfoProvider)block).PLC;
 			int nextFreeBlockNumber = plc.Factory.GetNextFreeBlockNumber(block.Blocktype, startingWithNumber, block.Subtype);
-			if (block.Kind != (BlockKind)1)
+			if (block.Kind != BlockKind.PlcLibElement)
 			{
 				return nextFreeBlockNumber;
 			}
@@ -932,7 +932,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			ProgramInformation.AdaptNotSupportedAfterUpload(plc, notSupportedCount);
 		}
 
-		ClientCompileOrder INotifyOnCompile.Ordering => (ClientCompileOrder)2;
+		ClientCompileOrder INotifyOnCompile.Ordering => ClientCompileOrder.Step7Compiler;
 
 		void INotifyOnCompile.OnStartingCompile(StartingCompileArguments startArguments)
 		{
@@ -941,7 +941,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 				throw new ArgumentNullException("startArguments");
 			}
 			IMakeContext makeContext = startArguments.MakeContext;
-			if (makeContext.Selection.Scope == (MakeScope)1)
+			if (makeContext.Selection.Scope == MakeScope.EditorCompile)
 			{
 				return;
 			}
@@ -954,7 +954,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			UpdateNeededCalls(makeContext);
 			// The count of unsupported blocks is repaired only in the first phase and only for
 			// scope 3 or higher.
-			if (startArguments.IsFirstPhase && makeContext.Selection.Scope >= (MakeScope)3)
+			if (startArguments.IsFirstPhase && makeContext.Selection.Scope >= MakeScope.Units)
 			{
 				RepairUnsupportedBlockCount(pLC);
 			}
@@ -984,12 +984,12 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			m_LibraryCacheLock = null;
 			// Unit fingerprints and the make-wide consistency checks are skipped when the overall
 			// result is above 3 or the scope is 2 or lower.
-			if (finishedArguments.OverallCompileResult > (MakeState)3)
+			if (finishedArguments.OverallCompileResult > MakeState.Warning)
 			{
 				return;
 			}
 			IMakeContext makeContext = finishedArguments.MakeContext;
-			if (makeContext.Selection.Scope <= (MakeScope)2)
+			if (makeContext.Selection.Scope <= MakeScope.Blocks)
 			{
 				return;
 			}
@@ -1075,7 +1075,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 		{
 			m_LibraryCacheLock?.Dispose();
 			m_LibraryCacheLock = null;
-			return (MakeState)1;
+			return MakeState.OK;
 		}
 
 		public MakeState RunConsistencyPostCompileChecks(PostCompileChecksArguments postCompileArguments)
@@ -1089,7 +1089,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			VELVOTROInfo pLC = makeContext.PLC;
 			// Callee list and low latency memory checks run only on plus PLCs, with a result of 3
 			// or lower and a scope of 3 or higher. Their states are OR-combined into the result.
-			if (pLC.IsPlusPLC && makeState <= (MakeState)3 && makeContext.Selection.Scope >= (MakeScope)3)
+			if (pLC.IsPlusPLC && makeState <= MakeState.Warning && makeContext.Selection.Scope >= MakeScope.Units)
 			{
 				makeState |= CalleeListChecker.CheckCalleeListOfPlusCodeBlocks(makeContext.Selection, makeContext.Log);
 				makeState |= CheckLowLatencyMemory(makeContext);
@@ -1122,7 +1122,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			if (context.Selection.IgnoreSafetyBlocks)
 			{
 				BlockKind kind = ((IIECPLObject)codeBlock).Kind;
-				if (kind == (BlockKind)2 || kind == (BlockKind)3)
+				if (kind == BlockKind.Safety || kind == BlockKind.SafetyGenerated)
 				{
 					return;
 				}
@@ -1148,12 +1148,12 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			IInternalFeatureSet featureSet = pLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>();
 			if (!featureSet.IsLowLatencySupported())
 			{
-				return (MakeState)1;
+				return MakeState.OK;
 			}
 			IMDDService mDD = pLC.MDD;
 			if (!(mDD.EditAttributes is IMDDPlusServiceEdit mDDPlusServiceEdit))
 			{
-				return (MakeState)1;
+				return MakeState.OK;
 			}
 			// The query keeps only blocks whose ResourceHandling has the LowLatency flag set.
 			string query = pLC.SelectBlocks<IBlock>(false) + " WHERE (block.IGeneralBlockSourceData.ResourceHandling & Enum(ResourceType.LowLatency)) = Enum(ResourceType.LowLatency)";
@@ -1173,7 +1173,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			{
 				return makeContext.Log.LogWarning("BL_COMPILE_LOWLATENCY_EXCEEDED");
 			}
-			return (MakeState)1;
+			return MakeState.OK;
 		}
 
 		[ExcludeFromCodeCoverage]
@@ -1190,7 +1190,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			}
 			ICoreObject controllerTarget = makeContext.PLC.ControllerTarget;
 			IMakeLogging log = makeContext.Log;
-			MakeState makeState = (MakeState)1;
+			MakeState makeState = MakeState.OK;
 			PEDictionary<uint, ICodeBlock> pEDictionary = new PEDictionary<uint, ICodeBlock>();
 			PEDictionary<uint, ICodeBlock> pEDictionary2 = new PEDictionary<uint, ICodeBlock>();
 			PEDictionary<uint, int> pEDictionary3 = new PEDictionary<uint, int>();
@@ -1208,7 +1208,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 					// starts at zero. Blocks in change state 2 or with no loadable binary add
 					// nothing, but their priority is still recorded.
 					pEDictionary3.TryGetValue(priority, out var value);
-					if (((IIECPLObject)obInstance).CurrentChangeState != (ChangeState)2 && ((IIECPLObject)obInstance).HasLoadableBinary)
+					if (((IIECPLObject)obInstance).CurrentChangeState != ChangeState.Binary && ((IIECPLObject)obInstance).HasLoadableBinary)
 					{
 						IClassicLoadableBinary classicLoadableBinary = (IClassicLoadableBinary)(object)((IIECPLObject)obInstance).LoadableBinary;
 						value += classicLoadableBinary.LocalDataLength;
