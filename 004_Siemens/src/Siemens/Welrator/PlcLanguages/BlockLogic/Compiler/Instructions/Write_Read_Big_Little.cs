@@ -147,7 +147,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                     statement.AddReference(arrayRef);
                     instructionCompilerStatementList.Add(statement);
                     statement = PlusStatementsGenerator.CreateInstructionCompilerStatement((PlusOperator)221);
-                    statement.Condition = (Condition)10;
+                    statement.Condition = Condition.NE;
                     statement.Types = new TypeClass[1];
                     statement.Types[0] = (TypeClass)6;
                     statement.AddReference(nativeRef);
@@ -245,7 +245,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             // comparison guards one typed move. Only those four sizes produce a move, and at most
             // one of the guarded moves matches a given size.
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement((PlusOperator)221);
-            statement.Condition = (Condition)9;
+            statement.Condition = Condition.EQ;
             statement.Types = new TypeClass[1];
             statement.Types[0] = (TypeClass)54;
             statement.AddReference(variableSizeRef);
@@ -262,7 +262,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             statement.AddReference(srcRef);
             instructionCompilerStatementList.Add(statement);
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement((PlusOperator)221);
-            statement.Condition = (Condition)9;
+            statement.Condition = Condition.EQ;
             statement.Types = new TypeClass[1];
             statement.Types[0] = (TypeClass)54;
             statement.AddReference(variableSizeRef);
@@ -278,7 +278,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             statement.AddReference(srcRef);
             instructionCompilerStatementList.Add(statement);
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement((PlusOperator)221);
-            statement.Condition = (Condition)9;
+            statement.Condition = Condition.EQ;
             statement.Types = new TypeClass[1];
             statement.Types[0] = (TypeClass)54;
             statement.AddReference(variableSizeRef);
@@ -294,7 +294,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             statement.AddReference(srcRef);
             instructionCompilerStatementList.Add(statement);
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement((PlusOperator)221);
-            statement.Condition = (Condition)9;
+            statement.Condition = Condition.EQ;
             statement.Types = new TypeClass[1];
             statement.Types[0] = (TypeClass)54;
             statement.AddReference(variableSizeRef);
@@ -384,7 +384,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                                     if(slotType == (Location)1)
                                     {
                                             slotHandled = true;
-                                            IReference slotPointer = this.GetTempNativePointerRef(varOrArray.UId, (OperandScope)8, slotNumber);
+                                            IReference slotPointer = this.GetTempNativePointerRef(varOrArray.UId, OperandScope.NativeBlock, slotNumber);
                                             bool offsetAdded = false;
                                             // When RelOffset is zero, no add is emitted and the
                                             // slot pointer itself is returned. The pointer
@@ -420,15 +420,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                                     // slot 4.
                                     if(extendedStorage.AccessedArea == (ParameterArea)1)
                                     {
-                                            areaPointer = this.GetTempNativePointerRef(pointer.UId, (OperandScope)8, 2);
+                                            areaPointer = this.GetTempNativePointerRef(pointer.UId, OperandScope.NativeBlock, 2);
                                     }
                                     else if(extendedStorage.AccessedArea == (ParameterArea)2)
                                     {
-                                            areaPointer = this.GetTempNativePointerRef(pointer.UId, (OperandScope)8, 3);
+                                            areaPointer = this.GetTempNativePointerRef(pointer.UId, OperandScope.NativeBlock, 3);
                                     }
                                     else
                                     {
-                                            areaPointer = this.GetTempNativePointerRef(pointer.UId, (OperandScope)8, 4);
+                                            areaPointer = this.GetTempNativePointerRef(pointer.UId, OperandScope.NativeBlock, 4);
                                     }
 
                                     // The total offset is AbsOffset plus RelOffset; for example,
@@ -457,7 +457,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                             int slotNumber = member.MemoryLayout.Member.SlotNumber;
                             if(slotType == (Location)1)
                             {
-                                    IReference slotPointer = this.GetTempNativePointerRef(varOrArray.UId, (OperandScope)8, slotNumber);
+                                    IReference slotPointer = this.GetTempNativePointerRef(varOrArray.UId, OperandScope.NativeBlock, slotNumber);
                                     bool offsetAdded = false;
                                     if(interfaceAccess.RelOffset > 0u)
                                     {
