@@ -143,11 +143,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         {
             switch (((IStatement)Statement).Operation)
             {
-                case (AwlOperator)219:
-                case (AwlOperator)221:
+                case AwlOperator.L_DBLG:
+                case AwlOperator.L_DBNO:
                     return S110_DB(Statement);
-                case (AwlOperator)220:
-                case(AwlOperator)222:
+                case AwlOperator.L_DILG:
+                case AwlOperator.L_DINO:
                     return S110_DI(Statement);
                 default:
                     return null;
@@ -259,9 +259,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         {
             switch (((IStatement)Statement).Operation)
             {
-                case (AwlOperator)177:
+                case AwlOperator.NEG_I:
                     return S134_NEGI(Statement);
-                case (AwlOperator)179:
+                case AwlOperator.NEG_D:
                     return S134_NEGD(Statement);
                 default:
                     return null;
@@ -272,11 +272,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         {
             switch (((IStatement)Statement).Operation)
             {
-                case (AwlOperator)135:
+                case AwlOperator.SLW:
                     return S154_SLW(Statement);
-                case (AwlOperator)137:
+                case AwlOperator.SRW:
                     return S154_SRW(Statement);
-                case (AwlOperator)139:
+                case AwlOperator.SRSW:
                     return S154_SSI(Statement);
                 default:
                     return null;
@@ -287,11 +287,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         {
             switch (((IStatement)Statement).Operation)
             {
-                case (AwlOperator)135:
+                case AwlOperator.SLW:
                     return S155_SLW(Statement);
-                case (AwlOperator)137:
+                case AwlOperator.SRW:
                     return S155_SRW(Statement);
-                case (AwlOperator)139:
+                case AwlOperator.SRSW:
                     return S155_SSI(Statement);
                 default:
                     return null;
@@ -302,11 +302,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         {
             switch (((IStatement)Statement).Operation)
             {
-                case (AwlOperator)134:
+                case AwlOperator.SLD:
                     return S156_SLD(Statement);
-                case (AwlOperator)136:
+                case AwlOperator.SRD:
                     return S156_SRD(Statement);
-                case (AwlOperator)138:
+                case AwlOperator.SRSD:
                     return S156_SSD(Statement);
                 default:
                     return null;
@@ -317,11 +317,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         {
             switch (((IStatement)Statement).Operation)
             {
-                case (AwlOperator)134:
+                case AwlOperator.SLD:
                     return S157_SLD(Statement);
-                case (AwlOperator)136:
+                case AwlOperator.SRD:
                     return S157_SRD(Statement);
-                case (AwlOperator)138:
+                case AwlOperator.SRSD:
                     return S157_SSD(Statement);
                 default:
                     return null;
@@ -352,57 +352,57 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             // slot each, the comparison and UO conditions both ACCU2 slots, GE and LE one ACCU2
             // slot, BR the status register slot. Any other condition leaves the RLO debug value
             // unchanged.
-            if (((IBaseStatement)Statement).StatementCondition == (Condition)7)
+            if (((IBaseStatement)Statement).StatementCondition == Condition.OS)
             {
                 IDebugValue status = DebugInfo.Read(accu1Low, (TypeClass)1);
                 RloDebugValue = CalcLdStwOS(statCondition, new IDebugValue[1] { status });
             }
-            else if (((IBaseStatement)Statement).StatementCondition == (Condition)5)
+            else if (((IBaseStatement)Statement).StatementCondition == Condition.OV)
             {
                 IDebugValue status2 = DebugInfo.Read(accu1High, (TypeClass)1);
                 RloDebugValue = CalcLdStwOV(statCondition, new IDebugValue[1] { status2 });
             }
-            else if (((IBaseStatement)Statement).StatementCondition == (Condition)11)
+            else if (((IBaseStatement)Statement).StatementCondition == Condition.GT)
             {
                 IDebugValue status3 = DebugInfo.Read(accu2Low, (TypeClass)1);
                 IDebugValue status4 = DebugInfo.Read(accu2High, (TypeClass)1);
                 RloDebugValue = CalcLdStwGT(statCondition, new IDebugValue[2] { status3, status4 });
             }
-            else if (((IBaseStatement)Statement).StatementCondition == (Condition)12)
+            else if (((IBaseStatement)Statement).StatementCondition == Condition.LT)
             {
                 IDebugValue status5 = DebugInfo.Read(accu2Low, (TypeClass)1);
                 IDebugValue status6 = DebugInfo.Read(accu2High, (TypeClass)1);
                 RloDebugValue = CalcLdStwLT(statCondition, new IDebugValue[2] { status5, status6 });
             }
-            else if (((IBaseStatement)Statement).StatementCondition == (Condition)15)
+            else if (((IBaseStatement)Statement).StatementCondition == Condition.UO)
             {
                 IDebugValue status7 = DebugInfo.Read(accu2Low, (TypeClass)1);
                 IDebugValue status8 = DebugInfo.Read(accu2High, (TypeClass)1);
                 RloDebugValue = CalcLdStwUO(statCondition, new IDebugValue[2] { status7, status8 });
             }
-            else if (((IBaseStatement)Statement).StatementCondition == (Condition)10)
+            else if (((IBaseStatement)Statement).StatementCondition == Condition.NE)
             {
                 IDebugValue status9 = DebugInfo.Read(accu2Low, (TypeClass)1);
                 IDebugValue status10 = DebugInfo.Read(accu2High, (TypeClass)1);
                 RloDebugValue = CalcLdStwNE(statCondition, new IDebugValue[2] { status9, status10 });
             }
-            else if (((IBaseStatement)Statement).StatementCondition == (Condition)9)
+            else if (((IBaseStatement)Statement).StatementCondition == Condition.EQ)
             {
                 IDebugValue status11 = DebugInfo.Read(accu2Low, (TypeClass)1);
                 IDebugValue status12 = DebugInfo.Read(accu2High, (TypeClass)1);
                 RloDebugValue = CalcLdStwEQ(statCondition, new IDebugValue[2] { status11, status12 });
             }
-            else if (((IBaseStatement)Statement).StatementCondition == (Condition)13)
+            else if (((IBaseStatement)Statement).StatementCondition == Condition.GE)
             {
                 IDebugValue status13 = DebugInfo.Read(accu2Low, (TypeClass)1);
                 RloDebugValue = CalcLdStwGE(statCondition, new IDebugValue[1] { status13 });
             }
-            else if (((IBaseStatement)Statement).StatementCondition == (Condition)14)
+            else if (((IBaseStatement)Statement).StatementCondition == Condition.LE)
             {
                 IDebugValue status14 = DebugInfo.Read(accu2High, (TypeClass)1);
                 RloDebugValue = CalcLdStwLE(statCondition, new IDebugValue[1] { status14 });
             }
-            else if (((IBaseStatement)Statement).StatementCondition == (Condition)3)
+            else if (((IBaseStatement)Statement).StatementCondition == Condition.BR)
             {
                 IDebugValue status15 = DebugInfo.Read(statusWordBitRegister, (TypeClass)1);
                 RloDebugValue = CalcLdStwBR(statCondition, new IDebugValue[1] { status15 });
@@ -440,21 +440,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         {
             switch (((IStatement)Statement).Operation)
             {
-                case (AwlOperator)114:
+                case AwlOperator.JO:
                     return S168_JO(Statement);
-                case (AwlOperator)125:
+                case AwlOperator.JUN:
                     return S168_JUO(Statement);
-                case (AwlOperator)115:
+                case AwlOperator.JZ:
                     return S168_JZ(Statement);
-                case (AwlOperator)116:
+                case AwlOperator.JP:
                     return S168_JP(Statement);
-                case (AwlOperator)118:
+                case AwlOperator.JN:
                     return S168_JN(Statement);
-                case (AwlOperator)117:
+                case AwlOperator.JM:
                     return S168_JM(Statement);
-                case (AwlOperator)127:
+                case AwlOperator.JPZ:
                     return S168_JPZ(Statement);
-                case (AwlOperator)126:
+                case AwlOperator.JMZ:
                     return S168_JMZ(Statement);
                 default:
                     throw new PlusSequenceException("Sequence 168: Wrong operation in the input STL statement");
@@ -511,7 +511,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                     // check adds no second error.
                     if (((IStatement)awlStatement).Label != null && ((IStatement)awlStatement).Label.Operand.RefId == ((IBaseStatement)item).Operands[0].Operand.RefId)
                     {
-                        LogBlockLogicError(((IBaseStatement)item).UId, (BlockLogicError)59, Array.Empty<object>());
+                        LogBlockLogicError(((IBaseStatement)item).UId, BlockLogicError.BL_JUMPLIST, Array.Empty<object>());
                         listTerminated = true;
                         valid = false;
                         break;
@@ -527,27 +527,27 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                     {
                         if (m_JUList.Count <= 0)
                         {
-                            LogBlockLogicError(((IBaseStatement)item).UId, (BlockLogicError)59, Array.Empty<object>());
+                            LogBlockLogicError(((IBaseStatement)item).UId, BlockLogicError.BL_JUMPLIST, Array.Empty<object>());
                             valid = false;
                         }
                     }
                     else
                     {
-                        LogBlockLogicError(((IBaseStatement)item).UId, (BlockLogicError)59, Array.Empty<object>());
+                        LogBlockLogicError(((IBaseStatement)item).UId, BlockLogicError.BL_JUMPLIST, Array.Empty<object>());
                         valid = false;
                     }
                     listTerminated = true;
                     break;
                 }
                 uId = ((IBaseStatement)item).UId;
-                if (((IStatement)item).Operation == (AwlOperator)112)
+                if (((IStatement)item).Operation == AwlOperator.JU)
                 {
                     // The entry limit is checked before the entry is added, so the error fires on
                     // the first entry beyond the limit. The entry is still recorded so operand
                     // numbering stays consistent with the statements.
                     if (m_JUList.Count >= m_GetMaxOperandsForJumps())
                     {
-                        LogBlockLogicError(((IBaseStatement)item).UId, (BlockLogicError)283, Array.Empty<object>());
+                        LogBlockLogicError(((IBaseStatement)item).UId, BlockLogicError.MSGJLLEN, Array.Empty<object>());
                         valid = false;
                     }
                     ((IBaseStatement)jumpListStatement).SetOperand(operandIndex, GetNextDebugInfoUid(((IBaseStatement)Statement).UId), ((IBaseStatement)item).Operands[0].Operand);
@@ -557,15 +557,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                     m_JUList.Add((IBaseStatement)item);
                     operandIndex++;
                 }
-                else if (((IStatement)item).Operation != (AwlOperator)253 && ((IStatement)item).Operation != (AwlOperator)254)
+                else if (((IStatement)item).Operation != AwlOperator.COMMENT && ((IStatement)item).Operation != AwlOperator.EMPTY_LINE)
                 {
-                    LogBlockLogicError(((IBaseStatement)item).UId, (BlockLogicError)59, Array.Empty<object>());
+                    LogBlockLogicError(((IBaseStatement)item).UId, BlockLogicError.BL_JUMPLIST, Array.Empty<object>());
                     valid = false;
                 }
             }
             if (!listTerminated)
             {
-                LogBlockLogicError(uId, (BlockLogicError)59, Array.Empty<object>());
+                LogBlockLogicError(uId, BlockLogicError.BL_JUMPLIST, Array.Empty<object>());
                 valid = false;
             }
             // Operands 0 and 1 are the index and the count, so targets start at operand 2. With
@@ -598,7 +598,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             INativeIdent result = null;
             // Only operation 65 needs a prolog. It reserves a local slot and emits op 17 writing
             // it; for all other operations null is returned and no statement is emitted.
-            if (((IStatement)Statement).Operation == (AwlOperator)65)
+            if (((IStatement)Statement).Operation == AwlOperator.CC)
             {
                 result = GetLocalSlot((Location)2);
                 var prologStatement = NewPlusStatement(Statement, (PlusOperator)17);
