@@ -30,15 +30,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             AwlOperator operation = Statement.Operation;
             switch (operation)
             {
-                case (AwlOperator)239:
-                case (AwlOperator)240:
+                case AwlOperator.NOP_0:
+                case AwlOperator.NOP_1:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)1;
                 // Operators 1 to 6 follow one pattern, checked in this order: range 8, then range
                 // 9, then a condition from 3 to 16, then the plain code. Each step picks the
                 // negated-form code when the flag is set. Because range is checked first, a
                 // conditional statement on range 8 or 9 gets the range code and its condition is
                 // not considered here.
-                case (AwlOperator)1:
+                case AwlOperator.A:
                     {
                         Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange range1 = Statement.Range;
                         // The non-negated codes repeat in pairs. Operators 1, 3 and 5 share 115,
@@ -46,138 +46,138 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                         // negated-form codes differ per operator. For example, range 8 gives 117,
                         // 119 and 121 for operators 1, 3 and 5 when flagged, and 115 for all three
                         // when not.
-                        if (range1 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)8)
+                        if (range1 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Timer)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)117 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)115;
-                        if (range1 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)9)
+                        if (range1 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Counter)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)134 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)132;
                         Condition condition = Statement.StatementCondition;
                         // The bounds are inclusive, so conditions 3 and 16 both take this branch,
                         // while 2 and 17 fall through to the plain code. All six operators return
                         // 248 here when not negated. When negated, operators 1 and 2 return 249,
                         // operators 3 and 4 return 250, and operators 5 and 6 return 251.
-                        if (condition >= (Condition)3 && condition <= (Condition)16)
+                        if (condition >= Condition.BR && condition <= Condition.NU)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)249 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)248;
                         return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)4 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)2;
                     }
                 // Same order as operator 1. Only the non-negated codes differ (116, 133, 3), and
                 // the conditional codes match operator 1.
-                case (AwlOperator)2:
+                case AwlOperator.AN:
                     {
                         Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange range2 = Statement.Range;
-                        if (range2 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)8)
+                        if (range2 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Timer)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)118 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)116;
-                        if (range2 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)9)
+                        if (range2 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Counter)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)135 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)133;
                         Condition condition = Statement.StatementCondition;
-                        if (condition >= (Condition)3 && condition <= (Condition)16)
+                        if (condition >= Condition.BR && condition <= Condition.NU)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)249 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)248;
                         return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)5 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)3;
                     }
                 // Non-negated results equal operator 1's. Only the negated codes (119, 136, 250,
                 // 6) set it apart.
-                case (AwlOperator)3:
+                case AwlOperator.O:
                     {
                         Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange range3 = Statement.Range;
-                        if (range3 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)8)
+                        if (range3 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Timer)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)119 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)115;
-                        if (range3 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)9)
+                        if (range3 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Counter)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)136 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)132;
                         Condition condition = Statement.StatementCondition;
-                        if (condition >= (Condition)3 && condition <= (Condition)16)
+                        if (condition >= Condition.BR && condition <= Condition.NU)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)250 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)248;
                         return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)6 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)2;
                     }
                 // Non-negated results equal operator 2's. The negated codes are 120, 137, 250 and
                 // 7.
-                case (AwlOperator)4:
+                case AwlOperator.ON:
                     {
                         Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange range4 = Statement.Range;
-                        if (range4 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)8)
+                        if (range4 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Timer)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)120 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)116;
-                        if (range4 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)9)
+                        if (range4 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Counter)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)137 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)133;
                         Condition condition = Statement.StatementCondition;
-                        if (condition >= (Condition)3 && condition <= (Condition)16)
+                        if (condition >= Condition.BR && condition <= Condition.NU)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)250 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)248;
                         return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)7 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)3;
                     }
                 // Non-negated results equal operator 1's. The negated codes are 121, 138, 251 and
                 // 8.
-                case (AwlOperator)5:
+                case AwlOperator.X:
                     {
                         Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange range5 = Statement.Range;
-                        if (range5 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)8)
+                        if (range5 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Timer)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)121 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)115;
-                        if (range5 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)9)
+                        if (range5 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Counter)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)138 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)132;
                         Condition condition = Statement.StatementCondition;
-                        if (condition >= (Condition)3 && condition <= (Condition)16)
+                        if (condition >= Condition.BR && condition <= Condition.NU)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)251 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)248;
                         return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)8 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)2;
                     }
                 // Non-negated results equal operator 2's. The negated codes are 122, 139, 251 and
                 // 9.
-                case (AwlOperator)6:
+                case AwlOperator.XN:
                     {
                         Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange range6 = Statement.Range;
-                        if (range6 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)8)
+                        if (range6 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Timer)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)122 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)116;
-                        if (range6 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)9)
+                        if (range6 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Counter)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)139 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)133;
                         Condition condition = Statement.StatementCondition;
-                        if (condition >= (Condition)3 && condition <= (Condition)16)
+                        if (condition >= Condition.BR && condition <= Condition.NU)
                             return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)251 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)248;
                         return flag ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)9 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)3;
                     }
                 // Unlike operators 1 to 6, this ignores the flag and the condition, and range 8
                 // gets no code of its own. Only range 9 differs: 142 for range 9, 19 for every
                 // other range, including 8.
-                case (AwlOperator)7:
+                case AwlOperator.S:
                     {
                         Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange range7 = Statement.Range;
-                        return range7 == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)9 ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)142 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)19;
+                        return range7 == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Counter ? (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)142 : (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)19;
                     }
                 // This ignores the flag and the condition. Range 8 gives 128, range 9 gives 143,
                 // and any other range gives 20.
-                case (AwlOperator)8:
+                case AwlOperator.R:
                     switch (Statement.Range)
                     {
-                        case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)8:
+                        case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Timer:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)128;
-                        case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)9:
+                        case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Counter:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)143;
                         default:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)20;
                     }
                 // Operators 9 and 237 produce the same code, 15.
-                case (AwlOperator)9:
-                case (AwlOperator)237:
+                case AwlOperator.Assign:
+                case AwlOperator.SAVE:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)15;
-                case (AwlOperator)11:
+                case AwlOperator.Rise:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)24;
-                case (AwlOperator)12:
+                case AwlOperator.Fall:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)25;
-                case (AwlOperator)232:
+                case AwlOperator.NEG:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)10;
-                case (AwlOperator)231:
+                case AwlOperator.SET:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)11;
-                case (AwlOperator)233:
+                case AwlOperator.CLR:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)13;
-                case (AwlOperator)16:
+                case AwlOperator.L:
                     // Range is tested before width, so a range 8 or 9 operand gets 131 or 146
                     // whatever its width.
-                    if (Statement.Range == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)8)
+                    if (Statement.Range == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Timer)
                         return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)131;
-                    if (Statement.Range == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)9)
+                    if (Statement.Range == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Counter)
                         return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)146;
                     // Widths 2 and 3 give 241, and widths 4 and 8 give 44. Any other width,
                     // including those not listed between them, falls to 0.
                     switch (Statement.Width)
                     {
-                        case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth)2:
-                        case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth)3:
+                        case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.Byte:
+                        case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.Word:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)241;
-                        case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth)4:
+                        case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.DWord:
                         case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth)8:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)44;
                         default:
@@ -185,13 +185,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                     }
                 // This has no range check, so every range is decided by width alone. Widths 4 and
                 // 8 return 44, the same code as operator 16 gives for those widths.
-                case (AwlOperator)17:
+                case AwlOperator.T:
                     switch (Statement.Width)
                     {
-                        case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth)2:
-                        case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth)3:
+                        case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.Byte:
+                        case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.Word:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)52;
-                        case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth)4:
+                        case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.DWord:
                         case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth)8:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)44;
                         default:
@@ -199,229 +199,229 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                     }
                 // Fourteen operators collapse to 44. The code alone cannot tell them apart, so any
                 // later step that needs to distinguish them must use the statement itself.
-                case (AwlOperator)18:
-                case (AwlOperator)19:
-                case (AwlOperator)20:
-                case (AwlOperator)21:
-                case (AwlOperator)207:
-                case (AwlOperator)208:
-                case (AwlOperator)228:
-                case (AwlOperator)229:
-                case (AwlOperator)230:
-                case (AwlOperator)245:
-                case (AwlOperator)246:
-                case (AwlOperator)247:
-                case (AwlOperator)248:
-                case (AwlOperator)249:
+                case AwlOperator.LAR1:
+                case AwlOperator.LAR2:
+                case AwlOperator.TAR1:
+                case AwlOperator.TAR2:
+                case AwlOperator.TAR1_ACCU1:
+                case AwlOperator.TAR2_ACCU1:
+                case AwlOperator.LEAVE:
+                case AwlOperator.PUSH:
+                case AwlOperator.POP:
+                case AwlOperator.ENT:
+                case AwlOperator.LAR1_ACCU1:
+                case AwlOperator.LAR1_AR2:
+                case AwlOperator.LAR2_ACCU1:
+                case AwlOperator.TAR1_AR2:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)44;
-                case (AwlOperator)205:
-                case (AwlOperator)206:
+                case AwlOperator.CAW:
+                case AwlOperator.CAD:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)56;
-                case (AwlOperator)227:
-                case (AwlOperator)250:
-                case (AwlOperator)251:
+                case AwlOperator.CAC:
+                case AwlOperator.CAR:
+                case AwlOperator.CDB:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)57;
-                case (AwlOperator)221:
-                case (AwlOperator)222:
+                case AwlOperator.L_DBNO:
+                case AwlOperator.L_DINO:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)99;
-                case (AwlOperator)219:
-                case (AwlOperator)220:
+                case AwlOperator.L_DBLG:
+                case AwlOperator.L_DILG:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)100;
                 // Operators 143 and 144 map to 168, the same code as the group of operators 131,
                 // 145, 210, 214 and 223 further down.
-                case (AwlOperator)143:
-                case (AwlOperator)144:
+                case AwlOperator.ADDAR1:
+                case AwlOperator.ADDAR2:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)168;
                 // Only ranges 8 and 9 have a code. Any other range returns 0, the same as an
                 // unmapped operator.
-                case (AwlOperator)42:
+                case AwlOperator.LC:
                     switch (Statement.Range)
                     {
-                        case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)8:
+                        case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Timer:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)130;
-                        case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)9:
+                        case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Counter:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)145;
                         default:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)0;
                     }
                 // As with operator 42, only ranges 8 and 9 have a code, and any other range
                 // returns 0.
-                case (AwlOperator)41:
+                case AwlOperator.Free:
                     switch (Statement.Range)
                     {
-                        case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)8:
+                        case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Timer:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)129;
-                        case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)9:
+                        case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Counter:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)144;
                         default:
                             return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)0;
                     }
-                case (AwlOperator)46:
+                case AwlOperator.Pulse:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)123;
-                case (AwlOperator)39:
+                case AwlOperator.Extend:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)124;
-                case (AwlOperator)45:
+                case AwlOperator.OnDelay:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)125;
-                case (AwlOperator)44:
+                case AwlOperator.Retentive:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)126;
-                case (AwlOperator)43:
+                case AwlOperator.OffDelay:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)127;
-                case (AwlOperator)60:
+                case AwlOperator.CU:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)140;
-                case (AwlOperator)59:
+                case AwlOperator.CD:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)141;
                 // These five operators share 168 with operators 143 and 144 above.
-                case (AwlOperator)131:
-                case (AwlOperator)145:
-                case (AwlOperator)210:
-                case (AwlOperator)214:
-                case (AwlOperator)223:
+                case AwlOperator.ADD:
+                case AwlOperator.INC:
+                case AwlOperator.ADD_I:
+                case AwlOperator.ADD_D:
+                case AwlOperator.ADD_R:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)168;
-                case (AwlOperator)146:
-                case (AwlOperator)211:
-                case (AwlOperator)215:
-                case (AwlOperator)224:
+                case AwlOperator.DEC:
+                case AwlOperator.SUB_I:
+                case AwlOperator.SUB_D:
+                case AwlOperator.SUB_R:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)169;
-                case (AwlOperator)177:
-                case (AwlOperator)212:
+                case AwlOperator.NEG_I:
+                case AwlOperator.MUL_I:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)244;
                 // Operators 179, 216 and 225 share 170, and operators 217 and 226 just below share
                 // 171.
-                case (AwlOperator)179:
-                case (AwlOperator)216:
-                case (AwlOperator)225:
+                case AwlOperator.NEG_D:
+                case AwlOperator.MUL_D:
+                case AwlOperator.MUL_R:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)170;
-                case (AwlOperator)213:
+                case AwlOperator.DIV_I:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)242;
-                case (AwlOperator)217:
-                case (AwlOperator)226:
+                case AwlOperator.DIV_D:
+                case AwlOperator.DIV_R:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)171;
-                case (AwlOperator)180:
+                case AwlOperator.NEG_R:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)176;
-                case (AwlOperator)218:
+                case AwlOperator.MOD_D:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)172;
-                case (AwlOperator)181:
+                case AwlOperator.ABS_R:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)175;
-                case (AwlOperator)182:
+                case AwlOperator.SQRT:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)183;
-                case (AwlOperator)183:
+                case AwlOperator.SQR:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)184;
-                case (AwlOperator)184:
+                case AwlOperator.LN:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)185;
-                case (AwlOperator)185:
+                case AwlOperator.EXP:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)186;
-                case (AwlOperator)186:
+                case AwlOperator.SIN:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)187;
-                case (AwlOperator)188:
+                case AwlOperator.COS:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)188;
-                case (AwlOperator)190:
+                case AwlOperator.TAN:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)189;
-                case (AwlOperator)187:
+                case AwlOperator.ASIN:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)190;
-                case (AwlOperator)189:
+                case AwlOperator.ACOS:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)191;
-                case (AwlOperator)191:
+                case AwlOperator.ATAN:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)192;
                 // Six operators, including the non-adjacent 204, collapse to 193.
-                case (AwlOperator)194:
-                case (AwlOperator)195:
-                case (AwlOperator)196:
-                case (AwlOperator)197:
-                case (AwlOperator)198:
-                case (AwlOperator)204:
+                case AwlOperator.BTI:
+                case AwlOperator.ITB:
+                case AwlOperator.BTD:
+                case AwlOperator.DTB:
+                case AwlOperator.DTR:
+                case AwlOperator.ITD:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)193;
-                case (AwlOperator)200:
+                case AwlOperator.RND:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)194;
-                case (AwlOperator)202:
+                case AwlOperator.RND_P:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)195;
-                case (AwlOperator)201:
+                case AwlOperator.RND_M:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)196;
-                case (AwlOperator)203:
+                case AwlOperator.TRUNC:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)197;
-                case (AwlOperator)147:
-                case (AwlOperator)150:
+                case AwlOperator.AW:
+                case AwlOperator.AD:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)199;
-                case (AwlOperator)148:
-                case (AwlOperator)151:
+                case AwlOperator.OW:
+                case AwlOperator.OD:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)200;
                 // Operators 176 and 178 share 201 with operators 149 and 152.
-                case (AwlOperator)149:
-                case (AwlOperator)152:
-                case (AwlOperator)176:
-                case (AwlOperator)178:
+                case AwlOperator.XW:
+                case AwlOperator.XD:
+                case AwlOperator.INV_I:
+                case AwlOperator.INV_D:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)201;
-                case (AwlOperator)140:
+                case AwlOperator.RLD:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)202;
-                case (AwlOperator)141:
+                case AwlOperator.RRD:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)204;
-                case (AwlOperator)192:
+                case AwlOperator.RLDA:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)206;
-                case (AwlOperator)193:
+                case AwlOperator.RRDA:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)207;
-                case (AwlOperator)134:
-                case (AwlOperator)135:
+                case AwlOperator.SLD:
+                case AwlOperator.SLW:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)208;
-                case (AwlOperator)136:
-                case (AwlOperator)137:
-                case (AwlOperator)138:
-                case (AwlOperator)139:
+                case AwlOperator.SRD:
+                case AwlOperator.SRW:
+                case AwlOperator.SRSD:
+                case AwlOperator.SRSW:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)210;
                 // Every operator from 88 to 105 inclusive maps to 221. An operator inserted into
                 // this numeric span is not covered unless its case is added.
-                case (AwlOperator)88:
-                case (AwlOperator)89:
-                case (AwlOperator)90:
-                case (AwlOperator)91:
-                case (AwlOperator)92:
-                case (AwlOperator)93:
-                case (AwlOperator)94:
-                case (AwlOperator)95:
-                case (AwlOperator)96:
-                case (AwlOperator)97:
-                case (AwlOperator)98:
-                case (AwlOperator)99:
-                case (AwlOperator)100:
-                case (AwlOperator)101:
-                case (AwlOperator)102:
-                case (AwlOperator)103:
-                case (AwlOperator)104:
-                case (AwlOperator)105:
+                case AwlOperator.LE_I:
+                case AwlOperator.LE_R:
+                case AwlOperator.LE_D:
+                case AwlOperator.NE_I:
+                case AwlOperator.NE_R:
+                case AwlOperator.NE_D:
+                case AwlOperator.GE_I:
+                case AwlOperator.GE_R:
+                case AwlOperator.GE_D:
+                case AwlOperator.LT_I:
+                case AwlOperator.LT_R:
+                case AwlOperator.LT_D:
+                case AwlOperator.GT_I:
+                case AwlOperator.GT_R:
+                case AwlOperator.GT_D:
+                case AwlOperator.EQ_I:
+                case AwlOperator.EQ_R:
+                case AwlOperator.EQ_D:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)221;
-                case (AwlOperator)209:
+                case AwlOperator.L_STW:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)252;
-                case (AwlOperator)236:
+                case AwlOperator.T_STW:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)253;
                 // Every operator from 112 to 127 inclusive maps to 255. Operators 128 and 129,
                 // right after the span, have their own codes.
-                case (AwlOperator)112:
-                case (AwlOperator)113:
-                case (AwlOperator)114:
-                case (AwlOperator)115:
-                case (AwlOperator)116:
-                case (AwlOperator)117:
-                case (AwlOperator)118:
-                case (AwlOperator)119:
-                case (AwlOperator)120:
-                case (AwlOperator)121:
-                case (AwlOperator)122:
-                case (AwlOperator)123:
-                case (AwlOperator)124:
-                case (AwlOperator)125:
-                case (AwlOperator)126:
-                case (AwlOperator)127:
+                case AwlOperator.JU:
+                case AwlOperator.JC:
+                case AwlOperator.JO:
+                case AwlOperator.JZ:
+                case AwlOperator.JP:
+                case AwlOperator.JM:
+                case AwlOperator.JN:
+                case AwlOperator.JCN:
+                case AwlOperator.JCB:
+                case AwlOperator.JNB:
+                case AwlOperator.JBI:
+                case AwlOperator.JNBI:
+                case AwlOperator.JOS:
+                case AwlOperator.JUN:
+                case AwlOperator.JMZ:
+                case AwlOperator.JPZ:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)255;
-                case (AwlOperator)129:
+                case AwlOperator.JL:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)257;
-                case (AwlOperator)128:
+                case AwlOperator.LOOP:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)258;
-                case (AwlOperator)64:
+                case AwlOperator.CALL:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)266;
-                case (AwlOperator)65:
-                case (AwlOperator)66:
+                case AwlOperator.CC:
+                case AwlOperator.UC:
                     // The first operand is read only when the range is 13, so other ranges never
                     // touch Operands. With range 13, the statement must have at least one operand,
                     // or indexing it fails before any code is returned.
-                    if (Statement.Range == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)13)
+                    if (Statement.Range == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.FB)
                     {
                         // The three tests are joined by ||, so the first one that matches decides
                         // and the later ones are not evaluated. The type checks look only at the
@@ -432,15 +432,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                     }
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)267;
                 // Operators 238 and 259 share 275.
-                case (AwlOperator)238:
-                case (AwlOperator)259:
+                case AwlOperator.BE:
+                case AwlOperator.BEA:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)275;
-                case (AwlOperator)234:
+                case AwlOperator.BEC:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)273;
                 // These return 0, the same value as the default branch. Listing them explicitly
                 // does not change the result.
-                case (AwlOperator)80:
-                case (AwlOperator)81:
+                case AwlOperator.OPEN_DB:
+                case AwlOperator.OPEN_DI:
                     return (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)0;
                 // Every operator not listed above, including any enum value added later, returns 0
                 // rather than throwing.
