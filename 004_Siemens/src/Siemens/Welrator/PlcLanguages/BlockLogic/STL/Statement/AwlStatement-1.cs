@@ -174,7 +174,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 			// Operation 0 and VoidFollowingOperation have no operand set, so they get
 			// AwlInvalidOperandset. For any other operation Parser is dereferenced here without a
 			// null check.
-			ParserOperandClass operandSet = ((AwlOperator)0 != Operation && Operation != AwlOperator.VoidFollowingOperation) ? Parser.GetOperandset(AwlTables.GetInstance(mnemonic).OperatorString(m_Operation), mnemonic).OperandSet : ParserOperandClass.AwlInvalidOperandset;
+			ParserOperandClass operandSet = (AwlOperator.No_oprt != Operation && Operation != AwlOperator.VoidFollowingOperation) ? Parser.GetOperandset(AwlTables.GetInstance(mnemonic).OperatorString(m_Operation), mnemonic).OperandSet : ParserOperandClass.AwlInvalidOperandset;
 			if (Operands[0] == null)
 			{
 				if (!CheckNoOperand(errorObject, operandSet))
