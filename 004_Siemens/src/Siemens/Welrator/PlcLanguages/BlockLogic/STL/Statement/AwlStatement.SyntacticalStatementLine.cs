@@ -45,7 +45,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             // For these operator values the operation text comes from the stored OperationToken
             // instead of the operator table. If that token is null, nothing is written for the
             // operation.
-            if (m_Operation == 0 || m_Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)253 || (m_Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)254))
+            if (m_Operation == 0 || m_Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.COMMENT || (m_Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.EMPTY_LINE))
             {
                 if (OperationToken != null)
                 {
@@ -63,7 +63,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                 // string.
                 if ((int)StatementCondition >= 1 && (int)StatementCondition <= 24)
                 {
-                    if (StatementCondition == (Siemens.Welrator.PlcLanguages.PLInterface.Condition)7 || StatementCondition == (Siemens.Welrator.PlcLanguages.PLInterface.Condition)5 || StatementCondition == (Siemens.Welrator.PlcLanguages.PLInterface.Condition)15 || StatementCondition == (Siemens.Welrator.PlcLanguages.PLInterface.Condition)3)
+                    if (StatementCondition == Siemens.Welrator.PlcLanguages.PLInterface.Condition.OS || StatementCondition == Siemens.Welrator.PlcLanguages.PLInterface.Condition.OV || StatementCondition == Siemens.Welrator.PlcLanguages.PLInterface.Condition.UO || StatementCondition == Siemens.Welrator.PlcLanguages.PLInterface.Condition.BR)
                     {
                         WriteString(NumBl.Operand1, Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Awl.AwlTables.GetInstance(mnemonic).ConditionToString(StatementCondition), statementBuilder);
                     }
@@ -76,38 +76,38 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                 }
                 // These operators have a fixed implicit operand, which is written as a literal
                 // register name and not taken from Operands.
-                if (Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)209 || Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)236 || Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)219 || Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)221 || Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)220 || Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)222 || Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)247 || Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)249)
+                if (Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.L_STW || Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.T_STW || Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.L_DBLG || Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.L_DBNO || Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.L_DILG || Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.L_DINO || Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.LAR1_AR2 || Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.TAR1_AR2)
                 {
                     switch (Operation)
                     {
-                        case (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)209:
-                        case (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)236:
+                        case Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.L_STW:
+                        case Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.T_STW:
                             WriteString(NumBl.Operand1, "STW", statementBuilder);
                             break;
-                        case (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)247:
-                        case (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)249:
+                        case Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.LAR1_AR2:
+                        case Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.TAR1_AR2:
                             WriteString(NumBl.Operand1, "AR2", statementBuilder);
                             break;
-                        case (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)219:
+                        case Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.L_DBLG:
                             WriteString(NumBl.Operand1, "DBLG", statementBuilder);
                             break;
-                        case (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)221:
+                        case Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.L_DBNO:
                             WriteString(NumBl.Operand1, "DBNO", statementBuilder);
                             break;
-                        case (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)220:
+                        case Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.L_DILG:
                             WriteString(NumBl.Operand1, "DILG", statementBuilder);
                             break;
-                        case (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)222:
+                        case Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.L_DINO:
                             WriteString(NumBl.Operand1, "DINO", statementBuilder);
                             break;
                     }
                     ++CurrentTokenNumber;
                 }
-                else if (Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)239 || Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)240)
+                else if (Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.NOP_0 || Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.NOP_1)
                 {
                     if (OperationToken == null)
                     {
-                        WriteString(NumBl.Operand1, (Operation == (Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator)239) ? "0" : "1", statementBuilder);
+                        WriteString(NumBl.Operand1, (Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.NOP_0) ? "0" : "1", statementBuilder);
                         ++CurrentTokenNumber;
                     }
                 }
@@ -119,11 +119,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             if (!IsCreatedFormRecheck && Operands[0] != null && (!(Operands[0].Operand is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ILabel)) && ((int)m_Access >= 4 && (int)m_Access <= 15) || m_CompletionState[4])
             {
                 // Range 11 with width 1 gets no prefix at all.
-                if (!((Range == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)11 && m_Width == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth)1)))
+                if (!((Range == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Extern && m_Width == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.Bit)))
                 {
                     // Ranges 5 and 6 with width 1 use the fixed suffix "X" in place of the width
                     // string.
-                    if ((Range == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)5 || (Range == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)6)) && m_Width == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth)1)
+                    if ((Range == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Data || (Range == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.XData)) && m_Width == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.Bit)
                         WriteString(NumBl.Operand1, Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Awl.AwlTables.GetInstance(mnemonic).RangeString(Range) + "X", statementBuilder);
                     else
                         WriteString(NumBl.Operand1, Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Awl.AwlTables.GetInstance(mnemonic).RangeString(Range) + Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Awl.AwlTables.WidthString(Width), statementBuilder);
@@ -417,7 +417,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             while (currPos <= compId || (writeToEnd && currPos <= maxPos))
             {
                 CommentItem comment = GetComment(currPos);
-                if (comment != null && comment.Type == (Siemens.Welrator.PlcLanguages.PLInterface.TokenType)9)
+                if (comment != null && comment.Type == Siemens.Welrator.PlcLanguages.PLInterface.TokenType.CommentBlock)
                 {
                     comment.GetXml(writer);
                 }
@@ -433,7 +433,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                 foreach (int pos in m_Comments.Keys)
                 {
                     currentTextComment = GetComment(pos);
-                    if (currentTextComment != null && currentTextComment.Type == (Siemens.Welrator.PlcLanguages.PLInterface.TokenType)10)
+                    if (currentTextComment != null && currentTextComment.Type == Siemens.Welrator.PlcLanguages.PLInterface.TokenType.LineComment)
                     {
                         found = true;
                         lastTextComment = currentTextComment;
@@ -480,7 +480,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             while (currPos <= compId || (writeToEnd && currPos <= maxPos))
             {
                 CommentItem comment = GetComment(currPos);
-                if (comment != null && comment.Type == (Siemens.Welrator.PlcLanguages.PLInterface.TokenType)9)
+                if (comment != null && comment.Type == Siemens.Welrator.PlcLanguages.PLInterface.TokenType.CommentBlock)
                 {
                     comment.GetSyntacticalText(builder);
                 }
@@ -492,7 +492,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                 foreach (int pos in m_Comments.Keys)
                 {
                     CommentItem currentTextComment = GetComment(pos);
-                    if (currentTextComment != null && currentTextComment.Type == (Siemens.Welrator.PlcLanguages.PLInterface.TokenType)10)
+                    if (currentTextComment != null && currentTextComment.Type == Siemens.Welrator.PlcLanguages.PLInterface.TokenType.LineComment)
                     {
                         currentTextComment.GetSyntacticalText(builder);
                     }
@@ -525,7 +525,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
         {
             // Access values 0, 1 and 2 need no special ident. Every other access value goes on to
             // create one.
-            if (OperandAccess != (Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess)1 && OperandAccess != (Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess)0 && OperandAccess != (Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess)2)
+            if (OperandAccess != Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess.DIRECT && OperandAccess != Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess.UNDEF && OperandAccess != Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess.PARA_W)
             {
                 CreateSpecialIndirectIdent(identManager);
             }
@@ -554,16 +554,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange opRange = Range;
             // Ranges other than 5 and 6 only get an ident for 12 and 13, each with its own block
             // class. Ranges 5 and 6 get one only when the width is 5.
-            if (opRange != (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)5 && opRange != (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)6)
+            if (opRange != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Data && opRange != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.XData)
             {
                 switch (opRange)
                 {
-                    case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)12:
+                    case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.FC:
                         operandXRefLocation =
                            Siemens.Welrator.PlcLanguages.BlockLogic.OperandGenerator.GetOperandXRefLocation(Operation, CompileUnit.RefID, UIdProvider.GetUId());
                         IndirectIdent = CreateReference(operandXRefLocation.UId, identCache.IdentFactory.CreateTypeOperand(operandXRefLocation, (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass)12, 0));
                         return;
-                    case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)13:
+                    case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.FB:
                         operandXRefLocation =
                            Siemens.Welrator.PlcLanguages.BlockLogic.OperandGenerator.GetOperandXRefLocation(Operation, CompileUnit.RefID, UIdProvider.GetUId());
                         IndirectIdent = CreateReference(operandXRefLocation.UId, identCache.IdentFactory.CreateTypeOperand(operandXRefLocation, (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass)14, 0));
@@ -572,7 +572,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                         return;
                 }
             }
-            if (Width == (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth)5)
+            if (Width == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.Block)
             {
                 operandXRefLocation =
                    Siemens.Welrator.PlcLanguages.BlockLogic.OperandGenerator.GetOperandXRefLocation(Operation, CompileUnit.RefID, UIdProvider.GetUId());
@@ -648,7 +648,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                         return "0";
                     }
                 }
-                if (m_Access == (Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess)1 || m_Access == (Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess)3 || m_Access == (Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess)2 || m_Access == (Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess)0)
+                if (m_Access == Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess.DIRECT || m_Access == Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess.PARA_D || m_Access == Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess.PARA_W || m_Access == Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess.UNDEF)
                 {
                     return "";
                 }
@@ -770,7 +770,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             string errorToken = Siemens.Welrator.PlcLanguages.BlockLogic.ParserUtilities.GetErrorStringFromToken(token, IdentManager, UIdProvider, out errorUId, mnemonic);
             if (errorObject != null)
             {
-                errorObject.LogError(errorUId, (Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError)4196, new object[]{errorToken});
+                errorObject.LogError(errorUId, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.BL_PARSE_1064, new object[]{errorToken});
             }
         }
 
