@@ -110,7 +110,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					// The length check can fail without an error code. A type-mismatch error
 					// naming both sides is built here so this path always reports one.
-					if (errorInfo.BlockLogicError == (BlockLogicError)0)
+					if (errorInfo.BlockLogicError == BlockLogicError.NONE)
 					{
 						errorInfo = this.GenerateErrorForCompareNavigator(uid, formalSideNavItem, actualSideNavItem, formalSideArrayFirstChildUsed, actualSideArrayFirstChildUsed);
 					}
@@ -124,7 +124,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// is reported with 5146, the same code used for differing parameter areas.
 				if ((formalSideNavItem.IsSection || actualSideNavItem.IsSection) && isFormalSideSymbolicOnly != isActualSideSymbolicOnly)
 				{
-					errorInfo = new ErrorInfo(uid, (BlockLogicError)5146, Array.Empty<object>());
+					errorInfo = new ErrorInfo(uid, BlockLogicError.BL_CHECK_1032, Array.Empty<object>());
 					return false;
 				}
 				// A missing child list on either side is reported as a type mismatch.
@@ -155,7 +155,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				}
 				// Under rule 23, structures that match member by member must also resolve to the
 				// same runtime id.
-				if (gateException == (GateCheckExceptionRule)23 && this.GetCurrentRIdFromIdent(formalSideNavItem) != this.GetCurrentRIdFromIdent(actualSideNavItem))
+				if (gateException == GateCheckExceptionRule.Compare && this.GetCurrentRIdFromIdent(formalSideNavItem) != this.GetCurrentRIdFromIdent(actualSideNavItem))
 				{
 					return false;
 				}
@@ -210,21 +210,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			// Only the actual side's flags raise errors. A read-only actual is allowed for pin
 			// direction 2 or when condition 16 is present.
-			if (result && readOnlySeen && formalSideDirection != (PinDirection)2 && !dataTypeConditionsList.Contains((DataTypeConditions)16))
+			if (result && readOnlySeen && formalSideDirection != PinDirection.Input && !dataTypeConditionsList.Contains(DataTypeConditions.IgnoreAccessibilityCheck))
 			{
 				result = false;
-				errorInfo = new ErrorInfo(uid, (BlockLogicError)4524, Array.Empty<object>());
+				errorInfo = new ErrorInfo(uid, BlockLogicError.BL_PARSE_11AC, Array.Empty<object>());
 			}
 			// A private actual is allowed only through interface access or with condition 16.
-			if (privateSeen && !isInterfaceAccess && !dataTypeConditionsList.Contains((DataTypeConditions)16))
+			if (privateSeen && !isInterfaceAccess && !dataTypeConditionsList.Contains(DataTypeConditions.IgnoreAccessibilityCheck))
 			{
 				result = false;
-				errorInfo = new ErrorInfo(uid, (BlockLogicError)4523, Array.Empty<object>());
+				errorInfo = new ErrorInfo(uid, BlockLogicError.BL_PARSE_11AB, Array.Empty<object>());
 			}
 			// Differing areas count only when both sides have a nonzero area.
 			if (parameterArea2 != parameterArea3 && parameterArea2 != 0 && parameterArea3 != 0)
 			{
-				errorInfo = new ErrorInfo(uid, (BlockLogicError)5146, Array.Empty<object>());
+				errorInfo = new ErrorInfo(uid, BlockLogicError.BL_CHECK_1032, Array.Empty<object>());
 				result = false;
 			}
 			return result;
@@ -251,7 +251,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				return;
 			}
 			Accessibility accessibility = member.Accessibility;
-			if (accessibility == (Accessibility)1 || accessibility == (Accessibility)3)
+			if (accessibility == Accessibility.Internal || accessibility == (Accessibility)3)
 			{
 				privateSeen = true;
 			}
@@ -284,7 +284,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		private bool CheckConditionsForReadOnlyPrivateInternalProtected(IList<DataTypeConditions> dataTypeConditionsList)
 		{
 			// True for condition 17 alone, or for conditions 13 and 15 together.
-			return dataTypeConditionsList.Contains((DataTypeConditions)17) || (dataTypeConditionsList.Contains((DataTypeConditions)13) && dataTypeConditionsList.Contains((DataTypeConditions)15));
+			return dataTypeConditionsList.Contains(DataTypeConditions.NotAllowedPrivateProtectedInternalReadOnly) || (dataTypeConditionsList.Contains(DataTypeConditions.NoVariant) && dataTypeConditionsList.Contains(DataTypeConditions.NoArrayOfStructuredTypes));
 		}
 
 		protected PinDirection ConvertCrossRefAccessKindToPinDirection(CrossRefAccessKind CrossRefAccessKind, GateCheckExceptionRule gateException)
@@ -299,7 +299,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// </summary>
 		private bool CheckAreaOfAccess(IList<DataTypeConditions> dataTypeConditionsList, GateCheckExceptionRule gateException, IMemberContainer formalSideMember, IMemberContainer actualSideMember)
 		{
-			if (formalSideMember != null && actualSideMember != null && (gateException == (GateCheckExceptionRule)8 || gateException == (GateCheckExceptionRule)9 || gateException == (GateCheckExceptionRule)18) && IdentInfo.CheckRemanence(formalSideMember, dataTypeConditionsList) && formalSideMember is IMember && actualSideMember is IMember)
+			if (formalSideMember != null && actualSideMember != null && (gateException == GateCheckExceptionRule.CallBox || gateException == GateCheckExceptionRule.CallBoxParam || gateException == GateCheckExceptionRule.LRefCallBoxParam) && IdentInfo.CheckRemanence(formalSideMember, dataTypeConditionsList) && formalSideMember is IMember && actualSideMember is IMember)
 			{
 				ParameterArea remanenceForCompiler = MemberUtilities.GetRemanenceForCompiler((IMember)formalSideMember);
 				ParameterArea remanenceForCompiler2 = MemberUtilities.GetRemanenceForCompiler((IMember)actualSideMember);
@@ -321,22 +321,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			ErrorInfo result = default(ErrorInfo);
 			if (formalSideNavItem == null)
 			{
-				result = new ErrorInfo(uid, (BlockLogicError)4324, new object[]
+				result = new ErrorInfo(uid, BlockLogicError.BL_PARSE_10E4, new object[]
 				{
 					ident.Display()
 				});
 			}
-			else if (gateException == (GateCheckExceptionRule)2)
+			else if (gateException == GateCheckExceptionRule.Move)
 			{
-				result = new ErrorInfo(uid, (BlockLogicError)5121, new object[]
+				result = new ErrorInfo(uid, BlockLogicError.BL_CHECK_1019, new object[]
 				{
 					this.GetTypeNameFromNavItem(formalSideNavItem),
 					IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident, actualSideNavItem)
 				});
 			}
-			else if (gateException == (GateCheckExceptionRule)23)
+			else if (gateException == GateCheckExceptionRule.Compare)
 			{
-				result = new ErrorInfo(uid, (BlockLogicError)4503, new object[]
+				result = new ErrorInfo(uid, BlockLogicError.BL_PARSE_1197, new object[]
 				{
 					IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident, actualSideNavItem),
 					this.GetTypeNameFromNavItem(formalSideNavItem)
@@ -344,14 +344,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			else if (actualSideNavItem == null && ident is IDBBlock && ((ITargetInfoProvider)IECPLObject).PLC.IsClassicPLC)
 			{
-				result = new ErrorInfo(uid, (BlockLogicError)4349, new object[]
+				result = new ErrorInfo(uid, BlockLogicError.BL_PARSE_10FD, new object[]
 				{
 					formalSideName
 				});
 			}
 			else
 			{
-				result = new ErrorInfo(uid, (BlockLogicError)4467, new object[]
+				result = new ErrorInfo(uid, BlockLogicError.BL_PARSE_1173, new object[]
 				{
 					IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident, actualSideNavItem),
 					this.GetTypeNameFromNavItem(formalSideNavItem),
@@ -417,7 +417,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				formalSideCount = this.GetNavItemCountOfChild(formalSideNavItem, formalSideArrayFirstChildUsed);
 				actualSideCount = this.GetNavItemCountOfChild(actualSideNavItem, actualSideArrayFirstChildUsed);
 			}
-			return new ErrorInfo(uid, (BlockLogicError)5192, new object[]
+			return new ErrorInfo(uid, BlockLogicError.BL_CHECK_1060, new object[]
 			{
 				navItemFullName2,
 				actualSideCount,
@@ -437,7 +437,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			string navItemFullName2 = this.GetNavItemFullName(actualSideNavItem, actualSideArrayFirstChildUsed);
 			string navItemTypeName = this.GetNavItemTypeName(formalSideNavItem, formalSideArrayFirstChildUsed);
 			string navItemTypeName2 = this.GetNavItemTypeName(actualSideNavItem, actualSideArrayFirstChildUsed);
-			return new ErrorInfo(uid, (BlockLogicError)5192, new object[]
+			return new ErrorInfo(uid, BlockLogicError.BL_CHECK_1060, new object[]
 			{
 				navItemFullName2,
 				navItemTypeName2,
