@@ -117,7 +117,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       //   END_DB;
 
       IMemberStructuralView member = dbIdent.GetMemberDataView()?.CreateStructuralView(
-        (ViewElements)1022);
+        ViewElements.AllButSections);
 
       // Without a structural view there is nothing to compare, so the DB is accepted.
       if (member == null)
