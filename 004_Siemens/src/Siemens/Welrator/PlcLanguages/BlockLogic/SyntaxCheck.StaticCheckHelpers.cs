@@ -33,7 +33,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         private static LibElementSpecificSyntaxCheckResult AddErrorMessageToFeedbackFromSpecificSyntaxCheck(int uid, ILibElementSpecificSyntaxCheckData[] param, IErrorLogger errorLogger)
         {
-            LibElementSpecificSyntaxCheckResult result = (LibElementSpecificSyntaxCheckResult) 0;
+            LibElementSpecificSyntaxCheckResult result = LibElementSpecificSyntaxCheckResult.NoErrorFound;
             for (int i = 0; i < param.Length; i++)
             {
                 // A uid of -1 reports every entry that has a message.
@@ -45,14 +45,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     errorLogger.ChildErrorReport(languageEventArgs);
                     if (param[i].MessageCell.FeedbackMessageClass == (MessageClass) 3)
                     {
-                        result = (LibElementSpecificSyntaxCheckResult) 2;
+                        result = LibElementSpecificSyntaxCheckResult.ErrorFound;
                     }
                     else
                     {
                         // A result of 2 is never lowered back to 1.
-                        if (param[i].MessageCell.FeedbackMessageClass == (MessageClass) 7 && result != (LibElementSpecificSyntaxCheckResult) 2)
+                        if (param[i].MessageCell.FeedbackMessageClass == (MessageClass) 7 && result != LibElementSpecificSyntaxCheckResult.ErrorFound)
                         {
-                            result = (LibElementSpecificSyntaxCheckResult) 1;
+                            result = LibElementSpecificSyntaxCheckResult.WarningFound;
                         }
                     }
                 }
@@ -61,7 +61,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // This test runs even when that entry has no message.
                 if (uid != -1 && uid == param[i].ActualParamUID && param[i].ErrorState == (ErrorState) 0)
                 {
-                    result = (LibElementSpecificSyntaxCheckResult) 3;
+                    result = LibElementSpecificSyntaxCheckResult.NoErrorExpected;
                     break;
                 }
             }
@@ -77,7 +77,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 errorInfo = default(ErrorInfo);
                 return true;
             }
-            errorInfo = new ErrorInfo(uid, (BlockLogicError) 4301, Array.Empty<object>());
+            errorInfo = new ErrorInfo(uid, BlockLogicError.BL_PARSE_10CD, Array.Empty<object>());
             return false;
         }
     }
