@@ -27,59 +27,59 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
         public static string AsString(this Mc7RegisterSet registerSet)
         {
             string registerSetAsString = "";
-            if ((registerSet & Mc7RegisterSet.ACCU1) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.ACCU1) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.ACCU1.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.ACCU2) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.ACCU2) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.ACCU2.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.ACCU3) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.ACCU3) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.ACCU3.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.ACCU4) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.ACCU4) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.ACCU4.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.BR) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.BR) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.BR.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.A1) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.A1) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.A1.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.A0) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.A0) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.A0.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.OV) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.OV) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.OV.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.OS) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.OS) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.OS.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.AR1) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.AR1) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.AR1.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.AR2) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.AR2) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.AR2.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.DB) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.DB) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.DB.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.DI) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.DI) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.DI.ToString() + ", ";
             }
-            if ((registerSet & Mc7RegisterSet.RLO) != (Mc7RegisterSet)0x0U)
+            if ((registerSet & Mc7RegisterSet.RLO) != Mc7RegisterSet.Empty)
             {
                 registerSetAsString += Mc7RegisterSet.RLO.ToString() + ", ";
             }
