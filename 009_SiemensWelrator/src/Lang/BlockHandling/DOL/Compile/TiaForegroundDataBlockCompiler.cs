@@ -110,7 +110,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				// Computed before the attribute check because it is stored on the binary even when
 				// the limit check is skipped.
 				int workMemoryLength = (int)db.CalculateWorkMemoryLength();
-				if (!((IBlockBase)db).GetBlockAttribute((BlockAttribute)0))
+				if (!((IBlockBase)db).GetBlockAttribute(BlockAttribute.Unlinked))
 				{
 					int maxDBCompleteLen = ((ITargetInfoProvider)db).PLC.MDD.EditAttributes.MaxDBCompleteLen;
 					// usedBinarySize is in bits, so it is rounded up to whole bytes and then
@@ -129,7 +129,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				loadableBinary.WorkMemoryRequired = workMemoryLength;
 				loadableBinary.LoadMemoryRequired = loadMemoryLength;
 			}
-			else if (!((IBlockBase)db).GetBlockAttribute((BlockAttribute)0))
+			else if (!((IBlockBase)db).GetBlockAttribute(BlockAttribute.Unlinked))
 			{
 				IClassicLoadableBinaryInternal classicBinary = ((IIECPLObject)db).LoadableBinary as IClassicLoadableBinaryInternal;
 				// A missing classic binary counts as a failure.
@@ -260,7 +260,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 
 		private static bool CheckLowLatency(IBlockInternal block)
 		{
-			if (block.Has((ResourceType)2) && !block.IsLowLatencySupported())
+			if (block.Has(ResourceType.LowLatency) && !block.IsLowLatencySupported())
 			{
 				MessageCellParameters parameter = new MessageCellParameters(StandardLocationNavigator.Create((IIECPLObject)block), new object[1] { ((IIECPLObject)block).Name });
 				((IBlockBase)block).FeedbackContext?.Log("FeedbackBlocklogic", "BL_ERROR_LOW_LATENCY_NOT_SUPPORTED", (DisplayStrategy)5, parameter);
