@@ -297,7 +297,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             using (((IIECPLObject) codeBlock1).TimeStamps.LockoutChanges())
             {
               if (this.IsMigrationActive)
-                ((IBlockBase) codeBlock1).SetBlockAttribute((Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute) 13, false);
+                ((IBlockBase) codeBlock1).SetBlockAttribute(Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute.IecCheck, false);
               string value = (string) null;
               IPropertyContainer service = ((IBusinessLogicObject) codeBlock1).GetService<IPropertyContainer>();
               if (service != null)
