@@ -1940,7 +1940,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		public void SetMakeInterface(bool includeIdentCheck = false)
 		{
-			CoreObject.SetMakeLevel(includeIdentCheck ? (MakeLevel)0x18 : MakeLevel.MakeInterface, true);
+			CoreObject.SetMakeLevel(includeIdentCheck ? MakeLevel.InterfaceWithIdents : MakeLevel.MakeInterface, true);
 		}
 
 		bool IBuildInfo.ShouldMakeBody
@@ -1979,7 +1979,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				IMakeData makeData = CoreObject.GetAttributeSet<IMakeData>();
 				// A null value is stored as an empty string.
 				makeData.ResponsibleClient = value ?? string.Empty;
-				makeData.Level = (value.IsEmpty() || value == "ProDiag") ? (MakeLevel)0x18 : unchecked((MakeLevel)(-16384));
+				makeData.Level = (value.IsEmpty() || value == "ProDiag") ? MakeLevel.InterfaceWithIdents : unchecked((MakeLevel)(-16384));
 			}
 		}
 
@@ -2034,9 +2034,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 			// This starts from a fixed base level and adds to the existing level with |=, so make
 			// work already pending on the target is kept.
-			if (MakeUtilities.HasAny(makeData.InterfaceState, (InterfaceState)0x1C04))
+			if (MakeUtilities.HasAny(makeData.InterfaceState, InterfaceState.RequiresMakeLevelWithIdents))
 			{
-				level |= (MakeLevel)0x18;
+				level |= MakeLevel.InterfaceWithIdents;
 			}
 			// A rename on copy requires the symbol and body to be rebuilt.
 			if (targetObject.GetName() != sourceObject.GetName())
@@ -2544,7 +2544,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// The make level is raised only outside undo, and only when some action is prohibited.
 			if (UpdateSupportState() != ProhibitedActions.None && !insideUndo)
 			{
-				CoreObject.SetMakeLevel(unchecked((MakeLevel)(-32768)), true);
+				CoreObject.SetMakeLevel(unchecked(MakeLevel.SkipByMake), true);
 			}
 		}
 
