@@ -89,7 +89,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       get
       {
         // Starts with no flags, so an object with only link changes reports no change types here.
-        IecplObjectChangeTypes iecplObjectChangeTypes = (IecplObjectChangeTypes)0;
+        IecplObjectChangeTypes iecplObjectChangeTypes = IecplObjectChangeTypes.None;
         if (m_IsCreated)
         {
           iecplObjectChangeTypes |= IecplObjectChangeTypes.Created;
