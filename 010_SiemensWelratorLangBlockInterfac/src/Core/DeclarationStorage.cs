@@ -82,7 +82,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                 IWorkingContextProvider
     {
         // Declaration changes from this value on concern single members.
-        private const DeclarationChanges FirstMemberChange = (DeclarationChanges)12;
+        private const DeclarationChanges FirstMemberChange = DeclarationChanges.Structural;
 
         private readonly ICoreObject m_CoreObject;
         private IWorkingContext m_WorkingContext;
