@@ -212,7 +212,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
         return;
       // None means every property; the mask selects all property bits handled by the store.
       if (propertyName == MemberProperty.None)
-        propertyName = (MemberProperty)0x3BFFF;
+        propertyName = MemberProperty.AllProperties;
       List<KeyValuePair<ErrorKey,CompilerMessage>> entriesToRemove = new List<KeyValuePair<ErrorKey, CompilerMessage>>(16);
       if (id.IsEmpty())
         entriesToRemove.AddRange(EnumerateErrors(propertyName));
