@@ -127,7 +127,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 return false;
             }
 
-            Timestamps timestamps = (Timestamps)0;
+            Timestamps timestamps = Timestamps.None;
             var feedbackMsgChanged = false;
             var changes = changeData.Changes;
             var mergeList = changeData.Merges;
@@ -173,7 +173,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
             // Any collected timestamp means the interface changed, so the timestamps are stamped
             // on the declaration and the body is marked for a make without a full rebuild.
-            bool isHintRequired = timestamps != (Timestamps)0;
+            bool isHintRequired = timestamps != Timestamps.None;
             if (isHintRequired)
             {
                 IDeclarationBuilder builder = (IDeclarationBuilder)Declaration;
@@ -409,7 +409,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             // The structure change version moves only when the base type changed and at least one
             // line gave a timestamp.
             if (IdentChangeUtilities.Has(actualChange, IdentChange.TypeChanged) &&
-                timestamps != (Timestamps)0)
+                timestamps != Timestamps.None)
             {
                 declaration.UpdateStructureChangeVersion();
             }
@@ -490,7 +490,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// </summary>
         private Timestamps OnNamedValueTypeIsLinkedToOtherOperand(INamedValueTypeInstance namedValueTypeInstance, int newRefId)
         {
-            Timestamps timestamps = (Timestamps)0;
+            Timestamps timestamps = Timestamps.None;
             namedValueTypeInstance.IdentRefId = newRefId;
             IDeclaration declaration = Declaration;
             INamedValueTypeIdent ident = GetIdent(newRefId) as INamedValueTypeIdent;
