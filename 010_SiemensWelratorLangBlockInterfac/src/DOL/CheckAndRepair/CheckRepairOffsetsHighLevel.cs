@@ -439,7 +439,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
             // These are the sentinel ranges that CheckOffsetRange requires. Each check needs a
             // fresh list, because ranges are added to it as members are checked.
             var ranges = new SortedList<int, int> { { -1, -1 }, { int.MaxValue, 0 } };
-            var rootView = Declaration.CreateStructuralView((ViewElements)1022);
+            var rootView = Declaration.CreateStructuralView(ViewElements.AllButSections);
             var memoryLayout = (UDTMemoryLayout)rootView.BlockMemoryLayout.Datatype;
 
             bool result = true;
