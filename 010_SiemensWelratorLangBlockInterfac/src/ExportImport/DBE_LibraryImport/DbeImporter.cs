@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
         // Must run inside the transaction, before the members are imported.
         this.SetSpecialOffsetFlagForFbStaticSection(decl);
         this.Import(decl, blockInformation, null);
-        ((IDeclarationBuilder) decl).Set((InterfaceState) 16384, true);
+        ((IDeclarationBuilder) decl).Set(InterfaceState.FixedMemoryLayout, true);
       }
       // Errors are collected from the declaration after the transaction closes, then offsets are
       // calculated; failed offset creation also counts as an error.
