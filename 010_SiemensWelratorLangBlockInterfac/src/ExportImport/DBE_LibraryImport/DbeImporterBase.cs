@@ -56,7 +56,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
 
     protected void ReportErrors(IDeclaration decl)
     {
-      foreach (ICompileMessage error in (IEnumerable<ICompileMessage>) decl.ErrorStore.GetErrors((MemberProperty) 245759))
+      foreach (ICompileMessage error in (IEnumerable<ICompileMessage>) decl.ErrorStore.GetErrors(MemberProperty.AllProperties))
       {
         CompilerMessage compilerMessage = error as CompilerMessage;
         string otherServiceID = compilerMessage == null ? "" : compilerMessage.ServiceId;
@@ -140,7 +140,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
       IVariableInformation variableInformation)
     {
       // Adding children to a parent that cannot change them is a hard error, not a logged one.
-      if (!parent.IsChangeable((MemberProperty) 32768))
+      if (!parent.IsChangeable(MemberProperty.Children))
         throw new ExportImportException("Children must be changeable!! " + ((IMemberBase) parent).Name);
       // Sets the library version before the member is created, so its type resolves against that
       // version.
@@ -246,7 +246,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
       if (string.IsNullOrEmpty(variableInformation.RequiredLibraryVersion) || variableInformation.RequiredLibraryVersion == "0.0" || variableInformation.RequiredLibraryVersion == "0.0.0")
         return;
       VelvoTroLibTargetAccess plcLibrary = ((ITargetInfoProvider) ((IMemberRoot) ((IMemberBase) parent).MemberView).BlockBL).PLC.PlcLibrary;
-      VelvoTroLibElement element = plcLibrary.LookupInLibrary((LookupCriteria) variableInformation.Type, (LookupContext) (LookupOption) 1);
+      VelvoTroLibElement element = plcLibrary.LookupInLibrary((LookupCriteria) variableInformation.Type, (LookupContext) LookupOption.OnlyInstancablePart);
       if (element == null)
         return;
       PlcLibraryId instructionGroupId = element.InstructionGroupId;
@@ -348,12 +348,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
           }
           // HMI flags are set only on array data blocks, and only when at least one of the three
           // HMI properties can be changed.
-          if (decl.DatablockType.IsArrayDB() && (((IMemberBase) member).IsChangeable((MemberProperty) 128) || ((IMemberBase) member).IsChangeable((MemberProperty) 64) || ((IMemberBase) member).IsChangeable((MemberProperty) 65536)))
+          if (decl.DatablockType.IsArrayDB() && (((IMemberBase) member).IsChangeable(MemberProperty.HmiAccessible) || ((IMemberBase) member).IsChangeable(MemberProperty.HmiVisible) || ((IMemberBase) member).IsChangeable(MemberProperty.HmiReadonly)))
             MemberUtilities.SetHmiFlags(member, new bool?(bodyInitializer.HmiAccessible), new bool?(bodyInitializer.HmiVisible), new bool?(bodyInitializer.HmiReadonly));
         }
         // State 1 means the path names no member and state 2 an index out of range; each is
         // reported only when a collector is given. Other failures are skipped.
-        if (member == null && accessResult.State == (AccessLookupResult) 1)
+        if (member == null && accessResult.State == AccessLookupResult.NotFound)
         {
           DocumentMessage documentMessage = new DocumentMessage(new List<string>()
           {
@@ -363,7 +363,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
           DocumentMessage errorMessage = documentMessage;
           messageCollector?.AddMemberRelatedErrorMessage(errorMessage);
         }
-        else if (member == null && accessResult.State == (AccessLookupResult) 2)
+        else if (member == null && accessResult.State == AccessLookupResult.OutOfRange)
         {
           DocumentMessage documentMessage = new DocumentMessage(new List<string>()
           {
