@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
     /// importer.
     /// </summary>
     public DataTypeMigrationImporter(IMemberStructuralView memberView, XmlReader xmlReader)
-      : base(memberView, xmlReader, (BlockInterfaceImportOptions)0)
+      : base(memberView, xmlReader, BlockInterfaceImportOptions.None)
     {
       // The helper is given this importer, so it can reach back into the base behaviour it does
       // not replace.
