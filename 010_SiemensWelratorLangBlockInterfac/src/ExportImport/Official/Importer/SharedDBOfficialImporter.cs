@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer
   /// </summary>
   internal class SharedDBOfficialImporter : OfficialImporterBase
   {
-    public SharedDBOfficialImporter(IMemberStructuralView view, XmlReader reader, BlockInterfaceImportOptions importOptions = (BlockInterfaceImportOptions) 0)
+    public SharedDBOfficialImporter(IMemberStructuralView view, XmlReader reader, BlockInterfaceImportOptions importOptions = BlockInterfaceImportOptions.None)
       : base(view, reader, importOptions)
     {
     }
