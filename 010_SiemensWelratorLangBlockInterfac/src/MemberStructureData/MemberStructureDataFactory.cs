@@ -18,9 +18,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         private const PublicContracts.BlockInterface.ViewElements ParameterViewElements = (PublicContracts.BlockInterface.ViewElements)9208;
         private const PublicContracts.BlockInterface.ViewElements InOutViewElements = (PublicContracts.BlockInterface.ViewElements)9213;
         private const PublicContracts.BlockInterface.ViewElements ConversionViewElements = (PublicContracts.BlockInterface.ViewElements)1018;
-        private const PublicContracts.BlockInterface.ViewElements V15ImportViewElement = (PublicContracts.BlockInterface.ViewElements)16384;
+        private const PublicContracts.BlockInterface.ViewElements V15ImportViewElement = PublicContracts.BlockInterface.ViewElements.KnowHowProtectionActive;
         private const PublicContracts.BlockInterface.ViewElements V15ImportLockingViewElements = (PublicContracts.BlockInterface.ViewElements)768;
-        private const PublicContracts.BlockInterface.ViewElements V21CommentViewElement = (PublicContracts.BlockInterface.ViewElements)65536;
+        private const PublicContracts.BlockInterface.ViewElements V21CommentViewElement = PublicContracts.BlockInterface.ViewElements.ResolveThis;
 
         private IMemberStructureDataHelper Helper { get; }
 
