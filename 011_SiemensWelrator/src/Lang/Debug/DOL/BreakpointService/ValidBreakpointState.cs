@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
     /// </summary>
     internal class ValidBreakpointState : BreakpointStateBase, IValidBreakpointState
     {
-        private const JobState m_NoErrorMask = (JobState)0x80;
+        private const JobState m_NoErrorMask = JobState.Deleting;
         private const RegisterMask c_BreakJobRegisterMask = (RegisterMask)0x1FF031E;
 
         protected readonly IDebugBreakJob BreakJob;
