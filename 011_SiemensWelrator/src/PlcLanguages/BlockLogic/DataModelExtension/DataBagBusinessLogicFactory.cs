@@ -55,7 +55,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DataModelExtension
         {
             // Initialization is skipped entirely while this context is active, before the
             // parameters are even checked.
-            if (GlobalContext.CurrentContext == (OperationContext)256)
+            if (GlobalContext.CurrentContext == OperationContext.ModelConvert)
                 return;
 
             if (initParams == null)
