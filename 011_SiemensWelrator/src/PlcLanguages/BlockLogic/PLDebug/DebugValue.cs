@@ -245,7 +245,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
         {
             get
             {
-                DebugValueJobFlags hl = (DebugValueJobFlags)0;
+                DebugValueJobFlags hl = DebugValueJobFlags.None;
                 if (m_TisValue != null)
                 {
                     hl = (DebugValueJobFlags)m_TisValue.Flags;
