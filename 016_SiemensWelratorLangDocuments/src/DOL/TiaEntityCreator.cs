@@ -74,17 +74,17 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 		// malformed attribute aborts creation after the block already exists.
 		if (blockAttributes.TryGetValue<string>("OnlySymbolicAccess", out var onlySymbolicAccess))
 		{
-			codeBlock.SetBlockAttribute((BlockAttribute)10, bool.Parse(onlySymbolicAccess));
+			codeBlock.SetBlockAttribute(BlockAttribute.OnlySymbolicAccess, bool.Parse(onlySymbolicAccess));
 		}
 		if (blockAttributes.TryGetValue<string>("IecCheck", out var iecCheck))
 		{
-			codeBlock.SetBlockAttribute((BlockAttribute)13, bool.Parse(iecCheck));
+			codeBlock.SetBlockAttribute(BlockAttribute.IecCheck, bool.Parse(iecCheck));
 		}
 		else
 		{
 			// When IecCheck is missing, attribute 13 is set to false explicitly instead of keeping
 			// the value the block service gave it.
-			codeBlock.SetBlockAttribute((BlockAttribute)13, false);
+			codeBlock.SetBlockAttribute(BlockAttribute.IecCheck, false);
 		}
 		PostStep(blockName, blockAttributes, feedbackLogger, (IIECPLObject)(object)codeBlock, isNamespaceSupported, namespaceName);
 		return (IIECPLObject)(object)codeBlock;
@@ -135,10 +135,10 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 		// HandleUnsupportedLanguage.
 		DatablockTypeStructure datablockType = ((isArray || string.IsNullOrEmpty(elementType)) ? new DatablockTypeStructure
 		{
-			Type = (DatablockType)5
+			Type = DatablockType.SharedDB
 		} : new DatablockTypeStructure
 		{
-			Type = (DatablockType)0
+			Type = DatablockType.Undef
 		});
 		string fullyQualifiedName = blockName;
 		bool isNamespaceSupported = !string.IsNullOrEmpty(namespaceName) && IsNamespaceSupported(targetFolder);
@@ -191,11 +191,11 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 		{
 			// The NonRetain attribute is inverted because attribute 5 stores the opposite flag;
 			// "true" sets it to false.
-			m_CurrentDataBlock.SetBlockAttribute((BlockAttribute)5, !bool.Parse(nonRetain));
+			m_CurrentDataBlock.SetBlockAttribute(BlockAttribute.NonRetain, !bool.Parse(nonRetain));
 		}
 		if (blockAttributes.TryGetValue<string>("OnlySymbolicAccess", out var onlySymbolicAccess))
 		{
-			m_CurrentDataBlock.SetBlockAttribute((BlockAttribute)10, bool.Parse(onlySymbolicAccess));
+			m_CurrentDataBlock.SetBlockAttribute(BlockAttribute.OnlySymbolicAccess, bool.Parse(onlySymbolicAccess));
 		}
 		if (!isArray && !string.IsNullOrEmpty(elementType))
 		{
@@ -296,7 +296,7 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 	{
 		DatablockTypeStructure result = new DatablockTypeStructure
 		{
-			Type = (DatablockType)0
+			Type = DatablockType.Undef
 		};
 		switch (iecplBlock.Blocktype)
 		{
@@ -344,8 +344,8 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 		}
 		// The attributes, expando flags, unit access and namespace flag are read before
 		// RecreateDB, because RecreateDB deletes the old block and they cannot be read afterwards.
-		bool attribute0 = oldDataBlock.GetBlockAttribute((BlockAttribute)0);
-		bool attribute9 = oldDataBlock.GetBlockAttribute((BlockAttribute)9);
+		bool attribute0 = oldDataBlock.GetBlockAttribute(BlockAttribute.Unlinked);
+		bool attribute9 = oldDataBlock.GetBlockAttribute(BlockAttribute.IsWriteProtectedInAS);
 		object accessibleFromOpcUa = ((IExpandoAttributeAccess)oldDataBlock).GetExpandoBlockAttribute("DBAccessibleFromOPCUA");
 		object accessibleFromWebserver = ((IExpandoAttributeAccess)oldDataBlock).GetExpandoBlockAttribute("DBAccessibleFromWebserver");
 		bool hasNamespace = ((IBusinessLogicObject)oldDataBlock).CoreObject.GetAttributeSet<INamespaceElementAttributes>()?.HasNamespace ?? false;
@@ -353,8 +353,8 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 		ArrayDBCreateParams createInfo = new ArrayDBCreateParams(typeName, arrayLowerBound, arrayUpperBound, hasNamespace, null);
 		Func<IDataBlock> dbCreateAction = () => ((IBlockServiceInternal)blockService).CreateArrayDB(blockCreateInfo, createInfo);
 		IDataBlock dataBlock = RecreateDB(oldDataBlock, dbCreateAction);
-		dataBlock.SetBlockAttribute((BlockAttribute)0, attribute0);
-		dataBlock.SetBlockAttribute((BlockAttribute)9, attribute9);
+		dataBlock.SetBlockAttribute(BlockAttribute.Unlinked, attribute0);
+		dataBlock.SetBlockAttribute(BlockAttribute.IsWriteProtectedInAS, attribute9);
 		if (accessibleFromOpcUa != null)
 		{
 			((IExpandoAttributeAccess)dataBlock).SetExpandoBlockAttribute("DBAccessibleFromOPCUA", accessibleFromOpcUa);
@@ -560,8 +560,8 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 	private DatablockTypeStructure CreateIDBof(DatablockType type, ICodeBlock codeBlock)
 	{
 		DatablockTypeStructure result = new DatablockTypeStructure((IIECPLObject)codeBlock, type);
-		bool blockAttribute = ((IBlockBase)codeBlock).GetBlockAttribute((BlockAttribute)10);
-		((IBlockBase)m_CurrentDataBlock).SetBlockAttribute((BlockAttribute)10, blockAttribute);
+		bool blockAttribute = ((IBlockBase)codeBlock).GetBlockAttribute(BlockAttribute.OnlySymbolicAccess);
+		((IBlockBase)m_CurrentDataBlock).SetBlockAttribute(BlockAttribute.OnlySymbolicAccess, blockAttribute);
 		return result;
 	}
 
