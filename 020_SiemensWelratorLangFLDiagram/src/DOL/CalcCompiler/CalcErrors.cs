@@ -7,24 +7,24 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.CalcCompiler
   /// </summary>
   internal static class CalcErrors
   {
-    internal const BlockLogicError NO_EQUATION = (BlockLogicError)5301;
+    internal const BlockLogicError NO_EQUATION = BlockLogicError.BL_CALCBOX_1001;
     /// <summary>
     /// Outside the 53xx range shared by the other equation errors.
     /// </summary>
-    internal const BlockLogicError NO_DATATYPE = (BlockLogicError)4530;
-    internal const BlockLogicError INVALID_OPERATION_FOR_DATATYPE = (BlockLogicError)5300;
-    internal const BlockLogicError UNKNOWN_INPUT = (BlockLogicError)5302;
-    internal const BlockLogicError UNKNOWN_SYMBOL = (BlockLogicError)5303;
-    internal const BlockLogicError MISSING_CLOSE_BRACKET = (BlockLogicError)5304;
-    internal const BlockLogicError MISSING_OPEN_BRACKET = (BlockLogicError)5305;
-    internal const BlockLogicError MISSING_OPERATOR_BETWEEN_BRACKET_CLOSE_AND_BRACKET_OPEN = (BlockLogicError)5306;
-    internal const BlockLogicError MISSING_OPERATOR_BETWEEN_SYMBOL_AND_OPEN_BRACKET = (BlockLogicError)5307;
-    internal const BlockLogicError MISSING_OPERATOR_BETWEEN_CLOSE_BRACKET_AND_SYMBOL = (BlockLogicError)5308;
-    internal const BlockLogicError MISSING_OPERAND = (BlockLogicError)5309;
-    internal const BlockLogicError MISSING_OPERATOR_BETWEEN_OPERANDS = (BlockLogicError)5310;
-    internal const BlockLogicError MISSING_OPERAND_BETWEEN_OPERATORS = (BlockLogicError)5311;
-    internal const BlockLogicError MISSING_OPERATOR = (BlockLogicError)5312;
-    internal const BlockLogicError MISSING_BRACKET_BETWEEN_OPERATION_AND_OPERAND = (BlockLogicError)5313;
+    internal const BlockLogicError NO_DATATYPE = BlockLogicError.BL_PARSE_11B2;
+    internal const BlockLogicError INVALID_OPERATION_FOR_DATATYPE = BlockLogicError.BL_CALCBOX_1000;
+    internal const BlockLogicError UNKNOWN_INPUT = BlockLogicError.BL_CALCBOX_1002;
+    internal const BlockLogicError UNKNOWN_SYMBOL = BlockLogicError.BL_CALCBOX_1003;
+    internal const BlockLogicError MISSING_CLOSE_BRACKET = BlockLogicError.BL_CALCBOX_1004;
+    internal const BlockLogicError MISSING_OPEN_BRACKET = BlockLogicError.BL_CALCBOX_1005;
+    internal const BlockLogicError MISSING_OPERATOR_BETWEEN_BRACKET_CLOSE_AND_BRACKET_OPEN = BlockLogicError.BL_CALCBOX_1006;
+    internal const BlockLogicError MISSING_OPERATOR_BETWEEN_SYMBOL_AND_OPEN_BRACKET = BlockLogicError.BL_CALCBOX_1007;
+    internal const BlockLogicError MISSING_OPERATOR_BETWEEN_CLOSE_BRACKET_AND_SYMBOL = BlockLogicError.BL_CALCBOX_1008;
+    internal const BlockLogicError MISSING_OPERAND = BlockLogicError.BL_CALCBOX_1009;
+    internal const BlockLogicError MISSING_OPERATOR_BETWEEN_OPERANDS = BlockLogicError.BL_CALCBOX_100A;
+    internal const BlockLogicError MISSING_OPERAND_BETWEEN_OPERATORS = BlockLogicError.BL_CALCBOX_100B;
+    internal const BlockLogicError MISSING_OPERATOR = BlockLogicError.BL_CALCBOX_100C;
+    internal const BlockLogicError MISSING_BRACKET_BETWEEN_OPERATION_AND_OPERAND = BlockLogicError.BL_CALCBOX_100D;
   }
 
   /// <summary>
