@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
             switch (checkPowerlineResult)
             {
                 case CheckPowerlineResult.NoPowerlineFound:
-                    NetCheckErrorLogger.GenerateError(0, (BlockLogicError)5103, this.m_LanguageString);
+                    NetCheckErrorLogger.GenerateError(0, BlockLogicError.BL_CHECK_1007, this.m_LanguageString);
                     result = false;
                     break;
                 case CheckPowerlineResult.FoundUnexpectedPowerline:
@@ -113,11 +113,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                     int? firstLine = Net.Wires.Values.Any(wire => wire.Powerline) ? Net.Wires.Values.FirstOrDefault(wire => wire.Powerline).UId : (int?)null;
                     if (firstLine != null)
                     {
-                        NetCheckErrorLogger.GenerateError((int)firstLine, (BlockLogicError)5103, this.m_LanguageString);
+                        NetCheckErrorLogger.GenerateError((int)firstLine, BlockLogicError.BL_CHECK_1007, this.m_LanguageString);
                     }
                     else
                     {
-                        NetCheckErrorLogger.GenerateError(0, (BlockLogicError)5103, this.m_LanguageString);
+                        NetCheckErrorLogger.GenerateError(0, BlockLogicError.BL_CHECK_1007, this.m_LanguageString);
                     }
                     result = false;
                     break;
@@ -127,11 +127,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                     int? lastLine = Net.Wires.Values.Any(wire => wire.Powerline) ? Net.Wires.Values.LastOrDefault(wire => wire.Powerline).UId : (int?)null;
                     if (lastLine != null)
                     {
-                        NetCheckErrorLogger.GenerateError((int)lastLine, (BlockLogicError)5194, this.m_LanguageString);
+                        NetCheckErrorLogger.GenerateError((int)lastLine, BlockLogicError.BL_CHECK_1062, this.m_LanguageString);
                     }
                     else
                     {
-                        NetCheckErrorLogger.GenerateError(0, (BlockLogicError)5194, this.m_LanguageString);
+                        NetCheckErrorLogger.GenerateError(0, BlockLogicError.BL_CHECK_1062, this.m_LanguageString);
                     }
 
                     result = false;
@@ -148,7 +148,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                     {
                         if (con.Wire != null && con.Wire.Powerline)
                         {
-                            NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5119);
+                            NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1017);
                             // One error per OR part is enough, so the loop stops at the first
                             // powerline connection.
                             break;
@@ -258,7 +258,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                         {
                             if (!CheckNoPreceding(part))
                             {
-                                NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5116);
+                                NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1014);
                             }
                         }
                         multiPathEndsCount += 1;
@@ -272,7 +272,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                         {
                             if (!CheckNoPreceding(part))
                             {
-                                NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5116);
+                                NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1014);
                             }
                             multiPathEndsCount += 1;
                             foundEndGateId = (int)part.UId;
@@ -282,7 +282,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                     case FamilyType.CallBox:
                         if (!CheckExistCallBoxPreceding(part))
                         {
-                            NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5119);
+                            NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1017);
                         }
 
                         //at least one output wired?
@@ -291,7 +291,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                             int uidWire;
                             if (!CheckOutputConnections(part, true, out uidWire) && 
                                 !NetCheckErrorLogger.IsMessageAlreadyLogged(uidWire, (BlockLogicError)(BlockLogicError.NET_ERROR_FLD_OUTPUT_NOT_CONNECTED), null))
-                                NetCheckErrorLogger.GenerateError(uidWire, (BlockLogicError)5142);
+                                NetCheckErrorLogger.GenerateError(uidWire, BlockLogicError.BL_CHECK_102E);
                         }
 
                         break;
@@ -301,7 +301,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                         {
                             if (!CheckExistPreceding(part))
                             {
-                                NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5117);
+                                NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1015);
                             }
                         }
                         break;
@@ -311,7 +311,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                         {
                             if (!CheckExistPreceding(part))
                             {
-                                NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5117);
+                                NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1015);
                             }
                         }
                         break;
@@ -354,14 +354,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 
                         if (checkRlog && !CheckExistPreceding(part))
                         {
-                            NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5119);
+                            NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1017);
                         }
                         break;
 
                     case FamilyType.FlipFlop:
                         if (!CheckExistPreceding(part))
                         {
-                            NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5119);
+                            NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1017);
                         }
                         break;
 
@@ -369,7 +369,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                     case FamilyType.TriggerCoil:
                         if (!CheckExistPreceding(part))
                         {
-                            NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5120);
+                            NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1018);
                         }
                         break;
 
@@ -384,7 +384,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                     case FamilyType.JumpNot:
                         if (!CheckExistPreceding(part))
                         {
-                            NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5119);
+                            NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1017);
                         }
 
                         if (Parent.PLC.IsClassicPLC)
@@ -416,7 +416,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                             {
                                 if (!CheckExistPreceding(part))
                                 {
-                                    NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5119);
+                                    NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1017);
                                 }
 
                                 multiPathEndsCount += 1;
@@ -431,7 +431,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                         // error 5124.
                         if (!CheckInputPinsCount(part.Connections))
                         {
-                            NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5124);
+                            NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_101C);
                         }
                         break;
 
@@ -443,7 +443,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                         {
                             if (!CheckInputPinsCount(part.Connections))
                             {
-                                NetCheckErrorLogger.GenerateError(part.UId, (BlockLogicError)5201);
+                                NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1069);
                             }
                         }
                         break;
@@ -485,7 +485,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
             // so the highlighted part depends on the enumeration order of Net.Parts.
             if (multiPathEndsCount > 0 && pathEndsCount > 1)
             {
-                NetCheckErrorLogger.GenerateError(foundEndGateId, (BlockLogicError)90);
+                NetCheckErrorLogger.GenerateError(foundEndGateId, BlockLogicError.BL_ILL_OP_IN_TAB_BRANCH);
                 return;
             }
         }
@@ -541,7 +541,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                                 null))
                                 continue;
 
-                            NetCheckErrorLogger.GenerateError(foundEndGateId, (BlockLogicError)5142);
+                            NetCheckErrorLogger.GenerateError(foundEndGateId, BlockLogicError.BL_CHECK_102E);
                             break;
                         }
                     }
