@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.TypeOfConstant {
         /// Register mode 2 is used for the ident manager registration during the check;
         /// CUCFLDTypeOfConstants uses the same value.
         /// </summary>
-        private const Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IdentManagerRegisterMode CheckRegisterMode = (Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IdentManagerRegisterMode)2;
+        private const Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IdentManagerRegisterMode CheckRegisterMode = Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IdentManagerRegisterMode.EventingNotAffected;
         private readonly Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.Logger.IFLDCheckAndRepairLogger m_ICheckAndRepairLogger;
         private readonly Siemens.Welrator.Lang.Toolbox.IActionContext m_CheckAndRepairContext;
         public CheckFLDTypeOfConstants(Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.Logger.IFLDCheckAndRepairLogger checkAndRepairLogger, Siemens.Welrator.Lang.Toolbox.IActionContext checkAndRepairContext) {
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.TypeOfConstant {
     /// pin, and optionally rewrites them.
     /// </summary>
     internal class CUCFLDTypeOfConstants {
-        private const Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IdentManagerRegisterMode CheckRegisterMode = (Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IdentManagerRegisterMode)2;
+        private const Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IdentManagerRegisterMode CheckRegisterMode = Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IdentManagerRegisterMode.EventingNotAffected;
         private const Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage DefaultProgrammingLanguage = (Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage)0;
         private const Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass CharTypeClass = (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass)3;
         private const Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass StringTypeClass = (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass)19;
