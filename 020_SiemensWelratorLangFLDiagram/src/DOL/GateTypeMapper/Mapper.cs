@@ -32,12 +32,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.GateTypeMapper
 
         private void InitGateTypeToGateTypeInternal()
         {
-            this.m_GateTypeToGateTypeInternal.Add((Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.GateType)168, Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.MultiRungRoot);
+            this.m_GateTypeToGateTypeInternal.Add(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.GateType.ConvertRoot, Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.MultiRungRoot);
         }
 
         private void InitGateTypeInternalToGateType()
         {
-            this.m_GateTypeInternalToGateType.Add(Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.MultiRungRoot, (Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.GateType)168);
+            this.m_GateTypeInternalToGateType.Add(Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.MultiRungRoot, Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.GateType.ConvertRoot);
         }
 
         /// <summary>
