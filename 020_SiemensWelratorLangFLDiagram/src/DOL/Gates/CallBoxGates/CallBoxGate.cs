@@ -62,9 +62,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 					case 1:
 						break;
 					case 2:
-						return Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get((Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames)3);
+						return Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.pn_en);
 					default:
-						return new Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.NumberedPinID((Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames)0, sonNumber - 2);
+						return new Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.NumberedPinID(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.Undef, sonNumber - 2);
 				}
 			}
 			
@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 		public override bool CanGenerateConnection(Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnection con) {
 			// A connection on pin name 3 is always generated, even when it has no wire or
 			// GenerateNothing is set.
-			if (con.Pin != null && ((Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists.IHasKey<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnectionInternalUId>)con.Pin).UId.Name == (Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames)3) {
+			if (con.Pin != null && ((Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists.IHasKey<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnectionInternalUId>)con.Pin).UId.Name == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.pn_en) {
 				return true;
 			}
 			if (con.Pin == null || con.Wire == null || con.GenerateNothing) {
@@ -171,10 +171,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 			}
 			// Only the first connection of the wire decides the parts type.
 			if (wire.AccessHelper.ConnectionCount >= 1 && wire.Connections[0] as Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnection is Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnection fLDPartConnection) {
-				if (fLDPartConnection.UId.Name == (Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames)4) {
+				if (fLDPartConnection.UId.Name == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.pn_eno) {
 					return OrigFldContentPartsType.Wire_outOfThePart;
 				}
-				if (fLDPartConnection.UId.Name == (Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames)2) {
+				if (fLDPartConnection.UId.Name == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.pn_out) {
 					return OrigFldContentPartsType.Wire_outOfTheNegation;
 				}
 			}
@@ -186,7 +186,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 				throw new System.ArgumentNullException("pinID");
 			}
 			// Pin name 7 is never connectable on a call box.
-			if (pinID.Name == (Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames)7) {
+			if (pinID.Name == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.pn_gate) {
 				return false;
 			}
 			return base.IsPinConnectable(pinID);
@@ -217,7 +217,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 			// compiler-bit path entirely.
 			bool oldCompileRules = !Net.NewCompileRules();
 			System.Collections.Generic.List<Siemens.Welrator.PlcLanguages.BlockLogic.IReference> actualReferences = new System.Collections.Generic.List<Siemens.Welrator.PlcLanguages.BlockLogic.IReference>();
-			Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDWire wire = part.AccessHelper.GetWire((Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames)3);
+			Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDWire wire = part.AccessHelper.GetWire(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.pn_en);
 			Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent iIdent = null;
 			bool wireRefersToNativeIdent = oldCompileRules && Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension.PlusGeneratorWireExtension.PlusGeneratorWireData(wire).Reference != null && Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension.PlusGeneratorWireExtension.PlusGeneratorWireData(wire).Reference.Ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.INativeIdent;
 			int parameterIndex = 0;
