@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 					// PCon.
 					if (uId.HasValue && uId.Value == 0)
 					{
-						isOpenbranch = string.Compare(((ConnectionToPartDataV14)baseConnectionV).ConnectionName, ((PinNames)50).ToString().Replace("pn_", ""), StringComparison.InvariantCulture) == 0;
+						isOpenbranch = string.Compare(((ConnectionToPartDataV14)baseConnectionV).ConnectionName, (PinNames.pn_Openbranch).ToString().Replace("pn_", ""), StringComparison.InvariantCulture) == 0;
 					}
 				}
 				if (isOpenbranch)
