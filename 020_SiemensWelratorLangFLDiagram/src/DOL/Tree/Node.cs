@@ -184,7 +184,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
             set {
                 // The values 0 and 255 are ignored and leave the stored template value unchanged.
                 if ((TypeClass)255 != value && (TypeClass)0 != value)
-                    PartAttributes.SetTemplateValue((TemplateType)1, "DestType", value.ToString());
+                    PartAttributes.SetTemplateValue(TemplateType.Type, "DestType", value.ToString());
             }
         }
 
@@ -202,7 +202,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
             }
             set {
                 if ((TypeClass)255 != value && (TypeClass)0 != value)
-                    PartAttributes.SetTemplateValue((TemplateType)1, "SrcType", value.ToString());
+                    PartAttributes.SetTemplateValue(TemplateType.Type, "SrcType", value.ToString());
             }
         }
 
