@@ -35,12 +35,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
         /// <summary>
         /// Pin of a trigger contact that holds the operand.
         /// </summary>
-        private const PinNames TriggerOperandPin = (PinNames)6;
+        private const PinNames TriggerOperandPin = PinNames.pn_operand;
 
         /// <summary>
         /// Pin IN of a trigger contact.
         /// </summary>
-        private const PinNames TriggerInputPin = (PinNames)20;
+        private const PinNames TriggerInputPin = PinNames.pn_bit;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="DebugStatusRecalculatorFLDClassicV12_0"/> class.
