@@ -100,7 +100,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// </summary>
         private IEnumerable<ISimaticStorage> GetSimaticStorageIdents()
         {
-            foreach (IIdent ident in ((IIdentManagerExternal)m_IdentManager).GetIdentsByType(typeof(ISimaticStorage), true, (IdentSearchMode)0))
+            foreach (IIdent ident in ((IIdentManagerExternal)m_IdentManager).GetIdentsByType(typeof(ISimaticStorage), true, IdentSearchMode.Persistent))
             {
                 ISimaticStorage simaticStorage = ident as ISimaticStorage;
                 if (simaticStorage != null && (!m_IndexedCheckResult.ContainsKey(((IIdent)simaticStorage).RefId) || !IdentIsCheckedCompletely(simaticStorage)))
