@@ -300,7 +300,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 typeName = string.Empty;
             }
 
-            IdentStates states = (IdentStates)0;
+            IdentStates states = IdentStates.Undefined;
             IImType type = this.ImType;
 
             // Any of these conditions flags the operand as inconsistent, including a name, class
