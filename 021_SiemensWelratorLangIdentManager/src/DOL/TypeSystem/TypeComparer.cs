@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.TypeSystem
 
             // Match is only set when no difference bit was added, so callers can test for Match
             // alone.
-            if (state == (ImTypeCompareState)0)
+            if (state == ImTypeCompareState.Undef)
             {
                 state = ImTypeCompareState.Match;
             }
