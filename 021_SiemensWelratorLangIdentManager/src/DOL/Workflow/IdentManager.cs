@@ -1917,7 +1917,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
                     // Temporary state is reset, and the invalid-offset bit is cleared before
                     // offsets are recomputed. Any error state the recomputation sets in
                     // TempIdentState is then merged into IdentState.
-                    ident.TempIdentState = (IdentStates)0;
+                    ident.TempIdentState = IdentStates.Undefined;
 
                     ident.IdentState = ident.IdentState & ~(IdentStates.Invalid_InterfaceOffset);
                     ident.UpdateOffsets(ident.GetMember());
