@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload {
 
         private static readonly Siemens.Welrator.PlcLanguages.Online.OnlineRid c_TimerTagsRid = (Siemens.Welrator.PlcLanguages.Online.OnlineRid)84u;
 
-        private const Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape c_GlobalConstantsInfoShape = (Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape)0;
+        private const Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape c_GlobalConstantsInfoShape = Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.ConstantsGlobal;
 
         private const Siemens.Automation.DomainServices.ProcessState c_CanceledProcessState = (Siemens.Automation.DomainServices.ProcessState)2;
 
