@@ -320,12 +320,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <summary>
         /// NumBLs index used for statement accesses.
         /// </summary>
-        private const NumBlCrIndex StatementNumBlCrIndex = (NumBlCrIndex)3;
+        private const NumBlCrIndex StatementNumBlCrIndex = NumBlCrIndex.RangePos;
 
         /// <summary>
         /// NumBLs index used for ident accesses.
         /// </summary>
-        private const NumBlCrIndex IdentNumBlCrIndex = (NumBlCrIndex)7;
+        private const NumBlCrIndex IdentNumBlCrIndex = NumBlCrIndex.OperandPos;
 
         /// <summary>
         /// Create IIdentDataEod from AccessOpns
