@@ -745,17 +745,17 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             // Results that are fine or deliberately tolerated are ignored: check ok, undetectable,
             // high-performance UDT from an external source, MFB UDT, and unsupported scalar
             // string.
-            if ((identCheckResult.IdentState & IdentStates.CheckOk) <= (IdentStates) 0L && (identCheckResult.IdentState & IdentStates.UndetectableIdent) <= (IdentStates) 0L && (identCheckResult.IdentState & IdentStates.HighPerfUDTFromExternalSource) <= (IdentStates) 0L && (identCheckResult.IdentState & IdentStates.MfbUdtIdent) <= (IdentStates) 0L && (identCheckResult.IdentState & IdentStates.ScalarStringNotSupported) <= (IdentStates) 0L)
+            if ((identCheckResult.IdentState & IdentStates.CheckOk) <= IdentStates.Undefined && (identCheckResult.IdentState & IdentStates.UndetectableIdent) <= IdentStates.Undefined && (identCheckResult.IdentState & IdentStates.HighPerfUDTFromExternalSource) <= IdentStates.Undefined && (identCheckResult.IdentState & IdentStates.MfbUdtIdent) <= IdentStates.Undefined && (identCheckResult.IdentState & IdentStates.ScalarStringNotSupported) <= IdentStates.Undefined)
             {
               if (identCheckResult.IdentState == IdentStates.IdentDefault)
                 this.DirtyFlag = IdentStates.IdentDefault;
               // On classic PLCs, unknown timer data elements are tolerated when every location is
               // a timer input or in/out parameter.
-              if ((identCheckResult.IdentState & IdentStates.TCUnknownDataElements) > (IdentStates) 0L && blockBl.PLC.IsClassicPLC && System.Linq.Enumerable.All<CrossRefLocation>(blockBl.IdentManager.Get(identCheckResult.RefId).Locations, (Func<CrossRefLocation, bool>) (loc => loc.AccessKind == CrossRefAccessKind.InparTimer || loc.AccessKind == CrossRefAccessKind.InoutparTimer)))
+              if ((identCheckResult.IdentState & IdentStates.TCUnknownDataElements) > IdentStates.Undefined && blockBl.PLC.IsClassicPLC && System.Linq.Enumerable.All<CrossRefLocation>(blockBl.IdentManager.Get(identCheckResult.RefId).Locations, (Func<CrossRefLocation, bool>) (loc => loc.AccessKind == CrossRefAccessKind.InparTimer || loc.AccessKind == CrossRefAccessKind.InoutparTimer)))
                 continue;
               // Any remaining result without IdentOk marks the block as needing compiling. The
               // loop keeps going, so DirtyFlag can still be set by later results.
-              if ((identCheckResult.IdentState & IdentStates.IdentOk) == (IdentStates) 0L)
+              if ((identCheckResult.IdentState & IdentStates.IdentOk) == IdentStates.Undefined)
               {
                 needsCompiling = true;
                 continue;
