@@ -65,12 +65,12 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 			// The low four bits hold the block type and the higher bits hold modifier flags such
 			// as LibraryElement, so the mask compares the type alone. Example: FB | LibraryElement
 			// still counts as FB.
-			return (context & (InterfaceContext)15) == blockType;
+			return (context & InterfaceContext.BlockTypeMask) == blockType;
 		}
 
 		public static InterfaceContext GetBlockType(this InterfaceContext context)
 		{
-			return context & (InterfaceContext)15;
+			return context & InterfaceContext.BlockTypeMask;
 		}
 
 		public static BlockClass GetBlockClass(this ICoreObject root)
