@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.UIL
 
             var iecplBlock = coreObject.GetIECPLObject();
             // The view element flags are passed as a raw combined value.
-            return iecplBlock?.BlockInterface?.CreateDataView((ViewElements)1022);
+            return iecplBlock?.BlockInterface?.CreateDataView(ViewElements.AllButSections);
         }
 
         /// <summary>
