@@ -13,8 +13,8 @@ internal static class OnlineCompatibility
 {
     #region Constants
 
-    private const ProjectVersion ProjectVersionV14 = (ProjectVersion) 0x0E000000;
-    private const ProjectVersion ProjectVersionV21 = (ProjectVersion) 0x15000000;
+    private const ProjectVersion ProjectVersionV14 = ProjectVersion.V14_00;
+    private const ProjectVersion ProjectVersionV21 = ProjectVersion.V21_00;
 
     #endregion
 
