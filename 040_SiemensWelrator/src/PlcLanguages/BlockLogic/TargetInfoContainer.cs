@@ -369,7 +369,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 // 0 is treated like the invalid marker, so a target reporting version 0 is queried
                 // again on every read instead of being cached.
-                if ((int) m_CompatibilityVersion == c_InvalidProjectVersion || m_CompatibilityVersion == (ProjectVersion)0)
+                if ((int) m_CompatibilityVersion == c_InvalidProjectVersion || m_CompatibilityVersion == ProjectVersion.None)
                 {
                     if (ControllerTarget == null)
                     {
@@ -916,7 +916,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         private const int c_InvalidProjectVersion = -257;
 
-        private const ProjectVersion c_CurrentProjectVersion = (ProjectVersion)0x15000000;
+        private const ProjectVersion c_CurrentProjectVersion = ProjectVersion.V21_00;
 
         private static readonly string[] s_SdCardScopes =
         {
