@@ -13,7 +13,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Project version V21.
     /// </summary>
-    protected const ProjectVersion ProjectVersionV21 = (ProjectVersion) 0x15000000;
+    protected const ProjectVersion ProjectVersionV21 = ProjectVersion.V21_00;
 
     #endregion
 
