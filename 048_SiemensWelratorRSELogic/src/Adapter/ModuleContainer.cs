@@ -188,7 +188,7 @@ namespace Siemens.Welrator.Rse.Logic.Adapter
         public virtual TBGTTyp GetBGTTyp()
         {
             // falls der Adapter kein BGSM-Master ist, einfach -1 liefern.
-            return unchecked((TBGTTyp)(-1));
+            return unchecked(TBGTTyp.cBgtUndefined);
         }
 
         public virtual int GetSubSystemId()
