@@ -134,7 +134,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.ThreadSave
         [DebuggerStepThrough]
         public TBGTTyp GetBGTTyp()
         {
-            return (TBGTTyp)(-1);
+            return TBGTTyp.cBgtUndefined;
         }
 
     }
