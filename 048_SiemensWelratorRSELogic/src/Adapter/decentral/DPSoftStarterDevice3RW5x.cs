@@ -44,7 +44,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
         private ComponentInfoBaseGetAddressReturnValue GetLogicalAddress(INodeBaseInfo componentInfo)
         {
             int addr;
-            AddressType addrType = (AddressType)(-1);
+            AddressType addrType = AddressType.AdrNull;
             addr = -1;
             if (null != componentInfo?.NodeBase?.LogicalAddress)
             {
