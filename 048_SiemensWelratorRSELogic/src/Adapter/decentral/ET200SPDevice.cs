@@ -68,7 +68,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
             int ret;
             AddressType addrType;
             INodeBaseInfo IDE = this.ComponentInfo;
-            addrType = (AddressType)(-1);
+            addrType = AddressType.AdrNull;
             ret = -1;
 
             if (IDE != null && IDE.NodeBase != null)
