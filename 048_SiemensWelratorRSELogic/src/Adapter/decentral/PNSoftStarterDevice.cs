@@ -36,7 +36,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
 
    // -1 cast to AddressType is the result when no logical address exists, together with base
    // address -1.
-   AddressType addressType = (AddressType) (-1);
+   AddressType addressType = AddressType.AdrNull;
    int         baseAddress = -1;
 
    if( nodeBaseInfo != null &&
