@@ -770,7 +770,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
         {
             // The starting value is -1 with an invalid address type, but some path below always
             // replaces it.
-            ComponentInfoBaseGetAddressReturnValue result = new ComponentInfoBaseGetAddressReturnValue(-1, (AddressType)(-1));
+            ComponentInfoBaseGetAddressReturnValue result = new ComponentInfoBaseGetAddressReturnValue(-1, AddressType.AdrNull);
             bool headModuleFound = false;
             // Only the first head module found counts: its first submodule address is used, or
             // else the head module's own. The flag stops later head modules from overwriting it,
