@@ -138,7 +138,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration
     {
       // A developer setting switches to the converter variant that turns B signatures into
       // constants; both variants get fresh qualifier and constant converters.
-      return this.Resolve<IFailsafeDevSetting>().IsDeveloperSettingActive((DevelopmentSettings) 1199726921L) ? (IMacroConvert) new BrivobexBSignatureToConstantMacroConvert((IQualifiersConvert) new QualifiersConvert(), this.Resolve<ICompileCommonFactory>().CreateTypedConstantConverter()) : (IMacroConvert) new BrivobexMacroConvert((IQualifiersConvert) new QualifiersConvert(), this.Resolve<ICompileCommonFactory>().CreateTypedConstantConverter());
+      return this.Resolve<IFailsafeDevSetting>().IsDeveloperSettingActive(DevelopmentSettings.UseConstantsForInterfaceBSignatures) ? (IMacroConvert) new BrivobexBSignatureToConstantMacroConvert((IQualifiersConvert) new QualifiersConvert(), this.Resolve<ICompileCommonFactory>().CreateTypedConstantConverter()) : (IMacroConvert) new BrivobexMacroConvert((IQualifiersConvert) new QualifiersConvert(), this.Resolve<ICompileCommonFactory>().CreateTypedConstantConverter());
     }
 
     public IBlockCodeWriter CreateFailsafeBlockCodeWriter(ICodeBlockBase codeBlock)
