@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       // Children are written in insertion order. A later child with the same member overwrites an
       // earlier one.
       foreach (IDataMemberInitProtectionElement child in this.m_Children)
-        instance.SetValue(child.DataMember, protectionValueConverter.ConvertValue(child.GetValue(this.m_BlockEvtalinble, (ValueDatabaseType) 3, 0L)), (ValueDatabaseType) 4);
+        instance.SetValue(child.DataMember, protectionValueConverter.ConvertValue(child.GetValue(this.m_BlockEvtalinble, ValueDatabaseType.PreCoded, 0L)), (ValueDatabaseType) 4);
     }
 
     public long GetValue(IBlockEvtalinble evtalinble, ValueDatabaseType type, long value)
