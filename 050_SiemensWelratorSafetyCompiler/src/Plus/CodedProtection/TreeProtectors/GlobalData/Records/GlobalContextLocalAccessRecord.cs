@@ -26,11 +26,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
     private static readonly Dictionary<GlobalContextLocalAccessSubItemType, int> s_CallRecordLengthes = new Dictionary<GlobalContextLocalAccessSubItemType, int>()
     {
       {
-        (GlobalContextLocalAccessSubItemType) 1000,
+        GlobalContextLocalAccessSubItemType.Call,
         1
       },
       {
-        (GlobalContextLocalAccessSubItemType) 1001,
+        GlobalContextLocalAccessSubItemType.CallJumpCorrection,
         3
       },
       {
