@@ -321,9 +321,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation {
         // AddVariable call throws, the variables added before it remain.
         if (blockInterface.HasInputs) {
           MessageBox.Show("Add xyz1, xyz2 and xyz3");
-          blockInterface.AddVariable(VariableDefinition.Create("xyz1", (TypeClass)1, (Section)1, (VariableSettings)16));
-          blockInterface.AddVariable(VariableDefinition.Create("xyz2", (TypeClass)5, (Section)1, (VariableSettings)16));
-          blockInterface.AddVariable(VariableDefinition.Create("xyz3", (TypeClass)1, (Section)1, (VariableSettings)16));
+          blockInterface.AddVariable(VariableDefinition.Create("xyz1", (TypeClass)1, (Section)1, VariableSettings.UserVisible));
+          blockInterface.AddVariable(VariableDefinition.Create("xyz2", (TypeClass)5, (Section)1, VariableSettings.UserVisible));
+          blockInterface.AddVariable(VariableDefinition.Create("xyz3", (TypeClass)1, (Section)1, VariableSettings.UserVisible));
         }
       } catch (Exception ex) {
         MessageBox.Show("Exception message", ex.Message, "Exception", (MessageBoxButtons)0, (MessageBoxIcon)1);
