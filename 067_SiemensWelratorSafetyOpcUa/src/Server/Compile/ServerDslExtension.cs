@@ -67,8 +67,8 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 			return new Dictionary<Block, Func<IEnumerable<WiringStateElementContainer>>>
 			{
 				{
-					(Block)87,
-					() => WiringStateElementContainerFactory.Create((Block)87, GetCallInfos(callWiringValuesSupply))
+					Block.F_OPC_UA_PROVIDER_,
+					() => WiringStateElementContainerFactory.Create(Block.F_OPC_UA_PROVIDER_, GetCallInfos(callWiringValuesSupply))
 				}
 			};
 		}
@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 			return new Dictionary<DslFunc, Action<WiringStateElementContainer, WireFunc>>
 			{
 				{
-					(DslFunc)9,
+					DslFunc.FromOpcUaProviderSafetyDataMapping,
 					delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
 					{
 						IFOpcUaProvider provider2 = GetProvider(wiringSupply, wiringState);
@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 					}
 				},
 				{
-					(DslFunc)11,
+					DslFunc.FromOpcUaProviderInputSignalsMapping,
 					delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
 					{
 						IFOpcUaProvider provider = GetProvider(wiringSupply, wiringState);
@@ -115,7 +115,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 						}
 					}
 				},
-				{ (DslFunc)12, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
+				{ DslFunc.FromOpcUaProviderInputSignalsMappingCoded, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
 					{
 						IFOpcUaProvider provider = GetProvider(wiringSupply, wiringState);
 						if (provider.ObjectMapping.TryGetInputSignals(out var mappingString))
@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 							TryWireInput(provider, wiringSupply, wireFunc, mappingString);
 						}
 					} },
-				{ (DslFunc)13, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
+				{ DslFunc.FromOpcUaProviderIDMapping, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
 					{
 						IFOpcUaProvider provider = GetProvider(wiringSupply, wiringState);
 						if (provider.ObjectMapping.TryGetSafetyProviderIdMapping(out var mappingString))
@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 							TryWire(provider, wiringSupply, wireFunc, mappingString);
 						}
 					} },
-				{ (DslFunc)14, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
+				{ DslFunc.FromOpcUaProviderIDMappingCoded, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
 					{
 						IFOpcUaProvider provider = GetProvider(wiringSupply, wiringState);
 						if (provider.ObjectMapping.TryGetSafetyProviderIdMapping(out var mappingString))
@@ -139,7 +139,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 							TryWireInput(provider, wiringSupply, wireFunc, mappingString);
 						}
 					} },
-				{ (DslFunc)15, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
+				{ DslFunc.FromOpcUaProviderBaseIDMapping, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
 					{
 						IFOpcUaProvider provider = GetProvider(wiringSupply, wiringState);
 						if (provider.ObjectMapping.TryGetSafetyBaseIdMapping(out var mappingString))
@@ -147,7 +147,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 							TryWire(provider, wiringSupply, wireFunc, mappingString);
 						}
 					} },
-				{ (DslFunc)16, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
+				{ DslFunc.FromOpcUaProviderNonSafetyDataMapping, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
 					{
 						IFOpcUaProvider provider = GetProvider(wiringSupply, wiringState);
 						if (provider.ObjectMapping.TryGetNonSafetyData(out var mappingString))
@@ -155,7 +155,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 							TryWire(provider, wiringSupply, wireFunc, mappingString);
 						}
 					} },
-				{ (DslFunc)17, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
+				{ DslFunc.ToOpcUaProviderOutputSignalsMapping, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
 					{
 						IFOpcUaProvider provider = GetProvider(wiringSupply, wiringState);
 						if (provider.ObjectMapping.TryGetOutputSignals(out var mappingString))
@@ -163,7 +163,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 							TryWireOutput(provider, wiringSupply, wireFunc, mappingString);
 						}
 					} },
-				{ (DslFunc)10, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
+				{ DslFunc.FromOpcUaProviderSafetyDataMappingCoded, delegate(WiringStateElementContainer wiringState, WireFunc wireFunc)
 					{
 						IFOpcUaProvider provider = GetProvider(wiringSupply, wiringState);
 						if (provider.ObjectMapping.TryGetSafetyData(out var mappingString))
