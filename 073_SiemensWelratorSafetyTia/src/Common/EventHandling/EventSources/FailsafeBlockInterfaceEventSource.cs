@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.EventSources
 			// The two excluded values are left out of the flag scan so they never produce an entry
 			// of their own.
 			return from MemberProperty flag in
-					   Enum.GetValues(typeof(MemberProperty)).Cast<MemberProperty>().Except(new[] { (MemberProperty)239615, (MemberProperty)245759 })
+					   Enum.GetValues(typeof(MemberProperty)).Cast<MemberProperty>().Except(new[] { MemberProperty.AllChangableProperties, MemberProperty.AllProperties })
 				   where (changedEventArgs.ChangedProperty & flag) != 0
 				   select flag == MemberProperty.EditingLanguage && changedEventArgs.EventCause.HasFlag(Siemens.Welrator.PlcLanguages.Public.BlockInterface.EventCause.SetEditingLanguage) ? "EditingLanguage" : MemberUtilities.AsString(flag)
 						   into _name
