@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     /// <summary>
     /// View elements used when building the member data view for the UDT.
     /// </summary>
-    private const ViewElements MemberDataViewElements = (ViewElements)0x13FF;
+    private const ViewElements MemberDataViewElements = ViewElements.AllElements;
 
     public UdtInterface(IUdt udt, IFomTechnicalCoreObjectsBlFactory fomTechnicalCoreObjectsBlFactory)
         : base(fomTechnicalCoreObjectsBlFactory)
