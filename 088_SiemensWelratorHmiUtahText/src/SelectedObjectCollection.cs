@@ -111,7 +111,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
         {
             fontFamilyName = string.Empty;
             fontSize = 0;
-            fontStyle = (FontStyle)0;
+            fontStyle = FontStyle.Regular;
 
             bool inited = false;
             bool hasFontProps = false;
