@@ -56,7 +56,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping
           new ReArrangePositionNumbersBLAlspect((IConfigObject) this.m_virtualIDevice).ReArrangePositionNumbersOfModule((IConfigObject) parentConfigObject);
       }
       else
-        new ReArrangePositionNumbersBLAlspect((IConfigObject) this.m_virtualIDevice).ReArrangePositionNumbers((IList<IConfigBase>) submodulesSorted);
+        new ReArrangePositionNumbersBLAlspect((IConfigObject) this.m_virtualIDevice).ReArrangePositionNumbers(submodulesSorted);
     }
   }
 }
