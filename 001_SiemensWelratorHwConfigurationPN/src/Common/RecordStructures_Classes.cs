@@ -557,7 +557,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 				// header is copied, then restored, so repeated calls give identical bytes.
 				// Example: a length of 40 adds 8 pad bytes and writes 48.
 				UInt16 alignment = (UInt16)BufferManager.Alignment(TotalBlockLength, 16);
-				TotalBlockLength += (UInt16)alignment;
+				TotalBlockLength += alignment;
 
 				List<byte> r = new List<byte>();
 				r.AddRange(header);
@@ -567,7 +567,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 				}
 				r.AddRange(new byte[alignment]);
 
-				TotalBlockLength -= (UInt16)alignment;
+				TotalBlockLength -= alignment;
 
 				return r.ToArray();
 			}
