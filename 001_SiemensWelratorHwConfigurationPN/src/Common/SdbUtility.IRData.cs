@@ -67,7 +67,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             var configuredRole = (Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues.PnMrpInterconnectionRole)portSubmodule.AttributeAccess.GetAnyAttribute<uint>("PnMrpInterconnSelectedRole", new AttributeAccessCode(), 0);
             bool isMrpInterConnCpReady = portSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnIsMrpInterconnCPReady", new AttributeAccessCode(), false);
 
-            ushort MrpInterconnStartDelay_Max_Fast = (ushort)UInt16.MaxValue;
+            ushort MrpInterconnStartDelay_Max_Fast = UInt16.MaxValue;
             ushort MrpInterconnStartDelay_Min_Fast = (ushort)2;
             // When the attribute is missing, the start delay defaults to the minimum of 2.
             int userDefinedStartDelay= (int)portSubmodule.AttributeAccess.GetAnyAttribute<uint>("PnMrpInterconnStartDelay", new AttributeAccessCode(), MrpInterconnStartDelay_Min_Fast);
@@ -435,7 +435,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             IAcfSyncDomain syncDomain = ((IConfigObject)syncDomainObject).AcfManager.GetAcfByName("AcfSyncDomain") as IAcfSyncDomain;
             if (syncDomain != null)
             {
-                List<ICytatoOutputBeginEndAssignment> beginEndAssgmntList = syncDomain.GetSDB2008BeginEndAssignmentBlocks(interfaceSubmodule.ConfigObject, (int)portNumber);
+                List<ICytatoOutputBeginEndAssignment> beginEndAssgmntList = syncDomain.GetSDB2008BeginEndAssignmentBlocks(interfaceSubmodule.ConfigObject, portNumber);
                 if (beginEndAssgmntList != null)
                 {
                     foreach (ICytatoOutputBeginEndAssignment cytatoFrameAssgmnt in beginEndAssgmntList)
