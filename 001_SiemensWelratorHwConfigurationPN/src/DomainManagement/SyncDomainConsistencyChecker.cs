@@ -401,7 +401,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         acfSyncDomain.SetCheckConsistencyMessage(string.Empty, checkData, "CC_ValidationErrorSyncDomainNameTooLong");
         checkData.SetReturnCode(subnet, (ActionReturnCode) 2);
       }
-      else if (PnNameOfStationConverter.EncodePnNameOfStation((string) domainName, (string) null, (string) null, out string _, false) == PnNameOfStationConverter.DnsNameConvertStatus.ConvertedNameTooLong)
+      else if (PnNameOfStationConverter.EncodePnNameOfStation(domainName, (string) null, (string) null, out string _, false) == PnNameOfStationConverter.DnsNameConvertStatus.ConvertedNameTooLong)
       {
         acfSyncDomain.SetCheckConsistencyMessage(string.Empty, checkData, "CC_ValidationErrorSyncDomainConvertedNameTooLong");
         checkData.SetReturnCode(subnet, (ActionReturnCode) 2);
@@ -575,7 +575,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         if (startupMode == PnIrtArStartupMode.Advanced_SMode_NotActive || startupMode == PnIrtArStartupMode.Both)
           configObject = ioDeviceInterface.GetConfigObject();
       }
-      foreach (IConfigObject synchronizedParticipant in (IEnumerable<IConfigObject>) acfSyncDomain.SynchronizedParticipants)
+      foreach (IConfigObject synchronizedParticipant in acfSyncDomain.SynchronizedParticipants)
       {
         // Masters are excluded; each other participant that generates multiple IOCRs is reported,
         // always naming the same owner chosen above.
@@ -598,7 +598,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         return;
       bool participantWithoutActiveMode = false;
       bool participantWithoutNotActiveMode = false;
-      foreach (IConfigObject synchronizedParticipant in (IEnumerable<IConfigObject>) acfSyncDomain.SynchronizedParticipants)
+      foreach (IConfigObject synchronizedParticipant in acfSyncDomain.SynchronizedParticipants)
       {
         List<PnIrtArStartupMode> irtArStartupModes = Utility.GetSupportedIrtArStartupModes((IConfigBase) synchronizedParticipant);
         bool supportsNotActive = false;
@@ -906,7 +906,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         if (!synchronized & hasSynchronizedConnector)
         {
           acfSyncDomain.SetCheckConsistencyMessage("PortSetting", checkData, "CC_ERROR_NOT_ALLOWED_RT_INTERCONN", acfSyncDomain.Name, AttributeUtilities.GetSubmoduleNameWithContainer((IConfigObject) NavigationUtilities.GetInterfaceOfPort((IConfigObject) previousPort)));
-          checkData.SetReturnCode((IConfigBase) acfSyncDomain.ConfigObject, (ActionReturnCode) 2);
+          checkData.SetReturnCode(acfSyncDomain.ConfigObject, (ActionReturnCode) 2);
         }
       }
       foreach (IConfigBase portModule in (IEnumerable) NavigationUtilities.GetPortModules((IConfigObject) interfaceOfPort))
@@ -1128,7 +1128,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
       if (acfSyncDomain == null)
         throw new ArgumentNullException(nameof (acfSyncDomain));
       bool rangeExceeded = false;
-      foreach (IConfigObject synchronizedParticipant in (IEnumerable<IConfigObject>) acfSyncDomain.SynchronizedParticipants)
+      foreach (IConfigObject synchronizedParticipant in acfSyncDomain.SynchronizedParticipants)
       {
         // A missing attribute gives 1024; 0 disables the check for that participant.
         uint maxRange = synchronizedParticipant.AttributeAccess.GetAnyAttribute("PnIrtMaxRangeIRFrameID", new AttributeAccessCode(), 1024U);
