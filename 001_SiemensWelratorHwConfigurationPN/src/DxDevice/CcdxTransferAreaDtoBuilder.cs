@@ -176,7 +176,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
                 partNumberS7Plus = addressObject.GetProcessImagePartNumberS7Plus();
             }
 
-            return new TransferAreaAddressParameters((int)addressLength, startAddress, partNumberS7Plus);
+            return new TransferAreaAddressParameters(addressLength, startAddress, partNumberS7Plus);
         }
     }
 }
