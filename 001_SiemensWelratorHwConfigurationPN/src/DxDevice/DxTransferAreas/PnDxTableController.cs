@@ -795,7 +795,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                     IConfigObject cpuConfig = PnDxUtility.GetCpuOfModule(activeConfigObject);
                     if (null != cpuConfig)
                     {
-                        cpuName = ((IConfigObject)cpuConfig).AttributeAccess.GetAnyAttribute<string>("Name", new AttributeAccessCode(), string.Empty);
+                        cpuName = cpuConfig.AttributeAccess.GetAnyAttribute<string>("Name", new AttributeAccessCode(), string.Empty);
                     }
                 }
 
