@@ -2357,7 +2357,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
         /// <param name="mProviderStationName">The MProvider StationName.</param>
         private void SetMProviderStationName(ref IOCRMCStruct block, byte[] mProviderStationName)
         {
-            block.MProviderStationNameLength = (int)mProviderStationName.Length;
+            block.MProviderStationNameLength = mProviderStationName.Length;
             for (int i = 0; i < mProviderStationName.Length; i++)
             {
                 // The name bytes start at offset 22, right after the name-length field.
