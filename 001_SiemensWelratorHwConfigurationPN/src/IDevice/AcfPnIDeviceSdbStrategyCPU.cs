@@ -907,7 +907,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 
         public UInt16 GetRTATimeoutFactor()
         {
-            return (UInt16)GetAttributeValue("RTATimeoutFactor", 1); // default is 1 // In the GSD it is  1
+            return GetAttributeValue("RTATimeoutFactor", 1); // default is 1 // In the GSD it is  1
         }
 
         #endregion
