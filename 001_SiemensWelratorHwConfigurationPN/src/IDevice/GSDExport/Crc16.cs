@@ -103,7 +103,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
                 crcvalue = 0x0001;
             }
 
-            return (ushort)crcvalue;
+            return crcvalue;
         }
 
         /// <summary>
