@@ -706,7 +706,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
                         //--- First occupied address is in the parameter data area - in this case there
                         //--- is no virtual address availible and the system uses offset
                         addressBlock.LogicalBaseAddress = 1;
-                        addressBlock.ParameterDS = (int)this.offsetDSNr;
+                        addressBlock.ParameterDS = this.offsetDSNr;
                         // offsetDSNr accumulates across entries, so each parameterized entry
                         // receives the running offset before its own length is added.
                         this.offsetDSNr += paramDataLength;
@@ -745,7 +745,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
                                 // offset. This prevents the offset from being consumed twice.
                                 if (!check4AsiSlaveWith2Submodules(submodule) || submodule.AttributeAccess.GetAnyAttribute<string>("Subtype", new AttributeAccessCode(), "") == "ASi.Address.Digital")
                                 {
-                                    addressBlock.ParameterDS = (int)this.offsetDSNr;
+                                    addressBlock.ParameterDS = this.offsetDSNr;
                                     this.offsetDSNr += paramDataLength;
                                     hasAddDSNr = true;
                                 }
@@ -756,7 +756,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
                                 // The running offset is assigned without advancing it, so it is
                                 // shared with the next entry that consumes it.
                                 if (!check4AsiSlaveWith2Submodules(submodule) && (!hasAddDSNr) && (!isAsiMasterDigitalAddressHandler))
-                                    addressBlock.ParameterDS = (int)this.offsetDSNr;
+                                    addressBlock.ParameterDS = this.offsetDSNr;
                             }
                         }
                         else
@@ -771,7 +771,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
                             {
                                 if (!check4AsiSlaveWith2Submodules(submodule) || submodule.AttributeAccess.GetAnyAttribute<string>("Subtype", new AttributeAccessCode(), "") == "ASi.Address.Digital")
                                 {
-                                    addressBlock.ParameterDS = (int)this.offsetDSNr;
+                                    addressBlock.ParameterDS = this.offsetDSNr;
                                     this.offsetDSNr += paramDataLength;
                                     hasAddDSNr = true;
                                 }
@@ -780,7 +780,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
                             if (SlaveASIAddress > 32)
                             {
                                 if (!check4AsiSlaveWith2Submodules(submodule) && (!hasAddDSNr) && (!isAsiMasterDigitalAddressHandler))
-                                    addressBlock.ParameterDS = (int)this.offsetDSNr;
+                                    addressBlock.ParameterDS = this.offsetDSNr;
                             }
                         }
                     }
