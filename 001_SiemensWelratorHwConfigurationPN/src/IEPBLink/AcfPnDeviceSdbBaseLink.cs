@@ -341,7 +341,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 
                         if (slotInfo.ParameterDS > 0)
                         {
-                            InterpretInterfaceDs(configObject, ipret.ParameterTableBlock, (int)slotInfo.ParameterDS);
+                            InterpretInterfaceDs(configObject, ipret.ParameterTableBlock, slotInfo.ParameterDS);
                         }
                     }
                     else if ((slotInfo.SubslotNumber == 0x8001)
@@ -366,7 +366,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 
                             if (slotInfo.ParameterDS > 0)
                             {
-                                InterpretPortDs(configObject, port, ipret.ParameterTableBlock, (int)slotInfo.ParameterDS);
+                                InterpretPortDs(configObject, port, ipret.ParameterTableBlock, slotInfo.ParameterDS);
                             }
                         }
                     }
@@ -520,7 +520,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
                 {
                     // ParameterDS is a byte offset into the parameter table where a length word
                     // starts. The index is rewound so the copied array includes that length word.
-                    paramBlob.Index = (int)slotInfo.ParameterDS;
+                    paramBlob.Index = slotInfo.ParameterDS;
                     ushort lengthOfParameterDataset = (ushort)paramBlob.DeSerializeShort();
                     paramBlob.Index -= 2;
 
