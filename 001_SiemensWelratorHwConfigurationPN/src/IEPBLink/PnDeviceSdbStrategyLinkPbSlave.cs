@@ -1621,7 +1621,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 
                 // create one entry for input module
                 RelatedIOBlockStruct relatedIOInEntry = this.CreateRelatedIOEntry(length_I, pnSlcFrameDirection, type);
-                relatedIOInEntry.SetSlotNumber((int)module.SlotNr);
+                relatedIOInEntry.SetSlotNumber(module.SlotNr);
 
                 // create related IO entries for output module
                 if (pnSlcFrameDirection == PnSlcFrameDirection.Send)
@@ -1640,7 +1640,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 
                 // create one entry for input module
                 RelatedIOBlockStruct relatedIOOutEntry = this.CreateRelatedIOEntry(length_O, pnSlcFrameDirection, type);
-                relatedIOOutEntry.SetSlotNumber((int)module.SlotNr);
+                relatedIOOutEntry.SetSlotNumber(module.SlotNr);
 
                 // create related IO entries for output module
                 if (pnSlcFrameDirection == PnSlcFrameDirection.Send)
@@ -1693,7 +1693,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 
                 // create one entry for input module
                 RelatedIOBlockStruct relatedIOInEntry = this.CreateRelatedIOEntry(length_I, pnSlcFrameDirection, type);
-                relatedIOInEntry.SetSlotNumber((int)module.SlotNr);
+                relatedIOInEntry.SetSlotNumber(module.SlotNr);
 
                 // create related IO entries for output module
                 if (pnSlcFrameDirection == PnSlcFrameDirection.Send)
@@ -1712,7 +1712,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 
                 // create one entry for input module
                 RelatedIOBlockStruct relatedIOOutEntry = this.CreateRelatedIOEntry(length_O, pnSlcFrameDirection, type);
-                relatedIOOutEntry.SetSlotNumber((int)module.SlotNr);
+                relatedIOOutEntry.SetSlotNumber(module.SlotNr);
 
                 // create related IO entries for output module
                 if (pnSlcFrameDirection == PnSlcFrameDirection.Send)
@@ -2280,17 +2280,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 
                 if (logicalAddress != null)
                 {
-                    addressTableEntry.VirtualAddress = GetVgaAddress(isInput, (int)addressTableEntry.VirtualAddressLength);
+                    addressTableEntry.VirtualAddress = GetVgaAddress(isInput, addressTableEntry.VirtualAddressLength);
                 }
 
                 if (addressTableEntry.VirtualAddressIOPSLength > 0)
                 {
-                    addressTableEntry.VirtualAddressIOPS = GetVgaAddress(isInput, (int)addressTableEntry.VirtualAddressIOPSLength);
+                    addressTableEntry.VirtualAddressIOPS = GetVgaAddress(isInput, addressTableEntry.VirtualAddressIOPSLength);
                 }
 
                 if (addressTableEntry.VirtualAddressIOCSLength > 0)
                 {
-                    addressTableEntry.VirtualAddressIOCS = GetVgaAddress(!isInput, (int)addressTableEntry.VirtualAddressIOCSLength);
+                    addressTableEntry.VirtualAddressIOCS = GetVgaAddress(!isInput, addressTableEntry.VirtualAddressIOCSLength);
                 }
             }
 
