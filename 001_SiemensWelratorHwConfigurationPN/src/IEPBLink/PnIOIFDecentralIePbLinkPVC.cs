@@ -653,7 +653,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// </summary>
         private object GetHandlerWatchdogTextBox(PropertyAdapterBase info)
         {
-            Single watchdogTime = (Single)m_WatchdogTimeIePbLink;
+            Single watchdogTime = m_WatchdogTimeIePbLink;
             // The watchdog time is shown with three decimals in the invariant culture, for example
             // "12.000".
             return watchdogTime.ToString("0.000", CultureInfo.InvariantCulture);
