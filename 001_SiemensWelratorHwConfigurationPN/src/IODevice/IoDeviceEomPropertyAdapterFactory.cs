@@ -256,7 +256,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         {
             using (var service = (m_CurrentObject.HwcnBasicsFacade.WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Utilities.BLWrapper.BLServiceFactory") as IBLServiceFactory).GetBLService<IBaseBehavior>(m_ParentInterface, "PnIrtIFDecentralBL"))
             {
-                service.GetBLProperty<T>(propertyName).PropertyValue = (T)value;
+                service.GetBLProperty<T>(propertyName).PropertyValue = value;
             }
         }
 
