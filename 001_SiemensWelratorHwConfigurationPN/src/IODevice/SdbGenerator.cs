@@ -695,7 +695,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         ARTableData.BlockVersion = (ushort)SdbBlockVersion.V1_0;
         ARTableData.BlockCount = 1;
 
-        int currPtr = (int)ARTableData.BlockLength;
+        int currPtr = ARTableData.BlockLength;
 
         ARTableData.PointerCommunication = currPtr;
         ARTableData.SetCommunication(this.GenerateCommunicationData(ref currPtr));
@@ -961,7 +961,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         iDevtabs.BlockVersion = (ushort)SdbBlockVersion.V1_0;
         iDevtabs.BlockCount = 1;
 
-        int currPtr = (int)iDevtabs.BlockLength;
+        int currPtr = iDevtabs.BlockLength;
 
         // Allocate the pointers correct on Start...
         iDevtabs.SetCountPointers(4);
@@ -995,7 +995,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         if (generateIoConfigData)
         {
           iDevtabs.SetCountPointers(5);
-          iDevtabs.PointerIoConfigData = (int)currPtr;
+          iDevtabs.PointerIoConfigData = currPtr;
           iDevtabs.SetIoConfigData(this.GenerateIoConfigData(ref currPtr));
           iDevtabs.iDeviceTableLength = iDevtabs.Length;
         }
@@ -1569,7 +1569,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         // caller then zeroes the pointer.
         if (LocalSCFTable.BlockCount != 0)
         {
-          currOffset += (int)LocalSCFTable.BlockLength;
+          currOffset += LocalSCFTable.BlockLength;
           return LocalSCFTable.ToByteArray;
         }
       }
@@ -1657,7 +1657,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
             (arRecordData as ARBlockStructWithPrmID).PrmID = crc.ComputeHash(blocklist[0]);
           }
 
-          currOffset += (int)arRecordData.BlockLength;
+          currOffset += arRecordData.BlockLength;
           return arRecordData.ToByteArray;
         }
       }
@@ -1681,7 +1681,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
       frameRessourceTable.AddSubblock(this.SdbStrategy.GetFrameRessource(false));
       frameRessourceTable.AlignmentBlock();
 
-      currOffset += (int)frameRessourceTable.BlockLength;
+      currOffset += frameRessourceTable.BlockLength;
 
       return frameRessourceTable.ToByteArray;
     }
