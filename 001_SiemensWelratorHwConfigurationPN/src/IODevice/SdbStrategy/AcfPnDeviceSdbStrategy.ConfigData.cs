@@ -638,7 +638,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             {
                 IConfigBase module = this.interfaceSubmodule.HwcnBasicsFacade.GetConfigObject(submoduleObj);
                 AttributeAccessCode attributeCode = new AttributeAccessCode();
-                int slotNumber = (int)GetSlotNumberForRelatedIOEntries(module.ConfigObject);
+                int slotNumber = GetSlotNumberForRelatedIOEntries(module.ConfigObject);
                 //MODUL
                 bool bHasModuleInOutAddress = module.HasModuleInOutOrDiagAddress();
                 if (bHasModuleInOutAddress && !module.IsVirtual())
