@@ -45,7 +45,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
             // unknown value on a disabled property.
             this.PropertyType = typeof(SharedAccessResult?);
             this.TypeConverter = (TypeConverter)new InterfaceSubmoduleBasedTypeConverter(interfaceSubmoduleSid);
-            this.PropertyValidateValueService = (IPropertyValidateValue)new SharedIoAssignmentValidator((IConfigBase)interfaceSubmoduleSid.ConfigObject);
+            this.PropertyValidateValueService = (IPropertyValidateValue)new SharedIoAssignmentValidator(interfaceSubmoduleSid.ConfigObject);
         }
 
         protected void FirePropertyChangedEvent()
