@@ -724,7 +724,7 @@ using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attr
                 // PN IF keep AR at IO error checkbox
                 propertyAdapter = CreateThinPropertyAdapter(IdPnIoKeepARAtErrorCheckBox, typeof(bool),
                     pnBasicIFUtility.GetHandlerPnIoKeepARAtErrorCheckBox, pnBasicIFUtility.SetHandlerPnIoKeepARAtErrorCheckBox); ;
-                ((PropertyAdapterBase)propertyAdapter).DescriptionProvider = InterfaceOptionsDescriptionProvider;
+                propertyAdapter.DescriptionProvider = InterfaceOptionsDescriptionProvider;
                 propertyContainer.TryAddPropertyAdapter(propertyAdapter.PropertyName, propertyAdapter);
                 RegisterForAttributeChange(Attributes.PnIoKeepARAtError, propertyAdapter);
                 if (this[IdPnIoKeepARAtErrorCheckBox] != null)
