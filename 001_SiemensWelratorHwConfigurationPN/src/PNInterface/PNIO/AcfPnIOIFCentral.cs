@@ -2171,7 +2171,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                     pvc.CreatePropertyAdaptersIoCommunication(printingPropertyAdapters);
                     pvc.CreatePropertyAdaptersRealtimeOptions(printingPropertyAdapters);
                     List<string> sectionDoNotUpdate = new List<string>();
-                    var section = _BU.PrintingUtilities.GetPrintingSection((IPrintActionData)action, string.Format("{0}_Print", "ParameterInterfaceOptionsMenu"));
+                    var section = _BU.PrintingUtilities.GetPrintingSection(action, string.Format("{0}_Print", "ParameterInterfaceOptionsMenu"));
                     string name = string.Format("{0}@{1}", "sec_InterfaceOptionsHeader", "ParameterInterfaceOptionsMenu");
                     // A missing section is put on the do-not-update list, so DoGetPrintingData
                     // leaves it out. An existing section that already has properties is not filled
@@ -2184,7 +2184,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                     {
                         _BU.PrintingUtilities.AddPrintingDataToSection(section, action, printingPropertyAdapters, s_ControllerDialogName, name, prefix, typeof(PNFunctions).Assembly);
                     }
-                    section = _BU.PrintingUtilities.GetPrintingSection((IPrintActionData)action, string.Format("{0}_Print", "ParameterRealtimeSettingsMenu"));
+                    section = _BU.PrintingUtilities.GetPrintingSection(action, string.Format("{0}_Print", "ParameterRealtimeSettingsMenu"));
                     name = string.Format("{0}@{1}", "sec_RealtimeSettingsHeader", "ParameterRealtimeSettingsMenu");
                     if (section == null)
                     {
