@@ -603,7 +603,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
                 IConfigBase ioController = controllerInterfaceSubmodule.LinkAccess.ParentObject;
                 // The parent object supplies the CPU name and is also the object handed to
                 // IsochronUtility.
-                IConfigBase ioDev = (IConfigBase)ioController;
+                IConfigBase ioDev = ioController;
 
                 IBusParameterChangedInputParameters inputPara = new BusCycleChangedInputParameters
                 {
