@@ -362,7 +362,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
 
             // Takes the larger of the sync-domain IRT part and the locally set output-valid time.
             // Convert.ToInt32 throws if either value is outside the int range.
-            return (int)Math.Max(Convert.ToInt32(toSyncDomain), Convert.ToInt32(toLocal));
+            return Math.Max(Convert.ToInt32(toSyncDomain), Convert.ToInt32(toLocal));
         }
 
         private class TiToBoundaries
