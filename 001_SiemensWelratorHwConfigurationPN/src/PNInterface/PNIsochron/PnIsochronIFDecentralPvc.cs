@@ -993,7 +993,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
                 return null;
 
             // A position number of -1 means the attribute is missing, and then no OB is looked up.
-            int positionNumber = ((IConfigObject)blockedConfigObject).AttributeAccess.GetAnyAttribute<int>("PositionNumber", new AttributeAccessCode(), -1);
+            int positionNumber = blockedConfigObject.AttributeAccess.GetAnyAttribute<int>("PositionNumber", new AttributeAccessCode(), -1);
             if (positionNumber == -1)
                 return null;
 
