@@ -138,7 +138,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrpIntercon
                     "CC_MRP_INTERCONNECTION_INTERFACE_NOTSUPPORTED",
                     new MessageCellParameters(null, "", false, new object[] { Utility.GetNameWithContainer(currentObject) }),
                     "AdvancedOptions");
-                ((ICheckConsistencyMethodData)checkConsistencyMethodData).SetReturnCode(currentObject, ActionReturnCode.Error);
+                checkConsistencyMethodData.SetReturnCode(currentObject, ActionReturnCode.Error);
             }
 
 
@@ -149,7 +149,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrpIntercon
                     new MessageCellParameters(null, "", false, new object[] { Utility.GetNameWithContainer(currentObject),
                     string.Join(", ", portSubmodulesMrpInterconnectionRoles) }),
                     "AdvancedOptions");
-                ((ICheckConsistencyMethodData)checkConsistencyMethodData).SetReturnCode(currentObject, ActionReturnCode.Error);
+                checkConsistencyMethodData.SetReturnCode(currentObject, ActionReturnCode.Error);
             }
 
             if (IsNumberOfMaxInstancesExceeded(currentObject, numberOfActivePortSubmodules))
@@ -158,7 +158,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrpIntercon
                     "CC_MRP_INTERCONNECTION_INTERFACE_MAX_INSTANCES_EXCEEDED",
                     new MessageCellParameters(null, "", false, new object[] { Utility.GetNameWithContainer(currentObject), GetPnMrpInterconnMaxInstances(currentObject) }),
                     "AdvancedOptions");
-                ((ICheckConsistencyMethodData)checkConsistencyMethodData).SetReturnCode(currentObject, ActionReturnCode.Error);
+                checkConsistencyMethodData.SetReturnCode(currentObject, ActionReturnCode.Error);
             }
 
             // Multiple MRP instances on the interface cannot be combined with interconnection, so
@@ -169,7 +169,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrpIntercon
                     "CC_MRP_INTERCONNECTION_INTERFACE_MMRP_IS_ACTIVE",
                     new MessageCellParameters(null, "", false, new object[] { Utility.GetNameWithContainer(currentObject) }),
                     "sec_MediaRedundancyHeader");
-                ((ICheckConsistencyMethodData)checkConsistencyMethodData).SetReturnCode(currentObject, ActionReturnCode.Error);
+                checkConsistencyMethodData.SetReturnCode(currentObject, ActionReturnCode.Error);
             }
 
             if (!IsInterfaceActiveInAnMrpRing(currentObject))
@@ -178,7 +178,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnMrpIntercon
                     "CC_MRP_INTERCONNECTION_INTERFACE_NOT_IN_MRP_DOMAIN",
                     new MessageCellParameters(null, "", false, new object[] { Utility.GetNameWithContainer(currentObject) }),
                     "sec_MediaRedundancyHeader");
-                ((ICheckConsistencyMethodData)checkConsistencyMethodData).SetReturnCode(currentObject, ActionReturnCode.Error);
+                checkConsistencyMethodData.SetReturnCode(currentObject, ActionReturnCode.Error);
             }
         }
 
