@@ -416,15 +416,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
             ThinPropertyAdapter pa1 = (ThinPropertyAdapter)this.CreateThinPropertyAdapter(this.m_IdActivateCheckBox, typeof(bool), new GetPropertyCallback(this.GetHandlerActivateCheckBox), new SetPropertyCallback(this.SetHandlerActivateCheckBox), (Func<MultiLanguageString>)null);
             pa1.PropertyValidationValidateValue = new ValidateValueCallback(this.SecondLevelValidationPnPortDeactivated);
             pa1.DescriptionProvider = new DescriptionProviderCallback(this.BasicPortOptionsDescriptionProvider);
-            this.TryAddPropertyAdapter((IConfigPropertyContainer)propertyContainer, (IPropertyAdapter)pa1, this.m_IdActivateCheckBox);
+            this.TryAddPropertyAdapter(propertyContainer, (IPropertyAdapter)pa1, this.m_IdActivateCheckBox);
 
             ThinPropertyAdapter pa2 = (ThinPropertyAdapter)this.CreateThinPropertyAdapter(this.m_IdMediumDuplexLabel, typeof(string), new GetPropertyCallback(this.GetHandlerMediumDuplexLabel), (SetPropertyCallback)null, (Func<MultiLanguageString>)null);
-            this.TryAddPropertyAdapter((IConfigPropertyContainer)propertyContainer, (IPropertyAdapter)pa2, this.m_IdMediumDuplexLabel);
+            this.TryAddPropertyAdapter(propertyContainer, (IPropertyAdapter)pa2, this.m_IdMediumDuplexLabel);
 
             ThinPropertyAdapter pa3 = (ThinPropertyAdapter)this.CreateThinPropertyAdapter(this.m_IdMediumDuplexComboBox, typeof(string), new GetPropertyCallback(this.GetHandlerMediumDuplexComboBox), new SetPropertyCallback(this.SetHandlerMediumDuplexComboBox), (Func<MultiLanguageString>)null);
             pa3.PropertyValidationValidateValue = new ValidateValueCallback(this.SecondLevelValidationMediumDuplexComboBox);
             pa3.DescriptionProvider = new DescriptionProviderCallback(this.BasicPortOptionsDescriptionProvider);
-            this.TryAddPropertyAdapter((IConfigPropertyContainer)propertyContainer, (IPropertyAdapter)pa3, this.m_IdMediumDuplexComboBox);
+            this.TryAddPropertyAdapter(propertyContainer, (IPropertyAdapter)pa3, this.m_IdMediumDuplexComboBox);
             // Only the transfer rate, autonegotiation and link state diagnosis adapters follow
             // attribute changes. The other controls are refreshed explicitly in the undo path, and
             // the boundary controls also in OnLinkChanged.
@@ -432,33 +432,33 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
 
             ThinPropertyAdapter pa4 = (ThinPropertyAdapter)this.CreateThinPropertyAdapter(this.m_IdAutoNegotiationCheckBox, typeof(bool), new GetPropertyCallback(this.GetHandlerAutoNegotiationCheckBox), new SetPropertyCallback(this.SetHandlerAutoNegotiationCheckBox), (Func<MultiLanguageString>)null);
             pa4.DescriptionProvider = new DescriptionProviderCallback(this.BasicPortOptionsDescriptionProvider);
-            this.TryAddPropertyAdapter((IConfigPropertyContainer)propertyContainer, (IPropertyAdapter)pa4, this.m_IdAutoNegotiationCheckBox);
+            this.TryAddPropertyAdapter(propertyContainer, (IPropertyAdapter)pa4, this.m_IdAutoNegotiationCheckBox);
             this.RegisterForAttributeChange("PnPortAutoNegotiation", (IPropertyAdapter)pa4);
 
             ThinPropertyAdapter pa5 = (ThinPropertyAdapter)this.CreateThinPropertyAdapter(this.m_IdLinkStateDiagnosisCheckBox, typeof(bool), new GetPropertyCallback(this.GetHandlerLinkStateDiagnosisCheckBox), new SetPropertyCallback(this.SetHandlerLinkStateDiagnosisCheckBox), (Func<MultiLanguageString>)null);
             pa5.DescriptionProvider = new DescriptionProviderCallback(this.BasicPortOptionsDescriptionProvider);
-            this.TryAddPropertyAdapter((IConfigPropertyContainer)propertyContainer, (IPropertyAdapter)pa5, this.m_IdLinkStateDiagnosisCheckBox);
+            this.TryAddPropertyAdapter(propertyContainer, (IPropertyAdapter)pa5, this.m_IdLinkStateDiagnosisCheckBox);
             this.RegisterForAttributeChange("PnLinkStateDiagnosis", (IPropertyAdapter)pa5);
 
             ThinPropertyAdapter pa6 = (ThinPropertyAdapter)this.CreateThinPropertyAdapter(this.m_IdEndOfTopologyDetectionCheckBox, typeof(bool), new GetPropertyCallback(this.GetHandlerEndOfTopologyDetectionCheckBox), new SetPropertyCallback(this.SetHandlerEndOfTopologyDetectionCheckBox), (Func<MultiLanguageString>)null);
             pa6.DescriptionProvider = new DescriptionProviderCallback(this.BasicPortOptionsDescriptionProvider);
-            this.TryAddPropertyAdapter((IConfigPropertyContainer)propertyContainer, (IPropertyAdapter)pa6, this.m_IdEndOfTopologyDetectionCheckBox);
+            this.TryAddPropertyAdapter(propertyContainer, (IPropertyAdapter)pa6, this.m_IdEndOfTopologyDetectionCheckBox);
 
             ThinPropertyAdapter pa7 = (ThinPropertyAdapter)this.CreateThinPropertyAdapter(this.m_IdEndOfLifeListRegistrationCheckBox, typeof(bool), new GetPropertyCallback(this.GetHandlerEndOfLifeListRegistrationCheckBox), new SetPropertyCallback(this.SetHandlerEndOfLifeListRegistrationCheckBox), (Func<MultiLanguageString>)null);
             pa7.DescriptionProvider = new DescriptionProviderCallback(this.BasicPortOptionsDescriptionProvider);
-            this.TryAddPropertyAdapter((IConfigPropertyContainer)propertyContainer, (IPropertyAdapter)pa7, this.m_IdEndOfLifeListRegistrationCheckBox);
+            this.TryAddPropertyAdapter(propertyContainer, (IPropertyAdapter)pa7, this.m_IdEndOfLifeListRegistrationCheckBox);
 
             ThinPropertyAdapter pa8 = (ThinPropertyAdapter)this.CreateThinPropertyAdapter(this.m_IdPnPortSFPThresholdMonActiveCheckBox, typeof(bool), new GetPropertyCallback(this.GetHandlerPnPortSFPThresholdMonActiveCheckBox), new SetPropertyCallback(this.SetHandlerPnPortSFPThresholdMonActiveCheckBox), (Func<MultiLanguageString>)null);
             pa8.DescriptionProvider = new DescriptionProviderCallback(this.BasicPortOptionsDescriptionProvider);
-            this.TryAddPropertyAdapter((IConfigPropertyContainer)propertyContainer, (IPropertyAdapter)pa8, this.m_IdPnPortSFPThresholdMonActiveCheckBox);
+            this.TryAddPropertyAdapter(propertyContainer, (IPropertyAdapter)pa8, this.m_IdPnPortSFPThresholdMonActiveCheckBox);
 
             ThinPropertyAdapter pa9 = (ThinPropertyAdapter)this.CreateThinPropertyAdapter(this.m_IdPnPortSFPTxFaultMonActiveCheckBox, typeof(bool), new GetPropertyCallback(this.GetHandlerPnPortSFPTxFaultMonActiveCheckBox), new SetPropertyCallback(this.SetHandlerPnPortSFPTxFaultMonActiveCheckBox), (Func<MultiLanguageString>)null);
             pa9.DescriptionProvider = new DescriptionProviderCallback(this.BasicPortOptionsDescriptionProvider);
-            this.TryAddPropertyAdapter((IConfigPropertyContainer)propertyContainer, (IPropertyAdapter)pa9, this.m_IdPnPortSFPTxFaultMonActiveCheckBox);
+            this.TryAddPropertyAdapter(propertyContainer, (IPropertyAdapter)pa9, this.m_IdPnPortSFPTxFaultMonActiveCheckBox);
 
             ThinPropertyAdapter pa10 = (ThinPropertyAdapter)this.CreateThinPropertyAdapter(this.m_IdPnPortSFPRxLossMonActiveCheckBox, typeof(bool), new GetPropertyCallback(this.GetHandlerPnPortSFPRxLossMonActiveCheckBox), new SetPropertyCallback(this.SetHandlerPnPortSFPRxLossMonActiveCheckBox), (Func<MultiLanguageString>)null);
             pa10.DescriptionProvider = new DescriptionProviderCallback(this.BasicPortOptionsDescriptionProvider);
-            this.TryAddPropertyAdapter((IConfigPropertyContainer)propertyContainer, (IPropertyAdapter)pa10, this.m_IdPnPortSFPRxLossMonActiveCheckBox);
+            this.TryAddPropertyAdapter(propertyContainer, (IPropertyAdapter)pa10, this.m_IdPnPortSFPRxLossMonActiveCheckBox);
 
             // The capability has to be read before InitializePortOptions, whose activate section
             // uses it. Initialization in turn needs the adapters above to exist.
