@@ -565,10 +565,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
             // extra attribute writes.
             if (autoNegotiation != newAutoNegotiation)
             {
-                SetAutoNegotiationInternal(m_CurrentObject, (bool)newAutoNegotiation);
+                SetAutoNegotiationInternal(m_CurrentObject, newAutoNegotiation);
                 if (partnerPort != null)
                 {
-                    SetAutoNegotiationInternal(partnerPort, (bool)newAutoNegotiation);
+                    SetAutoNegotiationInternal(partnerPort, newAutoNegotiation);
                 }
             }
         }
