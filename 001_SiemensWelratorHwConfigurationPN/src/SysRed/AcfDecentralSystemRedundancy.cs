@@ -264,7 +264,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
             {
                 // The initial value comes from the action data, so an exchanged device keeps the
                 // source's forced level instead of 0.
-                attrAccessRecord.AddAnyAttribute("PnIoForcedRedundancyLevel", null, (uint)GetForcedRedundancyStateFromActionData(actionData), false, true);
+                attrAccessRecord.AddAnyAttribute("PnIoForcedRedundancyLevel", null, GetForcedRedundancyStateFromActionData(actionData), false, true);
             }
         }
 
