@@ -54,12 +54,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
         return;
       // Stored before the checks because ReportConsistencyError logs under this id.
       this.m_FeedbackServiceID = feedbackServiceId;
-      this.CheckToolChangerWithOptionalDeviceConsistency((IConfigBase) this.m_IODevice, consistencyFeedbackMethodData);
-      this.CheckSyncRoleOfOptionalDeviceConsistency((IConfigBase) this.m_IODevice, consistencyFeedbackMethodData);
-      this.CheckMrpRoleOfOptionalDeviceConsistency((IConfigBase) this.m_IODevice, consistencyFeedbackMethodData);
-      this.CheckNeighborIDeviceConsistency((IConfigBase) this.m_IODevice, consistencyFeedbackMethodData);
-      this.CheckOptionalIDeviceConsistency((IConfigBase) this.m_IODevice, consistencyFeedbackMethodData);
-      this.CheckFixedPeerConsistency((IConfigBase) this.m_IODevice, consistencyFeedbackMethodData);
+      this.CheckToolChangerWithOptionalDeviceConsistency(this.m_IODevice, consistencyFeedbackMethodData);
+      this.CheckSyncRoleOfOptionalDeviceConsistency(this.m_IODevice, consistencyFeedbackMethodData);
+      this.CheckMrpRoleOfOptionalDeviceConsistency(this.m_IODevice, consistencyFeedbackMethodData);
+      this.CheckNeighborIDeviceConsistency(this.m_IODevice, consistencyFeedbackMethodData);
+      this.CheckOptionalIDeviceConsistency(this.m_IODevice, consistencyFeedbackMethodData);
+      this.CheckFixedPeerConsistency(this.m_IODevice, consistencyFeedbackMethodData);
       // Boundary and transmission type checks work per port module, so they take the interface as
       // IConfigObject.
       this.CheckPortBoundariesConsistency((IConfigObject) this.m_IODevice, consistencyFeedbackMethodData);
