@@ -383,7 +383,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.Logic
 
             // Unsynchronized frame classes always use the automatic unsynchronized mode, whatever
             // was read above; the reduction ratio logic below still uses the raw updateMode.
-            if ((PnIoFrameClass)frameClass == PnIoFrameClass.Unsynchronized)
+            if (frameClass == PnIoFrameClass.Unsynchronized)
             {
                 updateTimeMode = (byte)PnUpdateTimeMode.AutomaticUnsynchronizedUpdateTime;
             }
