@@ -1025,7 +1025,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
 
             // Siblings under the rack's container are searched, and the main rack is the first
             // with PositionNumber 0.
-            foreach (IConfigBase device in rack.AcfManager.LinkAccess.GetLinkedObject((int)DeviceItemData.Container).ConfigObject.LinkAccess.GetObjectCollection((int)c_RelationIdOfElements))
+            foreach (IConfigBase device in rack.AcfManager.LinkAccess.GetLinkedObject((int)DeviceItemData.Container).ConfigObject.LinkAccess.GetObjectCollection(c_RelationIdOfElements))
             {
                 if (IsMainRack(device))
                 {
@@ -1055,7 +1055,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
             {
                 // When no main rack is found beside the rack, the server module's parent is
                 // searched instead.
-                foreach (IConfigBase device in serverModule.AcfManager.LinkAccess.GetLinkedObject((int)DeviceItemData.Parent).ConfigObject.LinkAccess.GetObjectCollection((int)c_RelationIdOfElements))
+                foreach (IConfigBase device in serverModule.AcfManager.LinkAccess.GetLinkedObject((int)DeviceItemData.Parent).ConfigObject.LinkAccess.GetObjectCollection(c_RelationIdOfElements))
                 {
                     if (IsMainRack(device))
                     {
@@ -1080,7 +1080,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
                 return 0;
             }
 
-            var devices = mainRack.AcfManager.LinkAccess.GetLinkedObject((int)DeviceItemData.Container).ConfigObject.LinkAccess.GetObjectCollection((int)c_RelationIdOfElements);
+            var devices = mainRack.AcfManager.LinkAccess.GetLinkedObject((int)DeviceItemData.Container).ConfigObject.LinkAccess.GetObjectCollection(c_RelationIdOfElements);
             if (null == devices)
             {
                 return 0;
