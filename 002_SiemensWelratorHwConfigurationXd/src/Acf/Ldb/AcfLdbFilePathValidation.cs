@@ -222,7 +222,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Ldb
             IPasteActionData pasteData = data as IPasteActionData;
             // A path is only reassigned when the current object is the replace target of the
             // paste.
-            if ((((IPasteActionData)pasteData).GetRoles(((IPasteActionData)pasteData).CurrentObject) & ActionObjectRoles.IsReplaceTarget) == ActionObjectRoles.IsReplaceTarget)
+            if ((pasteData.GetRoles(pasteData.CurrentObject) & ActionObjectRoles.IsReplaceTarget) == ActionObjectRoles.IsReplaceTarget)
             {
                 IConfigObject source = pasteData.GetSource(data.CurrentObject);
                 if (source != null)
