@@ -335,7 +335,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
             {
                 uint tRid = typeInfo.TypeRID;
                 // When two items share a type RID, the first one found is kept.
-                if (!m_AllTypesDictionary.ContainsKey((uint)tRid))
+                if (!m_AllTypesDictionary.ContainsKey(tRid))
                 {
                     this.m_AllTypesDictionary.Add(tRid, structureItem);
                 }
@@ -912,8 +912,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
                 throw new InvalidOperationException("Cannot serialize area info for block type: " + areaType);
             }
 
-            subCreator.SerializeUInt((uint)ObjRid);
-            subCreator.SerializeUInt((uint)TypeRid);
+            subCreator.SerializeUInt(ObjRid);
+            subCreator.SerializeUInt(TypeRid);
 
             // The size is stored as a 16-bit value but written as a 4-byte uint followed by a
             // 2-byte zero.
@@ -1082,8 +1082,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
                 {
                     // Each entry holds the object RID, the type RID, the size as a 4-byte value
                     // and then the UTF-8 name.
-                    subCreator.SerializeUInt((uint)entry.ObjectRid);
-                    subCreator.SerializeUInt((uint)entry.TypeRid);
+                    subCreator.SerializeUInt(entry.ObjectRid);
+                    subCreator.SerializeUInt(entry.TypeRid);
                     subCreator.SerializeUInt(entry.ClassicSize);
                     subCreator.SerializeByteArrayExt(2, Encoding.UTF8.GetBytes(entry.Name));
                 }
