@@ -167,7 +167,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Vie
             // give "AB12_V1.0_Channels".
             if (m_ModuleConfigObject != null)
             {
-                Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase module = (Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase)m_ModuleConfigObject;
+                Siemens.Welrator.HwConfiguration.Basics.Basics.IConfigBase module = m_ModuleConfigObject;
                 if (DeviceItemType.IsSubModule(m_ModuleConfigObject))
                 {
 
