@@ -362,7 +362,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ET200SPHA
             IExchangeActionData data = (IExchangeActionData)args.ActionData;
             // The item in the future-parent role is preferred; the exchange item is used only when
             // there is none.
-            IActionDataExchangeItem item = ((IExchangeActionData)data).GetFirstItem(data.CurrentObject, ActionObjectRoles.FutureParent) as IActionDataExchangeItem ?? ((IExchangeActionData)data).GetFirstItem(data.CurrentObject, ActionObjectRoles.Exchange) as IActionDataExchangeItem;
+            IActionDataExchangeItem item = data.GetFirstItem(data.CurrentObject, ActionObjectRoles.FutureParent) as IActionDataExchangeItem ?? data.GetFirstItem(data.CurrentObject, ActionObjectRoles.Exchange) as IActionDataExchangeItem;
             if (item == null)
                 return;
             Basics.Basics.IConfigBase moduleRef = item.Target;
