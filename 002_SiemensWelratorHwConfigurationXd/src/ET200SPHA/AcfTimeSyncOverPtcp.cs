@@ -369,7 +369,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ET200SPHA
             if (interfaceSubmodule == null)
                 return false;
 
-            PnIoOperatingMode pnIoOperatingMode = ((IConfigObject)interfaceSubmodule).GetOperatingMode();
+            PnIoOperatingMode pnIoOperatingMode = interfaceSubmodule.GetOperatingMode();
             // MSAC1 mode is treated the same as controller mode.
             if (pnIoOperatingMode == PnIoOperatingMode.Controller || pnIoOperatingMode == PnIoOperatingMode.MSAC1)
             {
