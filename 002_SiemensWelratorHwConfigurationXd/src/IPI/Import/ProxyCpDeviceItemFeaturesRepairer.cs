@@ -23,7 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Import
 
             long deviceItemFeatureValue;
             CoreAttributeAccess.GetAttribute<long>(cpModule, "DeviceItemFeatures", typeof(IDeviceItemData).FullName, out deviceItemFeatureValue, 0L, false);
-            ((IProxyCpDeviceItemFeaturesRepairer)this).DisableSecurityFeatures(cpModule, (long)deviceItemFeatureValue);
+            ((IProxyCpDeviceItemFeaturesRepairer)this).DisableSecurityFeatures(cpModule, deviceItemFeatureValue);
         }
 
         void IProxyCpDeviceItemFeaturesRepairer.DisableSecurityFeatures(ICoreObject cpModule, long deviceItemFeature)
