@@ -113,7 +113,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Controller
         {
             get
             {
-                return ((IGrid)m_Grid).Body.GridData as GridViewData;
+                return m_Grid.Body.GridData as GridViewData;
             }
         }
 
