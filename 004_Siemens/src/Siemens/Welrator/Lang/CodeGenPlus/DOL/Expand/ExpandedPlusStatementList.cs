@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 // LastAddedStatement becomes null when the added statement is not an
                 // IPlusStatement.
                 this.LastAddedStatement = plusStatement as IPlusStatement;
-                return this.ExpandedLinkList.AddFirst((IBaseStatement)plusStatement);
+                return this.ExpandedLinkList.AddFirst(plusStatement);
             }
             // A null statement adds nothing and returns the current first node, or null on an
             // empty list.
@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             if (plusStatement != null)
             {
                 this.LastAddedStatement = plusStatement as IPlusStatement;
-                return this.ExpandedLinkList.AddLast((IBaseStatement)plusStatement);
+                return this.ExpandedLinkList.AddLast(plusStatement);
             }
             return this.Last;
         }
