@@ -454,7 +454,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     {
                         /* Array access -> compile as pointer */
                         newActPara = ParamManager.GetActualInfos(srcInfo.Operand, false);
-                        PlusExpandUtilities.GetSliceBeginAddress(((ISimaticStorage)(newActPara.Operand)).AccessModifier, (uint)(((ActualAccessInfo)newActPara).VariableType.TypeToBitSize()), out outSpecificAccessTC, out outByteOffset, out outByteRelOffset, out outBitRelOffset);
+                        PlusExpandUtilities.GetSliceBeginAddress(((ISimaticStorage)(newActPara.Operand)).AccessModifier, (uint)(newActPara.VariableType.TypeToBitSize()), out outSpecificAccessTC, out outByteOffset, out outByteRelOffset, out outBitRelOffset);
                         // Relative slice offset in bits, for example byte 2 and bit 3 give 2*8+3 =
                         // 19.
                         newActPara.RelSliceBitOffset = outByteRelOffset * 8 + outBitRelOffset;
