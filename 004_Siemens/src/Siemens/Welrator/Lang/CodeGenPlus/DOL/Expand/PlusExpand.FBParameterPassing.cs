@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 else
                 {
                     IIdent actParam = actualParameter.Operand;
-                    if (actParam is IDBBlock && ((((IIdent)actParam).IdentState & IdentStates.instDB) == IdentStates.instDB))
+                    if (actParam is IDBBlock && ((actParam.IdentState & IdentStates.instDB) == IdentStates.instDB))
                     {
                         // creat move_block instead address load for instance DB identified by ! - because these DB will be optimized in the
                         //    link-list-conversion
