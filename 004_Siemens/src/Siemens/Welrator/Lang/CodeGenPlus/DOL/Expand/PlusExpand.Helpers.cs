@@ -317,8 +317,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // The absolute bit position is the access's absolute offset plus its relative offset.
             // The area is mapped to its local stack counterpart because the temporary lives on the
             // stack.
-            stringInit.EmitTempStringInitCode(access.Type, (int)(((IInterfaceAccess)stringBegin).AbsOffset + stringBegin.RelOffset),
-                access.SizeInBitsActual, ((IInterfaceAccess)stringBegin).AccessedArea.ToLocalStackStorage(), InsertPos.CopyIn, true, srcAsTopMostData);
+            stringInit.EmitTempStringInitCode(access.Type, (int)(stringBegin.AbsOffset + stringBegin.RelOffset),
+                access.SizeInBitsActual, stringBegin.AccessedArea.ToLocalStackStorage(), InsertPos.CopyIn, true, srcAsTopMostData);
 
             // Generated statements are appended to the copy-in list so they run before the call,
             // in the order the initializer produced them.
@@ -409,8 +409,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // Strings are initialised in reverse order starting at the temporary's absolute plus
             // relative offset.
             stringInit.InitAllStringsInReverseOrder(memberDataView,
-                ((IInterfaceAccess)ifAccess).AccessedArea.ToLocalStackStorage(), InsertPos.CopyIn, 
-                (int)(((IInterfaceAccess)ifAccess).AbsOffset + ifAccess.RelOffset));
+                ifAccess.AccessedArea.ToLocalStackStorage(), InsertPos.CopyIn, 
+                (int)(ifAccess.AbsOffset + ifAccess.RelOffset));
 
 
 
@@ -487,8 +487,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             for (uint elementOffset = 0; elementOffset < (actualParameter.Operand as IAbsoluteGlobalAccessInternal).BitSize; elementOffset += (uint)(member.MemoryLayout.Member.ElementPaddedSize))
             {
                 stringInit.InitAllStringsInReverseOrder(memberDataView,
-                                                        ((IInterfaceAccess)ifAccess).AccessedArea.ToLocalStackStorage(),
-                                                        InsertPos.CopyIn, (int)(elementOffset + (((IInterfaceAccess)ifAccess).AbsOffset
+                                                        ifAccess.AccessedArea.ToLocalStackStorage(),
+                                                        InsertPos.CopyIn, (int)(elementOffset + (ifAccess.AbsOffset
                                                                                                  + ifAccess.RelOffset)));
             }
         
