@@ -234,7 +234,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     this.ExpandedLinkList.AddPStmntEnd(CreateMOVE(TypeClass.INT, NewTempLocalOffset(TypeClass.INT, (int)(this.m_symbolInformation.SymbolInfoLinkData.OwnSymbols.AbsOffset + 16), true),
                         NewNativeConstant(TypeClass.INT, OperandWidth.INT, (Int32)(Caller.Number))));
                     this.ExpandedLinkList.AddPStmntEnd(CreateMOVE(TypeClass.DWORD, NewTempLocalOffset(TypeClass.DWORD, (int)(this.m_symbolInformation.SymbolInfoLinkData.OwnSymbols.AbsOffset + 32), true),
-                        NewNativeConstant(TypeClass.DWORD, OperandWidth.DWORD, (UInt32)ownSymbolOffset)));
+                        NewNativeConstant(TypeClass.DWORD, OperandWidth.DWORD, ownSymbolOffset)));
 
                     // The path pointer grants 12 bytes starting at CallerOffset, so CallerOffset
                     // and the OwnSymbols fields written above must lie within those 12 bytes of
@@ -374,7 +374,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     // The grant runs from the actual offset to the end of the parent, so a field
                     // access can reach the rest of its parent; for example parent at bit 64 of
                     // size 128 and actual at bit 96 gives 96 bits.
-                    int parentSizeMinusOffset = parentOffset + simpleAccess.GetParentSize() - (int)actualParameter.GetOffset();
+                    int parentSizeMinusOffset = parentOffset + simpleAccess.GetParentSize() - actualParameter.GetOffset();
                     // A new access at the actual offset is built only when the field does not
                     // already start there and span exactly to the parent end.
                     if (parentSizeMinusOffset != simpleAccess.BitSize || actualParameter.GetOffset() != simpleAccess.AbsOffset)
@@ -414,7 +414,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
                 // Trigger bytes are granted from their start; the trigger offset is applied on the
                 // indirect access instead.
-                int byteSize = (int)BitSizeToByteSize((int)triggerGlobalBytes.BitSize);
+                int byteSize = BitSizeToByteSize((int)triggerGlobalBytes.BitSize);
                 AddPStmnt(CreateNADDR_DIRECT_GRANT(isWrite, byteSize, ptr, opOperand), insertPos);
                 operand = NewPtrIndirectAccess(ptr, false, (int)triggerGlobalBytes.Offset, false);
             }//if (opOperand is ITriggerGlobalBytes)
