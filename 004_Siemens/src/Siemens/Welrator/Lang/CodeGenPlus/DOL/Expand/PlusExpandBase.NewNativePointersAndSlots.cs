@@ -170,10 +170,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     // NewBlockPtrIndirectConstOffset, so values that come out negative after the
                     // cast are rejected there.
                     return this.NewBlockPtrIndirectConstOffset
-                        ((int)this.NewBlockDB1().Number, (int)simpleAccess.GetOffset(), false, false, false);
+                        ((int)this.NewBlockDB1().Number, simpleAccess.GetOffset(), false, false, false);
                 case OperandRange.DIAny:
                     return this.NewBlockPtrIndirectConstOffset
-                        ((int)this.NewBlockDB2().Number, (int)simpleAccess.GetOffset(), false, false, false);
+                        ((int)this.NewBlockDB2().Number, simpleAccess.GetOffset(), false, false, false);
             }
             return simpleAccess.Operand;
         }
