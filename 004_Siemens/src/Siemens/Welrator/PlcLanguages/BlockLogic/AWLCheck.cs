@@ -998,7 +998,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 dataType = formalType.TypeClass;
             }
 
-            if (!(SyntaxCheckInternal.CheckIsIdentArrayElementOrStructMember((int)refOperandId,
+            if (!(SyntaxCheckInternal.CheckIsIdentArrayElementOrStructMember(refOperandId,
                 (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, DataTypeConditions,
                 pinDirection, dataType, out errorInfo)))
             {
