@@ -736,7 +736,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         {
                             // This is specified by Staticvar database
                             IMember member = PlusExpandUtilities.GetThisNavItem(datablock);
-                            this.m_Offset = (int)member.MemoryLayout.Member.Relative;
+                            this.m_Offset = member.MemoryLayout.Member.Relative;
                         }
                         else if (this.ParameterArea == ParameterArea.Temp)
                         {
@@ -758,13 +758,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     IFBBlock fbBlock = this.Operand as IFBBlock;
 
                     // Use the block number
-                    this.m_Offset = (int)fbBlock.Number;
+                    this.m_Offset = fbBlock.Number;
                 }
                 else if (this.Operand is IFCBlock)
                 {
                     // Use the block number)
                     IFCBlock fcBlock = this.Operand as IFCBlock;
-                    this.m_Offset = (int)fcBlock.Number;
+                    this.m_Offset = fcBlock.Number;
                 }
                 else if (this.Operand is IInterfaceAccess)
                 {
@@ -1768,7 +1768,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     else
                     {
                         // Typsicherer Zugriff
-                        this.m_ArrayMoveCount = this.GetMemoryLayout().Member.BitSize / (int)ParserUtilities.TypeToBitSize(this.m_ArrayMoveType);
+                        this.m_ArrayMoveCount = this.GetMemoryLayout().Member.BitSize / ParserUtilities.TypeToBitSize(this.m_ArrayMoveType);
                     }
                 }
                 else
