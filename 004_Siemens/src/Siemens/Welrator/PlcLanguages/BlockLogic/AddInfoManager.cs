@@ -550,7 +550,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             uint localStackUnpaddedSize = 0;
 
             // Initialize local stack size from the block interface
-            IBLBlockInterface interfaceTemp = ((IBlockBase)this.m_PlusBlock).BlockInterface;
+            IBLBlockInterface interfaceTemp = this.m_PlusBlock.BlockInterface;
             IBlockMemoryLayout layout = interfaceTemp.BlockMemoryLayout;
 
             // Without offsets or a local stack the default stays 0.
@@ -1082,7 +1082,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // always 0.
                 endianBuffer.WriteInt8((sbyte)blockType); // byte(1 byte)block type ( byte to get PLC flag right )
                 endianBuffer.WriteInt8(0); // byte(1 byte) reserved
-                endianBuffer.WriteUInt16((ushort)blockNumber); // word(2 byte) block no.
+                endianBuffer.WriteUInt16(blockNumber); // word(2 byte) block no.
             }
 
             // The 8-byte signature is always written, with or without type and number.
