@@ -330,7 +330,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                             ifAccOp.AccessedArea.ToLocalStackStorage();
                         var tempAccCopy =
                             (ISimaticStorageExtended) CompilerTempIdentProvider.GetTempLocal(ifAccOp.Type,
-                                (uint) ifAccOp.BitSize, memSpace, true);
+                                ifAccOp.BitSize, memSpace, true);
                         IReference tempAccCopyReference = new InstructionCompilerReference(varOrArray.UId, tempAccCopy);
                         // The value is copied into the temp before the pointer is built, so the
                         // pointer refers to a snapshot, not the original storage.
