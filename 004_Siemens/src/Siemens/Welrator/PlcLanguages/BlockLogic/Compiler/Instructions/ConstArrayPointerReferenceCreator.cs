@@ -168,7 +168,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 case TypeClass.Byte:
                     {
                         // Byte, SInt and USInt are stored as a single byte each.
-                        bytes = new byte[] { (byte)constVal.ByteValue };
+                        bytes = new byte[] { constVal.ByteValue };
                         break;
                     }
                 case TypeClass.Char:
@@ -184,7 +184,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                     }
                 case TypeClass.USInt:
                     {
-                        bytes = new byte[] { (byte)constVal.USIntValue };
+                        bytes = new byte[] { constVal.USIntValue };
                         break;
                     }
                 case TypeClass.Int:
