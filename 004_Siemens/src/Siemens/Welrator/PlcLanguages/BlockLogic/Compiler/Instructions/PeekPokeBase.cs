@@ -211,7 +211,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             //==============
             // extra ref of area with constant 132
             IReference area132 = new InstructionCompilerReference(area, false);
-            IReference irC132 = new InstructionCompilerReference(area.UId, (IConstant)CreateTempConstantForNumber(132, TypeClass.AREA));
+            IReference irC132 = new InstructionCompilerReference(area.UId, CreateTempConstantForNumber(132, TypeClass.AREA));
             
             // The first statement uses the CMP_EQ_I form; later ones use plain CMP_EQ because EN
             // already exists.
@@ -253,8 +253,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             // if DEST_AREA != 129 and DEST_AREA != 131 and DEST_AREA != 1 then
             //==============
             // extra refs of area with constants 129, 131 and either 1 or 2
-            IReference irC129 = new InstructionCompilerReference(area.UId, (IConstant)CreateTempConstantForNumber(129, TypeClass.AREA));
-            IReference irC131 = new InstructionCompilerReference(area.UId, (IConstant)CreateTempConstantForNumber(131, TypeClass.AREA));
+            IReference irC129 = new InstructionCompilerReference(area.UId, CreateTempConstantForNumber(129, TypeClass.AREA));
+            IReference irC131 = new InstructionCompilerReference(area.UId, CreateTempConstantForNumber(131, TypeClass.AREA));
             // OUT_RANGE with 129 and 131 as bounds flags any area outside that range.
             IInstructionCompilerStatement icsCMP_NE = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.OUT_RANGE);
             icsCMP_NE.Types = new TypeClass[] { TypeClass.AREA };
@@ -266,7 +266,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             if (peripheryAllowed)
             {
                 long peripheryValue = (long) (OperandRange.PERIPHERYWHENREAD == peripheryRange ? 1 : 2);
-                IReference irCPeriphery = new InstructionCompilerReference(area.UId, (IConstant)CreateTempConstantForNumber(peripheryValue, TypeClass.AREA));
+                IReference irCPeriphery = new InstructionCompilerReference(area.UId, CreateTempConstantForNumber(peripheryValue, TypeClass.AREA));
                 icsCMP_NE = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.CMP_NE_I2I);
                 icsCMP_NE.Condition = Condition.EN;
                 icsCMP_NE.Types = new TypeClass[] { TypeClass.AREA };
@@ -543,7 +543,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             if (peripheryAllowed)
             {
                 long peripheryValue = (long)(OperandRange.PERIPHERYWHENREAD == peripheryRange ? 1 : 2);
-                IReference irCPeriphery = new InstructionCompilerReference(area.UId, (IConstant)CreateTempConstantForNumber(peripheryValue, TypeClass.AREA));
+                IReference irCPeriphery = new InstructionCompilerReference(area.UId, CreateTempConstantForNumber(peripheryValue, TypeClass.AREA));
     
                 //==============
                 // if  DEST_AREA != (PW=1|PWW=2) then
@@ -638,7 +638,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             
             IReference irOffsetResult = CompilerTempIdentProvider.GetNativeRef(byteoffset.UId, TypeClass.WORD);
             // Shifting right by 3 divides by 8. For example, an offset of 80 gives 10.
-            IReference irC3 = new InstructionCompilerReference(byteoffset.UId, (IConstant)CreateTempConstantForNumber(3, TypeClass.AREA));
+            IReference irC3 = new InstructionCompilerReference(byteoffset.UId, CreateTempConstantForNumber(3, TypeClass.AREA));
             IInstructionCompilerStatement icsShr_i = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.SHR_I);
             icsShr_i.Types = new TypeClass[] { TypeClass.DINT, TypeClass.AREA};
             icsShr_i.AddReference(irOffsetResult);
