@@ -289,7 +289,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 				compilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.MoveSourceToDestTyped);
 
 				compilerStatement.Types = new[] { destTypeClass };
-				compilerStatement.AddReference(new InstructionCompilerReference(0, CompilerTempIdentProvider.CreateTempConstant((ulong)movedBytes, TypeClass.Byte)));
+				compilerStatement.AddReference(new InstructionCompilerReference(0, CompilerTempIdentProvider.CreateTempConstant(movedBytes, TypeClass.Byte)));
 				compilerStatement.AddReference(destRef);
 				compilerStatement.AddReference(srcRef);
 				instructionCompilerStatementList.Add(compilerStatement);
