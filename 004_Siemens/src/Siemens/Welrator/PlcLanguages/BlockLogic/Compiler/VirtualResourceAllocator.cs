@@ -163,7 +163,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
             {
                 // This is an unchecked cast, so a negative BitSize would wrap to a large unsigned
                 // value.
-                bitSize = (uint)virtualResourceIdent.BitSize;
+                bitSize = virtualResourceIdent.BitSize;
             }
             storage = virtualResourceIdent.Area.ToLocalStackStorage();
 
