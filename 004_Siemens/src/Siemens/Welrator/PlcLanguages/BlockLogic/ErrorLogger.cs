@@ -68,7 +68,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             // Returns a snapshot copy, so later logging does not change an array already handed
             // out.
-            get { return (LanguageEventArgs[])m_MessageList.ToArray(); }
+            get { return m_MessageList.ToArray(); }
         }
 
 		/// <summary>
