@@ -2617,7 +2617,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             else
             {
-                CurrentType = (IUserDataType)PLC.Factory.CreateUserDataType(CurrentBlockName, number, folder, initializer);
+                CurrentType = PLC.Factory.CreateUserDataType(CurrentBlockName, number, folder, initializer);
                 m_BlockList.Add(CurrentType.CoreObject);
             }
 
@@ -2814,7 +2814,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             string classicOBname = CurrentBlockName.ToUpperInvariant();
                             ushort obNumberFromClassicName;
                             s_ClassicOBNames.TryGetValue(classicOBname, out obNumberFromClassicName);
-                            CurrentCodeBlock = CreateOrganisationblock(folder, CurrentBlockName, (ushort)obNumberFromClassicName, ProgrammingLanguage, initializer);
+                            CurrentCodeBlock = CreateOrganisationblock(folder, CurrentBlockName, obNumberFromClassicName, ProgrammingLanguage, initializer);
                             CurrentCodeBlock.AutoNumber = false;
                         }
                         else
