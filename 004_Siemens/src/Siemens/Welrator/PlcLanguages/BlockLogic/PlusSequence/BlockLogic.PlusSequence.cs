@@ -500,7 +500,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                     // the DB/DI register.
                     int siz = PlusExpandUtilities.CalcSizeInBytes(layout.ClassicAreaSize);
 
-                    IConstant cst = GetConstant(TypeClass.UDINT, (int)siz);
+                    IConstant cst = GetConstant(TypeClass.UDINT, siz);
                     AddStmt(awlStatement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.S)
                         .Write(true)
                         .Add(cst)
