@@ -53,7 +53,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             operandRange = OperandRange.OpNone;
             if (identManager != null)
             {
-                IdentManager = (IIdentManager)identManager;
+                IdentManager = identManager;
             }
 
             IReference operandRef = Operands[0];
