@@ -266,7 +266,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				if (xRefCheckResult == null || !xRefCheckResult.Success)
 				{
 					//write message
-					FLDUnitCompilerImplHelper.LogInconsistentXRefErrorMessage((ICompileUnit)CompileUnit, ((IBlockBase)CompileUnit.Parent).FeedbackContext,
+					FLDUnitCompilerImplHelper.LogInconsistentXRefErrorMessage(CompileUnit, ((IBlockBase)CompileUnit.Parent).FeedbackContext,
 						default(DisplayStrategy),
 						true);
 					return false;
