@@ -421,7 +421,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             return false;
           }
 
-          if (((IMemberContainer)navItem).ChildrenCount > 0)
+          if (navItem.ChildrenCount > 0)
           {
             childExist = true;
           }
@@ -431,9 +431,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // childExist.
             if (((IMember)navItem).IsPartialArrayAccess())
             {
-              if (((IMemberContainer)navItem).Parent != null)
+              if (navItem.Parent != null)
               {
-                if (((IMemberContainer)navItem).Parent.ChildrenCount > 0)
+                if (navItem.Parent.ChildrenCount > 0)
                 {
                   childExist = true;
                 }
