@@ -90,7 +90,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic._BusinessLogic._OOP.Services
             IList<MethodData> methodDataList = new List<MethodData>(classBlock.MethodBlocks.Count);
             for (int i = 0; i < classBlock.MethodBlocks.Count; i++)
             {
-                int blockNumber = (int) classBlock.MethodBlocks[i].Number;
+                int blockNumber = classBlock.MethodBlocks[i].Number;
                 methodDataList.Add(new MethodData(blockNumber, MethodPlacement.External, i));
             }
 
