@@ -75,7 +75,7 @@ namespace yy_lol
 				yy_psr_bktrk_stack_newmax += yy_psr_bktrk_stack_newmax;
 			}
 
-			if ( (int[])yy_psr_bktrk_stack_area == null )
+			if ( yy_psr_bktrk_stack_area == null )
 			{
 				yy_psr_bktrk_stack_area = (new int[yy_psr_bktrk_stack_newmax]);
 				if ( yy_psr_bktrk_stack_area == null )
@@ -92,7 +92,7 @@ namespace yy_lol
 
 			yy_new_psr_bktrk_stack_area = (new int[yy_psr_bktrk_stack_newmax]);
 
-			if ( (int[])yy_new_psr_bktrk_stack_area == null )
+			if ( yy_new_psr_bktrk_stack_area == null )
 			{
 				yy_err.yy_err_report(yy_err_num_no_memory_, System.Array.Empty<object>());
 				return;
@@ -495,7 +495,7 @@ namespace yy_lol
 				yy_buf_reset();
 			}
 
-			yy_new_array_to_insert.CopyTo(0, (char[])yy_start, yy_end, yy_new_array_length);
+			yy_new_array_to_insert.CopyTo(0, yy_start, yy_end, yy_new_array_length);
 
 			yy_end += yy_new_array_length;
 		}
