@@ -95,7 +95,7 @@ namespace yy_lol
             if (yy_dmp_title != null) yy_this_err_obj.yy_err_printf("TITLE: %s\n", yy_dmp_title);
             yy_this_err_obj.yy_err_puts("Contents of the PARSER STACK\n");
             yy_this_err_obj.yy_err_printf("    state %d", this.yy_psr_state());
-            switch ((int)this.yy_psr_bktrk_mode())
+            switch (this.yy_psr_bktrk_mode())
             {
                 default:
                 yy_this_err_obj.yy_err_printf("\tbktrk mode %d invalid\n", this.yy_psr_bktrk_mode());
@@ -163,7 +163,7 @@ namespace yy_lol
             if (0 < this.yy_psr_rt_entries())
             {
                 yy_this_err_obj.yy_err_printf("    rt[%d..0]", this.yy_psr_rt_entries());
-                switch ((int)this.yy_psr_stack_layout())
+                switch (this.yy_psr_stack_layout())
                 {
                     default:
                     yy_this_err_obj.yy_err_printf("\tstack layout %d invalid\n", this.yy_psr_stack_layout());
@@ -197,7 +197,7 @@ namespace yy_lol
                 }
                 yy_this_err_obj.yy_err_puts("\n");
             }
-            switch ((int)this.yy_psr_bktrk_mode())
+            switch (this.yy_psr_bktrk_mode())
             {
                 case (int)psr_no_bktrk: // no_bktrk
                     break;
@@ -537,7 +537,7 @@ namespace yy_lol
 
         public void yy_psr_bktrk_push()
         {
-            switch ((int)this.yy_psr_bktrk_mode())
+            switch (this.yy_psr_bktrk_mode())
             {
                 default:
                     this.yy_err_report(yy_err_num_psr_bktrk_mode_, this.yy_psr_bktrk_mode());
@@ -644,7 +644,7 @@ namespace yy_lol
 
         public bool yy_psr_bktrk_read()
         {
-            switch ((int)this.yy_psr_bktrk_mode())
+            switch (this.yy_psr_bktrk_mode())
             {
                 default:
                 this.yy_err_report(yy_err_num_psr_bktrk_mode_, this.yy_psr_bktrk_mode());
@@ -683,7 +683,7 @@ namespace yy_lol
 
         public bool yy_psr_bktrk_read_after_ign()
         {
-            switch ((int)this.yy_psr_bktrk_mode())
+            switch (this.yy_psr_bktrk_mode())
             {
                 default:
                 this.yy_err_report(yy_err_num_psr_bktrk_mode_, this.yy_psr_bktrk_mode());
@@ -1330,7 +1330,7 @@ namespace yy_lol
 
         public bool yy_psr_dl_ign()
         {
-            switch ((int)this.yy_psr_bktrk_mode())
+            switch (this.yy_psr_bktrk_mode())
             {
                 case (int)psr_bktrk_ins: // bktrk_ins
                 case (int)psr_bktrk_copy: // bktrk_copy
