@@ -34,11 +34,11 @@ namespace yy_lol
        this.yy_ref_stack_area = this.yy_ref_factory.yy_ref_factory_new_array( this.yy_ref_stack_max );
        if( this.yy_ref_stack_area == null )
        {
-          yy_err.yy_err_report( (int)yy_err_num_no_memory_ );
+          yy_err.yy_err_report( yy_err_num_no_memory_ );
           return;
        }
        yy_ref_obj yy_area_entry = this.yy_ref_factory.yy_ref_factory_new_obj( (int  ) -2 );
-       ((yy_ref_access_ptr)yy_ref_factory).yy_ref_factory_array_assign( yy_ref_stack_area, (int)0, (yy_ref_obj)yy_area_entry );
+       ((yy_ref_access_ptr)yy_ref_factory).yy_ref_factory_array_assign( yy_ref_stack_area, (int)0, yy_area_entry );
 
     }
 
@@ -89,7 +89,7 @@ namespace yy_lol
           this.yy_ref_stack_area = this.yy_ref_factory.yy_ref_factory_new_array( updated_size );
           if( this.yy_ref_stack_area == null )
           {
-             yy_err.yy_err_report( (int)yy_err_num_no_memory_ );
+             yy_err.yy_err_report( yy_err_num_no_memory_ );
              return;
           }
           ((yy_ref_access_ptr)yy_ref_factory).yy_ref_factory_array_assign( yy_ref_stack_area, (int)0, this.yy_ref_factory.yy_ref_factory_new_obj( (int  ) -2 ) );
@@ -104,7 +104,7 @@ namespace yy_lol
                                                                  0 );
           if( array == null )
           {
-             yy_err.yy_err_report( (int)yy_err_num_no_memory_ );
+             yy_err.yy_err_report( yy_err_num_no_memory_ );
              return;
           }
 
@@ -114,34 +114,34 @@ namespace yy_lol
     }
         public virtual yy_ref_obj yy_ref_stack( int     yy_ix )
     { 
-       return this.yy_ref_factory.yy_ref_factory_array_deref( this.yy_ref_stack_area, (int)yy_ix );
+       return this.yy_ref_factory.yy_ref_factory_array_deref( this.yy_ref_stack_area, yy_ix );
 
     }
         public virtual int yy_ref_stack_int( int     yy_ix )
     { 
-       return this.yy_ref_factory.yy_ref_factory_array_deref_int( this.yy_ref_stack_area, (int)yy_ix );
+       return this.yy_ref_factory.yy_ref_factory_array_deref_int( this.yy_ref_stack_area, yy_ix );
 
     }
         public virtual object yy_ref_stack_as_ptr( int     yy_ix )
     { 
-       return  this.yy_ref_factory.yy_ref_factory_array_deref_ptr( this.yy_ref_stack_area, (int)yy_ix );
+       return  this.yy_ref_factory.yy_ref_factory_array_deref_ptr( this.yy_ref_stack_area, yy_ix );
 
     }
         public virtual object yy_ref_stack_as_ptr( int     yy_ix, object     yy_new_ref_stack_as_ptr )
     { 
-       return  this.yy_ref_stack_area[(int)yy_ix].yy_ptr(yy_new_ref_stack_as_ptr);
+       return  this.yy_ref_stack_area[yy_ix].yy_ptr(yy_new_ref_stack_as_ptr);
 
     }
         public virtual void yy_ref_stack_pop( int    yy_pop_count )
     {        
        if( yy_pop_count < this.yy_ref_stack_ix )
-          this.yy_ref_stack_ix -= (int)yy_pop_count;
+          this.yy_ref_stack_ix -= yy_pop_count;
        else
           this.yy_ref_stack_ix = 0;
     }
         public virtual void yy_ref_stack_pop_to( int    yy_new_ref_stack_top )
     {        
-       this.yy_ref_stack_ix = (int)yy_new_ref_stack_top;
+       this.yy_ref_stack_ix = yy_new_ref_stack_top;
     }
         public virtual void yy_ref_stack_push( yy_ref_obj   yy_new_value )
     {        
@@ -156,12 +156,12 @@ namespace yy_lol
     }
         public virtual yy_ref_obj yy_ref_stack_top()
     { 
-       return this.yy_ref_factory.yy_ref_factory_array_deref( this.yy_ref_stack_area, (int)this.yy_ref_stack_ix );
+       return this.yy_ref_factory.yy_ref_factory_array_deref( this.yy_ref_stack_area, this.yy_ref_stack_ix );
 
     }
         public virtual int yy_ref_stack_type( int     yy_ix )
     { 
-       return this.yy_ref_factory.yy_ref_factory_array_deref_type( this.yy_ref_stack_area, (int)yy_ix );
+       return this.yy_ref_factory.yy_ref_factory_array_deref_type( this.yy_ref_stack_area, yy_ix );
 
     }
         public virtual int yy_ref_obj_size( int     yy_ref_size, string file, int lineno )
@@ -519,7 +519,7 @@ namespace yy_lol
                 if( yy_curr_string == null )
                 {
                    if( this.yy_this_err_ptr != null )
-                      this.yy_this_err_ptr.yy_err_report( (int) yy_err_num_no_memory_ );
+                      this.yy_this_err_ptr.yy_err_report( yy_err_num_no_memory_ );
                    return null;
                 }
 
@@ -600,7 +600,7 @@ namespace yy_lol
                                                         (yy_synamsg_cache_obj)null, (yy_synamsg_cache_obj)null, yy_syna_childp );
                 if( yy_syna_msg == null )
                 {
-                   yy_err.yy_err_report( (int)yy_err_num_no_memory_ );
+                   yy_err.yy_err_report( yy_err_num_no_memory_ );
                    return null;
                 }
 
@@ -696,7 +696,7 @@ namespace yy_lol
        int yy_first, yy_last;
 
        yy_first = 0;
-       yy_last  = (int)yy_syna_tbl_max;
+       yy_last  = yy_syna_tbl_max;
        int yy_curr;
 
        yy_curr = ( yy_first + yy_last ) >> 1;
