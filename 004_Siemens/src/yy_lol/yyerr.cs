@@ -131,7 +131,7 @@ namespace yy_lol {
       wucd = (yy_this_err_puts_redir_obj.
 		yy_err_puts_to_print_to_ptr() as yy_lol.yy_err_puts_cstream_obj);
 
-      return(((yy_lol.yy_err_puts_cstream_obj)wucd).
+      return(wucd.
 		yy_err_output_cstream_writer());
     }
 
@@ -143,7 +143,7 @@ namespace yy_lol {
       wucd = (yy_this_err_puts_redir_obj.
 		yy_err_puts_to_print_to_ptr() as yy_lol.yy_err_puts_cstream_obj);
 
-      return(((yy_lol.yy_err_puts_cstream_obj)wucd).
+      return(wucd.
 		yy_err_output_cstream_writer(yy_new_err_puts_cstream));
     }
   }
