@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Lang.Compiler.DOLInternal
 
 		private void crc(byte number)
 		{
-			byte temp = (byte)number;
+			byte temp = number;
 			// The top byte of the register is XORed with the input to pick the table entry; the
 			// register is then shifted left by 8.
 			temp = (byte)((int)temp ^ (int)result >> 24);
@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Lang.Compiler.DOLInternal
 
 		public void add(byte number)
 		{
-			crc((byte)number);
+			crc(number);
 		}
 
 		/// <summary>
