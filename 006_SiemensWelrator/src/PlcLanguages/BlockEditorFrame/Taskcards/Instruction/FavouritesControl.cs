@@ -1196,7 +1196,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 			if (this.ToolbarMode && index >= 0 && e.Button == MouseButtons.Left)
 			{
 				IGuiElementNode ge = null;
-				string tag = (string)TagFromIndex((int)index);
+				string tag = (string)TagFromIndex(index);
 				foreach (var confPair in m_InstructionSet)
 				{
 					if (string.Equals(confPair.Value.GetIdentifier(), tag))
@@ -1253,7 +1253,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 			if (!this.ToolbarMode && index >= 0)
 			{
 				IGuiElementNode ge = null;
-				string tag = (string)TagFromIndex((int)index);
+				string tag = (string)TagFromIndex(index);
 				foreach (var confPair in m_InstructionSet)
 				{
 					if (string.Equals(confPair.Value.GetIdentifier(), tag))
@@ -1537,7 +1537,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 			if (index >= 0)
 			{
 				IGuiElementNode ge = null;
-				string tag = (string)TagFromIndex((int)index);
+				string tag = (string)TagFromIndex(index);
 				foreach (var confPair in m_InstructionSet)
 				{
 					if (string.Equals(confPair.Value.GetIdentifier(), tag))
@@ -1566,7 +1566,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 				return null;
 			}
 
-			string tag = (string)TagFromIndex((int)index);
+			string tag = (string)TagFromIndex(index);
 			foreach (var confPair in m_InstructionSet)
 			{
 				if (string.Equals(confPair.Value.GetIdentifier(), tag))
