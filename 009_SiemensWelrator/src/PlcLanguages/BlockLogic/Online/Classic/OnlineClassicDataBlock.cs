@@ -151,7 +151,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 
 			if (m_LoadableBinary == null)
 			{
-				m_LoadableBinary = (ILoadableBinary)m_BlockHandlingContainer.GetInstanceOfClassicLoadableBinary(this, true);
+				m_LoadableBinary = m_BlockHandlingContainer.GetInstanceOfClassicLoadableBinary(this, true);
 			}
 
 			// Timestamp changes are locked out while the header is applied, so the values copied
@@ -743,7 +743,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 			// is.
 			if (m_LoadableBinary == null || !m_LoadableBinary.IsValid)
 			{
-				m_LoadableBinary = (ILoadableBinary)m_BlockHandlingContainer.GetInstanceOfClassicLoadableBinary(this, true);
+				m_LoadableBinary = m_BlockHandlingContainer.GetInstanceOfClassicLoadableBinary(this, true);
 			}
 			return m_LoadableBinary;
 		}
@@ -783,7 +783,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 			// the controller.
 			if (m_LoadableBinary == null || !m_LoadableBinary.IsValid)
 			{
-				m_LoadableBinary = (ILoadableBinary)m_BlockHandlingContainer.GetInstanceOfClassicLoadableBinary(this, true);
+				m_LoadableBinary = m_BlockHandlingContainer.GetInstanceOfClassicLoadableBinary(this, true);
 			}
 			if (m_LoadableBinary.IsValid && m_LoadableBinary.SetBinaryData(oamBlock.LoadableBinary))
 			{
