@@ -177,7 +177,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                 }
                 if(m_Member == null)
                 {
-                    IMemberStructuralView view = (IMemberStructuralView)m_Declaration.CreateStructuralView(PEViewProvider.FullMember);
+                    IMemberStructuralView view = m_Declaration.CreateStructuralView(PEViewProvider.FullMember);
                     m_Member = view.Find(MemberID);
                 }
                 return m_Member;
