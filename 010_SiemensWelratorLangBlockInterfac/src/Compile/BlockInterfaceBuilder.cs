@@ -199,7 +199,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                 }
             }
             if (whatToUpdate.Has(MemberProperty.Name) && ((IDeclarationBuilder)Declaration).Has(InterfaceState.CheckNames))
-                errors.Add((ICompileMessageCollection)ValidateNames(Declaration, false));
+                errors.Add(ValidateNames(Declaration, false));
             return (ICompileMessageCollection)errors;
         }
 
@@ -349,7 +349,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                 // that needs error store cleanup.
                 bool resetErrors = validationResult == ValidationResult.Ok || rebuild && ((IDeclarationBuilder)Declaration).Has(InterfaceState.ErrorStoreCleanupRequired);
                 result.Messages.Add(ValidateTypes(rebuild, resetErrors));
-                result.Messages.Add((ICompileMessageCollection)ValidateNames(Declaration, rebuild));
+                result.Messages.Add(ValidateNames(Declaration, rebuild));
                 if (Declaration.IsSharedDB && Declaration.Has(MakeMode.RebuildAll))
                     ValidatePaddedSizeOfSharedDB(Declaration, m_StorageManager);
             }
