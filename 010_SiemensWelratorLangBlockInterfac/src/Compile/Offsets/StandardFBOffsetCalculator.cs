@@ -45,7 +45,7 @@ internal sealed class StandardFBOffsetCalculator : StructureOffsetCalculator
 		{
 			int staticSectionIndex = CalcUtils.GetStaticSectionIndex(Declaration);
 
-			XmlPartLine staticSection = (XmlPartLine)Part.LineCollection[staticSectionIndex];
+			XmlPartLine staticSection = Part.LineCollection[staticSectionIndex];
 			IXmlStructuralPartBase staticSectionChildPart = staticSection.ChildrenPart;
 			staticSectionChildPart.Load(false);
 			OffsetStorage offsetStorage = staticSectionChildPart.OffsetStorage;
