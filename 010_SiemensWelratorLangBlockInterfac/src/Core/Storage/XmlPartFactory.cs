@@ -393,7 +393,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             // object other than the one passed in, so its result is the one used.
             IXmlPartRoot xmlPart = (IXmlPartRoot)(object)XmlPartBase.CreateInstance(storageManager, sourcePart, null, -1, false);
             xmlPart.InitPart();
-            IXmlPartRoot rootpart = (IXmlPartRoot)storageManager.SetRoot(xmlPart);
+            IXmlPartRoot rootpart = storageManager.SetRoot(xmlPart);
             return rootpart;
         }
 
