@@ -79,7 +79,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 			{
 				var hideSection = Utilities.HideSectionInIDB(ParentLine.Section);
 				PartCoreObject = XmlPartFactory.Instance.CreatePart(StorageManager, ParentLine.Section, hideSection);
-				ModelHelper.SetPartAt(StorageRootPart.PartCoreObject, (int) m_SubPartIndex, PartCoreObject, false);
+				ModelHelper.SetPartAt(StorageRootPart.PartCoreObject, m_SubPartIndex, PartCoreObject, false);
 				ResetOffsetStorage(true);
 			}
 
