@@ -874,7 +874,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
                         // the element carries the library RID.
                         while (td.IsArray || td.IsReference)
                         {
-                            td = (ITypeDataPrivate) td.ElementTypePrivate;
+                            td = td.ElementTypePrivate;
                         }
                         var lineRId = td.RIdRaw;
                         if (lineRId != lineRIdExpected)
