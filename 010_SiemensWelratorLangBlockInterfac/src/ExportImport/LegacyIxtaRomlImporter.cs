@@ -1117,7 +1117,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                             {
                                 throw new FormatException("Cannot parse DataTypeRef: " + refStr);
                             }
-                            ITypeData typeData = ((IMember) member).TypeData;
+                            ITypeData typeData = member.TypeData;
                             Guid currentVersion = typeData.LibBlockRef != null
                                 ? (Guid)typeData.LibBlockRef.VersionGuid
                                 : Guid.Empty;
@@ -1127,7 +1127,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                             // take its name.
                             if (ltr.VersionGuid != currentVersion)
                             {
-                                if (((IMember) member).IsChangeable(MemberProperty.VersionId))
+                                if (member.IsChangeable(MemberProperty.VersionId))
                                 {
                                     var coreObject = typeData.GetExternalType();
 
@@ -1172,7 +1172,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                     if (!string.IsNullOrEmpty(refStr))
                     {
                         // adopt block number to actual version
-                        var mtd = ((IMember) member).TypeData;
+                        var mtd = member.TypeData;
                         var coreObject = mtd.GetExternalType();
                         if (coreObject?.GetTarget() != null)
                         {
