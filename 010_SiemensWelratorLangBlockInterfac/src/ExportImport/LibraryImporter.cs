@@ -961,7 +961,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
             // the type's RId, whether it was written above or was already there.
             if (inFileRId.IsLibStruct && (td.RId != inFileRId) && !Declaration.Features.SimplifiedArrayRIdAllocation)
             {
-                LogErrorAndThrow("INTERNAL ERROR: wrong RID {0} at {1}. Expected 'RuntimeID=\"{2}\"'", inFileRId, member.Name, (Welrator.Lang.Types.DOLExternal.RuntimeId.RId2)td.RId);
+                LogErrorAndThrow("INTERNAL ERROR: wrong RID {0} at {1}. Expected 'RuntimeID=\"{2}\"'", inFileRId, member.Name, td.RId);
             }
 
             CheckForMissingRIds(member);
