@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Pr
     {
       List<uint> uintList = new List<uint>();
       if (parent is IMember)
-        uintList.AddRange((IEnumerable<uint>) parent.MemberID.IdPath);
+        uintList.AddRange(parent.MemberID.IdPath);
       uintList.Add((uint) memberId);
       return new MemberID(uintList.ToArray());
     }
