@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Pr
     {
       List<uint> uintList = new List<uint>();
       if (!parent.IsSection)
-        uintList.AddRange((IEnumerable<uint>) parent.MemberID.IdPath);
+        uintList.AddRange(parent.MemberID.IdPath);
       uintList.Add((uint) memberId);
       return new MemberID(uintList.ToArray());
     }
