@@ -1465,7 +1465,7 @@ internal abstract class MemberContainer : IMemberContainerPrivate, IEquatable<Me
             // container, and index is updated to its position in the visible children. Success
             // without a member still returns true, so InsertMember then returns null.
             case ExtensionReturnCode.Success:
-               newMember = ((object[]) clientInfo.Parameter)[0] as Member;
+               newMember = clientInfo.Parameter[0] as Member;
                if(newMember != default)
                {
                   if(newMember.ParentPrivate.MemberID != MemberID)
