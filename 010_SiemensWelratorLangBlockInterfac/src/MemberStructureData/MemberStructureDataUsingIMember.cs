@@ -244,7 +244,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
       {
         // Member type info is offered only when the block view provides a root type-info factory
         // and the member passes IsMemberSupported.
-        var rootFactory = ((IMemberStructureDataView) this.UnifiedMemberView).GetService<IStructureRootTypeInfoFactory>();
+        var rootFactory = this.UnifiedMemberView.GetService<IStructureRootTypeInfoFactory>();
         if (rootFactory == null)
         {
           return null;
