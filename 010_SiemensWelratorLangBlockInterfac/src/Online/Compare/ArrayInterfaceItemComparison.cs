@@ -36,8 +36,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
     )
     {
       // Both casts assume the wrapped interface items are IMember.
-      IMember lItem = (IMember)memberNavigator.InterfaceItem;
-      IMember rItem = (IMember)otherMemberNavigator.InterfaceItem;
+      IMember lItem = memberNavigator.InterfaceItem;
+      IMember rItem = otherMemberNavigator.InterfaceItem;
       // When the element types differ, false is returned with no conflict set, so the caller can
       // record its own type conflict.
       if (!this.CheckTypes(lItem.TypeData, rItem.TypeData, classicOnline)) return false;
