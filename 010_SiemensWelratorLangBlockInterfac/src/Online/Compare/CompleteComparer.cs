@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 
         if (lItem == null)
         {
-          InterfaceItemComparison rItemComparison = new InterfaceItemComparison((IMember)rItem, comparisonOptions, CultureInfo.InvariantCulture);
+          InterfaceItemComparison rItemComparison = new InterfaceItemComparison(rItem, comparisonOptions, CultureInfo.InvariantCulture);
           // The index is the target position of the inserted member.
           EditScript scriptEntry = new EditScript(rItemComparison, i, EditReason.Inserted, feedbackContext);
           differenceList.Add(scriptEntry);
@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
       for (int i = 0; i < sourceMembers.Count; i++)
       {
         IMember sourceMember = sourceMembers[i];
-        InterfaceItemComparison item = new InterfaceItemComparison((IMember)sourceMember, comparisonOptions, CultureInfo.InvariantCulture);
+        InterfaceItemComparison item = new InterfaceItemComparison(sourceMember, comparisonOptions, CultureInfo.InvariantCulture);
         // The index here is the position in the list of unmatched members, not the member's
         // position in the source.
         EditScript scriptEntry = new EditScript(item, i, EditReason.Deleted, feedbackContext);
@@ -141,7 +141,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
         }
         else
         {
-          InterfaceItemComparison rItemComparison = new InterfaceItemComparison((IMember)rItem, comparisonOptions, CultureInfo.InvariantCulture);
+          InterfaceItemComparison rItemComparison = new InterfaceItemComparison(rItem, comparisonOptions, CultureInfo.InvariantCulture);
           EditScript scriptEntry = new EditScript(rItemComparison, i, EditReason.Inserted, feedbackContext);
           differenceList.Add(scriptEntry);
           if (stopOnFirstDifference) return differenceList;
@@ -157,7 +157,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
         for (int i = 0; i < sourceMembers.Count; i++)
         {
           IMember sourceMember = sourceMembers[i];
-          InterfaceItemComparison item = new InterfaceItemComparison((IMember)sourceMember, comparisonOptions, CultureInfo.InvariantCulture);
+          InterfaceItemComparison item = new InterfaceItemComparison(sourceMember, comparisonOptions, CultureInfo.InvariantCulture);
           EditScript scriptEntry = new EditScript(item, i, EditReason.Deleted, feedbackContext);
           differenceList.Add(scriptEntry);
           if (stopOnFirstDifference) return differenceList;
