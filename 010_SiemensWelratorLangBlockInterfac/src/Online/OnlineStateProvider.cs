@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
     private IDebugDevice DebugDevice
       => m_DebugDevice ?? (m_DebugDevice = WorkingContextExtensionFacade.Instance.GetCommonService<IDebugService>(m_Declaration.WorkingContext).GetDevice(m_Declaration.Target));
 
-    private ICoreObject CoreObject => m_Declaration.IsAlive ? (ICoreObject)m_Declaration.CoreObject : null;
+    private ICoreObject CoreObject => m_Declaration.IsAlive ? m_Declaration.CoreObject : null;
 
     internal bool IsOnlineCoreObject => OnlineService.IsOnlineObject(CoreObject);
 
@@ -288,7 +288,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
 
     public IOfflineOnlineStatus GetOfflineOnlineStatus()
     {
-      ICoreObject coreObject = m_Declaration.IsAlive ? (ICoreObject)m_Declaration.CoreObject : null;
+      ICoreObject coreObject = m_Declaration.IsAlive ? m_Declaration.CoreObject : null;
       return coreObject?.GetService<IOfflineOnlineStatus>();
     }
   }
