@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
           if (SectionSupportsSetPoint(usage.Section) && usage.HasSetPoint == false)
           {
             usage.HasSetPoint = true;
-            IXmlPartLine l = ((IMemberStructuralView) memberView).Find(usage.MemberID).GetLine();
+            IXmlPartLine l = memberView.Find(usage.MemberID).GetLine();
             if (l.IsSetPoint)
               count++;
           }
@@ -125,7 +125,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
           if (SectionSupportsSetPoint(usage.Section) && usage.HasSetPoint)
           {
             usage.HasSetPoint = false;
-            IXmlPartLine l = ((IMemberStructuralView) memberView).Find(usage.MemberID).GetLine();
+            IXmlPartLine l = memberView.Find(usage.MemberID).GetLine();
             if (l.IsSetPoint)
               count--;
           }
