@@ -417,7 +417,7 @@ internal class InterfaceDataProvider : DataProviderBase, IComparer<KeyValuePair<
 		ConstantValue constantValue = value as ConstantValue;
 		if (constantValue != null && constantValue.ConstantKind == ConstantKind.NamedValue)
 		{
-			return ConstantDisplayStringProvider.GetDisplay((IDeclaration)Declaration, value);
+			return ConstantDisplayStringProvider.GetDisplay(Declaration, value);
 		}
 		return value.DisplayText;
 	}
