@@ -397,7 +397,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
         {
           // Searching inside a structured element restarts at the offset within the element.
           this.m_Offset = remainder;
-          IEnumerable<ILine> enumerable = !((ITypeData) typeData).IsMultiInstance ? (IEnumerable<ILine>) member.Lines : (IEnumerable<ILine>) Utilities.EnumerateParamSectionLines(member, true);
+          IEnumerable<ILine> enumerable = !((ITypeData) typeData).IsMultiInstance ? (IEnumerable<ILine>) member.Lines : Utilities.EnumerateParamSectionLines(member, true);
           IAccessLookupResult lookupResult = this.AbsoluteLookup(enumerable, member, 0);
           if (lookupResult.Result != AccessLookupResult.NoMatch)
             return lookupResult;
@@ -778,17 +778,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       for (int index = 0; index < navPath.Depth; ++index)
       {
         AccessPathPart accessPathPart = navPath[index];
-        ITypeDataPrivate typeData = ((ILineContainer) parent).TypeData;
+        ITypeDataPrivate typeData = parent.TypeData;
         // A parent array must have been given all of its indices before its members can be
         // reached.
         if (((ITypeData) typeData).IsArray && ((ITypeData) typeData).ArrayDimensions.Length != this.m_MemberID.LastIndex.Length)
           return AccessLookupResult.NoMatch;
-        iline = ((ILineContainer) parent).ChildrenPart?.FindMemberByName(accessPathPart.Name);
+        iline = parent.ChildrenPart?.FindMemberByName(accessPathPart.Name);
         if (iline == null)
           return AccessLookupResult.NoMatch;
         if (!Lookup.IsMemberAccessible(iline))
           return AccessLookupResult.NoMatch;
-        ITypeDataPrivate newTypeData = ((ILine) iline).TypeData;
+        ITypeDataPrivate newTypeData = iline.TypeData;
         if (accessPathPart.ArrayIndices != null && accessPathPart.ArrayIndices.Length != 0)
         {
           if (!((ITypeData) newTypeData).IsArray && !((ITypeData) newTypeData).IsAnyString)
@@ -826,7 +826,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
         else if (((ITypeData) newTypeData).IsArray && index + 1 < navPath.Depth)
           return AccessLookupResult.NoMatch;
         if (iline.Has(MemberFlags.BaseClass))
-          this.GetMemberIdForBase((ILineContainer) parent, iline);
+          this.GetMemberIdForBase(parent, iline);
         this.m_MemberID = new MemberID(this.m_MemberID, iline.Id, accessPathPart.ArrayIndices);
         parent = (ILineContainer) iline;
       }
