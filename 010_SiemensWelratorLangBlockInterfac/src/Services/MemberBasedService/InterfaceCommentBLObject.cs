@@ -108,13 +108,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.MemberBasedService
                 if (IsNotAlive || ((MemberContainer)m_Member == null))
                 {
                     MemberID memberID = new MemberID(m_MemberId);
-                    m_Member = (Member)this.MemberView.FindPrivate(memberID);
+                    m_Member = this.MemberView.FindPrivate(memberID);
                     // A member without indices that is missing from the data view is searched
                     // again in a structural view, which then replaces the cached view.
                     if (memberID.IndicesNoClone == null && ((MemberContainer)m_Member == null))
                     {
                         m_MemberView = (MemberView)this.Declaration.CreateStructuralView(ViewElements.Filter_Internal_Technological | ViewElements.Position | ViewElements.CommentPath);
-                        m_Member = (Member)this.MemberView.FindPrivate(memberID);
+                        m_Member = this.MemberView.FindPrivate(memberID);
                     }
                 }
                 return m_Member;
