@@ -425,7 +425,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
                 if (m_RunToTargetIn400SpecialCase)
                 {
                     m_RunToTargetIn400SpecialCase = false;
-                    InstallTemporaryBreakpointAndRunTo(breakpoint.BreakPointAddress.Block, (int)breakpoint.BreakPointAddress.NetId, (int)breakpoint.BreakPointAddress.UId, -1, -1, BreakpointType.RunToCursor, this.EnableOutput, false, true, true);
+                    InstallTemporaryBreakpointAndRunTo(breakpoint.BreakPointAddress.Block, breakpoint.BreakPointAddress.NetId, breakpoint.BreakPointAddress.UId, -1, -1, BreakpointType.RunToCursor, this.EnableOutput, false, true, true);
                 }
                 else if (m_TargetAddress != null)
                 {
