@@ -223,7 +223,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare
 				return true;
 			}
 
-			var unit = (ISplSwUnit)m_UnitManager.GetContainingUnit(coreObject);
+			var unit = m_UnitManager.GetContainingUnit(coreObject);
 			// This keeps objects outside any unit, objects in the default unit, and the unit
 			// object itself. It drops only the members of non-default units.
 			return unit == null || unit.IsDefaultUnit || unit.CoreObject == coreObject;
