@@ -54,7 +54,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
       // A register that resolves to a status bit is read through the RLO register; any other mask
       // is cast straight to the server enum, which relies on both enums sharing numeric values.
       if (dataAddress.StatusBit != null) tisRegister = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask.RLO;
-      else                              tisRegister = (Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.RegisterMask)iRegister;
+      else                              tisRegister = iRegister;
 
       ITisValue iTisValue = null;
       TisResult result = m_TisBreakData.GetRegisterValue(tisRegister, out iTisValue);
