@@ -1893,11 +1893,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                     if (m_InputValue.Type.TypeClass == TypeClass.LReal ||
                         m_InputValue.Type.TypeClass == TypeClass.Real)
                     {
-                        m_TisResult = m_TisValue.Set((double)m_InputValue.ConstantValue.LRealVal);
+                        m_TisResult = m_TisValue.Set(m_InputValue.ConstantValue.LRealVal);
                     }
                     else
                     {
-                        m_TisResult = m_TisValue.Set((long)m_InputValue.ConstantValue.LIntVal);
+                        m_TisResult = m_TisValue.Set(m_InputValue.ConstantValue.LIntVal);
                     }
                     if (m_TisResult != TisResult.Ok)
                     {
