@@ -425,7 +425,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          int obNumber = DetermineObNumber(selectedOB, optimized);
 
          var lookupCriteria = new LookupOrganizationBlock(obNumber);
-         IIECPLObject libraryItem = ((VELVOTROInfo)PLC).PlcLibrary.LookupInLibrary(lookupCriteria)?.ConcretePart;
+         IIECPLObject libraryItem = PLC.PlcLibrary.LookupInLibrary(lookupCriteria)?.ConcretePart;
          if (libraryItem == null)
             return false;
 
