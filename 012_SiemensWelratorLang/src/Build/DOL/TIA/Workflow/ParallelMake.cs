@@ -113,13 +113,13 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
           this.SetMakeLevelOnBlocksAffectedByResetExtensionMemory();
         bool success;
         IReadOnlyCollection<IBlockInfo> readOnlyCollection;
-        using (MakeContext makeContext = new MakeContext((IParallelMakeLogger) this.m_ParallelMakeLogger, this.m_Selection, this.m_BuildParameter, splSwTarget, commonService, this.m_Progress, notifyOnMake))
+        using (MakeContext makeContext = new MakeContext(this.m_ParallelMakeLogger, this.m_Selection, this.m_BuildParameter, splSwTarget, commonService, this.m_Progress, notifyOnMake))
         {
           using (Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection.Detection.BlockChangedDetectorFactory detectorFactory = new Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection.Detection.BlockChangedDetectorFactory(this.m_Target, this.m_BlockInfoFactory))
           {
             IParallelMakeConfiguration parallelMakeConfiguration = this.CreateParallelMakeConfiguration(compileController, makeContext);
             ParallelMakeWorkflow parallelMakeWorkflow = new ParallelMakeWorkflow(this.m_PlcInfo, makeContext, (IBlockChangedDetectorFactory) detectorFactory, (IParallelMakePhaseFactory) new Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.Phases.ParallelMakePhaseFactory((IBlockChangedDetectorFactory) detectorFactory, this.m_BlockInfoFactory, (IBlockDependencyProvider) new BlockDependencyProvider(this.m_BlockInfoFactory), workingContext), commonService);
-            (success, readOnlyCollection) = parallelMakeWorkflow.CompileInternal(parallelMakeConfiguration, (IReadOnlyCollection<IBlockInfo>) ieOrNull);
+            (success, readOnlyCollection) = parallelMakeWorkflow.CompileInternal(parallelMakeConfiguration, ieOrNull);
           }
         }
         // Only non-final phases store their result for the next phase. Add throws if the key
