@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler
                     // reference.
                     if (((IBaseStatement)ps).Operands[1].Operand is IConstant)
                     {
-                        IReference newDestRef = (IReference)CreateNewInstructionCompilerReference(destReference);
+                        IReference newDestRef = CreateNewInstructionCompilerReference(destReference);
                         newDestRef.DebugRequest = DebugRequestFlags.none;
 
                         destRef = newDestRef;
