@@ -262,7 +262,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                             }
                         }
                         multiPathEndsCount += 1;
-                        foundEndGateId = (int)part.UId;
+                        foundEndGateId = part.UId;
                         break;
 
                     case FamilyType.Mcr:
@@ -275,7 +275,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                                 NetCheckErrorLogger.GenerateError(part.UId, BlockLogicError.BL_CHECK_1014);
                             }
                             multiPathEndsCount += 1;
-                            foundEndGateId = (int)part.UId;
+                            foundEndGateId = part.UId;
                         }
                         break;
 
@@ -377,7 +377,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                         if (Parent.PLC.IsClassicPLC)
                         {
                             multiPathEndsCount += 1;
-                            foundEndGateId = (int)part.UId;
+                            foundEndGateId = part.UId;
                         }
                         break;
 
@@ -390,7 +390,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                         if (Parent.PLC.IsClassicPLC)
                         {
                             multiPathEndsCount += 1;
-                            foundEndGateId = (int)part.UId;
+                            foundEndGateId = part.UId;
                         }
                         break;
 
@@ -420,7 +420,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                                 }
 
                                 multiPathEndsCount += 1;
-                                foundEndGateId = (int)part.UId;
+                                foundEndGateId = part.UId;
                             }
                         }
                         break;
