@@ -5,7 +5,7 @@ namespace  Siemens.Welrator.Lang.FLDiagram.DOL.Gates
 {
     class ABCDOutGate : ABCOutGate, IFLDABCDOutGate, IFLDABCOutGate, IFLDEnBoxGate, IFLDBoxGate, IFLDGate
     {
-        public ABCDOutGate(IFLDFamily family, GateTypeInternal type) : base((IFLDFamily)family, type)
+        public ABCDOutGate(IFLDFamily family, GateTypeInternal type) : base(family, type)
         {
         }
 
