@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.ExtensibleGates
             // The loop runs from 1, so a cardinality of 3 adds numbered pins 1, 2 and 3 under the
             // same pin name; a cardinality of 0 adds none and returns the incoming connection
             // unchanged.
-            countOfInputNames = part.GetCardinalityTemplateValue((string) p.TemplateReferenceCardinality);
+            countOfInputNames = part.GetCardinalityTemplateValue(p.TemplateReferenceCardinality);
             for (int i = 1; i <= countOfInputNames; i++)
             {
                 c = new Connection(
