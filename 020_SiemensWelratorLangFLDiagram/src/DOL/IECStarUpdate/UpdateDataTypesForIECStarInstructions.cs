@@ -679,7 +679,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IECStarUpdate
 
       // Classic PLCs match instances by SDT names, or by operand type class for business
       // parameters. Other PLCs match by classic SFC number or by upper-case SFC name.
-      if (((IBlock)Block).PLC.IsClassicPLC)
+      if (Block.PLC.IsClassicPLC)
       {
         if (dataType.TypeClass == TypeClass.StructuredType || dataType.TypeClass == TypeClass.ArrayOfStructDT || dataType.TypeClass == TypeClass.ObjectArrayOfUDT)
         {
