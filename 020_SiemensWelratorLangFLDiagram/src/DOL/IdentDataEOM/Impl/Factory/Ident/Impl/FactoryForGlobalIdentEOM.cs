@@ -373,7 +373,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                                 // The block number is cast to int; values that do not fit in int
                                 // are not checked here.
                                 result.Ident = IdentManager.IdentFactory.CreateTypeOperand(location, blockClass,
-                                    (int)globalSource.BlockNumber.Value, false);
+                                    globalSource.BlockNumber.Value, false);
                             }
 
                             if (result.Success)
