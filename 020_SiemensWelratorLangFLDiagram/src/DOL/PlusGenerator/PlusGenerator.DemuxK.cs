@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 
 			IFLDPlusFragment fragment2 = (IFLDPlusFragment)fragment;
 
-			IFLDPart demux = (IFLDPart)kCon.Part;
+			IFLDPart demux = kCon.Part;
 
 			// Use IC to compile this part
 			if (TryIc && ICCompileHelper.IsReadyForIC(demux))
@@ -338,7 +338,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 			if (jumpHelper.GeneratedJumpCount > 0)
 				jumpHelper.GenerateLabel();
 
-			((IFLDPart)demux).SetStatusAndRlo(statusCalculator, fragment2);
+			demux.SetStatusAndRlo(statusCalculator, fragment2);
 
 			// clean up used temps
 			convertHelper.FreeUsedNatives();
