@@ -165,12 +165,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 							}
 							// This recomputes the array size from the declared bounds. For
 							// example, [0..9] of 16-bit elements gives 10 * 16 = 160 bits.
-							arrayBitSize = (aryDims[0].UpperBound - aryDims[0].LowerBound + 1) * (int) elemBitSize;
+							arrayBitSize = (aryDims[0].UpperBound - aryDims[0].LowerBound + 1) * elemBitSize;
 						}
 						else if (typeData.IsAnyString)
 						{
 							// For strings, the size is the maximum length times the element size.
-							arrayBitSize = typeData.MaxStringLength * (int) elemBitSize;
+							arrayBitSize = typeData.MaxStringLength * elemBitSize;
 						}
 					}
 				}
@@ -187,7 +187,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 			// The largest valid bit offset is one element short of the array end. For example, 160
 			// - 16 = 144, so the offset must lie in 0..144.
 			IIdent endRef = frag.CreateConstantRef(TypeClass.TC_DINT,
-				con.Net.Dependency.IdentManager, (long) (arrayBitSize - (int) elemBitSize), "");
+				con.Net.Dependency.IdentManager, (long) (arrayBitSize - elemBitSize), "");
 
 			// The range check runs on the computed bit offset after the multiply and before the
 			// pointer is built from it.
@@ -355,7 +355,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 			{
 				throw new ArgumentNullException("fragment");
 			}
-			IFLDPlusFragment data = (IFLDPlusFragment) fragment;
+			IFLDPlusFragment data = fragment;
 			IPlusStatement oStatement = null;
 			// If the wire is missing, short, commutative, split or a long simple assign, nothing
 			// is stored here. The right-hand part is marked as already compiled and null is
@@ -410,7 +410,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 			{
 				throw new ArgumentNullException("fragment");
 			}
-			IFLDPlusFragment data = (IFLDPlusFragment) fragment;
+			IFLDPlusFragment data = fragment;
 			// The RLO is negated before the store only when the connection is negated.
 			if (con.Negated)
 			{
