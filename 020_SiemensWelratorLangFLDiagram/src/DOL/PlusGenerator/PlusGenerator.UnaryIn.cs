@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             bool andNot = false;
             // The out connection of the contact's own part is looked up, not the con passed in, so
             // the operator reflects the preceding gate.
-            IFLDPartConnection preCon = (IFLDPartConnection) con.Part.AccessHelper.GetConnection(PinNames.Out);
+            IFLDPartConnection preCon = con.Part.AccessHelper.GetConnection(PinNames.Out);
             OperatorLogicType lType = GetPreOperatorType(preCon, ref andNot);
 
             PlusOperator op = GetPreGateOperator(
