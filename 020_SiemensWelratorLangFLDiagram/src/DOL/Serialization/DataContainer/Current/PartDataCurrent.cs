@@ -262,16 +262,16 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.Curren
             if (m_Equation != null)
             {
                 // The cast on a non-nullable bool has no effect.
-                bOk &= partSerializer.AddEquation((bool)m_Equation.Valid, m_Equation.Equation);
+                bOk &= partSerializer.AddEquation(m_Equation.Valid, m_Equation.Equation);
             }
             if (m_ViewInfo != null)
             {
                 bOk &= partSerializer.AddViewInfo(
-                    (bool)m_ViewInfo.Start, 
-                    (int)m_ViewInfo.Heigth, 
-                    (int)m_ViewInfo.Width,
-                    (int)m_ViewInfo.XPos, 
-                    (int)m_ViewInfo.YPos);
+                    m_ViewInfo.Start, 
+                    m_ViewInfo.Heigth, 
+                    m_ViewInfo.Width,
+                    m_ViewInfo.XPos, 
+                    m_ViewInfo.YPos);
             }
             if (m_NegatedConnections != null)
             {
