@@ -158,11 +158,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.V14
             if (m_ViewInfo != null)
             {
 				bOk &= wireSerializer.AddViewInfo(
-                    (bool)m_ViewInfo.Start,
-                    (int)m_ViewInfo.Heigth, 
-                    (int)m_ViewInfo.Width, 
-                    (int)m_ViewInfo.XPos, 
-                    (int)m_ViewInfo.YPos);
+                    m_ViewInfo.Start,
+                    m_ViewInfo.Heigth, 
+                    m_ViewInfo.Width, 
+                    m_ViewInfo.XPos, 
+                    m_ViewInfo.YPos);
             }
 
             if (m_Layer != null)
