@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14
         {
             // Each call replaces the previous net. Only the last added net is processed in Done.
             Impl.NetBaseV14 feedback = this.GetNewBaseNet();
-            m_ExchangeNet = (Impl.NetBaseV14)feedback;
+            m_ExchangeNet = feedback;
             return m_ExchangeNet;
         }
 
