@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.UpdateV11Cont
         {
             // The cast fails with an exception if the ident manager returns an object that is not
             // an IIdent.
-            return (IIdent)Dependency.IdentManager.Get(refId);
+            return Dependency.IdentManager.Get(refId);
         }
 
         /// <summary>
