@@ -90,8 +90,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.NetWriter.Current.Im
             // whenever an equation container exists.
             if (m_PartData.Equation != null)
             {
-                string writtenEquation = (string)m_PartData.Equation.Equation;
-                bool writtenEquationValid = (bool)m_PartData.Equation.Valid;
+                string writtenEquation = m_PartData.Equation.Equation;
+                bool writtenEquationValid = m_PartData.Equation.Valid;
 
                 newPart.PartAttributes.Equation = writtenEquation;
                 newPart.PartAttributes.EquationValid = writtenEquationValid;
@@ -469,7 +469,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.NetWriter.Current.Im
 
         public bool AddLayer(PlcLanguages.FLGraphicEditor.ElementLayer layer)
         {
-            m_PartData.Layer = (PlcLanguages.FLGraphicEditor.ElementLayer)layer;
+            m_PartData.Layer = layer;
 
 
             return true;
