@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.NetWriter.Current.Im
         {
             bool success = true;
 
-            this.m_ReferenceData.Layer = (PlcLanguages.FLGraphicEditor.ElementLayer)layer;
+            this.m_ReferenceData.Layer = layer;
 
             return success;
         }
