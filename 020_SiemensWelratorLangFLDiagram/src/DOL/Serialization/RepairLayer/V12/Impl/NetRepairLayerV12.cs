@@ -183,7 +183,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.RepairLayer.V12.Impl
                         // info according to the element's type, and is null in the slots that do
                         // not match.
                         errorFeedback.LogNetError(Feedback.Interface.ErrorKind.DiagramLayoutRepairMultipleUIdInfo,
-                            ErrorFeedbackExtension.GetNewExtendedErrorInfo(uidElement is WireBaseV12 ? (int?)uidElement.UId : null, uidElement is PartBaseV12 ? (int?)uidElement.UId : null, uidElement is ReferenceBaseV12 ? (int?)uidElement.UId : null, null, null, null, null, null, null, null, null, null, null));
+                            ErrorFeedbackExtension.GetNewExtendedErrorInfo(uidElement is WireBaseV12 ? uidElement.UId : null, uidElement is PartBaseV12 ? uidElement.UId : null, uidElement is ReferenceBaseV12 ? uidElement.UId : null, null, null, null, null, null, null, null, null, null, null));
                     }
                     else
                     {
