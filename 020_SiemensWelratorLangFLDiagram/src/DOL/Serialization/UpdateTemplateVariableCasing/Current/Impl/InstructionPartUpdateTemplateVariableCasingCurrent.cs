@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.UpdateTemplateVariab
 			// differs; otherwise the same instance is returned.
 			if (!String.Equals(correctName, templateValueOld.Name))
 			{
-				templateValueNew = new TemplateValue((TemplateType)templateValueOld.Type, correctName, templateValueOld.Value);
+				templateValueNew = new TemplateValue(templateValueOld.Type, correctName, templateValueOld.Value);
 			}
 
 			return templateValueNew;
@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.UpdateTemplateVariab
 
 				if (!String.Equals(correctValue, templateValueOld.Value))
 				{
-					templateValueNew = new TemplateValue((TemplateType)templateValueOld.Type, templateValueOld.Name, correctValue);
+					templateValueNew = new TemplateValue(templateValueOld.Type, templateValueOld.Name, correctValue);
 				}
 			}
 
