@@ -735,7 +735,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
             // to read.
             if (!(Instruction.IsLast)) {
                 // Peek ahead at next instruction
-                nextInstruction = (AwlInstruction)GetInstructionRelative(1);
+                nextInstruction = GetInstructionRelative(1);
                 if (nextInstruction != null) {
                     switch (nextInstruction.Operation) {
                         case AwlOperator.BLD:
@@ -761,7 +761,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
             workingTokenType = AwlTokenType.ZRcoil;
             if (!(Instruction.IsLast)) {
                 // Peek ahead at next instruction
-                nextInstruction = (AwlInstruction)GetInstructionRelative(1);
+                nextInstruction = GetInstructionRelative(1);
                 if (nextInstruction != null) {
                     switch (nextInstruction.Operation) {
                         case AwlOperator.U:
@@ -829,7 +829,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
         private void caseSave(ref AwlInstruction nextInstruction, ref AwlTokenType workingTokenType)
         {
             workingTokenType = AwlTokenType.SAVE;   // FIRST ASSUMPTION
-            nextInstruction = (AwlInstruction)GetInstructionRelative(1);   // Look ahead
+            nextInstruction = GetInstructionRelative(1);   // Look ahead
             // SAVE followed by BEB becomes one token, and the BEB is used up.
             if (nextInstruction != null && nextInstruction.Operation == AwlOperator.BEB) {
                 workingTokenType = AwlTokenType.SAVE_BEB;
@@ -841,7 +841,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
         {
             workingTokenType = AwlTokenType.Scoil;  // FIRST ASSUMPTION
             // Always see what's next!
-            nextInstruction = (AwlInstruction)GetInstructionRelative(1);
+            nextInstruction = GetInstructionRelative(1);
             if (nextInstruction != null) {
                 switch (nextInstruction.Operation) {
                     case AwlOperator.U:
@@ -875,11 +875,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
             // follower of the L it is a plain R.
             workingTokenType = AwlTokenType.Rcoil;   // First assumption
             // Always see what's next!
-            nextInstruction = (AwlInstruction)GetInstructionRelative(1);
+            nextInstruction = GetInstructionRelative(1);
             if (nextInstruction != null) {
                 switch (nextInstruction.Operation) {
                     case AwlOperator.L:
-                        twoAheadInstruction = (AwlInstruction)GetInstructionRelative(2);
+                        twoAheadInstruction = GetInstructionRelative(2);
                         if (twoAheadInstruction != null) {
                             switch (twoAheadInstruction.Operation) {
                                 case AwlOperator.SV:
@@ -926,7 +926,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
             workingTokenType = AwlTokenType.L;
             // What's next? Peek ahead
             if (!IsDone) {
-                nextInstruction = (AwlInstruction)GetInstructionRelative(1);
+                nextInstruction = GetInstructionRelative(1);
                 if (nextInstruction != null) {
                     switch (nextInstruction.Operation) {
                         case AwlOperator.LoadD:
@@ -941,7 +941,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
                             m_tree.Parameter2 = nextInstruction.Reference;                            
                             MoveToNextInstruction();
                             if (!IsDone) {
-                                nextInstruction = (AwlInstruction)GetInstructionRelative(1);
+                                nextInstruction = GetInstructionRelative(1);
                                 // The upper value is CmpEQD because the comparison operators from
                                 // CmpLEI to CmpEQD sit in one range of the enum; that range also
                                 // holds the real and double-integer comparisons. Reordering
@@ -953,7 +953,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
                             }                            
                             break;
                         case AwlOperator.S:
-                            twoAheadInstruction = (AwlInstruction)GetInstructionRelative(2);
+                            twoAheadInstruction = GetInstructionRelative(2);
                             if (twoAheadInstruction != null) {
                                 switch (twoAheadInstruction.Operation) {
                                     case AwlOperator.U:
@@ -1038,7 +1038,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
 
         private void TimerCommon(ref AwlInstruction twoAheadInstruction, AwlTokenType nonCoilType, ref AwlTokenType workingTokenType, AwlInstruction nextInstruction)
         {
-            twoAheadInstruction = (AwlInstruction)GetInstructionRelative(2);
+            twoAheadInstruction = GetInstructionRelative(2);
             if (twoAheadInstruction != null) {
                 switch (twoAheadInstruction.Operation) {
                     case AwlOperator.U:
@@ -1110,7 +1110,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
         {
             workingTokenType = AwlTokenType.ASGN; // First Assuption           
 
-            nextInstruction = (AwlInstruction)GetInstructionRelative(1);
+            nextInstruction = GetInstructionRelative(1);
             if (nextInstruction != null) {
                 // Test for T_BOOL, signals end of compiler memory TAP
                 bool isCompilerMemoryBit = m_tree.CurrentToken.Instruction.IsCompilerMemory();
@@ -1148,7 +1148,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
                             isSymmetric = Instruction.Reference.Ident.RefId == nextInstruction.Reference.Ident.RefId;
                         }
                         if (isSymmetric) {                                                        
-                            twoAheadInstruction = (AwlInstruction)GetInstructionRelative(2);
+                            twoAheadInstruction = GetInstructionRelative(2);
                             if (twoAheadInstruction != null) {
                                 // With another assign two steps on, the pair stays plain ASGN
                                 // unless the next check applies.
@@ -1196,7 +1196,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
 
             // A CALL at the very end of the network has no following instruction and fails the
             // whole token.
-            nextInstruction = (AwlInstruction)GetInstructionRelative(1);
+            nextInstruction = GetInstructionRelative(1);
             if (nextInstruction != null) {
                 switch (nextInstruction.Operation) {
                     case AwlOperator.U:
@@ -1259,9 +1259,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
             switch (Instruction.Operation) {
                 case AwlOperator.U:
                 case AwlOperator.UN:
-                    AwlInstruction next = (AwlInstruction)GetInstructionRelative(1);                    
+                    AwlInstruction next = GetInstructionRelative(1);                    
                     if (next != null && next.Operation == AwlOperator.Assign) {
-                        next = (AwlInstruction)GetInstructionRelative(2);
+                        next = GetInstructionRelative(2);
                         if (next != null) {
                             // Takes the first operand of the statement two steps ahead before
                             // checking that it is a BLD, so that statement must have at least one
@@ -1550,10 +1550,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
         {
             // A single L between this instruction and the coil is skipped, so the check looks at
             // the instruction one or two steps ahead.
-            AwlInstruction workingNext = (AwlInstruction)GetInstructionRelative(1);
+            AwlInstruction workingNext = GetInstructionRelative(1);
             if (workingNext != null) {
                 if (workingNext.Operation == AwlOperator.L) {
-                    workingNext = (AwlInstruction)GetInstructionRelative(2);
+                    workingNext = GetInstructionRelative(2);
                 }
             }
             if (workingNext != null) {
