@@ -155,11 +155,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
       {
         if (m_Net != null && m_FLDRefId != 0 && FLDRef != null)
         {
-          return (string)FLDRef.DisplayName;
+          return FLDRef.DisplayName;
         }
         else if (m_IIdent != null && m_IIdent is ISimpleAccess)
         {
-          return (String)((ISimpleAccess)m_IIdent).Display();
+          return ((ISimpleAccess)m_IIdent).Display();
         }
         else if (m_IIdent != null && m_IIdent is ILabel)
         {
@@ -229,7 +229,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
       }
       else
       {
-        fref = (IFLDReference)Net.NetBuilder.CreateReference(uid, ElementAddMode.Append, -1);
+        fref = Net.NetBuilder.CreateReference(uid, ElementAddMode.Append, -1);
       }
       fref.Ident = ident;
       return fref;
