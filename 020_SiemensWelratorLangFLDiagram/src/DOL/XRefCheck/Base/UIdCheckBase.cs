@@ -111,7 +111,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck.Base
         throw new ArgumentNullException(nameof (result));
       // Deferred so the string is built only when logged or shown.
       Func<string> logMsgProvider = (Func<string>) (() => {
-        string fromUidsWithError = this.GetStringFromUidsWithError((IList<int>) uidsWithError, "The following UId(s) are invalid in the network:");
+        string fromUidsWithError = this.GetStringFromUidsWithError(uidsWithError, "The following UId(s) are invalid in the network:");
         return "UIds check result:\r\n" + (string.IsNullOrWhiteSpace(fromUidsWithError) ? "  No inconsitency found." : fromUidsWithError);
       });
       // The user is notified only for real errors and when notification is enabled; the log gets
