@@ -330,7 +330,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
             //slotOffsetIdent: used for serialization/deserialization of NativeIndirect with slot offset
                 slotOffsetIdentRefId.GetValueOrDefault(),
                 constOffset,
-                (uint)number,
+                number,
                 enlocation
                 );
             // Checks the operand attributes from the file against the rebuilt identifier; a
