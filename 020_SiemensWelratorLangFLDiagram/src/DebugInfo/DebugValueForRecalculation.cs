@@ -921,7 +921,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                 {
                     if (AggregatedDebugValue is IDebugValueForSTL)
                     {
-                        result.DataAddress.DataType = ( (IDebugValue)AggregatedDebugValue ).DataType;
+                        result.DataAddress.DataType = AggregatedDebugValue.DataType;
                     }
                      else if (AggregatedDebugValue is DebugValueForRecalculation)
                     {
