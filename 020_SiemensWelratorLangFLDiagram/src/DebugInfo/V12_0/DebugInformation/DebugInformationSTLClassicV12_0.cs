@@ -142,7 +142,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
                 return false;
 
             // jump
-            if (lookAtKey is LookAtKeyBase && ((LookAtKeyBase)lookAtKey).Key == LookAtKeyEnum.Jump)
+            if (lookAtKey is LookAtKeyBase && lookAtKey.Key == LookAtKeyEnum.Jump)
                 return true;
 
             // switch jump (integer select)
