@@ -128,7 +128,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
             // The container holds the operator as a raw value, and the cast reinterprets it as
             // AwlOperator. A value with no matching case falls through and the method returns
             // null.
-            switch ((AwlOperator) statementDebugValueContainer.AwlOperator)
+            switch (statementDebugValueContainer.AwlOperator)
             {
                 case AwlOperator.A:
                     recalculateStatementMethodSTL = m_DebugStatusRecalculatorSTL.CalcA;
