@@ -128,7 +128,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.InitialValuesAcquisition.ProDiag.Ident
             if (illegalInterfaceAccessChecker.IsIllegalInterfaceAccess(sourceIdent))
             {
                 // Do not create an InterfaceAccess, because this would be added to the ComProject as cross reference which would cause the UnsupportedVariable error
-                IInterfaceAccess newFakeInterfaceAccessIdent = (IInterfaceAccess)TargetIdentManager.IdentFactory.CreateInterfaceAccess(null, 0, OperandWidth.Byte, Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea.Unknown);
+                IInterfaceAccess newFakeInterfaceAccessIdent = TargetIdentManager.IdentFactory.CreateInterfaceAccess(null, 0, OperandWidth.Byte, Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea.Unknown);
                 identRefIdReplacements[sourceIdent.RefId] = newFakeInterfaceAccessIdent.RefId;
                 return identRefIdReplacements;
             }
