@@ -184,7 +184,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         {
             // The block is looked up by name only and accepted only when its type is among the
             // allowed types; a same-named block of another type leads to tref creation.
-            IIECPLObject blockByName = (IIECPLObject)identManager.PLC.Lookup.FindBlockByName(null, name, BlockClass.TYPE_UNDEFINIED);
+            IIECPLObject blockByName = identManager.PLC.Lookup.FindBlockByName(null, name, BlockClass.TYPE_UNDEFINIED);
             if (blockByName != null)
             {
                 if (types.Contains(blockByName.Blocktype))
