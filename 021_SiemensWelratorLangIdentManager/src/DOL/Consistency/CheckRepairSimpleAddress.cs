@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         {          
             // The cast assumes the tag address is always an IecplTagAddress; any other kind throws
             // here.
-            IecplTagAddress address = (IecplTagAddress) m_ImTag.Address;
+            IecplTagAddress address = m_ImTag.Address;
             uint            offset  = address.AbsoluteBitAddressOrIndex;
             OperandRange    range   = address.Range;
 
