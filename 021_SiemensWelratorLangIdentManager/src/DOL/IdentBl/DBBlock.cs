@@ -217,7 +217,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       // we refer to an FB but siemens in handling IDBs of non hybrid fbs, (fbs with s7 and s7 pro IDB code) doesn't set a type 
       // there are to many "clients" of td in that case so we don't set the type, we also shouldn't set the state to valid, but setting the state to mismatch would also be wrong
       // siemens will change to set correct types for fbs in the future versions
-      if (IsInstance && (((IIECPLObject)blockForTypeCreation).Blocktype == BlockClass.FunctionBlock || ((IIECPLObject)blockForTypeCreation).Blocktype == BlockClass.SystemFunction || ((IIECPLObject)blockForTypeCreation).Blocktype == BlockClass.UserFunction))
+      if (IsInstance && (blockForTypeCreation.Blocktype == BlockClass.FunctionBlock || blockForTypeCreation.Blocktype == BlockClass.SystemFunction || blockForTypeCreation.Blocktype == BlockClass.UserFunction))
       {
         return IdentStates.LinkedTypeMismatch;
       }
