@@ -367,7 +367,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       string currentVersionGuid;
 
       // The cast assumes the linked proxy reports a version id; a null value would throw here.
-      Guid version = (Guid)m_InstructionIdent.LibElementServices.GetVersionIdOfLinkedProxy();
+      Guid version = m_InstructionIdent.LibElementServices.GetVersionIdOfLinkedProxy();
       oldVersionId = version.ToString();
       currentVersionGuid = m_InstructionIdent.LibElementServices.GetCurrentVersionGuidString();
 
