@@ -638,8 +638,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             // These casts require the caller to pass List<string> and List<ISplSwType> (or null)
             // for the parameter names and types; any other IList implementation throws
             // InvalidCastException here.
-            return LibraryService.GetTemplateCardinality(m_GenericInterface, templateCardinalityName, (List<string>)paramName, (List<ISplSwType>)paramType, (IList<string>)operationName,
-                                                                     (IList<string>)operationType, typeOfCompiler, m_Target);
+            return LibraryService.GetTemplateCardinality(m_GenericInterface, templateCardinalityName, (List<string>)paramName, (List<ISplSwType>)paramType, operationName,
+                                                                     operationType, typeOfCompiler, m_Target);
         }
 
 
