@@ -723,7 +723,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 				throw new ArgumentNullException("structuredTagAccess");
 
             // Sub-DataTypeBlock
-            IDataTypeBlockInternal subDataTypeBlockInternalToUse = (IDataTypeBlockInternal)structuredTagAccess.GetDataTypeBlock();
+            IDataTypeBlockInternal subDataTypeBlockInternalToUse = structuredTagAccess.GetDataTypeBlock();
 
             // Substitute inner DataTypeBlock.
             IDataTypeBlockInternal subDataTypeBlockInternal = subDataTypeBlockInternalToUse == null ? null : DepositDataTypeBlock(subDataTypeBlockInternalToUse); // deposited sub datatype block ref id (may be different from that of the original!)
