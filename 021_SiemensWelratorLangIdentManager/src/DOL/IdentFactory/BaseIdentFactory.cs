@@ -274,7 +274,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory {
         /// </summary>
         public IGlobalAccess CreateGlobalAccess(int dbNumber, uint absOffset, uint bitSize,
             ParameterArea dbArea, TypeClass accessedType, AccessModifier modifier, bool isByteBoolAccess) {
-            return ((IInterfaceIdentFactory) InterfaceSubsystem).CreateGlobalAccess(dbNumber, absOffset, bitSize, dbArea, accessedType, modifier,
+            return InterfaceSubsystem.CreateGlobalAccess(dbNumber, absOffset, bitSize, dbArea, accessedType, modifier,
                 isByteBoolAccess, true);
         }
 
