@@ -764,7 +764,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks {
                             this.AdaptIdentsToBlockNameChange(bobj, eventDispatcher, idents, result);
                         }
 
-                        List<ISimaticStorage> foundStorages = this.FindUnlinkedSimaticStoragesForBlock((IIECPLObject)bobj);
+                        List<ISimaticStorage> foundStorages = this.FindUnlinkedSimaticStoragesForBlock(bobj);
                         if (foundStorages.Count > 0) {
                             this.AdaptSimaticStorageIdents(foundStorages, eventDispatcher, result.MainBlock);
                         }
