@@ -191,7 +191,7 @@ namespace Siemens.Welrator.Lang.IPI.BL.MemberStructureData
 			var parentMember = ((MemberStructureDataUsingIPIMember)m_Owner).Member;
 			var container = parentMember.Children as ArrayIpiMemberContainer;
 			if (container == null) throw new ArgumentException("unexpected children container type: " + member);
-			return (int) container.IndexOf(arrayMember);
+			return container.IndexOf(arrayMember);
 		}
 
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
