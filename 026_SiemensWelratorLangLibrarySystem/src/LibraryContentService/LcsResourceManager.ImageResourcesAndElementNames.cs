@@ -125,7 +125,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 					{
 						// Meeting the same name again with the same type GUID is accepted. Only a
 						// second, different type GUID under one name on one PLC is an error.
-						if (tempTypeGuid != (Guid)internalElementNodeElement.TypeGuid)
+						if (tempTypeGuid != internalElementNodeElement.TypeGuid)
 							throw new BlockLogicException("The Name '" + name +
 								"' is used on PLC '" + plcName + "'" +
 								" by two differnt library elements with Type-Guid: " + tempTypeGuid +
@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 					}
 					else
 					{
-						plcNamespaceListHt.Add(name, (Guid)internalElementNodeElement.TypeGuid);
+						plcNamespaceListHt.Add(name, internalElementNodeElement.TypeGuid);
 					}
 				}
 				// PLC noch nicht angelegt
@@ -141,7 +141,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 				{
 					// The first name seen for a PLC creates that PLC's map.
 					plcNameHtTypeGuidHt.Add(plcName, new PEDictionary<string, Guid>());
-					plcNameHtTypeGuidHt[plcName].Add(name, (Guid)internalElementNodeElement.TypeGuid);
+					plcNameHtTypeGuidHt[plcName].Add(name, internalElementNodeElement.TypeGuid);
 				}
 
 				// For elements of type "F", the upper-case type GUID string is also registered as
@@ -153,12 +153,12 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 					if (m_PlcDefaultNsNameHtTypeGuidHt.TryGetValue(plcName, out plcNamespaceListHt))
 					{
 						if (!plcNamespaceListHt.ContainsKey(defaultNsName))
-							plcNamespaceListHt.Add(defaultNsName, (Guid)internalElementNodeElement.TypeGuid);
+							plcNamespaceListHt.Add(defaultNsName, internalElementNodeElement.TypeGuid);
 					}
 					else
 					{
 						m_PlcDefaultNsNameHtTypeGuidHt.Add(plcName, new PEDictionary<string, Guid>());
-						m_PlcDefaultNsNameHtTypeGuidHt[plcName].Add(defaultNsName, (Guid)internalElementNodeElement.TypeGuid);
+						m_PlcDefaultNsNameHtTypeGuidHt[plcName].Add(defaultNsName, internalElementNodeElement.TypeGuid);
 					}
 				}
 			}
@@ -184,8 +184,8 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 									List<Guid> tempList;
 									if (plcNameHt.TryGetValue(name, out tempList))
 									{
-										if (!tempList.Contains((Guid)internalElementNodeElement.TypeGuid))
-											tempList.Add((Guid)internalElementNodeElement.TypeGuid);
+										if (!tempList.Contains(internalElementNodeElement.TypeGuid))
+											tempList.Add(internalElementNodeElement.TypeGuid);
 									}
 									else
 									{
@@ -194,7 +194,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 										// GUIDs not yet in the list.
 										plcNameHt.Add(name, new List<Guid>());
 										plcNameHt[name].Add(tempTypeGuid);
-										plcNameHt[name].Add((Guid)internalElementNodeElement.TypeGuid);
+										plcNameHt[name].Add(internalElementNodeElement.TypeGuid);
 									}
 								}
 								else
@@ -202,7 +202,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 									plcDuplicateNameHtTypeGuidListHt.Add(plcName, new PEDictionary<string, List<Guid>>());
 									plcDuplicateNameHtTypeGuidListHt[plcName].Add(name, new List<Guid>());
 									plcDuplicateNameHtTypeGuidListHt[plcName][name].Add(tempTypeGuid);
-									plcDuplicateNameHtTypeGuidListHt[plcName][name].Add((Guid)internalElementNodeElement.TypeGuid);
+									plcDuplicateNameHtTypeGuidListHt[plcName][name].Add(internalElementNodeElement.TypeGuid);
 								}
 							}
 							// A name claimed by two different type GUIDs stays in the map but is
@@ -215,7 +215,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 					}
 					else
 					{
-						plcClassicNamespaceListHt.Add(name, (Guid)internalElementNodeElement.TypeGuid);
+						plcClassicNamespaceListHt.Add(name, internalElementNodeElement.TypeGuid);
 					}
 
 				}
@@ -223,7 +223,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 				else
 				{
 					plcNameHtTypeGuidHt.Add(plcName, new PEDictionary<string, Guid>());
-					plcNameHtTypeGuidHt[plcName].Add(name, (Guid)internalElementNodeElement.TypeGuid);
+					plcNameHtTypeGuidHt[plcName].Add(name, internalElementNodeElement.TypeGuid);
 				}
 			}
 		}
