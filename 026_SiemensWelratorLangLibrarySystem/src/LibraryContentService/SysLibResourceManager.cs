@@ -597,8 +597,8 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
                 {
                     return true;
                 }
-                int highestDigitAct = (int)LcsResourceManager.GetHighestDigit(actVersion[keyMajor]);
-                int highestDigitStored = (int)LcsResourceManager.GetHighestDigit(storedVersion[keyMajor]);
+                int highestDigitAct = LcsResourceManager.GetHighestDigit(actVersion[keyMajor]);
+                int highestDigitStored = LcsResourceManager.GetHighestDigit(storedVersion[keyMajor]);
                 if (LcsResourceManager.CompareDisplayVersions(LcsResourceManager.MajorMinorVersionToDisplayVersion(keyMajor, highestDigitAct), LcsResourceManager.MajorMinorVersionToDisplayVersion(keyMajor, highestDigitStored)) > 0)
                 {
                     return true;
