@@ -256,7 +256,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
         private static T GetOmsPlusBlockAttributeValue<T>(Object onlineBlock, Automation.OMSPlus.IDs.DB.Attribute_Ids attributeIds)
         {
             // Boxing to object first lets the untyped attribute value be cast to any requested T.
-            return (T)(object)OmsPlusBlockUtilities2.GetAttributeValue(onlineBlock, (uint)attributeIds);
+            return (T)OmsPlusBlockUtilities2.GetAttributeValue(onlineBlock, (uint)attributeIds);
         }
 
         /// <summary>
