@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
             if (tagAccess == null)
                 return null;
 
-            ITargetInfoContainer targetInfo = (ITargetInfoContainer) target.GetTargetInfo();
+            ITargetInfoContainer targetInfo = target.GetTargetInfo();
 
             IMDDService mmdService = targetInfo.MDD;
 
