@@ -171,7 +171,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online
             ((PlusLoadContextData)loadContext.LoadContextData).MddService = mddService;
             loadContext.RidService = new RidServiceFactory().GetRidService(offlineTarget);
 
-            var version = MddAsomMapper.GetAsomVersion((IMDDService)mddService);
+            var version = MddAsomMapper.GetAsomVersion(mddService);
             switch (version)
             {
                 case MddAsomMapper.AsomVersion.V1:
