@@ -219,8 +219,8 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v08
                 return null;
             }
             return m_TransformerObjects.FirstOrDefault(transformer =>
-                mapper.IsClass((uint)transformer.ClassRid) ||
-                mapper.RID.RID == (uint)transformer.ClassRid);
+                mapper.IsClass(transformer.ClassRid) ||
+                mapper.RID.RID == transformer.ClassRid);
         }
 
         private List<ITransformerAdapter> m_TransformerObjects;
