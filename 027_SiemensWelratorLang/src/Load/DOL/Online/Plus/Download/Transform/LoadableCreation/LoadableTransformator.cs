@@ -72,13 +72,13 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Loadable
       if (description == null)
         throw new ArgumentNullException(nameof (description));
       ILoadableBuilder loadableBuilder = this.m_LoadableBuilderFactory.CreateBuilder();
-      IDataAccessResult result = (IDataAccessResult) this.m_ConfigurationFacade.DescriptionTransformer.Transform(description, loadableBuilder, this.m_Context);
+      IDataAccessResult result = this.m_ConfigurationFacade.DescriptionTransformer.Transform(description, loadableBuilder, this.m_Context);
       // On failure the partly filled builder is dropped and the provider is returned as null.
       if (result.Failed)
         return (result, (ILoadableProvider) null);
       foreach (IIECPLObject block in description.Blocks)
       {
-        result = (IDataAccessResult) this.m_ConfigurationFacade.IecplObjectTransformer.Transform(block, loadableBuilder, this.m_Context);
+        result = this.m_ConfigurationFacade.IecplObjectTransformer.Transform(block, loadableBuilder, this.m_Context);
         if (result.Failed)
           return (result, (ILoadableProvider) null);
       }
