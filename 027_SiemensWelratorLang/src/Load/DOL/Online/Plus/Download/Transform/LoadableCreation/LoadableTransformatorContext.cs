@@ -163,7 +163,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Loadable
       // Without a content factory there is no content to serialize, so an empty array is returned.
       if (this.m_PlcContentFactory == null)
         return Array.Empty<byte>();
-      VelvoTroContentInfo plcContent = this.m_PlcContentFactory.CreatePlcContent((IOfflineModel) this.OfflineModel);
+      VelvoTroContentInfo plcContent = this.m_PlcContentFactory.CreatePlcContent(this.OfflineModel);
       // Every entity is stamped with the download timestamp before serializing, so the content
       // matches this download.
       foreach (VelvoTroEntityInfo entity in plcContent.GetEntities())
