@@ -958,7 +958,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                     error = this.RecreateIfr(splAsObject, 7564U, ifrStrings);
                     if (error.Failed)
                         return error;
-                    Siemens.Welrator.Lang.IFR.IfrBlockExtensionDataSupport.Deserialize((Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject)iecplObject, (IList<string>)ifrStrings, (IList<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>)new List<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>());
+                    Siemens.Welrator.Lang.IFR.IfrBlockExtensionDataSupport.Deserialize(iecplObject, (IList<string>)ifrStrings, (IList<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>)new List<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>());
                     Siemens.Welrator.PlcLanguages.BlockLogic.IInternalUserDataType internalUserDataType = (Siemens.Welrator.PlcLanguages.BlockLogic.IInternalUserDataType)iecplObject;
                     Siemens.Welrator.Lang.Blocks.DOLExternal.IPlusTypeLoadableBinary loadablePlusBinary = internalUserDataType.GetOrCreateLoadablePlusBinary();
                     loadablePlusBinary.WorkMemoryRequired = (long)workMemorySize;
@@ -1640,7 +1640,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
             if (!blockAttributesHash.SequenceEqual(storedHash))
             {
                 Siemens.Welrator.PlcLanguages.Utilities.IFeedback feedback = new Siemens.Welrator.PlcLanguages.Utilities.FeedbackBuilder().SetServiceId("FeedbackBlocklogic").SetMessageId("BL_SECURITY_CORRUPTED_BLOCK").SetDisplayStrategy(Siemens.Automation.CommonServices.DisplayStrategy.FeedbackAndDialog).SetArguments(new object[1] { splAsObject.Name }).Build();
-                feedback.Log((Siemens.Automation.Basics.IWorkingContext)this.LoadContext.WorkingContext);
+                feedback.Log(this.LoadContext.WorkingContext);
             }
             // Success here means the stored hash could be read, whether or not it matched.
             return dataAccessResult.ToOmspError();
