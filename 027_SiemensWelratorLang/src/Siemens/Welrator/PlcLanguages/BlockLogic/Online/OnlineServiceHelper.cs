@@ -478,7 +478,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             {
                 // The size is narrowed from the MDD value to int; the method always returns true,
                 // even when no plus attributes exist.
-                this.ConsistencySize = (int)plusDownloadAttributes.ConsistencySize;
+                this.ConsistencySize = plusDownloadAttributes.ConsistencySize;
             }
 
             return true;
