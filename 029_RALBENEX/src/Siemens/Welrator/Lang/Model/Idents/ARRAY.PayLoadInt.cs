@@ -304,7 +304,7 @@ namespace Siemens.Welrator.Lang.Model.Idents {
                 if (index >= m_ArrayBuffer.Count) {
                     throw new ArgumentOutOfRangeException("index", "Index is greater than Count.");
                 }
-                return (PayLoadInt)m_ArrayBuffer.GetItem(index);
+                return m_ArrayBuffer.GetItem(index);
             }
             set {
                 if (index < 0) {
