@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
 			}
 			else
 			{
-				uint val = (uint)value;
+				uint val = value;
 				this.m_Data[index] = val;
 			}
 			return retBuffer;
@@ -214,7 +214,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
 			else
 			{
 				GrowBuffer();
-				uint val = (uint)value;
+				uint val = value;
 				this.m_Data[this.m_Count++] = val;
 				index = this.m_Count - 1;
 			}
@@ -248,7 +248,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
 			else
 			{
 				GrowBuffer();
-				uint val = (uint)value;
+				uint val = value;
 				if (index == this.m_Count)
 				{
 					this.m_Data[index] = val;
