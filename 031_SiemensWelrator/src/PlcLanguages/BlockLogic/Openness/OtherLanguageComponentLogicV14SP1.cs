@@ -39,7 +39,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             //export (ATTRIBUTES etc.)
             ((GeneralAttributesOpns)(opns.Attributes)).Export(xmlWriter, flags);
 
-            AccessListOpns accessSignature = (AccessListOpns)opns.AccessList;
+            AccessListOpns accessSignature = opns.AccessList;
             if (accessSignature != null && accessSignature.IsAccessListDefined)
             {
                 //export Access
@@ -141,7 +141,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             {
                 throw new UserException("FeedbackOpenness", "Openness_FeedBack_MissingName", (MultilingualText)"Component", (MultilingualText)parentUId);
             }
-            Siemens.Welrator.PlcLanguages.BlockLogic.OpnsStaticHelper.CheckForName(result.Name, "Name", "Component", (string)parentUId);
+            Siemens.Welrator.PlcLanguages.BlockLogic.OpnsStaticHelper.CheckForName(result.Name, "Name", "Component", parentUId);
 
             if (!string.IsNullOrEmpty(simpleAccessModifier))
             {
