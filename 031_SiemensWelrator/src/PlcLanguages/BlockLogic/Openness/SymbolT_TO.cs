@@ -437,7 +437,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             // The language is written into the attributes before they are exported, because it
             // decides whether a UId is output.
             symbol.Attributes.Language = language;
-            SymbolTAttributesOpns.Export(xmlWriter, (SymbolTAttributesOpns)symbol.Attributes);
+            SymbolTAttributesOpns.Export(xmlWriter, symbol.Attributes);
 
             if (symbol.ComponentAndCommentList != null && symbol.ComponentAndCommentList.Count > 0)
             {
