@@ -44,7 +44,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       // passed; only a null array is rejected.
       return relationNames != null ? (IBrowsableCollection) new BrowsableCollection(collectionBehavior)
       {
-        (IBrowsable) this.Parent
+        this.Parent
       } : throw new ArgumentNullException(nameof (relationNames));
     }
 
