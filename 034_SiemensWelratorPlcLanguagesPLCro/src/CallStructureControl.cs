@@ -911,7 +911,7 @@ theme = Siemens.Automation.UI.Theming.ThemeManager.Instance.GetTheme();resources
                 // Set new header next to the tool icon.
                 if (View.FrameInformation.TargetProgram != null)
                 {
-                    CreateFrameTitleCaption((ICoreObject)View.FrameInformation.TargetProgram);
+                    CreateFrameTitleCaption(View.FrameInformation.TargetProgram);
                 }
 
                 // The grid is built only on the first assignment; later assignments keep the
