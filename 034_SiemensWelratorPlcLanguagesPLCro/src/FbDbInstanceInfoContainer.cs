@@ -108,7 +108,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             {
                 // An ident that has been deleted reads as null, so callers must recheck after the
                 // model changes.
-                return (m_FbIdent != null && ((IIdent)m_FbIdent).IsDeleted == false) ?
+                return (m_FbIdent != null && m_FbIdent.IsDeleted == false) ?
                     this.m_FbIdent : null;
             }
 
