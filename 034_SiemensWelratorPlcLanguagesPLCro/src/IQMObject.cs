@@ -1188,21 +1188,21 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                     // Each long-word column takes the long words whose start byte modulo the
                     // long-word byte size equals the column's offset, from 0 to 7. SetIconState
                     // then picks the head, body or foot icon.
-                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess1, (int)XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 0);
+                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess1, XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 0);
                 case AssignmentConstants.LWordAccess2:
-                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess2, (int)XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 1);
+                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess2, XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 1);
                 case AssignmentConstants.LWordAccess3:
-                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess3, (int)XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 2);
+                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess3, XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 2);
                 case AssignmentConstants.LWordAccess4:
-                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess4, (int)XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 3);
+                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess4, XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 3);
                 case AssignmentConstants.LWordAccess5:
-                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess5, (int)XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 4);
+                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess5, XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 4);
                 case AssignmentConstants.LWordAccess6:
-                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess6, (int)XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 5);
+                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess6, XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 5);
                 case AssignmentConstants.LWordAccess7:
-                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess7, (int)XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 6);
+                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess7, XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 6);
                 case AssignmentConstants.LWordAccess8:
-                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess8, (int)XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 7);
+                    return SetIconState((int)AssignmentConstants.ColumnIdx.LWordAccess8, XRefUtilities.GetByteSize(OperandWidth.OPWIDTH_LONGWORD), AssignmentConstants.LWORD_NR, 7);
                 default:
                     return attributeState;
             }
