@@ -161,7 +161,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL
           }
 
           // did not find free number within range. try again and start at MinValue.
-          fromNumber = ((IBlockFactoryLegacy)m_BlockService).GetNextFreeBlockNumber(ControllerTarget, type, (int)range.MinValue);
+          fromNumber = ((IBlockFactoryLegacy)m_BlockService).GetNextFreeBlockNumber(ControllerTarget, type, range.MinValue);
           if (!range.Contains(fromNumber))
           {
             // -1 signals that no free number exists within the allowed range.
@@ -283,7 +283,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL
           }
 
           // did not find free number within range. try again and start at MaxValue.
-          fromNumber = ((IBlockFactoryLegacy)m_BlockService).GetPreviousFreeBlockNumber(ControllerTarget, type, (int)range.MaxValue);
+          fromNumber = ((IBlockFactoryLegacy)m_BlockService).GetPreviousFreeBlockNumber(ControllerTarget, type, range.MaxValue);
           if (!range.Contains(fromNumber))
           {
             return -1; // failed
