@@ -131,7 +131,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
     {
       get
       {
-        return ((IVarLineInternal)this.Line).IsReadOnlyAddress;
+        return this.Line.IsReadOnlyAddress;
       }
     }
 
