@@ -84,7 +84,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
     /// </summary>
     public override bool ReadOnly
     {
-      get { return ((IVarLineInternal)this.Line).IsReadOnly; }
+      get { return this.Line.IsReadOnly; }
     }
 
     /// <summary>
