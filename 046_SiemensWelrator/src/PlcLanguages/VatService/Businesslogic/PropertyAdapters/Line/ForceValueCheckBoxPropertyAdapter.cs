@@ -186,7 +186,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
     /// </summary>
     public override bool ReadOnly
     {
-      get { return ((IVarLineInternal)this.Line).IsReadOnlyForceValueCheckBox; }
+      get { return this.Line.IsReadOnlyForceValueCheckBox; }
     }
 
     /// <summary>
