@@ -58,7 +58,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
     /// </summary>
     public override bool ReadOnly
     {
-      get { return ((IVarLineInternal)this.Line).IsReadOnlyDisplayFormat; }
+      get { return this.Line.IsReadOnlyDisplayFormat; }
     }
 
     /// <summary>
@@ -68,7 +68,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
     {
       get
       {
-        return ((IVarLineInternal)this.Line).IsReadOnlyDisplayFormat == false;
+        return this.Line.IsReadOnlyDisplayFormat == false;
       }
 
     }
