@@ -234,7 +234,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
     private bool IsRangeError(IVarAddress address, IConstant constant)
     {
       VatDevice device = (VatDevice)address.Line.Table.Device;
-      var var = address.Line.ModifyValue ?? (IVarValue)address.Line.ForceValue;
+      var var = address.Line.ModifyValue ?? address.Line.ForceValue;
       // The check runs against the controller target of the line's device, which is expected to be
       // a VatDevice.
       return !VatValidator.ConstantFitsOperandRange(device.ControllerTarget, address.Line.Table.Service.DebugService, address.Operand, constant, var.Format);
