@@ -206,17 +206,17 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
       {
         if (varTrigger.Cyclic)
         {
-          varJob = (VarJob)VarJobCollection.FindJob(jobType, varTrigger, ExecutionMode.Cyclic);
+          varJob = VarJobCollection.FindJob(jobType, varTrigger, ExecutionMode.Cyclic);
         }
         else
         {
-          varJob = (VarJob)VarJobCollection.FindJob(jobType, varTrigger, ExecutionMode.Once);
+          varJob = VarJobCollection.FindJob(jobType, varTrigger, ExecutionMode.Once);
         }
       }
       else if (VatJob.Force == jobType)
       {
         ///force jobs have no trigger, a cyclic job is assumed.
-        varJob = (VarJob)VarJobCollection.FindJob(jobType, null, ExecutionMode.Cyclic);
+        varJob = VarJobCollection.FindJob(jobType, null, ExecutionMode.Cyclic);
       }
 
       return varJob;
@@ -238,7 +238,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
       // find at least one running monitor job which is not triggered by current device state
       if (VarJobCollection != null)
       {
-        IEnumerable<VarJob> jobs = (IEnumerable<VarJob>)VarJobCollection.GetJobs(VatJob.Monitor, ExecutionModeFilter.CyclicOnce);
+        IEnumerable<VarJob> jobs = VarJobCollection.GetJobs(VatJob.Monitor, ExecutionModeFilter.CyclicOnce);
         foreach (VarJob job in jobs)
         {
           // Only a running job whose trigger is not LoopTime counts as monitoring; one such job is
@@ -508,7 +508,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         m_MonitorJobResultEvent += value;
         if (VarJobCollection != null)
         {
-          IEnumerable<VarJob> jobs = (IEnumerable<VarJob>)VarJobCollection.GetJobs(VatJob.Monitor, ExecutionModeFilter.CyclicOnce);
+          IEnumerable<VarJob> jobs = VarJobCollection.GetJobs(VatJob.Monitor, ExecutionModeFilter.CyclicOnce);
           foreach (VarJob job in jobs)
           {
             if (job.IsJobRunning)
@@ -529,7 +529,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 
         if (VarJobCollection != null)
         {
-          IEnumerable<VarJob> jobs = (IEnumerable<VarJob>)VarJobCollection.GetJobs(VatJob.Monitor, ExecutionModeFilter.CyclicOnce);
+          IEnumerable<VarJob> jobs = VarJobCollection.GetJobs(VatJob.Monitor, ExecutionModeFilter.CyclicOnce);
           foreach (VarJob job in jobs)
           {
             if (job.IsJobRunning)
@@ -790,7 +790,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 
       // Single-shot jobs are included, and the monitoring flag is cleared whatever the jobs
       // report.
-      IEnumerable<VarJob> jobs = (IEnumerable<VarJob>)VarJobCollection.GetJobs(VatJob.Monitor, ExecutionModeFilter.CyclicOnceSingleShot);
+      IEnumerable<VarJob> jobs = VarJobCollection.GetJobs(VatJob.Monitor, ExecutionModeFilter.CyclicOnceSingleShot);
       foreach (VarJob job in jobs)
       {
         job.UpdateWhenGoneOffline();
@@ -807,7 +807,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
       }
 
       IList<VarJob> jobsNeedingInstall = new List<VarJob>();
-      IEnumerable<VarJob> jobs = (IEnumerable<VarJob>)VarJobCollection.GetJobs(iJob, ExecutionModeFilter.SingleShot);
+      IEnumerable<VarJob> jobs = VarJobCollection.GetJobs(iJob, ExecutionModeFilter.SingleShot);
       foreach (VarJob job in jobs)
       {
         // Empty single-shot monitor jobs are discarded. Force jobs get no wait time update before
@@ -872,7 +872,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 
       {
         IList<VarJob> jobsNeedingInstall = new List<VarJob>();
-        IEnumerable<VarJob> jobs = (IEnumerable<VarJob>)VarJobCollection.GetJobs(iJob, ExecutionModeFilter.CyclicOnce);
+        IEnumerable<VarJob> jobs = VarJobCollection.GetJobs(iJob, ExecutionModeFilter.CyclicOnce);
         foreach (VarJob job in jobs)
         {
           if (iJob == VatJob.Monitor)
@@ -1525,7 +1525,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         if (IsMonitoring && VarJobCollection != null)
         {
           // find all smart monitoring jobs, run the method on them.
-          IEnumerable<VarJob> jobs = (IEnumerable<VarJob>)VarJobCollection.GetJobs(VatJob.Monitor, ExecutionModeFilter.Cyclic);
+          IEnumerable<VarJob> jobs = VarJobCollection.GetJobs(VatJob.Monitor, ExecutionModeFilter.Cyclic);
           // Every job returned here must be a VarMonitorJob, or the foreach cast throws.
           foreach (VarMonitorJob job in jobs)
           {
@@ -1541,7 +1541,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         if (IsMonitoring && VarJobCollection != null)
         {
           // find all smart monitoring jobs, run the method on them.
-          IEnumerable<VarJob> jobs = (IEnumerable<VarJob>)VarJobCollection.GetJobs(VatJob.Monitor, ExecutionModeFilter.Cyclic);
+          IEnumerable<VarJob> jobs = VarJobCollection.GetJobs(VatJob.Monitor, ExecutionModeFilter.Cyclic);
           foreach (VarMonitorJob job in jobs)
           {
             if (job.IsTriggerSmart && !job.VatDevice.IsPlusDevice)
