@@ -464,7 +464,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 			}
 
 			// A new line is added
-			IVarLineInternal varLineInternal = (IVarLineInternal)item.Line;
+			IVarLineInternal varLineInternal = item.Line;
 
 			// Get the device from the line, otherwise try to get the device from the table
 			VatDevice device = varLineInternal.Address.GetDevice() as VatDevice;
@@ -520,7 +520,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 			}
 
 			//remove line from force job
-			IVarLineInternal varLineInternal = (IVarLineInternal)item.Line;
+			IVarLineInternal varLineInternal = item.Line;
 			// If the force job refuses to drop the line, the value stays in the list.
 			if (ForceJob != null && !ForceJob.RemoveLine(varLineInternal, ignoreCheckedProperty))
 			{
