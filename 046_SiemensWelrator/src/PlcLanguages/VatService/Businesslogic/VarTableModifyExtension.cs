@@ -318,7 +318,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             if (ModifyValueList.Contains(item))
                 return true;
 
-            ModifyValueList.Add((VarValue)item);
+            ModifyValueList.Add(item);
 
             VarLine varLine = (VarLine)item.Line;
             VatDevice vatDevice = varLine.Address.GetDevice() as VatDevice;
@@ -341,7 +341,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             if (appendResult != AppendJobResult.Success)
             {
                 // remove the item again
-                ModifyValueList.Remove((VarValue)item);
+                ModifyValueList.Remove(item);
                 return false;
             }
 
@@ -370,7 +370,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             }
 
             if (ModifyValueList != null && ModifyValueList.Contains(item))
-                ModifyValueList.Remove((VarValue)item);
+                ModifyValueList.Remove(item);
 
             return true;
         }
