@@ -1086,7 +1086,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                     m_EnablePeriphersalOutputEvent += jobResultAsync;
                 }
 
-                m_PeripheralOutputsJob = (IDebugJob)m_DebugDevice.CreateJob(JobType.PERIPHERYOUTPUTS);
+                m_PeripheralOutputsJob = m_DebugDevice.CreateJob(JobType.PERIPHERYOUTPUTS);
                 if (null == m_PeripheralOutputsJob)
                 {
                     m_EnablePeripheralOutputsInProgress = false;
