@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Rse.Logic.Adapter
             get
             {
                 // The cast changes nothing, since the field is already declared as a List.
-                return new ReadOnlyCollection<IModule>((List<IModule>)m_Modules);
+                return new ReadOnlyCollection<IModule>(m_Modules);
             }
         }
 
