@@ -123,7 +123,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
         // back.
         this.m_VirtualAdressEnumerator.MoveNext();
         if (this.m_VirtualAdressEnumerator.Current != null)
-          virtualAddress = (IVirtualAddress) this.m_VirtualAdressEnumerator.Current;
+          virtualAddress = this.m_VirtualAdressEnumerator.Current;
       }
       return virtualAddress;
     }
