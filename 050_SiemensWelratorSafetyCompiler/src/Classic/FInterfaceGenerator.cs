@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 								// Must run before the running size is updated below, so the check
 								// sees the size without this item. An invalid cached size is
 								// recomputed from the coded block here.
-								uint localDataSize = GetLocalDataSize((Siemens.Welrator.Safety.Interface.FOM.IFBlock)codedBlock);
+								uint localDataSize = GetLocalDataSize(codedBlock);
 								// Spill rule: the item moves into the algorithm DB's static
 								// section when the current local data plus its size would pass
 								// either the CPU limit less the reserve or the fixed cap of 512.
@@ -407,13 +407,13 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 			if (stdBlock != null)
 			{
 				IBlock block = stdBlock.ExtractEncapsulatedBlock<IBlock>();
-				IIECPLObject iecplObject = CompileFactory.FailsafeLibraryService.ClassicService.GetCodedBlockLookupExactVersion((IBlock)block, out VelvoTroLibElement _, compilerSelector);
+				IIECPLObject iecplObject = CompileFactory.FailsafeLibraryService.ClassicService.GetCodedBlockLookupExactVersion(block, out VelvoTroLibElement _, compilerSelector);
 				Siemens.Welrator.Safety.Interface.FOM.IOfflineBlockBase block2 = CompileFactory.FailsafeObjectFactory.Create<IOfflineBlockBase>(iecplObject.CoreObject);
 				// If the lookup with the F compiler selector yields a library proxy, the lookup is
 				// repeated with the IECPL selector and that block is returned.
 				if (CompileFactory.CreateClassicBlockHelper().IsFLibProxy(block2))
 				{
-					iecplObject = CompileFactory.FailsafeLibraryService.ClassicService.GetCodedBlockLookupExactVersion((IBlock)block, out VelvoTroLibElement _, "Siemens.Simatic.IECPL");
+					iecplObject = CompileFactory.FailsafeLibraryService.ClassicService.GetCodedBlockLookupExactVersion(block, out VelvoTroLibElement _, "Siemens.Simatic.IECPL");
 					block2 = CompileFactory.FailsafeObjectFactory.Create<IOfflineBlockBase>(iecplObject.CoreObject);
 				}
 
@@ -730,12 +730,12 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 		{
 			IMemberView codedInterfaceView = CompileFactory.CreateClassicBlockHelper().GetMemberView(coded);
 			IMemberContainer container =
-				(IMemberContainer)CompileFactory.CreateClassicBlockHelper().GetSectionContainer(codedInterfaceView, Section.Input);
+				CompileFactory.CreateClassicBlockHelper().GetSectionContainer(codedInterfaceView, Section.Input);
 			// The control DB input is added first, before the parameters of the standard block.
 			F_Param.AddInterfaceItem(container, "CTRL2_DB", "Block_DB", DevSettingService, null);
 
 			container =
-				(IMemberContainer)CompileFactory.CreateClassicBlockHelper().GetSectionContainer(codedInterfaceView, Section.Temp);
+				CompileFactory.CreateClassicBlockHelper().GetSectionContainer(codedInterfaceView, Section.Temp);
 			// One Int temp per path number, from 0 up to and including MaxTeilpfadNr.
 			for (int i = 0; i <= m_Proxy.MaxTeilpfadNr; i++)
 			{
@@ -789,7 +789,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 				lddsizeChildren, lddMaxAllowed, proxy);
 
 			// This static item is added last, after all the other interface items.
-			container = (IMemberContainer)CompileFactory.CreateClassicBlockHelper().GetSectionContainer(codedInterfaceView, Section.Static);
+			container = CompileFactory.CreateClassicBlockHelper().GetSectionContainer(codedInterfaceView, Section.Static);
 			F_Param.AddInterfaceItem(container, "HE_MINSTCORRECTION_A", "Word", DevSettingService, "W#16#7B35");
 		}
 
