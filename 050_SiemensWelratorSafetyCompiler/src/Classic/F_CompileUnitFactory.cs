@@ -2995,7 +2995,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 }
                 else if (constant != null)
                 {
-                    IInitInfo initInfo = ((IConstant)constant).ConstantValue;
+                    IInitInfo initInfo = constant.ConstantValue;
                     retIdent = this.IdentManager.IdentFactory.CreateConstant(xref, F_Param.GetIdentName(ident), initInfo, ConstantValueHandling.FormatFlags.None);
                 }
                 else
