@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
                     SwapHL(complementary_CNincrNr_64_1);
                 unchecked
                 {
-                    ulong result = (ulong) CN_incrNr_64_2MultiplicatorFromProfisafeNorm*
+                    ulong result = CN_incrNr_64_2MultiplicatorFromProfisafeNorm*
                                    (complementary_CNincrNr_64_1_HL_Swapped) + 1;
                     return (long) result;
 
