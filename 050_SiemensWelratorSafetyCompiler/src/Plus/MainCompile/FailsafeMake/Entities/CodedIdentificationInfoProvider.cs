@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
                                                     
       // A missing library element or missing info throws FailsafeException. Failures are not
       // cached, so every later request retries the lookup.
-      if (false == m_LibraryKnowHowPlus.TryGetLibElementInfo((IOfflineBlockBase)fBlock, out libElementInfo, false))
+      if (false == m_LibraryKnowHowPlus.TryGetLibElementInfo(fBlock, out libElementInfo, false))
       {
         throw new FailsafeException("Cannot get libElementInfo for: " + fBlock.Name);
       }
