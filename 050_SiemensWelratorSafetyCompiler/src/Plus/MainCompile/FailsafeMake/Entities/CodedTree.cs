@@ -143,13 +143,13 @@ internal class CodedTree : ICodedTree
       throw new ArgumentNullException(nameof (fBlock));
     // The cpu check runs before the cache lookup, so even a cached block is checked again on every
     // request.
-    this.ValidateOnFcpu((IOfflineBlockBase) fBlock);
+    this.ValidateOnFcpu(fBlock);
     IInstructionBlock instructionBlock;
     if (!this.m_InstructionBlocksMap.TryGetValue(fBlock, out instructionBlock))
     {
-      instructionBlock = this.m_InstructionFactory.CreateInstructionBlock(this, (IOfflineBlockBase) fBlock, (IInstructionCollection) null, InstructionType.Code);
+      instructionBlock = this.m_InstructionFactory.CreateInstructionBlock(this, fBlock, (IInstructionCollection) null, InstructionType.Code);
       instructionBlock.GenerationNeeded = generationNeeded;
-      this.m_InstructionBlocksMap.Add((IOfflineBlockBase) fBlock, instructionBlock);
+      this.m_InstructionBlocksMap.Add(fBlock, instructionBlock);
     }
     if (instructionBlock.GenerationNeeded != generationNeeded)
       throw new FCompilerException("Failed to request the instruction block for " + fBlock.Name + ". It's not allowed to alter the GenerationNeeded property of an already existing block.");
@@ -185,7 +185,7 @@ internal class CodedTree : ICodedTree
   {
     if (fBlock == null)
       throw new ArgumentNullException(nameof (fBlock));
-    return this.DictionaryGetWithErrormessage<IInstructionBlock, IOfflineBlockBase>((IDictionary<IOfflineBlockBase, IInstructionBlock>) this.m_InstructionBlocksMap, fBlock, (Func<string>) (() => "The block " + fBlock.Name + " does not exist in the instructions block map."));
+    return this.DictionaryGetWithErrormessage<IInstructionBlock, IOfflineBlockBase>(this.m_InstructionBlocksMap, fBlock, (Func<string>) (() => "The block " + fBlock.Name + " does not exist in the instructions block map."));
   }
 
   public bool TryGetInstructionBlock(
@@ -229,7 +229,7 @@ internal class CodedTree : ICodedTree
   private IDictionary<IFInstanceDataBlock, ICallable> GetCalledInstances(
     IFRuntimegroup runtimegroup)
   {
-    return this.DictionaryGetWithErrormessage<IDictionary<IFInstanceDataBlock, ICallable>, IFRuntimegroup>((IDictionary<IFRuntimegroup, IDictionary<IFInstanceDataBlock, ICallable>>) this.m_CallableInstancesForInstanceDbs, runtimegroup, (Func<string>) (() => "The runtimegroup does not exist in the map. The runtimegroup is not registered yet."));
+    return this.DictionaryGetWithErrormessage<IDictionary<IFInstanceDataBlock, ICallable>, IFRuntimegroup>(this.m_CallableInstancesForInstanceDbs, runtimegroup, (Func<string>) (() => "The runtimegroup does not exist in the map. The runtimegroup is not registered yet."));
   }
 
   /// <summary>
@@ -358,7 +358,7 @@ internal class CodedTree : ICodedTree
 
   public TOut GetEvtalinbleFor<TOut>(ICompileInterfaceMember dataMember) where TOut : class, IBlockEvtalinble
   {
-    return (TOut) this.DictionaryGetWithErrormessage<IBlockEvtalinble, ICompileInterfaceMember>((IDictionary<ICompileInterfaceMember, IBlockEvtalinble>) this.m_CalledEvtalinblesForMultiInstances, dataMember, (Func<string>) (() => "Could not locate call to multiinstance member " + dataMember.Name + " in block " + dataMember.Block.Name + "."));
+    return (TOut) this.DictionaryGetWithErrormessage<IBlockEvtalinble, ICompileInterfaceMember>(this.m_CalledEvtalinblesForMultiInstances, dataMember, (Func<string>) (() => "Could not locate call to multiinstance member " + dataMember.Name + " in block " + dataMember.Block.Name + "."));
   }
 
   public TOut GetEvtalinbleFor<TOut>(IFInstanceDataBlock instanceDataBlock) where TOut : class, IBlockEvtalinble
