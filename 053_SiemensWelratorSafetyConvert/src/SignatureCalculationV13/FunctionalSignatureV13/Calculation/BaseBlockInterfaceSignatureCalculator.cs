@@ -372,7 +372,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         private IEnumerable<Tuple<IContainedMembersBase<ICompileInterfaceMember>, IInterfaceSection>> GetInterfaceSections(IFBlock block)
         {
             var compileInterface = ((IOfflineBlockBase)block).CompileInterface;
-            var blockInterface = (IBlockInterface)block.BlockInterface;
+            var blockInterface = block.BlockInterface;
             return m_SectionOrder.Select(t => new Tuple<IContainedMembersBase<ICompileInterfaceMember>, IInterfaceSection>(compileInterface.GetSection(t),
                 blockInterface.GetInterfaceSection(t)));
         }
