@@ -42,7 +42,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 {
                     // For inputs the call depends on the driving element's signature, so a change
                     // upstream changes this call's signature.
-                    fElement.AddReferencedSignature((IFSignatureProvider) functionalElement.GetFElementFSignature(FSignatureType.ElementSignature));
+                    fElement.AddReferencedSignature(functionalElement.GetFElementFSignature(FSignatureType.ElementSignature));
                     IFSignatureProvider signatureProvider;
                     if (this.TryGetCalleesParameterInterfaceRefSignature(fElement, BlockInterfaceSectionEnum.Input, paramIndex, out signatureProvider))
                         fElement.AddReferencedSignature(signatureProvider);
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                     // The dependency runs the other way here: the element fed by the output takes
                     // on this call's signature, while the call itself takes on the callee's
                     // interface reference.
-                    functionalElement.AddReferencedSignature((IFSignatureProvider) fElement.GetFElementFSignature(FSignatureType.ElementSignature));
+                    functionalElement.AddReferencedSignature(fElement.GetFElementFSignature(FSignatureType.ElementSignature));
                     IFSignatureProvider signatureProvider;
                     if (this.TryGetCalleesParameterInterfaceRefSignature(fElement, blockInterfaceSectionEnum, paramIndex, out signatureProvider))
                         fElement.AddReferencedSignature(signatureProvider);
