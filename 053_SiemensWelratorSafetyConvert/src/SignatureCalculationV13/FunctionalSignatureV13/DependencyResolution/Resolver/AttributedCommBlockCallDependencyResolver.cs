@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 IAttributedFunctionalElement<TSource> functionalElement = (IAttributedFunctionalElement<TSource>) ((IParameterTargetsResolver<TConn>) fElement.SourceData).GetFunctionalElementByParameter(parameter);
                 if (functionalElement != null && !(functionalElement is IUnconnectedParameterBased))
                 {
-                    fElement.AddReferencedSignature((IFSignatureProvider) functionalElement.GetFElementFSignature(FSignatureType.ElementSignature));
+                    fElement.AddReferencedSignature(functionalElement.GetFElementFSignature(FSignatureType.ElementSignature));
                     IFSignatureProvider signatureProvider;
                     if (this.TryGetCalleesParameterInterfaceRefSignature(fElement, BlockInterfaceSectionEnum.Input, paramIndex, out signatureProvider))
                         fElement.AddReferencedSignature(signatureProvider);
@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 {
                     // A downstream consumer of an output depends on this call's signature, and the
                     // call depends on the callee's parameter reference.
-                    functionalElement.AddReferencedSignature((IFSignatureProvider) fElement.GetFElementFSignature(FSignatureType.ElementSignature));
+                    functionalElement.AddReferencedSignature(fElement.GetFElementFSignature(FSignatureType.ElementSignature));
                     IFSignatureProvider signatureProvider;
                     if (this.TryGetCalleesParameterInterfaceRefSignature(fElement, BlockInterfaceSectionEnum.Output, paramIndex, out signatureProvider))
                         fElement.AddReferencedSignature(signatureProvider);
