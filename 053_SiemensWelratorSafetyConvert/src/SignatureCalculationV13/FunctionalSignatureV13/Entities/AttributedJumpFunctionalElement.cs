@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 
                 var maskedSourceElement = SourceData as IMaskedSourceElement;
                 if (maskedSourceElement != null &&
-                    (GateType) maskedSourceElement.UnderlyingGateType == GateType.Jump)
+                    maskedSourceElement.UnderlyingGateType == GateType.Jump)
                 {
                     // local jump, have to connect to the block end
                     return "BlockEndAE4711BC0C414F09A05BE5FA909BEF9B";
