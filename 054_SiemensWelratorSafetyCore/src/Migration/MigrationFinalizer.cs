@@ -513,7 +513,7 @@ namespace Siemens.Welrator.Safety.Core.Migration
             if (rtgCommInfo.CommunicationDbNumber != 0)
             {
                 ICoreObject[] blocks = BlockService.FindBlockByAddress(
-                    ((IFCpu)rtgCommInfo.FCpu).ExtractEncapsulatedCoreObject(),
+                    rtgCommInfo.FCpu.ExtractEncapsulatedCoreObject(),
                     BlockClass.DB,
                     rtgCommInfo.CommunicationDbNumber);
                 // If several DBs share the address, the first one found is used.
