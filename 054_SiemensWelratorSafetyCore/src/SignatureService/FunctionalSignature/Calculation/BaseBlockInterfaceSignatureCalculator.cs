@@ -572,7 +572,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
             // Casts require the block to be an offline block with an IBlockInterface; other blocks
             // throw InvalidCastException.
             var compileInterface = ((IOfflineBlockBase)block).CompileInterface;
-            var blockInterface = (IBlockInterface)block.BlockInterface;
+            var blockInterface = block.BlockInterface;
 
             // Pairs the compile interface section with the block interface section for each
             // section in m_SectionOrder. The sequence is lazy and is rebuilt each time it is
