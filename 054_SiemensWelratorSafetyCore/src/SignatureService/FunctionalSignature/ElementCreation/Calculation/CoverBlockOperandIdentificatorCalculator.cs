@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
          var callable = IdentificatorCalculationSetup.GetCallable();
          // The casts throw if the callable's data block is not an F block with a cover driver
          // instance.
-         var coverModule = (IFModule)((IFBlock)callable.DataBlock).GetFBlockExtension<IDriverInstance>().GetDriverConceptInstance<IDriverCoverInstance>().Module.Module;
+         var coverModule = ((IFBlock)callable.DataBlock).GetFBlockExtension<IDriverInstance>().GetDriverConceptInstance<IDriverCoverInstance>().Module.Module;
          
          AddSignatureValue(GetBiFrom(callable));
          AddSignatureValue(coverModule.CrcLogic.GetAggregatedCRC7());
@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
       protected override string[] GetDebugSignatureValueInformations()
       {
          var callable = IdentificatorCalculationSetup.GetCallable();
-         var coverModule = (IFModule)((IFBlock)callable.DataBlock).GetFBlockExtension<IDriverInstance>().GetDriverConceptInstance<IDriverCoverInstance>().Module.Module;
+         var coverModule = ((IFBlock)callable.DataBlock).GetFBlockExtension<IDriverInstance>().GetDriverConceptInstance<IDriverCoverInstance>().Module.Module;
 
          return new[] { GetBiFrom(callable).ToString(CultureInfo.InvariantCulture), coverModule.CrcLogic.GetAggregatedCRC7().ToString(CultureInfo.InvariantCulture) };
       }
