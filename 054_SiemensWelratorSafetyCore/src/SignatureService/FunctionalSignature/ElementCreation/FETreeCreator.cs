@@ -461,14 +461,14 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             // this parent is silently skipped rather than duplicated.
             if (parentElement.GetChildElementByIdentifier(dataBlock.Name) == null)
             {
-                var dataBlockFe = (IDataBlockFunctionalElement)FunctionalElementFactory.GetDataBlockFunctionalElement(parentElement, dataBlock);
+                var dataBlockFe = FunctionalElementFactory.GetDataBlockFunctionalElement(parentElement, dataBlock);
                 parentElement.AddChildElement(dataBlockFe);
             }
         }
 
         private void CreateLibraryCodeBlockFunctionalElement(IContainerFunctionalElement parentElement, IFLibraryBlock sourceBlock)
         {
-            var libraryBlockFe = (ILibraryCodeBlockFunctionalElement)FunctionalElementFactory.GetLibraryCodeBlockFunctionalElement(parentElement, sourceBlock);
+            var libraryBlockFe = FunctionalElementFactory.GetLibraryCodeBlockFunctionalElement(parentElement, sourceBlock);
             parentElement.AddChildElement(libraryBlockFe);
         }
 
