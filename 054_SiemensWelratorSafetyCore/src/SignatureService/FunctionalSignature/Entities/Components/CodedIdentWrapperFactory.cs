@@ -208,7 +208,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
 			// A block whose extension is already plain is used as it is. Otherwise the plain
 			// library block behind the coded library extension is used for both the guid and the
 			// wrapper.
-			var plainBlock = (((fBlock.FBlockExtension is IFPlainBlock)) ? (IFBlock)fBlock : (IFBlock)(fBlock.GetFBlockExtension<IFCodedLibraryBlock>() as IFCodedBlock<IFPlainLibraryBlock>).PlainBlock.FBlock);
+			var plainBlock = (((fBlock.FBlockExtension is IFPlainBlock)) ? (IFBlock)fBlock : (fBlock.GetFBlockExtension<IFCodedLibraryBlock>() as IFCodedBlock<IFPlainLibraryBlock>).PlainBlock.FBlock);
 			var guid = this.m_LibElementGuidExtractor.GetVersionGuidOfLibraryBlock(plainBlock);
 			return new LibCallIdentWrapper(plainBlock, guid);
 		}
