@@ -268,7 +268,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
 
         public string GetDbName()
         {
-            string instanceDBName = ((IIdentWrapper)IdentWrapper).Name;
+            string instanceDBName = IdentWrapper.Name;
             if (IsMultiInstAccess)
             {
                 // For a multi-instance in plain mode, the leading '#' is stripped, and surrounding
