@@ -388,7 +388,7 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedGeneration
         {
             // The value is cast to IValue only when present; a missing value gives the
             // placeholder.
-            IValue value = parameter.HasValue ? (IValue) parameter.Value : null;
+            IValue value = parameter.HasValue ? parameter.Value : null;
             if (value == null)
             {
                 return "------------";
