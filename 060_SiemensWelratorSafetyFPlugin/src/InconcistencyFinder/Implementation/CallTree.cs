@@ -47,7 +47,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
 
                 DBNodes = new List<TreeNode>();
                 /* invoke recursive iteration over FBs */
-                int CallIndex = IterateReferences(mainBlock, null, "", fuBaTreeGroup, DBNodes, isF_PAR ? (IFBlock)runtimeGroup.MainBlocks.MainSafetyBlock : runtimeGroup.MainBlocks.MainSafetyIDB);
+                int CallIndex = IterateReferences(mainBlock, null, "", fuBaTreeGroup, DBNodes, isF_PAR ? runtimeGroup.MainBlocks.MainSafetyBlock : runtimeGroup.MainBlocks.MainSafetyIDB);
                 
                 /* Collect all IDBs */
                 ListDBs(fuBaTreeGroup, codedDBs);
