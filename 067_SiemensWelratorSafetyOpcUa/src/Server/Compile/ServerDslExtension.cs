@@ -227,7 +227,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 			ICompileInterfaceMember compileInterfaceMember2 = wiringSupply.GetCompileInterfaceMember(wireFunc.InBlock, wireFunc.InParameter);
 			// A structured member is wired child by child, matched by name on the target; a plain
 			// member is wired once as a whole.
-			if (((IEnumerable<ICompileInterfaceMember>)compileInterfaceMember.Children).Any())
+			if (compileInterfaceMember.Children.Any())
 			{
 				foreach (ICompileInterfaceMember child in compileInterfaceMember.Children)
 				{
