@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature
     {
       // The accessor is created lazily once per plugin and the same object is yielded on every
       // enumeration.
-      yield return (IIdentifierAccessor) m_OpcUaProviderIdentifierAccessor ?? (IIdentifierAccessor) (m_OpcUaProviderIdentifierAccessor = new OpcUaProviderIdentifierAccessor());
+      yield return m_OpcUaProviderIdentifierAccessor ?? (IIdentifierAccessor) (m_OpcUaProviderIdentifierAccessor = new OpcUaProviderIdentifierAccessor());
     }
 
     private IIdentifierAccessor m_OpcUaProviderIdentifierAccessor;
