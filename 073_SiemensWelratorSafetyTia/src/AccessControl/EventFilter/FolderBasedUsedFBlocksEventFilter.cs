@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Safety.Tia.AccessControl.EventFilter
            // folder only after the folder filter matched, and the deep block search runs last
            // because it is the costliest step.
            return m_BasedEventFilter.Matches(eventFilterContext, eventArgs) &&
-                  eventFilterContext.FailsafeObjectFactory.TryCreate((ICoreObject) eventArgs.ChangedRawObject, out IFolder folder)
+                  eventFilterContext.FailsafeObjectFactory.TryCreate(eventArgs.ChangedRawObject, out IFolder folder)
                   && folder.FailsafeBlocksDeep.Any();
        }
 
