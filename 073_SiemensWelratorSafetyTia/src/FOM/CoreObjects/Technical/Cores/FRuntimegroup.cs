@@ -164,7 +164,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
             {
                 // The caller is captured before the relation is cleared, because afterwards
                 // MainBlocks no longer returns it.
-                var switchPluginMainPou = (IOfflineBlockBase)MainBlocks.SafetyMainCaller;
+                var switchPluginMainPou = MainBlocks.SafetyMainCaller;
                 MainBlocks.SafetyMainCaller = null;
 
                 ICoreObject fob = switchPluginMainPou.ExtractEncapsulatedCoreObject();
