@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         // the outer type's own recursion.
         return ((IProgrammableDevice) this.Cpu).UserDataTypeFolder.UdtsDeep.Any<IUdt>((Func<IUdt, bool>) (udt =>
         {
-          if (((IEnumerable<IFDataMember>) udt.TypeInterface.Children).Any<IFDataMember>((Func<IFDataMember, bool>) (t =>
+          if (udt.TypeInterface.Children.Any<IFDataMember>((Func<IFDataMember, bool>) (t =>
           {
             if (((IInterfaceMember) t).IsUdt)
               return ((IInterfaceMember) t).Udt.Equals((IFObject) this);
@@ -196,8 +196,8 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         // member type is supported for communication, the byte length is at most 1500, and there
         // are at most 800 BOOLs counted across all nested members. An empty type is never
         // compliant.
-        if (this.IsFailsafeCompliant && ((IEnumerable<IFDataMember>)this.TypeInterface.Children).Any<IFDataMember>() && !((IEnumerable<IFDataMember>)this.TypeInterface.Children).Any<IFDataMember>((Func<IFDataMember, bool>)(t => ((IInterfaceMember)t).AreYouA(DataMemberContext.StorageDb | DataMemberContext.NoSafety))) && ((IEnumerable<IFDataMember>)this.TypeInterface.Children).All<IFDataMember>((Func<IFDataMember, bool>)(t => ProfisafeConstants.IsCommunicationSupportedDataType(((IInterfaceMember)t).TypeData.OperandType))) && ProfisafeConstants.GetUdtByteLength(this.TypeInterface) <= 1500U)
-          return ((IEnumerable<IFDataMember>)this.TypeInterface.AllMembers).Where<IFDataMember>((Func<IFDataMember, bool>)(x => ((IInterfaceMember)x).TypeData.OperandType == TypeClass.BOOL)).Count<IFDataMember>() <= 800;
+        if (this.IsFailsafeCompliant && this.TypeInterface.Children.Any<IFDataMember>() && !this.TypeInterface.Children.Any<IFDataMember>((Func<IFDataMember, bool>)(t => ((IInterfaceMember)t).AreYouA(DataMemberContext.StorageDb | DataMemberContext.NoSafety))) && this.TypeInterface.Children.All<IFDataMember>((Func<IFDataMember, bool>)(t => ProfisafeConstants.IsCommunicationSupportedDataType(((IInterfaceMember)t).TypeData.OperandType))) && ProfisafeConstants.GetUdtByteLength(this.TypeInterface) <= 1500U)
+          return this.TypeInterface.AllMembers.Where<IFDataMember>((Func<IFDataMember, bool>)(x => ((IInterfaceMember)x).TypeData.OperandType == TypeClass.BOOL)).Count<IFDataMember>() <= 800;
         return false;
       }
     }
@@ -283,7 +283,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
       IMemberStructuralView memberStructuralView = MemberViewUtils.CreateMemberStructuralView(this.CoreObject, ViewElements.ProgUnitAttributesComplete | ViewElements.LibraryInformation);
       // Nested UDTs have their own offsets refreshed first, so this view's offsets can build on
       // theirs. Their result flags are ignored.
-      foreach (IUdt udt in ((IEnumerable<IFDataMember>) this.TypeInterface.Children).Where<IFDataMember>((Func<IFDataMember, bool>) (t => ((IInterfaceMember) t).IsUdt)).Select<IFDataMember, IUdt>((Func<IFDataMember, IUdt>) (t => ((IInterfaceMember) t).Udt)))
+      foreach (IUdt udt in this.TypeInterface.Children.Where<IFDataMember>((Func<IFDataMember, bool>) (t => ((IInterfaceMember) t).IsUdt)).Select<IFDataMember, IUdt>((Func<IFDataMember, IUdt>) (t => ((IInterfaceMember) t).Udt)))
       {
         IMemberStructuralView memberStructuralView1;
         udt.TryCreateMemberStructuralViewWithOffsets(out memberStructuralView1);
