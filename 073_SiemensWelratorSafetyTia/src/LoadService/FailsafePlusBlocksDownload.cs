@@ -263,7 +263,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
             {
                 // Only an organisation block with an F-runtime group gets the control-1 instance
                 // Rid; all other blocks get 0, so a stale Rid from an earlier load never survives.
-                fOnlineBlock.RidOfCorrespondingCtrl1IDb = ob.HasFRuntimegroup ? (uint)ob.FRuntimegroup.ControlBlocks.Control1Instance.Rid : 0;
+                fOnlineBlock.RidOfCorrespondingCtrl1IDb = ob.HasFRuntimegroup ? ob.FRuntimegroup.ControlBlocks.Control1Instance.Rid : 0;
             }
             else
             {
