@@ -152,7 +152,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
                 foreach (IFailsafeRuntimeGroup fRtg in failsafeRtgs)
                 {
                     fRtg.WriteToOnlineTree(fCpu.FProgramSettings.ConsistentUploadEnabled);
-                    FailsafeOnlineService.DownloadFailsafeRuntimeGroupToDevice((uint)fRtg.Rid);
+                    FailsafeOnlineService.DownloadFailsafeRuntimeGroupToDevice(fRtg.Rid);
                 }
             }            
         }
@@ -456,7 +456,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
                 IFCodeBlock codedBlock;
                 if (TryGetCodeBlock(fBlock, out codedBlock) && codedBlock.HasGlobalContextCorrectionBlock)
                 {
-                    onlineFProgram.FromCodedToCorrectionElementsNeverCopy.Add(new RidLinkElement((uint)codedBlock.Rid, (uint)codedBlock.GlobalContextCorrectionBlock.Rid));
+                    onlineFProgram.FromCodedToCorrectionElementsNeverCopy.Add(new RidLinkElement(codedBlock.Rid, codedBlock.GlobalContextCorrectionBlock.Rid));
                 }
             }
         }
@@ -468,7 +468,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
                 IFCodedBlock codedBlock;
                 if (TryGetBlockExtension(fBlock, out codedBlock) && m_PlainCodedLinkLogic.HasAlwaysCopyLinkToPlainBlock(fBlock))
                 {
-                    onlineFProgram.FromCodedToPlainAlwaysCopy.Add(new RidLinkElement((uint)codedBlock.FBlock.Rid, (uint)codedBlock.PlainBlock.FBlock.Rid));
+                    onlineFProgram.FromCodedToPlainAlwaysCopy.Add(new RidLinkElement(codedBlock.FBlock.Rid, codedBlock.PlainBlock.FBlock.Rid));
                 }
             }
         }
@@ -477,7 +477,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         {
             foreach (IFCommunication fCommunication in fCpu.FCommunications)
             {
-                onlineFProgram.FCommunications.Add(new FCommunicationInfo(fCommunication.CommunicationName, fCommunication.Timeout, fCommunication.CommunicationGuid, fCommunication.Direction, (uint)fCommunication.Instance.FBlock.Rid));
+                onlineFProgram.FCommunications.Add(new FCommunicationInfo(fCommunication.CommunicationName, fCommunication.Timeout, fCommunication.CommunicationGuid, fCommunication.Direction, fCommunication.Instance.FBlock.Rid));
             }
         }
 
