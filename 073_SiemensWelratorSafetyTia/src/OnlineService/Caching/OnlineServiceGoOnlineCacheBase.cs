@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Caching
             var newPasswordValue = changedOnlineData.OnlinePasswordData;
             SetOnlineAttributeAndReplaceIfExists(AttributesFilter.EmptyFilter, OnlineServiceCacheAttributes.OnlinePasswordData, newPasswordValue);
 
-            var newOverallSignatureValue = (uint) changedOnlineData.OverAllSignature;
+            var newOverallSignatureValue = changedOnlineData.OverAllSignature;
             SetOnlineAttributeAndReplaceIfExists(AttributesFilter.SignatureFilter, OnlineServiceCacheAttributes.OverallSignature, newOverallSignatureValue);
         }
 
