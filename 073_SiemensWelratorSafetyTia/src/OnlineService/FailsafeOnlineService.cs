@@ -1069,7 +1069,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService
 
         private IFLoadServiceNotifications GetLoadServiceNotifications(ICoreObject controllerTarget)
         {
-            return (IFLoadServiceNotifications) m_LoadService(controllerTarget).DownloadServiceNotifications;
+            return m_LoadService(controllerTarget).DownloadServiceNotifications;
         }
 
         /// <summary>
