@@ -614,7 +614,7 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
                 // Folders only raise compare-state changes, so only the Status column subscribes
                 // on a folder node. Subscribe and unsubscribe must keep identical case lists or
                 // handlers leak.
-                if (!((IFailsafeBlockListNode)m_BlockNode).IsFolder)
+                if (!m_BlockNode.IsFolder)
                 {
                     switch (m_PropertyName)
                     {
@@ -663,7 +663,7 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
             IFailsafeBlockListElementEvents element = m_BlockNode as IFailsafeBlockListElementEvents;
             if (element != null)
             {
-                if (!((IFailsafeBlockListNode)m_BlockNode).IsFolder)
+                if (!m_BlockNode.IsFolder)
                 {
                     switch (m_PropertyName)
                     {
