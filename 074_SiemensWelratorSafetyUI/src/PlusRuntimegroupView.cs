@@ -526,12 +526,12 @@ namespace Siemens.Welrator.Safety.UI
     {
       base.InitializeGuiViews();
 
-      m_FobCycletimeControl.MaxLength = (int)m_RtgValues.TimeDigitMaximum;
+      m_FobCycletimeControl.MaxLength = m_RtgValues.TimeDigitMaximum;
       m_FobCycletimeControl.Minimum = m_RtgValues.TimeHardMinimum;
       m_FobCycletimeControl.Maximum = m_RtgValues.TimeHardMaximum;
       m_FobCycletimeControl.UnitText = RtgViewController.GetTimeUnitString(m_RtgValues.TimeUnit);
 
-      m_FobPhaseshiftControl.MaxLength = (int)m_RtgValues.TimeDigitMaximum;
+      m_FobPhaseshiftControl.MaxLength = m_RtgValues.TimeDigitMaximum;
       m_FobPhaseshiftControl.Minimum = m_RtgValues.TimeHardMinimum;
       m_FobPhaseshiftControl.Maximum = m_RtgValues.TimeHardMaximum;
       m_FobPhaseshiftControl.UnitText = RtgViewController.GetTimeUnitString(m_RtgValues.TimeUnit);
