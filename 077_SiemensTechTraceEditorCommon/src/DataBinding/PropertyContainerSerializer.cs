@@ -480,11 +480,11 @@ namespace Siemens.TechTrace.Editor.Common.DataBinding
                 {
                     // XmlConvert parses the round-trip format that XmlWriter.WriteValue produces
                     // for double and float, including INF and NaN.
-                    propertyAdapter.SetValueWithoutCommand((double)XmlConvert.ToDouble(textValue));
+                    propertyAdapter.SetValueWithoutCommand(XmlConvert.ToDouble(textValue));
                 }
                 else if (pt == typeof(float))
                 {
-                    propertyAdapter.SetValueWithoutCommand((float)XmlConvert.ToSingle(textValue));
+                    propertyAdapter.SetValueWithoutCommand(XmlConvert.ToSingle(textValue));
                 }
                 else
                 {
