@@ -51,8 +51,8 @@ namespace Siemens.TechTrace.Editor.Common.DataTypes
         /// </summary>
         private static readonly string DatePattern = "^(" + FormatPrefix + "|" + FormatPrefixLong + ")" +
                                            "(?<" + DateTimeHelper.GroupingNameYears + ">" + YearPattern + ")" +
-                                           "" + (char)DateTimeHelper.DelimiterDash + "(?<" + DateTimeHelper.GroupingNameMonths + ">" + MonthPattern + ")" +
-                                           "" + (char)DateTimeHelper.DelimiterDash + "(?<" + DateTimeHelper.GroupingNameDays + ">" + DayPattern + ")" + "$";
+                                           "" + DateTimeHelper.DelimiterDash + "(?<" + DateTimeHelper.GroupingNameMonths + ">" + MonthPattern + ")" +
+                                           "" + DateTimeHelper.DelimiterDash + "(?<" + DateTimeHelper.GroupingNameDays + ">" + DayPattern + ")" + "$";
         private static readonly Regex RegExpDate = 
             new Regex(DatePattern, 
                 RegexOptions.IgnoreCase | RegexOptions.ExplicitCapture | RegexOptions.Compiled);
