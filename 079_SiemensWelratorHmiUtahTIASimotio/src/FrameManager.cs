@@ -194,7 +194,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 				// The selection was ignored while the tree had focus; it is pushed to the
 				// selection service now, then the edit-frame resources are switched off.
 				if ((snapInfo != null) && (snapInfo.DisplayPosition == (uint)DisplayPosition.DockingPane0) &&
-				  (((IOEMSimotion)this.simotion).HasProjectNavigatorFocus))
+				  (this.simotion.HasProjectNavigatorFocus))
 				{
 					Guid parent;
 					Guid selection;
