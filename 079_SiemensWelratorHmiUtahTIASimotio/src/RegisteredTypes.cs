@@ -243,7 +243,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 			try
 			{
 				i = this.simotion.OEMSnapInHost as MCOEMWorkbenchLib.IMCOEM_WBServer;
-				((MCOEMWorkbenchLib.IMCOEM_WBServer)i).OpenWriteIStreamEx(
+				i.OpenWriteIStreamEx(
 					((ISimotionPersistence)this).StreamName, ref stream,
 					((ISimotionPersistence)this).Version, 0);
 			}
