@@ -278,7 +278,7 @@ namespace DevExpress.SideBar.Objects {
 		public override void Clear() {
 			// This walks backwards because Group.Delete removes the group from this list.
 			for(int n = list.Count - 1; n >= 0; n--) {
-				((Group)this[n]).Delete();
+				this[n].Delete();
 			}
 		}
 		public int Add() {
@@ -332,7 +332,7 @@ namespace DevExpress.SideBar.Objects {
 		public override void Clear() {
 			// This walks backwards because Item.Delete removes the item from this list.
 			for(int n = list.Count - 1; n >= 0; n--) {
-				((Item)this[n]).Delete();
+				this[n].Delete();
 			}
 		}
 		public Item this[int index] { get { return (Item)list[index]; } }
