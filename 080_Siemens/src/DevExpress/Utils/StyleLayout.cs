@@ -170,7 +170,7 @@ namespace DevExpress.Utils
 			if(IsStyleEx(styles)) vs = new ViewStyleEx(node.Attributes["name"].Value, ""); else vs = new ViewStyle(node.Attributes["name"].Value, "");
 			for(int i = 0; i < node.ChildNodes.Count; i++)
 			{
-				nd = (XmlNode)node.ChildNodes.Item(i);
+				nd = node.ChildNodes.Item(i);
 				if(nd != null && nd.FirstChild != null)
 				{
 					nd2 = nd.FirstChild;
