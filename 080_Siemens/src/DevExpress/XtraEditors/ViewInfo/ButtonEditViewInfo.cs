@@ -109,7 +109,7 @@ namespace DevExpress.XtraEditors.ViewInfo {
 				int rightEdge = PrevL = EditRect.Right;
 				Buttons = new EditorButton[GetButtonsNumber()];
 				for(i = 0; i < persist.Buttons.Count; i ++) {
-					button = (EditorButton)persist.Buttons[i].Clone();
+					button = persist.Buttons[i].Clone();
 					button.UseXPPaint = UseXPPaint;
 					if(button.IsLeft) {
 						prevR += button.Bounds.Width;
@@ -119,7 +119,7 @@ namespace DevExpress.XtraEditors.ViewInfo {
 				}
 				prevR = EditRect.Left; j = 0; i = 0;
 				for(i = 0; i < persist.Buttons.Count; i ++) {
-					button = (EditorButton)persist.Buttons[i].Clone();
+					button = persist.Buttons[i].Clone();
 					button.UseXPPaint = UseXPPaint;
 					button.BeginUpdates();
 					// Left buttons stack rightwards from the edit rect's left edge; right buttons
