@@ -182,7 +182,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 				}
 				else
 				{
-			    	Control p = (Control)this.Parent;
+			    	Control p = this.Parent;
 					p.Hide();
 				}
 			}
