@@ -282,7 +282,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                 throw new GridException("Binary search for column failed", GridException.ReasonID.SearchFailed);
             }
 
-            return (Column) this[idx];
+            return this[idx];
         }
 
         public int Count
