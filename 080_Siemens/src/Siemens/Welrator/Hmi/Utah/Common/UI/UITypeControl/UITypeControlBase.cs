@@ -5486,7 +5486,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
                         if(null != matchingPropertyType && matchingPropertyType == typeof(HmiObjectHandle)
                             && rootObj[0] is HmiObjectHandle) {
                             HmiObjectHandle mergeObject = (HmiObjectHandle) rootObj[0];
-                            HmiObjectHandle hndSrc = (HmiObjectHandle) mergeObject;
+                            HmiObjectHandle hndSrc = mergeObject;
                             if(!hndSrc.IsEmpty) {
                                 IHmiObject targetDevice = mergeObject.GetHmiObject(uiTypeAdapter.Context);
                                 if(targetDevice != null) {
