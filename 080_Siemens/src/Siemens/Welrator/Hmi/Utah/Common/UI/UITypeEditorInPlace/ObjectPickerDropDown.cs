@@ -3068,7 +3068,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				}
                 else if (SelectedFolder is IHmiFolder)
                 {
-                    returnObject = ((IHmiObject)SelectedFolder).Handle;
+                    returnObject = SelectedFolder.Handle;
                 }
             }        
 			return returnObject;
