@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         {
             this.SetContext(typeContext, provider);
             (this.EditorControl as SpinControl).ObtainLimits();
-            return (object)base.EditValue(this.typeContext, provider, value);
+            return base.EditValue(this.typeContext, provider, value);
         }
 
         public override  Control Copy()
