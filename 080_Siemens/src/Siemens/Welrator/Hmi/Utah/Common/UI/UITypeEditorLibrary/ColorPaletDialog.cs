@@ -740,7 +740,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 			// Otherwise the scroll handler would write a rounded lum back into lumText3 and
 			// re-enter this method.
 			eventEnterValue = false;
-			myArrow.Value = Convert.ToInt32(165 - Math.Round((double)lum / 1.5));
+			myArrow.Value = Convert.ToInt32(165 - Math.Round(lum / 1.5));
 			eventEnterValue = true;
 			lumTextEvent = true;
 		}
@@ -843,7 +843,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 myPointBW[3] = new System.Drawing.Point(x, y + 2 * side + 2 * halfy * 2);
                 myPointBW[4] = new System.Drawing.Point(x - 2 * halfx, y + 2 * side + 2 * halfy);
                 myPointBW[5] = new System.Drawing.Point(x - 2 * halfx, y + 2 * halfy);
-                Object o = (System.Drawing.Point[])myPointBW;
+                Object o = myPointBW;
                 if (i == 0)
                 {
                     listPointBW.Insert(0, o);
@@ -879,7 +879,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 					myPoint[3] = new System.Drawing.Point(x,y + side + 2*halfy);
 					myPoint[4] = new System.Drawing.Point(x - halfx,y + side + halfy);
 					myPoint[5] = new System.Drawing.Point(x - halfx,y + halfy);
-					Object o = (System.Drawing.Point[])myPoint;
+					Object o = myPoint;
 					listPoint.Add(o);
 				}
 				count--;
