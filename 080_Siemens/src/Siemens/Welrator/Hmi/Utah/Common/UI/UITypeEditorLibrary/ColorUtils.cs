@@ -59,9 +59,9 @@ public static class ColorUtils
     /// <returns></returns>
     public static Color HslToRgb(Hsl hsl, byte alpha = 255)
     {
-        float hue = (float)hsl.Hue;
-        float saturation = (float)hsl.Saturation / 100f;
-        float lightness = (float)hsl.Lightness / 100f;
+        float hue = hsl.Hue;
+        float saturation = hsl.Saturation / 100f;
+        float lightness = hsl.Lightness / 100f;
         // Chroma is (1 - |2L - 1|) * S; for example, L = 0.5 and S = 1 give chroma 1, the fully
         // saturated color.
         float chroma = (1f - Math.Abs(2f * lightness - 1f)) * saturation;
