@@ -215,7 +215,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 TypeConverter tc = typeContext.PropertyDescriptor.Converter;
                 if ((tc != null) && tc.CanConvertTo(typeof(string)))
                 {
-                    result = (string)tc.ConvertToString(typeContext, o);
+                    result = tc.ConvertToString(typeContext, o);
                 }
             }
             else
