@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 			DefWndProc(ref styleMessage);
 			int iResult = styleMessage.Result.ToInt32();
 
-			iResult |= (int)iStyle;//there are some certain flags we need to add
+			iResult |= iStyle;//there are some certain flags we need to add
 			//now send back the message
 			styleMessage = Message.Create(this.Handle,
 				(int)ListViewMessages.LVM_SETEXTENDEDLISTVIEWSTYLE,
