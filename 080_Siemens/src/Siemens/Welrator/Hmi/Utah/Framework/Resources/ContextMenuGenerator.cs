@@ -686,7 +686,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 					SubMenuItemX subMenu = o as SubMenuItemX;
 					if (subMenu != null)
 					{
-						itemLink = (BarItemLink)subMenu.AddItem(itemX as BarItem);
+						itemLink = subMenu.AddItem(itemX as BarItem);
 					}
 					else
 					{
