@@ -438,7 +438,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
             {
                 // Throws FormatException for non-numeric text and OverflowException for values
                 // outside -32768..32767, which aborts the rest of the current Add or Restore.
-                pos = (short)Convert.ToInt16(position);
+                pos = Convert.ToInt16(position);
             }
 
             //create a position wrapper object for sorting elements in the command view.
