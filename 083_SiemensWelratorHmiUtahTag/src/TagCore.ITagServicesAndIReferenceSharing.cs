@@ -690,7 +690,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag {
           this.HandleChildCountChanged();
           // The child model and DataType notification are refreshed after every member addition,
           // whichever path was taken.
-          ClearParentChildModel((HmiTag)this.hmiTag);
+          ClearParentChildModel(this.hmiTag);
           hmiTag.BaseOnObjectChanged(AffectedCategories.ExtendedConfig, "DataType", hmiTag.DataType);
         }
         else if (TypeResolver.IsTag(refObject.HmiType) && TypeResolver.IsTag(hmiObject.HmiType) && this.childModel != null)
@@ -741,7 +741,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag {
           }
         }
         this.HandleChildCountChanged();
-        ClearParentChildModel((HmiTag)this.hmiTag);
+        ClearParentChildModel(this.hmiTag);
         hmiTag.BaseOnObjectChanged(AffectedCategories.ExtendedConfig, "DataType", hmiTag.DataType);
       }
     }
