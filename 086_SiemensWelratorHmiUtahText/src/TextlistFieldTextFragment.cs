@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 				xmlTextWriter.WriteElementString( "taghandle", TagObjectName != null ? TagObjectName : string.Empty);
 			}
 			// write text length
-			xmlTextWriter.WriteElementString("length", XmlConvert.ToString((Int32)length));
+			xmlTextWriter.WriteElementString("length", XmlConvert.ToString(length));
         }
 
         /// <summary>
