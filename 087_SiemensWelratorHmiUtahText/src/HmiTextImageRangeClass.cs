@@ -280,8 +280,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 												// while sorting the typed list.
 												// sort old ones
 												string sortKey = string.Format("{0:000000000000},{1:000000000000}",
-													(uint)(currentRange.RangeValue.From - (int)shiftValue),
-													(uint)(currentRange.RangeValue.To - (int)shiftValue));
+													(uint)(currentRange.RangeValue.From - shiftValue),
+													(uint)(currentRange.RangeValue.To - shiftValue));
 												// Entries with the same From/To share one key; only
 												// the first one is kept, so duplicates do not hide a
 												// gap.
@@ -305,7 +305,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 											}
 										}
 									}
-									concoctedList = (IList) uniqueRanges.GetValueList();
+									concoctedList = uniqueRanges.GetValueList();
 									concoctedRangeType = RangeTypeId.Range;
 									bConcoctedNoOverlap = false;
 									// Finds the lowest free value at or above 0 among all existing
@@ -320,7 +320,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 										// When the full set is exhausted, the lowest gap is
 										// searched again ignoring Default entries, since their
 										// From/To do not count as occupied.
-										concoctedList = (IList) originalRanges.GetValueList();
+										concoctedList = originalRanges.GetValueList();
 										if (null != concoctedList)
 										{
 											concoctedRange = ConcoctRangeValue(concoctedList);
@@ -351,7 +351,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
 												if (bDefaultAllowed == true)
 												{
-													concoctedList = (IList) defaultRanges.GetValueList();
+													concoctedList = defaultRanges.GetValueList();
 													if ((null == concoctedList) || (0 == concoctedList.Count))
 													{
 														concoctedRangeType = RangeTypeId.Default;
@@ -444,8 +444,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 											// while sorting the typed list.
 											// sort old ones
 											string sortKey = string.Format("{0:000000000000},{1:000000000000}",
-												(uint)(currentRange.RangeValue.From - (int)shiftValue),
-												(uint)(currentRange.RangeValue.To - (int)shiftValue));
+												(uint)(currentRange.RangeValue.From - shiftValue),
+												(uint)(currentRange.RangeValue.To - shiftValue));
 											if (false == uniqueRanges.Contains(sortKey))
 											{
 												// put then into the list for sorting
@@ -466,7 +466,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 										}
 									}
 								}
-								IList concoctedList = (IList) uniqueRanges.GetValueList();
+								IList concoctedList = uniqueRanges.GetValueList();
 								RangeTypeId concoctedRangeType = RangeTypeId.Range;
 								bool bConcoctedNoOverlap = false;
 								int concoctedRange = ConcoctRangeValue(concoctedList);
@@ -475,7 +475,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 								if ((ListRange.Free == listParent.ListRange && 1 < concoctedRange) ||
 									(ListRange.Fixed == listParent.ListRange && 31 < concoctedRange))
 								{
-									concoctedList = (IList) originalRanges.GetValueList();
+									concoctedList = originalRanges.GetValueList();
 									if (null != concoctedList)
 									{
 										concoctedRange = ConcoctRangeValue(concoctedList);
@@ -503,7 +503,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 											}
 											if (defaultAllowed == true)
 											{
-												concoctedList = (IList) defaultRanges.GetValueList();
+												concoctedList = defaultRanges.GetValueList();
 												if ((null == concoctedList) || (0 == concoctedList.Count))
 												{
 													concoctedRangeType = RangeTypeId.Default;
