@@ -188,8 +188,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                     // Every other identifier is treated as a language and gets the base text
                     // painter and editor, 100 wide.
                     columnDescriptions[i] = new ColumnDescription(PropertyName, 
-                        new BaseTextCellPainter((IContext)this.snapInContext, ((IHmiObjects)textManager).GetHmiPrototype(), PropertyName),
-                        new BaseTextCellEditor((IContext)this.snapInContext, ((IHmiObjects)textManager).GetHmiPrototype(), PropertyName),
+                        new BaseTextCellPainter(this.snapInContext, ((IHmiObjects)textManager).GetHmiPrototype(), PropertyName),
+                        new BaseTextCellEditor(this.snapInContext, ((IHmiObjects)textManager).GetHmiPrototype(), PropertyName),
                         100, false);
 					// Sorting language columns depends on the identifier being in languageTable;
 					// unknown ones are made unsortable.
