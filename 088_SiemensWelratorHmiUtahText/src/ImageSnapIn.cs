@@ -398,7 +398,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             // runs.
             if (hashtable != null && hashtable.Count > 0)
             {
-                IDictionaryEnumerator enumerator = (IDictionaryEnumerator)hashtable.GetEnumerator();
+                IDictionaryEnumerator enumerator = hashtable.GetEnumerator();
                 if (enumerator != null)
                 {
                     while (enumerator.MoveNext())
