@@ -312,8 +312,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             {
                 // Re-size the preview picture to fit with right aspect ratio.
                 // 1. Get the image's aspect ratio.
-                float deviceTypeWHRatio = (float)this.deviceTypePreviewPictureBox.Image.PhysicalDimension.Width /
-                    (float)this.deviceTypePreviewPictureBox.Image.PhysicalDimension.Height;
+                float deviceTypeWHRatio = this.deviceTypePreviewPictureBox.Image.PhysicalDimension.Width /
+                    this.deviceTypePreviewPictureBox.Image.PhysicalDimension.Height;
 
                 // 2. Select regulation.
                 int width = this.deviceTypePreviewPictureBox.Size.Width;
