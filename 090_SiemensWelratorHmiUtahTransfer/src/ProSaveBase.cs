@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
 		public override int CurrentCategory
 		{
-			get { return (int)currentCategory; }
+			get { return currentCategory; }
         }
 
         public override IWin32Window ParentWindow
