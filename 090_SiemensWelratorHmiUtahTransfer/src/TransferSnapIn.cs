@@ -1801,7 +1801,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 IHmiObject hmiObject = svc.PrimarySelection as IHmiObject;
                 if (hmiObject != null)
                 {
-                    IHmiObject baseHmiObject = ((IHmiObject)hmiObject).Device;
+                    IHmiObject baseHmiObject = hmiObject.Device;
                     if (baseHmiObject != null)
                     {
                         hmiDevice = baseHmiObject as IHmiDevice;
