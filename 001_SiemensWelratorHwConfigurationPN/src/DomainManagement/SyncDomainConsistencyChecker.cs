@@ -550,12 +550,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
         // Input and output are checked independently, so one phase can produce two errors.
         if (bandwidthsForPhase.InputBandwidth > maxSizeRed)
         {
-          acfSyncDomain.SetCheckConsistencyMessage("PnMaxIoCyclicBandwidth", checkData, "CC_ERROR_MAX_RED_BW_EXCEEDED_INPUT", bandwidthsForPhase.Phase.ToString((IFormatProvider) CultureInfo.InvariantCulture), bandwidthsForPhase.InputBandwidth.ToString((IFormatProvider) CultureInfo.InvariantCulture), maxSizeRed.ToString((IFormatProvider) CultureInfo.InvariantCulture));
+          acfSyncDomain.SetCheckConsistencyMessage("PnMaxIoCyclicBandwidth", checkData, "CC_ERROR_MAX_RED_BW_EXCEEDED_INPUT", bandwidthsForPhase.Phase.ToString(CultureInfo.InvariantCulture), bandwidthsForPhase.InputBandwidth.ToString(CultureInfo.InvariantCulture), maxSizeRed.ToString(CultureInfo.InvariantCulture));
           checkData.SetReturnCode(subnet, (ActionReturnCode) 2);
         }
         if (bandwidthsForPhase.OutputBandwidth > maxSizeRed)
         {
-          acfSyncDomain.SetCheckConsistencyMessage("PnMaxIoCyclicBandwidth", checkData, "CC_ERROR_MAX_RED_BW_EXCEEDED_OUTPUT", bandwidthsForPhase.Phase.ToString((IFormatProvider) CultureInfo.InvariantCulture), bandwidthsForPhase.OutputBandwidth.ToString((IFormatProvider) CultureInfo.InvariantCulture), maxSizeRed.ToString((IFormatProvider) CultureInfo.InvariantCulture));
+          acfSyncDomain.SetCheckConsistencyMessage("PnMaxIoCyclicBandwidth", checkData, "CC_ERROR_MAX_RED_BW_EXCEEDED_OUTPUT", bandwidthsForPhase.Phase.ToString(CultureInfo.InvariantCulture), bandwidthsForPhase.OutputBandwidth.ToString(CultureInfo.InvariantCulture), maxSizeRed.ToString(CultureInfo.InvariantCulture));
           checkData.SetReturnCode(subnet, (ActionReturnCode) 2);
         }
       }
