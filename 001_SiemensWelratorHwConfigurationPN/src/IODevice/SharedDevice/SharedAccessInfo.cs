@@ -135,7 +135,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 			// resolve against the same device.
 			if (!HasSharedAssignmentValue && m_SharedDeviceInfo.IsNonSharedItemWhichMustFollowPDevAssignment(m_DeviceItem))
 			{
-				var sharedAccessInfoPdev = new SharedAccessInfo((IDomainObjectSID)m_SharedDeviceInfo.InterfaceSubmodule, m_SharedDeviceInfo);
+				var sharedAccessInfoPdev = new SharedAccessInfo(m_SharedDeviceInfo.InterfaceSubmodule, m_SharedDeviceInfo);
 				m_AssignedConnectorFromPdev = sharedAccessInfoPdev.AssignedIODeviceConnector;
 				return sharedAccessInfoPdev.IsAssignedToImpl(scope, checkHasSharedAssignmentValue);
 			}
