@@ -61,7 +61,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
                     int nvalue = ((IConfigObject) this.m_InterfaceSubmodule).AttributeAccess.GetAnyAttribute<int>("PnIoMaxNumberOfAR", new AttributeAccessCode(), 0);
                     if (IntegratedSharedIAndIoDeviceService.GetAssignedConnectors(((IConfigObject) this.m_InterfaceSubmodule).ConfigObject.CoreObject).Count >= nvalue)
                     {
-                        errorInfo.ErrorDescription = string.Format((IFormatProvider) CultureInfo.CurrentCulture, Utility.GetResourceString("Msg_PisdConsistencyCheck_NoOutsideOfProjectWithMaxArsFilled"), (object) this.m_InterfaceSubmodule.CoreObject.GetName(), (object) nvalue);
+                        errorInfo.ErrorDescription = string.Format(CultureInfo.CurrentCulture, Utility.GetResourceString("Msg_PisdConsistencyCheck_NoOutsideOfProjectWithMaxArsFilled"), (object) this.m_InterfaceSubmodule.CoreObject.GetName(), (object) nvalue);
                         errorInfo.ErrorState = ErrorState.Error;
                         return false;
                     }
