@@ -163,7 +163,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 			// hwIdentifierList is filled further by AddSystemConstantsOfCpuNodes, so it has to be
 			// created before that call and turned into HwIds only afterwards.
 			IList<long> hwIdentifierList = SystemTagHelper.GetAutoCreatedSubmodulesHardwareIds(cpu);
-			AddSystemConstantsOfCpuNodes(cpu, tags, (ICollection<long>)hwIdentifierList);
+			AddSystemConstantsOfCpuNodes(cpu, tags, hwIdentifierList);
 			ICollection<SystemTagBrowsables> virtualItems = new List<SystemTagBrowsables>();
 			// Without tag-less system constants, virtual slave tags are gathered as tags.
 			// Otherwise the CPU is also walked as a non-CPU item, which yields ready-made rows
