@@ -473,7 +473,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                             // Global and simple slices become a new temporary access at the
                             // operand's offset plus the slice's bit offset, with the width of the
                             // slice type.
-                            tmpIdentAccess = NewTempGlobal(globalAccess.DBNumber, ((ISimaticStorageExtended)globalAccess).AccessedArea, PlusExpandUtilities.TypeToWidth(outSpecificAccessTC), srcInfo.GetOffset() + outByteRelOffset * 8 + outBitRelOffset);
+                            tmpIdentAccess = NewTempGlobal(globalAccess.DBNumber, globalAccess.AccessedArea, PlusExpandUtilities.TypeToWidth(outSpecificAccessTC), srcInfo.GetOffset() + outByteRelOffset * 8 + outBitRelOffset);
                             newActPara = ParamManager.GetActualInfos(tmpIdentAccess, false);
                         }
                         else if (srcInfo.Operand is ISimpleAccess)
