@@ -256,7 +256,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
                 // The operand is cast to IIdent without a check; the statements returned are added
                 // to the copy-in list in order.
-                stmts = impliciter.ConvertInIfNeeded((IIdent)actualParameter.Operand,
+                stmts = impliciter.ConvertInIfNeeded(actualParameter.Operand,
                     actualParameter.Type,
                     formalParameter.Type,
                     ref fakeOutParameter,
@@ -460,9 +460,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 // A 16-bit temp holds the data block number taken from the actual's pointer.
                 IInterfaceAccess sourceOp = NewTempLocal(formalParameter.ParameterArea, actualParameter.SwType, 16);
                 // The first temp saved for a given RefId is kept; later calls do not overwrite it.
-                if (DIManager.GetSavedDIIdent(((IIdent)actualParameter.Operand).RefId) == null)
+                if (DIManager.GetSavedDIIdent(actualParameter.Operand.RefId) == null)
                 {
-                    this.DIManager.SaveDIIdent(((IIdent)actualParameter.Operand).RefId, sourceOp);
+                    this.DIManager.SaveDIIdent(actualParameter.Operand.RefId, sourceOp);
                 }
                 ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_DBNO(sourceOp, actualNative));
                 // The grant length 2 matches the 16-bit temp.
