@@ -548,7 +548,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 // The pointer part of the Any is written 32 past the start of anyTemp, the same
                 // layout ExpSequence47's first branch uses with destParamTempPtrOffset; the header
                 // was written at offset 0 just above.
-                ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_MREF(NewTempLocalOffset(TypeClass.POINTER, (int)((ISimaticStorageExtended)anyTemp).AbsOffset + 32, false), structPtr));
+                ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_MREF(NewTempLocalOffset(TypeClass.POINTER, (int)anyTemp.AbsOffset + 32, false), structPtr));
                 ExpandedLinkList.AddPStmntCopyIn(
                     CreateNADDR_DIRECT_GRANT(true, 10,
                                                                         NewCallPointer(formalParameter.NativeLocation), anyTemp));
