@@ -145,7 +145,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			IInterfaceAccess newAnyLocalIdent = NewTempLocal(formalParameter.ParameterArea, formalParameter.Type);
 			IInterfaceAccess newPointerToLocalIdent = NewTempLocal(formalParameter.ParameterArea, TypeClass.Pointer);
 			ExpandedLinkList.AddPStmntCopyIn(CreateMOVE(formalParameter.Type, newAnyLocalIdent, NewBlockSlot(actualParameter.NativeRange, actualParameter.NativeLocation)));
-			IIdent localIdentOffset = NewTempParentOffset(((IOperand) newAnyLocalIdent).Type.TypeClass, ((ISimaticStorageExtended) newAnyLocalIdent).AbsOffset);
+			IIdent localIdentOffset = NewTempParentOffset(newAnyLocalIdent.Type.TypeClass, newAnyLocalIdent.AbsOffset);
 			ExpandedLinkList.AddPStmntCopyIn(CreateMREF(newPointerToLocalIdent, localIdentOffset));
 			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 6, NewCallPointer(formalParameter.NativeLocation), newPointerToLocalIdent));
 			// Temp locals are released before the copy-out is queued; the copy-out still reads
