@@ -59,7 +59,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             // Only a PCo type instance moves the DBANY grant into the temp area; every other type
             // keeps the volatile area.
-            if (((IMemberBase)formalParameter.Member).TypeData.GetExternalBlockLogic() is IIECPLObject externalBlock
+            if (formalParameter.Member.TypeData.GetExternalBlockLogic() is IIECPLObject externalBlock
                     && externalBlock.GetDBTypeForTypeInstance(true) == DataBlockTechnology.PCo)
             {
                 dbanyArea = Area.Nena_Temp;
@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 this.NewLocalPtrIndirectConstOffset(localDbanyPointer, 0, true, true, false)));
 
             // We need the native type id of the multi fb which is currently compiled:
-            uint nativeTypeIdOfCaller = (uint)((IMemberBase)formalParameter.Member).TypeData.GetCurrentRId();
+            uint nativeTypeIdOfCaller = (uint)formalParameter.Member.TypeData.GetCurrentRId();
 
             // If the caller is a multi fb, we must recalculate the index into the fb list or the data block would not work!
             if ((nativeTypeIdOfCaller & 0xFF000000u) == 0x93000000u)
@@ -168,7 +168,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             {
                 // With no callee-list lookup, the DB number read from the DBANY is compared
                 // against the caller's type id as it stands.
-                this.ExpandedLinkList.AddPStmntCopyIn(this.CreateLD_COMP(Condition.NONE, TypeClass.DWORD, dbNumOfPSource, this.NewNativeConstant(TypeClass.DWORD, OperandWidth.x32, (uint)((IMemberBase)formalParameter.Member).TypeData.GetCurrentRId())));
+                this.ExpandedLinkList.AddPStmntCopyIn(this.CreateLD_COMP(Condition.NONE, TypeClass.DWORD, dbNumOfPSource, this.NewNativeConstant(TypeClass.DWORD, OperandWidth.x32, (uint)formalParameter.Member.TypeData.GetCurrentRId())));
             }
 
             this.ExpandedLinkList.AddPStmntCopyIn(this.NewPlusStatement(
@@ -295,9 +295,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 int dbNumber = globalOperand.DBNumber;
 
                 IMultiFBLayout multiLayout = ((ISimaticStorage)globalOperand).GetMember().MemoryLayout.MultiFB;
-                int classicSize   = ((IBlockMemorySizes)multiLayout).ClassicAreaSize;
-                int retainSize    = ((IBlockMemorySizes)multiLayout).RetainAreaSize;
-                int temporarySize = ((IBlockMemorySizes)multiLayout).VolatileAreaSize;
+                int classicSize   = multiLayout.ClassicAreaSize;
+                int retainSize    = multiLayout.RetainAreaSize;
+                int temporarySize = multiLayout.VolatileAreaSize;
 
                 // The offsets add up the positions of the nested multi-instances in each area and
                 // are cast to int. Each area uses its own offset with the same DB number.
