@@ -178,15 +178,15 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 // and not to the pointer.
                 if (DIManager.IsDebuggingEnabled)
                 {
-                    if ((insertPos == InsertPos.CopyIn || insertPos == InsertPos.CopyOut) && DIManager.GetSavedDIIdent(((IIdent)accessInfo.Operand).RefId) == null)
+                    if ((insertPos == InsertPos.CopyIn || insertPos == InsertPos.CopyOut) && DIManager.GetSavedDIIdent(accessInfo.Operand.RefId) == null)
                     {
                         if (!dereference)
                         {
-                            DIManager.SaveDIIdent(((IIdent)accessInfo.Operand).RefId, NewPtrIndirectAccess(operand as INativeIdent, PlusExpandUtilities.IsTypeSafe(accessInfo.ParameterArea), 0, accessInfo.IsByteBool));
+                            DIManager.SaveDIIdent(accessInfo.Operand.RefId, NewPtrIndirectAccess(operand as INativeIdent, PlusExpandUtilities.IsTypeSafe(accessInfo.ParameterArea), 0, accessInfo.IsByteBool));
                         }
                         else
                         {
-                            DIManager.SaveDIIdent(((IIdent)accessInfo.Operand).RefId, operand);
+                            DIManager.SaveDIIdent(accessInfo.Operand.RefId, operand);
                         }
                     }
                 }
