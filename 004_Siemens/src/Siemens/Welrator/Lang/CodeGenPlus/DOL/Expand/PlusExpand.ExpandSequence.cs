@@ -283,7 +283,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 InsertPos insPos = formalParameter.DoCopyIn ? InsertPos.CopyIn : InsertPos.CopyOut;
                 var preparedIdent = ExpandIndirectDBAccess(
                     false, actualParameter, formalParameter.DoCopyIn && formalParameter.DoCopyOut, insPos, true);
-                DIManager.SaveDIIdent(((IIdent)actualParameter.Operand).RefId, preparedIdent);
+                DIManager.SaveDIIdent(actualParameter.Operand.RefId, preparedIdent);
 
                 // Continue expansion with the new main operand
                 actualParameter = ParamManager.GetActualInfos(preparedIdent);
@@ -836,7 +836,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // member to IMemberBase, so an ident that is neither an absolute global access nor a
             // storage with a member fails on the cast.
             if (this.GenerateArrayBoundsInfoForAbsoluteGlobalAccess(srcIdent, out boundaryInfoStructOffset, out boundaryInfoLength, out numberOfDimensions) ||
-                GenerateDynamicArrayBounds(((IMemberBase)((ISimaticStorage)srcIdent).GetMember()).TypeData, out boundaryInfoStructOffset, out boundaryInfoLength, out numberOfDimensions))
+                GenerateDynamicArrayBounds(((ISimaticStorage)srcIdent).GetMember().TypeData, out boundaryInfoStructOffset, out boundaryInfoLength, out numberOfDimensions))
             {
                 // The bounds data is addressed in the caller's own block area, so the area access
                 // is built from the caller's block type rather than the callee's.
