@@ -534,7 +534,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // An instance DB is recognised only by the instDB flag in IdentState; a plain IDBBlock
             // without the flag takes the address-load branch instead. This flag also decides
             // whether a length ident is requested below.
-            bool isInstanceDB = (actualParameter.Operand is IDBBlock && ((((IIdent)actualParameter.Operand).IdentState & IdentStates.instDB) == IdentStates.instDB)); ;
+            bool isInstanceDB = (actualParameter.Operand is IDBBlock && ((actualParameter.Operand.IdentState & IdentStates.instDB) == IdentStates.instDB)); ;
             IConstant anyTypeCode = NewNativeConstant(TypeClass.Block, Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.Doubleword, 4);
             //3 Create the destination ANY.
             ExpandAnyAccessIdents(destParam, true, isInstanceDB, out destAny, out destMRef, out destAnyLen);
