@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             ISimaticStorage operandAsSimaticStorage = operand as ISimaticStorage;
 
-            IBaseIdentManager identManager = ((IIdent)operandAsSimaticStorage).IdentManager;
+            IBaseIdentManager identManager = operandAsSimaticStorage.IdentManager;
 
             INativeIdent offset = useCopyInOut ? this.NewLocalSlotCopyInOut(TypeClass.DInt, false) : this.NewLocalSlot(TypeClass.DInt);
 
@@ -188,7 +188,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                                 // This skips the string header in front of the characters, 16 for
                                 // CHAR elements and 32 otherwise. Example: if itemSize is 8, a
                                 // CHAR string indexed with 3 gives 16 + (3 - 1) * 8 = 32.
-                                totalOffsetToAdd += (uint)(((IOperand)operandAsSimaticStorage).Type.TypeClass == TypeClass.CHAR ? 16 : 32);
+                                totalOffsetToAdd += (uint)(operandAsSimaticStorage.Type.TypeClass == TypeClass.CHAR ? 16 : 32);
                             }
                             else
                             {
@@ -201,7 +201,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                             int itemSize = PlusExpandUtilities.GetElementBitSize(area, currentAccessObject);//(element has been expanded);
                             // The index reference is resolved through the ident manager of the
                             // operand, not through this expander.
-                            IIdent offsetOrArrayIndex = ((IIdent)operandAsSimaticStorage).IdentManager.Get(currentAccessObject.RefIdIndices[0]);
+                            IIdent offsetOrArrayIndex = operandAsSimaticStorage.IdentManager.Get(currentAccessObject.RefIdIndices[0]);
 
                             IIdent arrayIndex = null;
 
@@ -525,7 +525,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             }
 
             ISimaticStorage operandAsSimaticStorage = operand as ISimaticStorage;
-            IBaseIdentManager identManager = ((IIdent)operandAsSimaticStorage).IdentManager;
+            IBaseIdentManager identManager = operandAsSimaticStorage.IdentManager;
 
             // only for global access and DT access: first element is HeaderFile; must be ignored
             int firstAccessObjectIdx = 0;
@@ -556,7 +556,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                             throw new PlusExpandException("Unexpected one-dimensional array index");
                         }
 
-                        IIdent offsetOrArrayIndex = ((IIdent)operandAsSimaticStorage).IdentManager.Get(currentAccessObject.RefIdIndices[0]);
+                        IIdent offsetOrArrayIndex = operandAsSimaticStorage.IdentManager.Get(currentAccessObject.RefIdIndices[0]);
 
                         // A constant index has a fixed address, so it adds no element size here.
                         if (!(offsetOrArrayIndex is IConstant))
