@@ -423,7 +423,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand {
 
             // The bit size here is taken from the expanded source operand rather than from the
             // member.
-            INativeIdent srcMoveIdent = this.DerefSimplePers(srcId, (int)((IOperand)srcId).BitSize, false, InsertPos.End);
+            INativeIdent srcMoveIdent = this.DerefSimplePers(srcId, (int)srcId.BitSize, false, InsertPos.End);
             if (etDest) {
               plusStatement.Operands[1].Operand = srcMoveIdent;
               ExpandedLinkList.AddPStmntEnd(plusStatement);
@@ -450,7 +450,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand {
             }
             // A struct copy becomes a MOVE_BLOCK over the destination's bit size, with both sides
             // addressed indirectly through their pointers.
-            if (IsStructType(((IOperand)srcId).Type.TypeClass) && ((IOperand)destIdent).Type.TypeClass == TypeClass.Struct) {
+            if (IsStructType(srcId.Type.TypeClass) && ((IOperand)destIdent).Type.TypeClass == TypeClass.Struct) {
               IPlusStatement moveBlock = CreateMOVE_BLOCK(
                 TypeClass.Char,
                 NewPtrIndirectAccess(destId, true, 0, false),
