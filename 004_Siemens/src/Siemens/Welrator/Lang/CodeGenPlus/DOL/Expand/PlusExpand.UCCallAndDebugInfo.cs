@@ -310,7 +310,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // instance pointer set-up along with a type check.
             if (actualCalleeAccess is IOperand && ((IOperand)actualCalleeAccess).Type.TypeClass == TypeClass.TypePB && (((PlanguagesBlockLogic.IBaseStatement)plusStatement).Operands[opIndex].Operand is ITypeOperand))
             {
-                var blockLayout = ((IMemberRoot)((ITypeOperand)actualCalleeAccess).GetMemberDataView()).BlockMemoryLayout.Block;
+                var blockLayout = ((ITypeOperand)actualCalleeAccess).GetMemberDataView().BlockMemoryLayout.Block;
                 var typesize = blockLayout.ClassicAreaSize;
                 INativeIdent newIdentTypeSize = null;
                 //Save simple type size.
