@@ -85,7 +85,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// <remarks>Need this constructor because the DebugSwitch is in caller and has to be checked before expansion starts. For all other cases we have the other constructor!</remarks>
         public PlusExpand(IBlock caller, IIdentManager identManager, ICompileContext compileContext = null, Action<IIdent> logNumberChangeBlockingIdent = null)
             : this(
-                ((ITargetInfoProvider)identManager.ExternalContext.ContextBL).PLC, identManager,
+                identManager.ExternalContext.ContextBL.PLC, identManager,
                 compileContext ?? (caller == null ? null : ((IIECPLObject)caller).GetLanguageService<ICompileContext>()), caller)
         {
             if (caller == null)
