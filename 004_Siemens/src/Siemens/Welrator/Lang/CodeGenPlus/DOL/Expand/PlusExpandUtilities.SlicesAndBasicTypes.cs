@@ -710,7 +710,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             {
                 return false;
             }
-            if (((IOperand)globalAccess).Type.TypeClass == TypeClass.ARRAY)
+            if (globalAccess.Type.TypeClass == TypeClass.ARRAY)
             {
                 TypeClass baseTypeClass;
                 Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IAbsoluteGlobalAccessInternal absoluteGlobalAccessInternal = actualParameter.Operand as Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IAbsoluteGlobalAccessInternal;
