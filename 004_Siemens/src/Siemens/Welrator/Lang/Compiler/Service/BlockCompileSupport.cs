@@ -138,7 +138,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			{
 				IGenericAttributeSet iECPLExpandoData = udt.CoreObject.GetIECPLExpandoData();
 				iECPLExpandoData.SetAttribute("BlockLanguageLevel", null);
-				iECPLExpandoData.SetAttribute("TargetFamily", ((ITargetInfoProvider)udt).ControllerTargetFamily);
+				iECPLExpandoData.SetAttribute("TargetFamily", udt.ControllerTargetFamily);
 				IBLBlockInterfaceInternal iBLBlockInterfaceInternal = (IBLBlockInterfaceInternal)(object)udt.BlockInterface;
 				iBLBlockInterfaceInternal.MakeMode = makeContext.Selection.MakeMode;
 				// The argument is true for every make scope except scope 1.
@@ -383,7 +383,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			{
 				// The OPC UA accessibility is reset when the target lacks language feature 43; for
 				// blocks that are not plus DBs the attribute is removed.
-				if (plusDataBlock.DBAccessibleFromOPCUA && !((ITargetInfoProvider)db).PLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>().IsLanguageFeatureSupported(LanguageFeature.SupportsDisablingDBAccessForOPCUA))
+				if (plusDataBlock.DBAccessibleFromOPCUA && !db.PLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>().IsLanguageFeatureSupported(LanguageFeature.SupportsDisablingDBAccessForOPCUA))
 				{
 					plusDataBlock.DBAccessibleFromOPCUA = false;
 				}
@@ -396,7 +396,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 
 		private static bool CheckDbBinarySizes(IDataBlockInternal db)
 		{
-			if (((ITargetInfoProvider)db).PLC.IsPlusPLC)
+			if (db.PLC.IsPlusPLC)
 			{
 				if (!CheckPlusBinarySizes(db, out var usedBinarySize))
 				{
@@ -405,7 +405,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 				int workMemoryLength = (int)db.CalculateWorkMemoryLength();
 				if (!((IBlockBase)db).GetBlockAttribute(BlockAttribute.WorkMemory))
 				{
-					int maxDBCompleteLen = ((ITargetInfoProvider)db).PLC.MDD.EditAttributes.MaxDBCompleteLen;
+					int maxDBCompleteLen = db.PLC.MDD.EditAttributes.MaxDBCompleteLen;
 					// Limit check in bytes: used size is in bits, so it is rounded up to a whole
 					// byte and divided by 8, then the larger of that and the work memory length is
 					// taken. Example: 8001 bits rounds to 8008, giving 1001 bytes; with a work
@@ -442,7 +442,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 				return true;
 			}
 			bool classicLimitExceeded = false;
-			IMDDService mDD = ((ITargetInfoProvider)db).PLC.MDD;
+			IMDDService mDD = db.PLC.MDD;
 			usedBinarySize = block.ClassicAreaSize;
 			// MDD limits are in bytes while ClassicAreaSize is in bits, so the limit is scaled by
 			// 8 before comparing.
@@ -455,7 +455,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			{
 				// Blocks without only-symbolic access are checked against the classic area limit
 				// alone; the complete-size check applies only to symbolic-only blocks.
-				if (!((IIECPLObject)db).OnlySymbolicAccess)
+				if (!db.OnlySymbolicAccess)
 				{
 					return true;
 				}
@@ -470,7 +470,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			}
 			// The classic-area message is chosen only when the classic limit was exceeded on a
 			// symbolic-only block; every other failure reports the complete-area message.
-			string messageId = ((classicLimitExceeded && ((IIECPLObject)db).OnlySymbolicAccess) ? "BL_CLASSIC_REALM_SIZE_EXCEEDED" : "BL_COMPLETE_REALM_SIZE_EXCEEDED");
+			string messageId = ((classicLimitExceeded && db.OnlySymbolicAccess) ? "BL_CLASSIC_REALM_SIZE_EXCEEDED" : "BL_COMPLETE_REALM_SIZE_EXCEEDED");
 			ILocationNavigator dataObject = StandardLocationNavigator.Create(db);
 			// Parameters give the used size in bytes and bits, then the limit in bytes and bits.
 			MessageCellParameters parameters = new MessageCellParameters(dataObject, usedBinarySize / 8, usedBinarySize, limitInBits / 8, limitInBits);
@@ -481,10 +481,10 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 		internal static void PrepareCompile(IIECPLObject block)
 		{
 			IGenericAttributeSet iECPLExpandoData = block.CoreObject.GetIECPLExpandoData();
-			iECPLExpandoData.SetAttribute("TargetFamily", ((ITargetInfoProvider)block).ControllerTargetFamily);
+			iECPLExpandoData.SetAttribute("TargetFamily", block.ControllerTargetFamily);
 			// Plus PLCs get long.MaxValue as their language level; on other PLCs the attribute is
 			// removed.
-			iECPLExpandoData.SetAttribute("BlockLanguageLevel", ((ITargetInfoProvider)block).PLC.IsPlusPLC ? (object)long.MaxValue : null);
+			iECPLExpandoData.SetAttribute("BlockLanguageLevel", block.PLC.IsPlusPLC ? (object)long.MaxValue : null);
 		}
 
 		internal static bool PostCompile(IBlockInternal block, bool isSuccessful, DateTime compileTime)
@@ -726,7 +726,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			{
 				throw new ArgumentNullException("block");
 			}
-			VELVOTROInfo plc = ((ITargetInfoProvider)block).PLC;
+			VELVOTROInfo plc = block.PLC;
 			int nextFreeBlockNumber = plc.Factory.GetNextFreeBlockNumber(block.Blocktype, startingWithNumber, block.Subtype);
 			if (block.Kind != BlockKind.PlcLibElement)
 			{
