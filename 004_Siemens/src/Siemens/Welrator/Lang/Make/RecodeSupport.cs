@@ -172,14 +172,14 @@ namespace Siemens.Welrator.Lang.Make
                     mc7PlusStream.CopyTo(crcOsMC7plus);
                     byte[] optiData = binary.GetOptimizeInfo(PlusBinaryType.Unencrypted);
                     crcOsOpti.Write(optiData, 0, optiData.Length);
-                    ((IPlusLoadableBinary)binary).CrcOpti = crcOsOpti.GetCurrentCrc();
-                    ((IPlusLoadableBinary)binary).CrcCode = crcOsMC7plus.GetCurrentCrc();
+                    binary.CrcOpti = crcOsOpti.GetCurrentCrc();
+                    binary.CrcCode = crcOsMC7plus.GetCurrentCrc();
                 }
                 // The stored length is the unencrypted code size, identical for core and simulator
                 // because both receive the same bytes.
                 binary.SetUnencryptedCodeBinaryLength(mc7lengthCalculator.CountOfWrittenBytes);
             }
-            ((IPlusLoadableBinary)binary).MAC = ctr;
+            binary.MAC = ctr;
             binary.SetMC7Plus(MC7plusCore.ToArray(), PlusBinaryType.Unencrypted);
             binary.SetMC7Plus(MC7plusSim.ToArray(), PlusBinaryType.SimLibrary);
             binary.SetOptimizeInfo(optiCore.ToArray(), PlusBinaryType.Unencrypted);
