@@ -999,7 +999,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             if (!(SyntaxCheckInternal.CheckIsIdentArrayElementOrStructMember(refOperandId,
-                (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, DataTypeConditions,
+                ActPara, DataTypeConditions,
                 pinDirection, dataType, out errorInfo)))
             {
                 CallInfo.ErrorObject.LogError(errorInfo);
@@ -1034,7 +1034,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             //use the instruction id to find ident and check it
             int refOperandId = CallInfo.GetActPara(ParaPos).UId;
             ErrorInfo errorInfo;
-            if (!(SyntaxCheckInternal.CheckFBFCAsParameter(refOperandId, (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, out errorInfo)))
+            if (!(SyntaxCheckInternal.CheckFBFCAsParameter(refOperandId, ActPara, out errorInfo)))
             {
                 CallInfo.ErrorObject.LogError(errorInfo);
                 return CI_LOGGED_ERROR;
@@ -1058,7 +1058,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             int refOperandId = CallInfo.GetActPara(ParaPos).UId;
             ISplSwType[] expectedType = new ISplSwType[1] { FormalType };
             if (!(SyntaxCheckInternal.CheckOnlyArrayOfCharType(DataTypeConditions,
-                (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, refOperandId, expectedType,
+                ActPara, refOperandId, expectedType,
                 out errorInfo)))
             {
                 CallInfo.ErrorObject.LogError(errorInfo);
@@ -1080,7 +1080,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             string paraName = CallInfo.GetFormalParaSymbol(ParaPos);
 
             ISplSwType[] expectedType = new ISplSwType[1] { FormalType };
-            if (!(SyntaxCheckInternal.CheckParameterType((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara,
+            if (!(SyntaxCheckInternal.CheckParameterType(ActPara,
                 refOperandId, ActType.TypeClass, ActSection, paraName, out errorInfo)))
             {
                 CallInfo.ErrorObject.LogError(errorInfo);
@@ -1144,8 +1144,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 PinDirection direction = GetPinDirection();
                 string paraName = CallInfo.GetFormalParaSymbol(ParaPos);
                 ErrorInfo errorInfo;
-                if (!SyntaxCheckInternal.CheckArrayDataType(refOperandId, (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, new ISplSwType[] { Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.TypeSystemUtilities.ToOperandSoftwareType(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.T_ARRAY, false) },
-                    (IMemberContainer)member, GateCheckExceptionRule.NO_EXCEPTION, IsPlusTarget, direction, DataTypeConditions, paraName, currentType, out errorInfo))
+                if (!SyntaxCheckInternal.CheckArrayDataType(refOperandId, ActPara, new ISplSwType[] { Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.TypeSystemUtilities.ToOperandSoftwareType(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.T_ARRAY, false) },
+                    member, GateCheckExceptionRule.NO_EXCEPTION, IsPlusTarget, direction, DataTypeConditions, paraName, currentType, out errorInfo))
                 {
                     CallInfo.ErrorObject.LogError(errorInfo);
                     return CI_LOGGED_ERROR;
@@ -1349,7 +1349,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             && formalType.TypeClass == TypeClass.T_FBT
                          )
                         {
-                            if (!m_SyntaxCheck.CheckReferenceToFbtAssignment(refOperandId, (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)correspondingIdent, (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, out errorInfo))
+                            if (!m_SyntaxCheck.CheckReferenceToFbtAssignment(refOperandId, correspondingIdent, ActPara, out errorInfo))
                             {
                                 CallInfo.ErrorObject.LogError(errorInfo);
                                 return CI_LOGGED_ERROR;
@@ -1571,7 +1571,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 paraName = CallInfo.GetFormalParaSymbol(ParaPos);
             }
 
-            if (!(SyntaxCheckInternal.CompareNavigatorItem(refOperandId, (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, identMemberNavigator,
+            if (!(SyntaxCheckInternal.CompareNavigatorItem(refOperandId, ActPara, identMemberNavigator,
                 exceptionRule, direction, DataTypeConditions, paraName, out errorInfo)))
             {
                 CallInfo.ErrorObject.LogError(errorInfo);
@@ -1688,7 +1688,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     {
                         int refOperandId = CallInfo.GetActPara(ParaPos).UId;
                         ErrorInfo tmpErrorInfo;
-                        if (!m_SyntaxCheck.CheckReferenceToFbtCall(refOperandId, blockParameterMember, (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, out tmpErrorInfo))
+                        if (!m_SyntaxCheck.CheckReferenceToFbtCall(refOperandId, blockParameterMember, ActPara, out tmpErrorInfo))
                         {
                             this.CallInfo.ErrorObject.LogError(tmpErrorInfo);
                             return CI_LOGGED_ERROR;
@@ -1778,7 +1778,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             string paraName = CallInfo.GetFormalParaSymbol(ParaPos);
 
             ISplSwType[] expectedType = new ISplSwType[1] { FormalType };
-            if (!(SyntaxCheckInternal.CheckFBTDataType((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, refOperandId, paraName, expectedType, identExtendedHwInfo,
+            if (!(SyntaxCheckInternal.CheckFBTDataType(ActPara, refOperandId, paraName, expectedType, identExtendedHwInfo,
                 gateCheckExceptionRule, actTypeClass, GetPinDirection(), FormalType.Rid, out errorInfo)))
             {
                 CallInfo.ErrorObject.LogError(errorInfo);
@@ -1819,7 +1819,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             if (!(SyntaxCheckInternal.CheckAccessSectionAndParamTypeIsAllowed(refOperandId, CalleeType, checkTypeException, GateCheckExceptionRule.NO_EXCEPTION,
-                IsPlusTarget, true, (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, ActSection, ActPara.Type.TypeClass, (FormalType.TypeClass == TypeClass.T_BOOL), GetPinDirection(), FormalSection.ToString(), paraName, DataTypeConditions,
+                IsPlusTarget, true, ActPara, ActSection, ActPara.Type.TypeClass, (FormalType.TypeClass == TypeClass.T_BOOL), GetPinDirection(), FormalSection.ToString(), paraName, DataTypeConditions,
                 out errorInfo)))
             {
                 CallInfo.ErrorObject.LogError(errorInfo);
@@ -1844,7 +1844,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             int refOperandId = CallInfo.GetActPara(ParaPos).UId;
 
             ErrorInfo[] errorInfos;
-            if (!SyntaxCheckInternal.CheckFailSafeAccess((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, refOperandId,
+            if (!SyntaxCheckInternal.CheckFailSafeAccess(ActPara, refOperandId,
                 CallInfo.CompileUnit.Parent, GetPinDirectionForClientSyntaxCheck(), out errorInfos))
             {
                 // log all errors
@@ -1871,7 +1871,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             ErrorInfo errorInfo;
             int refOperandId = CallInfo.GetActPara(ParaPos).UId;
-            if (!SyntaxCheckInternal.CheckStringCharAccess(refOperandId, (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, out errorInfo))
+            if (!SyntaxCheckInternal.CheckStringCharAccess(refOperandId, ActPara, out errorInfo))
             {
                 CallInfo.ErrorObject.LogError(errorInfo);
                 return CI_LOGGED_ERROR;
@@ -1957,7 +1957,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
             }
 
-            if (!(SyntaxCheckInternal.CheckPointerDataType((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, refOperandId, paraName, gateCheckExceptionRule, expectedType, GetPinDirection(), dbType, out errorInfo)))
+            if (!(SyntaxCheckInternal.CheckPointerDataType(ActPara, refOperandId, paraName, gateCheckExceptionRule, expectedType, GetPinDirection(), dbType, out errorInfo)))
             {
                 CallInfo.ErrorObject.LogError(errorInfo);
                 return CI_LOGGED_ERROR;
@@ -1976,7 +1976,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             int refOperandId = CallInfo.GetActPara(ParaPos).UId;
 
             ErrorInfo errorInfo;
-            if (!(SyntaxCheckInternal.CheckPartQualifiedAccess(refOperandId, (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, paraName, CalleeType, out errorInfo)))
+            if (!(SyntaxCheckInternal.CheckPartQualifiedAccess(refOperandId, ActPara, paraName, CalleeType, out errorInfo)))
             {
                 CallInfo.ErrorObject.LogError(errorInfo);
                 return CI_LOGGED_ERROR;
@@ -2005,7 +2005,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             int refOperandId = CallInfo.GetActPara(ParaPos).UId;
 
             ErrorInfo errorInfo;
-            if (!(SyntaxCheckInternal.CheckRemoteDateType((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, refOperandId,
+            if (!(SyntaxCheckInternal.CheckRemoteDateType(ActPara, refOperandId,
                 paraName, GateCheckExceptionRule.ALL_EXCEPTIONS_NOT_IN_REF_CHAIN, out errorInfo)))
             {
                 CallInfo.ErrorObject.LogError(errorInfo);
@@ -2033,7 +2033,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 {
                     gateCheckExceptionRule = GateCheckExceptionRule.REMOVE_ALL_REFERENCES;
                 }
-                if (!(SyntaxCheckInternal.CheckAccessibilityConstant((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara,
+                if (!(SyntaxCheckInternal.CheckAccessibilityConstant(ActPara,
                     ParserUtilities.GetParameterAccessKind(FormalSection), refOperandId,
                     DataTypeConditions, FormalType, paraName, gateCheckExceptionRule, CalleeType, out errorInfo)))
                 {
@@ -2061,7 +2061,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             var member = GetMember(ParaPos);
 
-            if (!(SyntaxCheckInternal.CheckAccessibility((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, ParserUtilities.GetParameterAccessKind(FormalSection),
+            if (!(SyntaxCheckInternal.CheckAccessibility(ActPara, ParserUtilities.GetParameterAccessKind(FormalSection),
                 refOperandId,
                 DataTypeConditions, FormalType, ex, paraName, CalleeType, (IMemberContainer)member, out errorInfo)))
             {
@@ -2167,7 +2167,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
             }
 
-            if (!(SyntaxCheckInternal.CheckAnyDataType((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, refOperandId, paraName, gateCheckExceptionRule,
+            if (!(SyntaxCheckInternal.CheckAnyDataType(ActPara, refOperandId, paraName, gateCheckExceptionRule,
                 dataTypeConditions, expectedType, GetPinDirection(), dbType, out errorInfo)))
             {
                 CallInfo.ErrorObject.LogError(errorInfo);
@@ -2593,7 +2593,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
                     type = TypeClass.T_ANY;
                 }
-                if (!Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.IdentInfo.IsTypeQualifiedConstant((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, type, IsPlusTarget))
+                if (!Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.IdentInfo.IsTypeQualifiedConstant(ActPara, type, IsPlusTarget))
                 {
                     if (Instruction != null && Instruction.Display() == "MOVE")
                     {
@@ -2791,7 +2791,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 // A DB passed as a STRUCT must also keep remanent and non-remanent
                                 // members apart.
                                 if (retVal == CI_OK && !SyntaxCheckInternal.CheckRemanenceNotMixedForDbUsedAsCallParam(ActType.TypeClass,
-                                            (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, FormalType.TypeClass))
+                                            ActPara, FormalType.TypeClass))
                                 {
                                     retVal = (int)BlockLogicError.REMANENCE_MIXED_IN_DB_PARAMETER;
                                 }
@@ -3366,7 +3366,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             PinDirection direction = GetPinDirection();
 
             int refOperandId = CallInfo != null ? CallInfo.GetActPara(ParaPos).UId : 0;
-            bool isOK = SyntaxCheckInternal.CompareNavigatorItem(refOperandId, (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)ActPara, (IMemberContainer)memberNavigator,
+            bool isOK = SyntaxCheckInternal.CompareNavigatorItem(refOperandId, ActPara, memberNavigator,
                 GateCheckExceptionRule.IGNORE_CASE_ANALOGY_CASE_COMPARISON, direction, DataTypeConditions, paraName, out ErrorInfo refInfo);
 
             if (!isOK)
