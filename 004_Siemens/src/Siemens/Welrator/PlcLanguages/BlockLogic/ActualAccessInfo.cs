@@ -201,7 +201,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 {
                     this.m_PenaltyBytes = 8;
                 }
-                else if (this.Operand is IDBBlock && (((IIdent)this.Operand).IdentState & IdentStates.DBOpen) == IdentStates.DBOpen)
+                else if (this.Operand is IDBBlock && (this.Operand.IdentState & IdentStates.DBOpen) == IdentStates.DBOpen)
                 {
                     this.m_PenaltyBytes = 0;
                 }
@@ -536,7 +536,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         IDBBlock dbBlock = this.Operand as IDBBlock;
                         // Only symbolic DBs that are neither absolute nor opened get their area
                         // from the block layout.
-                        if (!((IIdent)this.m_Operand).IdentState.HasAny(IdentStates.Absolute | IdentStates.DBOpen))
+                        if (!this.m_Operand.IdentState.HasAny(IdentStates.Absolute | IdentStates.DBOpen))
                         {
                             // memory Size depending on parameter area
                             IDataBlock datablock = (IDataBlock)dbBlock.GetBlockBL();
@@ -604,7 +604,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     TypeClass topType = PlusExpandUtilities.GetTopType(intf);
                     if (topType == TypeClass.Array)
                     {
-                        IBaseAccessObject baseObject = ((ISimaticStorage)intf).BaseAccessObjects[0];
+                        IBaseAccessObject baseObject = intf.BaseAccessObjects[0];
                         topType = baseObject.ArrayType.TypeClass;
                     }
 
@@ -743,7 +743,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             IMemberDataView memberData = ((ITypeOperand)datablock).GetMemberDataView();
                             if (memberData == null)
                             {
-                                throw new PlusExpandException("GetMemberDataView returned null for ident RefId: " + ((IIdent)this.m_Operand).RefId.ToString());
+                                throw new PlusExpandException("GetMemberDataView returned null for ident RefId: " + this.m_Operand.RefId.ToString());
                             }
 
                             IBlockMemorySizes memSize = memberData.BlockMemoryLayout.Block;
@@ -1380,7 +1380,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     IDataBlock db = access?.GetBlockBL();
                     // Opened DBs keep the operand's own length, because only named data blocks
                     // have a block layout to measure against.
-                    if (db != null && ((IIdent)access).IdentState.HasAny(IdentStates.DBOpen) == false)
+                    if (db != null && access.IdentState.HasAny(IdentStates.DBOpen) == false)
                     {
                         // instances have template and offset can be 0
                         var layout = ((IIECPLObject)db).BlockInterface.BlockMemoryLayout;
@@ -1703,11 +1703,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         // bool array of db_absolute access is stored as moveB count
                         if (access.IsByteBool)
                         {
-                            this.m_ArrayMoveCount = ((int)((IOperand)access).BitSize).CalcSizeInBytes();
+                            this.m_ArrayMoveCount = ((int)access.BitSize).CalcSizeInBytes();
                         }
                         else
                         {
-                            this.m_ArrayMoveCount = ((int)((IOperand)access).BitSize).GetPaddedSize();
+                            this.m_ArrayMoveCount = ((int)access.BitSize).GetPaddedSize();
                         }
                     }
                     else
@@ -1763,7 +1763,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     {
                         // Absolute DB accesses take the count from the operand's own bit size.
                         // Typed accesses use the member layout size instead.
-                        this.m_ArrayMoveCount = (int)(((IOperand)access).BitSize / ParserUtilities.TypeToBitSize(this.m_ArrayMoveType));
+                        this.m_ArrayMoveCount = (int)(access.BitSize / ParserUtilities.TypeToBitSize(this.m_ArrayMoveType));
                     }
                     else
                     {
@@ -1774,7 +1774,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 else
                 {
                     // byte array
-                    uint len = ((IOperand)access).BitSize;
+                    uint len = access.BitSize;
                     // The widest unit that divides the bit length without remainder is chosen: 64,
                     // then 32, then 16 bits, otherwise single bytes. For example, 96 bits gives
                     // Dwords with 96/8/4 = 3 moves. String arrays always fall through to bytes;
@@ -1782,22 +1782,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     if (this.m_ArrayMemberType != TypeClass.String && this.m_ArrayMemberType != TypeClass.WString && len % 64 == 0)
                     {
                         this.m_ArrayMoveType = TypeClass.Dblockdbx;
-                        this.m_ArrayMoveCount = ((int)((IOperand)access).BitSize).CalcSizeInBytes() / 8;
+                        this.m_ArrayMoveCount = ((int)access.BitSize).CalcSizeInBytes() / 8;
                     }
                     else if (this.m_ArrayMemberType != TypeClass.String && this.m_ArrayMemberType != TypeClass.WString && len % 32 == 0)
                     {
                         this.m_ArrayMoveType = TypeClass.Dwords;
-                        this.m_ArrayMoveCount = ((int)((IOperand)access).BitSize).CalcSizeInBytes() / 4;
+                        this.m_ArrayMoveCount = ((int)access.BitSize).CalcSizeInBytes() / 4;
                     }
                     else if (this.m_ArrayMemberType != TypeClass.String && len % 16 == 0)
                     {
                         this.m_ArrayMoveType = TypeClass.Sixteens;
-                        this.m_ArrayMoveCount = ((int)((IOperand)access).BitSize).CalcSizeInBytes() / 2;
+                        this.m_ArrayMoveCount = ((int)access.BitSize).CalcSizeInBytes() / 2;
                     }
                     else
                     {
                         this.m_ArrayMoveType = TypeClass.Bytes;
-                        this.m_ArrayMoveCount = ((int)((IOperand)access).BitSize).CalcSizeInBytes();
+                        this.m_ArrayMoveCount = ((int)access.BitSize).CalcSizeInBytes();
                     }
                 }
 
