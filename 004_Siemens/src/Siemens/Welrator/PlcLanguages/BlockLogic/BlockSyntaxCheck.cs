@@ -158,7 +158,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // then refers to the copy, not the library object.
             if (IecplUtilities.IsInsideLibaryEnvironment(coreObject))
             {
-                ICoreObject target = ((ITargetInfoProvider)IECPLObject).ControllerTarget;
+                ICoreObject target = IECPLObject.ControllerTarget;
                 VELVOTROLibraryService libraryService = WorkingContextExtensionFacade.Instance.GetCommonService<VELVOTROLibraryService>(WorkingContext);
                 if (coreObject.IsTypeOf(IECPLLibraryTypeData.FullName))
                 {
@@ -169,7 +169,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 else
                 {
-                    ISplSwUnitManager unitManager = (ISplSwUnitManager)((ITargetInfoProvider)IECPLObject).PLC.UnitManager;
+                    ISplSwUnitManager unitManager = (ISplSwUnitManager)IECPLObject.PLC.UnitManager;
                     if (unitManager != null)
                     {
                         // When a unit manager exists, the copy goes into the unit that contains
@@ -226,7 +226,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // call is refused.
             if (compileUnit != null && compileUnit.Parent != null)
             {
-                VELVOTROInfo calleePlc = ((ITargetInfoProvider)callee).PLC;
+                VELVOTROInfo calleePlc = callee.PLC;
                 VELVOTROInfo callerPlc = ((ITargetInfoProvider)compileUnit.Parent).PLC;
                 ICoreObject calleeCoreObject = ((IBusinessLogicObject)callee).CoreObject;
                 bool isInLibrary = IecplUtilities.IsInsideLibaryEnvironment(calleeCoreObject);
@@ -269,7 +269,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         private bool IsLibraryTypeValidCallInCurrentContext(ICoreObject calleeCoreObject)
         {
-            VELVOTROInfo plc = ((ITargetInfoProvider)IECPLObject).PLC;
+            VELVOTROInfo plc = IECPLObject.PLC;
             if (calleeCoreObject.IsTypeOf(typeof(IECPLInstructionData)))
             {
                 string targetFamily = LCSDefines.GetLibraryPLCFamily(plc.ControllerTarget);
