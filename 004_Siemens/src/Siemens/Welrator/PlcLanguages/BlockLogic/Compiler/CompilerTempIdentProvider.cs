@@ -754,7 +754,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
             // The factory must implement ITmpIdentFactoryInternal, otherwise this cast throws
             // InvalidCastException.
             IReferenceOperand referencedOperand = ((ITmpIdentFactoryInternal)m_IdentManager.IdentFactory).CreateReferenceOperand(ident);
-            IReference compilerRef = new InstructionCompilerReference(uid, (IIdent)referencedOperand);
+            IReference compilerRef = new InstructionCompilerReference(uid, referencedOperand);
             return compilerRef;
         }
 
@@ -795,7 +795,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         /// <returns>Reference encapsulating temporary native, wrapped in a IReferenceBL</returns>
         public IReference GetNativeRef(int uid, TypeClass ot)
         {
-            var compilerRef = new InstructionCompilerReference(uid, (IIdent)GetNativeIdent(ot));
+            var compilerRef = new InstructionCompilerReference(uid, GetNativeIdent(ot));
             return compilerRef;
         }
 
@@ -810,7 +810,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         {
             // The pointer is freed or kept according to the rules in GetTempPtr.
             INativeIdent nativeIdent = GetTempPtr(scope, number);
-            var compilerRef = new InstructionCompilerReference(uid, (IIdent)nativeIdent);
+            var compilerRef = new InstructionCompilerReference(uid, nativeIdent);
             return compilerRef;
         }
 
