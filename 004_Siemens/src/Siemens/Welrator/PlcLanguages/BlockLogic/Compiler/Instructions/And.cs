@@ -62,7 +62,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                     IInstructionCompilerStatement instructionCompilerStatement1 = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Jump);
                     instructionCompilerStatement1.Negated = true;
                     instructionCompilerStatement1.Cond = true;
-                    instructionCompilerStatement1.AddReference(new InstructionCompilerReference(this.GetEnUid(), (IIdent)labelConstant));
+                    instructionCompilerStatement1.AddReference(new InstructionCompilerReference(this.GetEnUid(), labelConstant));
                     instructionCompilerStatementList.Add(instructionCompilerStatement1);
                 }
                 IInstructionCompilerStatement instructionCompilerStatement2 = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.LoadOp);
@@ -79,7 +79,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 if (GenerateEn)
                 {
                     IInstructionCompilerStatement instructionCompilerStatement1 = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Label);
-                    instructionCompilerStatement1.AddReference(new InstructionCompilerReference(this.GetEnUid(), (IIdent)labelConstant));
+                    instructionCompilerStatement1.AddReference(new InstructionCompilerReference(this.GetEnUid(), labelConstant));
                     instructionCompilerStatementList.Add(instructionCompilerStatement1);
                 }
             }
