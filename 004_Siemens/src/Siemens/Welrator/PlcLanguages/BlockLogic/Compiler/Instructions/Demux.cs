@@ -69,7 +69,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 				IInstructionCompilerStatement instructionCompilerStatement1 = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Jump);
 				instructionCompilerStatement1.Negated = true;
 				instructionCompilerStatement1.Cond = true;
-				instructionCompilerStatement1.AddReference(new InstructionCompilerReference(this.GetEnUid(), (IIdent)labelConstant));
+				instructionCompilerStatement1.AddReference(new InstructionCompilerReference(this.GetEnUid(), labelConstant));
 				instructionCompilerStatementList.Add(instructionCompilerStatement1);
 			}
 			IReference proxyOutReference0 = null;
@@ -261,7 +261,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			if (GenerateEn)
 			{
 				IInstructionCompilerStatement instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Label);
-				instructionCompilerStatement.AddReference(new InstructionCompilerReference(this.GetEnUid(), (IIdent)labelConstant));
+				instructionCompilerStatement.AddReference(new InstructionCompilerReference(this.GetEnUid(), labelConstant));
 				instructionCompilerStatementList.Add(instructionCompilerStatement);
 			}
 		}
