@@ -62,7 +62,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 				// becomes ceil(2.5) = 3 bytes.
 				uint bufferByteCount = (uint)Math.Ceiling(GetArraySize(ActualValues[0].Operand) / 8d);
 				IConstant bufferSizeConstant = CompilerTempIdentProvider.CreateTempConstant((ulong)bufferByteCount, TypeClass.UDINT);
-				bufferSize = new InstructionCompilerReference(ActualValues[0].UId, (IIdent)bufferSizeConstant);
+				bufferSize = new InstructionCompilerReference(ActualValues[0].UId, bufferSizeConstant);
 				bufferPointer = GetTempNativePointerRef(ActualValues[0].UId, OperandScope.TEMP, -1);
 				SetNativePointerToVarOrArray(instructionCompilerStatementList, bufferPointer, ActualValues[0], bufferSize, true, false);
 				// From here on, operand 0 is a native pointer to the buffer, not the original
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			// The position is in bytes but PTR_ADD takes a bit offset. Multiplying by 8 turns byte
 			// 5 into bit 40.
 			IConstant bitsPerByte = CompilerTempIdentProvider.CreateTempConstant(8uL, TypeClass.UDINT);
-			IReference bitsPerByteReference = new InstructionCompilerReference(ActualValues[1].UId, (IIdent)bitsPerByte);
+			IReference bitsPerByteReference = new InstructionCompilerReference(ActualValues[1].UId, bitsPerByte);
 			IReference bitPosition = CompilerTempIdentProvider.GetNativeRef(ActualValues[1].UId, TypeClass.UDINT);
 			statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.MUL);
 			statement.Types = new TypeClass[1] { TypeClass.UDINT };
@@ -105,7 +105,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			statement.AddReference(ActualValues[1]);
 			statement.AddReference(bufferSize);
 			instructionCompilerStatementList.Add(statement);
-			IReference endLabel = new InstructionCompilerReference(0, (IIdent)CompilerTempIdentProvider.CreateTempLabel());
+			IReference endLabel = new InstructionCompilerReference(0, CompilerTempIdentProvider.CreateTempLabel());
 			statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.JMP);
 			statement.Negated = true;
 			statement.Cond = true;
@@ -130,7 +130,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 				// The target size is rounded up to whole bytes, like the buffer size above.
 				uint targetByteCount = (uint)Math.Ceiling(GetOperandBitSize(ActualValues[2].Operand as ISimaticStorage) / 8d);
 				IConstant targetSizeConstant = CompilerTempIdentProvider.CreateTempConstant((ulong)targetByteCount, TypeClass.UDINT);
-				IReference targetSize = new InstructionCompilerReference(ActualValues[2].UId, (IIdent)targetSizeConstant);
+				IReference targetSize = new InstructionCompilerReference(ActualValues[2].UId, targetSizeConstant);
 				targetValid = SetNativePointerToVarOrArray(instructionCompilerStatementList, targetPointer, ActualValues[2], targetSize, true, true);
 				if (targetValid)
 				{
@@ -153,7 +153,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 				if (languageLevel >= 6u)
 				{
 					IConstant versionConstant = CompilerTempIdentProvider.CreateTempConstant(1uL, TypeClass.BYTE);
-					IReference versionReference = new InstructionCompilerReference(0, (IIdent)versionConstant);
+					IReference versionReference = new InstructionCompilerReference(0, versionConstant);
 					statement.AddReference(versionReference);
 				}
 				statement.AddReference(remainingSize);
