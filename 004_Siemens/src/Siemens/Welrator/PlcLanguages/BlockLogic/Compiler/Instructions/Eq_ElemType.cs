@@ -69,7 +69,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 				}
 				return;
 			}
-			InstructionCompilerReference typeIdReference = new InstructionCompilerReference(variantReference.UId, (IIdent)CompilerTempIdentProvider.GetNativeIdent(TypeClass.DWORD));
+			InstructionCompilerReference typeIdReference = new InstructionCompilerReference(variantReference.UId, CompilerTempIdentProvider.GetNativeIdent(TypeClass.DWORD));
 			statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.GET_RID);
 			statement.AddReference(typeIdReference);
 			statement.AddReference(variantReference);
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			bool isTypeOfA;
 			// HandleStringRIDs may adjust the rid and reports through isTypeOfA how the comparison
 			// must treat it.
-			IReference ridConstantReference = new InstructionCompilerReference(typeIdReference.UId, (IIdent)CompilerTempIdentProvider.CreateTempConstant(HandleStringRIDs((ulong)rid, out isTypeOfA), TypeClass.UDINT));
+			IReference ridConstantReference = new InstructionCompilerReference(typeIdReference.UId, CompilerTempIdentProvider.CreateTempConstant(HandleStringRIDs((ulong)rid, out isTypeOfA), TypeClass.UDINT));
 			GenerateMC7pToCompareVariantTypeWithRid(instructionCompilerStatementList, typeIdReference, ridConstantReference, Condition.EQ, isTypeOfA);
 		}
 	}
