@@ -64,7 +64,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 				DisableLibraryConformanceForBlock();
 			}
 			bool isTypeOfA;
-			IReference newCompareValueReference = new InstructionCompilerReference(compareReference.UId, (IIdent)CompilerTempIdentProvider.CreateTempConstant(HandleStringRIDs((compareReference.Operand as IOperand).Type.Rid, out isTypeOfA), TypeClass.UDINT));
+			IReference newCompareValueReference = new InstructionCompilerReference(compareReference.UId, CompilerTempIdentProvider.CreateTempConstant(HandleStringRIDs((compareReference.Operand as IOperand).Type.Rid, out isTypeOfA), TypeClass.UDINT));
 			GenerateMC7pToCompareVariantTypeWithRid(instructionCompilerStatementList, variantReference, newCompareValueReference, Condition.NE, isTypeOfA);
 		}
 	}
