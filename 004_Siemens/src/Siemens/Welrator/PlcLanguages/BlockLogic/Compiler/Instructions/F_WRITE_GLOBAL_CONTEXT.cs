@@ -57,7 +57,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			INativeIdent nativeIdent = reference9.Operand as INativeIdent;
 			// The indirect ident combines the temporary pointer's reference id with the location,
 			// scope and number of the native that now holds the value from index 3.
-			INativeIdent ident = ((INativeIdentFactory)((IIECPLObject)base.CompileUnit.Parent).IdentManager.IdentFactory).CreateNativeIndirect(reference8.Operand.RefId, nativeIdent.Location, ((IIdent)nativeIdent).Scope, (int)nativeIdent.Number, true, true, 0);
+			INativeIdent ident = ((INativeIdentFactory)((IIECPLObject)base.CompileUnit.Parent).IdentManager.IdentFactory).CreateNativeIndirect(reference8.Operand.RefId, nativeIdent.Location, nativeIdent.Scope, (int)nativeIdent.Number, true, true, 0);
 			// The indirect ident is queued for release together with the other compiler
 			// temporaries.
 			base.CompilerTempIdentProvider.AddIdentToBeFreed(ident);
