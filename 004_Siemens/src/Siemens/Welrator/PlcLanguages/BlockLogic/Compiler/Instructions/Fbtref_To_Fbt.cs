@@ -55,12 +55,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			ISimaticStorage classicOffsetMember = identManager.IdentFactory.GetTempMemberAccess(identManager, storage, "CLASSIC_OFFSET", null);
 			ISimaticStorage volatileOffsetMember = identManager.IdentFactory.GetTempMemberAccess(identManager, storage, "VOLATILE_OFFSET", null);
 			ISimaticStorage retainOffsetMember = identManager.IdentFactory.GetTempMemberAccess(identManager, storage, "RETAIN_OFFSET", null);
-			IReference ridReference = new InstructionCompilerReference(ActualValues[0].UId, (IIdent)ridMember);
-			IReference dbNumberReference = new InstructionCompilerReference(ActualValues[0].UId, (IIdent)dbNumberMember);
-			IReference classicOffsetReference = new InstructionCompilerReference(ActualValues[0].UId, (IIdent)classicOffsetMember);
-			IReference volatileOffsetReference = new InstructionCompilerReference(ActualValues[0].UId, (IIdent)volatileOffsetMember);
-			IReference retainOffsetReference = new InstructionCompilerReference(ActualValues[0].UId, (IIdent)retainOffsetMember);
-			IReference endLabel = new InstructionCompilerReference(0, (IIdent)CompilerTempIdentProvider.CreateTempLabel());
+			IReference ridReference = new InstructionCompilerReference(ActualValues[0].UId, ridMember);
+			IReference dbNumberReference = new InstructionCompilerReference(ActualValues[0].UId, dbNumberMember);
+			IReference classicOffsetReference = new InstructionCompilerReference(ActualValues[0].UId, classicOffsetMember);
+			IReference volatileOffsetReference = new InstructionCompilerReference(ActualValues[0].UId, volatileOffsetMember);
+			IReference retainOffsetReference = new InstructionCompilerReference(ActualValues[0].UId, retainOffsetMember);
+			IReference endLabel = new InstructionCompilerReference(0, CompilerTempIdentProvider.CreateTempLabel());
 			IReference ridValue = CompilerTempIdentProvider.GetNativeRef(ActualValues[1].UId, TypeClass.DWORD);
 			IInstructionCompilerStatement statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.GET_RID);
 			statement.AddReference(ridValue);
@@ -106,7 +106,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			statement.AddReference(dbNumberReference);
 			// The index pointer is built over the classic offset. 132, 139 and 138 are the area
 			// codes passed for each pointer and must stay matched with their offsets.
-			statement.AddReference(new InstructionCompilerReference(fbIndexReference.UId, (IIdent)CompilerTempIdentProvider.CreateTempConstant(132uL, TypeClass.BYTE)));
+			statement.AddReference(new InstructionCompilerReference(fbIndexReference.UId, CompilerTempIdentProvider.CreateTempConstant(132uL, TypeClass.BYTE)));
 			statement.AddReference(classicOffsetReference);
 			statement.AddReference(fbIndexSize);
 			instructionCompilerStatementList.Add(statement);
@@ -125,7 +125,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			statement.Write = true;
 			statement.AddReference(fbReference);
 			statement.AddReference(dbNumberReference);
-			statement.AddReference(new InstructionCompilerReference(fbReference.UId, (IIdent)CompilerTempIdentProvider.CreateTempConstant(139uL, TypeClass.BYTE)));
+			statement.AddReference(new InstructionCompilerReference(fbReference.UId, CompilerTempIdentProvider.CreateTempConstant(139uL, TypeClass.BYTE)));
 			statement.AddReference(volatileOffsetReference);
 			statement.AddReference(fbSize);
 			instructionCompilerStatementList.Add(statement);
@@ -146,7 +146,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			statement.Write = true;
 			statement.AddReference(instanceDbNumberReference);
 			statement.AddReference(dbNumberReference);
-			statement.AddReference(new InstructionCompilerReference(instanceDbNumberReference.UId, (IIdent)CompilerTempIdentProvider.CreateTempConstant(138uL, TypeClass.BYTE)));
+			statement.AddReference(new InstructionCompilerReference(instanceDbNumberReference.UId, CompilerTempIdentProvider.CreateTempConstant(138uL, TypeClass.BYTE)));
 			statement.AddReference(retainOffsetReference);
 			statement.AddReference(instanceDbSize);
 			instructionCompilerStatementList.Add(statement);
