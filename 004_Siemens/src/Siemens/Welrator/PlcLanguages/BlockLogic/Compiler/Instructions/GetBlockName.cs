@@ -368,7 +368,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 throw new BlockLogicException("Update KHP block - invalid loadableBinary for " + plusCodeBlock.Name);
             }
 
-            bool littleEndian = ((ITargetInfoProvider)plusCodeBlock).PLC.MDD.TisAttributes.LittleEndian;
+            bool littleEndian = plusCodeBlock.PLC.MDD.TisAttributes.LittleEndian;
             byte[] immediateLongTable = plusBinaryBlock4Patch.ImmediateLongTable;
 
             foreach (var kvpName in mapOffsetsName) {
