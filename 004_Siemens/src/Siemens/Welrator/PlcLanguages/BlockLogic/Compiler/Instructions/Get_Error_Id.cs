@@ -48,7 +48,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			{	
 				// This applies only to FBD; it builds a WORD constant 0 that serves as the move
 				// destination for the EPID DB number.
-				var destinationOperand = new InstructionCompilerReference(0, (IIdent)this.CompilerTempIdentProvider.CreateTempConstant(0, TypeClass.WORD));
+				var destinationOperand = new InstructionCompilerReference(0, this.CompilerTempIdentProvider.CreateTempConstant(0, TypeClass.WORD));
 				
 				IReference source = new InstructionCompilerReference(this.ActualValues[0], false);
 				IReference destinationEpidDbNo = destinationOperand;
