@@ -135,7 +135,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         private void GenerateInstructionsForResolvedSymbolType(ISimaticStorage simaticStorage, InstructionCompilerReference variantTypeReference, IList<IInstructionCompilerStatement> instructionCompilerStatementList)
         {
             IMember iMember = simaticStorage.GetMember();
-            IMemberList memberList = ((IMemberContainer)iMember).Children;
+            IMemberList memberList = iMember.Children;
             IMember dataTypeMember = memberList["dataType"];
             IReference variantValueRef = CompilerTempIdentProvider.GetTempReferenceForMember(ActualValues[0].UId, dataTypeMember,
                                                                                              (IWelratorStorageInternal)simaticStorage);
