@@ -136,7 +136,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 // DT#1990-01-01.
                 IConstant initValue = this.GetDefaultTimeConstant(valueType);
                 GenerateMC7pToMoveData(instructionCompilerStatementList, new InstructionCompilerReference(this.ActualValues[card], false),
-                    new InstructionCompilerReference(this.ActualValues[card].UId, (IIdent)initValue),
+                    new InstructionCompilerReference(this.ActualValues[card].UId, initValue),
                     valueType, valueType, false, false);
 
                 GenerateSET_RLO = oldSetRloValue;
@@ -157,9 +157,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             // Labels are created fresh on every call, so repeated calls in the same block never
             // share a jump target.
-            IReference lab_1_Ref = new InstructionCompilerReference(0, (IIdent)lab_1);
-            IReference lab_2_Ref = new InstructionCompilerReference(0, (IIdent)lab_2);
-            IReference endLabel_Ref = new InstructionCompilerReference(0, (IIdent)endLabel);
+            IReference lab_1_Ref = new InstructionCompilerReference(0, lab_1);
+            IReference lab_2_Ref = new InstructionCompilerReference(0, lab_2);
+            IReference endLabel_Ref = new InstructionCompilerReference(0, endLabel);
 
             //SAVE;
             IInstructionCompilerStatement statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7p.PlusOperator.SaveState);
@@ -170,8 +170,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             // of src1 and src2.
             IList<DTLCompareMember> compareMembers = GetDTLCompareMembers(instructionCompilerStatementList, src1, src2);
 
-            IReference s1LDay = new InstructionCompilerReference(src1.UId, (IIdent)compareMembers[0].Operand1);
-            IReference s2LDay = new InstructionCompilerReference(src2.UId, (IIdent)compareMembers[0].Operand2);
+            IReference s1LDay = new InstructionCompilerReference(src1.UId, compareMembers[0].Operand1);
+            IReference s2LDay = new InstructionCompilerReference(src2.UId, compareMembers[0].Operand2);
 
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7p.PlusOperator.Processor_d_Comparison);
             // When fct is true, src1 wins. The opposite check sends the jump to src2. If both are
@@ -197,8 +197,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             instructionCompilerStatementList.Add(statement);
 
-            IReference s1MS = new InstructionCompilerReference(src1.UId, (IIdent)compareMembers[1].Operand1);
-            IReference s2MS = new InstructionCompilerReference(src2.UId, (IIdent)compareMembers[1].Operand2);
+            IReference s1MS = new InstructionCompilerReference(src1.UId, compareMembers[1].Operand1);
+            IReference s2MS = new InstructionCompilerReference(src2.UId, compareMembers[1].Operand2);
 
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7p.PlusOperator.Processor_d_Comparison);
             statement.Condition = fct;
@@ -218,8 +218,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             instructionCompilerStatementList.Add(statement);
 
-            IReference s1US = new InstructionCompilerReference(src1.UId, (IIdent)compareMembers[2].Operand1);
-            IReference s2US = new InstructionCompilerReference(src2.UId, (IIdent)compareMembers[2].Operand2);
+            IReference s1US = new InstructionCompilerReference(src1.UId, compareMembers[2].Operand1);
+            IReference s2US = new InstructionCompilerReference(src2.UId, compareMembers[2].Operand2);
 
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7p.PlusOperator.Processor_d_Comparison);
             statement.Condition = fct;
@@ -239,8 +239,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             instructionCompilerStatementList.Add(statement);
 
-            IReference s1DayTime = new InstructionCompilerReference(src1.UId, (IIdent)compareMembers[3].Operand1);
-            IReference s2DayTime = new InstructionCompilerReference(src2.UId, (IIdent)compareMembers[3].Operand2);
+            IReference s1DayTime = new InstructionCompilerReference(src1.UId, compareMembers[3].Operand1);
+            IReference s2DayTime = new InstructionCompilerReference(src2.UId, compareMembers[3].Operand2);
 
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7p.PlusOperator.Processor_d_Comparison);
             statement.Condition = fct;
@@ -260,8 +260,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             instructionCompilerStatementList.Add(statement);
 
-            IReference s1Day = new InstructionCompilerReference(src1.UId, (IIdent)compareMembers[4].Operand1);
-            IReference s2Day = new InstructionCompilerReference(src2.UId, (IIdent)compareMembers[4].Operand2);
+            IReference s1Day = new InstructionCompilerReference(src1.UId, compareMembers[4].Operand1);
+            IReference s2Day = new InstructionCompilerReference(src2.UId, compareMembers[4].Operand2);
 
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7p.PlusOperator.Processor_d_Comparison);
             statement.Condition = fct;
@@ -281,8 +281,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             instructionCompilerStatementList.Add(statement);
 
-            IReference s1Year = new InstructionCompilerReference(src1.UId, (IIdent)compareMembers[5].Operand1);
-            IReference s2Year = new InstructionCompilerReference(src2.UId, (IIdent)compareMembers[5].Operand2);
+            IReference s1Year = new InstructionCompilerReference(src1.UId, compareMembers[5].Operand1);
+            IReference s2Year = new InstructionCompilerReference(src2.UId, compareMembers[5].Operand2);
 
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7p.PlusOperator.Processor_d_Comparison);
             statement.Condition = fct;
@@ -302,8 +302,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             instructionCompilerStatementList.Add(statement);
 
-            IReference s1Last = new InstructionCompilerReference(src1.UId, (IIdent)compareMembers[6].Operand1);
-            IReference s2Last = new InstructionCompilerReference(src2.UId, (IIdent)compareMembers[6].Operand2);
+            IReference s1Last = new InstructionCompilerReference(src1.UId, compareMembers[6].Operand1);
+            IReference s2Last = new InstructionCompilerReference(src2.UId, compareMembers[6].Operand2);
 
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7p.PlusOperator.Processor_d_Comparison);
             // The last member has only the opposite check. If it is not true, or the values are fully
