@@ -65,7 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         if (BaseInstruction.IsTypeRIDRenumberable(rid))
           this.DisableLibraryConformanceForBlock();
         bool usedDescriptor;
-        IReference operandRef3 = (IReference) new InstructionCompilerReference(operandRef2.UId, (IIdent) this.CompilerTempIdentProvider.CreateTempConstant(this.HandleStringRIDs((uint) (ulong) (operandRef2.Operand as IOperand).Type.Rid, out usedDescriptor), TypeClass.DWORD));
+        IReference operandRef3 = (IReference) new InstructionCompilerReference(operandRef2.UId, this.CompilerTempIdentProvider.CreateTempConstant(this.HandleStringRIDs((uint) (ulong) (operandRef2.Operand as IOperand).Type.Rid, out usedDescriptor), TypeClass.DWORD));
         this.GenerateMC7pToCompareVariantTypeWithRid(instructionCompilerStatementList, operandRef1, operandRef3, Condition.NEQ, usedDescriptor);
       }
     }
