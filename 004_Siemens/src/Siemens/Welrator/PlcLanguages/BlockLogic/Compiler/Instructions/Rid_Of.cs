@@ -61,7 +61,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         // The compile-time RID is moved into a temp pointer first, because CheckTypeIdentRid takes
         // a pointer-like source and not a constant.
         IConstant constant = this.CompilerTempIdentProvider.CreateTempConstant((ulong) (uint) member.TypeData.GetCurrentRId(), TypeClass.Int);
-        IReference src1Ref = (IReference) new InstructionCompilerReference(actualValue.UId, (IIdent) constant);
+        IReference src1Ref = (IReference) new InstructionCompilerReference(actualValue.UId, constant);
         IReference tempPtrRef = this.CompilerTempIdentProvider.GetTempPtrRef(actualValue.UId, OperandScope.LocalWhole, -1);
         compilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.MoveRID);
         compilerStatement.AddReference(tempPtrRef);
