@@ -39,7 +39,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         // The bit size is rounded up to whole bytes, for example 20 bits gives 3 bytes.
         uint arraySize = (uint) Math.Ceiling((double) this.GetArraySize(this.ActualValues[1].Operand) / 8.0);
         IConstant constant = this.CompilerTempIdentProvider.CreateTempConstant((ulong) arraySize, TypeClass.DWORD);
-        operandRef = (IReference) new InstructionCompilerReference(this.ActualValues[1].UId, (IIdent) constant);
+        operandRef = (IReference) new InstructionCompilerReference(this.ActualValues[1].UId, constant);
         compilerTempRef = this.GetTempNativePointerRef(this.ActualValues[1].UId, OperandScope.LocalWhole, -1);
         this.SetNativePointerToVarOrArray(instructionCompilerStatementList, compilerTempRef, this.ActualValues[1], operandRef, true, false);
         // From here on the buffer operand is the native pointer, not the original reference.
@@ -62,7 +62,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       if (operandRef1 != null)
         this.ActualValues[2] = operandRef1;
       IConstant constant1 = this.CompilerTempIdentProvider.CreateTempConstant(8UL, TypeClass.DWORD);
-      IReference operandRef2 = (IReference) new InstructionCompilerReference(this.ActualValues[2].UId, (IIdent) constant1);
+      IReference operandRef2 = (IReference) new InstructionCompilerReference(this.ActualValues[2].UId, constant1);
       IReference operandRef3 = this.CompilerTempIdentProvider.GetNativeRef(this.ActualValues[2].UId, TypeClass.DWORD);
       // The position is multiplied by 8 into operandRef3, a bit offset, and that value is added to the
       // buffer pointer below.
@@ -88,7 +88,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       compilerStatement.AddReference(this.ActualValues[2]);
       compilerStatement.AddReference(operandRef);
       instructionCompilerStatementList.Add(compilerStatement);
-      IReference operandRef4 = (IReference) new InstructionCompilerReference(0, (IIdent) this.CompilerTempIdentProvider.CreateTempLabel());
+      IReference operandRef4 = (IReference) new InstructionCompilerReference(0, this.CompilerTempIdentProvider.CreateTempLabel());
       compilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.JumpConditional);
       compilerStatement.Negated = true;
       compilerStatement.Cond = true;
@@ -111,7 +111,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         IReference tempRef3 = this.GetTempNativePointerRef(this.ActualValues[0].UId, OperandScope.LocalWhole, -1);
         uint operandBitSize = (uint) Math.Ceiling((double) this.GetOperandBitSize(this.ActualValues[0].Operand as ISimaticStorage) / 8.0);
         IConstant constant2 = this.CompilerTempIdentProvider.CreateTempConstant((ulong) operandBitSize, TypeClass.DWORD);
-        IReference operandRef6 = (IReference) new InstructionCompilerReference(this.ActualValues[0].UId, (IIdent) constant2);
+        IReference operandRef6 = (IReference) new InstructionCompilerReference(this.ActualValues[0].UId, constant2);
         sourcePointerSet = this.SetNativePointerToVarOrArray(instructionCompilerStatementList, tempRef3, this.ActualValues[0], operandRef6, true, true);
         if (sourcePointerSet)
           this.ActualValues[0] = tempRef3;
@@ -132,7 +132,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         if (languageLevel >= 6U)
         {
           IConstant constant2 = this.CompilerTempIdentProvider.CreateTempConstant(4UL, TypeClass.WORD);
-          IReference operandRef6 = (IReference) new InstructionCompilerReference(0, (IIdent) constant2);
+          IReference operandRef6 = (IReference) new InstructionCompilerReference(0, constant2);
           compilerStatement.AddReference(operandRef6);
         }
         compilerStatement.AddReference(operandRef5);
