@@ -122,7 +122,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
           if (BaseInstruction.IsTypeRIDRenumberable(rid))
             this.DisableLibraryConformanceForBlock();
           bool usedDescriptor;
-          operandRef1 = (IReference) new InstructionCompilerReference(this.ActualValues[0].UId, (IIdent) this.CompilerTempIdentProvider.CreateTempConstant(this.HandleStringRIDs(rid, out usedDescriptor), TypeClass.DWORD));
+          operandRef1 = (IReference) new InstructionCompilerReference(this.ActualValues[0].UId, this.CompilerTempIdentProvider.CreateTempConstant(this.HandleStringRIDs(rid, out usedDescriptor), TypeClass.DWORD));
         }
         compilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.L);
         compilerStatement.Types = new TypeClass[1]
@@ -141,7 +141,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
     private void GenerateInstructionForBBool(IList<IInstructionCompilerStatement> instructionCompilerStatementList, IReference destOperandRef)
     {
       IConstant constant1 = this.CompilerTempIdentProvider.CreateTempConstant(m_BBoolRid, TypeClass.Int);
-      IReference operandRef1 = (IReference) new InstructionCompilerReference((IReference) new InstructionCompilerReference(destOperandRef.UId, (IIdent) constant1), false);
+      IReference operandRef1 = (IReference) new InstructionCompilerReference((IReference) new InstructionCompilerReference(destOperandRef.UId, constant1), false);
       IInstructionCompilerStatement compilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Compare);
       compilerStatement.Condition = Condition.EQ;
       compilerStatement.Types = new TypeClass[1]
@@ -152,7 +152,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       compilerStatement.AddReference(operandRef1);
       instructionCompilerStatementList.Add(compilerStatement);
       IConstant constant2 = this.CompilerTempIdentProvider.CreateTempConstant(m_BoolRid, TypeClass.Int);
-      IReference operandRef2 = (IReference) new InstructionCompilerReference((IReference) new InstructionCompilerReference(destOperandRef.UId, (IIdent) constant2), false);
+      IReference operandRef2 = (IReference) new InstructionCompilerReference((IReference) new InstructionCompilerReference(destOperandRef.UId, constant2), false);
       compilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.L);
       compilerStatement.Cond = true;
       compilerStatement.Types = new TypeClass[1]
