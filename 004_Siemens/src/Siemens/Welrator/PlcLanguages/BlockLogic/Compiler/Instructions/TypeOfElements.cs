@@ -147,7 +147,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             InstructionCompilerReference variantTypeReference, IList<IInstructionCompilerStatement> instructionCompilerStatementList)
         {
             IMember member = welratorStorage.GetMember();
-            var memberList = ((IMemberContainer)member).Children;
+            var memberList = member.Children;
             // The indexer relies on the member being named exactly "dataType". A missing member is
             // not handled here.
             IMember dataTypeMember = memberList["dataType"];
