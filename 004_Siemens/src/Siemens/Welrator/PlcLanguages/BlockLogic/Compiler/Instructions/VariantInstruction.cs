@@ -411,7 +411,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         /// <returns>Operand bit size in bits</returns>
         protected uint GetOperandBitSize(ISimaticStorage operand)
         {
-            return ((IOperand)operand).BitSize;
+            return operand.BitSize;
         }
 
         /// <summary>
