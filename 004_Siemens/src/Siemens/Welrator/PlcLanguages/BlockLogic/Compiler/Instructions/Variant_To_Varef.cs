@@ -58,19 +58,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       InstructionCompilerReference compilerReference6 = new InstructionCompilerReference(reference1, false);
       // Build "Area := ReferenceArea( byte#0)"
       IConstant constant = this.CompilerTempIdentProvider.CreateTempConstant(0UL, TypeClass.BYTE);
-      IReference compilerReference7 = new InstructionCompilerReference(this.ActualValues[1].UId, (IIdent) constant);
+      IReference compilerReference7 = new InstructionCompilerReference(this.ActualValues[1].UId, constant);
       bool isTypeSafe = operand1.AccessedArea.IsTypeSafe();
       // AREA is cleared to byte 0 before the reference statement is added, so it always holds a
       // defined value first.
       this.GenerateMC7pToMoveData(instructionCompilerStatementList, compilerReference3, compilerReference7, TypeClass.BYTE, TypeClass.BYTE, isTypeSafe, false);
       // The operand order is fixed: DB_NUMBER, AREA, OFFSET, LENGTH, RID, then the source value.
       IInstructionCompilerStatement compilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.GDS_Variant_To_REF);
-      compilerStatement.AddReference((IReference) compilerReference2);
-      compilerStatement.AddReference((IReference) compilerReference3);
-      compilerStatement.AddReference((IReference) compilerReference4);
-      compilerStatement.AddReference((IReference) compilerReference5);
-      compilerStatement.AddReference((IReference) compilerReference1);
-      compilerStatement.AddReference((IReference) compilerReference6);
+      compilerStatement.AddReference(compilerReference2);
+      compilerStatement.AddReference(compilerReference3);
+      compilerStatement.AddReference(compilerReference4);
+      compilerStatement.AddReference(compilerReference5);
+      compilerStatement.AddReference(compilerReference1);
+      compilerStatement.AddReference(compilerReference6);
       instructionCompilerStatementList.Add(compilerStatement);
     }
   }
