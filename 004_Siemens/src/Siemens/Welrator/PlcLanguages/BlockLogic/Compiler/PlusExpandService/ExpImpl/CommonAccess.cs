@@ -84,7 +84,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.Ex
             // The wrapper statement takes the operand's type class in slot 0, so the expander
             // treats it like any typed operand.
             to_be_expanded.Types[0] = toBeExpanded.Type.TypeClass;
-            to_be_expanded.SetOperand(0, 0, (IIdent)toBeExpanded);
+            to_be_expanded.SetOperand(0, 0, toBeExpanded);
             IList<IBaseStatement> toExpand = new List<IBaseStatement>();
             toExpand.Add(to_be_expanded);
 
