@@ -41,7 +41,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.TypeOfCompiler
         public string GetTypeOfCompiler(IInstruction instruction, IIdent instance)
         {
             string description = "Siemens.Welrator.IECPL";
-            IIECPLObject blockBL = ((IIdent)instruction).IdentManager.ExternalContext.ContextBL;
+            IIECPLObject blockBL = instruction.IdentManager.ExternalContext.ContextBL;
             // The system-internal compiler is considered only in global data blocks or when the
             // interface context check is turned off globally.
             if ((blockBL.Kind == BlockKind.GlobalDataBlock) || GlobalContext.DisableBlockInterfaceContextValidation)
