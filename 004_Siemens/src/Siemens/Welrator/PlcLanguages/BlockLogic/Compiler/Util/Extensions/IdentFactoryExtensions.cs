@@ -439,7 +439,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
         {
           // in case member unknown try to get struct definition from argument type
           // (normally case on accessing T_DINT.lowWord)
-          var plcLibrary = ((VELVOTROInfo)identManager.Target.GetTargetInfo()).PlcLibrary as VelvoTroLibTargetAccess;
+          var plcLibrary = identManager.Target.GetTargetInfo().PlcLibrary as VelvoTroLibTargetAccess;
           // When the member is unknown, the struct definition is taken from the PLC library.
           IIECPLObject dtlStructTemp = plcLibrary.LookupInLibrary(Lang.Types.DOLExternal.TypeSystem.TypeClass.Struct)?.ConcretePart;
           dtlStruct = dtlStructTemp != null ? dtlStructTemp.BlockInterface.CreateStructuralView(ViewElements.Root) : null;
