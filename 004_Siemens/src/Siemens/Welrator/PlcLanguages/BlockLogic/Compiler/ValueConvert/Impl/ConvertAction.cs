@@ -21,7 +21,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.ValueConvert.Impl
         {
             // The operands are cast to IIdent, so anything else makes this throw
             // InvalidCastException.
-            IPlusStatement stmt = m_Pair.Generate(m_Generator, (IIdent)srcOperand, (IIdent)destOperand, (flags & ConversionCodeFlag.Safe) != 0, (flags & ConversionCodeFlag.TranslateAsDoubleWord) != 0);
+            IPlusStatement stmt = m_Pair.Generate(m_Generator, srcOperand, destOperand, (flags & ConversionCodeFlag.Safe) != 0, (flags & ConversionCodeFlag.TranslateAsDoubleWord) != 0);
             // The generated statement works on the given operands only, so there is nothing to
             // release at lifetime end.
             return new Sequence(new[] { stmt }, Enumerable.Empty<IOperand>());
