@@ -99,7 +99,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
             // Only resources located on the LSTACK count as complex; the cast to INativeIdent
             // throws if the resource does not implement it.
             return (operand != null
-                && ((INativeIdent)operand).Location == Location.LSTACK);
+                && operand.Location == Location.LSTACK);
         }
 
         /// <summary>
