@@ -183,7 +183,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         internal int GetCalleeInterfaceLen(ParameterArea interfaceArea)
         {
-            var typeOp = (ITypeOperand)((IIdent)m_CalleeInterface).IdentManager.Get(m_CalleeInterface.TypeOperandRefId);            
+            var typeOp = (ITypeOperand)m_CalleeInterface.IdentManager.Get(m_CalleeInterface.TypeOperandRefId);            
 
             var blockInterface = typeOp.GetMemberDataView().BlockMemoryLayout;
             var areaSize = ((PublicBlockInterface.MemoryLayout.IBlockMemorySizes)blockInterface.Block).GetAreaSize(interfaceArea);
@@ -200,7 +200,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             LocalPtrFormalInstRetainTS = null;
             LocalPtrFormalInstVolatileTS = null;
             m_CalleeInterface = calleeInterface;
-            m_CalleeType = ((IOperand)((IIdent)calleeInterface).IdentManager.Get(calleeInterface.TypeOperandRefId)).Type.TypeClass;
+            m_CalleeType = ((IOperand)calleeInterface.IdentManager.Get(calleeInterface.TypeOperandRefId)).Type.TypeClass;
         }
     }
 
