@@ -1331,7 +1331,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
                 IIdentManager im;
                 m_IdentManager.TryGetTarget(out im);
-                WorkingContext = ((IBaseIdentManagerInternal)im).WorkingContext;
+                WorkingContext = im.WorkingContext;
             }
 			return WorkingContext;
 		}
