@@ -484,13 +484,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         private IIECPLObject LookupLibService(string instructionToSearch, string typeName)
         {
-            var libTargetAccess = ((ITargetInfoProvider) CurrentIECPLObject).PLC.PlcLibrary;
+            var libTargetAccess = CurrentIECPLObject.PLC.PlcLibrary;
             var lookup = new LookupContext(CurrentIECPLObject, LookupOption.SubstituteIfNotFound);
 
             var result = libTargetAccess.CopyToPlc(instructionToSearch,lookup);
 
             // If the instruction cannot be found on a plus PLC, fall back to the IEC timer or counter type.
-            if ( result?.ConcretePart==null &&((ITargetInfoProvider)CurrentIECPLObject).PLC.IsPlusPLC)
+            if ( result?.ConcretePart==null &&CurrentIECPLObject.PLC.IsPlusPLC)
                 {
                 switch ((typeName??string.Empty).ToUpperInvariant())
                 {
@@ -989,7 +989,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             if (currentDecl.UserTypeName != null)
             {
-                bool isClassic = ((ITargetInfoProvider)CurrentIECPLObject).PLC.IsClassicPLC;
+                bool isClassic = CurrentIECPLObject.PLC.IsClassicPLC;
 
                 if (udas != null && udas.Length == 1 && udas[0] != null)
                 {
