@@ -60,7 +60,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.DebugInfo
                 throw new ArgumentNullException("native");
             }
             // A native with an EMPTY type class falls back to the width of the current statement.
-            var nativeType = ((IOperand) native).Type.TypeClass;
+            var nativeType = native.Type.TypeClass;
             if (nativeType == TypeClass.EMPTY)
             {
                 nativeType = PlusSequence.GetOperandTypeFromWidth(this.Context.Width);
