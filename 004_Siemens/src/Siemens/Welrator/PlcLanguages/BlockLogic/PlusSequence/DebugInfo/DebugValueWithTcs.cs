@@ -40,7 +40,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.DebugInfo
         public int Mc7PlusUid
         {
             // Throws if the wrapped value does not implement IAgeProvider.
-            get { return ((IAgeProvider) this.Decorated).Mc7PlusUid; }
+            get { return this.Decorated.Mc7PlusUid; }
         }
 
         /// <summary>
