@@ -122,14 +122,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 					if ((int)Operation < 112 || (int)Operation > 129)
 					{
 						ILabel label = Operands[0].Operand as ILabel;
-						string name = ((IIdent)label).Name;
-						if (ParserUtilities.IsAbsoluteOperand(Parser.Mnemonic, ((IIdent)label).Name))
+						string name = label.Name;
+						if (ParserUtilities.IsAbsoluteOperand(Parser.Mnemonic, label.Name))
 						{
 							CrossRefLocation location = OperandGenerator.GetOperandXRefLocation(Operation, m_NetID, Operands[0].UId);
 							// The old cross-reference location has to be deleted before the name
 							// is parsed again. Otherwise the label ident keeps a stale reference
 							// at this statement's operand.
-							m_IdentManager.DeleteLocation(location, ((IIdent)label).RefId);
+							m_IdentManager.DeleteLocation(location, label.RefId);
 							location = OperandGenerator.GetOperandXRefLocation(Operation, m_NetID, Operands[0].UId);
 							int[] lockedIdentIDs;
 							IIdent ident = null;
@@ -313,7 +313,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 		internal bool CheckLabel(IErrorLogger errorObject, Mnemonic mnemonic)
 		{
 			bool result = true;
-			IEnumerable<CrossRefLocation> locations = ((IIdentXRefInfo)m_LabelOp.Operand).Locations;
+			IEnumerable<CrossRefLocation> locations = m_LabelOp.Operand.Locations;
 			if (SyntaxCheck != null)
 			{
 				result = CheckIsIdentValidSTL(m_LabelOp.UId, m_LabelOp.Operand, isAccessInstanceDB: false, null, errorObject, out var _, out var validState);
