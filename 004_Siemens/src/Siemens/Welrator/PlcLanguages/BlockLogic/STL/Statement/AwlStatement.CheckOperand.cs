@@ -74,7 +74,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                 // The generic interface is checked separately only when it is a different
                 // identifier (different RefId) from the operand, so the same identifier is not
                 // validated twice.
-                if (this.CallInfo != null && this.CallInfo.GenericInterface != null && operand != null && ((IIdent)this.CallInfo.GenericInterface).RefId != operand.RefId)
+                if (this.CallInfo != null && this.CallInfo.GenericInterface != null && operand != null && this.CallInfo.GenericInterface.RefId != operand.RefId)
                 {
                     List<ErrorInfo> messageForInstanceDbGeneric;
                     if (!CheckIsIdentValidSTL(this.CallInfo.UId, this.CallInfo.GenericInterface, false, null, errorObject,
