@@ -150,7 +150,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 					// In an FB, a pointer to non-temporary storage gets the extended ABEW access.
 					// Temporary storage, or any other block type, gets ABW.
 					if (((IIECPLObject)CompileUnit.Parent).Blocktype == BlockClass.FB &&
-						((ISimaticStorage)pointer.GetSimaticStorage()).Section != Section.Temporary)
+						pointer.GetSimaticStorage().Section != Section.Temporary)
 					{
 						OperandAccess = AwlAccess.ABEW;
 					}
@@ -225,7 +225,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                                     currentRange = OperandRange.LocalVarRange;
                                 }
                             }
-                            currentWidth = ((IOperand)simpleAccess).Width;
+                            currentWidth = simpleAccess.Width;
                         }
 						// byte result of string constants in global addr list
 						else if (iConstant != null)
@@ -282,7 +282,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                             }
                             else
 							{
-								currentWidth = ((IOperand)iConstant).Width;
+								currentWidth = iConstant.Width;
 							}
 						}
 
@@ -294,7 +294,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                         else if (global != null)
 						{
 							currentRange = OperandRange.Dbblock;
-							currentWidth = ((IOperand)global).Width;
+							currentWidth = global.Width;
 						}
 					}
 				}// global variables shall not be put in instance DB.
