@@ -79,7 +79,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // on success, unless a non-failing info is set below.
             errorInfo = new ErrorInfo();
 
-            bool isPlusPlc = ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC;
+            bool isPlusPlc = IECPLObject.PLC.IsPlusPLC;
             SplTypeSystem.TypeClass identType = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.IdentInfo.TypeFromIdentForSyntaxCheck(ident, isPlusPlc, gateException);
             bool checkTypeSucceeded = true;
             // A null list is replaced so the Contains calls below never see null. The caller's
@@ -554,7 +554,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             // The VM range is rejected only on classic PLCs and only inside FC or SFC blocks. An
             // InvalidType blockType, or a formal any-pointer type, skips the rule.
-            if (checkTypeSucceeded && ((ITargetInfoProvider)IECPLObject).PLC.IsClassicPLC)
+            if (checkTypeSucceeded && IECPLObject.PLC.IsClassicPLC)
             {
                 if (blockType != SplTypeSystem.TypeClass.InvalidType)
                 {
