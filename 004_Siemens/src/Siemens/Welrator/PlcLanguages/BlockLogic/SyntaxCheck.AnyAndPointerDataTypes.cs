@@ -57,7 +57,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             bool syntaxCheckOk = true;
 
             // get infos about ident
-            bool targetIsPlus = ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC;
+            bool targetIsPlus = IECPLObject.PLC.IsPlusPLC;
             // A parentBlockType of UNKNOWN means the check is not made for a call, and this
             // changes how the section is resolved.
             bool calledFromFCall = parentBlockType != TypeClass.UNKNOWN;
@@ -457,7 +457,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             bool syntaxCheckOk = true;
 
             // get infos about ident
-            bool targetIsPlus = ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC;
+            bool targetIsPlus = IECPLObject.PLC.IsPlusPLC;
             bool calledFromFCall = parentBlockType != TypeClass.UNKNOWN;
             Section sec = IdentInfo.GetSectionFromIdent(ident, targetIsPlus, pinTypeArray, calledFromFCall);
 
