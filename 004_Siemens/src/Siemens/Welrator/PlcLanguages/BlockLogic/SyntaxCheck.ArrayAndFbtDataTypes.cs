@@ -123,7 +123,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
           // global section. Any other case ends in ILLEGAL_ADDRESSING_ON_STRUCTURE_ELEMENT.
           if (storageExtended.AccessObjects != null && storageExtended.AccessObjects.Length > 1)
           {
-            if (!((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC)
+            if (!IECPLObject.PLC.IsPlusPLC)
             {
               functionVersionGuidCheck = false;
             }
