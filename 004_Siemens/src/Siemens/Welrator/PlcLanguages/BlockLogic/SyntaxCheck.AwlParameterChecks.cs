@@ -24,7 +24,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             TypeClass blockType, bool isLineInPinOrEN, ICompileUnit compileUnit, out ErrorInfo errorInfo)
         {
             errorInfo = new ErrorInfo();
-            bool isPlusPlc = ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC;
+            bool isPlusPlc = IECPLObject.PLC.IsPlusPLC;
             TypeClass identType = IdentInfo.TypeFromIdentForSyntaxCheck(ident, isPlusPlc, gateException);
 
             // As in the STL check: only pointer, ANY and untyped address constants may stand on a pin that is written.
@@ -72,7 +72,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         public bool CheckRemoteDateType(IIdent ident, int uid, string pinName, GateCheckExceptionRule gateException, out ErrorInfo errorInfo)
         {
             errorInfo = new ErrorInfo();
-            bool targetIsPlus = ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC;
+            bool targetIsPlus = IECPLObject.PLC.IsPlusPLC;
             TypeClass identType = IdentInfo.TypeFromIdentForSyntaxCheck(ident, targetIsPlus, gateException);
 
             bool validType = ident is IConstant || ident is IDBBlock
