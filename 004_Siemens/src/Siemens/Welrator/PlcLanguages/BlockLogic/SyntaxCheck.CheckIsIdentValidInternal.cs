@@ -201,7 +201,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             {
                                 // Outside BRIVOBEX the label error names the network, which is found
                                 // from the label's cross-reference locations.
-                                int netNumber = this.GetNetNumber(uid, ((IIdentXRefInfo)ident).Locations);
+                                int netNumber = this.GetNetNumber(uid, ident.Locations);
                                 errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E0190_SYMBOLIC_LABEL_NOT_DECLARED_BRIVOBEX_NOT_POSSIBLE, netNumber, GetIdentDisplay(ident, identDisplayName)));
                             }
 
@@ -645,7 +645,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         }
                         else
                         {
-                            int netNumber = this.GetNetNumber(uid, ((IIdentXRefInfo)ident).Locations);
+                            int netNumber = this.GetNetNumber(uid, ident.Locations);
                             errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E0190_SYMBOLIC_LABEL_NOT_DECLARED_BRIVOBEX_NOT_POSSIBLE, netNumber, identDisplayName));
                         }
                     }
@@ -813,7 +813,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         }
                         else
                         {
-                            int netNumber = this.GetNetNumber(uid, ((IIdentXRefInfo)ident).Locations);
+                            int netNumber = this.GetNetNumber(uid, ident.Locations);
                             errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E0190_SYMBOLIC_LABEL_NOT_DECLARED_BRIVOBEX_NOT_POSSIBLE, netNumber, identDisplayName));
                         }
                     }
