@@ -48,7 +48,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 			// The Rid is used only by the timer and counter comparison.
 			int lastRidFromIdent = IdentInfo.TypeRidFromIdent(ident);
-			bool isPlusPlc = ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC;
+			bool isPlusPlc = IECPLObject.PLC.IsPlusPLC;
 			// The mapped base type is used by the signed and unsigned width checks, because
 			// identType itself may be a hardware type.
 			TypeClass baseType = HWOperandTypeMapping.HWTypeToBaseType(identType);
@@ -90,7 +90,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 							checkTypeException = CheckTypeExceptionRule.InvalidConnectionOnNonPersistentReference;
 							return true;
 						}
-						if (m_DeviceDependencies.IsNonPersistentReferenceSupported && identType == TypeClass.RefTo && (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.TargetTIS7 || ((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.TargetTIS7v14) && pinDir == PinDirection.Output && ident is ISimaticStorage)
+						if (m_DeviceDependencies.IsNonPersistentReferenceSupported && identType == TypeClass.RefTo && (IECPLObject.PLC.PlcScope == PlcScope.TargetTIS7 || IECPLObject.PLC.PlcScope == PlcScope.TargetTIS7v14) && pinDir == PinDirection.Output && ident is ISimaticStorage)
 						{
 							return true;
 						}
@@ -469,7 +469,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				}
 				// Constants are accepted under CheckNotTargetOutput on every PLC scope except
 				// SIMATIC C7.
-				if (gateException == GateCheckExceptionRule.CheckNotTargetOutput && identType == TypeClass.Constant && ident is IConstant && ((ITargetInfoProvider)IECPLObject).PLC.PlcScope != PlcScope.TargetSIMATIC_C7)
+				if (gateException == GateCheckExceptionRule.CheckNotTargetOutput && identType == TypeClass.Constant && ident is IConstant && IECPLObject.PLC.PlcScope != PlcScope.TargetSIMATIC_C7)
 				{
 					result = true;
 					break;
