@@ -416,7 +416,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             return false;
           }
 
-          if (!((IMemberBase)navItem).TypeData.IsArray)
+          if (!navItem.TypeData.IsArray)
           {
             return false;
           }
