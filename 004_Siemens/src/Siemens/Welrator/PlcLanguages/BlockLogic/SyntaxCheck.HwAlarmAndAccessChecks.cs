@@ -590,7 +590,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             // TIA target
             bool isTIATarget =
-                ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC;
+                IECPLObject.PLC.IsPlusPLC;
             // This reads IsPlusPLC from IECPLObject, so IECPLObject must be set and must implement
             // ITargetInfoProvider.
             OperandRange operandRange = IdentInfo.GetOperandRangeFromIdent(ident);
@@ -763,7 +763,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             errorInfo = default(ErrorInfo);
 
             // need to check only in PLUS
-            if (((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC)
+            if (IECPLObject.PLC.IsPlusPLC)
             {
                 // connected to ICodeBlockOperand (FB or Fc as a parameter of a called FB) -> error
                 if (ident is ICodeBlockOperand && !PlusExpand.NeedsImplicitRegisterPassing(ident))
@@ -799,7 +799,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             errorInfo = default(ErrorInfo);
 
             // offset check for classic PLCs only
-            if (((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC)
+            if (IECPLObject.PLC.IsPlusPLC)
             {
                 // Plus PLCs return before the null check, so a null ident passes there.
                 return true;
