@@ -169,7 +169,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// </summary>
 		private RId2 GetCurrentRIdFromIdent(IMemberContainer memberContainer)
 		{
-			ISplReferenceType splReferenceType = ((IMemberBase)memberContainer).SplType as ISplReferenceType;
+			ISplReferenceType splReferenceType = memberContainer.SplType as ISplReferenceType;
 			if (splReferenceType != null)
 			{
 				if (splReferenceType is ISplSwType)
@@ -181,9 +181,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			IMemberContainer parent;
 			if (memberContainer.IsSection && (parent = memberContainer.Parent) != null)
 			{
-				return ((IMemberBase)parent).TypeData.GetCurrentRId();
+				return parent.TypeData.GetCurrentRId();
 			}
-			return ((IMemberBase)memberContainer).TypeData.GetCurrentRId();
+			return memberContainer.TypeData.GetCurrentRId();
 		}
 
 		/// <summary>
@@ -260,15 +260,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				readOnlySeen = true;
 			}
 			// Sections never get an area, and no area is read unless needAreaCheckOfParam is set.
-			if (!((IMemberContainer)member).IsSection && needAreaCheckOfParam)
+			if (!member.IsSection && needAreaCheckOfParam)
 			{
 				// Value 255 means "read the area from this member". Non-arrays keep it, and so do
 				// arrays whose element is a user type. Arrays of other element types keep area 0,
 				// so their areas never count as a mismatch.
 				TypeClass elementType = (TypeClass)255;
-				if (((IMemberBase)member).TypeData.IsArray)
+				if (member.TypeData.IsArray)
 				{
-					elementType = ((IMemberBase)member).TypeData.ElementType.OperandType;
+					elementType = member.TypeData.ElementType.OperandType;
 					if (IdentInfo.IsUserType(elementType))
 					{
 						elementType = (TypeClass)255;
@@ -342,7 +342,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					this.GetTypeNameFromNavItem(formalSideNavItem)
 				});
 			}
-			else if (actualSideNavItem == null && ident is IDBBlock && ((ITargetInfoProvider)IECPLObject).PLC.IsClassicPLC)
+			else if (actualSideNavItem == null && ident is IDBBlock && IECPLObject.PLC.IsClassicPLC)
 			{
 				result = new ErrorInfo(uid, BlockLogicError.BL_PARSE_10FD, new object[]
 				{
@@ -368,22 +368,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// </summary>
 		private string GetTypeNameFromNavItem(IMemberContainer member)
 		{
-			string typeName = ((IMemberBase)member).TypeName;
+			string typeName = member.TypeName;
 			if (IdentInfo.IsBlockDB(member) && member.Parent != null)
 			{
-				typeName = ((IMemberBase)member.Parent).Name;
-				if (((IMemberBase)member.Parent).TypeData.BaseOperandType == (TypeClass)37)
+				typeName = member.Parent.Name;
+				if (member.Parent.TypeData.BaseOperandType == (TypeClass)37)
 				{
-					IIECPLObject externalBlockLogic = ((IMemberBase)member.Parent).TypeData.GetExternalBlockLogic();
+					IIECPLObject externalBlockLogic = member.Parent.TypeData.GetExternalBlockLogic();
 					if (externalBlockLogic != null)
 					{
 						typeName = externalBlockLogic.Name;
 					}
 				}
 			}
-			else if (!(member is IMember) && ((IMemberBase)member).TypeData.BaseOperandType == (TypeClass)37)
+			else if (!(member is IMember) && member.TypeData.BaseOperandType == (TypeClass)37)
 			{
-				IIECPLObject externalBlockLogic2 = ((IMemberBase)member).TypeData.GetExternalBlockLogic();
+				IIECPLObject externalBlockLogic2 = member.TypeData.GetExternalBlockLogic();
 				if (externalBlockLogic2 != null)
 				{
 					typeName = externalBlockLogic2.Name;
@@ -505,16 +505,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					str = this.GetNameFromNavItem((IMember)member.Parent);
 				}
-				else if (IdentInfo.IsBlockDB(((IMemberBase)member).MemberView))
+				else if (IdentInfo.IsBlockDB(member.MemberView))
 				{
 					str = SyntaxCheck.GetNameFromMemberParent(member.Parent);
 				}
 			}
 			if (str.Length == 0)
 			{
-				return ((IMemberBase)member).Name;
+				return member.Name;
 			}
-			return str + "." + ((IMemberBase)member).Name;
+			return str + "." + member.Name;
 		}
 
 		/// <summary>
@@ -530,7 +530,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			else if (member is IMemberDataView && IdentInfo.IsBlockDB((IMemberView)(IMemberDataView)member))
 			{
-				result = ((IMemberBase)member).Name;
+				result = member.Name;
 			}
 			return result;
 		}
@@ -543,7 +543,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		private bool IsMemberOfSharedDB(IMemberContainer member)
 		{
-			IDataBlock dataBlock = ((IMemberRoot)((IMemberBase)member).MemberView).BlockBL as IDataBlock;
+			IDataBlock dataBlock = ((IMemberRoot)member.MemberView).BlockBL as IDataBlock;
 			// A data block that is not an instance DB counts as shared. Members outside any data
 			// block count as not shared.
 			return dataBlock != null && !dataBlock.IsIDB;
