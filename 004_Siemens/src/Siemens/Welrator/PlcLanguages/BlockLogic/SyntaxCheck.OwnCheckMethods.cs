@@ -243,7 +243,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 
             // On non-classic PLCs a library type may only be mapped to a library type. When this
             // rule fails, the method returns false with an empty ErrorInfo.
-            if (!((ITargetInfoProvider)IECPLObject).PLC.IsClassicPLC)
+            if (!IECPLObject.PLC.IsClassicPLC)
             {
                 if (IsAllowedStructUDT(formalSideNavItem.TypeData.IsLibraryType, actualSideNavItem.TypeData.IsLibraryType) == false)
                 {
@@ -278,7 +278,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                  (!((parentDB.IdentState & IdentStates.UNRESOLVEDEXTERNAL) == IdentStates.UNRESOLVEDEXTERNAL)) &&
                  (!((parentDB.IdentState & IdentStates.DITEM) == IdentStates.DITEM)))
             {                                
-                if (((ITargetInfoProvider)IECPLObject).PLC.IsClassicPLC == true)
+                if (IECPLObject.PLC.IsClassicPLC == true)
                 {
                     return true;
                 }
@@ -341,7 +341,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // The end offset is in bits. For example, AbsOffset 80 plus BitSize 16 gives
                     // 96. Against a 88-bit area this fails, and the message reports the size as 88
                     // / 8 = 11 bytes.
-                    uint endOffset = ((ISimaticStorageExtended)globalAccess).AbsOffset + globalAccess.BitSize;
+                    uint endOffset = globalAccess.AbsOffset + globalAccess.BitSize;
                     if ((endOffset > parentClassicBitSize) && (parentClassicBitSize != -1))
                     {
                         errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.INVALID_POINTER_SIMATIC_DATABASE,
