@@ -104,7 +104,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				if (checkState == SplSwUnitAccessibilityCheckState.RelationExistAndValid)
 					return;
 
-				var members = IdentManagerStaticHelper.GetExternalTypeMembers((IMemberContainer)(ident as ISimaticStorage).GetMember());
+				var members = IdentManagerStaticHelper.GetExternalTypeMembers((ident as ISimaticStorage).GetMember());
 				foreach (var mbr in members)
 				{
 					ISplSwUnitCodeElement member = uHlp.GetUnitService<ISplSwUnitCodeElement>(mbr.TypeData.GetExternalType());
