@@ -174,7 +174,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
       // The operand type depends on the target PLC family, so the same ident can resolve
       // differently per CPU.
-      TypeClass identTypeClass = IdentInfo.TypeFromIdentForSyntaxCheck(ident, ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC);
+      TypeClass identTypeClass = IdentInfo.TypeFromIdentForSyntaxCheck(ident, IECPLObject.PLC.IsPlusPLC);
       // Identical types need no conversion rule.
       if (expectedType == identTypeClass)
       {
@@ -197,7 +197,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       else
       {
         // Judge whether the type is compatible.
-        if (IdentInfoForSyntaxCheck.IsTypesPossibleToImplicitConversion(identTypeClass, expectedType, ((ITargetInfoProvider)IECPLObject).PLC.IsClassicPLC,
+        if (IdentInfoForSyntaxCheck.IsTypesPossibleToImplicitConversion(identTypeClass, expectedType, IECPLObject.PLC.IsClassicPLC,
           true /*isBoolConvertedImplicit*/,
           PinDirection.Input,
           IECPLObject))
