@@ -271,7 +271,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		public ISplSwType[] GetTypesForExtraConvertRules()
 		{
 			ISplSwType[] result = new ISplSwType[0];
-			if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1500) {
+			if (IECPLObject.PLC.PlcScope == PlcScope.S7_1500) {
 				result = new ISplSwType[]
 				{
 					GetSplType(0, TypeClass.SINT, "SInt"),
@@ -283,7 +283,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					GetSplType(0, TypeClass.UDINT, "UDInt"),
 					GetSplType(0, TypeClass.ULINT, "ULInt")
 				};
-			} else if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1200) {
+			} else if (IECPLObject.PLC.PlcScope == PlcScope.S7_1200) {
 				result = new ISplSwType[]
 				{
 					GetSplType(0, TypeClass.SINT, "SInt"),
@@ -293,7 +293,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					GetSplType(0, TypeClass.UINT, "UInt"),
 					GetSplType(0, TypeClass.UDINT, "UDInt")
 				};
-			} else if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1CPU) {
+			} else if (IECPLObject.PLC.PlcScope == PlcScope.S7_1CPU) {
 				result = new ISplSwType[]
 				{
 					GetSplType(0, TypeClass.SINT, "SInt"),
