@@ -33,7 +33,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		public ISplSwType[] GetTypesForAny(TypeClass expectedType)
 		{
 			List<ISplSwType> types;
-			if (((ITargetInfoProvider)IECPLObject).PLC.IsClassicPLC)
+			if (IECPLObject.PLC.IsClassicPLC)
 			{
 				// The static arrays are copied into a new list, so the additions below never
 				// change them.
@@ -47,7 +47,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			else
 			{
-				if ((((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.plc1200))
+				if ((IECPLObject.PLC.PlcScope == PlcScope.plc1200))
 				{
 					types = new List<ISplSwType>(s_TypesForAnyS71200);
 					// WChar and WString need a 1200 of version 4.1 or later; the 64-bit types also
@@ -65,7 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						}
 					}
 				}
-				else if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.plc1200G2)
+				else if (IECPLObject.PLC.PlcScope == PlcScope.plc1200G2)
 				{
 					types = new List<ISplSwType>(s_TypesForAnyS71200G2);
 				}
@@ -105,7 +105,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// types.
 			List<ISplSwType> types = new List<ISplSwType>(GetTypesForVariant(new List<DataTypeConditions>()));
 			// Timer, Counter and block types are offered only for plc1500 scope.
-			if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.plc1500)
+			if (IECPLObject.PLC.PlcScope == PlcScope.plc1500)
 			{
 				types.Add(GetSplType(0, TypeClass.Timer, "Timer"));
 				types.Add(GetSplType(0, TypeClass.Counter, "Counter"));
