@@ -344,7 +344,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						{
 							// The formal DB is looked up by name. A missing block, or fewer than
 							// two formal types, is rejected.
-							if (!(((ITargetInfoProvider)IECPLObject).PLC.Lookup.FindBlockByName(null, pinTypeArray[0].Name, BlockClass.DB) is IDataBlock dataBlock) || pinTypeArray.Length < 2)
+							if (!(IECPLObject.PLC.Lookup.FindBlockByName(null, pinTypeArray[0].Name, BlockClass.DB) is IDataBlock dataBlock) || pinTypeArray.Length < 2)
 							{
 								errorInfo = new ErrorInfo(uid, BlockLogicError.ASTSymAccessNotAllowedForSystemParam, new object[1]
 								{
@@ -354,7 +354,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 							}
 							if (!((IIECPLObject)dataBlock).OnlySymbolicAccess && dataBlock.DatablockType.Type == DatablockType.Classic)
 							{
-								IBlockMemoryLayout blockMemoryLayout = ((IMemberRoot)((ITypeOperand)ident).GetMemberDataView()).BlockMemoryLayout;
+								IBlockMemoryLayout blockMemoryLayout = ((ITypeOperand)ident).GetMemberDataView().BlockMemoryLayout;
 								IBlockMemoryLayout blockMemoryLayout2 = ((IIECPLObject)dataBlock).BlockInterface.BlockMemoryLayout;
 								if (blockMemoryLayout?.Block?.ClassicAreaSize != blockMemoryLayout2?.Block?.ClassicAreaSize)
 								{
