@@ -435,7 +435,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 // IECPLObject must implement ITargetInfoProvider and must not be null. Both hold
                 // only after IdentManager has been set with a non-null Target.
-                if(((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1200_BASIC)
+                if(IECPLObject.PLC.PlcScope == PlcScope.S7_1200_BASIC)
                 {
                     // On S7-1200 Basic, WChar and WString are added only from firmware 4.1 on. The
                     // 64-bit LInt, ULInt and LWord are added only when the block is also coded
@@ -457,7 +457,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         filteredTypeList.AddRange(s_TypesForVariantS71200);
                     }
                 }
-                else if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1200_G2)
+                else if (IECPLObject.PLC.PlcScope == PlcScope.S7_1200_G2)
                 {
                     filteredTypeList.AddRange(s_TypesForVariantS71200G2);
                 }
@@ -517,7 +517,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // Classic controllers are tested before any PlcScope branch. They get the classic
                 // move list, plus Counter and Timer on output pins only, and never the fail-safe
                 // reference types added further down.
-                if (((ITargetInfoProvider)IECPLObject).PLC.IsClassicPLC)
+                if (IECPLObject.PLC.IsClassicPLC)
                 {
                     // The static array is copied into a new list, so the Counter, Timer and
                     // reference types added below never change the shared s_TypesForMove arrays.
@@ -530,7 +530,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 else
                 {
-                    if(((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1200_BASIC)
+                    if(IECPLObject.PLC.PlcScope == PlcScope.S7_1200_BASIC)
                     {
                         if (IdentInfo.CheckIsPLC1200Version41OrLater(IECPLObject))
                         {
@@ -548,7 +548,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             filteredTypeList = new List<ISplSwType>(s_TypesForMoveS71200);
                         }
                     }
-                    else if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1200_G2)
+                    else if (IECPLObject.PLC.PlcScope == PlcScope.S7_1200_G2)
                     {
                         filteredTypeList = new List<ISplSwType>(s_TypesForMoveS71200G2);
                         if (this.IsCodedFailsafeBlockOrLibWriterMode)
@@ -589,14 +589,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // String is offered on every controller. WString is added only for S7-1200 RB,
                 // S7-1200 from 4.1 on, and S7-1200 G2.
                 filteredTypeList.Add(GetSplType(0, TypeClass.String, "String"));
-                if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1200_RB ||
+                if (IECPLObject.PLC.PlcScope == PlcScope.S7_1200_RB ||
                     IdentInfo.CheckIsPLC1200Version41OrLater(IECPLObject) ||
-                    ((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1200_G2)
+                    IECPLObject.PLC.PlcScope == PlcScope.S7_1200_G2)
                 {
                     filteredTypeList.Add(GetSplType(0, TypeClass.WStringType, "WString"));
                 }
             }
-            else if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1200_RB)
+            else if (IECPLObject.PLC.PlcScope == PlcScope.S7_1200_RB)
             {
                 filteredTypeList.Add(GetSplType(0, TypeClass.SIntType, "SInt"));
                 filteredTypeList.Add(GetSplType(0, TypeClass.IntType, "Int"));
@@ -623,7 +623,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 filteredTypeList.Add(GetSplType(0, TypeClass.Char, "Char"));
                 filteredTypeList.Add(GetSplType(0, TypeClass.Bool, "Bool"));
             }
-            else if (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.S7_1200_G2)
+            else if (IECPLObject.PLC.PlcScope == PlcScope.S7_1200_G2)
             {
                 filteredTypeList.Add(GetSplType(0, TypeClass.SIntType, "SInt"));
                 filteredTypeList.Add(GetSplType(0, TypeClass.IntType, "Int"));
