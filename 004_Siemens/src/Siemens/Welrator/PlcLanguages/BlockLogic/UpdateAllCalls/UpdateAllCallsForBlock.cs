@@ -95,7 +95,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls
       IDictionary<int, List<OperandUpdateInfo>> source = this.IdentManager.AdaptIdents(identCheckResults);
       List<OperandUpdateInfo> operandUpdateInfoList;
       if (source.TryGetValue(0, out operandUpdateInfoList))
-        this.Block.BlockInterface.AdaptIdents((IList<OperandUpdateInfo>) operandUpdateInfoList);
+        this.Block.BlockInterface.AdaptIdents(operandUpdateInfoList);
       foreach (ICompileUnit compileUnit in (IEnumerable<ICompileUnit>) this.CompileUnits)
       {
         if (source.TryGetValue(compileUnit.RefID, out operandUpdateInfoList))
