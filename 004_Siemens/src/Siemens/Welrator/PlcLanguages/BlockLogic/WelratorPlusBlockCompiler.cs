@@ -466,7 +466,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if ((m_StlBlockInformation != null) && blockInformations.CurrentBracketStack.ORinProgress && codeblockStatements.Count > 0)
             {
                 IPlusStatement statement = (IPlusStatement)codeblockStatements[codeblockStatements.Count - 1];
-                statement.AddEndLifetime((IIdent)blockInformations.CurrentBracketStack.OR);
+                statement.AddEndLifetime(blockInformations.CurrentBracketStack.OR);
             }
         }
 
