@@ -425,7 +425,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
                 retVal = new ClassicDBRegisterDefinition(analyzerStatement)
                 {
                     DefinitionType = ClassicDBRegisterDefinition.DefinitionTypes.SingleInstanceDbFld,
-                    DbIdentifier = ((ITypeOperand)dbBlockIdent).Number.ToString(CultureInfo.InvariantCulture)
+                    DbIdentifier = dbBlockIdent.Number.ToString(CultureInfo.InvariantCulture)
                 };
             }
             return retVal;
