@@ -569,7 +569,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
                 {
                     // A coil on a fixed DB stores its number. Otherwise the operand is tried as an
                     // interface access below, stored with DB number -1 and its RefId.
-                    blockOpenDb = ((IFLDBaseReference)rootNode.GetFLDRef()).Operand as IAufDBBlock;
+                    blockOpenDb = rootNode.GetFLDRef().Operand as IAufDBBlock;
                     if (blockOpenDb != null)
                     {
                         AddOpenDB(
@@ -583,8 +583,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
                     }
                     else
                     {
-                        var symbolOpenDb = ((IFLDBaseReference)rootNode.GetFLDRef()).Operand as IInterfaceAccess;
-                        var symbol = ((IFLDBaseReference)rootNode.GetFLDRef()).Operand;
+                        var symbolOpenDb = rootNode.GetFLDRef().Operand as IInterfaceAccess;
+                        var symbol = rootNode.GetFLDRef().Operand;
                         // Both casts read the same operand. The first only checks that it is an
                         // interface access before its RefId is used.
                         if (symbolOpenDb != null && symbol != null)
@@ -602,7 +602,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
                 }
                 else if (rootNode.GateType == GateTypeInternal.OpenDI)
                 {
-                    blockOpenDb = ((IFLDBaseReference)rootNode.GetFLDRef()).Operand as IAufDBBlock;
+                    blockOpenDb = rootNode.GetFLDRef().Operand as IAufDBBlock;
                     if (blockOpenDb != null)
                     {
                         AddOpenDI(
@@ -616,8 +616,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
                     }
                     else
                     {
-                        var symbolOpenDb = ((IFLDBaseReference)rootNode.GetFLDRef()).Operand as IInterfaceAccess;
-                        var symbol = ((IFLDBaseReference)rootNode.GetFLDRef()).Operand;
+                        var symbolOpenDb = rootNode.GetFLDRef().Operand as IInterfaceAccess;
+                        var symbol = rootNode.GetFLDRef().Operand;
                         if (symbolOpenDb != null && symbol != null)
                         {
                             AddOpenDI(
