@@ -266,7 +266,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             {
                 DetachSolutionProvider();
 
-                m_SolutionProvider = new NormalSolutionProvider(((IIntellisenseSupport)intellisenseSupport).SolutionProvider);
+                m_SolutionProvider = new NormalSolutionProvider(intellisenseSupport.SolutionProvider);
                 m_SolutionProvider.SolutionsAvailable += this.SolutionProvider_SolutionsAvailable;
             }
         }
