@@ -283,7 +283,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.InstructionProfileEdito
             // notifications always find the adapters they cast to.
             InitializePropertyContainer();
 
-            ((INotifyPropertyChanged)m_InstructionElement).PropertyChanged += new PropertyChangedEventHandler(InstructionElement_PropertyChanged);
+            m_InstructionElement.PropertyChanged += new PropertyChangedEventHandler(InstructionElement_PropertyChanged);
             // These subscriptions are never removed in this class, so each wrapper stays reachable
             // from its element for as long as the element lives.
             m_InstructionElement.AfterIsCheckedPropertyChanged += new EventHandler(InstructionElement_AfterIsCheckedPropertyChanged);
