@@ -343,7 +343,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 						// -1 means no number was requested, so the old block's number is reused.
 						if (-1 == blockNumber)
 						{
-							blockNumber = ((ITypeOperand)iDBBlock).Number;
+							blockNumber = iDBBlock.Number;
 						}
 						if (block != null)
 						{
@@ -1026,7 +1026,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 				// Fast path: an existing DB ident with the same displayed name and a matching
 				// number (or no number requested, i.e. ≤ 0) is kept. Null is returned and
 				// instanceRefID is left unchanged.
-				if ((interfaceAccess == null || (blocktype != BlockClass.FunctionBlock && blocktype != BlockClass.CompatibleFunctionBlock)) && iDBBlock != null && (((ITypeOperand)iDBBlock).Number == blockNumber || blockNumber <= 0))
+				if ((interfaceAccess == null || (blocktype != BlockClass.FunctionBlock && blocktype != BlockClass.CompatibleFunctionBlock)) && iDBBlock != null && (iDBBlock.Number == blockNumber || blockNumber <= 0))
 				{
 					if (iDBBlock.Display() == instanceName && iDBBlock.IsValid())
 					{
@@ -1156,7 +1156,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 					identManager.DeleteLocation(crossRefLocation, instanceRefID);
 				}
 				IDBBlock iDBBlock2 = (IDBBlock)identManager.IdentFactory.CreateTypeOperand(crossRefLocation, BlockClass.DataBlock, ((IIECPLObject)dataBlock).Number);
-				instanceRefID = ((IIdent)iDBBlock2).RefId;
+				instanceRefID = iDBBlock2.RefId;
 			}
 			return null;
 		}
@@ -1346,7 +1346,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 		private static bool MultiDbTypeValid(ICoreObject expectedType, IInterfaceAccess multiInstanceIdent)
 		{
 			// Types are compared by name only.
-			return expectedType.GetName() == ((IOperand)multiInstanceIdent).Type.Name;
+			return expectedType.GetName() == multiInstanceIdent.Type.Name;
 		}
 
 		private static string GetPartNameOrNull(ICoreObject callee)
