@@ -29,7 +29,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Components
       List<ComponentDescriptionProvider.ComponentDescription> componentDescriptions = new List<ComponentDescriptionProvider.ComponentDescription>();
       // Descriptions from all streams go into one list in stream order. Duplicates are kept.
       foreach (Stream xmlStream in xmlStreams)
-        ComponentDescriptionProvider.ReadXml(xmlStream, (ICollection<ComponentDescriptionProvider.ComponentDescription>) componentDescriptions);
+        ComponentDescriptionProvider.ReadXml(xmlStream, componentDescriptions);
       this.m_ComponentDescriptions = (IList<ComponentDescriptionProvider.ComponentDescription>) componentDescriptions;
     }
 
