@@ -225,7 +225,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
           this.m_DockedEditorFrame = (IEditorFrame) null;
         }
         else
-          this.m_OtherEditors.Add((EditorRestorer.IReopenAction) action);
+          this.m_OtherEditors.Add(action);
       }
 
       public void Restore()
