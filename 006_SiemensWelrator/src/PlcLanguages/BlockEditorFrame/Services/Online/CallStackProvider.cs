@@ -410,7 +410,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
             }
             if (this.m_IsClassicDevice)
               objList.Reverse();
-            this.CallStackProvider.SetCallStack((IEnumerable<ICallStackItem>) objList);
+            this.CallStackProvider.SetCallStack(objList);
             break;
           case JobResult.FAILED:
           case JobResult.ABORT:
@@ -496,7 +496,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
             // That entry goes at index 0, ahead of all stack entries.
             callStack.Insert(0, callStackItem);
           }
-          this.CallStackProvider.SetCallStack((IEnumerable<ICallStackItem>) callStack);
+          this.CallStackProvider.SetCallStack(callStack);
         }
       }
 
