@@ -1253,7 +1253,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
 				return false;
 			}
 			IDebugBlockInformation debugBlockInformation = codeBlock.DebugBlockInformation;
-			if (debugBlockInformation != null && ((IDebugInfoXmlAccess)debugBlockInformation).IsEmpty)
+			if (debugBlockInformation != null && debugBlockInformation.IsEmpty)
 			{
 				return false;
 			}
