@@ -492,7 +492,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Printing
 				return;
 			}
 
-			service2.Log("BlockEditorFrameFeedback", "MSG_KNOW_HOW_PROTECTED", DisplayStrategy.OutputWindow, new MessageCellParameters(null, ((ITargetInfoProvider)blockEditor.IecplObject).PLC.Name + "/" + blockEditor.IecplObject.Name));
+			service2.Log("BlockEditorFrameFeedback", "MSG_KNOW_HOW_PROTECTED", DisplayStrategy.OutputWindow, new MessageCellParameters(null, blockEditor.IecplObject.PLC.Name + "/" + blockEditor.IecplObject.Name));
 		}
 
 		private static IView[] GetViewsFromParentFrame(IEditorPageFrame parentFrame)
