@@ -1206,7 +1206,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 				}
 
 				if (ge != null
-					&& !String.IsNullOrEmpty(((IGuiNode)ge).CommandId))     // disabled favourites are displayed gray, and cannnot be inserted (although this is filtered out already in the drop methods)
+					&& !String.IsNullOrEmpty(ge.CommandId))     // disabled favourites are displayed gray, and cannnot be inserted (although this is filtered out already in the drop methods)
 				{
 					ge.SendInsertItemCommand(this.BlockEditorControlBase);
 				}
@@ -1263,7 +1263,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 				}
 
 				if (ge != null
-					&& !String.IsNullOrEmpty(((IGuiNode)ge).CommandId))     // blocked favourites are displayed gray, and cannnot be inserted
+					&& !String.IsNullOrEmpty(ge.CommandId))     // blocked favourites are displayed gray, and cannnot be inserted
 				{
 					ge.SendInsertItemCommand(this.BlockEditorControlBase);
 				}
@@ -1547,7 +1547,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 				}
 
 				if (ge != null
-					&& !String.IsNullOrEmpty(((IGuiNode)ge).CommandId))  // blocked favourites are displayed gray, and cannnot be inserted
+					&& !String.IsNullOrEmpty(ge.CommandId))  // blocked favourites are displayed gray, and cannnot be inserted
 				{
 					ge.SendInsertItemCommand(this.BlockEditorControlBase);
 				}
