@@ -434,15 +434,15 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			}
 			if (state == IdentStates.Undefined || state == IdentStates.UndefinedLibrary)
 			{
-				if (!HasAccessObjects((ISimaticStorageExtended)ident))
+				if (!HasAccessObjects(ident))
 				{
-					m_IgnoreIdentsWithKnownState.Add(((IIdent)ident).RefId);
+					m_IgnoreIdentsWithKnownState.Add(ident.RefId);
 					return true;
 				}
 			}
 			if (state == IdentStates.TieredLongOnlyUsedByPointerorHiddenXRef && ident.Locations.All((CrossRefLocation loc) => loc.Hidden))
 			{
-				m_IgnoreIdentsWithKnownState.Add(((IIdent)ident).RefId);
+				m_IgnoreIdentsWithKnownState.Add(ident.RefId);
 				return true;
 			}
 			return CheckForInvalidIndex(ident, state);
@@ -711,16 +711,16 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			ICoreObject linkedLibraryProxy = ((IInstructionInternal)instructionIdent).GetLinkedLibraryProxy();
 			if (((linkedLibraryProxy == null || linkedLibraryProxy.IsTRef) ? ((ICoreObject)null) : linkedLibraryProxy.GetLinkedObject(IECPLInstructionProxyData.IsDerivedFrom)) == null)
 			{
-				if (((IBusinessLogicObject)Block).CoreObject.GetCoreAttributes().Protection == ProtectionMode.PCode && IsSfcSfbFromInternalLib(instructionIdent, ((IIdentXRefInfo)instructionIdent).Locations))
+				if (((IBusinessLogicObject)Block).CoreObject.GetCoreAttributes().Protection == ProtectionMode.PCode && IsSfcSfbFromInternalLib(instructionIdent, instructionIdent.Locations))
 				{
-					m_IgnoreIdentsWithKnownState.Add(((IIdent)instructionIdent).RefId);
+					m_IgnoreIdentsWithKnownState.Add(instructionIdent.RefId);
 					return true;
 				}
 				LogMessage(BlockLogicError.MissingInstructionImplementation, string.Empty, ((IIdent)instructionIdent).Display());
 				return false;
 			}
 			bool result = true;
-			IEnumerable<CrossRefLocation> locations = ((IIdentXRefInfo)instructionIdent).Locations;
+			IEnumerable<CrossRefLocation> locations = instructionIdent.Locations;
 			foreach (CrossRefLocation item in locations)
 			{
 				IInstructionUsage instructionUsage = instructionIdent.GetInstructionUsageForLocation(item.NetId, item.UId);
@@ -822,13 +822,13 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				return false;
 			}
-			return ((IIdent)ident).IdentState == IdentStates.Compliant;
+			return ident.IdentState == IdentStates.Compliant;
 		}
 
 		private bool CheckNameValueType(INamedValueTypeIdent ident, IdentCheckResult chkResult)
 		{
 			IdentStates identStates = IdentStates.Compliant;
-			if (((IIdent)ident).IdentState != IdentStates.Compliant || (chkResult.IdentState & ~identStates) != 0)
+			if (ident.IdentState != IdentStates.Compliant || (chkResult.IdentState & ~identStates) != 0)
 			{
 				return false;
 			}
@@ -852,7 +852,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 		{
 			ISymbolFactory iSymbolFactory = Plc.DlcLocater().LoadDlc<ISymbolFactory>("Lang.Symbols.SemanticModel.SymbolFactory");
 			ISymbolLinker symbolLinker = iSymbolFactory.CreateLinkerInstance(SemanticTree);
-			string[] name = Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NamespaceUtilities.SplitNamespaceToParts(((IIdent)ident).Name);
+			string[] name = Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NamespaceUtilities.SplitNamespaceToParts(ident.Name);
 			List<DeclarationKind> declarationKinds = new List<DeclarationKind>
 			{
 				DeclarationKind.Variable
@@ -863,7 +863,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				return false;
 			}
-			if (declaration.FullyQualifiedName != ((IIdent)ident).Name)
+			if (declaration.FullyQualifiedName != ident.Name)
 			{
 				return false;
 			}
@@ -890,14 +890,14 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				return true;
 			}
-			if (state == IdentStates.Undefined && !HasAccessObjects((ISimaticStorageExtended)ident))
+			if (state == IdentStates.Undefined && !HasAccessObjects(ident))
 			{
-				m_IgnoreIdentsWithKnownState.Add(((IIdent)ident).RefId);
+				m_IgnoreIdentsWithKnownState.Add(ident.RefId);
 				return true;
 			}
 			if (state == IdentStates.TieredLongOnlyUsedByPointerorHiddenXRef && ident.Locations.All((CrossRefLocation loc) => loc.Hidden))
 			{
-				m_IgnoreIdentsWithKnownState.Add(((IIdent)ident).RefId);
+				m_IgnoreIdentsWithKnownState.Add(ident.RefId);
 				return true;
 			}
 			return CheckForInvalidIndex(ident, state);
@@ -975,9 +975,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 
 		private bool CheckCallFbBlockIdent(ITypeOperand ident, IdentStates state, IdentModified internalIdentModified)
 		{
-			if (ident is IAufDBBlock && state == IdentStates.Undefined && ident.BlockType == BlockClass.Aufdat_AfterCompileAufds && string.IsNullOrEmpty(((IIdent)ident).Name))
+			if (ident is IAufDBBlock && state == IdentStates.Undefined && ident.BlockType == BlockClass.Aufdat_AfterCompileAufds && string.IsNullOrEmpty(ident.Name))
 			{
-				m_IgnoreIdentsWithKnownState.Add(((IIdent)ident).RefId);
+				m_IgnoreIdentsWithKnownState.Add(ident.RefId);
 				return true;
 			}
 			if (state.HasAny(~(IdentStates.ReadoutByTracingOff | IdentStates.StructPathorNameChanged | IdentStates.TiedSfCorOB | IdentStates.NodeInGAInvalidAttribute | IdentStates.MemberNotFound | IdentStates.IRefInvalid)))
@@ -1042,9 +1042,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				return true;
 			}
-			if (state == IdentStates.Undefined && ident.BlockType == BlockClass.Aufdat_AfterCompileAufds && string.IsNullOrEmpty(((IIdent)ident).Name))
+			if (state == IdentStates.Undefined && ident.BlockType == BlockClass.Aufdat_AfterCompileAufds && string.IsNullOrEmpty(ident.Name))
 			{
-				m_IgnoreIdentsWithKnownState.Add(((IIdent)ident).RefId);
+				m_IgnoreIdentsWithKnownState.Add(ident.RefId);
 				return true;
 			}
 			if (state.HasAny(~(IdentStates.ReadoutByTracingOff | IdentStates.StructPathorNameChanged | IdentStates.TiedSfCorOB | IdentStates.NodeInGAInvalidAttribute | IdentStates.MemberNotFound | IdentStates.IRefInvalid)))
@@ -1058,7 +1058,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			}
 			if (state.Has(IdentStates.MemberNotFound))
 			{
-				if (((IIdentXRefInfo)ident).Locations.Any((CrossRefLocation loc) => (loc.AccessKind == CrossRefAccessKind.CrfTagAltAsInputOfCallAltOB || loc.AccessKind == CrossRefAccessKind.CrfTagAltasOutputofAltOB || loc.AccessKind == CrossRefAccessKind.CrfTagAltasRetValueAltOB || loc.AccessKind == CrossRefAccessKind.CrfTagAltasInOutofAltOB) && !loc.Hidden))
+				if (ident.Locations.Any((CrossRefLocation loc) => (loc.AccessKind == CrossRefAccessKind.CrfTagAltAsInputOfCallAltOB || loc.AccessKind == CrossRefAccessKind.CrfTagAltasOutputofAltOB || loc.AccessKind == CrossRefAccessKind.CrfTagAltasRetValueAltOB || loc.AccessKind == CrossRefAccessKind.CrfTagAltasInOutofAltOB) && !loc.Hidden))
 				{
 					return false;
 				}
@@ -1069,9 +1069,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 
 		private bool CheckDbBlockIdent(ITypeOperand ident, IdentStates state, bool registerChanges = true)
 		{
-			if (state == IdentStates.Undefined && !HasAccessObjects((IIdent)ident))
+			if (state == IdentStates.Undefined && !HasAccessObjects(ident))
 			{
-				m_IgnoreIdentsWithKnownState.Add(((IIdent)ident).RefId);
+				m_IgnoreIdentsWithKnownState.Add(ident.RefId);
 				return true;
 			}
 			if (state.HasAny(~(IdentStates.ReadoutByTracingOff | IdentStates.StructPathorNameChanged | IdentStates.TiedSfCorOB | IdentStates.NodeInGAInvalidAttribute | IdentStates.IRefInvalid)))
@@ -1098,7 +1098,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 		{
 			if (state == IdentStates.TabNotTiedAsPar)
 			{
-				m_IgnoreIdentsWithKnownState.Add(((IIdent)ident).RefId);
+				m_IgnoreIdentsWithKnownState.Add(ident.RefId);
 				return true;
 			}
 			if (IsSupportedKHPVersion())
@@ -1117,7 +1117,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 
 		private bool CheckStructuredTagUdtChange(ISimpleAccess ident, IdentStates state, IList<IdentCheckResult> identsToCheck)
 		{
-			ISplSwType type = ((IOperand)ident).Type;
+			ISplSwType type = ident.Type;
 			if (state != IdentStates.StructPathorNameChanged || type.TypeClass != TypeClass.UnknownType)
 			{
 				return false;
@@ -1126,7 +1126,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			if (ident.TagBL?.DataType?.CoreObject is ICoreObject coreObject)
 			{
 				IIECPLObject iECPLObject = IecplUtilities.GetIECPLObject(coreObject);
-				if (iECPLObject.BlockInterface.BlockMemoryLayout.Datatype.GetSize(MemoryLayoutKind.PLC).PaddedBitSize != ((IOperand)ident).BitSize)
+				if (iECPLObject.BlockInterface.BlockMemoryLayout.Datatype.GetSize(MemoryLayoutKind.PLC).PaddedBitSize != ident.BitSize)
 				{
 					return false;
 				}
@@ -1142,7 +1142,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			}
 			foreach (IdentCheckResult identsToCheck2 in identsToCheck)
 			{
-				if (identsToCheck2.RefId == ((IIdent)ident).RefId)
+				if (identsToCheck2.RefId == ident.RefId)
 				{
 					continue;
 				}
@@ -1181,12 +1181,12 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			}
 			if (chkResult.IdentState.Has(IdentStates.IllegalAccessTypeForElement) || (chkResult.IdentState == IdentStates.CompiledForForeignPLC && HasOnlyHiddenXRefs(instructionIdent)))
 			{
-				m_IgnoreIdentsWithKnownState.Add(((IIdent)instructionIdent).RefId);
+				m_IgnoreIdentsWithKnownState.Add(instructionIdent.RefId);
 				return true;
 			}
 			if (chkResult.IdentState.Has(IdentStates.TiedSfCorOB))
 			{
-				m_IgnoreIdentsWithKnownState.Add(((IIdent)instructionIdent).RefId);
+				m_IgnoreIdentsWithKnownState.Add(instructionIdent.RefId);
 			}
 			return EvaluateIdentState(instructionIdent, chkResult);
 		}
@@ -1194,7 +1194,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 		private static bool HasOnlyHiddenXRefs(IIdent ident)
 		{
 			bool result = true;
-			IEnumerable<CrossRefLocation> locations = ((IIdentXRefInfo)ident).Locations;
+			IEnumerable<CrossRefLocation> locations = ident.Locations;
 			foreach (CrossRefLocation item in locations)
 			{
 				if (!item.Hidden)
@@ -1213,19 +1213,19 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			}
 			if (state == IdentStates.Undefined)
 			{
-				TypeClass typeClass = ((IOperand)ident).Type.TypeClass;
+				TypeClass typeClass = ident.Type.TypeClass;
 				if (typeClass == TypeClass.Struct || typeClass == TypeClass.String)
 				{
-					m_IgnoreIdentsWithKnownState.Add(((IIdent)ident).RefId);
+					m_IgnoreIdentsWithKnownState.Add(ident.RefId);
 					return true;
 				}
 			}
 			if (state == IdentStates.Transferred)
 			{
-				m_IgnoreIdentsWithKnownState.Add(((IIdent)ident).RefId);
+				m_IgnoreIdentsWithKnownState.Add(ident.RefId);
 				return true;
 			}
-			if ((state == (IdentStates.TiedSfCorOB | IdentStates.Undefined) || state == IdentStates.TiedSfCorOB) && ident is IAddress && ((IOperand)ident).Type.TypeClass == TypeClass.String && AnyConstantIsLinkedToTrefDbIdent((IAddress)ident))
+			if ((state == (IdentStates.TiedSfCorOB | IdentStates.Undefined) || state == IdentStates.TiedSfCorOB) && ident is IAddress && ident.Type.TypeClass == TypeClass.String && AnyConstantIsLinkedToTrefDbIdent((IAddress)ident))
 			{
 				return true;
 			}
@@ -1619,11 +1619,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 
 		private ILocationNavigator GetLocationNavigator(IIdent ident)
 		{
-			if (!(Block is ICodeBlock codeBlock) || !((IIdentXRefInfo)ident).Locations.Any())
+			if (!(Block is ICodeBlock codeBlock) || !ident.Locations.Any())
 			{
 				return EditObject(Block);
 			}
-			CrossRefLocation crossRefLocation = ((IIdentXRefInfo)ident).Locations.First();
+			CrossRefLocation crossRefLocation = ident.Locations.First();
 			if (crossRefLocation.NetId == 0)
 			{
 				return BlockInterface.CreateLocationNavigator(crossRefLocation.UId);
