@@ -55,11 +55,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 		{
 			// When the source of an instance data block cannot be reached, the block counts as not
 			// compiled and nothing is registered or changed.
-			if (!((IBlockInterfaceCompile)((IBlockInternal)dataBlock).BlockInterface).CanSourceOfIDBAccessed())
+			if (!((IBlockInterfaceCompile)dataBlock.BlockInterface).CanSourceOfIDBAccessed())
 			{
 				return false;
 			}
-			using (((IBaseIdentManager)((IIECPLObject)dataBlock).IdentManager).Register())
+			using (((IBaseIdentManager)dataBlock.IdentManager).Register())
 			{
 				PrepareCompile((IIECPLObject)(object)dataBlock);
 				// Runs before the compile so that the binary reflects the corrected OPC UA flag.
@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				// The flag is cleared only when the controller lacks the feature; a supported flag
 				// is never set here.
-				if (plusDataBlock.DBAccessibleFromOPCUA && !((ITargetInfoProvider)db).PLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>().IsLanguageFeatureSupported(LanguageFeature.OPCUA_ACCESSIBLE_DB))
+				if (plusDataBlock.DBAccessibleFromOPCUA && !db.PLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>().IsLanguageFeatureSupported(LanguageFeature.OPCUA_ACCESSIBLE_DB))
 				{
 					plusDataBlock.DBAccessibleFromOPCUA = false;
 				}
@@ -100,7 +100,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 		/// </summary>
 		private static bool CheckDbBinarySizes(IDataBlockInternal db)
 		{
-			if (((ITargetInfoProvider)db).PLC.IsPlusPLC)
+			if (db.PLC.IsPlusPLC)
 			{
 				int usedBinarySize;
 				if (!CheckPlusBinarySizes(db, out usedBinarySize))
@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				int workMemoryLength = (int)db.CalculateWorkMemoryLength();
 				if (!((IBlockBase)db).GetBlockAttribute(BlockAttribute.Unlinked))
 				{
-					int maxDBCompleteLen = ((ITargetInfoProvider)db).PLC.MDD.EditAttributes.MaxDBCompleteLen;
+					int maxDBCompleteLen = db.PLC.MDD.EditAttributes.MaxDBCompleteLen;
 					// usedBinarySize is in bits, so it is rounded up to whole bytes and then
 					// divided by 8. For example, 8193 bits rounds to 8200 and gives 1025 bytes,
 					// and the larger of that and the work memory is compared.
@@ -125,13 +125,13 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 					}
 				}
 				long loadMemoryLength = db.CalculateLoadMemoryLength();
-				IPlusLoadableBinaryBase loadableBinary = (IPlusLoadableBinaryBase)(object)((IIECPLObject)db).LoadableBinary;
+				IPlusLoadableBinaryBase loadableBinary = (IPlusLoadableBinaryBase)(object)db.LoadableBinary;
 				loadableBinary.WorkMemoryRequired = workMemoryLength;
 				loadableBinary.LoadMemoryRequired = loadMemoryLength;
 			}
 			else if (!((IBlockBase)db).GetBlockAttribute(BlockAttribute.Unlinked))
 			{
-				IClassicLoadableBinaryInternal classicBinary = ((IIECPLObject)db).LoadableBinary as IClassicLoadableBinaryInternal;
+				IClassicLoadableBinaryInternal classicBinary = db.LoadableBinary as IClassicLoadableBinaryInternal;
 				// A missing classic binary counts as a failure.
 				return classicBinary != null && classicBinary.ValidateBinaryLength(((IBlockBase)db).FeedbackContext);
 			}
@@ -144,14 +144,14 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 		/// </summary>
 		private static bool CheckPlusBinarySizes(IDataBlockInternal db, out int usedBinarySize)
 		{
-			IBlockLayout block = ((IBLBlockInterface)((IBlockInternal)db).BlockInterface).BlockMemoryLayout.Block;
+			IBlockLayout block = ((IBLBlockInterface)db.BlockInterface).BlockMemoryLayout.Block;
 			if (block == null)
 			{
 				usedBinarySize = 0;
 				return true;
 			}
 			bool classicAreaExceeded = false;
-			IMDDService mDD = ((ITargetInfoProvider)db).PLC.MDD;
+			IMDDService mDD = db.PLC.MDD;
 			usedBinarySize = block.ClassicAreaSize;
 			int maxSize = mDD.EditAttributes.MaxDBLen * 8;
 			if (usedBinarySize > maxSize)
@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				// A block with non-symbolic access is only limited by the classic area, so it
 				// passes at this point.
-				if (!((IIECPLObject)db).OnlySymbolicAccess)
+				if (!db.OnlySymbolicAccess)
 				{
 					return true;
 				}
@@ -177,8 +177,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			}
 			// The classic message is used only for blocks with symbolic access only; for other
 			// blocks the classic limit is the complete one.
-			string messageId = ((classicAreaExceeded && ((IIECPLObject)db).OnlySymbolicAccess) ? "BL_CLASSIC_REALM_SIZE_EXCEEDED" : "BL_COMPLETE_REALM_SIZE_EXCEEDED");
-			MessageCellParameters parameter = new MessageCellParameters(StandardLocationNavigator.Create((IIECPLObject)db), new object[4]
+			string messageId = ((classicAreaExceeded && db.OnlySymbolicAccess) ? "BL_CLASSIC_REALM_SIZE_EXCEEDED" : "BL_COMPLETE_REALM_SIZE_EXCEEDED");
+			MessageCellParameters parameter = new MessageCellParameters(StandardLocationNavigator.Create(db), new object[4]
 			{
 				usedBinarySize / 8,
 				usedBinarySize,
@@ -191,7 +191,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 
 		internal static void PrepareCompile(IIECPLObject block)
 		{
-			((IBusinessLogicObject)block).CoreObject.GetIECPLExpandoData().SetAttribute("TargetFamily", (object)((ITargetInfoProvider)block).ControllerTargetFamily);
+			((IBusinessLogicObject)block).CoreObject.GetIECPLExpandoData().SetAttribute("TargetFamily", (object)block.ControllerTargetFamily);
 		}
 
 		/// <summary>
@@ -262,7 +262,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 		{
 			if (block.Has(ResourceType.LowLatency) && !block.IsLowLatencySupported())
 			{
-				MessageCellParameters parameter = new MessageCellParameters(StandardLocationNavigator.Create((IIECPLObject)block), new object[1] { ((IIECPLObject)block).Name });
+				MessageCellParameters parameter = new MessageCellParameters(StandardLocationNavigator.Create(block), new object[1] { block.Name });
 				((IBlockBase)block).FeedbackContext?.Log("FeedbackBlocklogic", "BL_ERROR_LOW_LATENCY_NOT_SUPPORTED", (DisplayStrategy)5, parameter);
 				return false;
 			}
