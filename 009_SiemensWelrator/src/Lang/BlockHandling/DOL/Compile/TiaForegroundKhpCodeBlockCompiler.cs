@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			IIecplObjectProtection languageService = ((IIECPLObject)plusCodeBlock).GetLanguageService<IIecplObjectProtection>();
 			if (languageService.IsUnlocked)
 			{
-				throw new NotSupportedException($"{((IIECPLObject)plusCodeBlock).Name} is an unlocked block! No compile was done.");
+				throw new NotSupportedException($"{plusCodeBlock.Name} is an unlocked block! No compile was done.");
 			}
 			switch (languageService.Protection)
 			{
@@ -53,22 +53,22 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				}
 				// System protected OB.SMC blocks that already have a binary are not patched; only
 				// their OB instance is adapted and the block is marked as compiled.
-				if ((object)((IIECPLObject)plusCodeBlock).LoadableBinary != null && ((IIECPLObject)plusCodeBlock).Subtype.StartsWith("OB.SMC", StringComparison.OrdinalIgnoreCase))
+				if ((object)plusCodeBlock.LoadableBinary != null && plusCodeBlock.Subtype.StartsWith("OB.SMC", StringComparison.OrdinalIgnoreCase))
 				{
 					((IIECPLObject)plusCodeBlock).GetLanguageService<IOBEventManager>()?.CheckAndAdaptOBInstance(plusCodeBlock, true);
-					((IIECPLObject)plusCodeBlock).BuildInfo.CompileState = CompileArtefacts.Success;
+					plusCodeBlock.BuildInfo.CompileState = CompileArtefacts.Success;
 					OMSUtilities.CacheLoadMemorySize((IIECPLObject)plusCodeBlock, true);
 					return true;
 				}
 				return CompileSystemKhpBlock(plusCodeBlock, rebuildAll);
 			default:
-				throw new NotSupportedException($"{((IIECPLObject)plusCodeBlock).Name} is not a KHP block but was compiled with the KHP compiler!");
+				throw new NotSupportedException($"{plusCodeBlock.Name} is not a KHP block but was compiled with the KHP compiler!");
 			}
 		}
 
 		private bool CompileSystemKhpBlock(IPlusCodeBlock compileBlock, bool rebuildAll)
 		{
-			using (((IIdentManager)((IIECPLObject)compileBlock).IdentManager).Register())
+			using (((IIdentManager)compileBlock.IdentManager).Register())
 			{
 				return TiaForegroundBlockPatcher.TryAdaptBody((IBlock)(object)compileBlock, rebuildAll);
 			}
@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 
 		private bool IsVPlcBinaryMissing(IPlusCodeBlock plusCodeBlock)
 		{
-			if (((ITargetInfoProvider)plusCodeBlock).PLC.IsVPlc && !AdditionalBinaryHelper.HasAdditionalBinary(((IBusinessLogicObject)plusCodeBlock).CoreObject, PlusBinaryType.VirtualPlc))
+			if (plusCodeBlock.PLC.IsVPlc && !AdditionalBinaryHelper.HasAdditionalBinary(((IBusinessLogicObject)plusCodeBlock).CoreObject, PlusBinaryType.VirtualPlc))
 			{
 				// On a VPLC the block cannot be compiled without its virtual PLC binary.
 				Log((IBlock)(object)plusCodeBlock, "BL_MISSING_VPLC_BINARY");
@@ -89,7 +89,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 		{
 			// A VPLC binary is only requested for CapPlc scope; a simulation binary is always
 			// requested. A failure is logged but does not stop the compile.
-			if (((ITargetInfoProvider)plusCodeBlock).PLC.PlcScope == PlcScope.CapPlc && !AdditionalBinaryHelper.MarkCodeBlockForAdditionalBinary(plusCodeBlock, null, PlusBinaryType.VirtualPlc))
+			if (plusCodeBlock.PLC.PlcScope == PlcScope.CapPlc && !AdditionalBinaryHelper.MarkCodeBlockForAdditionalBinary(plusCodeBlock, null, PlusBinaryType.VirtualPlc))
 			{
 				Log((IBlock)(object)plusCodeBlock, "BL_VPLC_SUPPORT_BINARY_NOT_APPLIED");
 			}
@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 
 		private bool CompileUserKhpBlock(IPlusCodeBlock codeBlock, bool rebuildAll)
 		{
-			using (((IIdentManager)((IIECPLObject)codeBlock).IdentManager).Register())
+			using (((IIdentManager)codeBlock.IdentManager).Register())
 			{
 				bool success = TiaForegroundBlockPatcher.TryAdaptBody((IBlock)(object)codeBlock, rebuildAll);
 				UpdateAttributes(codeBlock, success);
@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			else
 			{
 				((IExpandoAttributeAccess)codeBlock).SetExpandoBlockAttribute("KHP_OutOfDate", (object)true);
-				((IIECPLObject)codeBlock).BuildInfo.SetMakeBlock(make: false);
+				codeBlock.BuildInfo.SetMakeBlock(make: false);
 			}
 		}
 
