@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			IIecplObjectProtection languageService = ((IIECPLObject)plusDataBlock).GetLanguageService<IIecplObjectProtection>();
 			if (languageService.IsUnlocked)
 			{
-				throw new NotSupportedException($"{((IIECPLObject)plusDataBlock).Name} is not locked! Don't use the khp compiler for unlocked blocks!");
+				throw new NotSupportedException($"{plusDataBlock.Name} is not locked! Don't use the khp compiler for unlocked blocks!");
 			}
 			ProtectionMode protection = languageService.Protection;
 			bool result;
@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			}
 			else
 			{
-				throw new NotSupportedException($"{((IIECPLObject)plusDataBlock).Name} is not a KHP block!");
+				throw new NotSupportedException($"{plusDataBlock.Name} is not a KHP block!");
 			}
 			return result;
 		}
