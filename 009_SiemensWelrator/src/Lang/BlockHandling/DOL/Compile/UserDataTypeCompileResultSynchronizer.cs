@@ -57,8 +57,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			((IExpandoAttributeAccess)m_UserDataType).SetExpandoDataRaw("OMSpTypeInfoDownloadKeys", (object)configuredTypesGenerationResult.OmspTypeInfoDownloadKeys);
 			if (configuredTypesGenerationResult.UpdateOmspTypeModified)
 			{
-				((IIECPLObject)m_UserDataType).TimeStamps.Set(Timestamps.OmspTypeModified, configuredTypesGenerationResult.NewOmspTypeModified);
-				((IBlockInterfaceParallelCompileSupport)(object)((IIECPLObject)m_UserDataType).BlockInterface).NotifyOmspTypeModifiedUpdated(configuredTypesGenerationResult.NewOmspTypeModified);
+				m_UserDataType.TimeStamps.Set(Timestamps.OmspTypeModified, configuredTypesGenerationResult.NewOmspTypeModified);
+				((IBlockInterfaceParallelCompileSupport)(object)m_UserDataType.BlockInterface).NotifyOmspTypeModifiedUpdated(configuredTypesGenerationResult.NewOmspTypeModified);
 			}
 			if (isSuccessful)
 			{
