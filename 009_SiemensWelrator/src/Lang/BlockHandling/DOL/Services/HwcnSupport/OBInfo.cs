@@ -19,18 +19,18 @@ public OBInfo(IPlusCodeBlock plusCodeBlock){if(plusCodeBlock==null)throw new Arg
 #region IOBInfo Members
 internal IPlusCodeBlock PlusCodeBlock{get;}
 /// <inheritdoc />
-string IOBInfo.OBName=>((IIECPLObject)PlusCodeBlock).Name;
+string IOBInfo.OBName=>PlusCodeBlock.Name;
 /// <inheritdoc />
 public string AbsoluteName{get;}
 /// <summary>
 /// The explicit interface member computes the name; the public AbsoluteName auto-property is never
 /// assigned here and stays null.
 /// </summary>
-string IOBInfo.AbsoluteName=>IecplUtilities.GetAbsoluteName((IIECPLObject)PlusCodeBlock);
+string IOBInfo.AbsoluteName=>IecplUtilities.GetAbsoluteName(PlusCodeBlock);
 /// <inheritdoc />
-ushort IOBInfo.OBNumber=>(ushort)((IIECPLObject)PlusCodeBlock).Number;
+ushort IOBInfo.OBNumber=>(ushort)PlusCodeBlock.Number;
 /// <inheritdoc />
-OBType IOBInfo.OBType=>this.GetHWCNOBType(((IIECPLObject)PlusCodeBlock).Subtype,((IIECPLObject)PlusCodeBlock).Number);
+OBType IOBInfo.OBType=>this.GetHWCNOBType(PlusCodeBlock.Subtype,PlusCodeBlock.Number);
 /// <inheritdoc />
 ushort IOBInfo.Pip{get{if(PlusOBDataInternal.OBSyncCycleEventData.IsSynchronousCycleOB)return Convert.ToUInt16(PlusOBDataInternal.OBSyncCycleEventData.SynchronousPIP);return Convert.ToUInt16(PlusOBDataInternal.PIP);}
 // Range is checked before either branch, so an invalid value changes neither the synchronous PIP
