@@ -320,7 +320,7 @@ namespace Siemens.Welrator.Lang.Blocks.BlockLogic._BusinessLogic._PropertyAdapte
             // feature was added in and the controller supports the binary; the cast requires the
             // owner's object to provide target information.
             return (m_Services.GetCurrentEngineeringVersion().CompareTo(m_VersionVPlcWasAdded) >= 0) &&
-                    ((ITargetInfoProvider)IECPLObject).PLC.IsVPlcBinarySupported();
+                    IECPLObject.PLC.IsVPlcBinarySupported();
         }
 
         #endregion
