@@ -350,7 +350,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.OB.Synchronous
             // and only from engineering version V15 on.
             if (attributeName == "PlcLanguages.BlockLogic.PlusCodeBlock.IsochronDelayTime" &&
                 EngineeringVersion.GetCurrentVersion().CompareTo(ProjectVersionConstants.V15_00) >= 0 &&
-                ((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.HardwareCarrier &&
+                IECPLObject.PLC.PlcScope == PlcScope.HardwareCarrier &&
                 IECPLObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OB &&
                 OBSubtypes.EqualsSynchronousCycle(subType))
             {
