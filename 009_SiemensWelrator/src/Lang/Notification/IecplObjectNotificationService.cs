@@ -89,23 +89,23 @@ namespace Siemens.Welrator.Lang.Notification
             // The factory runs once per notification, so each notification gets its own object
             // bound to this subscriber and its notification type.
             var metaDescriptor = new MetaDescriptor(() => new IecplObjectNotification(NotificationConverter,
-                ((IIecplObjectNotificationDescription)subscriber).TypeOfNotification, subscriber),
-                ((IIecplObjectNotificationDescription)subscriber).TypeOfNotification,
+                subscriber.TypeOfNotification, subscriber),
+                subscriber.TypeOfNotification,
                 IecplObjectNotificationConverter.ValidTypes);
 
-            if (((IIecplObjectNotificationDescription) subscriber).NotifyCreated)
+            if (subscriber.NotifyCreated)
             {
                 metaDescriptor.AddCreated();
             }
-            if (((IIecplObjectNotificationDescription) subscriber).NotifyDeleted)
+            if (subscriber.NotifyDeleted)
             {
                 metaDescriptor.AddDeleted();
             }
-            if (((IIecplObjectNotificationDescription) subscriber).NotifyTrefCreated)
+            if (subscriber.NotifyTrefCreated)
             {
                 metaDescriptor.AddTrefCreated();
             }
-            if (((IIecplObjectNotificationDescription) subscriber).NotifyTrefDeleted)
+            if (subscriber.NotifyTrefDeleted)
             {
                 metaDescriptor.AddTrefDeleted();
             }
