@@ -100,7 +100,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						return false;
 					}
 				}
-				else if (((IIECPLObject)codeBlock).Blocktype == BlockClass.FunctionPlus && ((ITargetInfoProvider)codeBlock).PLC.IsPlusPLC && (string)WorkingContext.ApplicationId != "CreateSysLib" && !((IIECPLObject)codeBlock).OnlySymbolicAccess)
+				else if (codeBlock.Blocktype == BlockClass.FunctionPlus && codeBlock.PLC.IsPlusPLC && (string)WorkingContext.ApplicationId != "CreateSysLib" && !codeBlock.OnlySymbolicAccess)
 				{
 					((IPlusCodeBlock)codeBlock).OnlySymbolicAccess = true;
 					((IPlusCodeBlock)codeBlock).OnlySymbolicAccess = false;
@@ -116,9 +116,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					throw new BlockLogicException("Error getting PropertyAdapter 'PlcLanguages.BlockLogic.Block.RetainEnabled' from CoreObject of Type '" + codeBlock + "'!");
 				}
-				if (((IIECPLObject)codeBlock).Blocktype != BlockClass.Function || ((ITargetInfoProvider)codeBlock).PLC.IsClassicPLC)
+				if (codeBlock.Blocktype != BlockClass.Function || codeBlock.PLC.IsClassicPLC)
 				{
-					throw new UserException("FeedbackOpenness", "Openness_FeedBack_MemoryReserveNotAllowedForBlock", ((IIECPLObject)codeBlock).Name, ((IIECPLObject)codeBlock).Blocktype.ToString());
+					throw new UserException("FeedbackOpenness", "Openness_FeedBack_MemoryReserveNotAllowedForBlock", codeBlock.Name, codeBlock.Blocktype.ToString());
 				}
 				iPropertyAdapter.PropertyValue = true;
 			}
