@@ -789,7 +789,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             // Both conditions must hold. The subtype prefix check ignores case.
             return block.Subtype.StartsWith("OB.SMC", StringComparison.OrdinalIgnoreCase) &&
-                ((ITargetInfoProvider)block).PLC.PlcScope == PlcScope.Automation400Compact;
+                block.PLC.PlcScope == PlcScope.Automation400Compact;
         }
 
         //expando: SPL-20926. For export-messages needed:
