@@ -544,7 +544,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                                 }
                             }
 
-                            ((IIECPLObject)udt).BuildInfo.IsUpToDate = false;
+                            udt.BuildInfo.IsUpToDate = false;
                         }
                     }
                 }
