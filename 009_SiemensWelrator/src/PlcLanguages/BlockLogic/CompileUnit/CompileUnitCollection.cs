@@ -1333,7 +1333,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
             {
                 get
                 {
-                    return ((IIecplObjectProtection)m_ProtectionState).IsUnlocked;
+                    return m_ProtectionState.IsUnlocked;
                 }
             }
 
@@ -1341,7 +1341,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
             {
                 get
                 {
-                    return ((IIecplObjectProtection)m_ProtectionState).Protection;
+                    return m_ProtectionState.Protection;
                 }
             }
 
