@@ -1831,7 +1831,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             IGeneralBlockSourceData blockAttribute = blockData.GetAttributeSet<IGeneralBlockSourceData>();
             string subtype = blockData.GetCoreAttributes().Subtype;
             string currentPostfix = GetPostfix(blockAttribute.BlockType.ToBlockClass(), subtype);
-            var targetDescription = GetTargetDescription((VELVOTROInfo)IecplUtilities.GetTargetInfo(blockData));
+            var targetDescription = GetTargetDescription(IecplUtilities.GetTargetInfo(blockData));
             if (targetDescription == null)
             {
                 return blockAttribute.BlockLanguage.ToBlockHandlingLanguage();
@@ -2030,7 +2030,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 throw new BlockLogicException("Error in compiler description: Null reference in GetProgrammingLanguagesByBlock.");
             }
 
-            var targetDescription = GetTargetDescription((VELVOTROInfo)IecplUtilities.GetTargetInfo(blockData));
+            var targetDescription = GetTargetDescription(IecplUtilities.GetTargetInfo(blockData));
             if (targetDescription == null)
             {
                 return new MultiLanguageString[0];
@@ -3035,7 +3035,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // e.g. OB32 or OB50.CyclicInterrupt
             var subtype = InternalUtilities.AsString(type);
 
-            PlcScope plcScope = ((VELVOTROInfo)IecplUtilities.GetTargetInfo(target)).PlcScope;
+            PlcScope plcScope = IecplUtilities.GetTargetInfo(target).PlcScope;
             if (plcScope == PlcScope.NONE)
             {
                 return subtype;
