@@ -30,7 +30,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// Fetched once through the PLC feature set provider and cached for the adapter's
 				// lifetime.
 				return this.m_InternalFeatureSet ??
-					   (this.m_InternalFeatureSet = ((ITargetInfoProvider)this.IECPLObject).PLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>());
+					   (this.m_InternalFeatureSet = this.IECPLObject.PLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>());
 			}
 		}
 
@@ -100,7 +100,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				else
 				{
 					if (this.ExtensionMemory == null ||
-						((ITargetInfoProvider)this.IECPLObject).PLC.IsOnline ||
+						this.IECPLObject.PLC.IsOnline ||
 						this.IsInstanceDB ||
 						this.InternalFeatureSet.IsBumplessDownloadSupported (this.IECPLObject, true) == false ||
 						(this.IECPLObject.IsKnowHowProtected &&
