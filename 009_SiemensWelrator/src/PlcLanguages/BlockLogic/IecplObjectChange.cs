@@ -80,7 +80,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       m_ChangedObject = linkChange.ChangedObject;
       m_LinkChanges.Add(linkChange.ChangedLink.RelationId, linkChange);
       // The cast throws if ChangedLinkExt is not a SimpleLinkChangeDescription.
-      m_NotificationDescription.AddLink((SimpleLinkChangeDescription)linkChange.ChangedLinkExt);
+      m_NotificationDescription.AddLink(linkChange.ChangedLinkExt);
     }
 
     public NotificationType NotificationType => m_NotificationType;
