@@ -32,7 +32,7 @@ internal sealed class NullIecplObject : IIECPLObject, IBusinessLogicObject, ITar
 			// Goes through the block access made in the constructor rather than a stored core
 			// object, so the cast to ICoreObjectAccess must hold for whatever Block.Factory.Create
 			// returns.
-			return ((ICoreObjectAccess)m_Block).CoreObject;
+			return m_Block.CoreObject;
 		}
 		set
 		{
