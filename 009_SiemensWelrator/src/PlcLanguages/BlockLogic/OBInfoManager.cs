@@ -370,7 +370,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				return;
 			}
-			string subtype = ((IIECPLObject)obInstance).Subtype;
+			string subtype = obInstance.Subtype;
 			// Hardware process interrupts export one element per event. All other subtypes require
 			// exactly one event, and the helpers throw otherwise.
 			if (OBSubtypes.EqualsHardwareProcessInterrupt(subtype) || OBSubtypes.EqualsHardwareProcessInterruptExtended(subtype))
@@ -405,12 +405,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				throw new ArgumentNullException("obInstance");
 			}
-			string subtype = ((IIECPLObject)obInstance).Subtype;
+			string subtype = obInstance.Subtype;
 			if (elementName == "CyclicInterruptEventData")
 			{
 				if (!OBSubtypes.EqualsCyclicInterrupt(subtype))
 				{
-					throw new InvalidDataException("Element " + elementName + " isn't valid for block " + ((IIECPLObject)obInstance).Name);
+					throw new InvalidDataException("Element " + elementName + " isn't valid for block " + obInstance.Name);
 				}
 				ImportCycleInterruptEvents(reader, obInstance);
 			}
@@ -418,7 +418,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				if (!OBSubtypes.EqualsHardwareProcessInterrupt(subtype) && !OBSubtypes.EqualsHardwareProcessInterruptExtended(subtype))
 				{
-					throw new InvalidDataException("Element " + elementName + " isn't valid for block " + ((IIECPLObject)obInstance).Name);
+					throw new InvalidDataException("Element " + elementName + " isn't valid for block " + obInstance.Name);
 				}
 				ImportHardwareProcessInterruptEvents(reader, obInstance, feedbackContext);
 			}
@@ -426,7 +426,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				if (!OBSubtypes.EqualsTimeOfDay(subtype))
 				{
-					throw new InvalidDataException("Element " + elementName + " isn't valid for block " + ((IIECPLObject)obInstance).Name);
+					throw new InvalidDataException("Element " + elementName + " isn't valid for block " + obInstance.Name);
 				}
 				ImportTimeOfDayEvents(reader, obInstance);
 			}
@@ -434,7 +434,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				if (!OBSubtypes.EqualsSynchronousCycle(subtype))
 				{
-					throw new InvalidDataException("Element " + elementName + " isn't valid for block " + ((IIECPLObject)obInstance).Name);
+					throw new InvalidDataException("Element " + elementName + " isn't valid for block " + obInstance.Name);
 				}
 				ImportSynchronousCycleEvents(reader, obInstance);
 			}
@@ -442,7 +442,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				if (!OBSubtypes.EqualsLookAhead(subtype))
 				{
-					throw new InvalidDataException("Element " + elementName + " isn't valid for block " + ((IIECPLObject)obInstance).Name);
+					throw new InvalidDataException("Element " + elementName + " isn't valid for block " + obInstance.Name);
 				}
 				ImportLookAheadEvents(reader, obInstance);
 			}
@@ -715,7 +715,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			// PIP is imported only for OBs on S7400. For other targets the element is skipped
 			// without being read.
-			if (!reader.IsEmptyElement && ((IIECPLObject)obInstance).Blocktype == BlockClass.OB && ((ITargetInfoProvider)obInstance).PLC.PlcScope == PlcScope.S7400)
+			if (!reader.IsEmptyElement && obInstance.Blocktype == BlockClass.OB && obInstance.PLC.PlcScope == PlcScope.S7400)
 			{
 				if (reader.Name != "PIP")
 				{
@@ -723,7 +723,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				}
 				reader.Read();
 				string value = reader.ReadContentAsString();
-				((IOnlinePlusCodeBlock)obInstance).OBData.PIP = uint.Parse(value);
+				obInstance.OBData.PIP = uint.Parse(value);
 			}
 		}
 
@@ -733,8 +733,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				throw new ArgumentNullException("obInstance");
 			}
-			IPlusOBData oBData = ((IOnlinePlusCodeBlock)obInstance).OBData;
-			if (oBData != null && ((ITargetInfoProvider)obInstance).PLC.PlcScope == PlcScope.S7400)
+			IPlusOBData oBData = obInstance.OBData;
+			if (oBData != null && obInstance.PLC.PlcScope == PlcScope.S7400)
 			{
 				uint pIP = oBData.PIP;
 				if (pIP != 0)
@@ -750,7 +750,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				throw new ArgumentNullException("obInstance");
 			}
-			if (reader.IsEmptyElement || ((ITargetInfoProvider)obInstance).PLC.PlcScope != PlcScope.S7400)
+			if (reader.IsEmptyElement || obInstance.PLC.PlcScope != PlcScope.S7400)
 			{
 				return;
 			}
@@ -780,7 +780,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				throw new ArgumentNullException("obInstance");
 			}
-			if (((ITargetInfoProvider)obInstance).PLC.PlcScope != PlcScope.S7400)
+			if (obInstance.PLC.PlcScope != PlcScope.S7400)
 			{
 				return;
 			}
@@ -876,7 +876,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			ICoreObject linkedObject = ((IBusinessLogicObject)obInstance).CoreObject.GetLinkedObject(CodeBlockData.OBConstant);
 			if (linkedObject != null && !linkedObject.IsDeleting)
 			{
-				using (new LoadRelevantTimeStampPreserver(((ITargetInfoProvider)obInstance).ControllerTarget))
+				using (new LoadRelevantTimeStampPreserver(obInstance.ControllerTarget))
 				{
 					linkedObject.Delete();
 				}
@@ -1216,7 +1216,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			linkedObjects?.Dispose();
 			// This runs for both new and existing diagnostic error events on S7300, so an existing
 			// event's priority is forced to 9 on every lookup.
-			if (result != null && result.IsTypeOf(DiagnosticErrorEventData.FullName) && ((VELVOTROInfo)IecplUtilities.GetTargetInfo(coreObject)).PlcScope == PlcScope.S7300)
+			if (result != null && result.IsTypeOf(DiagnosticErrorEventData.FullName) && IecplUtilities.GetTargetInfo(coreObject).PlcScope == PlcScope.S7300)
 			{
 				result.GetAttributeSet<IOrganizationBlockEventDataAttributes>().Priority = 9;
 			}
@@ -1238,7 +1238,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				IOBTypeInternal oBType = GetOBType(coreObject);
 				if (oBType != null)
 				{
-					OBAttribute oBAttribute = ((IOBType)oBType).OBAttributes.Find((OBAttribute d) => d.name == "CyclicTime");
+					OBAttribute oBAttribute = oBType.OBAttributes.Find((OBAttribute d) => d.name == "CyclicTime");
 					attributeSet.CyclicTime = (int)oBAttribute.defaultvalue;
 				}
 			}
@@ -1250,7 +1250,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				attributeSet2.Start = new OBStarttime(1, 0, 0, 1, 2012);
 				attributeSet2.State = 0;
 			}
-			else if (fullName == SynchronousCycleEventData.FullName && (((VELVOTROInfo)IecplUtilities.GetTargetInfo(eventParent)).PlcScope == PlcScope.S7400 || ((VELVOTROInfo)IecplUtilities.GetTargetInfo(eventParent)).PlcScope == PlcScope.S1500))
+			else if (fullName == SynchronousCycleEventData.FullName && (IecplUtilities.GetTargetInfo(eventParent).PlcScope == PlcScope.S7400 || IecplUtilities.GetTargetInfo(eventParent).PlcScope == PlcScope.S1500))
 			{
 				// Automatic minimum is switched on only for S7400 and S1500.
 				// CheckAndAdaptSynchronousCycleEvent then keeps TCA_Start equal to TCA_Valid.
@@ -1494,7 +1494,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// only a real change of IO system does.
 				if (uint.MaxValue != attributeSet.IOsystemNumber)
 				{
-					eventObj.LoadDlc<ICompileLoadAttributes>("Siemens.Automation.DomainServices.LoadService.LoadCommands").SetHwSwDownloadRequired(((ITargetInfoProvider)ob).ControllerTarget);
+					eventObj.LoadDlc<ICompileLoadAttributes>("Siemens.Automation.DomainServices.LoadService.LoadCommands").SetHwSwDownloadRequired(ob.ControllerTarget);
 				}
 				attributeSet.IOsystemNumber = ioSystemNo;
 				result = true;
@@ -1521,7 +1521,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			if (result && !withinCompile)
 			{
 				TriggerEventTimeStamp(eventObj);
-				((IIECPLObject)ob).TimeStamps.Set(TimestampType.InterfaceCodeModifiedTime, default(DateTime));
+				ob.TimeStamps.Set(TimestampType.InterfaceCodeModifiedTime, default(DateTime));
 			}
 			return result;
 		}
@@ -1587,7 +1587,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				throw new ArgumentException("Invalid count of events: " + events.Count);
 			}
-			IMDDPlusServiceEdit edit = (IMDDPlusServiceEdit)((VELVOTROInfo)IecplUtilities.GetTargetInfo(events[0])).MDD.EditAttributes;
+			IMDDPlusServiceEdit edit = (IMDDPlusServiceEdit)IecplUtilities.GetTargetInfo(events[0]).MDD.EditAttributes;
 			// A non-zero resolution means microsecond values are exported, otherwise nanoseconds.
 			// ImportCycleInterruptEvents reads a resolution of 1 back as microseconds.
 			TimeUnit unit = (edit.CyclicInterruptResolution != 0) ? TimeUnit.microSeconds : TimeUnit.nanoSeconds;
@@ -1723,7 +1723,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				{
 					"Controller",
-					((ITargetInfoProvider)handlerOB).ControllerTarget
+					handlerOB.ControllerTarget
 				},
 				{
 					"OB",
