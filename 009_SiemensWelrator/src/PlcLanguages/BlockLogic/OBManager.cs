@@ -14,7 +14,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         IList<string> IObAccess.GetObSubtypes(ICoreObject controllerTarget, string? filter)
         {
-            var mdd = ((VELVOTROInfo)IecplUtilities.GetTargetInfo(controllerTarget)).MDD;
+            var mdd = IecplUtilities.GetTargetInfo(controllerTarget).MDD;
             var obTypesList = mdd.OBTypes.Typenames;
             if (filter != null)
             {
