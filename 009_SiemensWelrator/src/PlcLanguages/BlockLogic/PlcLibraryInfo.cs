@@ -182,7 +182,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
 
                 // Instantiation info is delegated to the library object found for this block.
-                return ((VelvoTroLibraryInfo)LookupByLibObject.Lookup(block)).InstanceInfo;
+                return LookupByLibObject.Lookup(block).InstanceInfo;
             }
         }
     }
