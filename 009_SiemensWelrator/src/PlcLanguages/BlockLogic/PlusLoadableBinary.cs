@@ -159,9 +159,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// Scaling applies only when the block's resources are handled by the CPU and the
 				// PLC supports low latency; otherwise the value is stored unchanged.
 				var generalData = ((IBusinessLogicObject)SourceObject).CoreObject.GetAttributeSet<IGeneralBlockSourceData>();
-				if (generalData.ResourceHandling == ResourceType.Cpu && ((ITargetInfoProvider)SourceObject).PLC.GetFeatureSet<IInternalFeatureSet>().IsLowLatencySupported())
+				if (generalData.ResourceHandling == ResourceType.Cpu && SourceObject.PLC.GetFeatureSet<IInternalFeatureSet>().IsLowLatencySupported())
 				{
-					var mdd = ((ITargetInfoProvider)SourceObject).PLC.MDD;
+					var mdd = SourceObject.PLC.MDD;
 					// Data blocks use the data scaling factor and every other block type uses the
 					// code scaling factor.
 					double factor = ((SourceObject is IPlusDataBlock) ?
@@ -1685,13 +1685,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// Private protection needs a session, either the one passed in or the one from an
 				// unlocked block; a locked block without a session throws instead of returning the
 				// encrypted bytes.
-				if (((IIecplObjectProtection)iecBlock.CurrentProtectionState).Protection == ProtectionMode.Private)
+				if (iecBlock.CurrentProtectionState.Protection == ProtectionMode.Private)
 				{
 					var currentSession = session;
 
 					if (currentSession == null)
 					{
-						if (!((IIecplObjectProtection)iecBlock.CurrentProtectionState).IsUnlocked)
+						if (!iecBlock.CurrentProtectionState.IsUnlocked)
 						{
 							throw new UnauthorizedAccessException("Getting MAC - locked block");
 						}
@@ -1747,13 +1747,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 				// For privately protected blocks the MAC is stored encrypted with the session, so
 				// reading it back through MAC returns the ciphertext; GetMAC decrypts it.
-				if (((IIecplObjectProtection)((IBlockInternal)iecBlock).CurrentProtectionState).Protection == ProtectionMode.Private)
+				if (((IBlockInternal)iecBlock).CurrentProtectionState.Protection == ProtectionMode.Private)
 				{
 					var currentSession = session;
 
 					if (currentSession == null)
 					{
-						if (!((IIecplObjectProtection)((IBlockInternal)iecBlock).CurrentProtectionState).IsUnlocked)
+						if (!((IBlockInternal)iecBlock).CurrentProtectionState.IsUnlocked)
 						{
 							throw new InvalidOperationException("Setting MAC for a protected block is only possible if unlocked");
 						}
