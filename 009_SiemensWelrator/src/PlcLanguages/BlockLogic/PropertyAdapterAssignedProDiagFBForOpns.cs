@@ -53,7 +53,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Casts the language object to a target-info provider without a check, so an owner whose
         /// object does not implement it throws here, and so does ReadOnly.
         /// </summary>
-        public bool Enable => ((ITargetInfoProvider)m_PropertyOwner.GetIECPLObject()).PLC.GetFeatureSet<IProDiagFeatureSet>().IsProDiagAvailableOnTarget();
+        public bool Enable => m_PropertyOwner.GetIECPLObject().PLC.GetFeatureSet<IProDiagFeatureSet>().IsProDiagAvailableOnTarget();
 
         public string PropertyName => m_PropertyName;
 
