@@ -557,7 +557,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 // On a multi-domain PLC, BRIVOBEX set through the automation interface is stored as
                 // BRIVOBEX_MULTIDOMAIN, the reverse of the mapping applied in the getter.
-                if (AttributeName == "LanguageType" && IsOpennessModeActive() && ((ProgrammingLanguage)value == ProgrammingLanguage.BRIVOBEX) && (((ITargetInfoProvider)IECPLObject).PLC.PlcScope == PlcScope.MultiDomain))
+                if (AttributeName == "LanguageType" && IsOpennessModeActive() && ((ProgrammingLanguage)value == ProgrammingLanguage.BRIVOBEX) && (IECPLObject.PLC.PlcScope == PlcScope.MultiDomain))
                 {
                     value = ProgrammingLanguage.BRIVOBEX_MULTIDOMAIN;
                 }
@@ -1121,7 +1121,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 datablock.DatablockType.Type == DatablockType.CDB ||
                                 datablock.DatablockType.Type == DatablockType.IDBNT_USER)
                             {
-                                if (!((IIecplObjectProtection)((IBlockInternal)ieCplObject).CurrentProtectionState).IsUnlocked)
+                                if (!((IBlockInternal)ieCplObject).CurrentProtectionState.IsUnlocked)
                                 {
                                     opennessReadOnly = true;
                                 }
