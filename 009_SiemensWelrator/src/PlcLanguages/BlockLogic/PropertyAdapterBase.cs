@@ -102,7 +102,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			get
 			{
-				IInternalFeatureSet internalFeatureSet = ((ITargetInfoProvider)this.IECPLObject).PLC.GetFeatureSet<IInternalFeatureSet>();
+				IInternalFeatureSet internalFeatureSet = this.IECPLObject.PLC.GetFeatureSet<IInternalFeatureSet>();
 				return internalFeatureSet;
 			}
 		}
@@ -375,7 +375,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					break;
 				case "PlcLanguages.BlockLogic.PlusDataBlock.ArrayDataBlockType":
 				case "PlcLanguages.BlockLogic.PlusDataBlock.ArrayDataBlockUpperBound":
-					if (((ITargetInfoProvider)this.IECPLObject).PLC.IsPlusPLC)
+					if (this.IECPLObject.PLC.IsPlusPLC)
 					{
 						var dataBlock = this.IECPLObject as IDataBlock;
 						if (dataBlock != null)
