@@ -107,7 +107,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // are passed along to the next.
                 PEHashSet<IClassBlock> checked4circularReferences = new PEHashSet<IClassBlock>();
 
-                foreach (IIECPLObject item in ((ITargetInfoProvider)iecPlObject).PLC.Lookup.FindBlocksByAddress(BlockClass.ClassBlock))
+                foreach (IIECPLObject item in iecPlObject.PLC.Lookup.FindBlocksByAddress(BlockClass.ClassBlock))
                 {
                     // Candidates that would make this block its own ancestor are left out of the
                     // list.
@@ -179,7 +179,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                     // The object counts as read-only while the user has locked it or while its PLC
                     // is online, even if the adapter was created editable.
-                    if (element.ObjectState.IsUserReadOnly || ((ITargetInfoProvider)element).PLC.IsOnline)
+                    if (element.ObjectState.IsUserReadOnly || element.PLC.IsOnline)
                     {
                         readOnly = true;
                     }
@@ -221,7 +221,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             set
             {
                 IIECPLObject element = IECPLObject;
-                ICommandProcessor commandProcessor = ((ITargetInfoProvider)element).PLC.Services.Get<ICommandProcessor>();
+                ICommandProcessor commandProcessor = element.PLC.Services.Get<ICommandProcessor>();
 
                 // Goes through the command processor rather than setting the attribute directly;
                 // SetValueWithoutCommand is the direct path.
@@ -289,7 +289,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     return false;
                 }
                 // Base classes can only be edited when the PLC's OOP feature level is exactly V3.
-                if (((ITargetInfoProvider)IECPLObject).PLC.GetFeatureSet<IInternalFeatureSet>().OOPLevel() != OOPFeatureLevel.V3)
+                if (IECPLObject.PLC.GetFeatureSet<IInternalFeatureSet>().OOPLevel() != OOPFeatureLevel.V3)
                 {
                     return false;
                 }
@@ -504,7 +504,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 // Block name, for example "MyBase"; it is wrapped into a MultiLanguageString or
                 // kept as a string depending on the target type.
-                convertedObject = ((IIECPLObject)classBlock).Name;
+                convertedObject = classBlock.Name;
             }
             if (destinationType == typeof(MultiLanguageString))
             {
@@ -542,7 +542,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     IIECPLObject classBlock = IECPLObject;
                     // Looked up by name within this block's unit; null if no class block has that
                     // name.
-                    convertedObject = ((ITargetInfoProvider)classBlock).PLC.Lookup.FindBlockByName(classBlock.UnitCodeElement?.Unit, baseClassName, BlockClass.ClassBlock);
+                    convertedObject = classBlock.PLC.Lookup.FindBlockByName(classBlock.UnitCodeElement?.Unit, baseClassName, BlockClass.ClassBlock);
                 }
             }
             // Any other value, such as an IClassBlock, is passed through unchanged.
