@@ -622,7 +622,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       // subtype without a dot is used whole.
       String obSubtype = GetObSubtype(obInstance);
 
-      var obTypes = ((ITargetInfoProvider)obInstance).PLC.MDD.OBTypes;
+      var obTypes = obInstance.PLC.MDD.OBTypes;
 
       List<OBAttribute> theList = null;
 
