@@ -142,7 +142,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 				case "CyclicTimeOpns":
 				{
-					PlcScope plcScope = ((ITargetInfoProvider)this.IECPLObject).PLC.PlcScope;
+					PlcScope plcScope = this.IECPLObject.PLC.PlcScope;
 					switch (plcScope)
 					{
 					case PlcScope.OP:
@@ -203,7 +203,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				// Dynamic only from V15_00 on, for Plus PLCs and cyclic interrupt blocks; any
 				// other case falls through to false instead of asking the base class.
-				if (Siemens.Automation.Openness.ObjectModel.EngineeringVersion.GetCurrentVersion().CompareTo(Siemens.Welrator.PlcLanguages.BlockLogic.ProjectVersionConstants.V15_00) >= 0 && ((ITargetInfoProvider)this.IECPLObject).PLC.IsPlusPLC && IECPLObject.Subtype == "OB.CyclicInterrupt")
+				if (Siemens.Automation.Openness.ObjectModel.EngineeringVersion.GetCurrentVersion().CompareTo(Siemens.Welrator.PlcLanguages.BlockLogic.ProjectVersionConstants.V15_00) >= 0 && this.IECPLObject.PLC.IsPlusPLC && IECPLObject.Subtype == "OB.CyclicInterrupt")
 				{
 					return true;
 				}
