@@ -506,7 +506,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 // The lookup by type version needs the PLC online and a non-empty VersionId;
                 // otherwise the empty name is returned.
-                if (((ITargetInfoProvider)IECPLObject).PLC.IsOnline)
+                if (IECPLObject.PLC.IsOnline)
                 {
                     ICoreTypeObjectAttributes typeAttributes = CoreObject.GetAttributeSet<ICoreTypeObjectAttributes>();
                     if (typeAttributes != null)
@@ -515,7 +515,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         if (versionId != Guid.Empty)
                         {
                             VELVOTROLibraryService plcLibraryService = WorkingContextExtensionFacade.Instance.GetCommonService<VELVOTROLibraryService>(WorkingContext);
-                            VELVOTROLibraryElement match = plcLibraryService.FindPlcTypeByVersionGuid(versionId, ((ITargetInfoProvider)IECPLObject).ControllerTarget);
+                            VELVOTROLibraryElement match = plcLibraryService.FindPlcTypeByVersionGuid(versionId, IECPLObject.ControllerTarget);
                             if (match != null)
                             {
                                 instructionName = match.CoreObject.GetName();
