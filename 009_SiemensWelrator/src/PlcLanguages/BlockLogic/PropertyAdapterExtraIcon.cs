@@ -50,7 +50,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         throw new ArgumentNullException("block");
       }
       this.m_CoreObject = block.CoreObject;
-      m_TargetInfoContainer = (ITargetInfoContainer)((ITargetInfoProvider)block).PLC;
+      m_TargetInfoContainer = (ITargetInfoContainer)block.PLC;
       // The version info is cached so that PropertyValue can detect a PLC version change and redo
       // the support check.
       m_VersionInfo = ((VELVOTROInfo)m_TargetInfoContainer)?.VersionInfo;
@@ -124,7 +124,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
       get
       {
-        var versionInfo = ((ITargetInfoProvider)IECPLObject).PLC.VersionInfo;
+        var versionInfo = IECPLObject.PLC.VersionInfo;
         // A changed PLC version makes the cached support result stale, so it is cleared before the
         // icon is evaluated.
         if (versionInfo != m_VersionInfo)
