@@ -169,7 +169,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // implement it.
                     case "PlcLanguages.BlockLogic.Block.OrganizationBlockData":
                         result = (IECPLObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OB &&
-                                       ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC);
+                                       IECPLObject.PLC.IsPlusPLC);
                         break;
 
                     case "PlcLanguages.BlockLogic.Block.LoadableBinaries":
