@@ -172,7 +172,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				// Offered only on Plus PLCs that are not classic and only for blocks with a
 				// resolvable OB type.
-				if (((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC && !((ITargetInfoProvider)IECPLObject).PLC.IsClassicPLC && OBType != null)
+				if (IECPLObject.PLC.IsPlusPLC && !IECPLObject.PLC.IsClassicPLC && OBType != null)
 				{
 					return !ReadOnly;
 				}
