@@ -329,7 +329,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 				case "PIP":
 					var plusOBData = OBData;
-					var pipNameFromSystemConstants = OBEventUtilities.GetPipNameFromSystemConstants((VELVOTROInfo) IecplUtilities.GetTargetInfo(CoreObject), plusOBData.PIP);
+					var pipNameFromSystemConstants = OBEventUtilities.GetPipNameFromSystemConstants(IecplUtilities.GetTargetInfo(CoreObject), plusOBData.PIP);
 					if (pipNameFromSystemConstants != null)
 					{
 						value = pipNameFromSystemConstants;
@@ -381,7 +381,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						pip = OBData.PIP;
 					}
 
-					var pipName = OBEventUtilities.GetPipNameFromSystemConstants((VELVOTROInfo) IecplUtilities.GetTargetInfo(CoreObject), pip);
+					var pipName = OBEventUtilities.GetPipNameFromSystemConstants(IecplUtilities.GetTargetInfo(CoreObject), pip);
 					if (pipName != null)
 					{
 						value = pipName;
@@ -810,7 +810,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					return false;
 				}
 				var tmpSubtype = IECPLObject.Subtype;
-                var tmpObType = ((ITargetInfoProvider)IECPLObject).PLC.IsClassicPLC ? null : OBType;
+                var tmpObType = IECPLObject.PLC.IsClassicPLC ? null : OBType;
                 switch (attributeName)
 				{
 					case "PlcLanguages.BlockLogic.Block.OpnsUIntPip":
