@@ -191,7 +191,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
           // A know-how-protected block is disabled unless its protection is unlocked. This applies
           // to non-data blocks, data blocks without source library info, and library,
           // instance-property or BRIVOBEX typed data blocks.
-          if ((dataBlock == null || dataBlock.SourceLibraryInfo == null || dataBlock.DatablockType.Type == DatablockType.SourceLibraryBlockProperties || dataBlock.DatablockType.Type == DatablockType.TypedDatablockByInstanceProperties || dataBlock.DatablockType.Type == DatablockType.S7BRIVOBEXTypedDatablockByInstanceProperties) && !((IIecplObjectProtection) ((IBlockInternal) iecplObject).CurrentProtectionState).IsUnlocked)
+          if ((dataBlock == null || dataBlock.SourceLibraryInfo == null || dataBlock.DatablockType.Type == DatablockType.SourceLibraryBlockProperties || dataBlock.DatablockType.Type == DatablockType.TypedDatablockByInstanceProperties || dataBlock.DatablockType.Type == DatablockType.S7BRIVOBEXTypedDatablockByInstanceProperties) && !((IBlockInternal) iecplObject).CurrentProtectionState.IsUnlocked)
             return false;
         }
         if (iecplObject.IsLockedInstanceOfLibraryUserType || this.IECPLObject.PLC.IsClassicPLC)
