@@ -79,7 +79,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
                 // The cast assumes that the target info implements VELVOTROInfo. If it does not, the
                 // getter throws.
-                return ProjectVersionUtil.ToVersion(((VELVOTROInfo)IecplUtilities.GetTargetInfo(this.m_PropertyOwner)).CompatibilityVersion);
+                return ProjectVersionUtil.ToVersion(IecplUtilities.GetTargetInfo(this.m_PropertyOwner).CompatibilityVersion);
 			}
 			set
 			{
