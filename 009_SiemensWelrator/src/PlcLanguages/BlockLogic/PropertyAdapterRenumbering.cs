@@ -301,7 +301,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
         if (iecplObj.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OB)
         {
-          if (!((ITargetInfoProvider)iecplObj).PLC.IsPlusPLC)
+          if (!iecplObj.PLC.IsPlusPLC)
           {
             return false;
           }
