@@ -88,7 +88,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 subtype = subtype.Substring(subtype.IndexOf('.') + 1);
             }
 
-            IOBType iOBType = ((ITargetInfoProvider)m_IECPLObject).PLC.MDD.OBTypes[subtype];
+            IOBType iOBType = m_IECPLObject.PLC.MDD.OBTypes[subtype];
             m_StartInfoRelations = new PEDictionary<string, MultiLanguageString>();
             List<OBInterfaceType> oBInterfaceTypes = iOBType.OBInterfaceTypes;
             MultiLanguageString[] displayNames;
