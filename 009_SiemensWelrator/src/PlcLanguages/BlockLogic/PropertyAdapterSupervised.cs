@@ -65,7 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
 
                 // Non-null language objects are cast to a target-info provider without a check.
-                if (!ProDiagFeatureSetProvider.IsProDiagAvailableOnTarget(((ITargetInfoProvider)m_IeCplObject).PLC))
+                if (!ProDiagFeatureSetProvider.IsProDiagAvailableOnTarget(m_IeCplObject.PLC))
                 {
                     return null;
                 }
