@@ -427,7 +427,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				switch (attributeName)
 				{
 					case "PlcLanguages.BlockLogic.Block.TimeOfDayExecution":
-						return ((ITargetInfoProvider)lIEC).PLC.IsPlusPLC && lIEC.Subtype == "OB.TimeOfDay";
+						return lIEC.PLC.IsPlusPLC && lIEC.Subtype == "OB.TimeOfDay";
 				}
 			}
 			return false;
