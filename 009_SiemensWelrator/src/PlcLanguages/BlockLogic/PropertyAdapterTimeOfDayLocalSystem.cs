@@ -305,7 +305,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     || attributeName == "TimeMode" /*Property-Name of PAD*/)
                 {
                     if (this.IECPLObject.Subtype == "OB.TimeOfDay" &&
-                        ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC)
+                        IECPLObject.PLC.IsPlusPLC)
                     {
                         return true;
                     }
