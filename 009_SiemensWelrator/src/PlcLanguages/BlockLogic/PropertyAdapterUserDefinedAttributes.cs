@@ -243,7 +243,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				// Deactivate for KH-blocks
 				if(IECPLObject.IsKnowHowProtected
-				   && !((IIecplObjectProtection)((IBlockInternal)IECPLObject).CurrentProtectionState).IsUnlocked)
+				   && !((IBlockInternal)IECPLObject).CurrentProtectionState.IsUnlocked)
 				{
 					return false;
 				}
