@@ -102,7 +102,7 @@ internal class CheckRepairTypeInfo
     {
         if (member is IMemberView)     // block or temp view contains unused UDT instances too, so its runtime ID is not valuable
             return (uint)BlockRid(Declaration).RID;  // top level ID is always block
-        return (uint)((ITypeDataPrivate)((IMemberBase)member).TypeData).GetElementTypeCurrentRId();       // typeData is enough because no runtime id for arrays
+        return (uint)((ITypeDataPrivate)member.TypeData).GetElementTypeCurrentRId();       // typeData is enough because no runtime id for arrays
     }
 
     private PEDictionary<string, uint> CheckLocalIDs(TypeInfoContainer container)
