@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			// Members inside an instance DB or an external type count as nested, which skips the
 			// ident-based display of named value types.
 			bool isNestedType = insideInstanceDb || member.InsideExternal != TypeDataKind.NotExternal;
-			var display = BuildDisplay(contextObject, member.GetLine(), ((IMemberContainerPrivate)member).TypeDataPrivate, isNestedType, showLocalConstantValues);
+			var display = BuildDisplay(contextObject, member.GetLine(), member.TypeDataPrivate, isNestedType, showLocalConstantValues);
 			return display;
 		}
 
