@@ -145,8 +145,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                 case SplSwUnitAccessibilityCheckState.MissingUnitReference:
                     // Both casts assume the units implement ISwUnit; the message names the
                     // referencing unit first and the missing unit second.
-                    var externalUnit = ((ISwUnit)externalAccessibleElement.Unit).Name;
-                    return CompilerErrorFactory.CreateTypeError("MsgMissingUnitReference", ((ISwUnit)UnitAccessibleElement.Unit).Name, externalUnit);
+                    var externalUnit = externalAccessibleElement.Unit.Name;
+                    return CompilerErrorFactory.CreateTypeError("MsgMissingUnitReference", UnitAccessibleElement.Unit.Name, externalUnit);
 
                 case SplSwUnitAccessibilityCheckState.MismatchingUnitAccessModifier:
                     return CompilerErrorFactory.CreateTypeError("MsgAccessNotAllowed", externalTypeName);
