@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl
         if (!LibElementVersion.TryParse(libRef.CompilerSwitch, out elemVersion))
           context.TypeOfCompiler = libRef.CompilerSwitch;
         LookupByTypeName lookupCriteria1 = new LookupByTypeName(libRef.PartName).WithElementVersion(elemVersion);
-        plcLibElement = this.m_LibAccess.CopyToPlc((LookupCriteria) lookupCriteria1, context);
+        plcLibElement = this.m_LibAccess.CopyToPlc(lookupCriteria1, context);
         // Only this name-based path throws on a miss; the other paths return null instead.
         if (plcLibElement == null)
           throw new BlockInterfaceException(string.Format("{0}: lib element {1} not found with TypeOfCompiler={2}", (object) this.Declaration, (object) libRef.PartName, (object) libRef.CompilerSwitch));
