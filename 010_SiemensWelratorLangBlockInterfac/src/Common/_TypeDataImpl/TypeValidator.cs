@@ -977,7 +977,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl
                         // version that is out of date does not matter for it.
                         if (!td.IsReference && IsVersionOfExternalTypeOutOfDate(externalDecl))
                         {
-                            CompilerMessage error = CompilerErrorFactory.CreateTypeError("MsgTypeDependencyOutOfDate", ((IMemberContainerPrivate)member).TypeDataPrivate.DisplayName.Trim('"'));
+                            CompilerMessage error = CompilerErrorFactory.CreateTypeError("MsgTypeDependencyOutOfDate", member.TypeDataPrivate.DisplayName.Trim('"'));
                             return SetTypeError(member, error);
                         }
                         // Know-how protected blocks are never reported as not compiled, because
