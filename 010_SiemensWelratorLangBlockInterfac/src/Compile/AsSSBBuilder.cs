@@ -258,7 +258,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                     // RESTORE_ALARM, so that the checksum of its parameter typelist matches the one of its TI counterpart.
                     if (dataType.IsType(TypeClass.DCS_ALARM))
                     {
-                        var declOfParent = ((IMemberBase)item.Parent).TypeData;
+                        var declOfParent = item.Parent.TypeData;
                         PlcLibElementVersionId? versionGuid = declOfParent.LibBlockRef?.VersionGuid;
                         // When the parent's library element matches this fixed version id, the
                         // operand type is written instead of the base operand type. This keeps the
