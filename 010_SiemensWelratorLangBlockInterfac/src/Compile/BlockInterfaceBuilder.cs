@@ -317,7 +317,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             ValidateDeclaration(rebuild, result, rebuildExternals);
             // A UDT with no members is an error.
             if (Declaration.BlockTypeFamily == BlockTypeFamily.UDT && Declaration.RootPart.TotalMemberCount == 0)
-                result.Messages.Add((ICompileMessage)CompilerErrorFactory.CreateEmptyStructError());
+                result.Messages.Add(CompilerErrorFactory.CreateEmptyStructError());
             CheckMaxFirstLevelMemberConstraint(result);
             if (!result.HasErrors)
                 return;
@@ -468,14 +468,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                 if (lineByPath != null)
                 {
                     ITypeDataPrivate typeData = lineByPath.TypeData;
-                    RId2 rid = ((ITypeData)typeData).IsArray ? typeData.GetElementTypeCurrentRId() : ((ITypeData)typeData).GetCurrentRId();
+                    RId2 rid = typeData.IsArray ? typeData.GetElementTypeCurrentRId() : ((ITypeData)typeData).GetCurrentRId();
                     if (!(currentRid != rid))
                     {
                         foreach (Usage usage in externalType.Usages)
                         {
                             CompilerMessage compilerMessage = CompilerErrorFactory.CreateTypeError("MsgTypeNumberConflict", typeData.ElementName);
-                            decl.SetError(usage.MemberID, MemberProperty.Type, (ICompileMessage)compilerMessage);
-                            result.Messages.Add((ICompileMessage)compilerMessage);
+                            decl.SetError(usage.MemberID, MemberProperty.Type, compilerMessage);
+                            result.Messages.Add(compilerMessage);
                         }
                     }
                 }
@@ -496,7 +496,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                 DateTime idbStructModified = Utilities.GetIDBStructModified(Declaration, sourceDeclaration.BlockTimestamps.StructureModified);
                 if (!(idbStructModified != Declaration.BlockTimestamps.StructureModified))
                     return;
-                result.Messages.Add((ICompileMessage)CompilerErrorFactory.CreateInternalError(InternalErrorCodes.InvalidStructModificationTime));
+                result.Messages.Add(CompilerErrorFactory.CreateInternalError(InternalErrorCodes.InvalidStructModificationTime));
             }
         }
 
@@ -524,7 +524,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                 {
                     ICoreObject coreObject = declaration.SourceBlockOfIDB ?? declaration.CoreObject;
                     CompilerMessage compilerMessage = CompilerErrorFactory.CreateOffsetsMissingError(Utilities.GetDeclaration(coreObject));
-                    result.Messages.Add((ICompileMessage)compilerMessage);
+                    result.Messages.Add(compilerMessage);
                 }
                 if (!declaration.IsClassicRegenerate())
                 {
@@ -608,7 +608,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             if (!limitExceeded)
                 return;
             CompilerMessage m = new CompilerMessage("MsgMemberLimitsExceeded", firstLevelMember);
-            result.Messages.Add((ICompileMessage)m);
+            result.Messages.Add(m);
         }
 
         protected void CheckAtMembers(CompileResult result)
@@ -640,7 +640,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             // An overlay with no resolvable overlaid member is treated as corrupt data and throws.
             if (overlayLine == null)
                 throw new BlockInterfaceException("Failed to get overlaid member for " + ((object)member)?.ToString());
-            MemberLayout memberLayout1 = new MemberLayout((IXmlPartLine)overlayLine, MemoryLayoutKind.AbsoluteLocation);
+            MemberLayout memberLayout1 = new MemberLayout(overlayLine, MemoryLayoutKind.AbsoluteLocation);
             MemberLayout memberLayout2 = new MemberLayout(member, MemoryLayoutKind.AbsoluteLocation);
             int paddedSize1 = memberLayout1.PaddedSize;
             int paddedSize2 = memberLayout2.PaddedSize;
@@ -651,16 +651,16 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                 return error;
             }
             if (memberLayout1.ParameterAccess != memberLayout2.ParameterAccess)
-                return BlockInterfaceBuilder.SetInvalidParamPassingError(result, member, (ILine)overlayLine);
+                return BlockInterfaceBuilder.SetInvalidParamPassingError(result, member, overlayLine);
             if (member.Declaration.IsPlusPLC)
             {
                 if (memberLayout1.ParameterAccess == ParameterAccess.LocalOnly && memberLayout1.SlotType != memberLayout2.SlotType)
-                    return BlockInterfaceBuilder.SetInvalidParamPassingError(result, member, (ILine)overlayLine);
+                    return BlockInterfaceBuilder.SetInvalidParamPassingError(result, member, overlayLine);
             }
             else if (member.Declaration.BlockTypeFamily == BlockTypeFamily.SourceBlock && member.Section != Section.InOut)
             {
-                if (BlockInterfaceBuilder.IsPointerAccess((ILine)overlayLine) != BlockInterfaceBuilder.IsPointerAccess((ILine)member))
-                    return BlockInterfaceBuilder.SetInvalidParamPassingError(result, member, (ILine)overlayLine);
+                if (BlockInterfaceBuilder.IsPointerAccess(overlayLine) != BlockInterfaceBuilder.IsPointerAccess(member))
+                    return BlockInterfaceBuilder.SetInvalidParamPassingError(result, member, overlayLine);
             }
             return (CompilerMessage)null;
         }
@@ -673,14 +673,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
         private static bool IsPointerAccess(ILine member, Section sec = Section.none)
         {
             ITypeDataPrivate typeData = member.TypeData;
-            if (((ITypeData)typeData).IsArray || ((ITypeData)typeData).IsAnyString || ((ITypeData)typeData).IsType(TypeClass.Reference))
+            if (typeData.IsArray || typeData.IsAnyString || ((ITypeData)typeData).IsType(TypeClass.Reference))
                 return true;
             if (sec == Section.InOut && typeData.IsType(TypeClass.BOOL | TypeClass.BYTE | TypeClass.WORD, true))
                 return true;
-            switch (((ITypeData)typeData).BitSize)
+            switch (typeData.BitSize)
             {
                 case 0:
-                    return ((ITypeData)typeData).IsValid;
+                    return typeData.IsValid;
                 case 1:
                 case 8:
                 case 16:
