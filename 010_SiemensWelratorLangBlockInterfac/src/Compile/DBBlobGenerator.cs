@@ -1069,7 +1069,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
       private static ITypeData GetArrayDbType(IDeclaration arrayDb)
       {
          IMemberView memberView = arrayDb.CreateStructuralView(ViewElements.All);
-         IMember thisMember = ((IMemberRoot)memberView).Children["THIS"];
+         IMember thisMember = memberView.Children["THIS"];
          if (thisMember == null)
          {
             throw new BlockInterfaceException("Invalid ArrayDB: No THIS member found");
