@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 			// A root part with a base member starts counting after the base type's TCom size.
 			if (part.IsRootPart && part.BaseMember != null)
 			{
-				IExternalType externalTypeRef = ((IExternalTypeManager)part.ExternalTypeInstanceManager).GetExternalTypeRef((ILine)part.BaseMember);
+				IExternalType externalTypeRef = ((IExternalTypeManager)part.ExternalTypeInstanceManager).GetExternalTypeRef(part.BaseMember);
 				this.m_StandardOffset = externalTypeRef.TComSize;
 			}
 		}
