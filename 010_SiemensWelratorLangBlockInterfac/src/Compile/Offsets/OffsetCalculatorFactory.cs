@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
                 switch (declaration.BlockTypeFamily)
                 {
                     case BlockTypeFamily.DataType:
-                        return new LibraryStructuralOffsetCalculator((IXmlStructuralPartBase)rootPart);
+                        return new LibraryStructuralOffsetCalculator(rootPart);
                     case BlockTypeFamily.LogicBlock:
                     case BlockTypeFamily.Function:
                         return new LibraryBlockOffsetCalculator(rootPart);
