@@ -186,7 +186,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				if (baseMemberLine != null)
 				{
 					IExternalTypeInstanceManager epm = OffsetStorage.StorageManager.ExternalTypeInstanceManager;
-					IExternalType et = epm.GetExternalTypeRef((ILine)baseMemberLine);
+					IExternalType et = epm.GetExternalTypeRef(baseMemberLine);
 
 					OffsetRealmSizes size = et.MultiFBSize;
 					m_StartOffsets.m_VolatileRealmBitSize = size.m_VolatileRealmBitSize.RoundUp(32);
