@@ -787,7 +787,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.BL
             case NotificationType.ImportBlocksFinish:
             case NotificationType.ImportIdentsFinish:
               {
-                var targetInterface = ((IBaseIdentManager)identChanges.IdentManager).ExternalContext.ContextObject;
+                var targetInterface = identChanges.IdentManager.ExternalContext.ContextObject;
                 var decl = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(targetInterface);
                 if (decl != null && ((IDeclarationBuilder)decl).Has(InterfaceState.OverwriteIdents))
                 {
