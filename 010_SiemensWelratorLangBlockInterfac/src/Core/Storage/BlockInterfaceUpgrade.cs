@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             if (member == null) throw new ArgumentNullException("member");
             // Only members from this interface's view are accepted; otherwise a clash check on
             // this root part would not cover the member's own ID space.
-            if (!((IMemberBase)member).MemberView.Equals(m_View))
+            if (!member.MemberView.Equals(m_View))
             {
                 throw new ArgumentException("member is not part of this interface", "member");
             }
