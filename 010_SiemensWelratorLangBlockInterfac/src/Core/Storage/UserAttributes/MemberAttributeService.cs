@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage.UserAttributes
 
     private IDeclaration Declaration => this.m_Declaration;
 
-    private MemberID MemberID => ((IMemberBase) this.m_Member).MemberID;
+    private MemberID MemberID => this.m_Member.MemberID;
 
     internal MemberAttributeService(IDeclaration decl, IMember member)
     {
