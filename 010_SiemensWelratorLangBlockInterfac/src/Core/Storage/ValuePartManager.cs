@@ -668,7 +668,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           Value elementValue;
           if (this.StartValues.TryGetValue(ValuePartManager.GetPath(element.MemberID), out elementValue) && elementValue.IsBulkValue)
           {
-            int lowerBound = ((IMemberBase) element).TypeData.ArrayDimensions[0].LowerBound;
+            int lowerBound = element.TypeData.ArrayDimensions[0].LowerBound;
             int index = indexNoClone[0];
             value = bulkValueAccess.GetElement(index - lowerBound);
             return true;
@@ -787,7 +787,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       MemberID memberId = member.MemberID;
       if (memberId.HasIndices)
         memberId = memberId.OnlyIdPath();
-      ITypeData typeDataPrivate = ((IMemberContainerPrivate) member).TypeDataPrivate;
+      ITypeData typeDataPrivate = member.TypeDataPrivate;
       return this.AdaptValues(oldType, typeDataPrivate, memberId);
     }
 
@@ -807,11 +807,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       IStorageManager storageManager = this.Declaration.StorageManager;
       // The deleted counter is set when the array kind changes, or when the element count shrinks
       // and it is not already pending. Example: 10 to 8 elements sets it.
-      if (((ITypeData) oldType).IsArray != newType.IsArray)
+      if (oldType.IsArray != newType.IsArray)
         storageManager.SetDeletedCounter();
       else if (!storageManager.UpdateDeletedCounter)
       {
-        uint oldElementCount = TypeDataUtilities.ElementCount((IEnumerable<IDimension>) ((ITypeData) oldType).ArrayDimensions, false);
+        uint oldElementCount = TypeDataUtilities.ElementCount((IEnumerable<IDimension>) oldType.ArrayDimensions, false);
         uint newElementCount = TypeDataUtilities.ElementCount((IEnumerable<IDimension>) newType.ArrayDimensions, false);
         if (newElementCount < oldElementCount)
           storageManager.SetDeletedCounter();
@@ -821,7 +821,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         return false;
       // Elementary values are re-parsed against the new type and kept when still changeable; any
       // other type change removes them.
-      if (((ITypeData) oldType).IsArray == newType.IsArray && TypeDataUtilities.IsElementary((ITypeData) oldType) && TypeDataUtilities.IsElementary(newType))
+      if (oldType.IsArray == newType.IsArray && TypeDataUtilities.IsElementary((ITypeData) oldType) && TypeDataUtilities.IsElementary(newType))
       {
         foreach (string key in (IEnumerable<string>) byMatchingIdPath.Keys)
         {
@@ -1163,7 +1163,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
     private void SetError(MemberID memberId, ICompileMessage error) => this.Declaration.SetError(memberId, MemberProperty.Value, error);
 
-    private void RaiseChangedEvent(ChangedEventArgsEx args) => this.Declaration.EventBroker.RaiseChangedEvent((ChangedEventArgs) args);
+    private void RaiseChangedEvent(ChangedEventArgsEx args) => this.Declaration.EventBroker.RaiseChangedEvent(args);
 
     /// <summary>
     /// Instance DB parts must be given in the constructor; without a root there is no part and null
@@ -1359,7 +1359,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       using (ErrorStoreLogger errorLogger = new ErrorStoreLogger(declaration))
       {
         errorLogger.ClearErrors();
-        this.CheckLocalValues((IValueErrorLogger) errorLogger, update: update);
+        this.CheckLocalValues(errorLogger, update: update);
         this.ValidateUnitAccessibilityForDefaultValue();
         errorLogger.AddErrorsToCompileResult(result);
       }
@@ -1377,7 +1377,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       bool allVars = this.Declaration.IsInstanceDB;
       string path = memberID.ToString();
       if (update)
-        this.CheckLocalValues((IValueErrorLogger) errorLogger, allVars ? (string) null : path, true);
+        this.CheckLocalValues(errorLogger, allVars ? (string) null : path, true);
       // The start value state is cleared only when no start value error remains.
       if (errorStore.HasError(MemberProperty.Value))
         return;
@@ -1559,7 +1559,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         {
           IValueFormatterFactory dlc = ((IWorkingContextDlcFacade) WorkingContextExtensionFacade.Instance).LoadDlc<IValueFormatterFactory>(this.m_Declaration.WorkingContext, "Siemens.Simatic.Lang.ValueFormatting.ValueFormatter");
           SnapshotDataAccess onlineBinary = new SnapshotDataAccess(this.Declaration, data, SignatureFacade.Instance, dlc);
-          this.DigDeepAndVisit((IEnumerable<IMember>) Utilities.CreateDataView(this.Declaration, ViewElements.Complete), (ISnapshotDataAccess) onlineBinary);
+          this.DigDeepAndVisit(Utilities.CreateDataView(this.Declaration, ViewElements.Complete), onlineBinary);
         }
       }
     }
@@ -1603,7 +1603,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       using (this.Declaration.Transaction())
       {
         IMemberDataView memberDataView = Utilities.CreateDataView(this.Declaration, ViewElements.Complete);
-        this.DigDeepAndVisit((IMemberContainer) memberDataView, snapshotDataProvider);
+        this.DigDeepAndVisit(memberDataView, snapshotDataProvider);
       }
     }
 
@@ -1716,7 +1716,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       using (this.SetContext(SetValueContext.UploadDataClient))
       {
         using (this.Declaration.Transaction())
-          this.CopyRetainsFromSnapshot((IMemberContainer) memberView);
+          this.CopyRetainsFromSnapshot(memberView);
       }
       messageId = "MsgRetainValuesUpdated";
       return true;
@@ -1783,7 +1783,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         using (declaration.Transaction())
         {
           ISnapshotDataProvider snapshotProvider = this.SnapshotProvider;
-          foreach (IMember member in MemberUtilities.RecursiveAll<IMember>((IEnumerable<IMember>) memberDataView, (Func<IMember, bool>) null))
+          foreach (IMember member in MemberUtilities.RecursiveAll<IMember>(memberDataView, (Func<IMember, bool>) null))
           {
             if (member.SetPoint && member.IsChangeable(MemberProperty.Value) && !member.IsUserReadOnly)
             {
@@ -1828,7 +1828,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           using (this.DisableEventing())
           {
             ISnapshotDataProvider snapshotProvider = this.SnapshotProvider;
-            foreach (IMember member in MemberUtilities.RecursiveAll<IMember>((IEnumerable<IMember>) this.DataView, (Func<IMember, bool>) null))
+            foreach (IMember member in MemberUtilities.RecursiveAll<IMember>(this.DataView, (Func<IMember, bool>) null))
             {
               ITypeData typeData = member.TypeData;
               if (!typeData.IsArray && member.IsChangeable(MemberProperty.Value) && !member.IsUserReadOnly)
@@ -2072,9 +2072,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     {
       initInfo = (IInitInfo) null;
       IConstant ident = (IConstant) constValue.GetConstantIdent(identManager);
-      if (((IIdent) ident).IdentState.HasFlag((Enum) IdentStates.ReferenceNotFound))
+      if (ident.IdentState.HasFlag((Enum) IdentStates.ReferenceNotFound))
         return CompilerErrorFactory.CreateInitialConstantNotFoundError();
-      if (ident is INamedValueIdent && ((IIdent) ident).IdentState.HasFlag((Enum) IdentStates.ConstraintViolation))
+      if (ident is INamedValueIdent && ident.IdentState.HasFlag((Enum) IdentStates.ConstraintViolation))
         return CompilerErrorFactory.CreateValueError("MsgNamedValueNotFound", constValue.DisplayText);
       ErrorInfo info;
       if (ident.IsValid(out bool _))
@@ -2082,7 +2082,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         ISyntaxCheckInternal syntaxCheck = (ISyntaxCheckInternal) ValueUtilities.GetSyntaxCheck(this.m_Declaration);
         if (constValue.ConstantKind != ConstantKind.NamedValue || !BlockInterfaceContext.IsCreateSysLibActive)
         {
-          if (!syntaxCheck.CheckIsImplicitConvertAllowed((IIdent) ident, expectedType.OperandType, out info))
+          if (!syntaxCheck.CheckIsImplicitConvertAllowed(ident, expectedType.OperandType, out info))
             return (ICompileMessage) new CompilerMessage(info)
             {
               ColumnId = MemberProperty.Value
@@ -2204,7 +2204,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       this.SetValueCheckCompileState();
       ChangedEventArgsEx args = new ChangedEventArgsEx(member, MemberProperty.Value, EventCause.General);
       this.Declaration.EventBroker.RaiseChangedEvent((ChangedEventArgs) args);
-      this.Declaration.SetError(member.MemberID, MemberProperty.Value, (ICompileMessage) error);
+      this.Declaration.SetError(member.MemberID, MemberProperty.Value, error);
     }
 
     private bool IsUnitAccessibilityMessageId(string msgId) => msgId == "MsgAccessInValid" || msgId == "MsgMissingUnitReference" || msgId == "MsgAccessNotAllowed";
