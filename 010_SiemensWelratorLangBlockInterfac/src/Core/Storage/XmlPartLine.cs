@@ -1591,7 +1591,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         Timestamps timestamps = Timestamps.INTERFACE;
         // A renamed global constant also touches the global program timestamp, but not for temp
         // members.
-        if (globConstNameChanged && ((IMember)member).Section != DOLExternal.Section.Temp)
+        if (globConstNameChanged && member.Section != DOLExternal.Section.Temp)
           timestamps |= Timestamps.PLC_PROGRAM_GLOBAL;
         decl.UpdateTimeStamps(timestamps);
         RaiseChangedEvent(MemberProperty.Type, null, null);
