@@ -164,7 +164,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
                     member.GetLine().SetFlag(true, MemberFlags.IsThisSet);
 
-                    ICoreObject type = ((IMemberBase)member).TypeData.GetExternalType();
+                    ICoreObject type = member.TypeData.GetExternalType();
                     if (type != null)
                     {
                         blockInterface.CoreObject.SetSequenceIDForIDB(type);
