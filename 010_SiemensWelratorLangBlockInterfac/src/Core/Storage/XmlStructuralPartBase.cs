@@ -852,7 +852,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 				}
 				else if (typeData.IsExternalType && (line.RefId == -1))
 				{
-					StorageRootPart.GetExternalTypeManager(((ITypeData)typeData).IsReference).UseExternalType(line);
+					StorageRootPart.GetExternalTypeManager(typeData.IsReference).UseExternalType(line);
 				}
 				else if (typeData.ReferencesNamedValueType)
 				{
