@@ -458,7 +458,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Support
 
             // Goes from the matched member to Base.Alarm_ID.ALID, the member that holds the alarm
             // id.
-            return ((IMemberContainer)member.Base).Children["Alarm_ID"].Children["ALID"];            
+            return member.Base.Children["Alarm_ID"].Children["ALID"];            
         }      
 
         private static IMember TryFindMemberByAlarmNamePath(IAlarm alarm, IMemberContainer root)
