@@ -118,7 +118,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
                                   || (isDepthGreater && this.Declaration.BlockTypeFamily == BlockTypeFamily.Fbt));
 
         // Allow to set struct depth > 16Kb - we will generate an error during download
-        VELVOTROInfo plc = ((ITargetInfoProvider)this.Declaration.BlockLogicObject).PLC;
+        VELVOTROInfo plc = this.Declaration.BlockLogicObject.PLC;
         // A too-small stored depth of 16384 or more that cannot be repaired is reported like a
         // too-large one, so the depth limit is left to be enforced at download.
         if (!isDepthGreater && !isRepairActive
