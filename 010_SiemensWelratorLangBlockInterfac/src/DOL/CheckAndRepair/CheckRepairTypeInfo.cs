@@ -161,7 +161,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
             IMemberView memberView = member as IMemberView;
             if( memberView == null )
             {
-                ITypeDataPrivate typeData = ( ITypeDataPrivate )( ( IMemberBase )member ).TypeData;
+                ITypeDataPrivate typeData = ( ITypeDataPrivate )member.TypeData;
                 return ( uint )typeData.GetElementTypeCurrentRId();
             }
             else  // parent is the view
