@@ -206,7 +206,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.TypeLibrary
 				IMember member = view.Find(new MemberID(pair.Value));
 				if (member != null)
 				{
-					IAccessObject[] accesses = ((ISimaticStorageExtended)pair.Key).AccessObjects;
+					IAccessObject[] accesses = pair.Key.AccessObjects;
 					AccessPath path = member.AccessPath;
 					if (DetectNameChange(accesses, path))
 					{
