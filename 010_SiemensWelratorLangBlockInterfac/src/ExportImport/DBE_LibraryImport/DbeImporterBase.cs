@@ -106,7 +106,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
         {
           IInterfaceSectionInformation sectionInfo = blockInformation.Sections.SingleOrDefault<IInterfaceSectionInformation>((Func<IInterfaceSectionInformation, bool>) (x => x.Name == "CONSTANT"));
           if (sectionInfo != null)
-            this.ImportSection((IMemberContainer) member, sectionInfo);
+            this.ImportSection(member, sectionInfo);
         }
         foreach (IInterfaceSectionInformation section in blockInformation.Sections)
         {
@@ -125,7 +125,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
             if (parent.Section == (DOLExternal.Section) 6)
               this.ImportReturnSection(parent, section);
             else
-              this.ImportSection((IMemberContainer) parent, section);
+              this.ImportSection(parent, section);
           }
         }
         this.ImportBlockSizes(decl, blockInformation);
@@ -141,7 +141,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
     {
       // Adding children to a parent that cannot change them is a hard error, not a logged one.
       if (!parent.IsChangeable(MemberProperty.Children))
-        throw new ExportImportException("Children must be changeable!! " + ((IMemberBase) parent).Name);
+        throw new ExportImportException("Children must be changeable!! " + parent.Name);
       // Sets the library version before the member is created, so its type resolves against that
       // version.
       this.SelectLibraryElementVersion(parent, variableInformation);
@@ -172,7 +172,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
       // unset and nothing is logged.
       if (StringExtensions.IsEmpty(initValue))
         return;
-      if (((ITargetInfoProvider) ((IMemberRoot) ((IMemberBase) member).MemberView).BlockBL).PLC.Services.Get<IParserUtilities>().InitValue(initValue, ((IMemberBase) member).TypeData.OperandType, out IInitInfo initInfo))
+      if (((ITargetInfoProvider) ((IMemberRoot) member.MemberView).BlockBL).PLC.Services.Get<IParserUtilities>().InitValue(initValue, member.TypeData.OperandType, out IInitInfo initInfo))
         member.SetValue((object) initInfo, true);
     }
 
@@ -180,12 +180,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
     {
       // The member model may change the requested name, for example by trimming spaces or renaming
       // to avoid a clash; either case is logged as an error.
-      if (!(((IMemberBase) member).Name != cps.Name))
+      if (!(member.Name != cps.Name))
         return;
-      if (((IMemberBase) member).Name == cps.Name.Trim())
+      if (member.Name == cps.Name.Trim())
         this.LogError("remove white spaces in member name '{0}'", "", cps.Name);
       else
-        this.LogError("member {0} redefined to {1} (already existing?)", "", cps.Name, ((IMemberBase) member).Name);
+        this.LogError("member {0} redefined to {1} (already existing?)", "", cps.Name, member.Name);
     }
 
     protected virtual void ImportReturnSection(
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
       // member at index 0.
       IVariableInformation variableInformation = sectionInfo.Variables[0];
       IMember child = retSection.Children[0];
-      ((IMemberBase) child).TypeName = variableInformation.Type;
+      child.TypeName = variableInformation.Type;
       this.ImportOffsets(child, variableInformation);
     }
 
@@ -225,7 +225,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
           this.SetMemberSlotNumber(member, variableInformation);
           break;
         default:
-          throw new ExportImportException("Unexpected ParameterAccess information: " + ((IMemberBase) member).Name);
+          throw new ExportImportException("Unexpected ParameterAccess information: " + member.Name);
       }
     }
 
@@ -245,7 +245,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
       // Empty, "0.0" and "0.0.0" mean no version is required.
       if (string.IsNullOrEmpty(variableInformation.RequiredLibraryVersion) || variableInformation.RequiredLibraryVersion == "0.0" || variableInformation.RequiredLibraryVersion == "0.0.0")
         return;
-      VelvoTroLibTargetAccess plcLibrary = ((ITargetInfoProvider) ((IMemberRoot) ((IMemberBase) parent).MemberView).BlockBL).PLC.PlcLibrary;
+      VelvoTroLibTargetAccess plcLibrary = ((ITargetInfoProvider) ((IMemberRoot) parent.MemberView).BlockBL).PLC.PlcLibrary;
       VelvoTroLibElement element = plcLibrary.LookupInLibrary((LookupCriteria) variableInformation.Type, (LookupContext) LookupOption.OnlyInstancablePart);
       if (element == null)
         return;
@@ -266,7 +266,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
     private void SetMemberOffset(IMember member, IVariableInformation variableInformation)
     {
       IMemberLibraryAdapter service = DlcExtensions.GetService<IMemberLibraryAdapter>((object) member);
-      if (((IMemberRoot) ((IMemberBase) member).MemberView).BlockBL.Blocktype == (BlockClass) 1)
+      if (((IMemberRoot) member.MemberView).BlockBL.Blocktype == (BlockClass) 1)
       {
         uint optimized = (uint) variableInformation.OptimizedBitOffset;
         // A negative standard offset falls back to the optimized offset; for example, optimized 32
@@ -274,7 +274,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
         uint standard = (uint) (variableInformation.StandardBitOffset < 0 ? (int) optimized : variableInformation.StandardBitOffset);
         service.SetDatatypeMemberOffsets(optimized, standard);
       }
-      else if (((IMemberBase) member).TypeData.IsMultiInstance)
+      else if (member.TypeData.IsMultiInstance)
       {
         uint optimizedRelative = (uint) variableInformation.OptimizedBitOffset;
         uint standard1 = 0;
@@ -290,7 +290,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
         uint standardRelative = optimizedRelative;
         service.SetRelativeBitOffset(optimizedRelative, standardRelative);
       }
-      if (!((IMemberBase) member).TypeData.IsPlainStruct())
+      if (!member.TypeData.IsPlainStruct())
         return;
       // Plain structs also get the padded bit size from Size, the same value for both layouts.
       uint padded = (uint) variableInformation.Size;
@@ -303,7 +303,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
       if (variableInformation.SlotNumber < 0)
         throw new ArgumentOutOfRangeException(nameof (variableInformation), "Property SlotNumber must not be negative");
       IMemberLibraryAdapter service = DlcExtensions.GetService<IMemberLibraryAdapter>((object) member);
-      if (((IMemberBase) member).TypeData.IsMultiInstance)
+      if (member.TypeData.IsMultiInstance)
       {
         uint slotNumber = (uint) variableInformation.SlotNumber;
         uint standardOffset = slotNumber;
@@ -344,7 +344,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
             IMlcEnvironmentFactory service = decl.WorkingContext.DlcResolver.Get<IMlcEnvironmentFactory>();
             IMlcMapper mlcMapper = service.GetMlcMapper(decl.WorkingContext, decl.CoreObject);
             member.SetComment(bodyInitializer.Comment);
-            mlcMapper.Update(((IMemberBase) member).MemberID.ToString(), bodyInitializer.MlcId, (MlcContextType) 0);
+            mlcMapper.Update(member.MemberID.ToString(), bodyInitializer.MlcId, (MlcContextType) 0);
           }
           // HMI flags are set only on array data blocks, and only when at least one of the three
           // HMI properties can be changed.
