@@ -193,7 +193,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                     // If the current base has no base of its own, the cast on the next lines works
                     // on a null value. Nested Base elements are therefore only expected where a
                     // base chain really exists.
-                    var baseOfBase = ((Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMemberContainer)baseMember).Base;
+                    var baseOfBase = baseMember.Base;
                     var baseName = xmlReader.GetAttribute("BaseName");
                     if (!baseName.Equals(((Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMemberBase)baseOfBase).TypeName.RemoveDoubleQuotes(), StringComparison.InvariantCultureIgnoreCase))
                     {
@@ -212,7 +212,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                     {
                         continue;
                     }
-                    var section = ((Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMemberContainer)baseMember).Children[sectionName];
+                    var section = baseMember.Children[sectionName];
                     if (section == null)
                     {
                         continue;
@@ -666,7 +666,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                             {
                                 createMember = ((IMemberBase)item).IsChangeable(MemberProperty.Calculated);
 
-                                var typeData = ((IMemberBase)item).TypeData;
+                                var typeData = item.TypeData;
                                 // An array whose elements are of an external type gets its element
                                 // structure from that type, so the elements are never created from
                                 // XML.
@@ -697,8 +697,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                     // IMemberBase. A container of any other kind would fail this cast.
                     createMember = ((IMemberBase)item).IsChangeable(MemberProperty.Calculated);
 
-                    if (((IMemberBase)item).TypeData.IsArray
-                        && ((IMemberBase)item).TypeData.ElementType.IsExternalType)
+                    if (item.TypeData.IsArray
+                        && item.TypeData.ElementType.IsExternalType)
                     {
                         createMember = false;
                     }
@@ -1162,7 +1162,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                                         newTypeName = arrayPrefix + refStr;
                                     }
                                     
-                                    ((IMemberBase) member).TypeName = newTypeName;
+                                    member.TypeName = newTypeName;
                                     
                                 }
                             }
@@ -1249,7 +1249,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                     #region StartValues new
                     else if ("StartValue" == xmlReader.Name)
                     {
-                        SetStartValueFromXml(xmlReader, member, ((IMemberBase)member).MemberID, valueStorage);
+                        SetStartValueFromXml(xmlReader, member, member.MemberID, valueStorage);
                     }
                     #endregion StartValues new
                     #region Comment support
@@ -1471,9 +1471,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
 
             buildTypeName.Insert(0, "array [");
             buildTypeName.Append("] of ");
-            buildTypeName.Append(((IMemberBase)member).TypeName);
+            buildTypeName.Append(member.TypeName);
 
-            ((IMemberBase)member).TypeName = buildTypeName.ToString();
+            member.TypeName = buildTypeName.ToString();
         }
 
         static void ExtractAndSetArrayComments(XmlReader xmlReader, CommentPartManager commentPartManager)
@@ -1578,7 +1578,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
 
             // Each StartValue Index is added to the member's own path. For example, member path
             // "a" and Index "2,3" give "a[2,3]". A null item means no array default is added.
-            var pathToCurrent = ((IMemberBase)member).MemberID.ToString();
+            var pathToCurrent = member.MemberID.ToString();
 
             while (!isEndElem && xmlReader.Read())
             {
