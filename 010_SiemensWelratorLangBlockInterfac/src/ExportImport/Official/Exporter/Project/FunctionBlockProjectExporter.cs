@@ -184,9 +184,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Exporter.Pr
                         {
                             // A multi-instance uses the start of its classic area as Offset and
                             // the classic area size for both PaddedSize and ElementBitsize.
-                            offset = ((Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout.IMultiinstanceOffsets)mfbLayout).StartOfClassicArea;
-                            paddedSize = ((Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout.IBlockMemorySizes)mfbLayout).ClassicAreaSize;
-                            elementBitsize = ((Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout.IBlockMemorySizes)mfbLayout).ClassicAreaSize;
+                            offset = mfbLayout.StartOfClassicArea;
+                            paddedSize = mfbLayout.ClassicAreaSize;
+                            elementBitsize = mfbLayout.ClassicAreaSize;
                             tcomOffset = mfbLayout.TComOffset;
                             tcomSize = mfbLayout.TComSize;
                         }
