@@ -159,7 +159,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
       if (m_Importer.IsInstanceDB)
       {
         // In an instance DB only members at depth below 2 that the user can change are reset.
-        if (((IMemberBase) member).MemberID.Depth < 2 && !member.IsUserReadOnly)
+        if (member.MemberID.Depth < 2 && !member.IsUserReadOnly)
         {
           // static values are readonly for system; we need to ignore them here
           ResetStartValuestoTypeDefaults(member);
@@ -167,7 +167,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
       }
       else if (m_Importer.Declaration.IsDB)
       {
-        if (((IMemberBase) member).TypeData.IsExternalType)
+        if (member.TypeData.IsExternalType)
         {
           if (!Utilities.InsideExternalType(member))
           {
@@ -192,17 +192,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
         // The value is set to the type default before comparing, and both values go through the
         // same parser so that format differences do not count as a change.
         dataViewMember.SetValue(null, true); // set start value to type default first
-        var declaration = Utilities.GetDeclaration((IMemberContainer) dataViewMember);
+        var declaration = Utilities.GetDeclaration(dataViewMember);
         if (declaration != null)
         {
           var parser = ValueUtilities.GetParser(declaration);
-          value = ConvertToNewFormat(parser, value, ((IMemberBase) dataViewMember).TypeData.OperandType);
+          value = ConvertToNewFormat(parser, value, dataViewMember.TypeData.OperandType);
           if (declaration.IsInstanceDB || dataViewMember.InsideExternalMember != null)
           {
             var currentStartValue = dataViewMember.GetValue(ValueSource.StartValue);
             if (currentStartValue != null)
             {
-              var convertedCurrentStartValue = ConvertToNewFormat(parser, currentStartValue, ((IMemberBase) dataViewMember).TypeData.OperandType);
+              var convertedCurrentStartValue = ConvertToNewFormat(parser, currentStartValue, dataViewMember.TypeData.OperandType);
               if (convertedCurrentStartValue == value)
               {
                 // If the existing start value already equals the imported one after conversion,
@@ -265,7 +265,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
       if (parent == null)
       {
         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
-          XmlExportImport.CreateExceptionLocation((IMemberContainer) m_Importer.DataView),
+          XmlExportImport.CreateExceptionLocation(m_Importer.DataView),
           OfficialImporterBase.GetOpennessString("MsgParentNotFound").ToString());
       }
 
@@ -355,7 +355,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
     /// </summary>
     private void ResetStartValuestoTypeDefaults(IMember member)
     {
-      var dataMemberInDestDB = ((IMemberRoot) m_Importer.DataView).Find(((IMemberBase) member).MemberID);
+      var dataMemberInDestDB = ((IMemberRoot) m_Importer.DataView).Find(member.MemberID);
       SetTypeDefaultValueExplicitly(m_Importer.Declaration, dataMemberInDestDB);
     }
 
@@ -387,7 +387,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
       {
         // A member with no start value is left empty, except ANY members inside a UDT in an
         // instance DB, which get the legacy default.
-        if (((IMemberBase)member).TypeData.OperandType == TypeClass.ANY && m_Importer.IsInstanceDB &&
+        if (member.TypeData.OperandType == TypeClass.ANY && m_Importer.IsInstanceDB &&
             member.InsideExternal == TypeDataKind.DataItemInsideUDT)
         {
           member.SetValue(theValue, true);
@@ -399,7 +399,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
       // notation are not rewritten.
       var oldStartValueStr = oldStartValue.Replace("\"", "");
       var theValueStr = theValue.Replace("\"", "");
-      var memberOperandType = ((IMemberBase)member).TypeData.OperandType;
+      var memberOperandType = member.TypeData.OperandType;
 
       var oldStartValueAsDefaultValue = ValueUtilities.InitValue(declaration, oldStartValueStr, memberOperandType);
       var valueAsDefaultValue         = ValueUtilities.InitValue(declaration, theValueStr, memberOperandType);
@@ -441,7 +441,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
     /// </summary>
     private static string GetTypeDefaultValueForClassicMigration(IMember member)
     {
-      var operandType = ((IMemberBase)member).TypeData.OperandType;
+      var operandType = member.TypeData.OperandType;
       switch (operandType)
       {
         case TypeClass.BOOL:
@@ -492,7 +492,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
         return false;
       }
 
-      if (((IMemberBase)parent).TypeData.IsLibraryType)
+      if (parent.TypeData.IsLibraryType)
       {
         return true;
       }
