@@ -45,11 +45,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
         {
           // A data type member may wrap its members in a Sections/Section element; when that
           // element exists, members are read from it instead of directly from the node.
-          XPathNavigator xpathNavigator = node.SelectSingleNode("SPL:Sections/SPL:Section", (IXmlNamespaceResolver) OpennessXmlHandling.Instance);
+          XPathNavigator xpathNavigator = node.SelectSingleNode("SPL:Sections/SPL:Section", OpennessXmlHandling.Instance);
           XPathNodeIterator memberList;
           if (xpathNavigator != null)
           {
-            memberList = xpathNavigator.Select("SPL:Member", (IXmlNamespaceResolver) OpennessXmlHandling.Instance);
+            memberList = xpathNavigator.Select("SPL:Member", OpennessXmlHandling.Instance);
             // Members under the section already exist from the type, so they are matched and
             // updated, never created.
             this.ImportChildren(member, memberList, false);
@@ -57,14 +57,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
           }
           // Without a section wrapper, members sit directly under the node and the caller's
           // createMember choice applies.
-          memberList = node.Select("SPL:Member", (IXmlNamespaceResolver) OpennessXmlHandling.Instance);
+          memberList = node.Select("SPL:Member", OpennessXmlHandling.Instance);
           this.ImportChildren(member, memberList, createMember);
           return;
         }
       }
       else
       {
-        XPathNodeIterator memberList = node.Select("SPL:Member", (IXmlNamespaceResolver) OpennessXmlHandling.Instance);
+        XPathNodeIterator memberList = node.Select("SPL:Member", OpennessXmlHandling.Instance);
         this.ImportChildren(member, memberList, createMember);
       }
     }
