@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer
     {
       // A Datatype attribute on the sections root is rejected because an organization block
       // interface has no data type of its own.
-      XPathNavigator xpathNavigator = this.Navigator.SelectSingleNode("/SPL:Sections", (IXmlNamespaceResolver) OpennessXmlHandling.Instance);
+      XPathNavigator xpathNavigator = this.Navigator.SelectSingleNode("/SPL:Sections", OpennessXmlHandling.Instance);
       string attribute = xpathNavigator.GetAttribute("Datatype", "");
       if (!string.IsNullOrEmpty(attribute))
       {
