@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Pr
       if (localId != (long) member.LocalId)
         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage, new MultilingualText[2]
         {
-          XmlExportImport.CreateExceptionLocation((IMemberContainer) member),
+          XmlExportImport.CreateExceptionLocation(member),
           OfficialImporterBase.GetOpennessString("MsgWrongAttributeValue", (object) "LocalId")
         });
     }
@@ -106,7 +106,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Pr
       if ((long) member.Id != internalId.Value)
         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage, new MultilingualText[2]
         {
-          XmlExportImport.CreateExceptionLocation((IMemberContainer) member),
+          XmlExportImport.CreateExceptionLocation(member),
           OfficialImporterBase.GetOpennessString("MsgWrongAttributeValue", (object) "Id")
         });
     }
