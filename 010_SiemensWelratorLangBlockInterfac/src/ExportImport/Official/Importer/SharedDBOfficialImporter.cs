@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer
         default:
           throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage, new MultilingualText[2]
           {
-            XmlExportImport.CreateExceptionLocation((IMemberContainer) member),
+            XmlExportImport.CreateExceptionLocation(member),
             OfficialImporterBase.GetOpennessString("MsgInvalidAttribute", (object) "Remanence")
           });
       }
