@@ -222,7 +222,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
             m_StructureBuilder.AppendLine(BEGIN);
 
             // array
-            IMember dataView = ((IMemberRoot)m_DataView).Children["THIS"];
+            IMember dataView = m_DataView.Children["THIS"];
             // Only members with a display value are written, and each becomes one "name := value;"
             // line under BEGIN.
             var dbMembers = dataView.RecursiveAll().Where(HasDisplayValue);
