@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
                 // value is dropped.
                 if  (Member.IsDisposed)
                 {
-                    ((IMemberView)Member.MemberViewPrivate).ViewElements |= ViewElements.MemberDisposed;
+                    Member.MemberViewPrivate.ViewElements |= ViewElements.MemberDisposed;
                     return;
                 }
 
