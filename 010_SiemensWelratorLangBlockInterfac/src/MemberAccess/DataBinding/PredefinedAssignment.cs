@@ -128,7 +128,7 @@ using Siemens.Welrator.Lang.BlockInterface.DebugService;
                     // Carries the old and new text so listeners can compare; the owner may be null
                     // if it is not a Member.
                     ChangedEventArgsEx eventArgsEx = new ChangedEventArgsEx(
-                        (IMember)owner,
+                        owner,
                         MemberProperty.S7_PredefinedAssignment,
                         EventCause.Property,
                         textOld,
