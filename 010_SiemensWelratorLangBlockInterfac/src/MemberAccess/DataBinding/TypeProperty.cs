@@ -611,7 +611,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
                             // remove the quotation of symbol
                             constantName = constantName.ParseIdentInfo().IdentName;
 
-                            IDeclaration declaration = Utilities.GetDeclaration((IMemberContainer)memberContainer.MemberView);
+                            IDeclaration declaration = Utilities.GetDeclaration(memberContainer.MemberView);
                             using (var identManager = declaration.RegisterIdentManager())
                             {
                                 // A temporary ident resolves the constant's integer value. Its
