@@ -624,7 +624,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 if (ctxt.InsideTypeKind == TypeDataKind.DataBlock)
                 {
                     // take the first level member's remanence
-                    return ((IMember)this.FirstLevelMember).Remanence;
+                    return this.FirstLevelMember.Remanence;
                 }
                 else if (Utilities.IsOverlay(flm))
                 {
@@ -1898,12 +1898,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             if (!view.CanShow(ViewElements.EditorFilter))
                 return false;
 
-            if (((IMemberRoot)view).IsInstanceDB || InsideExternal == TypeDataKind.FunctionBlock)
+            if (view.IsInstanceDB || InsideExternal == TypeDataKind.FunctionBlock)
             {
                 switch (ParameterAccess)
                 {
                     case ParameterAccess.In:
-                        return ((IMemberRoot)view).IsInstanceDB;
+                        return view.IsInstanceDB;
                     case ParameterAccess.Static:
                     case ParameterAccess.InOut:
                         return true;
