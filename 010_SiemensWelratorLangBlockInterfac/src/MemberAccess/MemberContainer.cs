@@ -273,7 +273,7 @@ internal abstract class MemberContainer : IMemberContainerPrivate, IEquatable<Me
                {
                   Section section = ((IMember) real).Section;
                   IMember curr = ((IMember) real).FirstLevelMember;
-                  return MemberViewUtils.GetSection((IMemberContainer) curr, section, true) as IMemberContainerPrivate;
+                  return MemberViewUtils.GetSection(curr, section, true) as IMemberContainerPrivate;
                }
             }
             else
@@ -868,7 +868,7 @@ internal abstract class MemberContainer : IMemberContainerPrivate, IEquatable<Me
                {
                   // At the root of a block that is not an instance DB, a trailing pseudo-struct
                   // line is not counted.
-                  if((((IMemberRoot) view).IsInstanceDB || !isRoot))
+                  if((view.IsInstanceDB || !isRoot))
                   {
                      count = view.BlockDeclaration.IsClassBlock ? 1 : 4; /*inout,static,retval = +3 and +1 for PseudoStruct*/
                   }
@@ -1096,7 +1096,7 @@ internal abstract class MemberContainer : IMemberContainerPrivate, IEquatable<Me
          case Section.Constants:
             return false;
          case Section.Static:
-            if(((IMemberRoot) view).IsInstanceDB)
+            if(view.IsInstanceDB)
             {
                return false;
             }
@@ -1104,7 +1104,7 @@ internal abstract class MemberContainer : IMemberContainerPrivate, IEquatable<Me
             part = ViewElements.ShowStatic;
             break;
          case Section.Return:
-            if(((IMemberRoot) view).IsInstanceDB)
+            if(view.IsInstanceDB)
             {
                return false;
             }
@@ -1474,7 +1474,7 @@ internal abstract class MemberContainer : IMemberContainerPrivate, IEquatable<Me
                         $"{newMember?.ToString()}: was added below another parent. This is not supported!");
                   }
 
-                  index = ((IList<IMember>) ((IMemberContainer) newMember.ParentPrivate).Children).IndexOf(newMember);
+                  index = ((IList<IMember>) newMember.ParentPrivate.Children).IndexOf(newMember);
                }
 
                return true;
