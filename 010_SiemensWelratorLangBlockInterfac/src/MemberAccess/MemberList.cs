@@ -259,7 +259,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                     IMemberViewPrivate memberView = Parent.MemberViewPrivate;
                     // In a UDT source the type's own entity name, compared case-insensitively, is
                     // taken from the cached list.
-                    if (((IMemberContainerPrivate)memberView).Declaration.BlockTypeFamily == BlockTypeFamily.UDTSource && ((INamespaceInfo)((IMemberContainerPrivate)memberView).Declaration).EntityName.Equals(memberName, StringComparison.InvariantCultureIgnoreCase))
+                    if (memberView.Declaration.BlockTypeFamily == BlockTypeFamily.UDTSource && ((INamespaceInfo)memberView.Declaration).EntityName.Equals(memberName, StringComparison.InvariantCultureIgnoreCase))
                     {
                         return FindMember(memberName);
                     }
@@ -274,7 +274,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                     // The Static section of a data block is exposed by name only when the parent
                     // is the view itself.
                     if (Parent is IMemberView && memberName.Equals(MemberUtilities.AsString(Section.Static), StringComparison.OrdinalIgnoreCase)
-                        && ((IMemberContainerPrivate)memberView).Declaration.BlockTypeFamily == BlockTypeFamily.DataBlock && xmlParentPart is XmlDBPart)
+                        && memberView.Declaration.BlockTypeFamily == BlockTypeFamily.DataBlock && xmlParentPart is XmlDBPart)
                     {
                         return new SectionMember(memberView, xmlParentPart);
                     }
