@@ -184,7 +184,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
               {
                 Id = 49U
               };
-              IMember initiallyCreatedMember = this.Children.Add((CreationParameters) creationParamEx);
+              IMember initiallyCreatedMember = this.Children.Add(creationParamEx);
               // An invalid type means the named base block could not be resolved, so the call
               // fails rather than leave an unresolved base member.
               if (!initiallyCreatedMember.TypeData.IsValid)
@@ -230,7 +230,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
       {
         // Overlay members are skipped; they are not call parameters.
         if (!Utilities.IsOverlay(parameter))
-          yield return (IMember) new MemberNav((IMemberContainerPrivate) view, (IXmlPartLine) parameter);
+          yield return (IMember) new MemberNav(view, (IXmlPartLine) parameter);
       }
     }
 
