@@ -247,14 +247,14 @@ internal abstract class TypeDataBase : IUnifiedTypeData, IOpcUaUnifiedTypeData
 	{
 		// In a data block a plain struct's errors are reported on the declaration, so messages are
 		// matched by member id path prefix; a message on a child of this member also counts.
-		if (member != null && ((IMemberContainerPrivate)member).Declaration.IsDB && TypeData.IsPlainStruct())
+		if (member != null && member.Declaration.IsDB && TypeData.IsPlainStruct())
 		{
-			ICompileMessageCollection errors = ((IMemberContainerPrivate)member).Declaration.GetErrors(MemberProperty.Type);
+			ICompileMessageCollection errors = member.Declaration.GetErrors(MemberProperty.Type);
 			if (errors != null)
 			{
 				foreach (ICompileMessage item in errors)
 				{
-					if (item.MemberID.StartsWithIdPath(((IMemberBase)member).MemberID))
+					if (item.MemberID.StartsWithIdPath(member.MemberID))
 					{
 						return false;
 					}
@@ -273,7 +273,7 @@ internal abstract class TypeDataBase : IUnifiedTypeData, IOpcUaUnifiedTypeData
 			ICoreObject externalTypeUserLibAware = GetExternalTypeUserLibAware();
 			if (externalTypeUserLibAware == null)
 			{
-				if (TypeData.LibBlockRef == null || ((IMemberBase)OwnerBase).IsDisposed)
+				if (TypeData.LibBlockRef == null || OwnerBase.IsDisposed)
 				{
 					return Guid.Empty;
 				}
@@ -283,7 +283,7 @@ internal abstract class TypeDataBase : IUnifiedTypeData, IOpcUaUnifiedTypeData
 				{
 					return Guid.Empty;
 				}
-				return (Guid)((VelvoTroLibraryInfo)libElement).TypeGuid;
+				return (Guid)libElement.TypeGuid;
 			}
 			// Library info on the block logic takes precedence over the ids stored on the user
 			// library instance.
@@ -433,7 +433,7 @@ internal abstract class TypeDataBase : IUnifiedTypeData, IOpcUaUnifiedTypeData
 
 	private bool TryGetExternalTypeInUserLib(string name, out ICoreObject externalType)
 	{
-		ICoreObject block = ((IMemberRoot)((IMemberBase)OwnerBase).MemberView).Block;
+		ICoreObject block = ((IMemberRoot)OwnerBase.MemberView).Block;
 		IIECPLObject iecplObject = block.GetIECPLObject();
 		// An instance data block carries no type dependencies of its own, so the search uses its
 		// source block when that can be found.
@@ -464,10 +464,10 @@ internal static class MemberStructureDataUtil
 
 	public static Guid ReadUserTypeVersionGUID(this IMemberView memberView)
 	{
-		ICoreObject rootPart = InterfaceModelHelper.GetRootPart(((IMemberRoot)memberView).Block);
+		ICoreObject rootPart = InterfaceModelHelper.GetRootPart(memberView.Block);
 		// An instance data block's version id is kept on the part it uses, not on its own root
 		// part.
-		if (((IMemberRoot)memberView).IsInstanceDB)
+		if (memberView.IsInstanceDB)
 		{
 			rootPart = rootPart.GetFirstLinkedObject(InterfaceVersionRootData.UsedParts, new Automation.ObjectFrame.Meta.TypeId[0]);
 		}
