@@ -257,7 +257,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
                 if (HasValidOffsets)
                 {
                     // The wrapped view must also be an IMemberRoot, otherwise this cast throws.
-                    var bml = ((IMemberRoot)m_View).BlockMemoryLayout;
+                    var bml = m_View.BlockMemoryLayout;
 
                     IBlockMemorySizes blockMemorySizes = bml.Block;
                     if (blockMemorySizes != null)
@@ -436,7 +436,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
                     // The four structure services are served only while the declaration has a
                     // valid environment. Each request returns a new root, built with the Context
                     // elements rather than this wrapper's elements.
-                    return new Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider.UnifiedStructureRoot(this.MemberStructureDataFactory.Wrap((IMemberView)m_View, MsdViewElements.Context));
+                    return new Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider.UnifiedStructureRoot(this.MemberStructureDataFactory.Wrap(m_View, MsdViewElements.Context));
             }
 
             if (serviceType == typeof(IWorkingContextProvider))
@@ -596,7 +596,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
             get
             {
                 var blockLogicObject = Declaration.BlockLogicObject;
-                var name = ((IMemberStructureDataBase)UnifiedMemberView).Name;
+                var name = UnifiedMemberView.Name;
                 var interfaceModified = blockLogicObject.TimeStamps.InterfaceModified;
                 var versionId = blockLogicObject.PlcLibraryInfo?.VersionGuid;
                 // A block without library info gets Guid.Empty as its version, so every
