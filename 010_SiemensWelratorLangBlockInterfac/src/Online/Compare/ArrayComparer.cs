@@ -467,8 +467,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
             // each index, or the indexer is hit with a position the other side lacks.
             foreach (int pos in diff.Key.Reverse())
             {
-                sourceMember = ((IMemberContainer)sourceMember).Children[pos];
-                targetMember = ((IMemberContainer)targetMember).Children[pos];
+                sourceMember = sourceMember.Children[pos];
+                targetMember = targetMember.Children[pos];
             }
         }
 
