@@ -37,10 +37,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
     {
       // Only the "THIS" child of the root is compared, and the indexer is expected to find it
       // there. The cast means the view passed in must be an IMemberRoot.
-      this.m_ThisMember = ((IMemberRoot)root).Children["THIS"];
+      this.m_ThisMember = root.Children["THIS"];
       // The editing culture is looked up once here and handed to every child comparison, so the
       // lookup is not repeated for each member.
-      this.m_CompareCulture = CommentUtilities.GetEditingCulture(((IMemberRoot)root).Block.Context);
+      this.m_CompareCulture = CommentUtilities.GetEditingCulture(root.Block.Context);
     }
 
     /// <summary>
