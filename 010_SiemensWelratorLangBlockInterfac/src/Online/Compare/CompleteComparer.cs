@@ -221,7 +221,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
       // With the default empty lvalue, the left side is always the declared value of the member.
       if (lvalue.IsNullOrEmpty()) lvalue = leftInterfaceItemIMember.GetValue(ValueSource.Declaration);
 
-      IParserUtilities parser = ValueUtilities.GetParser(Utilities.GetDeclaration((IMemberContainer)leftInterfaceItemIMember));
+      IParserUtilities parser = ValueUtilities.GetParser(Utilities.GetDeclaration(leftInterfaceItemIMember));
 
       // init the values
       IInitInfo linit, rinit;
