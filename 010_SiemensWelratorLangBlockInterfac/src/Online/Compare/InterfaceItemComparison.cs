@@ -39,12 +39,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 			{
 				// Returns null, not an empty list, when the member has no child container, so
 				// callers can tell a leaf from an empty struct.
-				if (((IMemberContainer)InterfaceItem).Children == null)
+				if (InterfaceItem.Children == null)
 				{
 					return null;
 				}
 				List<IBaseComparison> childComparisons = new List<IBaseComparison>();
-				foreach (IMember item in ((IMemberContainer)InterfaceItem).Children)
+				foreach (IMember item in InterfaceItem.Children)
 				{
 					NameObjectCollection options = Options;
 					// Array members get their own comparison subclass; every other child uses this
@@ -137,7 +137,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 					};
 					if (InterfaceItem != null)
 					{
-						m_UId.Add(((IMemberBase)InterfaceItem).MemberID.ToString());
+						m_UId.Add(InterfaceItem.MemberID.ToString());
 					}
 				}
 				return m_UId;
@@ -159,12 +159,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 
 		public bool CheckMemberName(InterfaceItemComparison rhs)
 		{
-			return ((IMemberBase)InterfaceItem).Name == ((IMemberBase)rhs.InterfaceItem).Name;
+			return InterfaceItem.Name == rhs.InterfaceItem.Name;
 		}
 
 		public bool CheckMemberId(InterfaceItemComparison rhs)
 		{
-			return ((IMemberBase)InterfaceItem).MemberID == ((IMemberBase)rhs.InterfaceItem).MemberID;
+			return InterfaceItem.MemberID == rhs.InterfaceItem.MemberID;
 		}
 
 		private bool CheckHMI(InterfaceItemComparison rhs)
@@ -192,8 +192,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 		{
 			// When global remanence applies, the retain setting comes from the view's property
 			// instead of the member, so the two sides may read different sources.
-			ParameterArea parameterArea = (Utilities.UseGlobalRemanence(InterfaceItem) ? InterfaceItemComparison.GetGlobalRemanence(((IMemberBase)InterfaceItem).MemberView) : InterfaceItem.Remanence);
-			ParameterArea otherParameterArea = (Utilities.UseGlobalRemanence(rhs.InterfaceItem) ? InterfaceItemComparison.GetGlobalRemanence(((IMemberBase)rhs.InterfaceItem).MemberView) : rhs.InterfaceItem.Remanence);
+			ParameterArea parameterArea = (Utilities.UseGlobalRemanence(InterfaceItem) ? InterfaceItemComparison.GetGlobalRemanence(InterfaceItem.MemberView) : InterfaceItem.Remanence);
+			ParameterArea otherParameterArea = (Utilities.UseGlobalRemanence(rhs.InterfaceItem) ? InterfaceItemComparison.GetGlobalRemanence(rhs.InterfaceItem.MemberView) : rhs.InterfaceItem.Remanence);
 			if (parameterArea.Equals(otherParameterArea))
 			{
 				return true;
@@ -230,12 +230,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 			// A value present only on the left, for an alarm or library multi-instance type whose
 			// declaration does not support alarms, gets its own conflict kind instead of
 			// InitialValue.
-			if (valueContent != null && otherValueContent == null && (TypeDataUtilities.IsAlarm(((IMemberBase)rhs.InterfaceItem).TypeData) || (((IMemberBase)rhs.InterfaceItem).TypeData.IsMultiInstance && ((IMemberBase)rhs.InterfaceItem).TypeData.IsLibraryType)) && !Utilities.GetDeclaration(rhs.InterfaceItem).Features.SupportsAlarms)
+			if (valueContent != null && otherValueContent == null && (TypeDataUtilities.IsAlarm(rhs.InterfaceItem.TypeData) || (rhs.InterfaceItem.TypeData.IsMultiInstance && rhs.InterfaceItem.TypeData.IsLibraryType)) && !Utilities.GetDeclaration(rhs.InterfaceItem).Features.SupportsAlarms)
 			{
 				SetConflict(rhs.SetConflict(Reporter.ConflictType.ExternalTypeInitialValue));
 				return false;
 			}
-			TypeClass operandType = ((IMemberBase)InterfaceItem).TypeData.OperandType;
+			TypeClass operandType = InterfaceItem.TypeData.OperandType;
 			// Alarm operand types always count as equal in value, whatever their start values are.
 			if (OperandTypeUtilites.IsAlarm(operandType) || CompleteComparer.CompareStringValues(InterfaceItem, valueContent, otherValueContent, operandType))
 			{
@@ -356,7 +356,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 
 		internal virtual bool CheckTypes(InterfaceItemComparison memberNavigator, InterfaceItemComparison otherMemberNavigator, bool classicOnline)
 		{
-			return this.CheckTypes(((IMemberBase)memberNavigator.InterfaceItem).TypeData, ((IMemberBase)otherMemberNavigator.InterfaceItem).TypeData, classicOnline);
+			return this.CheckTypes(memberNavigator.InterfaceItem.TypeData, otherMemberNavigator.InterfaceItem.TypeData, classicOnline);
 		}
 
 		internal virtual bool CheckTypes(ITypeData lType, ITypeData rType, bool classicOnline)
@@ -418,13 +418,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 
 		private bool CheckStringLength(InterfaceItemComparison rhs)
 		{
-			Siemens.Welrator.Lang.BlockInterface.Common.ITypeDataPrivate typeDataPrivate = (Siemens.Welrator.Lang.BlockInterface.Common.ITypeDataPrivate)((IMemberBase)InterfaceItem).TypeData;
-			if (!((ITypeData)typeDataPrivate).IsAnyString)
+			Siemens.Welrator.Lang.BlockInterface.Common.ITypeDataPrivate typeDataPrivate = (Siemens.Welrator.Lang.BlockInterface.Common.ITypeDataPrivate)InterfaceItem.TypeData;
+			if (!typeDataPrivate.IsAnyString)
 			{
 				return true;
 			}
 			Common._TypeDataImpl.Boundary stringLength = typeDataPrivate.StringLength;
-			Common._TypeDataImpl.Boundary otherStringLength = ((Siemens.Welrator.Lang.BlockInterface.Common.ITypeDataPrivate)((IMemberBase)rhs.InterfaceItem).TypeData).StringLength;
+			Common._TypeDataImpl.Boundary otherStringLength = ((Siemens.Welrator.Lang.BlockInterface.Common.ITypeDataPrivate)rhs.InterfaceItem.TypeData).StringLength;
 			// Lengths match when both are null or both are set and equal; a null on only one side
 			// is a conflict.
 			if (stringLength == null && otherStringLength == null)
