@@ -88,8 +88,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 			if (interfaceItemComparison != null)
 			{
 				InterfaceItemComparison targetComparison = ((TargetReporter != null) ? (TargetReporter.ComparisonItem as InterfaceItemComparison) : null);
-				string name = ((interfaceItemComparison.InterfaceItem != null) ? ((IMemberBase)interfaceItemComparison.InterfaceItem).Name : string.Empty);
-				string targetName = (((targetComparison != null) ? targetComparison.InterfaceItem : null) != null) ? ((IMemberBase)targetComparison.InterfaceItem).Name : string.Empty;
+				string name = ((interfaceItemComparison.InterfaceItem != null) ? interfaceItemComparison.InterfaceItem.Name : string.Empty);
+				string targetName = (((targetComparison != null) ? targetComparison.InterfaceItem : null) != null) ? targetComparison.InterfaceItem.Name : string.Empty;
 				// Name conflicts and any reason other than Add or Insert use the generic message,
 				// so the detailed branches below apply only to adds and inserts.
 				if (IsConflictSet(Reporter.ConflictType.Name) || (reason != BlockCompare.EditReason.Add && reason != BlockCompare.EditReason.Insert))
