@@ -240,7 +240,7 @@ internal class InterfaceDataProvider : DataProviderBase, IComparer<KeyValuePair<
 
 	private void AddUserDefinedAttributes(ILine line)
 	{
-		if (((ITypeData)line.TypeData).IsExternalType)
+		if (line.TypeData.IsExternalType)
 		{
 			AddExternalTypeUserDefinedAttributes(line);
 			return;
@@ -302,7 +302,7 @@ internal class InterfaceDataProvider : DataProviderBase, IComparer<KeyValuePair<
 		}
 		// DTL is treated as a single value even though it has children; arrays always go the
 		// structural route.
-		if ((line.ChildrenPart != null && ((ITypeData)line.TypeData).OperandType != TypeClass.Dtl) || ((ITypeData)line.TypeData).IsArray)
+		if ((line.ChildrenPart != null && line.TypeData.OperandType != TypeClass.Dtl) || line.TypeData.IsArray)
 		{
 			AddStructuralTypeValues(line);
 			return;
@@ -318,7 +318,7 @@ internal class InterfaceDataProvider : DataProviderBase, IComparer<KeyValuePair<
 		}
 		for (ILine parent = line.Parent as ILine; parent != null; parent = parent.Parent as ILine)
 		{
-			if (((ITypeData)parent.TypeData).IsArray)
+			if (parent.TypeData.IsArray)
 			{
 				return true;
 			}
@@ -348,7 +348,7 @@ internal class InterfaceDataProvider : DataProviderBase, IComparer<KeyValuePair<
 
 	private static string GetIndicesString(IMember member)
 	{
-		int[][] indicesNoClone = ((IMemberBase)member).MemberID.IndicesNoClone;
+		int[][] indicesNoClone = member.MemberID.IndicesNoClone;
 		if (indicesNoClone == null)
 		{
 			throw new BlockInterfaceException("array without indices");
@@ -372,7 +372,7 @@ internal class InterfaceDataProvider : DataProviderBase, IComparer<KeyValuePair<
 		int pairCount = 0;
 		// Elementary arrays key values by index text instead of full member path, except for bulk
 		// values and the FC own-member case below.
-		bool keyByIndices = ((ITypeData)line.TypeData).IsArray && TypeDataUtilities.IsElementary((ITypeData)line.TypeData);
+		bool keyByIndices = line.TypeData.IsArray && TypeDataUtilities.IsElementary((ITypeData)line.TypeData);
 		foreach (KeyValuePair<string, Value> item in valuesByMatchingIdPath)
 		{
 			Member member = fastFindDataView.Find(item.Key);
@@ -433,7 +433,7 @@ internal class InterfaceDataProvider : DataProviderBase, IComparer<KeyValuePair<
 	{
 		SortedDictionary<string, AttributeProperties> sortedDictionary = new SortedDictionary<string, AttributeProperties>();
 		IEnumerable<KeyValuePair<string, AttributeProperties>> enumerable = base.Declaration.UDAManager.EnumerateDataByMatchingIdPath<AttributeProperties>(line.MemberID.ToString());
-		MemberView memberView = (((ITypeData)line.TypeData).IsArray ? StructuralView : DataView);
+		MemberView memberView = (line.TypeData.IsArray ? StructuralView : DataView);
 		foreach (KeyValuePair<string, AttributeProperties> item in enumerable)
 		{
 			Member member = memberView.FindPrivate(new MemberID(item.Key));
