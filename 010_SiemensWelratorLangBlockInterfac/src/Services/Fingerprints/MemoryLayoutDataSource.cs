@@ -221,13 +221,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.Fingerprints
 
 			// Uses the original line.TypeData, not the possibly cloned td, for the array and
 			// multi-instance checks.
-			if (((ITypeData)line.TypeData).IsArray)
+			if (line.TypeData.IsArray)
 			{
-				dataToBeAdded.AddAsBytes(Common.BoundaryParser.BuildArrayPart(((ITypeData)line.TypeData).ArrayDimensions, true, true, false));
+				dataToBeAdded.AddAsBytes(Common.BoundaryParser.BuildArrayPart(line.TypeData.ArrayDimensions, true, true, false));
 			}
 			// For a multi-instance in Static, the starts of its classic, retain and volatile areas
 			// take the place of the offsets.
-			if (line.Section == Section.Static && ((ITypeData)line.TypeData).IsMultiInstance)
+			if (line.Section == Section.Static && line.TypeData.IsMultiInstance)
 			{
 				IMultiFBLayout multiInstanceLayout = line.GetMultiInstanceLayout();
 				if (multiInstanceLayout == null) { return false; }
