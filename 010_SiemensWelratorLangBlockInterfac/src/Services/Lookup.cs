@@ -144,7 +144,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
         return true;
       // Past this check the block is a data block, and the target type is either a UDT/SDT kind or
       // the block's own operand type.
-      if (this.m_Declaration.BlockTypeFamily != BlockTypeFamily.DataBlock || !Lookup.IsUdtSdt(this.m_AccessInfo.TargetType) && ((ITypeData) this.m_Declaration.TypeData).OperandType != this.m_AccessInfo.TargetType)
+      if (this.m_Declaration.BlockTypeFamily != BlockTypeFamily.DataBlock || !Lookup.IsUdtSdt(this.m_AccessInfo.TargetType) && this.m_Declaration.TypeData.OperandType != this.m_AccessInfo.TargetType)
         return false;
       // A data block whose only line is a scalar UDT/SDT instance is not treated as whole-block
       // access. The lookup goes into that line instead.
@@ -152,7 +152,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       {
         ILine line = this.m_Declaration.Lines[0];
         ITypeDataPrivate typeData = line.TypeData;
-        if (!((ITypeData) typeData).IsArray && Lookup.IsUdtSdt(((ITypeData) typeData).OperandType))
+        if (!typeData.IsArray && Lookup.IsUdtSdt(typeData.OperandType))
           return false;
       }
       UDTMemoryLayout udtMemoryLayout = new UDTMemoryLayout(this.m_Declaration);
@@ -218,7 +218,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       }
       // Multi-instances are kept in every area because they span several areas.
       // IsOffsetInsideMultiInstance picks the matching part.
-      return Utilities.EnumerateParamSectionLines(decl, true).Where<ILine>((Func<ILine, bool>) (line => line.Remanence == remanence || ((ITypeData) line.TypeData).IsMultiInstance));
+      return Utilities.EnumerateParamSectionLines(decl, true).Where<ILine>((Func<ILine, bool>) (line => line.Remanence == remanence || line.TypeData.IsMultiInstance));
     }
 
     private IAccessLookupResult AbsoluteLookupFunction()
@@ -257,32 +257,32 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       this.m_Offset += relativeOffset;
       int elementSize = -1;
       int size;
-      if (((ITypeData) typeData).IsMultiInstance && this.m_Declaration.IsPlusPLC)
+      if (typeData.IsMultiInstance && this.m_Declaration.IsPlusPLC)
       {
-        MultiFBMemberLayout fbMemberLayout = new MultiFBMemberLayout((ILine) member);
+        MultiFBMemberLayout fbMemberLayout = new MultiFBMemberLayout(member);
         switch (this.m_AccessInfo.Target)
         {
           case AbsoluteAccessTarget.Markers:
             size = fbMemberLayout.RetainAreaSize;
-            if (((ITypeData) typeData).IsArray)
+            if (typeData.IsArray)
             {
               // The element size is the area size divided by the element count. For example, 96
               // retain bits over 3 elements gives 32 bits per element.
-              elementSize = size / (int) TypeDataUtilities.ElementCount((IEnumerable<IDimension>) ((ITypeData) typeData).ArrayDimensions, true);
+              elementSize = size / (int) TypeDataUtilities.ElementCount((IEnumerable<IDimension>) typeData.ArrayDimensions, true);
               break;
             }
             break;
           case AbsoluteAccessTarget.Counters:
             size = fbMemberLayout.VolatileAreaSize;
-            if (((ITypeData) typeData).IsArray)
+            if (typeData.IsArray)
             {
-              elementSize = size / (int) TypeDataUtilities.ElementCount((IEnumerable<IDimension>) ((ITypeData) typeData).ArrayDimensions, true);
+              elementSize = size / (int) TypeDataUtilities.ElementCount((IEnumerable<IDimension>) typeData.ArrayDimensions, true);
               break;
             }
             break;
           default:
             size = fbMemberLayout.ClassicAreaSize;
-            if (((ITypeData) typeData).IsArray)
+            if (typeData.IsArray)
             {
               elementSize = fbMemberLayout.ClassicElementBitSize;
               break;
@@ -292,9 +292,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       }
       else
       {
-        MemberLayout memberLayout = new MemberLayout((IXmlPartLine) member, this.m_MemoryLayoutKind, this.m_Declaration);
+        MemberLayout memberLayout = new MemberLayout(member, this.m_MemoryLayoutKind, this.m_Declaration);
         size = memberLayout.PaddedSize;
-        if (((ITypeData) typeData).IsArray)
+        if (typeData.IsArray)
           elementSize = memberLayout.ElementPaddedSize;
       }
       // An exact hit needs offset zero and a matching type and size from IsExactHit. Offset zero
@@ -305,14 +305,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       // the parent is reported as an alignment hole instead (see the final return).
       if (insideMember == null && !Lookup.IsMatch(this.m_Offset, 0, size - 1))
         return (IAccessLookupResult) Lookup.NotFound;
-      if (((ITypeData) typeData).IsArray)
-        return this.LookInsideArray(member, elementSize, ((ITypeData) typeData).OperandType, ((ITypeData) typeData).ArrayDimensions);
-      if (((ITypeData) typeData).IsAnyString)
+      if (typeData.IsArray)
+        return this.LookInsideArray(member, elementSize, typeData.OperandType, typeData.ArrayDimensions);
+      if (typeData.IsAnyString)
         return this.LookInsideString(member);
       // Structured members are searched through their own lines, with this member passed as the
       // parent for a hole result.
       if (TypeDataUtilities.CanHaveChildren((ITypeData) typeData))
-        return this.AbsoluteLookup(Utilities.EnumerateParamSectionLines(member, true), (ILine) member);
+        return this.AbsoluteLookup(Utilities.EnumerateParamSectionLines(member, true), member);
       // The offset lies within a scalar but does not fit its start or size, so the member is
       // reported as an alignment hole.
       if (Lookup.IsMatch(this.m_Offset, 0, size - 1))
@@ -338,7 +338,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       // MaxStringLength.
       Common._TypeDataImpl.Dimension[] dimensions = new Common._TypeDataImpl.Dimension[1]
       {
-        new Common._TypeDataImpl.Dimension(1, ((ITypeData) typeData).MaxStringLength)
+        new Common._TypeDataImpl.Dimension(1, typeData.MaxStringLength)
       };
       TypeClass subType = isString ? TypeClass.Char : TypeClass.WChar;
       return this.LookInsideArray(member, charSize, subType, (IDimension[]) dimensions);
@@ -363,7 +363,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       if (remainder == 0)
       {
         int structCount = 1;
-        if (((ITypeData) typeData).Kind >= TypeDataKind.Udt)
+        if (typeData.Kind >= TypeDataKind.Udt)
           structCount = CalcUtils.ComputeStructCount(member) - 1;
         if (this.IsExactHit(member, elementSize, subType, structCount))
         {
@@ -374,8 +374,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
           {
             // Multi-instance elements are placed by index times element size. Other elements use
             // the relative offset from the data view.
-            int elementOffset = ((ITypeData) arrayElement.TypeDataPrivate).IsMultiInstance ? index * elementSize : arrayElement.MemoryLayout.Member.Relative;
-            if (((ITypeData) typeData).IsAnyString && !((ITypeData) typeData).IsArray)
+            int elementOffset = arrayElement.TypeDataPrivate.IsMultiInstance ? index * elementSize : arrayElement.MemoryLayout.Member.Relative;
+            if (typeData.IsAnyString && !typeData.IsArray)
               elementOffset -= elementSize * 2;
             // The computed slot must match the view's offset exactly. Otherwise the access is
             // treated as falling in padding.
@@ -393,11 +393,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       if ((long) this.m_AccessInfo.BitSize <= (long) elementSize)
       {
         this.m_MemberID = new MemberID(this.m_MemberID.GetParent(), member.Id, indicesFromIndex);
-        if (((ITypeData) typeData).Kind >= TypeDataKind.Udt)
+        if (typeData.Kind >= TypeDataKind.Udt)
         {
           // Searching inside a structured element restarts at the offset within the element.
           this.m_Offset = remainder;
-          IEnumerable<ILine> enumerable = !((ITypeData) typeData).IsMultiInstance ? (IEnumerable<ILine>) member.Lines : Utilities.EnumerateParamSectionLines(member, true);
+          IEnumerable<ILine> enumerable = !typeData.IsMultiInstance ? (IEnumerable<ILine>) member.Lines : Utilities.EnumerateParamSectionLines(member, true);
           IAccessLookupResult lookupResult = this.AbsoluteLookup(enumerable, member, 0);
           if (lookupResult.Result != AccessLookupResult.NoMatch)
             return lookupResult;
@@ -430,7 +430,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
         // candidate.
         foreach (XmlPartLine line in lines)
         {
-          if (((ITypeData) line.TypeData).IsMultiInstance)
+          if (line.TypeData.IsMultiInstance)
           {
             if (!this.IsOffsetInsideMultiInstance((IMultiFBLayout) new MultiFBMemberLayout((ILine) line), ParameterArea.Classic))
               continue;
@@ -484,7 +484,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
             if (line.Context.InsideSymbolicAccessBlock)
               baseOffset = line.ContainingPart.GetStaticSectionBaseOffset(area);
           }
-          if (((ITypeData) line.TypeData).IsMultiInstance)
+          if (line.TypeData.IsMultiInstance)
           {
             if (!this.IsOffsetInsideMultiInstance(line.GetMultiInstanceLayout(), area))
               continue;
@@ -495,7 +495,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
             int lineOffset = baseOffset + line.OptimizedOffset;
             // An exact optimized hit needs the same offset and area, plus the same bit size unless
             // BitSize is zero.
-            if (this.m_Offset == lineOffset && line.Remanence == area && (this.m_AccessInfo.BitSize == 0U || (int) this.m_AccessInfo.BitSize == ((ITypeData) line.TypeData).BitSize))
+            if (this.m_Offset == lineOffset && line.Remanence == area && (this.m_AccessInfo.BitSize == 0U || (int) this.m_AccessInfo.BitSize == line.TypeData.BitSize))
             {
               this.m_Offset = 0;
               return line;
@@ -599,7 +599,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       if (operandType == TypeClass.Void)
       {
         ITypeDataPrivate typeData = line.TypeData;
-        operandType = ((ITypeData) typeData).IsArray ? TypeClass.Array : ((ITypeData) typeData).OperandType;
+        operandType = typeData.IsArray ? TypeClass.Array : typeData.OperandType;
       }
       TypeClass targetType = this.m_AccessInfo.TargetType;
       int bitSize = (int) this.m_AccessInfo.BitSize;
@@ -610,12 +610,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
         case TypeClass.WSTRING:
           // Strings in the marker or counter areas match only when the line is a symbolic-access
           // block.
-          return operandType == this.m_AccessInfo.TargetType && (this.m_AccessInfo.Target != AbsoluteAccessTarget.Markers && this.m_AccessInfo.Target != AbsoluteAccessTarget.Counters || ((ITypeData) line.TypeData).IsSymbolicAccessBlock);
+          return operandType == this.m_AccessInfo.TargetType && (this.m_AccessInfo.Target != AbsoluteAccessTarget.Markers && this.m_AccessInfo.Target != AbsoluteAccessTarget.Counters || line.TypeData.IsSymbolicAccessBlock);
         case TypeClass.DateAndTime:
           // A struct count of 0 or a bit size of 0 in the access means "any".
           return (targetStructCount == 0 || targetStructCount == structCount) && (bitSize == 0 || bitSize == size);
         case TypeClass.Array:
-          return ((ITypeData) line.TypeData).IsArray && bitSize == size && (targetStructCount == 0 || targetStructCount == structCount);
+          return line.TypeData.IsArray && bitSize == size && (targetStructCount == 0 || targetStructCount == structCount);
         case TypeClass.Block_FB:
         case TypeClass.Block_FC:
         case TypeClass.Block_UDT:
@@ -725,7 +725,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
     internal static AccessResult LookupAccess(MemberDataView view, AccessPath accessPath)
     {
       Lookup lookup = Lookup.LookupAccess(view.BlockDeclaration, accessPath, view.RootPart);
-      return Lookup.Convert((IMemberDataView) view, (IAccessLookupResult) lookup);
+      return Lookup.Convert(view, lookup);
     }
 
     internal static Lookup LookupAccess(
