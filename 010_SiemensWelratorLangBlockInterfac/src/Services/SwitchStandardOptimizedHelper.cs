@@ -438,7 +438,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
                     // A member that starts inside the 20 bytes but runs past them is not counted
                     // as start information. For example, a 32-bit member at bit offset 144 ends at
                     // bit 176, beyond 160, so counting stops there.
-                    if (ioLine.StandardOffset + (long)(((ITypeData)ioLine.TypeData).BitSize) > 20 * 8)
+                    if (ioLine.StandardOffset + (long)(ioLine.TypeData.BitSize) > 20 * 8)
                     {
                         break;
                     }
