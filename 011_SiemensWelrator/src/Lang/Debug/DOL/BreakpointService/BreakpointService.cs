@@ -512,7 +512,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
             m_DebugDevice = device;
             ControllerTarget = controllerTarget;
             m_MddServiceFactory = mddServiceFactory;
-            ((IMDDServiceFactory)m_MddServiceFactory).PLCExchangedEvent += MddServiceFactory_PLCExchangedEvent;
+            m_MddServiceFactory.PLCExchangedEvent += MddServiceFactory_PLCExchangedEvent;
         }
 
         private void MddServiceFactory_PLCExchangedEvent(object sender, PLCExchangedEventArgs e)
@@ -606,7 +606,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
                     m_SplOnlineService = null;
                 }
 
-                ((IMDDServiceFactory)m_MddServiceFactory).PLCExchangedEvent -= MddServiceFactory_PLCExchangedEvent;
+                m_MddServiceFactory.PLCExchangedEvent -= MddServiceFactory_PLCExchangedEvent;
                 m_MddServiceFactory = null;
                 m_AccessCheck = null;
             }
