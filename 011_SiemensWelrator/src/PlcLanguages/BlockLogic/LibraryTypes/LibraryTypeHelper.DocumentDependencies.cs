@@ -181,7 +181,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         {
             // Throws an invalid cast if the target info or its version info is not of the PLC
             // kinds cast to here.
-            PlcFamily plcLibFamily = ((VelvoTroVersionInfoAllPlcs)((VELVOTROInfo)IecplUtilities.GetTargetInfo(controllerTarget)).VersionInfo).PlcLibraryFamily;
+            PlcFamily plcLibFamily = ((VelvoTroVersionInfoAllPlcs)IecplUtilities.GetTargetInfo(controllerTarget).VersionInfo).PlcLibraryFamily;
 
             string orderNoString;
 
