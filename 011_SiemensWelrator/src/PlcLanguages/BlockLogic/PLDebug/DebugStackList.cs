@@ -56,7 +56,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 				}
 				// If the device returns some other address type, the as-cast gives null and
 				// GetValue returns null.
-				DebugDataAddress dataAddress = DebugDevice.CreateDataAddress((IOperand)localVariable) as DebugDataAddress;
+				DebugDataAddress dataAddress = DebugDevice.CreateDataAddress(localVariable) as DebugDataAddress;
 				if (dataAddress != null)
 				{
 					ITisValue tisValue = TisLStackElement.GetValue(dataAddress.TisDataAddress);
@@ -66,7 +66,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 					debugValue.Init(tisValue, (DebugJob)null, DebugDevice);
 					// The data type comes from the declared operand type, so the caller sees the
 					// variable's declared type.
-					debugValue.DataType = ((IOperand)localVariable).Type.TypeClass;
+					debugValue.DataType = localVariable.Type.TypeClass;
 					return debugValue;
 				}
 				return null;
@@ -76,7 +76,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 			{
 				// Only locals in the Temp section are held in the local-data stack. Static and
 				// parameter locals are rejected here.
-				return ((IIdent)localVariable).Scope == OperandScope.Local && ((ISimaticStorage)localVariable).Section == Section.Temp;
+				return localVariable.Scope == OperandScope.Local && localVariable.Section == Section.Temp;
 			}
 
 			private bool IsLocalVariableInStack(IInterfaceAccess localVariable)
@@ -85,7 +85,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 				{
 					return false;
 				}
-				IBaseIdentManager identManager = ((IIdent)localVariable).IdentManager;
+				IBaseIdentManager identManager = localVariable.IdentManager;
 				// A variable with no ident manager, or whose context gives no IECPL object, is
 				// never treated as being in this stack.
 				IIECPLObject iecplObject = identManager == null ? null : IecplUtilities.GetIECPLObject(identManager.ExternalContext.ContextObject);
