@@ -119,7 +119,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 
             DebugValue newValue = new DebugValue();
             // Needs the job given in Init. Job.Device above reads the same job.
-            newValue.Init(newTisValue, (DebugJob)m_WatchJob, (DebugDevice)m_WatchJob.Device);
+            newValue.Init(newTisValue, m_WatchJob, (DebugDevice)m_WatchJob.Device);
             newValue.DataAddress = address;
             ValueList.Append(newValue);
             debugValue = newValue;
@@ -195,7 +195,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             if (tisResult != TisResult.tisResult_ok)
                 return null;
 
-            if (value.Init(tisValue, (DebugJob)m_WatchJob, m_WatchJob.Device as DebugDevice) == false)
+            if (value.Init(tisValue, m_WatchJob, m_WatchJob.Device as DebugDevice) == false)
                 return null;
 
             ValueList.Append(value);
