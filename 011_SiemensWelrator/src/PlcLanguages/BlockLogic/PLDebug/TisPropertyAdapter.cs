@@ -40,7 +40,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
         {
           get
           {
-            if(((VELVOTROInfo)IecplUtilities.GetTargetInfo(m_ControllerTarget)).IsClassicPLC)
+            if(IecplUtilities.GetTargetInfo(m_ControllerTarget).IsClassicPLC)
             {
               return "SPS7";
             }
