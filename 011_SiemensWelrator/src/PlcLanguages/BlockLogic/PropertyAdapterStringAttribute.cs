@@ -270,7 +270,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						IIECPLObject iecplObject = IECPLObject;
 						// After the write the Program time stamp (classic PLC) or the Code time
 						// stamp (otherwise) is set to default(DateTime), that is, zero ticks.
-						iecplObject.TimeStamps.Set(((ITargetInfoProvider)iecplObject).PLC.IsClassicPLC ? TimestampType.Program : TimestampType.Code, default(DateTime));
+						iecplObject.TimeStamps.Set(iecplObject.PLC.IsClassicPLC ? TimestampType.Program : TimestampType.Code, default(DateTime));
 					}
 
 					// A header value that fails its constraint is still written, but the block is
@@ -1439,13 +1439,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						if (!ReadOnly)
 						{
 							// PLUS PLCs get their own hint and error texts.
-							string resourceValue = ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC ? "textBoxVersionTT_Plus" : "textBoxVersionTT";
+							string resourceValue = IECPLObject.PLC.IsPlusPLC ? "textBoxVersionTT_Plus" : "textBoxVersionTT";
 							SetInformation(errorInfo, resourceValue);
 						}
 						break;
 					}
 
-					string id = ((ITargetInfoProvider)IECPLObject).PLC.IsPlusPLC ? "BL_INVALID_VERSION_STRING_PLUS" : "BL_INVALID_VERSION_STRING";
+					string id = IECPLObject.PLC.IsPlusPLC ? "BL_INVALID_VERSION_STRING_PLUS" : "BL_INVALID_VERSION_STRING";
 					SetErrorInfo(errorInfo, id);
 					break;
 
@@ -1614,7 +1614,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		private ISplSwTarget GetSplSwTarget()
 		{
-			var controllerTarget = ((ITargetInfoProvider)IECPLObject).ControllerTarget;
+			var controllerTarget = IECPLObject.ControllerTarget;
 			var breaker = (ICoreToDomainObjectSupport)controllerTarget.GetWorkingContext().DlcManager.Load("Siemens.Welrator.Lang.SwTarget.Legacy.CoreToSplDomainObjectSupport");
 			ISplSwTarget domainObject = (ISplSwTarget)breaker.TryGetDomainObject(
 					typeof(ISplSwTarget),
