@@ -283,7 +283,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             // The type name CyclicInterrupt is the single switch for the cycle-time fields.
             // FillNewBlockCommand checks the same name before adding CyclicTime.
-            if (((IOBType)obNode).TypeName.Equals(@"CyclicInterrupt"))
+            if (obNode.TypeName.Equals(@"CyclicInterrupt"))
             {
                labelCycleTime.Visible = true;
                textBoxCycleTime.Visible = true;
@@ -440,7 +440,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          cmdNewBlock.Arguments.Add("Language", language);
          cmdNewBlock.Arguments.Add("OnlySymbolicAccess", optimized.ToString());
 
-         if (((IOBType)selectedOB).TypeName.Equals(@"CyclicInterrupt"))
+         if (selectedOB.TypeName.Equals(@"CyclicInterrupt"))
          {
             // The adapter's normalised value is passed as text. The UI time unit is not applied
             // here.
@@ -723,23 +723,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       /// </summary>
       private static int DetermineObNumber(IOBTypeInternal selectedOB, bool optimized)
       {
-         if (1 == ((IOBType)selectedOB).OBInterfaceTypes.Count)
-            return ((IOBType)selectedOB).OBInterfaceTypes[0].librarynumber;
+         if (1 == selectedOB.OBInterfaceTypes.Count)
+            return selectedOB.OBInterfaceTypes[0].librarynumber;
          else if (optimized)
          {
-            if (GetOInterfaceType(((IOBType)selectedOB).OBInterfaceTypes, "Improved", out OBInterfaceType obInterfaceType))
+            if (GetOInterfaceType(selectedOB.OBInterfaceTypes, "Improved", out OBInterfaceType obInterfaceType))
                return obInterfaceType.librarynumber;
          }
          else
          {
-            if (GetOInterfaceType(((IOBType)selectedOB).OBInterfaceTypes, "Classic", out OBInterfaceType obInterfaceType))
+            if (GetOInterfaceType(selectedOB.OBInterfaceTypes, "Classic", out OBInterfaceType obInterfaceType))
                return obInterfaceType.librarynumber;
          }
 
-         if (GetOInterfaceType(((IOBType)selectedOB).OBInterfaceTypes, "None", out OBInterfaceType noneOBInterfaceType))
+         if (GetOInterfaceType(selectedOB.OBInterfaceTypes, "None", out OBInterfaceType noneOBInterfaceType))
             return noneOBInterfaceType.librarynumber;
 
-         if (GetOInterfaceType(((IOBType)selectedOB).OBInterfaceTypes, selectedOB.ObInterfaceTypeDefault, out OBInterfaceType defaultOBInterfaceType))
+         if (GetOInterfaceType(selectedOB.OBInterfaceTypes, selectedOB.ObInterfaceTypeDefault, out OBInterfaceType defaultOBInterfaceType))
             return defaultOBInterfaceType.librarynumber;
 
          throw new BlockLogicException("Error to determine OB number for OB '" + defaultOBInterfaceType.displayname + "'!");
