@@ -118,7 +118,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
           using (Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection.Detection.BlockChangedDetectorFactory detectorFactory = new Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection.Detection.BlockChangedDetectorFactory(this.m_Target, this.m_BlockInfoFactory))
           {
             IParallelMakeConfiguration parallelMakeConfiguration = this.CreateParallelMakeConfiguration(compileController, makeContext);
-            ParallelMakeWorkflow parallelMakeWorkflow = new ParallelMakeWorkflow(this.m_PlcInfo, makeContext, (IBlockChangedDetectorFactory) detectorFactory, (IParallelMakePhaseFactory) new Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.Phases.ParallelMakePhaseFactory((IBlockChangedDetectorFactory) detectorFactory, this.m_BlockInfoFactory, (IBlockDependencyProvider) new BlockDependencyProvider(this.m_BlockInfoFactory), workingContext), commonService);
+            ParallelMakeWorkflow parallelMakeWorkflow = new ParallelMakeWorkflow(this.m_PlcInfo, makeContext, (IBlockChangedDetectorFactory) detectorFactory, (IParallelMakePhaseFactory) new Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.Phases.ParallelMakePhaseFactory(detectorFactory, this.m_BlockInfoFactory, (IBlockDependencyProvider) new BlockDependencyProvider(this.m_BlockInfoFactory), workingContext), commonService);
             (success, readOnlyCollection) = parallelMakeWorkflow.CompileInternal(parallelMakeConfiguration, ieOrNull);
           }
         }
