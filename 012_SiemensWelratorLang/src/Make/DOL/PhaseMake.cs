@@ -274,7 +274,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
 
       this.dlcLocater = this.target.DlcLocater();
 
-      this.selection = new MakeSelection((VELVOTROInfo)targetInfo, compileData.SelectedObjectsToCompile, compileCommonData, command, compileData.CompileType);
+      this.selection = new MakeSelection(targetInfo, compileData.SelectedObjectsToCompile, compileCommonData, command, compileData.CompileType);
 
       MakeUtil.WarmUpCompile(this.selection);
     }
@@ -1540,7 +1540,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
       }
 
       ITargetInfoContainer taretInfo = IecplUtilities.GetTargetInfo(this.target);
-      return this.BlockCompileSupport.CanCompile((VELVOTROInfo)taretInfo, this.Log);
+      return this.BlockCompileSupport.CanCompile(taretInfo, this.Log);
     }
 
     private CompileController GetOrCreateCompileController()
@@ -2737,7 +2737,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
       }
 
       // handle memory offsets of new empty functions inclusive interface hash generation for unprotected variables in the interface part
-      if (MakeUtilities.IsS7ObjectProtectedOutOfDate((IExpandoAttributeAccess)block))
+      if (MakeUtilities.IsS7ObjectProtectedOutOfDate(block))
       {
         block.BlockInterface.ResetOffsets();
       }
