@@ -340,7 +340,7 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 		ISplSwUnitCodeElement unitService = ((ICoreExtensionServiceFacade)instance).GetUnitService<ISplSwUnitCodeElement>((ICoreObject)(object)((IBusinessLogicObject)oldDataBlock).CoreObject);
 		if (unitService != null)
 		{
-			unitElementAccess = ((ISwUnitCodeElement)unitService).AccessQualifier;
+			unitElementAccess = unitService.AccessQualifier;
 		}
 		// The attributes, expando flags, unit access and namespace flag are read before
 		// RecreateDB, because RecreateDB deletes the old block and they cannot be read afterwards.
@@ -368,7 +368,7 @@ internal partial class TiaEntityCreator : ITiaEntityCreator
 		if (unitElementAccess != 0)
 		{
 			unitService = ((ICoreExtensionServiceFacade)instance).GetUnitService<ISplSwUnitCodeElement>((ICoreObject)(object)((IBusinessLogicObject)dataBlock).CoreObject);
-			((ISwUnitCodeElement)unitService).AccessQualifier = unitElementAccess;
+			unitService.AccessQualifier = unitElementAccess;
 		}
 		return dataBlock;
 	}
