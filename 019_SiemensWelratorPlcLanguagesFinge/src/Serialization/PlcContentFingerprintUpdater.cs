@@ -64,7 +64,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.Serialization
       }
       // All entries are handed to the store in one call after the loop. If the input is empty, the
       // call is still made, with an empty list.
-      this.m_WriteToDataStoreFunc((IEnumerable<FingerprintData>) objList);
+      this.m_WriteToDataStoreFunc(objList);
     }
   }
 }
