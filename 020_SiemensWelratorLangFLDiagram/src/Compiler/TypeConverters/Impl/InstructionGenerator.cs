@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl {
 
         private Automation.Basics.IWorkingContext WorkingContext {
             get {
-                return ((IBaseIdentManagerInternal)this.IdentManager).WorkingContext;
+                return this.IdentManager.WorkingContext;
             }
         }
 
