@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.AccessHelper.ConnectionWiringInfo
                 {
                     // Index 0 is the source of the wire, so this connection drives the other
                     // parts; any other index means it is driven.
-                    if (wire.Connections.IndexOf((IFLDWireConnection)PartConnection) == 0)
+                    if (wire.Connections.IndexOf(PartConnection) == 0)
                     {
                         retVal |= PartConnectedWiringKind.ThisPartToPart;
 
