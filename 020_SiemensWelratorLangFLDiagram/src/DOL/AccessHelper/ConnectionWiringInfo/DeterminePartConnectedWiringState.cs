@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.AccessHelper.ConnectionWiringInfo
                 {
                     retVal = PartConnectedWiringState.Error;
                 }
-                else if (!Wire.Connections.Contains((IFLDWireConnection)PartConnection))
+                else if (!Wire.Connections.Contains(PartConnection))
                 {
                     retVal = PartConnectedWiringState.Error;
                 }
