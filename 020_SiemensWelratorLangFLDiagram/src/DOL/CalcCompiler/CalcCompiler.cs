@@ -350,7 +350,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.CalcCompiler
         {
             characterRange = new CharacterRange(0, 0);
             errorParam = new string[0];
-            var result = CreateCheckTree(equation, type, (IFLDPart)calcPart, ref cardinality, false, out messageId, out var badToken);
+            var result = CreateCheckTree(equation, type, calcPart, ref cardinality, false, out messageId, out var badToken);
             if (!result)
             {
                 if (badToken != null)
