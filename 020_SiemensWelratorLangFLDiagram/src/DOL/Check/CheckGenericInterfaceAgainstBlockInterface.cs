@@ -119,7 +119,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check {
                     }
 
                     // The cast assumes every IInstruction passed here also implements IIdent.
-                    error.AppendFormat("Generic interface parameter {0} does not exist in the interface of the callee. In lib element: {1}", param, ((IIdent)genericInterface).Name);
+                    error.AppendFormat("Generic interface parameter {0} does not exist in the interface of the callee. In lib element: {1}", param, genericInterface.Name);
                 }
             }
 
