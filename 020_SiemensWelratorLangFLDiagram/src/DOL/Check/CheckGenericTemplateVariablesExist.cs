@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
         throw new ArgumentNullException(nameof (genericInterface));
       // Any of the tested IdentState bits set yields 0, which skips the unused-definition check in
       // Check.
-      if (((long) ((IIdent) genericInterface).IdentState & 2181038082L) != 0L)
+      if (((long) genericInterface.IdentState & 2181038082L) != 0L)
         return 0;
       // The null-conditional only guards the cast result; a null PLC still throws on the next
       // line.
