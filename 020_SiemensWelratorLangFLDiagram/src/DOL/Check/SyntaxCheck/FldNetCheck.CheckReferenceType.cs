@@ -67,13 +67,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 										// Only the pin named CD on a Cd counter, or CU on a
 										// Cu-range counter, becomes mandatory; other counter pins
 										// keep the library cardinality.
-										if (((Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists.IHasKey<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnectionInternalUId>)connection.Pin).UId.Name == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.CD)
+										if (connection.Pin.UId.Name == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.CD)
 										{
 											card = Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Cardinality.ExactOne;
 										}
 									}
 								}
-								else if (((Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists.IHasKey<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnectionInternalUId>)connection.Pin).UId.Name == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.CU)
+								else if (connection.Pin.UId.Name == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.CU)
 								{
 									card = Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Cardinality.ExactOne;
 								}
