@@ -664,7 +664,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
         private bool CheckFBTDataType(OperandInfo operandInfo, out ErrorInfo errorInfo)
         {
             // An RId of 0 is passed when the pin has no navigation item.
-            var rid = operandInfo.PossiblePinTypesResult.PinNavItem != null ? (uint)((IMemberBase)operandInfo.PossiblePinTypesResult.PinNavItem).TypeData.RId : 0u;
+            var rid = operandInfo.PossiblePinTypesResult.PinNavItem != null ? (uint)operandInfo.PossiblePinTypesResult.PinNavItem.TypeData.RId : 0u;
 
             return SyntaxChecker.CheckFBTDataType(operandInfo.Ident, operandInfo.ActualUId, operandInfo.PinName,
                 operandInfo.PossiblePinTypesResult.PossibleTypes, operandInfo.PossiblePinTypesResult.PinBlockBL,
