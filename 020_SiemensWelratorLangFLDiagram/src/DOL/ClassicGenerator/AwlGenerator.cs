@@ -716,19 +716,19 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
             ILabel target1 = iafldAwlFragment.CreateLabel(con);
             ILabel label = iafldAwlFragment.CreateLabel(con);
             ILabel target2 = iafldAwlFragment.CreateLabel(con);
-            iafldAwlFragment.Generate(AwlOperator.setindjl, (IIdent) label);
-            iafldAwlFragment.Generate(AwlOperator.be, (IIdent) target1);
+            iafldAwlFragment.Generate(AwlOperator.setindjl, label);
+            iafldAwlFragment.Generate(AwlOperator.be, target1);
             iafldAwlFragment.Generate(AwlOperator.else_);
             // With EN wired, target1 is put on an @else, so the conditional block from EnPin is
             // handled before jumping to target2. Without EN, target1 goes straight onto the jump.
             if (enWire != null)
             {
               ((IStatement) iafldAwlFragment.Generate(AwlOperator.@else)).Label = iafldAwlFragment.CreateAwlReference(0, target1);
-              iafldAwlFragment.Generate(AwlOperator.jmpa, (IIdent) target2);
+              iafldAwlFragment.Generate(AwlOperator.jmpa, target2);
             }
             else
-              ((IStatement) iafldAwlFragment.Generate(AwlOperator.jmpa, (IIdent) target2)).Label = iafldAwlFragment.CreateAwlReference(0, target1);
-            ((IStatement) iafldAwlFragment.Generate(AwlOperator.lc, (IIdent) nan)).Label = iafldAwlFragment.CreateAwlReference(0, label);
+              ((IStatement) iafldAwlFragment.Generate(AwlOperator.jmpa, target2)).Label = iafldAwlFragment.CreateAwlReference(0, target1);
+            ((IStatement) iafldAwlFragment.Generate(AwlOperator.lc, nan)).Label = iafldAwlFragment.CreateAwlReference(0, label);
             // This endif pairs with the @else placed at target1. Only the EN case opens that
             // branch, so only it closes it here.
             if (enWire != null)
@@ -741,7 +741,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
           // Non-Real multiplication and division: be jumps to the store, and the store carries the
           // label. With EN wired, an @else follows before the shared blockend and endif.
           ILabel target = iafldAwlFragment.CreateLabel(con);
-          iafldAwlFragment.Generate(AwlOperator.be, (IIdent) target);
+          iafldAwlFragment.Generate(AwlOperator.be, target);
           iafldAwlFragment.Generate(AwlOperator.else_);
           ((IStatement) iafldAwlFragment.StoreNegated(con)).Label = iafldAwlFragment.CreateAwlReference(0, target);
           if (enWire != null)
@@ -1248,11 +1248,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
         ILabel label = iafldAwlFragment.CreateLabel(con);
         ILabel target2 = iafldAwlFragment.CreateLabel(con);
         nan = iafldAwlFragment.GetNaN(con);
-        iafldAwlFragment.Generate(AwlOperator.setindjl, (IIdent) label);
-        iafldAwlFragment.Generate(AwlOperator.be, (IIdent) target1);
+        iafldAwlFragment.Generate(AwlOperator.setindjl, label);
+        iafldAwlFragment.Generate(AwlOperator.be, target1);
         iafldAwlFragment.Generate(AwlOperator.else_);
         ((IStatement) iafldAwlFragment.Generates(AwlOperator.jmpa, con, (object) target2)).Label = iafldAwlFragment.CreateAwlReference(0, target1);
-        ((IStatement) iafldAwlFragment.Generate(AwlOperator.lc, (IIdent) nan)).Label = iafldAwlFragment.CreateAwlReference(0, label);
+        ((IStatement) iafldAwlFragment.Generate(AwlOperator.lc, nan)).Label = iafldAwlFragment.CreateAwlReference(0, label);
         ((IStatement) iafldAwlFragment.Generates(AwlOperator.lc, con, (object) "max")).Label = iafldAwlFragment.CreateAwlReference(0, target2);
       }
       else
@@ -1261,7 +1261,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
         // load. Both paths therefore end with a "max" load that LimitOut's Gt comparison then
         // works on.
         ILabel label = iafldAwlFragment.CreateLabel(con);
-        iafldAwlFragment.Generate(AwlOperator.be, (IIdent) label);
+        iafldAwlFragment.Generate(AwlOperator.be, label);
         iafldAwlFragment.Generate(AwlOperator.else_);
         ((IStatement) iafldAwlFragment.Generates(AwlOperator.lc, con, (object) "max")).Label = iafldAwlFragment.CreateAwlReference(0, label);
       }
@@ -1290,8 +1290,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
         ILabel label = iafldAwlFragment.CreateLabel(con);
         ILabel target2 = iafldAwlFragment.CreateLabel(con);
         IConstant nan = iafldAwlFragment.GetNaN(con);
-        iafldAwlFragment.Generate(AwlOperator.setindjl, (IIdent) label);
-        iafldAwlFragment.Generate(AwlOperator.be, (IIdent) target1);
+        iafldAwlFragment.Generate(AwlOperator.setindjl, label);
+        iafldAwlFragment.Generate(AwlOperator.be, target1);
         iafldAwlFragment.Generate(AwlOperator.else_);
         // With EN wired, target1 is placed on an extra @else before the jump to target2, and an
         // endif follows the NaN load. This keeps the conditional block that EnPin opened balanced
@@ -1299,11 +1299,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
         if (enWire != null)
         {
           ((IStatement) iafldAwlFragment.Generate(AwlOperator.@else)).Label = iafldAwlFragment.CreateAwlReference(0, target1);
-          iafldAwlFragment.Generate(AwlOperator.jmpa, (IIdent) target2);
+          iafldAwlFragment.Generate(AwlOperator.jmpa, target2);
         }
         else
-          ((IStatement) iafldAwlFragment.Generate(AwlOperator.jmpa, (IIdent) target2)).Label = iafldAwlFragment.CreateAwlReference(0, target1);
-        ((IStatement) iafldAwlFragment.Generate(AwlOperator.lc, (IIdent) nan)).Label = iafldAwlFragment.CreateAwlReference(0, label);
+          ((IStatement) iafldAwlFragment.Generate(AwlOperator.jmpa, target2)).Label = iafldAwlFragment.CreateAwlReference(0, target1);
+        ((IStatement) iafldAwlFragment.Generate(AwlOperator.lc, nan)).Label = iafldAwlFragment.CreateAwlReference(0, label);
         if (enWire != null)
           iafldAwlFragment.Generate(AwlOperator.endif);
         ((IStatement) iafldAwlFragment.StoreNegated(con)).Label = iafldAwlFragment.CreateAwlReference(0, target2);
@@ -1315,7 +1315,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
       else
       {
         ILabel label = iafldAwlFragment.CreateLabel(con);
-        iafldAwlFragment.Generate(AwlOperator.be, (IIdent) label);
+        iafldAwlFragment.Generate(AwlOperator.be, label);
         iafldAwlFragment.Generate(AwlOperator.else_);
         ((IStatement) iafldAwlFragment.StoreNegated(con)).Label = iafldAwlFragment.CreateAwlReference(0, label);
       }
@@ -1440,7 +1440,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
         ILabel target = awlFragment.CreateLabel(con);
         con.Part.AccessHelper.TryGetConnection(connectionInternalUid, out IFLDPartConnection gateConnection);
         awlFragment.Generates(gateConnection.Negated ? AwlOperator.lload : AwlOperator.not, con, (object) connectionInternalUid);
-        awlFragment.Generate(AwlOperator.be, (IIdent) target);
+        awlFragment.Generate(AwlOperator.be, target);
         awlFragment.Generate(AwlOperator.else_);
         ((IStatement) awlFragment.StoreNegated(con)).Label = awlFragment.CreateAwlReference(0, target);
       }
