@@ -2944,7 +2944,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
                         {
                             if (current.First == null || current.First.Right == null || current.First.Right.TreeReference == null)
                             {
-                                error = new ErrorMessage(null, 48, ((IIdent)current.TreeReference.Operand).Name);
+                                error = new ErrorMessage(null, 48, current.TreeReference.Operand.Name);
                             }
                             else
                             {
