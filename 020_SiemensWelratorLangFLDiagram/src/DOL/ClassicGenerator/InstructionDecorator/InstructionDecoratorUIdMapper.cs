@@ -120,23 +120,23 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator.InstructionDecora
 
         public OperandScope Scope
         {
-            get { return ((IIdent)m_DecoratedInstruction).Scope; }
+            get { return m_DecoratedInstruction.Scope; }
         }
 
         public string Name
         {
-            get { return ((IIdent)m_DecoratedInstruction).Name; }
+            get { return m_DecoratedInstruction.Name; }
         }
 
         public int RefId
         {
-            get { return ((IIdent)m_DecoratedInstruction).RefId; }
+            get { return m_DecoratedInstruction.RefId; }
         }
 
 
         public IdentStates IdentState
         {
-            get { return ((IIdent)m_DecoratedInstruction).IdentState; }
+            get { return m_DecoratedInstruction.IdentState; }
         }
 
         public bool IsValid()
