@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.TypeOfConstant {
             Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPart part = actualReference?.GetPart();
             Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.IFLDGate formalGate = part?.Gate;
             // A reference without a constant is treated as the undefined type class.
-            Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType actualSwType = (actualConstant != null ? ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IOperand)actualConstant).Type : null)
+            Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType actualSwType = (actualConstant != null ? actualConstant.Type : null)
                 ?? Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.TypeSystemUtilities.ToOperandSoftwareType(UndefinedTypeClass, false);
             Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal formalGateType = part?.GateFacade?.GateType ?? Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.Undef;
             if (IsAllowedImplicitConvert(actualSwType.TypeClass, formalType, formalGate)) {
@@ -229,7 +229,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.TypeOfConstant {
         }
         private bool IsStringToUnorderedCast(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant actualConstant, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass formalType) {
             if (actualConstant != null && IsUnorderedType(formalType)) {
-                Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass actualType = ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IOperand)actualConstant).Type.TypeClass;
+                Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass actualType = actualConstant.Type.TypeClass;
                 if (actualType == StringTypeClass) {
                     return true;
                 }
@@ -243,7 +243,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.TypeOfConstant {
         }
         private bool IsStringToOrderedCast(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant actualConstant, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass formalType) {
             if (actualConstant != null && (IsSignedType(formalType) || IsUnsignedType(formalType))) {
-                Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass actualType = ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IOperand)actualConstant).Type.TypeClass;
+                Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass actualType = actualConstant.Type.TypeClass;
                 if (actualType == StringTypeClass) {
                     return true;
                 }
