@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Convert
                 throw new ArgumentNullException(nameof(interfaceAccess));
             }
 
-            return ((IBaseIdentManagerInternal)((IIdent)interfaceAccess).IdentManager).WorkingContext.DlcResolver.Get<IBlockLogicExtractionInterface>().CreateIdentInfo().TopSection(interfaceAccess);
+            return ((IBaseIdentManagerInternal)interfaceAccess.IdentManager).WorkingContext.DlcResolver.Get<IBlockLogicExtractionInterface>().CreateIdentInfo().TopSection(interfaceAccess);
         }
     }
 }
