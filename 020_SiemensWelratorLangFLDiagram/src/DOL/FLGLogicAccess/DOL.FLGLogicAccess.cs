@@ -188,7 +188,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FLGLogicAccess
 			container.AddService(typeof(IFLGFeatureSet), compileUnit.Parent.PLC.GetFeatureSet<IFLGFeatureSet>());
 			container.AddService(typeof(ITypeConverter), compileUnit.Parent.GetLanguageService(typeof(ITypeConverter)));
 			container.AddService(typeof(IFLGNetSerializer), nativeSerializer);
-			container.AddService(typeof(INetworkTemplateValueHandler), new NetworkTemplateValueHandler((IIdentManagerExternal)m_IdentManager, compileUnit.RefID));
+			container.AddService(typeof(INetworkTemplateValueHandler), new NetworkTemplateValueHandler(m_IdentManager, compileUnit.RefID));
 			container.AddService(typeof(IFLDServicesForFLGDlc), new FLDServiceProviderDlc());
 
 			return container;
