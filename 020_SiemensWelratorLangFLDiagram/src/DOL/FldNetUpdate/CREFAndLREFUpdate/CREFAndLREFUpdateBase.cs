@@ -210,7 +210,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFAndLREFUpdate
             if (((IHasKey<IFLDPartConnectionInternalUId>) con?.Pin)?.UId?.PinNumber != null)
             {
                 var callPart = (IFLDNetUpdateCallPart) con.Part;
-                var currentPinId = ((IHasKey<IFLDPartConnectionInternalUId>) con.Pin).UId;
+                var currentPinId = con.Pin.UId;
                 // Pin numbers are one-based: pin 1 maps to parameter index 0, so pin 3 of a block
                 // with 5 parameters reads index 2; numbers out of range fall through to the other
                 // sources.
