@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.UpdateConstantType
             {
                 if (Constant != null)
                 {
-                    return ((IOperand)Constant).Type;
+                    return Constant.Type;
                 }
                 return TypeSystemUtilities.ToOperandSoftwareType(TypeClass.Unknown);
             }
