@@ -518,7 +518,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fragment
             con.Part.FupLabel = CreateLabel(con);
 
             // Skips the box body when EN is false; FupLabel later places the matching target.
-            Generate(AwlOperator.JUMP_IF_NOT, (IIdent)con.Part.FupLabel);
+            Generate(AwlOperator.JUMP_IF_NOT, con.Part.FupLabel);
         }
 
         /// <summary>
@@ -672,11 +672,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fragment
                     {
                         // BOOL wires move through the RLO with AND and ASSIGN; other types through
                         // the accumulator with LOAD and TRANSFER.
-                        Generate(i == 0 ? AwlOperator.AND : AwlOperator.ASSIGN, (IIdent)reference.Operand);
+                        Generate(i == 0 ? AwlOperator.AND : AwlOperator.ASSIGN, reference.Operand);
                     }
                     else
                     {
-                        Generate(i == 0 ? AwlOperator.LOAD : AwlOperator.TRANSFER, (IIdent)reference.Operand);
+                        Generate(i == 0 ? AwlOperator.LOAD : AwlOperator.TRANSFER, reference.Operand);
                     }
                 }
             }
