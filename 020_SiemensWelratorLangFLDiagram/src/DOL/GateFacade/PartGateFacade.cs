@@ -70,7 +70,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.GateFacade {
             if (pin != null) {
                 // The pin instance also carries its connection key, so its own UId is preferred
                 // over the generic name lookup.
-                return ((IHasKey<IFLDPartConnectionInternalUId>)pin).UId;
+                return pin.UId;
             }
 
             // With no concrete pin the ID falls back to the generic line pin name.
@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.GateFacade {
         public IFLDPartConnectionInternalUId GetLineOutPinID() {
             IFLDPinInstance pin = GetLineOutPin();
             if (pin != null) {
-                return ((IHasKey<IFLDPartConnectionInternalUId>)pin).UId;
+                return pin.UId;
             }
 
             // Shares the same fallback name as the line-in pin, so with no pin both IDs are equal.
