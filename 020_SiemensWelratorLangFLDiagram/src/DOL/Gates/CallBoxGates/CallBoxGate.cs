@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 		public override bool CanGenerateConnection(Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnection con) {
 			// A connection on pin name 3 is always generated, even when it has no wire or
 			// GenerateNothing is set.
-			if (con.Pin != null && ((Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists.IHasKey<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnectionInternalUId>)con.Pin).UId.Name == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.pn_en) {
+			if (con.Pin != null && con.Pin.UId.Name == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.pn_en) {
 				return true;
 			}
 			if (con.Pin == null || con.Wire == null || con.GenerateNothing) {
