@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
             {
                 toReturn = null;
             }
-            else if (((IHasKey<IFLDPartConnectionInternalUId>)part.Connections.Values[0].Pin).UId.Equals(PinNames.EN))
+            else if (part.Connections.Values[0].Pin.UId.Equals(PinNames.EN))
             {
                 if (part.AccessHelper.ConnectionsCount >= 2)
                 {
@@ -166,7 +166,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
                                                                       out isTemporaryParameter);
 
                     newActual = part.Net.Dependency.BlockLogicExtractionInterface
-                        .CreateAwlReference(paramReference.UId, (IIdent)paramReference.Operand);
+                        .CreateAwlReference(paramReference.UId, paramReference.Operand);
                 }
 
                 // The default only wins when the formal parameter has one and the wired reference
