@@ -1560,7 +1560,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
             IPlusGeneratorWireData cd = con.Wire.PlusGeneratorWireData();
             // A negative RefId marks an ident the generator created automatically, and that ident
             // is reused. Otherwise a new temporary bit is allocated and the RLO is loaded into it.
-            if (cd != null && cd.Reference?.Operand != null && ((IIdent)cd.Reference.Operand).RefId < 0)
+            if (cd != null && cd.Reference?.Operand != null && cd.Reference.Operand.RefId < 0)
             {
                 nf = cd.Reference.Ident;
             }
