@@ -366,7 +366,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.IdentDat
                 IDataTypeBlock dataTypeBlock = (IDataTypeBlock)ident;
                 // A data type block with an empty version GUID goes to the user type factory; any
                 // other GUID goes to the system type factory.
-                if (System.Object.Equals(((ITypeOperand)dataTypeBlock).VersionGUID, Guid.Empty))
+                if (System.Object.Equals(dataTypeBlock.VersionGUID, Guid.Empty))
                 {
                     this.FactoryForUserTypeDataEOM.TryCreateUserTypeDataEOM(dataTypeBlock, out identData);
                 }
