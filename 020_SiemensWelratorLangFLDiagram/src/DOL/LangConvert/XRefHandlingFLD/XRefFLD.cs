@@ -212,15 +212,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.XRefHandlingFLD
                     if (part.AsCallPart != null && part.AsCallPart.BlockIF != null)
                     {
                         // Temporary idents are skipped when remembering block calls to delete.
-                        if (part.AsCallPart.BlockIF != null && !m_Net.Dependency.IdentInfo.IsTemporaryIdent((IIdent)part.AsCallPart.BlockIF))
+                        if (part.AsCallPart.BlockIF != null && !m_Net.Dependency.IdentInfo.IsTemporaryIdent(part.AsCallPart.BlockIF))
                         {
-                            xRefContainer.RememberLocationToDelete((IIdent)part.AsCallPart.BlockIF, part.UId);
+                            xRefContainer.RememberLocationToDelete(part.AsCallPart.BlockIF, part.UId);
                         }
                     }
                     // Instruction locations are removed only for parts whose gate is an LREF gate.
                     if (part.Gate is IFLDLREFGate && part.AsInstructionPart != null)
                     {
-                        xRefContainer.RememberLocationToDelete((IIdent)part.AsInstructionPart.GenericInterface, part.UId);
+                        xRefContainer.RememberLocationToDelete(part.AsInstructionPart.GenericInterface, part.UId);
                     }
                     m_Net.Parts.Delete(part);
                     return;
@@ -243,7 +243,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.XRefHandlingFLD
                     // remembered.
                     if (reference.Operand != null)
                     {
-                        xRefContainer.RememberLocationToDelete((IIdent)reference.Operand, reference.UId);
+                        xRefContainer.RememberLocationToDelete(reference.Operand, reference.UId);
                     }
                     else if (reference.Ident != null)
                     {
