@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
 		                          				if ( !String.IsNullOrEmpty(templateName) )
 		                          					splSwType = Part.GetTypeTemplateValue(templateName);
 		                          				// special handling of EQ/MAX4 OUT1 => for correct DWord / DInt conversion
-		                          				if( Part.Gate is IFLDMaxLenGate && ( (IHasKey<IFLDPartConnectionInternalUId>)Pin).UId.Name ==  PinNames.Result) //2
+		                          				if( Part.Gate is IFLDMaxLenGate && Pin.UId.Name ==  PinNames.Result) //2
 		                          				{
 		                          					TypeClass tc = ((IFLDMaxLenGate)Part.Gate).FormalOutputType(Part.SrcType);
 		                          					splSwType = Net.Dependency.OperandTypeConverter.GetSplType(tc, 0, tc.ToString());
