@@ -141,7 +141,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
             // the caller which case applies.
             enEno = true;
             bool found = false;
-            if (((long)((IdentDOLExternal.Ident.IIdent)instruction).IdentState & AvailableIdentStateMask) != 0L)
+            if (((long)instruction.IdentState & AvailableIdentStateMask) != 0L)
             {
                 found = true;
                 enEno = instruction.LibraryElementServices.EnEno;
@@ -159,7 +159,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
             bool found = false;
             // Both the internal interface and an available ident state are required. Otherwise the
             // result is false and the default is used.
-            if (instruction is IdentDOLInternal.Ident.IInstructionInternal && ((long)((IdentDOLExternal.Ident.IIdent)instruction).IdentState & AvailableIdentStateMask) != 0L)
+            if (instruction is IdentDOLInternal.Ident.IInstructionInternal && ((long)instruction.IdentState & AvailableIdentStateMask) != 0L)
             {
                 found = true;
                 enoIsDeactivateable = ((IdentDOLInternal.Ident.IInstructionInternal)instruction).LibraryElementServices.EnoIsDeactivateable;
