@@ -394,7 +394,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
             // A null list counts as not containing the part, so the result is then true for any
             // part-driven wire.
             if (genList == null || !genList.Contains(
-                (IGenerate)(connection as IFLDPartConnection).Part))
+                (connection as IFLDPartConnection).Part))
             {
                 return true;
             }
