@@ -148,7 +148,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             if (wire.AccessHelper.ConnectionCount == 2
                 && wire.Connections[0] is IFLDReference
                 && wire.Connections[1] is IFLDPartConnection
-                && ((IHasKey<IFLDPartConnectionInternalUId>)((IFLDPartConnection)wire.Connections[1]).Pin).UId.Equals(PinNames.P09Q)
+                && ((IFLDPartConnection)wire.Connections[1]).Pin.UId.Equals(PinNames.P09Q)
                 && ((IFLDPartConnection)wire.Connections[1]).Part.GateFacade.GateType == GateInterface.GateTypeInternal.Coil
                 && (!((ICalcNetworkData)((IFLDPartConnection)wire.Connections[1]).Part.ClientData).Determined
                 || !((ICalcNetworkData)((IFLDPartConnection)wire.Connections[1]).Part.Connections.Values[2].ClientData).Determined))
