@@ -415,7 +415,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                         // A reference that drives a coil's operand pin is recorded as negated,
                         // meaning the coil writes that operand rather than reading it.
                         if (partControl.Part.GateFacade.IsCoilType()
-                            && (((IHasKey<IFLDPartConnectionInternalUId>)partControl.Pin).UId == ((IHasKey<IFLDPartConnectionInternalUId>)partControl.Part.GateFacade.GetOperandPin()).UId))
+                            && (partControl.Pin.UId == partControl.Part.GateFacade.GetOperandPin().UId))
                         {
                             negated = true;
                         }
