@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             // string that does not parse as a version after the first character makes the Version
             // constructor throw.
             var instructionVersion = new Version(libraryElementServicesInternal.DisplayVersion.Substring(1));
-            IBaseIdentManager identManager = ((IIdent)instruction).IdentManager;
+            IBaseIdentManager identManager = instruction.IdentManager;
             VELVOTROInfo targetInfo = identManager?.ExternalContext?.ContextBL?.PLC;
 
             // Example: DisplayVersion "V2.1" becomes Version 2.1 and qualifies; "V2.0" does not.
