@@ -495,7 +495,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             // returned in src.
             IConvertibleOperand cvrOutLoc = plusFrag.DebugInfo.ReadInConvertibleOperand(con.Wire);
             cvrOutLoc.SrcOperand.Attach(con.Wire);
-            convertHelper.ConvertIfNeeded(con, (IIdent)con.Wire.PlusGeneratorWireData().Reference.Operand, BlockLogicError.BLErrOpConversionNotPossible, out src, 0, cvrOutLoc.AfterConvertCallback);
+            convertHelper.ConvertIfNeeded(con, con.Wire.PlusGeneratorWireData().Reference.Operand, BlockLogicError.BLErrOpConversionNotPossible, out src, 0, cvrOutLoc.AfterConvertCallback);
 
             IReference instance = GetIecTimerCounterInstanceReference(con.Part);
             TypeClass opTypeClass = typeClass;
