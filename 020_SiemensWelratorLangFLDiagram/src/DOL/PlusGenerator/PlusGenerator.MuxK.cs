@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             IIdent pinOutIdent = pinOutCon.Wire.PlusGeneratorWireData().Reference.Ident;
             // Storage for the output is prepared before any input conversion; pinOutIdent is
             // replaced by the identifier the converter hands back.
-            implicitConverter.SetUpStorage(in0con, (IFLDWireConnection)in1con, pinOutIdent as IOperand, out pinOutIdent, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.SwTargetTypeNotAllowed, part, true);
+            implicitConverter.SetUpStorage(in0con, in1con, pinOutIdent as IOperand, out pinOutIdent, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.SwTargetTypeNotAllowed, part, true);
 
             IPlusStatement selStatement = null;
             bool first = true;
