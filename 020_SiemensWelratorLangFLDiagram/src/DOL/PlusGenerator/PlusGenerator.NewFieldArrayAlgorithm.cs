@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 				// the value passed in.
 				if (globalOperand != null)
 				{
-					List<IIECPLObject> blocks = ((ITargetInfoProvider) logic).PLC.Lookup.FindBlocksByAddress(BlockClass.BC_DB, globalOperand.DBNumber);
+					List<IIECPLObject> blocks = logic.PLC.Lookup.FindBlocksByAddress(BlockClass.BC_DB, globalOperand.DBNumber);
 					if (blocks != null && 1 == blocks.Count)
 					{
 						logic = blocks[0];
@@ -460,7 +460,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 			{
 				nativeIndirect =
 					(compilerTempIdentProvider.IdentManager.IdentFactory as INativeIdentFactory)
-						.CreateNativeIndirect(((IIdent) variantOrPointer).RefId, offset, true, isTypeSafe,
+						.CreateNativeIndirect(variantOrPointer.RefId, offset, true, isTypeSafe,
 							ParentSpecificStatement.NEVER);
 			}
 			//The nativeIndirect is created but not set.
