@@ -237,14 +237,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             {
                 int lowIndex;
                 int highIndex;
-                if (con.Net.Dependency.IdentInfo.GetArrayInfo(con.Net.Dependency.IdentManager, (IIdent)d, out lowIndex, out highIndex) && highIndex < ((IConstant)e).ConstantValue.S7IntVal + lowIndex)
+                if (con.Net.Dependency.IdentInfo.GetArrayInfo(con.Net.Dependency.IdentManager, d, out lowIndex, out highIndex) && highIndex < ((IConstant)e).ConstantValue.S7IntVal + lowIndex)
                 {
                     throw new PlusGeneratorException("exceeded array bounds");
                 }
 
             }            
 
-            debugExpr = plusFrag.DebugInfo.ReadOperand((IIdent)e, e.Type.TypeClass).Attach(exprWire, e.Type.TypeClass, null);
+            debugExpr = plusFrag.DebugInfo.ReadOperand(e, e.Type.TypeClass).Attach(exprWire, e.Type.TypeClass, null);
 
             IPlusStatement call = plusFrag.GeneratesWithType(rettype, PlusOperator.CallBitField, con, d.ToReference(d1.UId), opcode.ToReference(con.GetLanguageElementId()), e.ToReference(e1.UId));
             // The opcode constant is only needed by this call, so its lifetime ends at this
@@ -420,7 +420,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                     var op = PlusOperator.AssignZero;
                     frag.Generates(op, con, callPart.TempForFormalQOutput);
                     frag.CreateDebugInfoForDisabledEnCall(call.CallInfo);
-                    var valueDeb = frag.DebugInfo.ReadOperand(callPart.TempForFormalQOutput, TypeClass.BOOL).Attach((IFLDPart)callPart);
+                    var valueDeb = frag.DebugInfo.ReadOperand(callPart.TempForFormalQOutput, TypeClass.BOOL).Attach(callPart);
                     // A wire with exactly two connections means this box is the only element in
                     // the rung, so the RLO for debugging is taken from the Q output temp.
                     if (con.Wire.Connections.Count == 2)//fake output will be used to get the rlo dependent on eno.
