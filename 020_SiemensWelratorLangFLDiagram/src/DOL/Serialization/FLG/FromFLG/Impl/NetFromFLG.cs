@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLG.FromFLG.Impl
       // Labels are references kept in Labels, not in References. The decorated editor label is
       // requested only when the lambda runs.
       ReferenceFromFLG referenceBase = (ReferenceFromFLG) this.Factory.GetNewReferenceBase(this, (Func<IExchangeReferenceCurrent>) (() => this.NetExchangeToDecorate.AddLabel()));
-      ((NetBaseCurrent) this).Labels.Add((ReferenceBaseCurrent) referenceBase);
+      ((NetBaseCurrent) this).Labels.Add(referenceBase);
       return (IExchangeReferenceForFLG) referenceBase;
     }
 
@@ -35,28 +35,28 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLG.FromFLG.Impl
       // Plain, call and instruction parts all go into the one Parts list in the order they are
       // added.
       PartFromFLG partBase = (PartFromFLG) this.Factory.GetNewPartBase(this, (Func<IExchangePartCurrent>) (() => this.NetExchangeToDecorate.AddPart()));
-      ((NetBaseCurrent) this).Parts.Add((PartBaseCurrent) partBase);
+      ((NetBaseCurrent) this).Parts.Add(partBase);
       return (IExchangePartForFLG) partBase;
     }
 
     IExchangeCallPartForFLG IExchangeNetForFLG.AddCallPart()
     {
       CallPartFromFLG partBase = (CallPartFromFLG) this.Factory.GetNewCallPartBase(this, (Func<IExchangeCallPartCurrent>) (() => this.NetExchangeToDecorate.AddCallPart()));
-      ((NetBaseCurrent) this).Parts.Add((PartBaseCurrent) partBase);
+      ((NetBaseCurrent) this).Parts.Add(partBase);
       return (IExchangeCallPartForFLG) partBase;
     }
 
     IExchangeInstructionPartForFLG IExchangeNetForFLG.AddInstructionPart()
     {
       InstructionPartFromFLG partBase = (InstructionPartFromFLG) this.Factory.GetNewInstructionPartBase(this, (Func<IExchangeInstructionPartCurrent>) (() => this.NetExchangeToDecorate.AddInstructionPart()));
-      ((NetBaseCurrent) this).Parts.Add((PartBaseCurrent) partBase);
+      ((NetBaseCurrent) this).Parts.Add(partBase);
       return (IExchangeInstructionPartForFLG) partBase;
     }
 
     IExchangeReferenceForFLG IExchangeNetForFLG.AddReference()
     {
       ReferenceFromFLG referenceBase = (ReferenceFromFLG) this.Factory.GetNewReferenceBase(this, (Func<IExchangeReferenceCurrent>) (() => this.NetExchangeToDecorate.AddReference()));
-      ((NetBaseCurrent) this).References.Add((ReferenceBaseCurrent) referenceBase);
+      ((NetBaseCurrent) this).References.Add(referenceBase);
       return (IExchangeReferenceForFLG) referenceBase;
     }
 
@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLG.FromFLG.Impl
       // Wires are created directly rather than through the factory, so an override of
       // GetNewWireBase has no effect on this path.
       WireFromFLG wireBase = new WireFromFLG(this, (Func<IExchangeWireCurrent>) (() => this.NetExchangeToDecorate.AddWire()));
-      ((NetBaseCurrent) this).Wires.Add((WireBaseCurrent) wireBase);
+      ((NetBaseCurrent) this).Wires.Add(wireBase);
       return (IExchangeWireForFLG) wireBase;
     }
   }
