@@ -243,7 +243,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V12
         public IExchangeCallPartV12 AddCallPart()
         {
             IExchangeCallPartV12 part = new CallPartXmlWriterV12(Dependency);
-            m_Parts.Add((IExchangePartV12)part);
+            m_Parts.Add(part);
 
             return part;
         }
@@ -251,7 +251,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V12
         public IExchangeInstructionPartV12 AddInstructionPart()
         {
             IExchangeInstructionPartV12 part = new InstructionPartXmlWriterV12(Dependency);
-            m_Parts.Add((IExchangePartV12)part);
+            m_Parts.Add(part);
 
             return part;
         }
