@@ -247,14 +247,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
         public IExchangeCallPartV14 AddCallPart()
         {
             IExchangeCallPartV14 ret = new CallPartXmlWriterV14(Dependency);
-            m_Parts.Add((IExchangePartV14)ret);
+            m_Parts.Add(ret);
             return ret;
         }
 
         public IExchangeInstructionPartV14 AddInstructionPart()
         {
             IExchangeInstructionPartV14 ret = new InstructionPartXmlWriterV14(Dependency);
-            m_Parts.Add((IExchangePartV14)ret);
+            m_Parts.Add(ret);
             return ret;
         }
 
