@@ -247,13 +247,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
         {
             IExchangeReferenceCurrent calleeRef = newPart.AddCalleeReference();
             calleeRef.AddUId(calleeUId);
-            int calleeRefId = ((IIdent)callPartIdentInfo.TypeOperand).RefId;
+            int calleeRefId = callPartIdentInfo.TypeOperand.RefId;
             calleeRef.AddIdentRefId(calleeRefId);
         }
 
         private void AddBlockInterfaceInfoRefId(IExchangeCallPartCurrent newPart, ICallPartIdentInfo callPartIdentInfo)
         {
-            int infoRefId = ((IIdent)callPartIdentInfo.BlockInterfaceInfo).RefId;
+            int infoRefId = callPartIdentInfo.BlockInterfaceInfo.RefId;
             newPart.AddBlockInterfaceInfoIdentRefId(infoRefId);
         }
     }
