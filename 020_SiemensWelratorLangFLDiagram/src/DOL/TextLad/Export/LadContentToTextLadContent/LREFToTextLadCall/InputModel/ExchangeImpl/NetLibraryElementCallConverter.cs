@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
             var part = m_LibraryCallConverterFactory.CreateInstructionPartLibraryElementCallConverter();
             // Instruction parts and text-ladder call parts share one list, in call order; the cast
             // throws InvalidCastException if a part's data view is not a part base type.
-            m_Parts.Add((IPartLibraryElementCallBaseData)part.Access);
+            m_Parts.Add(part.Access);
             return part.Exchange;
         }
 
@@ -96,7 +96,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
         public IExchangeTextLadCallPartLibraryElementCallConverter AddTextLadCallPart()
         {
             var part = m_LibraryCallConverterFactory.CreateTextLadCallPartLibraryElementCallConverter();
-            m_Parts.Add((IPartLibraryElementCallBaseData) part.Access);
+            m_Parts.Add(part.Access);
             return part.Exchange;
         }
 
