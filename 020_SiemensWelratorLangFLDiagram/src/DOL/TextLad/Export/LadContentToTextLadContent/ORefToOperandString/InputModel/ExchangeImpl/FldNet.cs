@@ -121,14 +121,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
          // The factory returns the data as ICallPartData, so it is cast to IPartData to share the
          // Parts list with plain parts; an object that does not implement IPartData throws
          // InvalidCastException here.
-         Parts.Add( (IPartData)data.Access );
+         Parts.Add( data.Access );
          return data.Exchange;
       }
 
       public IExchangeInstructionPartCurrent AddInstructionPart()
       {
          IFldElement<IExchangeInstructionPartCurrent, IInstructionCallPartData> data = m_Services.Factory.CreateInstructionCallPart();
-         Parts.Add( (IPartData)data.Access );
+         Parts.Add( data.Access );
          return data.Exchange;
       }
 
