@@ -140,7 +140,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
                 // add ^ if necessary
                 accessObjectName.Append(GetDerefCharacter(accessObject, DerefFlags.Value));
                 // add []
-                accessObjectName.Append(GetIndexIdentsName(((IIdent)sematicStorageOperand).IdentManager, accessObject.RefIdIndices));
+                accessObjectName.Append(GetIndexIdentsName(sematicStorageOperand.IdentManager, accessObject.RefIdIndices));
                 // add ^ if necessary
                 accessObjectName.Append(GetDerefCharacter(accessObject, DerefFlags.Index));
             }
