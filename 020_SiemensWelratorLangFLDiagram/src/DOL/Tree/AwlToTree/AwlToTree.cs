@@ -1236,7 +1236,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
                 case TreeOp.CoilR:
                     if (!nodeIn.HasOperand)
                         return true;
-                    else if (((IIdent) nodeIn.TreeReference.Operand).IsValid() || (((IIdent) nodeIn.TreeReference.Operand).IdentState == IdentState.ValuelessSymbol))
+                    else if (((IIdent) nodeIn.TreeReference.Operand).IsValid() || (nodeIn.TreeReference.Operand.IdentState == IdentState.ValuelessSymbol))
                     {
                         if (CurrentToken.Instruction.IsOperandLocal && TreeOp.Connector == nodeIn.Operation)
                             return false;
