@@ -1208,7 +1208,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
                             if (AwlOperator.NOP_0 == nextInstruction.Operation || AwlOperator.U == nextInstruction.Operation) {
                                 // After such a token, a NOP_0 or U with an empty label name stops
                                 // tokenizing.
-                                if (((IStatement)nextInstruction.Statement).Label.Operand.Name.Length == 0)
+                                if (nextInstruction.Statement.Label.Operand.Name.Length == 0)
                                     return false;
                             }
                         }
@@ -1754,7 +1754,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
                     if (instruction == null)
                         break;
                     else {
-                        switch (((IStatement)instruction.Statement).Operation) {
+                        switch (instruction.Statement.Operation) {
                             case AwlOperator.U:
                             case AwlOperator.O:
                             case AwlOperator.X:
