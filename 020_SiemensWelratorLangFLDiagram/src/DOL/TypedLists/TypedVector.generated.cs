@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists
     {
       // The cast picks the IEnumerable<T> constructor, so any IFLDList<T> is copied through
       // enumeration, not only TypedVector<T>.
-      return new TypedVector<T>((IEnumerable<T>)typedVector);
+      return new TypedVector<T>(typedVector);
     }
 
     public static IFLDList<T> Create (IEnumerable<T> typedVector)
