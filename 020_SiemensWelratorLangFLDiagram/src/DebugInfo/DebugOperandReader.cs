@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
 
             if (identManager != null)
             {
-                blockLogicExtractionInterface = ((IBaseIdentManagerInternal)identManager).WorkingContext.DlcResolver.Get<IBlockLogicExtractionInterface>();
+                blockLogicExtractionInterface = identManager.WorkingContext.DlcResolver.Get<IBlockLogicExtractionInterface>();
                 identInfo = blockLogicExtractionInterface.CreateIdentInfo();
                 plusExpandUtilities = blockLogicExtractionInterface.CreatePlusExpandUtilities();
             }
