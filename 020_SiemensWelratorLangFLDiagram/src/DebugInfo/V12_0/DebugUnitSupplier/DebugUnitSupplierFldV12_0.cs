@@ -733,7 +733,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
 		/// <param name="operandType">The type of the operand.</param>
 		public IDebugValueRecalculateableV12_0 GetNewDebugValue(int UId, IDebugJob debugJob, bool isValidIfNoOr = false, DebugInformationSTLClassicV12_0StatusTarget statusTarget = DebugInformationSTLClassicV12_0StatusTarget.None, TypeClass operandType = TypeClass.Unknown)
 		{
-			return GetNewDebugValue(UId, ((IParseConstants)BlockLogicExtractionInterface).CurrentMNemonic, debugJob, CodeBlock, isValidIfNoOr, statusTarget, operandType);
+			return GetNewDebugValue(UId, BlockLogicExtractionInterface.CurrentMNemonic, debugJob, CodeBlock, isValidIfNoOr, statusTarget, operandType);
 		}
 
 		/// <summary>
