@@ -150,7 +150,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.InitialValuesAcquisition.ProDiag.Ident
                 tmpIdent = TargetIdentManager.IdentFactory.CreateIdent(null, instructionNameString, tmpIdent.Scope, AccessModifier.Default);
 
                 // Get TemplateValues from source Instruction and set them at the new IInstruction
-                foreach (var loc in ((IIdentXRefInfo)sourceIdent).Locations)
+                foreach (var loc in sourceIdent.Locations)
                 {
                     IInstructionUsage instUsage = ((IInstruction)sourceIdent).GetInstructionUsageForLocation(loc.NetId, loc.UId);
                     IList<TemplateValue> tmpValue = instUsage.TemplateValueHandler?.GetTemplateValues();
