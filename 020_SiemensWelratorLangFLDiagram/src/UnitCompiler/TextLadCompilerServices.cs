@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
         {
             // The locations are copied to a list first because DeleteLocation changes the ident's
             // location collection while it is being walked.
-            var locations = ((IIdentXRefInfo)ident).Locations.ToList();
+            var locations = ident.Locations.ToList();
 
             for (int i = 0; i < locations.Count; i++)
             {
@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
         {
             // Copied up front for the same reason; only locations in the given network are
             // deleted, others stay.
-            List<CrossRefLocation> locations = ((IIdentXRefInfo)ident).Locations.ToList();
+            List<CrossRefLocation> locations = ident.Locations.ToList();
 
             for (int i = 0; i < locations.Count; i++)
             {
