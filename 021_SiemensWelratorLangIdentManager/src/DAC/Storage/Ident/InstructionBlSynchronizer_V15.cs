@@ -37,9 +37,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 
             // Only the Index is compared. A FixedIndex that differs in any other way but has the
             // same Index is not written.
-            if (((IIdentPrivate)castedIdent).StorageIdentifier.ExternalLinkId.Index != newIndex.Index)
+            if (castedIdent.StorageIdentifier.ExternalLinkId.Index != newIndex.Index)
             {
-                ((IIdentPrivate)castedIdent).StorageIdentifier.ExternalLinkId = newIndex;
+                castedIdent.StorageIdentifier.ExternalLinkId = newIndex;
             }
         }
 
