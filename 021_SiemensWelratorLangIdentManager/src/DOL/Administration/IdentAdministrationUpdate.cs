@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
       if (changes == null)
         throw new ArgumentNullException("changes");
       // Only idents with a positive RefId can be administrated, since GetById below keys on it.
-      if (((IIdent)ident).RefId <= 0)
+      if (ident.RefId <= 0)
         throw new ArgumentException("No update notifications expected for idents with RefId 0 or negative RefId", "ident");
 
       // exit conditions
@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
       // are set as well.
       if (changes.HasFlag(BaseIdentAttributes.StoredCommentId)) // internal use only (LiteralConstants)
         return; // no change of administrated data
-      IIdentAdministrationItem administratedItem = m_IdentAdministration.GetById(((IIdent)ident).RefId);
+      IIdentAdministrationItem administratedItem = m_IdentAdministration.GetById(ident.RefId);
       if (administratedItem == null)
         return; // nothing has to be done because the ident does not exist in administration
       
