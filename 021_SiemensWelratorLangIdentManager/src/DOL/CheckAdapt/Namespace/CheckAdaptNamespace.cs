@@ -85,7 +85,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.CheckAdapt.Namespace
             {
                 case NamespaceChangeKind.Set:
                 case NamespaceChangeKind.Removed:
-                    bool identIsPublic = ((IIdent)ident).Scope == OperandScope.Public;
+                    bool identIsPublic = ident.Scope == OperandScope.Public;
                     // For Set and Removed the namespace of the ident is not checked; public idents
                     // and FB type blocks are always affected.
                     return identIsPublic || (ident is IFBTBlock);
