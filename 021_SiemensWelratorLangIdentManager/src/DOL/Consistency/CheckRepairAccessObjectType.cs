@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             foreach (IIdent ident in ((IIdentManagerExternal)m_IdentManager).GetIdentsByType(typeof(ISimaticStorage), true, IdentSearchMode.Persistent))
             {
                 ISimaticStorage simaticStorage = ident as ISimaticStorage;
-                if (simaticStorage != null && (!m_IndexedCheckResult.ContainsKey(((IIdent)simaticStorage).RefId) || !IdentIsCheckedCompletely(simaticStorage)))
+                if (simaticStorage != null && (!m_IndexedCheckResult.ContainsKey(simaticStorage.RefId) || !IdentIsCheckedCompletely(simaticStorage)))
                 {
                     yield return simaticStorage;
                 }
@@ -186,7 +186,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                 return blockAccess.GeneralBlockAccessImpl.CompleteIdentCheckIsRequired(false, timeStamps, typeOperand, typeOperand.IsStillLinkedToTheSameBlock);
             }
             IInterfaceAccess interfaceAccess = simaticStorage as IInterfaceAccess;
-            return interfaceAccess == null || MakeUtilities.ShouldMakeBlock(((IIdent)interfaceAccess).IdentManager.ExternalContext.ContextObject);
+            return interfaceAccess == null || MakeUtilities.ShouldMakeBlock(interfaceAccess.IdentManager.ExternalContext.ContextObject);
         }
     }
 }
