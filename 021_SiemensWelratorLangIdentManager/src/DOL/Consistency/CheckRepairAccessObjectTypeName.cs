@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                 result = false;
                 if (logErrors)
                 {
-                    LogErrorTypeName(inconsistentObject.Key, ((IBaseAccessObject)inconsistentObject.Key).Type.Name, inconsistentObject.Value.Name);
+                    LogErrorTypeName(inconsistentObject.Key, inconsistentObject.Key.Type.Name, inconsistentObject.Value.Name);
                 }
             }
             return result;
@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             }
             foreach (KeyValuePair<IAccessObjectPrivate, IImType> inconsistentObject in GetInconsistentObjects(objectsToCheck))
             {
-                LogRepairTypeName(inconsistentObject.Key, ((IBaseAccessObject)inconsistentObject.Key).Type.Name, inconsistentObject.Value.Name);
+                LogRepairTypeName(inconsistentObject.Key, inconsistentObject.Key.Type.Name, inconsistentObject.Value.Name);
                 inconsistentObject.Key.ImType = inconsistentObject.Value;
             }
             return true;
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         {
             foreach (KeyValuePair<IAccessObjectPrivate, IImType> item in objectsToCheck)
             {
-                ISplSwType type = ((IBaseAccessObject)item.Key).Type;
+                ISplSwType type = item.Key.Type;
                 // A null name on either side never counts as inconsistent. This also keeps
                 // Regex.Replace from receiving null.
                 if (type.Name != null && item.Value.Name != null && TypeNameDiffersByWhiteSpaces(type, item.Value))
