@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                 result = false;
                 if (logErrors)
                 {
-                    LogErrorRid(inconsistentObject.Key, ((IBaseAccessObject)inconsistentObject.Key).Type.Rid, inconsistentObject.Value.Rid);
+                    LogErrorRid(inconsistentObject.Key, inconsistentObject.Key.Type.Rid, inconsistentObject.Value.Rid);
                 }
             }
             return result;
@@ -93,7 +93,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             }
             foreach (KeyValuePair<IAccessObjectPrivate, IImType> inconsistentObject in GetInconsistentObjects(objectsToCheck))
             {
-                LogRepairRid(inconsistentObject.Key, ((IBaseAccessObject)inconsistentObject.Key).Type.Rid, inconsistentObject.Value.Rid);
+                LogRepairRid(inconsistentObject.Key, inconsistentObject.Key.Type.Rid, inconsistentObject.Value.Rid);
                 inconsistentObject.Key.ImType = inconsistentObject.Value;
             }
             return true;
@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                 {
                     break;
                 }
-                if (((IBaseAccessObject)item.Key).Type.Rid != item.Value.Rid)
+                if (item.Key.Type.Rid != item.Value.Rid)
                 {
                     yield return item;
                 }
@@ -159,13 +159,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// </summary>
         private bool IsArrayOfTypeUdt(IAccessObjectPrivate objectToCheck)
         {
-            if (((IBaseAccessObject)objectToCheck).Type.TypeClass != TypeClass.Array)
+            if (objectToCheck.Type.TypeClass != TypeClass.Array)
             {
                 return false;
             }
-            if (((IBaseAccessObject)objectToCheck).ArrayType.TypeClass != (TypeClass)37)
+            if (objectToCheck.ArrayType.TypeClass != (TypeClass)37)
             {
-                return ((IBaseAccessObject)objectToCheck).ArrayType.TypeClass == (TypeClass)45;
+                return objectToCheck.ArrayType.TypeClass == (TypeClass)45;
             }
             return true;
         }
