@@ -170,7 +170,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             }
             // The back-reference is valid only if the referring ident still lists this ident among
             // the idents it depends on; otherwise the link is one-sided and stale.
-            return !((IIdentInternal) backRefIdent).GetIdents_ThisIdent_DependsOn(true).Contains((DOLExternal.Ident.IIdent) checkedIdent);
+            return !((IIdentInternal) backRefIdent).GetIdents_ThisIdent_DependsOn(true).Contains(checkedIdent);
         }
 
         private IEnumerable<int> GetBackReferencesOfIdent(IdentBl.Ident ident)
