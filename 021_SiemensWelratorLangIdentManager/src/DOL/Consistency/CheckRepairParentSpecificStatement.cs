@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             {
                 foreach(KeyValuePair<ISimaticStorage, ParentSpecificStatement> welratorStorage in m_WelratorStoragesToRepair)
                 {
-                    int refId = ((IIdent)welratorStorage.Key).RefId;
+                    int refId = welratorStorage.Key.RefId;
                     string identCategory = welratorStorage.Key.GetType().Name;
                     string currentValue  = welratorStorage.Key.ParentSpecificStatement.ToString();
                     string expectedValue = welratorStorage.Value.ToString();
