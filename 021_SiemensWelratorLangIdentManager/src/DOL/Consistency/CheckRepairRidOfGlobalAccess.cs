@@ -59,9 +59,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         /// </summary>
         private bool IdentContainsWrongRid(IGlobalAccess globalAccessIdent, IMember member)
         {
-            return (((ISimaticStorage)globalAccessIdent).AccessModifier == IEC_Modifier.NONE) &&
+            return (globalAccessIdent.AccessModifier == IEC_Modifier.NONE) &&
                    ((TypeDataUtilities.OperandSoftwareType(member.TypeData).Rid) !=
-                    (((IOperand)globalAccessIdent).Type.Rid));
+                    (globalAccessIdent.Type.Rid));
         }
 
         private void RepairRidOnErroneousIdent(IGlobalAccess globalAccessIdent, IMember member)
