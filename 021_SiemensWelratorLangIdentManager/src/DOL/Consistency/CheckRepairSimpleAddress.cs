@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                 //Ident could be NOT modified due to upgrade of files
                 //The Idents ModificationTime was set to the last saving time of the block during the upgrade due to issues with ModifiedTime at compilation
                 //We have to check now if the block is modified and therefore can be included in the check
-                IIECPLObject iecControlObject = ((IBaseIdentManager)simpleAccIdent.IdentManagerPrivate).ExternalContext.ContextObject.GetIECPLObject();
+                IIECPLObject iecControlObject = simpleAccIdent.IdentManagerPrivate.ExternalContext.ContextObject.GetIECPLObject();
 
                 if (iecControlObject == null)
                 {
