@@ -455,7 +455,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             using (m_IdentManager.OpenTransaction())
             {
                 var locationsToDelete = new List<CrossRefLocation>();
-                var locations = ((IIdentXRefInfo)ident).Locations.ToList();
+                var locations = ident.Locations.ToList();
                 foreach (var location in locations)
                 {
                     if (location.UId == ReservedUId)
