@@ -376,7 +376,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             {
                 m_Writer.WriteAttributeString("ConstantValue", ident.ConstantValue.Value.ToString());
             }
-            WriteOperandSoftwareTypeToXml(((IOperand)ident).Type);
+            WriteOperandSoftwareTypeToXml(ident.Type);
             var expr = (Expression)ident;
             WriteImTypeToXml(expr.ImType);
             m_Writer.WriteEndElement();
@@ -637,7 +637,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
         public override void Visit_NamedValueTypeIdent(INamedValueTypeIdent namedValueTypeIdent)
         {
             m_Writer.WriteStartElement("NamedValueType");
-            m_Writer.WriteAttributeString("Type", ((IOperand)namedValueTypeIdent).Type.TypeClass.ToString());
+            m_Writer.WriteAttributeString("Type", namedValueTypeIdent.Type.TypeClass.ToString());
             m_Writer.WriteAttributeString("TypeRId", namedValueTypeIdent.TypeRId.ToString());
             m_Writer.WriteAttributeString("AccessQualifier", ((INamedValueTypeIdentInternal)namedValueTypeIdent).AccessQualifier.ToString());
             IInitInfo defaultValue = namedValueTypeIdent.DefaultValue;
