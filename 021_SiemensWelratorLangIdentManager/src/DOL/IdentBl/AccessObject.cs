@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
 
 			// A persistent ident (RefId > 0) must not refer to temporary index idents, which have
 			// negative ids.
-			if (simStorIdent != null && ((IIdent)simStorIdent).RefId > 0 && RefIdIndices != null && RefIdIndices.Length > 0)
+			if (simStorIdent != null && simStorIdent.RefId > 0 && RefIdIndices != null && RefIdIndices.Length > 0)
 				foreach (var index in RefIdIndices)
 				{
 					if (index < 0)
@@ -293,7 +293,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
 
 				for (var i = 0; i < RefIdIndices.Length; i++)
 				{
-					var ident = ((IIdent)SimaticStorageIdent).IdentManager.Get(RefIdIndices[i]);
+					var ident = SimaticStorageIdent.IdentManager.Get(RefIdIndices[i]);
 
 					// Ids that do not resolve leave a null entry at that position.
 					if (ident != null)
@@ -379,7 +379,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
 
 			foreach (var idxId in RefIdIndices)
             {
-				var indexIdent = ((IIdent) SimaticStorageIdent).IdentManager.Get(idxId);
+				var indexIdent = SimaticStorageIdent.IdentManager.Get(idxId);
 				if (indexIdent == null)
                 {
 					// Every index id must resolve; an unknown id throws rather than being treated
