@@ -469,7 +469,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             // FormatConstant is tried with the ident's type class first, then with the enum type
             // class if that gives null.
-            FormatHelper formatHelper = FormatHelper.New(((IBaseIdentManagerInternal)BaseIdentManagerPrivate).Target);
+            FormatHelper formatHelper = FormatHelper.New(BaseIdentManagerPrivate.Target);
             Mnemonic mnemon = (mnemonic == Mnemonic.Undefined) ? ExtractionInterface.CurrentMNemonic : mnemonic;
 
             return formatHelper.FormatConstant(ConstantValue, Type.TypeClass, mnemon, FormatFlags)
