@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 IDataBlock dataBlock = Siemens.Welrator.PlcLanguages.BlockLogic.IecplUtilities.TryGetBlockBL<IDataBlock>(blockObject);
                 // Library versions are only checked offline, so an ident under an online parent
                 // keeps its state.
-                if (dataBlock != null && !((DOLInternal.Workflow.IBaseIdentManagerInternal)BaseIdentManagerPrivate).HasOnlineParent)
+                if (dataBlock != null && !BaseIdentManagerPrivate.HasOnlineParent)
                 {
                     TempIdentState = LibraryVersionChecker.CheckLibraryVersion(dataBlock, LibraryService, TempIdentState);
                 }
@@ -173,7 +173,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// <summary>
         /// The library service is loaded on first use and then reused.
         /// </summary>
-        private VELVOTROLibraryServiceInternal LibraryService => m_LibraryService ?? (m_LibraryService = ((DOLInternal.Workflow.IBaseIdentManagerInternal)BaseIdentManagerPrivate).WorkingContext.DlcManager.Load("BlockLogic.PLCLibraryService") as VELVOTROLibraryServiceInternal);
+        private VELVOTROLibraryServiceInternal LibraryService => m_LibraryService ?? (m_LibraryService = BaseIdentManagerPrivate.WorkingContext.DlcManager.Load("BlockLogic.PLCLibraryService") as VELVOTROLibraryServiceInternal);
 
         public override bool IsValid()
         {
@@ -232,7 +232,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             // relation whose usage kind comes from the access kind.
             using (BaseIdentManagerPrivate.Transaction())
             {
-                Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XrefSourceObjectDescription sourceObject = new Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XrefSourceObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject as Siemens.Automation.Basics.Browsing.IBrowsable), ((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject, xrefLocation);
+                Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XrefSourceObjectDescription sourceObject = new Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XrefSourceObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(m_IdentManager.ExternalContext.ContextObject as Siemens.Automation.Basics.Browsing.IBrowsable), m_IdentManager.ExternalContext.ContextObject, xrefLocation);
                 ICoreObject blockObject = GetBlock();
                 Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XrefObjectDescription destinationObject = new Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XrefObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(blockObject as Siemens.Automation.Basics.Browsing.IBrowsable), blockObject);
                 Siemens.Automation.XRef.Data.XRefRelationType xRefRelationType = Siemens.Automation.XRef.Data.XRefRelationType.UsedBy;
@@ -253,7 +253,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     ICoreObject blockObject = GetBlock();
                     if (blockObject != null)
                     {
-                        Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XrefSourceObjectDescription sourceObject = new Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XrefSourceObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject as Siemens.Automation.Basics.Browsing.IBrowsable), ((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject, xrefLocation);
+                        Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XrefSourceObjectDescription sourceObject = new Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XrefSourceObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(m_IdentManager.ExternalContext.ContextObject as Siemens.Automation.Basics.Browsing.IBrowsable), m_IdentManager.ExternalContext.ContextObject, xrefLocation);
                         XRefObjectType supportedXRefObjectType = IecplXRefSupportUtil.GetSupportedXRefObjectType(blockObject as Siemens.Automation.Basics.Browsing.IBrowsable);
                         ICoreObject destinationBlock = blockObject;
                         Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XrefObjectDescription destinationObject = new Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.XrefObjectDescription(supportedXRefObjectType, destinationBlock);
