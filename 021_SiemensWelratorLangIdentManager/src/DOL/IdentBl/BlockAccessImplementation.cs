@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
 
       this.StorageIdent.AbsOffset = this.StorageIdent.CalculateAbsOffset(bitOffset, hiWord);
-      this.StorageIdent.AdaptAccessObjects(member, (DOLExternal.Ident.IIdent) this.CurrentIdent.GetBlockIdent());
+      this.StorageIdent.AdaptAccessObjects(member, this.CurrentIdent.GetBlockIdent());
 
       // Only accesses without an explicit access modifier take their size from the member. With a
       // modifier the bit size stays as it is.
