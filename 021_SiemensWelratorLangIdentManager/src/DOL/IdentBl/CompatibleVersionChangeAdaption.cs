@@ -180,7 +180,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             // The forced-update flag is looked for both in the passed check result and in the
             // ident's stored state; missing from both means no adaption.
             return !this.m_CurrentCheckResult.HasFlag(IdentStates.Incompatibilities_ForcedUpdate_OnCurrentTarget)
-                   && !((IIdentPrivate)this.m_InstructionIdent).IdentState.HasFlag(IdentStates.Incompatibilities_ForcedUpdate_OnCurrentTarget);
+                   && !this.m_InstructionIdent.IdentState.HasFlag(IdentStates.Incompatibilities_ForcedUpdate_OnCurrentTarget);
         }
     }
 }
