@@ -345,7 +345,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
       // Only a different ident registered under the new name in this scope triggers a merge;
       // finding this same constant (equal RefId) means the rename collides with nothing.
-      if (identFromSymbolicDictionary != null && ((IIdent)identFromSymbolicDictionary).RefId != RefId)
+      if (identFromSymbolicDictionary != null && identFromSymbolicDictionary.RefId != RefId)
       {
         //if there is an Ident at destination 
         //  -> move it there
@@ -363,7 +363,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
         // The merge happens only if the adapted destination is still a Constant and still carries
         // the new name; otherwise this constant stays out of the dictionary here.
-        if ((identFromSymbolicDictionary as Constant != null) && ((IIdent)identFromSymbolicDictionary).Name.Equals(newName))
+        if ((identFromSymbolicDictionary as Constant != null) && identFromSymbolicDictionary.Name.Equals(newName))
         {
           //in case that the destination Ident that we located in the database is a Constant.
           // -> Merge both into each other
@@ -376,7 +376,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
           identDictionaryFacade.Add(this);
 
           //To have the same state for both constants. -> shift to the consant that stays and is being adapted by the topOrder method structure.
-          MergeIdent((IIdent)identFromSymbolicDictionary, mergedIdentList, false, true);
+          MergeIdent(identFromSymbolicDictionary, mergedIdentList, false, true);
         }
       }
     }
