@@ -302,7 +302,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
             absString = "DB" + db.Number + ".???";
           }
           else {
-            absString = DisplayStringUtilities.GetAbsString(db.Number, OperandRange.DataBlock, width, (int)AbsOffset, explicitBitAccess, ((IParseConstants)BaseIdentManagerPrivate.ExtractionInterface).MNemonicConstants);
+            absString = DisplayStringUtilities.GetAbsString(db.Number, OperandRange.DataBlock, width, (int)AbsOffset, explicitBitAccess, BaseIdentManagerPrivate.ExtractionInterface.MNemonicConstants);
             if (Width == OperandWidth.Bit || Width == OperandWidth.StringChar) {
               return "P#" + absString;
             }
