@@ -218,7 +218,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 		internal override void CheckInternal(bool checkDeep = false)
 		{
 			IdentStates charCheckStatus;
-			charCheckStatus = RevalidateCharStringConstant(((IBaseIdentManagerInternal)BaseIdentManagerPrivate).WorkingContext, ConstantValue, StringValue);
+			charCheckStatus = RevalidateCharStringConstant(BaseIdentManagerPrivate.WorkingContext, ConstantValue, StringValue);
 
 			if (charCheckStatus != IdentStates.Valid)
 			{
@@ -315,7 +315,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 				return;
 			}
 
-			IInitInfo init = ParseInitValue(imConstant.Value, GetValueOperandType(), ((IBaseIdentManagerInternal)BaseIdentManagerPrivate).WorkingContext);
+			IInitInfo init = ParseInitValue(imConstant.Value, GetValueOperandType(), BaseIdentManagerPrivate.WorkingContext);
 
 			if (null == init)
 			{
