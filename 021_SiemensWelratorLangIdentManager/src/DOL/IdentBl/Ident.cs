@@ -188,7 +188,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             }
         }
 
-        protected ICoreObject Target => ((IBaseIdentManagerInternal)BaseIdentManagerPrivate).Target;
+        protected ICoreObject Target => BaseIdentManagerPrivate.Target;
 
         #endregion
 
@@ -284,7 +284,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
 
         internal IParseConstants ExtractionInterface => ((IWorkingContextServiceFacade)WorkingContextExtensionFacade.Instance).GetCommonService<IParseConstants>
-            (((IBaseIdentManagerInternal)BaseIdentManagerPrivate).WorkingContext);
+            (BaseIdentManagerPrivate.WorkingContext);
 
         #region IdentEvent
 
@@ -900,7 +900,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
         public virtual string GetSymbolicIdentString()
         {
-            return ((IBaseIdentManagerInternal)BaseIdentManagerPrivate).IdentDisplayStringProvider
+            return BaseIdentManagerPrivate.IdentDisplayStringProvider
                 .GetDisplayString(this, new IdentStringConfiguration(false, false));
         }
 
@@ -1469,7 +1469,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             // The lifetime id is taken from the manager so IsDeleted reports true once the
             // manager's id changes.
             m_IdentLifeTimeId = ((IBaseIdentManagerPrivate)mgr).IdentLifeTimeId;
-            var visitor = new IdentInitializationVisitor(((IBaseIdentManagerInternal)m_IdentManager).WorkingContext, m_IdentManager.Context);
+            var visitor = new IdentInitializationVisitor(m_IdentManager.WorkingContext, m_IdentManager.Context);
             Accept(visitor);
         }
 
