@@ -262,7 +262,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             IIdentPrivate stample = (IIdentPrivate)BaseIdentManagerPrivate.FindIndirectDBAccess(false, interfaceAccess, AbsOffset, Width);
             
             // A hit with the same RefId is this ident itself and is not merged.
-            if (stample != null && ((IIdent)stample).RefId != RefId)
+            if (stample != null && stample.RefId != RefId)
             {
                 // The stample is adapted and resolved to its merged result first, so the display
                 // compare and merge work on its current state.
