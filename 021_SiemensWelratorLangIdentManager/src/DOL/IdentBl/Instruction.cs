@@ -965,8 +965,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             // Source and target are built the same way in AddLocationToXrefDataBase and
             // DeleteLocationFromXrefDataBase, so a delete matches the entry that was added.
             var source = new XrefSourceObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(
-                ((IBaseIdentManager) m_IdentManager).ExternalContext.ContextObject as Automation.Basics.Browsing.IBrowsable),
-                ((IBaseIdentManager) m_IdentManager).ExternalContext.ContextObject, xrefLocation);
+                m_IdentManager.ExternalContext.ContextObject as Automation.Basics.Browsing.IBrowsable),
+                m_IdentManager.ExternalContext.ContextObject, xrefLocation);
 
             // The target is the library proxy, which can be null, tagged as a block instance and
             // keyed by RefId.
@@ -987,8 +987,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         public override void DeleteLocationFromXrefDataBase(CrossRefLocation xRefLocation)
         {
             var source = new XrefSourceObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(
-                ((IBaseIdentManager) m_IdentManager).ExternalContext.ContextObject as Automation.Basics.Browsing.IBrowsable),
-                ((IBaseIdentManager) m_IdentManager).ExternalContext.ContextObject, xRefLocation);
+                m_IdentManager.ExternalContext.ContextObject as Automation.Basics.Browsing.IBrowsable),
+                m_IdentManager.ExternalContext.ContextObject, xRefLocation);
 
             var target = new XrefObjectDescription(
                 (Automation.XRef.Data.XRefObjectType) (Enum) SPLXRefObjectType.WELRATOR_IC_BLOCK_INSTANCE,
