@@ -201,7 +201,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             {
                 return string.Empty;
             }
-            return ((IBaseIdentManagerInternal)BaseIdentManagerPrivate).IdentDisplayStringProvider.GetDisplayString(this, new IdentStringConfiguration());
+            return BaseIdentManagerPrivate.IdentDisplayStringProvider.GetDisplayString(this, new IdentStringConfiguration());
         }
 
         /// <summary>
@@ -1350,7 +1350,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 return;
             }
 
-            var blockDescription = ((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject;
+            var blockDescription = m_IdentManager.ExternalContext.ContextObject;
 
             XrefSourceObjectDescription sourceObjectDescription = new XrefSourceObjectDescription(
                 objType: IecplXRefSupportUtil.GetSupportedXRefObjectType(blockDescription as IBrowsable, null), coreObject: blockDescription, location: xrefLocation);
@@ -1389,8 +1389,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         public override void DeleteLocationFromXrefDataBase(CrossRefLocation xrefLocation)
         {
             XrefSourceObjectDescription sourceObjectDescription = new XrefSourceObjectDescription(
-                objType: IecplXRefSupportUtil.GetSupportedXRefObjectType(((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject as IBrowsable, null),
-                coreObject: ((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject,
+                objType: IecplXRefSupportUtil.GetSupportedXRefObjectType(m_IdentManager.ExternalContext.ContextObject as IBrowsable, null),
+                coreObject: m_IdentManager.ExternalContext.ContextObject,
                 location: xrefLocation);
 
             XRefDataSourceServiceCoordinator.DeleteSourceEntryWithLocation(sourceObjectDescription,
