@@ -151,7 +151,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     localOperand.AccessObjects != null ?
                         GetComplexLexicalIdent(localOperand, localOperand.Scope, localOperand.AccessModifier, mc, identStringConfiguration, strategy) :
                         localOperand.AbsDispString,
-                    ((ISimpleAccess)localOperand).SimAccModifier,
+                    localOperand.SimAccModifier,
                     AccessModifier.None);
             }
 
