@@ -236,7 +236,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 uint bitSize;
                 DerefFlags derefFlags;
 
-                ((Workflow.IdentManager)BaseIdentManagerPrivate).GetAccessObjectInfoOutOfNavigatorItem(navigatorItem as IMember, structurePath[i], ((IMemberBase)navigatorItem).MemberID.IsArrayElement, out indices, out swType, out arraySwType, out offset, out name, out bitSize, out derefFlags, area);
+                ((Workflow.IdentManager)BaseIdentManagerPrivate).GetAccessObjectInfoOutOfNavigatorItem(navigatorItem as IMember, structurePath[i], navigatorItem.MemberID.IsArrayElement, out indices, out swType, out arraySwType, out offset, out name, out bitSize, out derefFlags, area);
 
                 // Each mismatch sets only an IdentModified bit; AdaptAccessObjs acts on exactly
                 // these bits.
