@@ -805,7 +805,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 return;
             }
 
-            ICoreObject externalCoreObject = ((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject;
+            ICoreObject externalCoreObject = m_IdentManager.ExternalContext.ContextObject;
             ICoreObject tRef = StructuredTagAccessData.TagRef;
             ArrayOfUInt arrayOfUInt = new ArrayOfUInt(IdPath);
             int[][] indices = null;
@@ -1064,7 +1064,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
         public override void DeleteLocationFromXrefDataBase(CrossRefLocation xrefLocation)
         {
-            ICoreObject externalCoreObject = ((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject;
+            ICoreObject externalCoreObject = m_IdentManager.ExternalContext.ContextObject;
             XRefDataSourceServiceCoordinator.DeleteSourceEntryWithLocation(new XrefSourceObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(externalCoreObject as IBrowsable), externalCoreObject, xrefLocation), (XRefObjectType)SPLXRefObjectType.BlockTagAccess);
         }
 
