@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 // Each instruction's linked library version adds its own requirement values, so
                 // instructions that come from a library are counted as well.
                 global::System.Guid versionIdOfLinkedProxy = item.LibElementServices.GetVersionIdOfLinkedProxy();
-                IecplPartSymbolInformationValues iecplPartSymbolInformationValues = PLCLibrarySymbolInformation.GetIecplPartSymbolInformationValues(target, (VELVOTROLibraryService)item.LibElementServices.LibraryService, versionIdOfLinkedProxy.ToString());
+                IecplPartSymbolInformationValues iecplPartSymbolInformationValues = PLCLibrarySymbolInformation.GetIecplPartSymbolInformationValues(target, item.LibElementServices.LibraryService, versionIdOfLinkedProxy.ToString());
                 // An instruction adds at most one to each counter, even when it needs the
                 // information itself and through its library part.
                 if (item.IsSymbolInformationRequired || iecplPartSymbolInformationValues.IecplPartSymbolInformationRequired > 0)
@@ -59,7 +59,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             return m_IdentManager
                 .GetIdentsByType(typeof(IInterfaceAccess), deep: true)
-                .SelectMany((IIdent interfaceAccess) => ((IIdentXRefInfo)interfaceAccess).Locations)
+                .SelectMany((IIdent interfaceAccess) => interfaceAccess.Locations)
                 .Count(delegate(CrossRefLocation crossReference)
                 {
                     return crossReference.IsSymbInfoPathAccess();
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// </summary>
         internal void RecountSymbolInformationOnBlock(bool doNotRecountSymbolInformationPath = false)
         {
-            IPlusCodeBlock plusCodeBlock = ((IBaseIdentManager)m_IdentManager).ExternalContext.ContextBL as IPlusCodeBlock;
+            IPlusCodeBlock plusCodeBlock = m_IdentManager.ExternalContext.ContextBL as IPlusCodeBlock;
             if (plusCodeBlock == null)
             {
                 return;
