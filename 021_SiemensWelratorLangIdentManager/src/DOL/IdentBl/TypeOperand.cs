@@ -466,7 +466,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
 
             if (blockObject == null) {
                 IdentStates scopeMarker;
-                IList<ICoreObject> candidates = IdentManagerInternalHelper.FindBlock(((IBaseIdentManager)this.BaseIdentManagerPrivate).ExternalContext.ContextObject, ((IBaseIdentManagerInternal)this.BaseIdentManagerPrivate).HasOnlineParent, this.BlockType, this.Number, false, false, out scopeMarker);
+                IList<ICoreObject> candidates = IdentManagerInternalHelper.FindBlock(this.BaseIdentManagerPrivate.ExternalContext.ContextObject, this.BaseIdentManagerPrivate.HasOnlineParent, this.BlockType, this.Number, false, false, out scopeMarker);
                 switch (candidates.Count) {
                 // No block exists. The state is reset to CheckFailed plus any number-range flag,
                 // keeping only the unit bits.
@@ -687,7 +687,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
                 if (string.IsNullOrEmpty(this.Name)) {
                     // absolut case
                     IdentStates scopeMarker;
-                    candidates = IdentManagerInternalHelper.FindBlock(((IBaseIdentManager)this.BaseIdentManagerPrivate).ExternalContext.ContextObject, ((IBaseIdentManagerInternal)this.BaseIdentManagerPrivate).HasOnlineParent, this.BlockType, this.Number, false, true, out scopeMarker);
+                    candidates = IdentManagerInternalHelper.FindBlock(this.BaseIdentManagerPrivate.ExternalContext.ContextObject, this.BaseIdentManagerPrivate.HasOnlineParent, this.BlockType, this.Number, false, true, out scopeMarker);
                     // candidate could not be uniquely identified
                     if (scopeMarker != IdentStates.Ok) {
                         this.TempIdentState = scopeMarker | IdentStates.CheckFailed | IdentManagerInternalHelper.CheckBlockNumberRange(this.Number, this.BlockType, this.BaseIdentManagerPrivate.MddService);
@@ -695,7 +695,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
                     }
                 } else {
                     // relative case 
-                    ICoreObject candidate = IdentManagerInternalHelper.FindBlock(((IBaseIdentManager)this.BaseIdentManagerPrivate).ExternalContext.ContextObject, ((IBaseIdentManagerInternal)this.BaseIdentManagerPrivate).HasOnlineParent, this.Name, BlockClass.None, true, true);
+                    ICoreObject candidate = IdentManagerInternalHelper.FindBlock(this.BaseIdentManagerPrivate.ExternalContext.ContextObject, this.BaseIdentManagerPrivate.HasOnlineParent, this.Name, BlockClass.None, true, true);
                     // A name lookup that finds nothing or only a TRef leaves the link unchanged.
                     // The steps below then work on the existing link.
                     if (candidate == null || candidate.IsTRef) {
