@@ -58,17 +58,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
         {
             get
             {
-                return ((IDebugMark)MySimaticStorage).MarkFlag;
+                return MySimaticStorage.MarkFlag;
             }
             set
             {
-                ((IDebugMark)MySimaticStorage).MarkFlag = value;
+                MySimaticStorage.MarkFlag = value;
             }
         }
         public  IDebugMarkValue[] DebugMarkValues
         {
-            get { return ((IDebugMark)MySimaticStorage).DebugMarkValues; }
-            set { ((IDebugMark)MySimaticStorage).DebugMarkValues= value; }
+            get { return MySimaticStorage.DebugMarkValues; }
+            set { MySimaticStorage.DebugMarkValues= value; }
         }
         public bool ContainsDereference()
         {
