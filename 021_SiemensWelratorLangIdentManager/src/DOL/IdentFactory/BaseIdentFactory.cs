@@ -124,9 +124,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory {
             // made once in the constructor and kept, so persistent IDs keep counting across
             // resets.
             RefIdProvider_TempIdents = RefIdProvider.ForTemporaryIdents(MyBaseIdentManager.IdentExists);
-            TagServiceSubsystem = TagServiceSubsystem = TagServiceEncapsulatingModule.Create(((IBaseIdentManagerInternal)MyBaseIdentManager).WorkingContext, MyBaseIdentManager.Context.Target, (ITagContextProvider)MyBaseIdentManager.Context, null);
+            TagServiceSubsystem = TagServiceSubsystem = TagServiceEncapsulatingModule.Create(MyBaseIdentManager.WorkingContext, MyBaseIdentManager.Context.Target, (ITagContextProvider)MyBaseIdentManager.Context, null);
             IEamtzTagRepository tagRepo = TagServiceSubsystem.Repository;
-            ConstantServiceSubsystem = ConstantsSubsystem.Create(() => new ConstantsContainer(((IBaseIdentManagerInternal)MyBaseIdentManager).WorkingContext, MyBaseIdentManager.Context));
+            ConstantServiceSubsystem = ConstantsSubsystem.Create(() => new ConstantsContainer(MyBaseIdentManager.WorkingContext, MyBaseIdentManager.Context));
 
             Impl = new IdentFactoryImpl(this, RefIdProvider_PersIdents, RefIdProvider_TempIdents, m_AlarmService, tagRepo, (IIdentRepositoryProvider)MyBaseIdentManager);
             
@@ -167,7 +167,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory {
             var ti = MyBaseIdentManager.Context.Target;
             var bi = MyBaseIdentManager.Context.Block;
             return new AllThingsTagContainer(SafetySubsystem.Create(
-                () => new SafetyContainer(((IBaseIdentManagerInternal)MyBaseIdentManager).WorkingContext)
+                () => new SafetyContainer(MyBaseIdentManager.WorkingContext)
                 ),
                 BlockSubsystem,
                 InterfaceSubsystem,
@@ -180,15 +180,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory {
                 RefIdProvider_TempIdents,
                 ir,
                 () => MddTagInfo.FromMddService(MyBaseIdentManager.MddService),
-                () => ((IBaseIdentManagerInternal)MyBaseIdentManager).MunichMode,
+                () => MyBaseIdentManager.MunichMode,
                 IsEventingActive,
                 tagSubsystem,
                 constantSubsystem,
                 () => SimpleTagIdentFactory,
                 () => StructuredTagIdentSubsystem,
-                (value, type) => IdentBl.Constant.ParseInitValue(value, type, ((IBaseIdentManagerInternal)MyBaseIdentManager).WorkingContext ),
+                (value, type) => IdentBl.Constant.ParseInitValue(value, type, MyBaseIdentManager.WorkingContext ),
 
-                ((IWorkingContextServiceFacade)WorkingContextExtensionFacade.Instance).GetCommonService<IParserUtilities>(((IBaseIdentManagerInternal)MyBaseIdentManager).WorkingContext),
+                ((IWorkingContextServiceFacade)WorkingContextExtensionFacade.Instance).GetCommonService<IParserUtilities>(MyBaseIdentManager.WorkingContext),
                 (ot, initInfo) => DOL.Utilities.IdentManagerInternalHelper.CheckAbsAnyPointerConstant(ot, initInfo, ti.TargetCoreObject, bi.IsOnlineOrTransient),
 
                 TagDataExtractor.Create(),
