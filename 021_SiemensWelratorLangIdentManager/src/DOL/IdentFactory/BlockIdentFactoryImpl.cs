@@ -370,7 +370,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 throw new IdentManagerException("No library service loaded.");
             }
 
-            ICoreObject project = ((IBaseIdentManagerInternal)MyBaseIdentManager).Target;
+            ICoreObject project = MyBaseIdentManager.Target;
             // The library block is copied into the project target, and the info is built from that
             // copy. If the copy fails, the result is null and no info is created.
             ICoreObject copiedCodeBlockInLibrary = librarySvc.CopyLibraryPartProject(codeBlockInLibrary, instruction, project, false);
@@ -505,7 +505,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 {
                     // For global DBs the state is replaced by the result of the instance DB check,
                     // which receives the current state as input.
-                    identState = InstanceDatablockUtilities.CheckInstanceDatablockOnCreation(blockObject, identState, ((IBaseIdentManagerPrivate)MyIdentManager).Context, ((IBaseIdentManagerPrivate)MyIdentManager).LibService);
+                    identState = InstanceDatablockUtilities.CheckInstanceDatablockOnCreation(blockObject, identState, MyIdentManager.Context, MyIdentManager.LibService);
                 }
             }
 
@@ -520,7 +520,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                     // Under an online parent, a temporary data type reference is dropped so that
                     // the persistent DB ident does not refer to a temporary ident. A persistent
                     // reference is kept.
-                    if (((IBaseIdentManagerInternal) MyBaseIdentManager).HasOnlineParent &&
+                    if (MyBaseIdentManager.HasOnlineParent &&
                         typeOperAttributes.DataTypeReference != null &&
                         typeOperAttributes.DataTypeReference.RefId.IsTemporary())
                     {
@@ -655,8 +655,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             IdentStates identState;
             ICoreObject blockObject = null;
             // Only a unique hit is used. No hit or several hits both leave blockObject null.
-            var blockFoundInProject = IdentManagerInternalHelper.FindBlock(((IBaseIdentManager)MyBaseIdentManager).ExternalContext.ContextObject,
-                                                                           ((IBaseIdentManagerInternal)MyBaseIdentManager).HasOnlineParent,
+            var blockFoundInProject = IdentManagerInternalHelper.FindBlock(MyBaseIdentManager.ExternalContext.ContextObject,
+                                                                           MyBaseIdentManager.HasOnlineParent,
                                                                            blockType,
                                                                            blockNumber,
                                                                            lookForLibElements,
@@ -699,7 +699,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                     }
                     else
                     {
-                        VELVOTROLibraryElement libElement = MyBaseIdentManager.LibService.FindPlcLibraryElement(blockType, blockNumber, ((IBaseIdentManagerInternal)MyBaseIdentManager).Target);
+                        VELVOTROLibraryElement libElement = MyBaseIdentManager.LibService.FindPlcLibraryElement(blockType, blockNumber, MyBaseIdentManager.Target);
                         if (libElement != null && libElement.CoreObject.IsTypeOf(IECPLInstructionData.FullName))
                         {
                             IInstruction instr = BaseFactory.LibrarySubsystem.CreateInstruction(xrefLocation, libElement.CoreObject, false);
@@ -723,7 +723,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 
             // Under an online parent, a block found online may still be an instruction. This is
             // checked before falling back to the cache.
-            if (((IBaseIdentManagerInternal)MyBaseIdentManager).HasOnlineParent && blockObject != null)
+            if (MyBaseIdentManager.HasOnlineParent && blockObject != null)
             {
                 IInstruction instr = ((IdentManagerXml)((IIdentManager)MyIdentManager).XmlExportImport).CheckWhetherOnlineBlockIsInstruction(xrefLocation, blockObject);
                 if (instr != null)
@@ -769,8 +769,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             IdentStates identState;
             ICoreObject blockObject = null;
 
-            var blockFoundInProject = IdentManagerInternalHelper.FindBlock(((IBaseIdentManager)MyBaseIdentManager).ExternalContext.ContextObject,
-                                                                           ((IBaseIdentManagerInternal)MyBaseIdentManager).HasOnlineParent,
+            var blockFoundInProject = IdentManagerInternalHelper.FindBlock(MyBaseIdentManager.ExternalContext.ContextObject,
+                                                                           MyBaseIdentManager.HasOnlineParent,
                                                                            blockType, blockNumber, true, false,
                                                                            out identState);
             if (blockFoundInProject != null && blockFoundInProject.Count == 1)
@@ -1185,8 +1185,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         {
             IdentStates identState;
             ICoreObject blockObject = null;
-            var blockFoundInProject = IdentManagerInternalHelper.FindBlock(((IBaseIdentManager)MyBaseIdentManager).ExternalContext.ContextObject, 
-                ((IBaseIdentManagerInternal)MyBaseIdentManager).HasOnlineParent, BlockClass.GlobalDb, dbNumber, false, false, out identState);
+            var blockFoundInProject = IdentManagerInternalHelper.FindBlock(MyBaseIdentManager.ExternalContext.ContextObject, 
+                MyBaseIdentManager.HasOnlineParent, BlockClass.GlobalDb, dbNumber, false, false, out identState);
             if (blockFoundInProject != null && blockFoundInProject.Count == 1)
             {
                 blockObject = blockFoundInProject[0];
@@ -1292,8 +1292,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         {
             IdentStates identState;
             ICoreObject blockObject = null;
-            var blockFoundInProject = IdentManagerInternalHelper.FindBlock(((IBaseIdentManager)MyBaseIdentManager).ExternalContext.ContextObject, 
-                ((IBaseIdentManagerInternal)MyBaseIdentManager).HasOnlineParent, BlockClass.GlobalDb, dbNumber, false, false, out identState);
+            var blockFoundInProject = IdentManagerInternalHelper.FindBlock(MyBaseIdentManager.ExternalContext.ContextObject, 
+                MyBaseIdentManager.HasOnlineParent, BlockClass.GlobalDb, dbNumber, false, false, out identState);
             if (blockFoundInProject != null && blockFoundInProject.Count == 1)
             {
                 blockObject = blockFoundInProject[0];
@@ -1333,7 +1333,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         {
             TypeOperandAttributesStruct typeOperAttributes = BlockDataExtractor.GetBlockInfo(blockObject, BlockClass.GlobalDb, dbNumber, IdentPersistence.Persistent);
             // The instance DB check replaces the state rather than adding to it.
-            identState = InstanceDatablockUtilities.CheckInstanceDatablockOnCreation(blockObject, identState, ((IBaseIdentManagerPrivate)MyIdentManager).Context, ((IBaseIdentManagerPrivate)MyIdentManager).LibService);
+            identState = InstanceDatablockUtilities.CheckInstanceDatablockOnCreation(blockObject, identState, MyIdentManager.Context, MyIdentManager.LibService);
 
             return CreateDebDbOfBlock(xrefLocation, blockObject, typeOperAttributes, identState);
         }
@@ -1366,8 +1366,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 return depDBBlock;
             }
 
-            ICoreObject blockObject = IdentManagerInternalHelper.FindBlock(((IBaseIdentManager)MyBaseIdentManager).ExternalContext.ContextObject, 
-                ((IBaseIdentManagerInternal)MyBaseIdentManager).HasOnlineParent, depDbName, BlockClass.GlobalDb, true, true);
+            ICoreObject blockObject = IdentManagerInternalHelper.FindBlock(MyBaseIdentManager.ExternalContext.ContextObject, 
+                MyBaseIdentManager.HasOnlineParent, depDbName, BlockClass.GlobalDb, true, true);
             if (blockObject != null)
             {
                 // the ... by core object method will save us from generating the info again
@@ -1441,12 +1441,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             bool symbolLookupAllowed = !MyBaseIdentManager.Context.Target.IsH7ControllerTarget;
 
             IBlockLookupResult blocklookupResult;
-            SymbolLookup symbolLookup = new SymbolLookup(((IBaseIdentManager) MyBaseIdentManager).ExternalContext.ContextObject);
+            SymbolLookup symbolLookup = new SymbolLookup(MyBaseIdentManager.ExternalContext.ContextObject);
             // The structure path must hold at least one element, since its first element is
             // indexed.
             if (symbolLookupAllowed && symbolLookup.FulfillsEntityNameAndNamespaceConstraints(structurePath[0].Element))
             {
-                string[] scopeOfContextObject = IdentManagerInternalHelper.GetScopeOfContextObject(((IBaseIdentManager)MyBaseIdentManager).ExternalContext,
+                string[] scopeOfContextObject = IdentManagerInternalHelper.GetScopeOfContextObject(MyBaseIdentManager.ExternalContext,
                                                                                      scope);
                 var result = symbolLookup.FindSymbol(scopeOfContextObject, structurePath, scope);
                 // An ambiguous declaration is treated as not found.
@@ -1454,7 +1454,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             }
             else
             {
-                blockLookup = new BlockLookup(((IBaseIdentManager)MyBaseIdentManager).ExternalContext.ContextObject);
+                blockLookup = new BlockLookup(MyBaseIdentManager.ExternalContext.ContextObject);
                 blocklookupResult = blockLookup.FindBlockByFirstPathElement(structurePath);
             }
 
@@ -1463,7 +1463,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             {
                 if (blockLookup == null)
                 {
-                    blockLookup = new BlockLookup(((IBaseIdentManager)MyBaseIdentManager).ExternalContext.ContextObject);
+                    blockLookup = new BlockLookup(MyBaseIdentManager.ExternalContext.ContextObject);
                 }
 
                 IIECPLObject property = blockLookup.FindLibraryBlockByName(structurePath[0].Element, xrefLocation.HasValue, ((IBaseIdentManagerInternal) MyBaseIdentManager).HasOnlineParent)?.GetIECPLObject();
@@ -1508,8 +1508,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 return udtFromCache;
             }
             // The final argument is true exactly when a location is given.
-            ICoreObject udt = IdentManagerInternalHelper.FindDataType(((IBaseIdentManager)MyBaseIdentManager).ExternalContext.ContextObject, 
-                ((IBaseIdentManagerInternal)MyBaseIdentManager).HasOnlineParent, dataTypeName, true, xrefLocation != null);
+            ICoreObject udt = IdentManagerInternalHelper.FindDataType(MyBaseIdentManager.ExternalContext.ContextObject, 
+                MyBaseIdentManager.HasOnlineParent, dataTypeName, true, xrefLocation != null);
             if (udt != null)
             {
                 ICoreAttributes attributes = udt.GetAttributeSet(typeof(ICoreAttributes)) as ICoreAttributes;
