@@ -265,7 +265,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 
       blockObj = GetFbtInPnv(blockObj, libObjectData);
 
-      if (!object.Equals(blockObj.GetTarget(), ((IBaseIdentManagerInternal)m_BaseIdentManager).Target))
+      if (!object.Equals(blockObj.GetTarget(), m_BaseIdentManager.Target))
       {
         // No ident creation and temporary creation for fbts is allowed
         return null;
