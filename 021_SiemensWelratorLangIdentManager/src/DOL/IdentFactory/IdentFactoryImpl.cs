@@ -439,7 +439,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             }
 
             TypeClass type = member.TypeData.OperandType;
-            IInitInfo value = IdentBl.Constant.ParseInitValue(member.GetValue(), type, ((IBaseIdentManagerInternal)MyBaseIdentManager).WorkingContext);
+            IInitInfo value = IdentBl.Constant.ParseInitValue(member.GetValue(), type, MyBaseIdentManager.WorkingContext);
             IImType imType = ImTypeFactory.CreateImTypeForMember(member);
 
             TempIdentData identData = CreateIdentData(xRefLocation, member.Name, OperandScope.Local, IdentStates.RESOLVED);
@@ -488,7 +488,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 
             GetNumberResult number = m_AlarmService.GetAlarmNumberByName(typeOperand?.BlockObject, paramterName);
             TypeClass type = member?.TypeData.OperandType ?? TypeClass.DWord;
-            IInitInfo value = IdentBl.Constant.ParseInitValue(number.Number.ToString(System.Globalization.CultureInfo.InvariantCulture), type, ((IBaseIdentManagerInternal)MyBaseIdentManager).WorkingContext);
+            IInitInfo value = IdentBl.Constant.ParseInitValue(number.Number.ToString(System.Globalization.CultureInfo.InvariantCulture), type, MyBaseIdentManager.WorkingContext);
 
             TempIdentData identData = CreateIdentData(xrefLocation, paramterName, OperandScope.Constant, number.Success && member != null ? IdentStates.RESOLVED : (number.IdentState | IdentStates.REF_NOT_FOUND));
             TempOperandData operandData = IdentModelDataProvider.CreateTempOperandData(ImTypeFactory.CreateImTypeFromOperandType(type), null, type.TypeToBitsize(), identData);
