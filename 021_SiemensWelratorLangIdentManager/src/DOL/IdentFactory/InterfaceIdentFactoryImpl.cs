@@ -733,7 +733,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 throw new ArgumentNullException("lStackIdent");
             }
 
-            return this.CreateIndirectDbAccess(null, (IIdent)lStackIdent, absOffset, width);
+            return this.CreateIndirectDbAccess(null, lStackIdent, absOffset, width);
         }
 
         /// <summary>
