@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker
     {
       // The cast throws InvalidCastException for idents that do not implement IIdentXRefInfo. An
       // ident without locations never matches.
-      foreach (var location in ((IIdentXRefInfo)ident).Locations)
+      foreach (var location in ident.Locations)
       {
         if (location.NetId == m_NetId)
         {
