@@ -439,7 +439,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
                         using (this.MyIdentManager.Transaction())
                         {
                             //first object is good enough as we need any XRef location (all interface members are single located)
-                            CrossRefLocation originalXRefLocation = ((IIdentXRefInfo)newIdent).Locations.First();
+                            CrossRefLocation originalXRefLocation = newIdent.Locations.First();
 
                             IInterfaceAccess newVarDependsIdent = this.MyIdentManager.MyIdentFactory.Impl.CreateIdentInternal(originalXRefLocation, newIdent.Name, newIdent.Scope, AccessModifier.Default, false) as IInterfaceAccess;
 
