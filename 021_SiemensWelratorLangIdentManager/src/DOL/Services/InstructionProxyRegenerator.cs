@@ -95,9 +95,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services
       /// </summary>
       private void RegenerateProxy(IInstructionInternal instructionIdent)
       {
-         string elementIdentString = "VGUID:" + ((IInstruction)instructionIdent).VersionId; //TIAstyle key!
+         string elementIdentString = "VGUID:" + instructionIdent.VersionId; //TIAstyle key!
          var proxy = m_LibraryService.FindAndCopyLibraryType(elementIdentString,
-                                                             ((IBaseIdentManagerInternal) m_IdentManager).Target,
+                                                             m_IdentManager.Target,
                                                              LibraryElementNamespace.Instruction, false);
          // If the library has no matching type, the ident is left linked as it was.
          if (proxy == null) return;
