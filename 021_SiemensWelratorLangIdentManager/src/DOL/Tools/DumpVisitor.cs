@@ -546,7 +546,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 				if (inheritedTypeOperand != null)
 				{
 					m_IdentData.AppendLine("\tTrackingGuid: " + (inheritedTypeOperand.TrackingGuid.ToString() ?? string.Empty));
-					m_IdentData.AppendLine("\tHasNamespace: " + (((ITypeOperandInternal)inheritedTypeOperand).HasNamespace.ToString() ?? string.Empty));
+					m_IdentData.AppendLine("\tHasNamespace: " + (inheritedTypeOperand.HasNamespace.ToString() ?? string.Empty));
 				}
 			}
 			base.Visit_TypeOperand(ident);
