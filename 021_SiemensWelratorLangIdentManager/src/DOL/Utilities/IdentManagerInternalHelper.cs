@@ -2829,7 +2829,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             }
 
             ICoreObject coreObject = context.CreateTextualReference(
-                ((IBaseIdentManager)identManager).ExternalContext.ContextObject.GetParent(),
+                identManager.ExternalContext.ContextObject.GetParent(),
                 objectType, cParams);
             return coreObject;
         }
