@@ -1622,7 +1622,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
                 IdentManagerEventCollector.AddAdaptedIdentsHt(
                     CreateOperandUpdateInfo(Get, SyntaxCheckReason.Modified, FromIdent.RefId, ToIdent.RefId),
                     myAdaptedIdentsHt,
-                    ((IIdentXRefInfo)ToIdent).Locations);
+                    ToIdent.Locations);
 
                 adaptedIdentEvents.AddMergedIdents(FromIdent, ToIdent, NotificationType.Compile);
 
