@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
     {
       // Disposing does nothing once the manager is cleared or its working context is missing or
       // detached, so a second Dispose or a Dispose after Unregister is a no-op.
-      if ( m_IdentManager != null && ((IBaseIdentManagerInternal)m_IdentManager).WorkingContext != null && !((IBaseIdentManagerInternal)m_IdentManager).WorkingContext.IsDetached )
+      if ( m_IdentManager != null && m_IdentManager.WorkingContext != null && !m_IdentManager.WorkingContext.IsDetached )
       {
         // Registration cookies are undone through the manager; other cookies are treated as
         // notification subscriptions.
