@@ -65,7 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
 				{
 					return null;
 				}
-				return ((IMemberStructureDataBase)m_View.SourceRoot).Name;
+				return m_View.SourceRoot.Name;
 			}
 		}
 		#endregion
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
 				// why? because UnifiedStructureRoot relies on member, when InterfaceSubset == Members, otherwise accessing UnifiedStructureRoot throws exception
 				return new DescendentAddressState(
 					SupportsGenericAddressing,
-					m_View.HasValidOffsets && ((IMemberStructureDataBase)m_View).Children.Count > 0);
+					m_View.HasValidOffsets && m_View.Children.Count > 0);
 			}
 		}
 		#endregion
@@ -205,7 +205,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
 		public override object GetService(Type serviceType)
 		{
 			// A disposed view answers every service request with null, including IStructureRoot.
-			if (((IMemberStructureDataBase)m_View).IsDisposed ) 
+			if (m_View.IsDisposed ) 
 			{
 				return null;
 			}
@@ -272,7 +272,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
 		{
 			get
 			{
-				return ((IMemberStructureDataBase)m_View).Name;
+				return m_View.Name;
 			}
 		}
 
@@ -282,7 +282,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
 		/// <returns>The quoted namepath</returns>
 		public override string GetQuotedNamePath()
 		{
-			return ((IMemberStructureDataBase)m_View).TypeName;
+			return m_View.TypeName;
 		}
 
 		/// <summary>
