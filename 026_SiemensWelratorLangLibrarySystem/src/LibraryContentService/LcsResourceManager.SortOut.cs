@@ -704,7 +704,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 
             //Filter the Number to Guid Hashtable by the available SFB, dependend on the letest project version.
             //keep possible incompatbilities related to the used family of the controller target.
-            var sfbSfcNumVersionHt = ((VELVOTROInfo)IecplUtilities.GetTargetInfo(controllerTarget)).MDD.EditAttributes.SfbVersionDictionary;
+            var sfbSfcNumVersionHt = IecplUtilities.GetTargetInfo(controllerTarget).MDD.EditAttributes.SfbVersionDictionary;
             var plcNumVersionHt = GetPlcInfo(controllerTarget).SfbNumHtTypeGuidHt;
             foreach (var p in sfbSfcNumVersionHt.Keys)
             {
@@ -723,7 +723,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 
             //Filter the Number to Guid Hashtable by the available SFC, dependend on the letest project version.
             //keep possible incompatbilities related to the used family of the controller target.
-            var sfbSfcNumVersionHt = ((VELVOTROInfo)IecplUtilities.GetTargetInfo(controllerTarget)).MDD.EditAttributes.SfcVersionDictionary;
+            var sfbSfcNumVersionHt = IecplUtilities.GetTargetInfo(controllerTarget).MDD.EditAttributes.SfcVersionDictionary;
             var plcNumVersionHt = GetPlcInfo(controllerTarget).SfcNumHtTypeGuidHt;
             // Unlike the SFB variant, this iterates the library table, so the order follows the
             // library's numbers.
