@@ -323,7 +323,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
             BlockClass type = attr.BlockType.ToBlockClass();
             if (type == BlockClass.CodeBlockData || type == BlockClass.CodeBlockFunction)
             {
-                var mdd = ((VELVOTROInfo)IecplUtilities.GetTargetInfo(controllerTarget)).MDD;
+                var mdd = IecplUtilities.GetTargetInfo(controllerTarget).MDD;
                 // Support is decided per block class and block number, so one block number can be
                 // allowed for one class and refused for another.
                 return mdd.EditAttributes.IsSupported(type, attr.Number);
