@@ -323,7 +323,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 throw new ArgumentNullException("operationType");
             }
 
-            Siemens.Welrator.PlcLanguages.BlockLogic.IMDDService iMddService = ((Siemens.Welrator.PlcLanguages.BlockLogic.VELVOTROInfo)Siemens.Welrator.PlcLanguages.BlockLogic.IecplUtilities.GetTargetInfo(controllerTarget)).MDD;
+            Siemens.Welrator.PlcLanguages.BlockLogic.IMDDService iMddService = Siemens.Welrator.PlcLanguages.BlockLogic.IecplUtilities.GetTargetInfo(controllerTarget).MDD;
             var allAndSysReachableDataTypes = iMddService.EditAttributes.AllAndSysReachableDataTypes;
             // Every parameter type must be reachable on this controller, or no reference node is
             // returned at all.
