@@ -1110,7 +1110,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
                 // When the CPU reports a download-in-run capacity above zero and stop confirmation
                 // is not suppressed, the StopModule action is preset to no action.
                 if (CheckCpuDLiRCapability(loadContext) &&
-                    !((IMDDServiceDownload)loadContext.LoadContextData.MddServiceDownload).StopConfirmationSuppressed)
+                    !loadContext.LoadContextData.MddServiceDownload.StopConfirmationSuppressed)
                 {
                     loadContext.LoadConditionService.SetActionValueToNoAction("StopModule", loadContext.LoadConnection.DomainServiceLoadConnection);
                 }
