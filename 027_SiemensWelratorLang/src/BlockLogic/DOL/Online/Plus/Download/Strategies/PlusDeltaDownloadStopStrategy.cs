@@ -272,7 +272,7 @@ public class PlusDeltaDownloadStopStrategy : PlusDeltaDownloadStrategy
 		{
 			return false;
 		}
-		int plusDownloadRetainBlocksInCycle = ((IMDDServiceDownload)LoadContextData.MddServiceDownload).DownloadInRun;
+		int plusDownloadRetainBlocksInCycle = LoadContextData.MddServiceDownload.DownloadInRun;
 		while (retainBlocksDownloadItemsOrder.Count > 0)
 		{
 			// Each pass opens its own transaction and reads the free space again, so the space
