@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Lang.Load.DAC.GroupStructure
         /// <summary>
         /// gets the Name of the Unit
         /// </summary>
-        public string Name => ((ISwUnit) m_Unit).Name;
+        public string Name => m_Unit.Name;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="UnitStrategy"/> class.
