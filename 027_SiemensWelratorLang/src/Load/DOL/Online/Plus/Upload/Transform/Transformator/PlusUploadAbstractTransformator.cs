@@ -415,7 +415,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                 return false;
             // Library instructions from the system library or from linked external libraries are
             // copied into the project once the idents are known.
-            this.ResolveSfxInstructions(iecplObject.CoreObject, (Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IIdentManagerExternal)identManager);
+            this.ResolveSfxInstructions(iecplObject.CoreObject, identManager);
             if (mergedIdents == null)
                 mergedIdents = (IList<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>)new List<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>();
             return true;
@@ -586,7 +586,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                         if (string.IsNullOrEmpty(netPos) || netPos.Equals("0") || sortedNetworks.ContainsKey(Convert.ToInt32(netPos)))
                         {
                             ++networkCount;
-                            netPos = networkCount.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+                            netPos = networkCount.ToString(CultureInfo.InvariantCulture);
                         }
                         sortedNetworks.Add(Convert.ToInt32(netPos), new string[6]
                         {refId, lang, programmingContext, mnemonic, networkXml, debugInfo});
