@@ -1724,7 +1724,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 m_MaximumLinkIn = -1;
             }
             var softwareTargetService = Welrator.Lang.Toolbox.ServiceContainer.GetStandardService<ISWTargetResolver>(ILoadConnection.OfflineTarget.GetWorkingContext());
-            IMDDService service = ((VELVOTROInfo) IecplUtilities.GetTargetInfo(softwareTargetService.GetSWTarget(ILoadConnection.OfflineTarget))).MDD;
+            IMDDService service = IecplUtilities.GetTargetInfo(softwareTargetService.GetSWTarget(ILoadConnection.OfflineTarget)).MDD;
             bool stopConformationSuppressed = service.DownloadAttributes.StopConfirmationSuppressed;
 
             // First start the dialog for stopping modules, if this is necessary
@@ -2626,7 +2626,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		    objectsToDelete.RemoveRange(DiscardLibraryTypesInTest(objectsToDelete));
             var array = objectsToDelete.ToArray();
             ILoadConnection.OfflineTarget.Context.DeleteObjects(array);
-            ProgramInformation.AdaptNotSupportedAfterUpload((VELVOTROInfo)IecplUtilities.GetTargetInfo(ILoadConnection.OfflineTarget), 0);		    
+            ProgramInformation.AdaptNotSupportedAfterUpload(IecplUtilities.GetTargetInfo(ILoadConnection.OfflineTarget), 0);		    
         }
 
         private ICoreObject[] DiscardLibraryTypesInTest(ICoreObjectCollection objectsToDelete)
@@ -2998,8 +2998,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 	    {
             RestoreSFBsAndSFCs();
             ITargetInfoContainer targetInfo = IecplUtilities.GetTargetInfo(ILoadConnection.OfflineTarget);
-            string targetfamily = ((VelvoTroVersionInfoAllPlcs)((VELVOTROInfo)targetInfo).VersionInfo).PlcScopeAsString;
-            IInternalFeatureSet internalFeatureSet = ((VELVOTROInfo)targetInfo).FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>();
+            string targetfamily = ((VelvoTroVersionInfoAllPlcs)targetInfo.VersionInfo).PlcScopeAsString;
+            IInternalFeatureSet internalFeatureSet = targetInfo.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>();
 
             PEDictionary<uint, IIECPLObject> uploadedBLs = CollectBLs(m_UploadPairs.Values);
             OnlineUtilities.AdaptOnlineTRefs(ILoadConnection.OfflineTarget, m_UploadPairs);
