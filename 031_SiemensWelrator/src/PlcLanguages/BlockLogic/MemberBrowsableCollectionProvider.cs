@@ -38,7 +38,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          // is an IBlock, or the casts throw.
          IBrowsable parent1 = ((PlcBlockInterfaceBrowsable)parent).Parent;
          ViewElements viewElements = ViewElements.PlcBlockInterface;
-         IMemberList children = ((IMemberRoot)((IBlock)parent1).BlockInterface.CreateDataView(viewElements)).Children;
+         IMemberList children = ((IBlock)parent1).BlockInterface.CreateDataView(viewElements).Children;
 
          // Top-level members are added even if not user-visible; only nested members are filtered
          // by IsUserVisible.
@@ -127,7 +127,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       /// </summary>
       private IMember GetMember(IMemberView memberView, List<string> memberPath)
       {
-         IMember matchingMember = ((IMemberRoot)memberView).Children[memberPath[0]];
+         IMember matchingMember = memberView.Children[memberPath[0]];
          // descend through the remaining parts of the path
          for (int i = 1; i < memberPath.Count; i++)
          {
@@ -137,7 +137,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             // A member without children ends the walk as null, so the next step or the caller
             // reports it as not found.
-            matchingMember = ((IMemberContainer)matchingMember).ChildrenCount > 0 ? ((IMemberContainer)matchingMember).Children[memberPath[i]] : null;
+            matchingMember = matchingMember.ChildrenCount > 0 ? matchingMember.Children[memberPath[i]] : null;
          }
          return matchingMember;
       }
