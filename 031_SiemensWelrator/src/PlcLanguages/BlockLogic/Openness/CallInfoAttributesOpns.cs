@@ -76,7 +76,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             // global variable.
             if (callInfo.CalleeData.LocalVariable == null)
             {
-                attributes.Name = ((Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.INameDataEOM)callInfo.CalleeData.GlobalVariable).Name;
+                attributes.Name = callInfo.CalleeData.GlobalVariable.Name;
                 attributes.IsNameDefined = true;
             }
 
@@ -92,12 +92,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
             if (callInfoData.LocalVariable == null)
             {
-                attributes.Name = ((Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.INameDataEOM)callInfoData.Call).Name;
+                attributes.Name = callInfoData.Call.Name;
                 attributes.IsNameDefined = true;
             }
 
             // Unlike the overload above, this cast has no null-conditional, so a null Call throws.
-            attributes.BlockType = ((Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.IBlockTypeDataEOM)callInfoData.Call).BlockType ?? default(DolBlockType);
+            attributes.BlockType = callInfoData.Call.BlockType ?? default(DolBlockType);
             return attributes;
         }
 
