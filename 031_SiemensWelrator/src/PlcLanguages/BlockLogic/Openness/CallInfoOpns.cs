@@ -449,7 +449,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 result.BlockNumberIntegerAttribute = AttributeTagHandlerOpns<ushort>.Fill(
                     AttributeTypeOpns.Integer,
                     "BlockNumber",
-                    (ushort)((IBlockNumberDataEOM)callInfo.IdentData.Call).BlockNumber.Value,
+                    (ushort)callInfo.IdentData.Call.BlockNumber.Value,
                     true);
                 result.IsBlockNumberIntegerAttributeDefined = true;
             }
@@ -542,7 +542,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 result.BlockNumberIntegerAttribute = AttributeTagHandlerOpns<ushort>.Fill(
                     AttributeTypeOpns.Integer,
                     "BlockNumber",
-                    (ushort)((IBlockNumberDataEOM)callInfoData.Call).BlockNumber.Value,
+                    (ushort)callInfoData.Call.BlockNumber.Value,
                     true);
                 result.IsBlockNumberIntegerAttributeDefined = true;
             }
