@@ -970,7 +970,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                                     true,
                                     new ConstantOpns(
                                         new ConstantAttributesOpns(uidprovider.GetUId()),
-                                        new ConstantTypeOpns(new ConstantTypeAttributesOpns(true, true, uidprovider.GetUId()), ((ITypeDataEOM)oConst.ConstantData).Type, ProgrammingLanguage.BRIVOBEX),
+                                        new ConstantTypeOpns(new ConstantTypeAttributesOpns(true, true, uidprovider.GetUId()), oConst.ConstantData.Type, ProgrammingLanguage.BRIVOBEX),
                                         new ConstantValueOpns(new ConstantValueAttributesOpns(false, false, uidprovider.GetUId()), array_node.Text, ProgrammingLanguage.BRIVOBEX),
                                         ProgrammingLanguage.BRIVOBEX,
                                         OpnsOperandScope.Undef),
