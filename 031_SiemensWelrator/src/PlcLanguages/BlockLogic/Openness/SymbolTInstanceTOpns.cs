@@ -293,7 +293,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     if (symbolData.GlobalVariable != null &&
                         symbolData.GlobalVariable.Kind != null &&
                         symbolData.GlobalVariable.Kind.Value == GlobalDataKindEOM.NamedConstant &&
-                        string.IsNullOrWhiteSpace(((INameDataEOM)symbolData.GlobalVariable).Name) == false)
+                        string.IsNullOrWhiteSpace(symbolData.GlobalVariable.Name) == false)
                     {
                         FillSimpleAccess(symbolData, result);
                     }
