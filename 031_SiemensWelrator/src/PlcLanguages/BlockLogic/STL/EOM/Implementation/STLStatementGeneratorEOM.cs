@@ -578,12 +578,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation
 
       // An unnamed call on a local instance takes its type name from the first operand. This cast
       // throws if that operand is not an IOperand.
-      if (callInfoData.CalleeData.LocalVariable != null && string.IsNullOrEmpty(((INameDataEOM)callInfoData.IdentData.Call).Name))
+      if (callInfoData.CalleeData.LocalVariable != null && string.IsNullOrEmpty(callInfoData.IdentData.Call.Name))
       {
-        if (callInfoData.IdentData.Factory.TryCreateCallData(((IBlockTypeDataEOM)callInfoData.IdentData.Call).BlockType,
+        if (callInfoData.IdentData.Factory.TryCreateCallData(callInfoData.IdentData.Call.BlockType,
           ((IOperand)callStatementFirstOperand).Type.Name,
           callInfoData.IdentData.Call.ParameterModified,
-          ((IBlockNumberDataEOM)callInfoData.IdentData.Call).BlockNumber,
+          callInfoData.IdentData.Call.BlockNumber,
           callInfoData.IdentData.Call.CallParameterData,
           out var createdCallData)
           )
