@@ -1838,12 +1838,12 @@ internal class DependencyCollection : PSCollectionBase
 	private List<XRefLocationInfoContainer> GetAllLocations(IIdent? ident, ICoreObject? identParent)
 	{
 		// This cast throws when the ident does not implement IIdentXRefInfo.
-		if (ident == null || ((IIdentXRefInfo)ident).Locations == null || identParent == null)
+		if (ident == null || ident.Locations == null || identParent == null)
 		{
 			return new List<XRefLocationInfoContainer>();
 		}
 		List<XRefLocationInfoContainer> identTreeItems = new List<XRefLocationInfoContainer>();
-		foreach (CrossRefLocation xrefLocation in ((IIdentXRefInfo)ident).Locations)
+		foreach (CrossRefLocation xrefLocation in ident.Locations)
 		{
 			XRefLocationInfoContainer? xrefTreeItem = CreateXrefLocationInfoContainer(ident, identParent, xrefLocation);
 			if (xrefTreeItem != null)
@@ -1901,7 +1901,7 @@ internal class DependencyCollection : PSCollectionBase
 	private List<CrossRefLocation> GetXrefLocationsForUsedInstruction(IInstruction instruction, ICoreObject? instructionBlock)
 	{
 		List<CrossRefLocation> xrefLocations = new List<CrossRefLocation>();
-		foreach (CrossRefLocation location in ((IIdentXRefInfo)instruction).Locations)
+		foreach (CrossRefLocation location in instruction.Locations)
 		{
 			IInstructionUsage usage = instruction.GetInstructionUsageForLocation(location.NetId, location.UId);
 			IInstructionImplementationDetails implementation = usage.InstructionImplementation.GetImplementationDetails();
