@@ -147,7 +147,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             get
             {
                 // A deleted DB ident reads as null, just like FbIdent.
-                return (m_DbIdent != null && ((IIdent)m_DbIdent).IsDeleted == false) ?
+                return (m_DbIdent != null && m_DbIdent.IsDeleted == false) ?
                     this.m_DbIdent : null;
             }
 
