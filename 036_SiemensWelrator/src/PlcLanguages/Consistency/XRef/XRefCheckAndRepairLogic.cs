@@ -64,7 +64,7 @@ namespace Siemens.Welrator.PlcLanguages.Consistency.XRef
 
             using (identManager.Register(IdentManagerRegisterMode.Silent))
             {
-                IIMCheckConsistencyLogic imCheckConsistencyLogic = ((IIMCheckConsistencyLogicFactory)((IBaseIdentManagerInternal)identManager).WorkingContext.DlcManager.Load("PlcLanguages.IdentManager.IMCheckConsistencyLogicFactory"))
+                IIMCheckConsistencyLogic imCheckConsistencyLogic = ((IIMCheckConsistencyLogicFactory)identManager.WorkingContext.DlcManager.Load("PlcLanguages.IdentManager.IMCheckConsistencyLogicFactory"))
                                                                                                               .CreateIMCheckConsistencyLogic(m_Logger.BaseLogger, identManager);
 
                 // Ident-manager-side location repair runs first, so the owner checks below see its
@@ -273,7 +273,7 @@ namespace Siemens.Welrator.PlcLanguages.Consistency.XRef
                     if (repair)
                     {
                         //the ident might have been deleted in the previous repair step
-                        if (!((IIdent)identInternal).IsDeleted)
+                        if (!identInternal.IsDeleted)
                         {
                             identInternal.DeleteLocation(loc);
                             m_Logger.LogRepairSuccess_XRefAtIdentDoesNotExistAtOwner(xRefOwner.XRefOwnerId, item.Key.RefId, loc, identTypeId);
