@@ -68,7 +68,7 @@ namespace Siemens.Welrator.PlcLanguages.Context.LifetimeControlled
                 m_ServiceDictionary = new Dictionary<Type, CacheEntry>();
             }
             // Registering the same type twice throws from Dictionary.Add.
-            m_ServiceDictionary.Add(typeof(T), new CacheEntry((Func<object>)creatorFunc));
+            m_ServiceDictionary.Add(typeof(T), new CacheEntry(creatorFunc));
         }
 
         public void Dispose()
