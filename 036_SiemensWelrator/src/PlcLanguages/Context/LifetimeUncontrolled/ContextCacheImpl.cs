@@ -59,7 +59,7 @@ namespace Siemens.Welrator.PlcLanguages.Context.LifetimeUncontrolled
             }
             // Dictionary.Add throws when the same type is registered twice, so each service type
             // can be added only once.
-            m_ServiceDictionary.Add(typeof(T), new CacheEntry((Func<object>)creatorFunc));
+            m_ServiceDictionary.Add(typeof(T), new CacheEntry(creatorFunc));
         }
 
         private struct CacheEntry
