@@ -70,7 +70,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.LibElement
             }
             // Walks the ident's manager down to the working context to reach the Dlc manager that
             // loaded the call update service.
-            return ((WelratorLangIdentDOLInt.Workflow.IBaseIdentManagerInternal)((WelratorLangIdentDOLInt.Workflow.IIdentManager)((WelratorLangIdentDOLExt.Ident.IIdent)instruction).IdentManager)).WorkingContext.DlcManager;
+            return ((WelratorLangIdentDOLInt.Workflow.IBaseIdentManagerInternal)((WelratorLangIdentDOLInt.Workflow.IIdentManager)instruction.IdentManager)).WorkingContext.DlcManager;
         }
 
         /// <summary>
