@@ -35,6 +35,6 @@ namespace Siemens.Welrator.Lang.SwTarget.Core.DAC
         /// <summary>
         /// The cast to VELVOTROInfo throws if the target info is some other type.
         /// </summary>
-        public bool IsVPlc => ((VELVOTROInfo)IecplUtilities.GetTargetInfo(CoreTarget)).FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>().IsMarsPlc();
+        public bool IsVPlc => IecplUtilities.GetTargetInfo(CoreTarget).FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>().IsMarsPlc();
     }
 }
