@@ -101,7 +101,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.MddPersistentCache
         mddPropertyInternalList.Add(new MddPropertyInternal(propertyName, propertyType, propertyValue));
       }
       // Building the result is left to the injected services.
-      return this.m_Services.Create_MddPropertiesInternal(configObjectTypeName, typeVersion, (IReadOnlyList<MddPropertyInternal>) mddPropertyInternalList);
+      return this.m_Services.Create_MddPropertiesInternal(configObjectTypeName, typeVersion, mddPropertyInternalList);
     }
 
     /// <summary>
