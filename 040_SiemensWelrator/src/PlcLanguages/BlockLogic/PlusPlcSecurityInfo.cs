@@ -150,7 +150,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         m_IsCsiSupported = true;
         SetCsiData(keyKeeper, publicKeyCpu);
       }
-      else if (((VELVOTROInfo)IecplUtilities.GetTargetInfo(ControllerTarget)).IsVPlc && OmsKeyManagerError.NotSupported == keyProvider.GetCpuKey(ControllerTarget, OmsKeyType.Establish, (TargetDeviceType)TargetDeviceTypeInternal.Plc, out byte[] _))
+      else if (IecplUtilities.GetTargetInfo(ControllerTarget).IsVPlc && OmsKeyManagerError.NotSupported == keyProvider.GetCpuKey(ControllerTarget, OmsKeyType.Establish, (TargetDeviceType)TargetDeviceTypeInternal.Plc, out byte[] _))
       {
         m_IsCsiSupported = false;
         keyProvider.GetCpuKey("S71500", null, (TargetDeviceType)TargetDeviceTypeInternal.Plc, out publicKeyCpu);
@@ -164,7 +164,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         var keyId = keyKeeper.AddKey(publicKeyPlcSim);
         m_SimIds = new Ids(keyId, keyKeeper.GenKey(m_TargetSeed, keyId), publicKeyPlcSim);
       }
-      else if (((VELVOTROInfo)IecplUtilities.GetTargetInfo(ControllerTarget)).IsVPlc && OmsKeyManagerError.NotSupported == keyProvider.GetCpuKey(ControllerTarget, OmsKeyType.Establish, (TargetDeviceType)TargetDeviceTypeInternal.PlcSim, out byte[] _))
+      else if (IecplUtilities.GetTargetInfo(ControllerTarget).IsVPlc && OmsKeyManagerError.NotSupported == keyProvider.GetCpuKey(ControllerTarget, OmsKeyType.Establish, (TargetDeviceType)TargetDeviceTypeInternal.PlcSim, out byte[] _))
       {
         keyProvider.GetCpuKey("S71500SimA", null, (TargetDeviceType)TargetDeviceTypeInternal.PlcSim, out publicKeyPlcSim);
         var keyId = keyKeeper.AddKey(publicKeyPlcSim);
