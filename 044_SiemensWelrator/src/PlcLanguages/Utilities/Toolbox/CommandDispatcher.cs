@@ -252,7 +252,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 
 			// Registered under the handler's own CommandID, so the ID cannot differ from the one
 			// the handler checks in IsResponsible.
-			Add(((ICommandHandler) commandHandler).CommandID, commandHandler);
+			Add(commandHandler.CommandID, commandHandler);
 			return commandHandler;
 		}
 
