@@ -517,7 +517,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.IdentChanges
 
             // check if location of periphery access is supported
             // (feature currently only available under S7-300 and S7-1200/1500)
-            var scope = ((VELVOTROInfo)((IIecplTargetFacade)IecplUtilitiesFacade.Instance).GetTargetInfo(table.ControllerTarget)).PlcScope;
+            var scope = ((IIecplTargetFacade)IecplUtilitiesFacade.Instance).GetTargetInfo(table.ControllerTarget).PlcScope;
             // S7-300, S7-300PLUS and S7-1500 use the S7-1200 strategy check; S7-400 uses its own
             // check; other scopes keep the ident.
             if (((scope == PlcScope.S7_300 || scope == PlcScope.S7_300PLUS || scope == PlcScope.S7_1500) &&
