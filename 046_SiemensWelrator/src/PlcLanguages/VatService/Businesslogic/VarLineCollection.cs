@@ -1253,11 +1253,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                     // table storage for reuse.
                     varLine.RemoveContainedIdents();
 
-                    int varLineIndex = VarLineList.IndexOf((IVarLine)varLine);
+                    int varLineIndex = VarLineList.IndexOf(varLine);
 
                     if (-1 != varLineIndex)
                     {
-                        VarLineList.Remove((IVarLine)varLine);
+                        VarLineList.Remove(varLine);
                         FireVarLineDeletedEvent(varLineIndex);
                     }
 
