@@ -368,7 +368,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             {
                 return false;
             }
-            return VarLineCollection.VarLineList.Contains((IVarLine)varLineView.Line);
+            return VarLineCollection.VarLineList.Contains(varLineView.Line);
         }
 
         int IList.IndexOf(object value)
