@@ -919,7 +919,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 			      * Note: This is only required for Byte-Operands!
 			      */
                 ISimpleAccess sa = (ISimpleAccess)addr.Operand;
-                IIdent id = IdentAccess.CreateSimpleAccess(sa.Range, sa.AbsOffset, ((IOperand)sa).Width, sa.SimAccModifier,
+                IIdent id = IdentAccess.CreateSimpleAccess(sa.Range, sa.AbsOffset, sa.Width, sa.SimAccModifier,
                                                            vl1.Address.XRefLocation);
                 vl1.Address.SetIdentWithoutParsing(id);
             }
