@@ -2163,7 +2163,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 			else
 			{
 				// Check if re-create job is allowed.
-				PlcScope scope = ((VELVOTROInfo)IecplUtilities.GetTargetInfo(((VatDevice)Device).ControllerTarget)).PlcScope;
+				PlcScope scope = IecplUtilities.GetTargetInfo(((VatDevice)Device).ControllerTarget).PlcScope;
 				// Asypt and Mini scopes skip the ownership check and may always go on to the
 				// change check.
 				if ((scope != PlcScope.Asypt) && (scope != PlcScope.Mini))
