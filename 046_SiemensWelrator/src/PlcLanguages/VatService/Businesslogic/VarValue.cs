@@ -1600,7 +1600,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 else if (new_constant is INamedValueIdent)
                 {
                     //Create the constant again from its absolute display string.
-                    value = ((IOperand)new_constant).AbsDispString;
+                    value = new_constant.AbsDispString;
                     Table!.IdentAccess.DeleteReference(new_constant.RefId, m_XRefLocation);
                     new_constant = Table!.IdentAccess.CreateConstant(value, Format.Symbol, ((IVarAddressInternal)Line.Address).OperandType, m_XRefLocation);
                 }
@@ -2255,7 +2255,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 // reference.
                 if (foundIdent != null && (foundIdent == Constant || foundIdent.RefId == Constant.RefId))
                 {
-                    var locations = ((IIdentXRefInfo)foundIdent).Locations;
+                    var locations = foundIdent.Locations;
                     if (locations != null && m_XRefLocation.HasValue && locations.Contains(m_XRefLocation.Value))
                     {
                         Table.IdentAccess.DeleteReference(RefId, m_XRefLocation.Value);
