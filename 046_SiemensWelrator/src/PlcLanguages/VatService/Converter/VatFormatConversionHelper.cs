@@ -228,7 +228,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Converter
             }
             else if (Line.Address.Operand != null)
             {
-                operandWidth = ((IOperand)Line.Address.Operand).Width;
+                operandWidth = Line.Address.Operand.Width;
             }
 
             return operandWidth;
