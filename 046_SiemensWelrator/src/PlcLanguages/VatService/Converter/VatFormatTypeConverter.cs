@@ -155,7 +155,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Converter
 
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
-            return new StandardValuesCollection((ICollection)FormatConversionHelper.SupportedMultiLanguageStrings);
+            return new StandardValuesCollection(FormatConversionHelper.SupportedMultiLanguageStrings);
         }
     }
 }
