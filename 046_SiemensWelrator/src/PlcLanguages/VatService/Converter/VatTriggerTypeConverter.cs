@@ -371,7 +371,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Converter
         {
             // The standard values are MultiLanguageString objects, so the picker converts
             // selections through ConvertFrom(MultiLanguageString).
-            return new StandardValuesCollection((ICollection)TriggerConversionHelper.SupportedMultiLanguageStrings);
+            return new StandardValuesCollection(TriggerConversionHelper.SupportedMultiLanguageStrings);
         }
     }
 }
