@@ -1395,32 +1395,32 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
       if (m_OfflineDebugModifyJob == null)
         return false;
 
-      ((IDebugJob)m_OfflineDebugModifyJob).JobResultAsync += DebugJobResultAsync;
+      m_OfflineDebugModifyJob.JobResultAsync += DebugJobResultAsync;
 
       //offline modify jobs are always not smart and single shot or cyclic fixed frequency
       if (IsTriggerSmart && VatDevice != null && !VatDevice.IsPlusDevice)
       {
-        ((IDebugJob)m_OfflineDebugModifyJob).Trigger.Event = TriggerEvent.StartProgram;
-        ((IDebugJob)m_OfflineDebugModifyJob).Trigger.SetMode(TriggerMode.NORMAL, JobStartWaitTime);
+        m_OfflineDebugModifyJob.Trigger.Event = TriggerEvent.StartProgram;
+        m_OfflineDebugModifyJob.Trigger.SetMode(TriggerMode.NORMAL, JobStartWaitTime);
 
         m_OfflineDebugModifyJobExtension = DebugDevice.CreateJob(GetDebugJobType(VarJobType)) as IDebugModifyJob;
         if (m_OfflineDebugModifyJobExtension == null)
           return false;
 
-        ((IDebugJob)m_OfflineDebugModifyJobExtension).JobResultAsync += DebugJobResultAsync;
-        ((IDebugJob)m_OfflineDebugModifyJobExtension).Trigger.Event = TriggerEvent.RestartProgram;
-        ((IDebugJob)m_OfflineDebugModifyJobExtension).Trigger.SetMode(TriggerMode.NORMAL, JobStartWaitTime);
+        m_OfflineDebugModifyJobExtension.JobResultAsync += DebugJobResultAsync;
+        m_OfflineDebugModifyJobExtension.Trigger.Event = TriggerEvent.RestartProgram;
+        m_OfflineDebugModifyJobExtension.Trigger.SetMode(TriggerMode.NORMAL, JobStartWaitTime);
 
         m_OfflineDebugStateJob = DebugDevice.CreateJob(JobType.DbJobRuntimeState) as IDebugStateJob;
         if (m_OfflineDebugStateJob == null)
           return false;
 
-        ((IDebugJob)m_OfflineDebugStateJob).JobResultAsync += DebugJobResultAsync;
+        m_OfflineDebugStateJob.JobResultAsync += DebugJobResultAsync;
       }
       else
       {
-        ((IDebugJob)m_OfflineDebugModifyJob).Trigger.Event = VarTrigger.DebugTriggerEvent;
-        ((IDebugJob)m_OfflineDebugModifyJob).Trigger.SetMode(VarTrigger.DebugTriggerMode, JobStartWaitTime);
+        m_OfflineDebugModifyJob.Trigger.Event = VarTrigger.DebugTriggerEvent;
+        m_OfflineDebugModifyJob.Trigger.SetMode(VarTrigger.DebugTriggerMode, JobStartWaitTime);
       }
 
       return true;
@@ -1640,20 +1640,20 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
       {
         if (m_OfflineDebugModifyJob != null)
         {
-          ((IDebugJob)m_OfflineDebugModifyJob).Trigger.Event = TriggerEvent.StartProgram;
-          ((IDebugJob)m_OfflineDebugModifyJob).Trigger.SetMode(TriggerMode.NORMAL, JobStartWaitTime);
+          m_OfflineDebugModifyJob.Trigger.Event = TriggerEvent.StartProgram;
+          m_OfflineDebugModifyJob.Trigger.SetMode(TriggerMode.NORMAL, JobStartWaitTime);
         }
 
         if (m_OfflineDebugModifyJobExtension != null)
         {
-          ((IDebugJob)m_OfflineDebugModifyJobExtension).Trigger.Event = TriggerEvent.RestartProgram;
-          ((IDebugJob)m_OfflineDebugModifyJobExtension).Trigger.SetMode(TriggerMode.NORMAL, JobStartWaitTime);
+          m_OfflineDebugModifyJobExtension.Trigger.Event = TriggerEvent.RestartProgram;
+          m_OfflineDebugModifyJobExtension.Trigger.SetMode(TriggerMode.NORMAL, JobStartWaitTime);
         }
       }
       else if (m_OfflineDebugModifyJob != null)
       {
-        ((IDebugJob)m_OfflineDebugModifyJob).Trigger.Event = VarTrigger.DebugTriggerEvent;
-        ((IDebugJob)m_OfflineDebugModifyJob).Trigger.SetMode(VarTrigger.DebugTriggerMode, JobStartWaitTime);
+        m_OfflineDebugModifyJob.Trigger.Event = VarTrigger.DebugTriggerEvent;
+        m_OfflineDebugModifyJob.Trigger.SetMode(VarTrigger.DebugTriggerMode, JobStartWaitTime);
       }
     }
 
