@@ -437,9 +437,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
         {
           IDebugDataAddress debugDataAddress = null;
           if (operand != null && operand.IsValid() &&
-              VatValidator.IsOperandTypeSupported(((IOperand)operand).Type.TypeClass))
+              VatValidator.IsOperandTypeSupported(operand.Type.TypeClass))
           {
-            debugDataAddress = debugDevice.CreateDataAddress((IOperand)operand);
+            debugDataAddress = debugDevice.CreateDataAddress(operand);
             // A null result means the value fits the address. Values that do not fit are formatted
             // without one.
             if (debugValue.IsFitForDataAddress(debugDataAddress) == null)
