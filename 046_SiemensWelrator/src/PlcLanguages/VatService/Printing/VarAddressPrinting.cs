@@ -241,7 +241,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Printing
             // watch tables and all other targets use the default strategy.
             if (m_VarLinePrinting.Table.IsForceTable == true)
             {
-                PlcScope scope = ((VELVOTROInfo)IecplUtilities.GetTargetInfo(m_VarLinePrinting.Table.GetTarget())).PlcScope;
+                PlcScope scope = IecplUtilities.GetTargetInfo(m_VarLinePrinting.Table.GetTarget()).PlcScope;
 
                 switch (scope)
                 {
@@ -281,9 +281,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Printing
                 // correctly typed, so the debug device never receives a faulty operand.
                 if (Operand is ISimpleAccess || Operand is IGlobalAccess)
                 {
-                    if (VatValidationHelper.IsSyntaxErrorOperand((IIdent)Operand) == false && VatValidationHelper.IsDataTypeErrorOperand((IIdent)Operand, false) == false)
+                    if (VatValidationHelper.IsSyntaxErrorOperand(Operand) == false && VatValidationHelper.IsDataTypeErrorOperand(Operand, false) == false)
                     {
-                        m_DebugDataAddress = m_VarLinePrinting.Table.DebugDevice.CreateDataAddress((IOperand)Operand);
+                        m_DebugDataAddress = m_VarLinePrinting.Table.DebugDevice.CreateDataAddress(Operand);
                     }
                 }
             }
