@@ -250,7 +250,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
         if (this.m_ASiSlaveArray64[slaveIndex] == null)
         {
           ASiSlave asiSlave = this.CreateAsiSlave((byte) (slaveIndex + 1), iVirtualAddress, peripherie);
-          modules.Add((IModule) asiSlave);
+          modules.Add(asiSlave);
         }
       }
     }
@@ -264,7 +264,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
       nodeBaseInfo.Peripherie = peripherie;
       nodeBaseInfo.HierarchyLevel = HierarchyLevel.PRODUCT;
       nodeBaseInfo.DeviceItemType = (IRSEDeviceItemType) null;
-      return new ASiSlave(AdapterType.AT_ASISLAVE, this.m_station, (INodeBaseInfo) nodeBaseInfo, this.m_container, this.m_serviceProvider, (IModule) this, asiAdress, iVirtualAddress);
+      return new ASiSlave(AdapterType.AT_ASISLAVE, this.m_station, nodeBaseInfo, this.m_container, this.m_serviceProvider, (IModule) this, asiAdress, iVirtualAddress);
     }
 
     public override int GetUniqueDPSubsystemID()
