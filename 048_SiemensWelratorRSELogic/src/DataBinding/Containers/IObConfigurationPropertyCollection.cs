@@ -88,7 +88,7 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.Containers
             // With no eligible blocks the block service is never queried and the list stays empty.
             if (supportedRseOBs.Count > 0)
             {
-                IList<int> existingOBs = m_RseBlockService.GetListOfExistingOBNumbers((IRSEIecplFacade)m_InstanceData, m_InstanceData.CpuCoreObject);
+                IList<int> existingOBs = m_RseBlockService.GetListOfExistingOBNumbers(m_InstanceData, m_InstanceData.CpuCoreObject);
 
                 IList<int> unallowedErrorOBs = OBConfigurationService.GetErrorOBNumbersWhereAnRSECallIsNotAllowed(supportedRseOBs);
 
