@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
 		protected override IFBlock GetFomObject()
 		{
 			IFCodeBlock iFCodeBlock = FailsafeObjectFactory.Create<IFCodeBlock>(((IBusinessLogicObject)CreatedBlock).CoreObject);
-			((IOfflineBlockBase)iFCodeBlock).HiddenFromUser = true;
+			iFCodeBlock.HiddenFromUser = true;
 			return iFCodeBlock;
 		}
 
@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
 		{
 			get
 			{
-				return ((IOfflineBlockBase)SourceBlock).HeaderName;
+				return SourceBlock.HeaderName;
 			}
 		}
 
@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
 		{
 			get
 			{
-				return ((IOfflineBlockBase)SourceBlock).HeaderFamily;
+				return SourceBlock.HeaderFamily;
 			}
 		}
 
@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
 		{
 			get
 			{
-				return ((IOfflineBlockBase)SourceBlock).HeaderAuthor;
+				return SourceBlock.HeaderAuthor;
 			}
 		}
 	}
