@@ -77,9 +77,9 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
           {
             warningObject = alg.ProgramProxy.BlockWithoutShadow;
             if (warningObject != null)
-              str = ((IFObject) warningObject).Name;
+              str = warningObject.Name;
           }
-          this.m_ConsistencyCheck.LogMessage(feedbackContext, (MessageClass) 3, "S7F_ERR_BUILDTREE", (IFObject) warningObject, new object[2]
+          this.m_ConsistencyCheck.LogMessage(feedbackContext, (MessageClass) 3, "S7F_ERR_BUILDTREE", warningObject, new object[2]
           {
             (object) str,
             (object) " "
