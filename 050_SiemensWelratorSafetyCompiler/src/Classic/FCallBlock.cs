@@ -338,7 +338,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         if ((ctrl2blk != null) &&
             CompileFactory.CreateClassicDataBlockHelper().ProvideFLibBlkParamValues(ctrl2blk,
                                                                   ctrl2IDB, alg.Program,
-                                                                  (IFailsafeRuntimegroup)alg, null,
+                                                                  alg, null,
                                                                   null, null,
                                                                   CompileFactory.LoadGlobalHwcnInfo(),
                                                                   CompileFactory.LoadSyntaxCheck()) != 0)
@@ -405,7 +405,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             // A nonzero result here means failure, and part 2 is abandoned.
             if (CompileFactory.CreateClassicDataBlockHelper().ProvideFLibBlkParamValues(blk,
                                                               idb, mainSafetyIdb, alg.Program,
-                                                              (IFailsafeRuntimegroup)alg, null,
+                                                              alg, null,
                                                               null, null,
                                                               CompileFactory.LoadGlobalHwcnInfo(),
                                                               CompileFactory.LoadSyntaxCheck()) != 0)
@@ -1005,7 +1005,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             //Set idb Parameter
             if (CompileFactory.CreateClassicDataBlockHelper().ProvideFLibBlkParamValues(blk,
                                                                   idb, alg.Program,
-                                                                  (IFailsafeRuntimegroup)alg, module,
+                                                                  alg, module,
                                                                   bgInfo, null,
                                                                   CompileFactory.LoadGlobalHwcnInfo(),
                                                                   CompileFactory.LoadSyntaxCheck()) != 0)
@@ -1221,7 +1221,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         // The result of the parameter step is ignored here, unlike in the other call paths.
         CompileFactory.CreateClassicDataBlockHelper().ProvideFLibBlkParamValues(blk,
             idb, alg.Program,
-            (IFailsafeRuntimegroup)alg, null, null, null,
+            alg, null, null, null,
             CompileFactory.LoadGlobalHwcnInfo(),
             CompileFactory.LoadSyntaxCheck());
 
