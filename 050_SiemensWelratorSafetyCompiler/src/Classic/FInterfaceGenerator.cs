@@ -367,7 +367,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 					// that exact library version.
 					string guid = GetVersionGuidOfBlock(codedChildBlock);
 					IFBlock localBlock = intProg.FailsafeBlockManager.GetOrImportBlock(program.GetControllerTarget(),
-						intProg.FailsafeBlockManager.GetFolderForCompilerBlocks((Siemens.Welrator.Safety.Interface.FOM.IUnspecificCpu)program.GetControllerTarget()), name, codedChildBlock.BlockType,
+						intProg.FailsafeBlockManager.GetFolderForCompilerBlocks(program.GetControllerTarget()), name, codedChildBlock.BlockType,
 						codedChildBlock.BlockNumber, guid) as IFBlock;
 					if (localBlock != null)
 					{
@@ -699,9 +699,9 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 		private int GetMaxLocalDateSize(IFailsafeProxyBlock proxy)
 		{
 			int lddMaxAllowed = proxy.ProgramIntern.GlobDB.MaxLocalData;
-			if (((Siemens.Welrator.Safety.Interface.FOM.IHasFcpu)proxy.Block).FCpu.IsValid)
+			if (proxy.Block.FCpu.IsValid)
 			{
-				lddMaxAllowed = ((Siemens.Welrator.Safety.Interface.FOM.IHasFcpu)proxy.Block).FCpu.FProgramSettings.LocaldataLength;
+				lddMaxAllowed = proxy.Block.FCpu.FProgramSettings.LocaldataLength;
 			}
 
 			// A limit of 0 is treated as no limit.
@@ -785,7 +785,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 				libBlkDescr = libDescr.GetFLibBlkDescrByName(codedBlockName);
 			}
 
-			result = CompileBlockInterface(proxy.Program, rtg.AlgInfo.Group, libBlkDescr, (IFBlock)proxy.Block, coded, algDb, lddsizeParent,
+			result = CompileBlockInterface(proxy.Program, rtg.AlgInfo.Group, libBlkDescr, proxy.Block, coded, algDb, lddsizeParent,
 				lddsizeChildren, lddMaxAllowed, proxy);
 
 			// This static item is added last, after all the other interface items.
