@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             IBlockService blockService, ICommandProcessor commandProcessor, IFolderService folderService, IFailsafeObjectFactory failsafeObjectFactory)
             : this(compileFactory, failsafeData, blockService, commandProcessor, failsafeObjectFactory)
         {
-            m_ProgFolder = BusinessLogicHelper.GetProgramFolder((IProgrammableDevice)programblocksFolder.Cpu, folderService, failsafeObjectFactory);
+            m_ProgFolder = BusinessLogicHelper.GetProgramFolder(programblocksFolder.Cpu, folderService, failsafeObjectFactory);
         }
 
         private FProgram(IClassicCompileFactory compileFactory, IFailsafeData failsafeData,
