@@ -74,12 +74,12 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                                 // A block that is both a receive and a send block goes into both
                                 // lists. Without KnowHow, both lists stay empty and neither send
                                 // nor receive contributes.
-                                if (program.KnowHow.IsRcvBlk((IOfflineBlockBase)block))
+                                if (program.KnowHow.IsRcvBlk(block))
                                 {
                                     receiveBlkCallInstr.Add(node);
                                 }
 
-                                if (program.KnowHow.IsSendBlk((IOfflineBlockBase)block))
+                                if (program.KnowHow.IsSendBlk(block))
                                 {
                                     sendBlkCallInstr.Add(node);
                                 }
