@@ -125,7 +125,7 @@ namespace Siemens.Welrator.Safety.Compiler.Common.Implementation
     {
       // Casts throw InvalidCastException when the info, its access or its member does not
       // implement these interfaces; this surfaces at construction, not at first use.
-      var instanceDb = ((IIdentWrapper)calledInstanceInfo).BlockParent;
+      var instanceDb = calledInstanceInfo.BlockParent;
       ISimaticStorage simStorage = (ISimaticStorage)calledInstanceInfo.MultiInstanceAccess;
 
       IMemberBase identMember = (IMemberBase)simStorage.GetMember();
