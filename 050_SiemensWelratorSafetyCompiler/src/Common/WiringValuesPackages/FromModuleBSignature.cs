@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
         {
             // The cast assumes the extension object also implements IFModuleDataStructure;
             // otherwise InvalidCastException is thrown.
-            return m_LengthByteWithFailsafe[this.MemberSupply.Source.Target.Name]((IFModuleDataStructure)fModuleDataStructure);
+            return m_LengthByteWithFailsafe[this.MemberSupply.Source.Target.Name](fModuleDataStructure);
         }
 
         private ICompileInterfaceMember GetDataMember()
