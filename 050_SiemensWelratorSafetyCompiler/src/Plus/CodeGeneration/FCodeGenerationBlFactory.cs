@@ -100,7 +100,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration
       MacroDescriptionLookupTable descriptionLookupTable = new MacroDescriptionLookupTable(this.CreateMacroSources(macroStringFactory));
       PropagationMacroTable propagationMacroTable = this.GetPropagationMacroTable();
       MacroIntrinsicBuilder intrinsicBuilder = new MacroIntrinsicBuilder(descriptionLookupTable, macroStringFactory, propagationMacroTable);
-      return (ICodeGenerator) new CodeGeneratorImplementation((IFCodeGenerationBlFactory) this, this.Resolve<IQualifierIdentifierFactory>(), (ICodedTreeWriter) new TreeWriter(this.Resolve<IFailsafeDevSetting>(), this, this.Resolve<IXRefDataBaseSynchronization>()), (IMacroIntrinsicBuilder) intrinsicBuilder, (IMacroDescriptionLookupTable) descriptionLookupTable);
+      return (ICodeGenerator) new CodeGeneratorImplementation((IFCodeGenerationBlFactory) this, this.Resolve<IQualifierIdentifierFactory>(), (ICodedTreeWriter) new TreeWriter(this.Resolve<IFailsafeDevSetting>(), this, this.Resolve<IXRefDataBaseSynchronization>()), intrinsicBuilder, descriptionLookupTable);
     }
 
     public IEnumerable<MacroSource> CreateMacroSources(
@@ -253,7 +253,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration
       {
         using (MemoryStream destination = new MemoryStream())
         {
-          stream.CopyTo((Stream) destination);
+          stream.CopyTo(destination);
           // Templates are decoded as ASCII; any byte above 127 becomes '?'.
           return Encoding.ASCII.GetString(destination.ToArray());
         }
