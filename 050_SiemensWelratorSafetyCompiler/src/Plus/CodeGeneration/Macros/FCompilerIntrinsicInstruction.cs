@@ -93,7 +93,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros
 			{
 				// The cast throws InvalidCastException if the macro information does not also
 				// implement ICompilerMacroTargetInformation.
-				return ((ICompilerMacroTargetInformation)CompilerMacroInformation).FCpu;
+				return CompilerMacroInformation.FCpu;
 			}
 		}
 
