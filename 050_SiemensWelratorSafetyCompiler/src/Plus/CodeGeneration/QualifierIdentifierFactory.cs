@@ -81,11 +81,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration
       // parentheses balanced.
       stringBuilder.Append(this.GetString(QualifierIdentifierFactory.s_ReadGlobalBrivobexFunctionNames[type]));
       stringBuilder.Append(this.GetString("(DB_NR := "));
-      stringBuilder.Append(qualifiersConvert.Convert(this.CreateFullyQualifiedIdentifier((IInterfaceMember) gctxMembers.DbNumberMember, false)));
+      stringBuilder.Append(qualifiersConvert.Convert(this.CreateFullyQualifiedIdentifier(gctxMembers.DbNumberMember, false)));
       stringBuilder.Append(this.GetString(", DB_LEN := dw#"));
       stringBuilder.Append(this.GetString(grantLength.ToString()));
       stringBuilder.Append(this.GetString(", BIT_BASE_OFFSET := "));
-      stringBuilder.Append(qualifiersConvert.Convert(this.CreateFullyQualifiedIdentifier((IInterfaceMember) gctxMembers.BaseBitOffsetMember, false)));
+      stringBuilder.Append(qualifiersConvert.Convert(this.CreateFullyQualifiedIdentifier(gctxMembers.BaseBitOffsetMember, false)));
       stringBuilder.Append(this.GetString(", BIT_REL_OFFSET := dw#"));
       stringBuilder.Append(this.GetString(baseBitOffset.ToString()));
       stringBuilder.Append(this.GetString(QualifierIdentifierFactory.s_ReadGlobalBrivobexFunctionClosures[type]));
