@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Trees.Coded
         return;
       // The edit session is opened on the block of the first member; all actions are taken to
       // target that same block interface.
-      using (((ICompileInterfaceControl) ((IInterfaceMember) this.m_ValuesToWrite.First<IDataMemberWriteAction>().DataMember).Block.CompileInterface).CreateEditSession())
+      using (((ICompileInterfaceControl) this.m_ValuesToWrite.First<IDataMemberWriteAction>().DataMember.Block.CompileInterface).CreateEditSession())
       {
         foreach (IDataMemberWriteAction action in this.m_ValuesToWrite)
           action.Write();
