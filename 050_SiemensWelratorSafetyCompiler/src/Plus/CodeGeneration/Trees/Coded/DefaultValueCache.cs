@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Trees.Coded
       T obj = default (T);
       // Null members and members outside instance data blocks return default(T) and are not
       // cached.
-      if (fdataMember != null && ((IInterfaceMember) fdataMember).Block is IFInstanceDataBlock)
+      if (fdataMember != null && fdataMember.Block is IFInstanceDataBlock)
       {
         // Unresolving first makes resolved and unresolved views of one member share one cache
         // entry.
