@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BasicBlock
         {
             // The casts reach the members that ICompilerMacroPropagation exposes only through
             // IPropagationBase.
-            get { return ((IPropagationBase)m_Propagation).CodedVariable != null; }
+            get { return m_Propagation.CodedVariable != null; }
         }
 
         public string CodedVariable
@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BasicBlock
                     throw new InvalidOperationException("This PropagationMacro has no coded variable. Please ask HasCodedVariable before accessing!");
                 }
 
-                return ((IPropagationBase)m_Propagation).CodedVariable;
+                return m_Propagation.CodedVariable;
             }
         }
 
@@ -108,7 +108,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BasicBlock
 
         public PropagationType PropagationType
         {
-            get { return ((IPropagationBase) m_Propagation).PropagationType; }
+            get { return m_Propagation.PropagationType; }
         }
 
         public TypeClass CodedDataType
@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BasicBlock
 
         public bool HasBSignatureName
         {
-            get { return ((IPropagationBase) m_Propagation).BSignatureName != null; }
+            get { return m_Propagation.BSignatureName != null; }
         }
 
         public string BSignatureName
@@ -146,7 +146,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BasicBlock
                     throw new InvalidOperationException("This PropagationMacro has no bsigngature name. Please ask HasBSignatureName before accessing!");
                 }
 
-                return ((IPropagationBase)m_Propagation).BSignatureName;
+                return m_Propagation.BSignatureName;
             }
         }
 
