@@ -216,7 +216,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.FOM.SignatureDes
       // For a coded block that has a plain counterpart, the plain block's original name is used.
       // Both variants then resolve to a single signature name.
       if (blockBase is IFBlock block && block.FBlockExtension is IFCodedBlock fBlockExtension && fBlockExtension.HasPlainBlock)
-        return ((IOfflineBlockBase) fBlockExtension.PlainBlock.FBlock).OriginalBlockName;
+        return fBlockExtension.PlainBlock.FBlock.OriginalBlockName;
       return blockBase.OriginalBlockName;
     }
   }
