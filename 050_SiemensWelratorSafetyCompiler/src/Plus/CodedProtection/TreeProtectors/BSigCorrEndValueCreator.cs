@@ -35,11 +35,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors
             // A null value is passed for the active input, so only the passive input carries a
             // signature.
             Add(InterfaceSection.InputWhenActive, 
-                CreateInterfaceValue(m_CompileMember, ((IInstruction) macroInstruction).CodedTree), 
+                CreateInterfaceValue(m_CompileMember, macroInstruction.CodedTree), 
                 macroInstruction, null, true);
             
             Add(InterfaceSection.InputWhenPassive, CreateInterfaceValue(m_CompileMember, 
-                ((IInstruction)macroInstruction).CodedTree), macroInstruction, bSigValue, true);
+                macroInstruction.CodedTree), macroInstruction, bSigValue, true);
             // The offset is fixed at zero, unlike the start creators, which can add the DdG
             // offset.
             AddDOffset(0, macroInstruction);
