@@ -50,11 +50,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors
                     .CreateBSignatureMapping(
                         m_CompileMember, FailsafeFixedBSignatureType.CorrectionNext).GetOrCreateBSignature();
             Add(InterfaceSection.InputWhenActive, 
-                CreateInterfaceValue(m_CompileMember, ((IInstruction) macroInstruction).CodedTree), 
+                CreateInterfaceValue(m_CompileMember, macroInstruction.CodedTree), 
                 macroInstruction, bLastValue, true);
            
             Add(InterfaceSection.InputWhenPassive, 
-                CreateInterfaceValue(m_CompileMember, ((IInstruction) macroInstruction).CodedTree), 
+                CreateInterfaceValue(m_CompileMember, macroInstruction.CodedTree), 
                 macroInstruction, bNextValue, true);
             AddDOffsetWithDdG(macroInstruction);
             // The block extension comes from the caching factory for the member's block, so it is
