@@ -50,11 +50,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors
             }
             
             Add(InterfaceSection.InputWhenActive, 
-                CreateInterfaceValue(m_CompileMember, ((IInstruction) macroInstruction).CodedTree), 
+                CreateInterfaceValue(m_CompileMember, macroInstruction.CodedTree), 
                 macroInstruction, bLastValue, true);
            
             Add(InterfaceSection.InputWhenPassive, 
-                CreateInterfaceValue(m_CompileMember, ((IInstruction) macroInstruction).CodedTree), 
+                CreateInterfaceValue(m_CompileMember, macroInstruction.CodedTree), 
                 macroInstruction, bNextValue, true);
             // When dynamized it uses the DdG offset; otherwise it uses a fixed zero offset, the
             // same as the end creator.
