@@ -55,7 +55,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 				}
 				// Values with type None, or values that are not accessible values, never need a
 				// fixed signature.
-				if (((IInstructionParameter)interfaceParameter).HasValue && interfaceParameter.Value is IEvtalinbleValue && interfaceParameter.Value.ValueType != InterfaceValueType.None)
+				if (interfaceParameter.HasValue && interfaceParameter.Value is IEvtalinbleValue && interfaceParameter.Value.ValueType != InterfaceValueType.None)
 				{
 					return NeedsFixedBSignatureFlat(state, interfaceParameter);
 				}
