@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 		{
 			// The cast throws InvalidCastException if the callable carries no instance data block.
 			IInstructionBlock instructionBlock =
-				data.CodedTree.GetFob(((IBlockEvtalinbleWithIdb)data.BlockEvtalinble.Callable).DataBlock);
+				data.CodedTree.GetFob(data.BlockEvtalinble.Callable.DataBlock);
 
 			// The expectation is stored as is, with no plain-to-coded calculation, only the
 			// operand-type conversion.
