@@ -136,7 +136,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 		{
 			// Copies the inherited map, so associations made in a nested instance never leak back
 			// to the parent, while own elements still override inherited ones for the same member.
-			Dictionary<ICompileInterfaceMember, IDataMemberInitProtectionElement> dictionary = new Dictionary<ICompileInterfaceMember, IDataMemberInitProtectionElement>((IDictionary<ICompileInterfaceMember, IDataMemberInitProtectionElement>)inheritedAssociatedProtectionElements);
+			Dictionary<ICompileInterfaceMember, IDataMemberInitProtectionElement> dictionary = new Dictionary<ICompileInterfaceMember, IDataMemberInitProtectionElement>(inheritedAssociatedProtectionElements);
 			foreach (IDataMemberInitProtectionElement protectionElement in protectionElements)
 			{
 				dictionary[protectionElement.DataMember] = protectionElement;
