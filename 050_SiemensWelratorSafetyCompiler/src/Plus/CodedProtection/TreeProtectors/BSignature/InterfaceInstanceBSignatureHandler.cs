@@ -19,13 +19,13 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 		public override void Handle(IBSignatureAssignerState state, IBSignatureParameter parameter)
 		{
 			// A parameter that already has a value is left unchanged.
-			if (!((IInstructionParameter)parameter).HasValue)
+			if (!parameter.HasValue)
 			{
 				IInterfaceParameter interfaceParameter = parameter.InterfaceParameter;
 				IInterfaceValue interfaceParameterValue = interfaceParameter.Value;
 				if (interfaceParameterValue == null)
 				{
-					throw new FCodedProtectionException("The interface value of parameter " + ((IInstructionParameter)interfaceParameter).Name + " must not be null.");
+					throw new FCodedProtectionException("The interface value of parameter " + interfaceParameter.Name + " must not be null.");
 				}
 				if (NeedsZeroBi(interfaceParameterValue))
 				{
