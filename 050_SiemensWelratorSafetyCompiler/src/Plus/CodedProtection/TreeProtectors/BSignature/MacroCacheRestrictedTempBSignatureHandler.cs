@@ -22,14 +22,14 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 			// never assigned here.
 			if (parameter.Allocation == AllocationType.Current)
 			{
-				if (!((Siemens.Welrator.Safety.Interface.Trees.Coded.IInstructionParameter)parameter).HasValue)
+				if (!parameter.HasValue)
 				{
 					throw new FCodedProtectionException("MacroCacheRestrictedTempBSignatureHandler does not allow handling of current parameters");
 				}
 			}
 			else
 			{
-				if (parameter.HasInterfaceParameter && !((Siemens.Welrator.Safety.Interface.Trees.Coded.IInstructionParameter)parameter).HasValue)
+				if (parameter.HasInterfaceParameter && !parameter.HasValue)
 				{
 					throw new FCodedProtectionException("MacroCacheRestrictedTempBSignatureHandler does not allow handling of create parameters for non macro cache variables parameters");
 				}
