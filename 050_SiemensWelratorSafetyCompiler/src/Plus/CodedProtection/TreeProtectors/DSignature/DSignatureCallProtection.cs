@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.D
 
             macroInstruction.InterfaceParameters.OfType<IInterfaceParameter>(
                 InterfaceParameterDefinitions.OutputOrVke).Single().Value = m_InterfaceValueFactory.
-                    CreateInterfaceValueForLocalIdb((IBlockEvtalinble)callee,
+                    CreateInterfaceValueForLocalIdb(callee,
                         calleeBlockSafetyExtension.DSignature, macroInstruction.CodedTree);
         }
         
