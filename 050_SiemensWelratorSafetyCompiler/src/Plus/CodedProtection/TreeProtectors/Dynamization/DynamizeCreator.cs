@@ -149,7 +149,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.D
           MacroLookupIds.FModGateDCorrBSignatureFinalization, TypeClass.Unknown, TypeClass.Unknown);
       var dcorrInstruction = InsertMacroInstruction(dCorrFinalizationBlock, instructionBlock,
         m_BasicBlockAdministration.GetFinishBasicBlock(instructionBlock));
-      var dcorrVariable = FailsafeDSignatureAccess.CreateDCorrVariable(((IHasUnspecificCpu)instructionBlock.Block).Cpu);
+      var dcorrVariable = FailsafeDSignatureAccess.CreateDCorrVariable(instructionBlock.Block.Cpu);
       AssignDCorrFinalization(instructionBlock, dcorrInstruction, dcorrVariable);
     }
 
