@@ -228,7 +228,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.D
 			// without D-Corr.
 			if (codedProtectionBlockExtension.HasDCorrSignature && !outputWithOutDCorrAndGctx)
 			{
-				var macroInstruction = InstructionFactory.GetMacroById(((IInstruction)instructionSection).CodedTree.MacroTargetInformation, MacroLookupIds.CORR_B_COND_MACRO, codedProtectionBlockExtension.DSignatureType.OperandType, variableType);
+				var macroInstruction = InstructionFactory.GetMacroById(instructionSection.CodedTree.MacroTargetInformation, MacroLookupIds.CORR_B_COND_MACRO, codedProtectionBlockExtension.DSignatureType.OperandType, variableType);
 				return InsertMacroInstruction(macroInstruction, instructionSection, ((IInstruction)instructionSection).GetBasicBlock<IBasicBlock>());
 			}
 			return CreateMacroInstruction(member, instructionSection);
