@@ -115,7 +115,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 		/// </summary>
 		private IBSignature GetIndexBSignature()
 		{
-			return m_IdentifierMappingFactory.CreateBSignatureMapping((IInterfaceMember)((IInterfaceValue)Index).CompileIntefaceMember).GetOrCreateBSignature();
+			return m_IdentifierMappingFactory.CreateBSignatureMapping((IInterfaceMember)Index.CompileIntefaceMember).GetOrCreateBSignature();
 		}
 
 		public ICalculationContext ArrayLengthCoded
@@ -159,7 +159,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 					int position = 0;
 					// Follows the order of Children, so reordering the children changes which
 					// offset each element gets; an array without children yields an empty list.
-					foreach (ICompileInterfaceMember child in ((IInterfaceValue)Array).CompileIntefaceMember.Children)
+					foreach (ICompileInterfaceMember child in Array.CompileIntefaceMember.Children)
 					{
 						IBSignature orCreateBSignature = m_IdentifierMappingFactory.CreateBSignatureMapping((IInterfaceMember)child).GetOrCreateBSignature();
 						elementSignatures.Add(m_GlobalFProgramContextFactory.CreateCalculationContext(orCreateBSignature.BSignatureValue - position, orCreateBSignature.SignatureName, default(GlobalContextDirectionType)));
@@ -183,12 +183,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 
 		private long GetArrayLength()
 		{
-			return InterfaceMemberHelper.GetArrayLength((IInterfaceMember)((IInterfaceValue)Array).CompileIntefaceMember);
+			return InterfaceMemberHelper.GetArrayLength((IInterfaceMember)Array.CompileIntefaceMember);
 		}
 
 		private IBSignature GetArrayBSignature()
 		{
-			return m_IdentifierMappingFactory.CreateBSignatureMapping((IInterfaceMember)((IInterfaceValue)Array).CompileIntefaceMember).GetOrCreateBSignature();
+			return m_IdentifierMappingFactory.CreateBSignatureMapping((IInterfaceMember)Array.CompileIntefaceMember).GetOrCreateBSignature();
 		}
 	}
 }
