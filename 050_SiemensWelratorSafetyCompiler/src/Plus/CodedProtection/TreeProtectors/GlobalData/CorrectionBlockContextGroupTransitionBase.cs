@@ -95,12 +95,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
                 correctionDataBlockEntry1.NextEntry = correctionDataBlockEntry;
             dataBlockEntryList.Add(correctionDataBlockEntry);
             IList<ICorrectionDataMemberEntry> dataMemberEntriesPerDb = this.GetDataMemberEntriesPerDb(jumpVariableContextState, workToCorrect.Item2, creator);
-            allDataMemberEntries.AddRange((IEnumerable<ICorrectionDataMemberEntry>) dataMemberEntriesPerDb);
-            correctionDataBlockEntry.AddRange((IEnumerable<ICorrectionDataMemberEntry>) dataMemberEntriesPerDb);
+            allDataMemberEntries.AddRange(dataMemberEntriesPerDb);
+            correctionDataBlockEntry.AddRange(dataMemberEntriesPerDb);
             // On an empty value set this is null, so the placeholder ends the chain.
             correctionDataBlockEntry.FirstDataMemberEntry.NextEntry = dataMemberEntriesPerDb.FirstOrDefault();
           }
-          IGlobalFProgramJumpLabelCorrectionLink correctionDataBlocks = this.GlobalTreeFactory.CreateGlobalFProgramJumpLabelCorrectionLink(correctionBlockContextGroup, (IEnumerable<ICorrectionDataMemberEntry>) allDataMemberEntries, (IEnumerable<ICorrectionDataBlockEntry>) dataBlockEntryList);
+          IGlobalFProgramJumpLabelCorrectionLink correctionDataBlocks = this.GlobalTreeFactory.CreateGlobalFProgramJumpLabelCorrectionLink(correctionBlockContextGroup, allDataMemberEntries, dataBlockEntryList);
           // Null when there are no data blocks, so the link then starts an empty chain.
           correctionDataBlocks.NextEntry = dataBlockEntryList.FirstOrDefault();
           callContext.Add(correctionDataBlocks);
