@@ -146,7 +146,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 			if (m_GlobalContentAdaptionBlock == null)
 			{
 				var tree = instructionBlock.CodedTree;
-				var fb = (IFCpu)((IHasUnspecificCpu)instructionBlock.Block).Cpu;
+				var fb = (IFCpu)instructionBlock.Block.Cpu;
 
 				m_GlobalContentAdaptionBlock = tree.GetInstructionBlock(fb.FailsafeProgram.FrameLogicBlocks.GlobalContextAdaptionBlock);
 			}
