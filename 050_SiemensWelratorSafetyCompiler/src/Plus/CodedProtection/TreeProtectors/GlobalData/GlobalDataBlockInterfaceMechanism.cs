@@ -89,7 +89,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       IInstructionBlock instructionBlock,
       IGlobalContextLocalAccessRecord localAccessRecord)
     {
-      ICodedProtectionBlockExtension blockExtension = this.m_SupplementCachingFailsafeObjectFactory.Create<ICodedProtectionBlockExtension>((IFObject) instructionBlock.Block);
+      ICodedProtectionBlockExtension blockExtension = this.m_SupplementCachingFailsafeObjectFactory.Create<ICodedProtectionBlockExtension>(instructionBlock.Block);
       List<IGlobalContextGroup> groupsForDcorr = new List<IGlobalContextGroup>();
       // The D-correction group exists only when the block extension reports a D-correction
       // signature; otherwise the list stays empty.
@@ -146,7 +146,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       {
         IEnumerable<string> source;
         IFBlock library = (IFBlock) item1.CalledCodeBlock.Block;
-        if (this.DataMembersWhichNeedWiringsToItself(library.FCpu).TryGetValue((IOfflineBlockBase) library, out source))
+        if (this.DataMembersWhichNeedWiringsToItself(library.FCpu).TryGetValue(library, out source))
         {
           foreach (string item2 in source)
           {
@@ -202,11 +202,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
     {
       foreach (IFLibraryBlock flibraryBlock in fCpu.FailsafeProgram.GetAllFExtensionBlocks().OfType<IFLibraryBlock>())
       {
-        List<string> list = this.m_LibraryKnowHow.BlockInterfaceMemberInformations.GetMemberInfosFor((IOfflineBlockBase) flibraryBlock.FBlock).Where<IMemberInfo>((Func<IMemberInfo, bool>) (t => t.WiringRestrictions == WiringRestrictionsEnum.NeverWireToItself)).Select<IMemberInfo, string>((Func<IMemberInfo, string>) (t => t.Name)).ToList<string>();
+        List<string> list = this.m_LibraryKnowHow.BlockInterfaceMemberInformations.GetMemberInfosFor(flibraryBlock.FBlock).Where<IMemberInfo>((Func<IMemberInfo, bool>) (t => t.WiringRestrictions == WiringRestrictionsEnum.NeverWireToItself)).Select<IMemberInfo, string>((Func<IMemberInfo, string>) (t => t.Name)).ToList<string>();
         // Blocks without restricted members are not stored, so a failed lookup means there is
         // nothing to check.
         if (list.Any<string>())
-          dictionary.Add((IOfflineBlockBase) flibraryBlock.FBlock, (IEnumerable<string>) list);
+          dictionary.Add(flibraryBlock.FBlock, (IEnumerable<string>) list);
       }
     }
 
@@ -222,7 +222,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
         IInterfaceValue interfaceValue = this.m_InterfaceValueFactory.CreateInterfaceValue(member, instructionBlock.CodedTree, false, InterfaceValueType.INOUT_VIRTUAL);
         // Virtual in/out outputs are parameters that each insert a read record, while the inputs
         // below are secondary members with no record. Both use the in/out B-signature.
-        IGlobalContextElement contextGroupMember = this.m_GlobalTreeFactory.CreateGlobalContextElement(interfaceValue, GlobalContextNodeType.Parameter, GlobalContextDirectionType.Out, (IGlobalContextLocalAccessSubRecordBase) accessRecord.InsertReadRecord(), orCreateBsignature.BSignatureValue, orCreateBsignature.SignatureName, 0L);
+        IGlobalContextElement contextGroupMember = this.m_GlobalTreeFactory.CreateGlobalContextElement(interfaceValue, GlobalContextNodeType.Parameter, GlobalContextDirectionType.Out, accessRecord.InsertReadRecord(), orCreateBsignature.BSignatureValue, orCreateBsignature.SignatureName, 0L);
         contextGroupForVirtualIn.Add(contextGroupMember);
       }
       return contextGroupForVirtualIn;
@@ -252,7 +252,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       {
         ICompileInterfaceMember childByName = instructionBlock.CompileInterface.GetChildByName(multiInstanceCall.MemberInfo.Name);
         ICallable orMakeEvtalinble = instructionBlock.CodedTree.GetOrCreateEvtalinble<ICallable>(childByName);
-        IBSignature orCreateBsignature = this.m_IdentifierMappingFactory.CreateBSignatureMapping(instructionBlock.Block, (IBlockEvtalinble) orMakeEvtalinble, multiInstanceCall.GCTX_LocalCallNumberOfCallable).GetOrCreateBSignature();
+        IBSignature orCreateBsignature = this.m_IdentifierMappingFactory.CreateBSignatureMapping(instructionBlock.Block, orMakeEvtalinble, multiInstanceCall.GCTX_LocalCallNumberOfCallable).GetOrCreateBSignature();
         IGlobalContextLocalAccessSubRecord callRecord = this.GetCallRecord(accessRecord, multiInstanceCall);
         IGlobalContextLocalAccessSubRecord propagationRecord = this.GetPropagationRecord(accessRecord, multiInstanceCall);
         // The local call number and the call number are cast to uint, so the knowledge base values
@@ -291,7 +291,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       // mapped B-signature.
       if (isPreInitialized)
         return new Tuple<int, string>(0, "No BSignature, static library init (PreCoded and LibConstant-Values)");
-      IBSignature orCreateBsignature = this.m_IdentifierMappingFactory.CreateBSignatureMapping((IInterfaceMember) compileInterfaceMember, FailsafeFixedBSignatureType.InOutParameter).GetOrCreateBSignature();
+      IBSignature orCreateBsignature = this.m_IdentifierMappingFactory.CreateBSignatureMapping(compileInterfaceMember, FailsafeFixedBSignatureType.InOutParameter).GetOrCreateBSignature();
       return new Tuple<int, string>(orCreateBsignature.BSignatureValue, orCreateBsignature.SignatureName);
     }
 
@@ -314,7 +314,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       IInterfaceValue interfaceValue = this.m_InterfaceValueFactory.CreateInterfaceValue(dCorrSignature, codedTree, false, InterfaceValueType.INOUT_VIRTUAL);
       // The same interface value appears twice: once as a parameter with a read record and once as
       // a secondary member without one. Both use signature 0 and the fixed "No-BSig-DCorr" name.
-      dcorrGroupFor.Add(this.m_GlobalTreeFactory.CreateGlobalContextElement(interfaceValue, GlobalContextNodeType.Parameter, GlobalContextDirectionType.ReadWriteInitObserve, (IGlobalContextLocalAccessSubRecordBase) localAccessRecord.InsertReadRecord(), 0, "No-BSig-DCorr", Array.Empty<int>(), WiringRestrictionsEnum.NoRestriction, -1L, (IInterfaceValue) null));
+      dcorrGroupFor.Add(this.m_GlobalTreeFactory.CreateGlobalContextElement(interfaceValue, GlobalContextNodeType.Parameter, GlobalContextDirectionType.ReadWriteInitObserve, localAccessRecord.InsertReadRecord(), 0, "No-BSig-DCorr", Array.Empty<int>(), WiringRestrictionsEnum.NoRestriction, -1L, (IInterfaceValue) null));
       dcorrGroupFor.Add(this.m_GlobalTreeFactory.CreateGlobalContextElement(interfaceValue, GlobalContextNodeType.SecondaryMember, GlobalContextDirectionType.ReadWriteInitObserve, (IGlobalContextLocalAccessSubRecordBase) null, 0, "No-BSig-DCorr", Array.Empty<int>(), WiringRestrictionsEnum.NoRestriction, -1L, (IInterfaceValue) null));
       return dcorrGroupFor;
     }
@@ -343,12 +343,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       IGlobalContextLocalAccessRecord localAccessRecord)
     {
       IInterfaceValue codedValue = this.m_InterfaceValueFactory.CreateInterfaceValue(codedInterfaceMember, codedTree, false, InterfaceValueType.INOUT_VIRTUAL);
-      IBSignature orCreateBsignature = this.m_IdentifierMappingFactory.CreateBSignatureMapping((IInterfaceMember) codedInterfaceMember, FailsafeFixedBSignatureType.OutParameter).GetOrCreateBSignature();
+      IBSignature orCreateBsignature = this.m_IdentifierMappingFactory.CreateBSignatureMapping(codedInterfaceMember, FailsafeFixedBSignatureType.OutParameter).GetOrCreateBSignature();
       IGlobalContextLocalAccessSubRecordSimpleMember codedCorrectionRecord = localAccessRecord.InsertCCorrReadRecord(codedCorrectionCompileInterfaceMember);
       // Each pair yields two elements: a parameter bound to the C-correction read record of the
       // correction member, and a secondary member with no access record. Both use the
       // out-parameter B-signature of the coded member.
-      yield return this.m_GlobalTreeFactory.CreateGlobalContextElement(codedValue, GlobalContextNodeType.Parameter, GlobalContextDirectionType.Out, (IGlobalContextLocalAccessSubRecordBase) codedCorrectionRecord, orCreateBsignature.BSignatureValue, orCreateBsignature.SignatureName, -1L);
+      yield return this.m_GlobalTreeFactory.CreateGlobalContextElement(codedValue, GlobalContextNodeType.Parameter, GlobalContextDirectionType.Out, codedCorrectionRecord, orCreateBsignature.BSignatureValue, orCreateBsignature.SignatureName, -1L);
       yield return this.m_GlobalTreeFactory.CreateGlobalContextElement(codedValue, GlobalContextNodeType.SecondaryMember, GlobalContextDirectionType.Out, (IGlobalContextLocalAccessSubRecordBase) null, orCreateBsignature.BSignatureValue, orCreateBsignature.SignatureName, new int[0], WiringRestrictionsEnum.NoRestriction, -1L, (IInterfaceValue) null);
     }
 
