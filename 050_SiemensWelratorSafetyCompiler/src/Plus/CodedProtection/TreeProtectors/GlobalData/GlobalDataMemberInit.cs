@@ -47,7 +47,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
     {
       // The correction member's block is cast to an instance data block; any other block type
       // makes this cast throw.
-      IBlockEvtalinble blockEvtalinble = codedTree.GetEvtalinbleFor<IBlockEvtalinble>((IFInstanceDataBlock) ((IInterfaceMember) cCorrInterfaceMember).Block);
+      IBlockEvtalinble blockEvtalinble = codedTree.GetEvtalinbleFor<IBlockEvtalinble>((IFInstanceDataBlock) cCorrInterfaceMember.Block);
       IDataMemberInitProtectionElement newGdConceptCcorrProtectionElement = this.m_CodedProtectionProtectionElementFactory.CreateForNewGlobalDataConceptCCorr(cCorrInterfaceMember, value);
       // Correction members that are array elements are gathered under one array element per parent
       // array, not added to the block directly.
@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       else
       {
         ((IProtectionElement) blockEvtalinble.ProtectionElementContainer)
-          .AddProtectionElement((IProtectionElement) newGdConceptCcorrProtectionElement);
+          .AddProtectionElement(newGdConceptCcorrProtectionElement);
       }
     }
 
@@ -82,7 +82,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       if (arrayProtectionElement == null)
       {
         arrayProtectionElement = this.m_CodedProtectionProtectionElementFactory.CreateForNewGlobalDataConceptCCorrArray(topLevelEvtalinble, parent);
-        ((IProtectionElement) topLevelEvtalinble.ProtectionElementContainer).AddProtectionElement((IProtectionElement) arrayProtectionElement);
+        ((IProtectionElement) topLevelEvtalinble.ProtectionElementContainer).AddProtectionElement(arrayProtectionElement);
       }
       return arrayProtectionElement;
     }
@@ -93,7 +93,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
     /// </summary>
     private IProtectionElementContainer GetProtectionElementContainer(IEvtalinbleValue evtalinbleValue)
     {
-      if (!((IHasInstance) evtalinbleValue.BlockEvtalinble).HasMultiInstance)
+      if (!evtalinbleValue.BlockEvtalinble.HasMultiInstance)
         return evtalinbleValue.BlockEvtalinble.ProtectionElementContainer;
       return evtalinbleValue.BlockEvtalinble.ParentEvtalinbles.Last<IBlockEvtalinble>().ProtectionElementContainer;
     }
