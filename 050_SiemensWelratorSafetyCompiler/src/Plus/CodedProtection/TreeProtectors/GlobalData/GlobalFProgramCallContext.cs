@@ -155,7 +155,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       if(CallEvtalinble == null) {
         throw new InvalidOperationException("This CallContext has noch CallEvtalinble. This should only happen in F-OB. And the F-OB has no Inputs/InOuts and Outputs to be matched.");
       }
-      return m_DataMemberResolver.Resolve<ICompileInterfaceMember>(CallEvtalinble.CompileInterfaceMembers, (IInterfaceMember)member);
+      return m_DataMemberResolver.Resolve<ICompileInterfaceMember>(CallEvtalinble.CompileInterfaceMembers, member);
     }
 
   }
