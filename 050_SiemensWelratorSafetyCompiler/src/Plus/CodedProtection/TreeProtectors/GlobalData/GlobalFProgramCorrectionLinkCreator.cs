@@ -95,9 +95,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
             // Only the linked list from the correction link is walked, and only when at least one
             // data member entry is enabled; otherwise no jump label entry is written and the start
             // offset member gets 0 below.
-            if (((ICorrectionDataBlockNextEntry)correctionLink).HasNextEntry && correctionLink.CorrectionDataMemberEntries.Any(t => t.IsEnabled))
+            if (correctionLink.HasNextEntry && correctionLink.CorrectionDataMemberEntries.Any(t => t.IsEnabled))
             {
-                for (ICorrectionDataBlockEntry jumpLabelEntry = ((ICorrectionDataBlockNextEntry)correctionLink).NextEntry; jumpLabelEntry != null; jumpLabelEntry = ((ICorrectionDataBlockNextEntry)jumpLabelEntry).NextEntry)
+                for (ICorrectionDataBlockEntry jumpLabelEntry = correctionLink.NextEntry; jumpLabelEntry != null; jumpLabelEntry = jumpLabelEntry.NextEntry)
                 {
                     // Taken before the call so that the pointer of the previous enabled entry, or
                     // the start offset member for the first one, receives this entry's offset;
