@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
     {
       // One converter for the array's operand type is used for every child, so all children are
       // converted as that type.
-      ICodedProtectionValueConverter protectionValueConverter = this.m_FailsafeCodedProtectionFactory.CreateValueConverter(((IInterfaceMember) this.DataMember).TypeData.OperandType);
+      ICodedProtectionValueConverter protectionValueConverter = this.m_FailsafeCodedProtectionFactory.CreateValueConverter(this.DataMember.TypeData.OperandType);
       IValueDatabaseInstance<long> instance = this.m_BlockEvtalinble.ValueDatabase.GetTypeInstance<long>();
       // Children are written in insertion order. A later child with the same member overwrites an
       // earlier one.
