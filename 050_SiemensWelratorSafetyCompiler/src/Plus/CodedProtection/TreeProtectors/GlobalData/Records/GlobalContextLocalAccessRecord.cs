@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       this.EnsureWriteAccess();
       // The index is the current count, so sub-record indices are 0, 1, 2 in insertion order.
       IGlobalContextLocalAccessSubRecordSimpleMember simpleMemberAccessRecord = this.m_GlobalTreeFactory.CreateGlobalContextLocalAccessSubRecordSimpleMember(GlobalContextLocalAccessSubItemType.READ, this.m_SubRecords.Count, ccorrMember);
-      this.m_SubRecords.Add((IGlobalContextLocalAccessSubRecordBase) simpleMemberAccessRecord);
+      this.m_SubRecords.Add(simpleMemberAccessRecord);
       return simpleMemberAccessRecord;
     }
 
@@ -116,7 +116,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       IGlobalContextLocalAccessSubRecord subRecord = this.m_GlobalTreeFactory.CreateGlobalContextLocalAccessSubRecord(itemType, itemLength, this.m_SubRecords.Count, (uint) this.Length);
       // Checked so an overflowing total length throws instead of wrapping to a negative offset.
       checked { this.m_Length += itemLength; }
-      this.m_SubRecords.Add((IGlobalContextLocalAccessSubRecordBase) subRecord);
+      this.m_SubRecords.Add(subRecord);
       return subRecord;
     }
 
