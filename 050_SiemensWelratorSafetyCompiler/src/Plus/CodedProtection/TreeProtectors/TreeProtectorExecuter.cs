@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors
                     Protect(ib);
                     // Checks for cancellation after each block, using that block's CPU; the block
                     // must implement IHasUnspecificCpu or the cast throws.
-                    m_ProgressCancelFeedback.CheckUserCanceledCompile(((IHasUnspecificCpu) ib.Block).Cpu);
+                    m_ProgressCancelFeedback.CheckUserCanceledCompile(ib.Block.Cpu);
                 }
                 catch (Exception e)
                 {
