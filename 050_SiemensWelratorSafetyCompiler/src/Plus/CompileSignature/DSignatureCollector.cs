@@ -120,19 +120,19 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CompileSignature
 
 			// The callee is cast to IBlockEvtalinble without a check; a callee of another kind
 			// throws InvalidCastException here.
-			var cbExtension = m_FailsafeObjectFactory.Create<ICodedProtectionBlockExtension>(((IBlockEvtalinble)callee).CodeBlock.Block);
+			var cbExtension = m_FailsafeObjectFactory.Create<ICodedProtectionBlockExtension>(callee.CodeBlock.Block);
 
 			if (cbExtension.HasDCorrSignature)
 			{
 				collectedValues.Add("DCorr_ID");
 				// Unlike the block-level data, the call-level identifier is built relative to the
 				// callee rather than taken from the signature name.
-				collectedValues.Add(m_CompileSignatureValueBuilder.GetIdentifier(cbExtension.DCorrSignature, (IBlockEvtalinble)callee));
+				collectedValues.Add(m_CompileSignatureValueBuilder.GetIdentifier(cbExtension.DCorrSignature, callee));
 			}
 			if (cbExtension.HasDSignature)
 			{
 				collectedValues.Add("DSig_ID");
-				collectedValues.Add(m_CompileSignatureValueBuilder.GetIdentifier(cbExtension.DSignature, (IBlockEvtalinble)callee));
+				collectedValues.Add(m_CompileSignatureValueBuilder.GetIdentifier(cbExtension.DSignature, callee));
 				collectedValues.Add("DSig_Type");
 				collectedValues.Add(cbExtension.DSignature.TypeData.DisplayName);
 			}
