@@ -93,7 +93,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CompileSignature
 			// Input members of a side-accessed global or of the callee's own locals are fixed to
 			// "BFirst" without asking the base class.
 			if (context.IsSideAccessedSystemGlobalInFobAndCalledMySelf(evtalinbleValue) ||
-				 evtalinbleValue.IsLocalOf((IBlockEvtalinble)context.Callee))
+				 evtalinbleValue.IsLocalOf(context.Callee))
 			{
 				if (
 					evtalinbleValue.BlockEvtalinble.CodeBlock.InterfaceGuideline.GetSectionOf(evtalinbleValue.CompileIntefaceMember) == Section.Input)
@@ -129,7 +129,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CompileSignature
 
 				// A side-accessed global's B-signature is built against its own block, not the
 				// callee.
-				return CompileSignatureValueBuilder.GetBSignature(evtalinbleValue, ((IBlockEvtalinble)evtalinbleValue.BlockEvtalinble.Callable).CodeBlock, kindBFirstLast);
+				return CompileSignatureValueBuilder.GetBSignature(evtalinbleValue, evtalinbleValue.BlockEvtalinble.Callable.CodeBlock, kindBFirstLast);
 			}
 
 			return CompileSignatureValueBuilder.GetBSignature(evtalinbleValue, context.Callee, kindBFirstLast);
