@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Blocks
 
             if (dataBlock.HasPlainBlock)
             {
-                plainMemberRoot = ((IFBlockExtension)dataBlock.PlainBlock).FBlock.BlockInterface;
+                plainMemberRoot = dataBlock.PlainBlock.FBlock.BlockInterface;
             }
             else
             {
@@ -106,7 +106,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Blocks
                 // TryGetCodedBlock is not checked, so a missing code block or coded block fails on
                 // the next line.
                 GetCodeBlock(evtalinble).TryGetCodedBlock(out dataBlock);
-                plainMemberRoot = ((IFBlockExtension)dataBlock.PlainBlock).FBlock.BlockInterface;
+                plainMemberRoot = dataBlock.PlainBlock.FBlock.BlockInterface;
             }
 
             return MemberRoot.CreateMemberRoot(plainMemberRoot);
@@ -163,7 +163,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Blocks
                     IInstructionBlock codeBlock = GetCodeBlock(fcInstance);
                     IFCodedBlock codedBlock;
                     codeBlock.TryGetCodedBlock(out codedBlock);
-                    subMemberList = MemberRoot.CreateMemberRoot(((IFBlockExtension)codedBlock.PlainBlock).FBlock.BlockInterface);
+                    subMemberList = MemberRoot.CreateMemberRoot(codedBlock.PlainBlock.FBlock.BlockInterface);
                 }
 
                 InitializeEvtalinble(fcInstance, subMemberList, valueDatabase, codedTree, tables);
@@ -177,7 +177,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Blocks
             // Only coded blocks whose plain block is an SFC conversion block count as plain FC
             // derivations.
             return (codeBlock.TryGetCodedBlock(out codedBlock) && 
-                   codedBlock.HasPlainBlock && ((IFBlockExtension)codedBlock.PlainBlock).FBlock.BlockType == BlockClass.SFC_CONVERSION_BLOCK);
+                   codedBlock.HasPlainBlock && codedBlock.PlainBlock.FBlock.BlockType == BlockClass.SFC_CONVERSION_BLOCK);
         }
 
         private void InitializeFromPreinitializedMembers(IContainedMembersBase<ICompileInterfaceMember> targetMembers, IContainedMembersBase<ICompileInterfaceMember> sourceMembers, IValueDatabase valueDatabase, ICodedTree codedTree, ICodedDbInitializerLookupTables tables)
