@@ -190,7 +190,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
 			// The call parameter is built and added first. Later parameters are built with a
 			// related list that already contains it.
 			this.m_CallParameter = this.BuildVirtualParameter<ICallParameter>("callCALL_PARAMETER_CALL1", this.m_OutsideParameters, this.OutsideValueChanged);
-			this.m_OutsideParameters.Add((IInterfaceParameter)this.m_CallParameter);
+			this.m_OutsideParameters.Add(this.m_CallParameter);
 			foreach (string parameter in this.m_CallInstructionStructure.AllParameters)
 			{
 				IInterfaceParameter interfaceParameter = this.BuildVirtualParameter<IInterfaceParameter>(parameter, this.m_OutsideParameters, this.OutsideValueChanged);
