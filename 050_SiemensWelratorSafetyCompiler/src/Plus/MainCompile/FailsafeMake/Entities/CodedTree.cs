@@ -126,10 +126,10 @@ internal class CodedTree : ICodedTree
   {
     if (runtimegroup == null)
       throw new ArgumentNullException(nameof (runtimegroup));
-    if (!this.FCpu.Equals((IFObject) runtimegroup.FCpu))
+    if (!this.FCpu.Equals(runtimegroup.FCpu))
       throw new ArgumentOutOfRangeException(nameof (runtimegroup));
     Dictionary<IFInstanceDataBlock, ICallable> dictionary = new Dictionary<IFInstanceDataBlock, ICallable>();
-    this.m_CallableInstancesForInstanceDbs.Add(runtimegroup, (IDictionary<IFInstanceDataBlock, ICallable>) dictionary);
+    this.m_CallableInstancesForInstanceDbs.Add(runtimegroup, dictionary);
   }
 
   /// <summary>
@@ -178,7 +178,7 @@ internal class CodedTree : ICodedTree
   /// </summary>
   public IEnumerable<ICallable> GetAllCallablesOf(IFRuntimegroup runtimegroup)
   {
-    return this.m_RuntimegroupsForCallables.Where<KeyValuePair<ICallable, IFRuntimegroup>>((Func<KeyValuePair<ICallable, IFRuntimegroup>, bool>) (t => t.Value.Equals((IFObject) runtimegroup))).Select<KeyValuePair<ICallable, IFRuntimegroup>, ICallable>((Func<KeyValuePair<ICallable, IFRuntimegroup>, ICallable>) (t => t.Key));
+    return this.m_RuntimegroupsForCallables.Where<KeyValuePair<ICallable, IFRuntimegroup>>((Func<KeyValuePair<ICallable, IFRuntimegroup>, bool>) (t => t.Value.Equals(runtimegroup))).Select<KeyValuePair<ICallable, IFRuntimegroup>, ICallable>((Func<KeyValuePair<ICallable, IFRuntimegroup>, ICallable>) (t => t.Key));
   }
 
   public IInstructionBlock GetInstructionBlock(IOfflineBlockBase fBlock)
@@ -192,7 +192,7 @@ internal class CodedTree : ICodedTree
     IFBlock fBlock,
     out IInstructionBlock instructionBlock)
   {
-    return this.m_InstructionBlocksMap.TryGetValue((IOfflineBlockBase) fBlock, out instructionBlock);
+    return this.m_InstructionBlocksMap.TryGetValue(fBlock, out instructionBlock);
   }
 
   /// <summary>
@@ -206,16 +206,16 @@ internal class CodedTree : ICodedTree
       throw new ArgumentNullException(nameof (runtimegroup));
     if (instanceDataBlock == null)
       throw new ArgumentNullException(nameof (instanceDataBlock));
-    this.ValidateOnFcpu((IOfflineBlockBase) instanceDataBlock);
+    this.ValidateOnFcpu(instanceDataBlock);
     IDictionary<IFInstanceDataBlock, ICallable> calledInstances = this.GetCalledInstances(runtimegroup);
     ICallable callable;
     if (!calledInstances.TryGetValue(instanceDataBlock, out callable))
     {
       // Repeats the cpu check through the instance's FCpu property after ValidateOnFcpu has used
       // the unspecific Cpu view of the same block.
-      if (!this.FCpu.Equals((IFObject) instanceDataBlock.FCpu))
+      if (!this.FCpu.Equals(instanceDataBlock.FCpu))
         throw new ArgumentOutOfRangeException(nameof (instanceDataBlock));
-      callable = this.m_ValueFactory.CreateCalledInstance(runtimegroup, this.GetInstructionBlock((IOfflineBlockBase) instanceDataBlock.FunctionBlock), instanceDataBlock);
+      callable = this.m_ValueFactory.CreateCalledInstance(runtimegroup, this.GetInstructionBlock(instanceDataBlock.FunctionBlock), instanceDataBlock);
       calledInstances.Add(instanceDataBlock, callable);
       // Both maps are updated together; the reverse map uses Add, so the same callable object
       // registered twice would throw.
@@ -244,7 +244,7 @@ internal class CodedTree : ICodedTree
     IBlockEvtalinble blockEvtalinble;
     if (!this.m_CalledEvtalinblesForMultiInstances.TryGetValue(multiInstance, out blockEvtalinble))
     {
-      if (!this.FCpu.Equals((IFObject) ((IHasUnspecificCpu) multiInstance.Block).Cpu))
+      if (!this.FCpu.Equals((IFObject) multiInstance.Block.Cpu))
         throw new ArgumentOutOfRangeException(nameof (multiInstance));
       blockEvtalinble = this.BuildMultiInstance(multiInstance);
       this.m_CalledEvtalinblesForMultiInstances.Add(multiInstance, blockEvtalinble);
@@ -274,7 +274,7 @@ internal class CodedTree : ICodedTree
     IBlockEvtalinble blockEvtalinble;
     if (!this.m_CalledEvtalinblesForSharedDbs.TryGetValue(sharedDataBlock, out blockEvtalinble))
     {
-      if (!this.FCpu.Equals((IFObject) sharedDataBlock.FCpu))
+      if (!this.FCpu.Equals(sharedDataBlock.FCpu))
         throw new ArgumentOutOfRangeException(nameof (sharedDataBlock));
       blockEvtalinble = this.m_ValueFactory.CreateUserDb(sharedDataBlock);
       // Indexer assignment instead of Add, but the key was just found missing, so this always
@@ -302,7 +302,7 @@ internal class CodedTree : ICodedTree
     IBlockEvtalinble blockEvtalinble;
     if (multiInstance.Block is IFInstanceDataBlock block)
     {
-      if (!this.FCpu.Equals((IFObject) block.FCpu))
+      if (!this.FCpu.Equals(block.FCpu))
         throw new ArgumentOutOfRangeException(nameof (multiInstance));
       blockEvtalinble = this.BuildInstanciatedMultiInstance(this.GetRuntimeGroupOfInstance(block), multiInstance, block);
     }
@@ -320,7 +320,7 @@ internal class CodedTree : ICodedTree
     if (!lastParent.HasMultiInstanceBlock)
       throw new ArgumentException("The multiinstance " + multiInstance.Name + " at block " + multiInstance.Block.Name + " has no multiinstance block.");
     IOfflineBlockBase multiInstanceBlock = lastParent.MultiInstanceBlock;
-    if (!this.FCpu.Equals((IFObject) ((IHasUnspecificCpu) multiInstanceBlock).Cpu))
+    if (!this.FCpu.Equals((IFObject) multiInstanceBlock.Cpu))
       throw new InvalidOperationException("The multiinstance's 'lastParent.MultiInstanceBlock' is on the wrong FCpu.");
     // Resolves the member inside the parent's multi-instance block; the final argument 1 is passed
     // on to the resolver unchanged.
@@ -344,7 +344,7 @@ internal class CodedTree : ICodedTree
   {
     // Maps the member from the instance data block onto the matching member of its function block,
     // whose evtalinble is then built or reused first.
-    ICompileInterfaceMember resolvedMember = this.m_DataMemberResolverInternal.Resolve<ICompileInterfaceMember>((IOfflineBlockBase) idb.FunctionBlock, multiInstance);
+    ICompileInterfaceMember resolvedMember = this.m_DataMemberResolverInternal.Resolve<ICompileInterfaceMember>(idb.FunctionBlock, multiInstance);
     IBlockEvtalinble blockEvtalinble = this.GetOrCreateEvtalinble<IBlockEvtalinble>(resolvedMember);
     return this.m_ValueFactory.CreateInstanciatedMultiInstance(runtimegroup, blockEvtalinble, multiInstance, (ICodedTree) this);
   }
@@ -484,7 +484,7 @@ internal class CodedTree : ICodedTree
     if (parentBlock == null)
       throw new ArgumentNullException(nameof (parentBlock));
     // The callnumber distinguishes calls of the same callable within one parent block.
-    return (uint) this.m_IdentifierMappingFactory.CreateBSignatureMapping(parentBlock.Block, (IBlockEvtalinble) callable, callnumber).GetOrCreateBSignature().BSignatureValue;
+    return (uint) this.m_IdentifierMappingFactory.CreateBSignatureMapping(parentBlock.Block, callable, callnumber).GetOrCreateBSignature().BSignatureValue;
   }
 
   public IUsedVariableState UsedVariableState { get; }
@@ -569,8 +569,8 @@ internal class CodedTree : ICodedTree
   /// </summary>
   private void ValidateOnFcpu(IOfflineBlockBase block)
   {
-    var cpu = ((IHasUnspecificCpu) block).Cpu;
-    if (!cpu.Equals((IFObject) this.FCpu))
+    var cpu = block.Cpu;
+    if (!cpu.Equals(this.FCpu))
       throw new InvalidOperationException("The block " + block.Name + " is on cpu " + cpu.Name + " but we want to use it on cpu " + this.FCpu.Name + ".");
   }
 }
