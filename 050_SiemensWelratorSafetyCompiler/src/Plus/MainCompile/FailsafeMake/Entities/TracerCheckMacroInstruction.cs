@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
       // Init runs in the constructor, so BSignatureParameter is ready at once. Init overwrites the
       // map's state, so a map shared by several instructions would make all of them report the
       // last one's parameter.
-      this.m_TracerCalculationBSignatureMap.Init((IEnumerable<IInstructionParameter>) this.AllParameters, this.GateType);
+      this.m_TracerCalculationBSignatureMap.Init(this.AllParameters, this.GateType);
       this.m_LinkedTargets = new List<ITracerCheckMacroInstruction>();
       // Resolve depends on AdditionalGateType as passed to the constructor. Setting it later does
       // not reassign Correction or Outcoming.
