@@ -381,7 +381,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factori
 		{
 			// The callable must also be an IBlockEvtalinble, otherwise the cast throws
 			// InvalidCastException.
-			return new CallValue((IBlockEvtalinble)callable, m_QualifierIdentifierFactory);
+			return new CallValue(callable, m_QualifierIdentifierFactory);
 		}
 
 		public ICallValue CreateCallValue(IInstructionBlock calledUserFc)
