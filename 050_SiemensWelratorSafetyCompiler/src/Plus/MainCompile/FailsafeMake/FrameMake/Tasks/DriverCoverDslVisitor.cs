@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
         {
             // The cast assumes the call instruction of the driver state is a macro instruction;
             // otherwise an InvalidCastException is thrown.
-            m_MacroInserter.Insert((IMacroInstruction)CurrentWiringState.CallInstruction);
+            m_MacroInserter.Insert(CurrentWiringState.CallInstruction);
         }
 
         public override void Visit(DslDataMemberForeach dslForeach)
