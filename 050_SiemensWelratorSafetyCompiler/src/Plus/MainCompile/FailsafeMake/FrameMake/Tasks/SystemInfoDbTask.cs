@@ -102,12 +102,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 			}
 			try
 			{
-				this.SyncGroupSignatureVariables(this.FProgram.FCpu, ((IProgrammableDevice)this.FProgram.FCpu).ProgamBlockFolder, codedTree);
+				this.SyncGroupSignatureVariables(this.FProgram.FCpu, this.FProgram.FCpu.ProgamBlockFolder, codedTree);
 			}
 			catch (InterfaceMemberNotFoundException)
 			{
 				this.CleanupSystemInfoDb(codedTree);
-				this.SyncGroupSignatureVariables(this.FProgram.FCpu, ((IProgrammableDevice)this.FProgram.FCpu).ProgamBlockFolder, codedTree);
+				this.SyncGroupSignatureVariables(this.FProgram.FCpu, this.FProgram.FCpu.ProgamBlockFolder, codedTree);
 			}
 			yield return new UsedFrameBlock(this.SystemInfoDb.FBlock, false, false);
 			yield break;
