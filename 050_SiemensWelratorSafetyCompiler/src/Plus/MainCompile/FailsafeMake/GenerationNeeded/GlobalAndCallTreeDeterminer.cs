@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Generat
     /// </summary>
     bool IGlobalContextElementDispatcher<bool, bool>.Visit(GlobalContextElementWithMemberAndRestrictionsV15Storage globalcontextelementwithmemberandrestrictionsv15Storage, bool generationNeeded)
     {
-      if (!generationNeeded && !((GlobalContextElementWithMemberAndRestrictionsStorage)globalcontextelementwithmemberandrestrictionsv15Storage).Member.Accept(this, false))
+      if (!generationNeeded && !globalcontextelementwithmemberandrestrictionsv15Storage.Member.Accept(this, false))
       {
         return (globalcontextelementwithmemberandrestrictionsv15Storage.AdditionalValue?.Accept(this, false)) ?? false;
       }
