@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
             m_DataForStrategies = dataForStrategies;
             // The session is opened once here and shared by every operand, input and output
             // strategy. Only Dispose releases it.
-            m_EditSession = ((IOfflineBlockBase)((IFBlockExtension)codedSystemBlock).FBlock).CompileInterface.CreateEditSession();
+            m_EditSession = ((IFBlockExtension)codedSystemBlock).FBlock.CompileInterface.CreateEditSession();
         }
 
         public void SetValueFromNodeInParamaterAsOperand(IInterfaceValueBuildInformation interfaceValueBuildInformation, ICodedTree codedTree)
