@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Validat
 			}
 			// A parameter may only be registered with the block that contains its macro; otherwise
 			// the reported block name would be wrong.
-			if (!((object)InstructionBlock).Equals((object)((IInstruction)parameterInstructionData.MacroInstruction).ParentInstructionBlock))
+			if (!((object)InstructionBlock).Equals((object)parameterInstructionData.MacroInstruction.ParentInstructionBlock))
 			{
 				throw new InvalidOperationException("ParentInstructionBlock");
 			}
