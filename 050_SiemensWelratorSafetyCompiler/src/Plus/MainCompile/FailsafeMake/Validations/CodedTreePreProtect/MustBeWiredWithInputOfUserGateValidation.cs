@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Validat
 			{
 				ParameterInstructionData parameterInstructionData = new ParameterInstructionData(macro, interfaceParameter);
 				// A restricted parameter without a value cannot be wired at all and fails at once.
-				if (!((IInstructionParameter)interfaceParameter).HasValue)
+				if (!interfaceParameter.HasValue)
 				{
 					blockState.AddError(parameterInstructionData);
 				}
@@ -77,11 +77,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Validat
 
 		private void ValidateThatContainingValuesAreMappedToAnInput(IInputValidationBlockErrorState blockState, IInterfaceParameter interfaceParameter, IMacroInstruction macro)
 		{
-			if (((IInstructionParameter)interfaceParameter).HasValue && blockState.Contains(interfaceParameter.Value))
+			if (interfaceParameter.HasValue && blockState.Contains(interfaceParameter.Value))
 			{
 				// A match counts only for section 0 on a macro of type 0; any other match is an
 				// error.
-				if (interfaceParameter.Section != 0 || ((IInstruction)macro).Type != 0)
+				if (interfaceParameter.Section != 0 || macro.Type != 0)
 				{
 					blockState.AddError(interfaceParameter.Value);
 				}
@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Validat
 		private void ThrowValidationException(IEnumerable<ParameterInstructionData> errors)
 		{
 			throw new FCompilerException("Following macros with interface parameter are not wired to a plain related gate: " + string.Join(", ", (from t in errors
-			select t.MacroInstruction.Macro.DisplayName + "." + ((IInstructionParameter)t.InterfaceParameter).Name + "[" + ((IInstruction)t.MacroInstruction).ParentInstructionBlock.Name + "]").ToArray()));
+			select t.MacroInstruction.Macro.DisplayName + "." + t.InterfaceParameter.Name + "[" + t.MacroInstruction.ParentInstructionBlock.Name + "]").ToArray()));
 		}
 	}
 }
