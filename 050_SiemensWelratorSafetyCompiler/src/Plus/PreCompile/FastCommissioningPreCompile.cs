@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.PreCompile
 			// info.
 			if (failsafeProgram.HasCompilationInfo)
 			{
-				((IFCompileStates)failsafeProgram).OverallSignature = 0u;
+				failsafeProgram.OverallSignature = 0u;
 			}
 		}
 
@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.PreCompile
 			// so later checks are skipped.
 			foreach (IPreCompileConditionCheck item in base.PlusCompilerBlFactory.CreatePreCompileConditionChecks(ProgressFeedback))
 			{
-				CompileReturnValue compileReturnValue = item.Check(((IHasFcpu)FProgram).FCpu);
+				CompileReturnValue compileReturnValue = item.Check(FProgram.FCpu);
 				if (compileReturnValue > CompileReturnValue.Warning)
 				{
 					return compileReturnValue;
@@ -134,7 +134,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.PreCompile
 
 		private void RemoveInvalidFobBlocks()
 		{
-			m_InvalidBlocksCleaner.RemoveInvalidFobBlocks(m_FailsafeObjectFactory, ((IHasFcpu)FProgram).FCpu);
+			m_InvalidBlocksCleaner.RemoveInvalidFobBlocks(m_FailsafeObjectFactory, FProgram.FCpu);
 		}
 	}
 }
