@@ -142,7 +142,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
                 yield return FeedbackEntryFactory.CreateFeedbackEntry(
                     FeedbackEntryFactory.CreateBlockSection(
                         FeedbackType.Save,
-                        (IOfflineBlockBase)m_Context.CurrentFBlock,
+                        m_Context.CurrentFBlock,
                         m_Context.FRuntimegroup),
                     messageClass,
                     feedbackMessage,
@@ -176,7 +176,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
                 yield return FeedbackEntryFactory.CreateFeedbackEntry(
                     FeedbackEntryFactory.CreateBlockSection(
                         FeedbackType.Save,
-                        (IOfflineBlockBase)m_Context.CurrentFBlock,
+                        m_Context.CurrentFBlock,
                         m_Context.FRuntimegroup),
                     messageClass,
                     feedbackMessage,
@@ -215,7 +215,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
         {
             return !block.IsKnowHowProtected &&
                    block.FBlockExtension.Role.Equals(FBlockExtensions.BlockMainRole.OriginalBlock) &&
-                   ((ICommonBlockBase)block).BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC;
+                   block.BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC;
         }
 
         private int GetLastNetworkNumberToCheck(IList<IFNet> netList)
