@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
             string accessedDatamemberBlockName = accessedDatamember.Block.BlockName;
 
             if (m_Context.Analyzer.IsDriverIdbOfModuleUsedInAnotherRuntimegroup(accessedDatamemberBlockName,
-                ((IFObject)m_Context.CurrentPlainTree.Runtimegroup).Name,
+                m_Context.CurrentPlainTree.Runtimegroup.Name,
                 out var accessedFeedbackRuntimeGroupName))
             {
                 var driverSafetyIdbInAnotherDataEntry = FeedbackEntryFactory.CreateFeedbackEntry(
@@ -90,13 +90,13 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
                     FeedbackMessage.DriverSafetyIdbOfAnotherRuntimeGroup,
                     blockUsage.UsedInBlock,
                     m_Context.Analyzer.SemanticCheckHelper.GetFeedbackEditorDefinition(blockUsage),
-                    ((IFObject)m_Context.CurrentPlainTree.Runtimegroup).Name, accessedFeedbackRuntimeGroupName);
+                    m_Context.CurrentPlainTree.Runtimegroup.Name, accessedFeedbackRuntimeGroupName);
                 m_Result.Add(driverSafetyIdbInAnotherDataEntry);
             }
 
             // mantis 298881
             if (m_Context.Analyzer.IsCtrlIdbOfOtherRuntimegroup(accessedDatamemberBlockName,
-                    ((IFObject)m_Context.FRuntimegroup).Name) &&
+                    m_Context.FRuntimegroup.Name) &&
                 !m_Context.Analyzer.IsAccessToNoneCodedLibraryIdbParameter(accessedDatamember))
             {
                 // This entry names the current F-block as the using block, unlike the driver
@@ -111,7 +111,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
                         .GetFeedbackEditorDefinition(blockUsage),
                     m_Context.Analyzer.SemanticCheckHelper
                         .GetFullQualifiedName(accessedDatamember),
-                    ((IFObject)m_Context.CurrentFBlock).Name);
+                    m_Context.CurrentFBlock.Name);
                 m_Result.Add(ctrlIdbOfAnotherRuntimegroupEntry);
             }
         }
