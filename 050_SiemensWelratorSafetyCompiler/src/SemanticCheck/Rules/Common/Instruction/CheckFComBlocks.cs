@@ -476,7 +476,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
             }
             // Casts the called code block to IFBlock; a call to anything that is not an IFBlock
             // would throw here.
-            if (!wiring.CallNode.IsCall || ((IFBlock)wiring.CallNode.Connections.Callable.CalledCodeBlock).FBlockExtension.Group != BlockGroup.FailSafe)
+            if (!wiring.CallNode.IsCall || wiring.CallNode.Connections.Callable.CalledCodeBlock.FBlockExtension.Group != BlockGroup.FailSafe)
             {
                 return;
             }
