@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
 			m_Result = new List<IFeedbackEntry>();
 			// Main safety block of the current runtime group; it is level 0 and the first entry of
 			// the parent chain.
-			IFCodeBlock iFCodeBlock = ((IPlainTreeBase)context.CurrentPlainTree).Runtimegroup.MainBlocks.MainSafetyBlock as IFCodeBlock;
+			IFCodeBlock iFCodeBlock = context.CurrentPlainTree.Runtimegroup.MainBlocks.MainSafetyBlock as IFCodeBlock;
 			IList<IFCodeBlock> parentBlocks = new List<IFCodeBlock> { iFCodeBlock };
 			foreach (IPlainCallable plainCallable in GetCalledChildren(iFCodeBlock))
 			{
@@ -146,10 +146,10 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
 			IFCodeBlock calledCodeBlock = callable.CalledCodeBlock;
 			// Return, in-out, input and output members are all considered; a missing section adds
 			// nothing.
-			IEnumerable<IFDataMember> source = ((IInterface)((IOfflineBlockBase)calledCodeBlock).BlockInterface).HasReturns ? ((IInterface)((IOfflineBlockBase)calledCodeBlock).BlockInterface).Returns.Children : Enumerable.Empty<IFDataMember>();
-			IEnumerable<IFDataMember> second = ((IInterface)((IOfflineBlockBase)calledCodeBlock).BlockInterface).HasInOuts ? ((IInterface)((IOfflineBlockBase)calledCodeBlock).BlockInterface).InOuts.Children : Enumerable.Empty<IFDataMember>();
-			IEnumerable<IFDataMember> second2 = ((IInterface)((IOfflineBlockBase)calledCodeBlock).BlockInterface).HasInputs ? ((IInterface)((IOfflineBlockBase)calledCodeBlock).BlockInterface).Inputs.Children : Enumerable.Empty<IFDataMember>();
-			IEnumerable<IFDataMember> second3 = ((IInterface)((IOfflineBlockBase)calledCodeBlock).BlockInterface).HasOutputs ? ((IInterface)((IOfflineBlockBase)calledCodeBlock).BlockInterface).Outputs.Children : Enumerable.Empty<IFDataMember>();
+			IEnumerable<IFDataMember> source = ((IInterface)calledCodeBlock.BlockInterface).HasReturns ? ((IInterface)calledCodeBlock.BlockInterface).Returns.Children : Enumerable.Empty<IFDataMember>();
+			IEnumerable<IFDataMember> second = ((IInterface)calledCodeBlock.BlockInterface).HasInOuts ? ((IInterface)calledCodeBlock.BlockInterface).InOuts.Children : Enumerable.Empty<IFDataMember>();
+			IEnumerable<IFDataMember> second2 = ((IInterface)calledCodeBlock.BlockInterface).HasInputs ? ((IInterface)calledCodeBlock.BlockInterface).Inputs.Children : Enumerable.Empty<IFDataMember>();
+			IEnumerable<IFDataMember> second3 = ((IInterface)calledCodeBlock.BlockInterface).HasOutputs ? ((IInterface)calledCodeBlock.BlockInterface).Outputs.Children : Enumerable.Empty<IFDataMember>();
 			// Deepest nested data type among the parameters; 0 when no parameter is a data type.
 			return (from t in source.Concat(second).Concat(second2).Concat(second3)
 				where t.IsUdt
@@ -169,7 +169,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
 		{
 			// Both the user-block role and user origin are required; a block without an extension
 			// is never descended into.
-			if (((IOfflineBlockBase)block).HasBlockExtension && block.FBlockExtension.Role == FBlockExtensions.BlockMainRole.UserBlock)
+			if (block.HasBlockExtension && block.FBlockExtension.Role == FBlockExtensions.BlockMainRole.UserBlock)
 			{
 				return block.FBlockExtension.Origin == FBlockExtensions.BlockOrigin.User;
 			}
