@@ -30,11 +30,11 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
 		{
 			List<IFeedbackEntry> feedbackEntries = new List<IFeedbackEntry>();
 			bool hasForbiddenParameters;
-			IFRuntimegroup runtimegroup = ((IPlainTreeBase)context.CurrentPlainTree).Runtimegroup;
+			IFRuntimegroup runtimegroup = context.CurrentPlainTree.Runtimegroup;
 			IFBlock mainSafetyBlock = runtimegroup.MainBlocks.MainSafetyBlock;
 			// Functions and function blocks are tested differently: for a function a void typed
 			// member does not count.
-			hasForbiddenParameters = ((ICommonBlockBase)mainSafetyBlock).BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC ? HasFcForbiddenParameters(mainSafetyBlock) : HasFbForbiddenParameters(mainSafetyBlock);
+			hasForbiddenParameters = mainSafetyBlock.BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC ? HasFcForbiddenParameters(mainSafetyBlock) : HasFbForbiddenParameters(mainSafetyBlock);
 			if (hasForbiddenParameters)
 			{
 				IFeedbackEntry item = FeedbackEntryFactory.CreateFeedbackEntry(FeedbackEntryFactory.CreateBlockSection(FeedbackType.Visual, mainSafetyBlock, runtimegroup), MessageClass.Error, FeedbackMessage.FPBFShallHaveOnlyInputParameters, mainSafetyBlock, FeedbackEditorDefinitionFactory.CreateCommonEditorDefinition(mainSafetyBlock));
@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
 
 		private bool HasFcForbiddenParameters(IFBlock fcBlock)
 		{
-			foreach (IInterfaceSection interfaceSection in GetInterfaceSections(ForbiddenParameterSections, ((IOfflineBlockBase)fcBlock).BlockInterface))
+			foreach (IInterfaceSection interfaceSection in GetInterfaceSections(ForbiddenParameterSections, fcBlock.BlockInterface))
 			{
 				foreach (IFDataMember child in interfaceSection.Children)
 				{
@@ -71,8 +71,8 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
 		{
 			// For a function block any member at all in a forbidden section fails.
 			return (from t in ForbiddenParameterSections
-				where ((IInterface)((IOfflineBlockBase)fbBlock).BlockInterface).HasSection(t)
-				select ((IInterface)((IOfflineBlockBase)fbBlock).BlockInterface).GetInterfaceSection(t)).Any((IInterfaceSection t) => t.Children.Any());
+				where ((IInterface)fbBlock.BlockInterface).HasSection(t)
+				select ((IInterface)fbBlock.BlockInterface).GetInterfaceSection(t)).Any((IInterfaceSection t) => t.Children.Any());
 		}
 	}
 }
