@@ -1214,7 +1214,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 		[UsedImplicitly]
 		private SemanticCallInfo AnalyzeLibraryCall(IFLibraryCallNode node, string rtgOfNode)
 		{
-			IFCodeBlock calledBlock = ((ILibBlockCallWrapper)((IFNode)node).Ident).CodeBlock;
+			IFCodeBlock calledBlock = ((ILibBlockCallWrapper)node.Ident).CodeBlock;
 			SemanticCallInfo callInfoOfCall = AdaptCalledInfo(node, calledBlock, rtgOfNode);
 
 			// Parameters listed as standard read/write allowed are recorded by name. IsNoneCoded
