@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
 
         public override void Run()
         {
-            if (Context.IsFCpu && ((FOM.IProgrammableDevice)Context.FCpu).TypeInformation.IsPlus)
+            if (Context.IsFCpu && Context.FCpu.TypeInformation.IsPlus)
             {
                 // A placeholder marked unsuccessful is stored first, so later tasks always find an
                 // entry for a Plus F-CPU, even when the overall signature is invalid and nothing
