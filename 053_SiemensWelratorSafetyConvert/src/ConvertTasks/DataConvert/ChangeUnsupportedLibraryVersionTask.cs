@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
 
         public override void Run()
         {
-            if (Context.IsFCpu && ((FOM.IProgrammableDevice)Context.FCpu).TypeInformation.IsPlus)
+            if (Context.IsFCpu && Context.FCpu.TypeInformation.IsPlus)
             {
                 m_LibraryDisplayVersionSerivce.ConfigureSupportedVersions(Context.FCpu);
             }
