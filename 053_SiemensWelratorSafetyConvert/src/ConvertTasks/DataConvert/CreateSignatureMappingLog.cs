@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
 
         public override void Run()
         {
-            if (Context.IsFCpu && ((IProgrammableDevice)Context.FCpu).TypeInformation.IsPlus)
+            if (Context.IsFCpu && Context.FCpu.TypeInformation.IsPlus)
             {
                 if (Context.FCpu.FailsafeProgram.HasValidOverallSignature)
                 {
