@@ -171,7 +171,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert
         if (expandoSet.GetAttribute(attributesStartsWith) is string ubString)
           aList.Add(ubString);
       }
-      TransformSingleValue(attributeValueInfos, targetCoreObject, (IExpandoAttributeTransformDesc) mapping, mapping.ConvertFunction((object) aList.ToArray<string>()));
+      TransformSingleValue(attributeValueInfos, targetCoreObject, mapping, mapping.ConvertFunction((object) aList.ToArray<string>()));
     }
 
     private IEnumerable<string> GetAttributesStartsWith(
