@@ -191,7 +191,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             {
                 throw new FunctionalSignatureCalculationException(
                     string.Format("The member {0} is a diagnosis member but wanted to be integrated in the functional siganture {1}.", 
-                                   member.Name, ((IFObject)member.Block).Name));
+                                   member.Name, member.Block.Name));
             }
 
             uint localPosition = member.LocalPosition;
