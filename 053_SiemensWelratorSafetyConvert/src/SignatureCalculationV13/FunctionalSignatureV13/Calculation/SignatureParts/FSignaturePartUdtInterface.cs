@@ -69,8 +69,8 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             // used.
             if (funcElem.IdentDataAccess.HasUdt)
               udt = funcElem.IdentDataAccess.Udt;
-            else if (funcElem.IdentDataAccess.HasDataMember && ((IInterfaceMember) funcElem.IdentDataAccess.CompileInterfaceMember).IsUdt)
-              udt = ((IInterfaceMember) funcElem.IdentDataAccess.CompileInterfaceMember).Udt;
+            else if (funcElem.IdentDataAccess.HasDataMember && funcElem.IdentDataAccess.CompileInterfaceMember.IsUdt)
+              udt = funcElem.IdentDataAccess.CompileInterfaceMember.Udt;
             break;
         }
       }
