@@ -143,7 +143,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 				{
 					// Driver instance data blocks are added per module as they are met. The schema
 					// code blocks are added only after all modules have been walked.
-					CreateModuleDriverSystemDataBlockFunctionalElement(m_FProgramFETree, ((F_Cover.ICoverConceptInstance)coverFeature.UserRelevantInstance).Block);
+					CreateModuleDriverSystemDataBlockFunctionalElement(m_FProgramFETree, coverFeature.UserRelevantInstance.Block);
 				}
 			}
 
