@@ -70,7 +70,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         /// the wrapper's type.
         /// </summary>
         public virtual TypeClass OperandType => HasDataMember
-            ? ((IInterfaceMember)CompileInterfaceMember).TypeData.OperandType
+            ? CompileInterfaceMember.TypeData.OperandType
             : IdentWrapper.OperandType;
 
         /// <summary>
