@@ -85,9 +85,9 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener
             // Folder signatures exist only on Plus controllers. Only folders whose supplement
             // marks them signature relevant are added, searched deep below the program block
             // folder.
-            if (((IProgrammableDevice)m_Cpu).TypeInformation.IsPlus)
+            if (m_Cpu.TypeInformation.IsPlus)
             {
-                foreach (IFolder item in ((IFolder)((IProgrammableDevice)m_Cpu).ProgamBlockFolder).FoldersDeep.Where((IFolder t) => ((IFObject)t).GetSupplement<Siemens.Welrator.Safety.Interface.SignatureService.IFolderSignatureSupplement>().IsFolderSignatureRelevant))
+                foreach (IFolder item in ((IFolder)m_Cpu.ProgamBlockFolder).FoldersDeep.Where((IFolder t) => ((IFObject)t).GetSupplement<Siemens.Welrator.Safety.Interface.SignatureService.IFolderSignatureSupplement>().IsFolderSignatureRelevant))
                 {
                     AddRelevantObject(((IFObject)item).ExtractEncapsulatedCoreObject());
                 }
@@ -171,7 +171,7 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener
         {
             // Only Plus library blocks are recorded as block-number related, together with their
             // type id.
-            if (((ICommonBlockBase)fBlock).IsPlusBlock && fBlock.FBlockExtension.Group == BlockGroup.LibraryBlock)
+            if (fBlock.IsPlusBlock && fBlock.FBlockExtension.Group == BlockGroup.LibraryBlock)
             {
                 ICoreObject coreObject = ((IFObject)fBlock).ExtractEncapsulatedCoreObject();
                 UsedObjectIdsBlockNumberRelated.Add(coreObject.Id);
@@ -243,7 +243,7 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener
         {
             // Named value types used in the block interface are added from every member, not only
             // the ones the code references.
-            foreach (IFDataMember allMember in ((IContainedMembersBase<IFDataMember>)((IOfflineBlockBase)fBlock).BlockInterface).AllMembers)
+            foreach (IFDataMember allMember in ((IContainedMembersBase<IFDataMember>)fBlock.BlockInterface).AllMembers)
             {
                 if (((IInterfaceMember)allMember).TypeData != null && ((IInterfaceMember)allMember).TypeData.ReferencesNamedValueType)
                 {
@@ -256,9 +256,9 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener
             // On Classic controllers a binary is added only when it exists and is not being
             // deleted or already deleted. On other controllers it is added only for Plus blocks
             // that report having one.
-            if (((IProgrammableDevice)m_Cpu).TypeInformation.IsClassic)
+            if (m_Cpu.TypeInformation.IsClassic)
             {
-                IFBlockLoadableBinary loadableBinary = ((IOfflineBlockBase)fBlock).LoadableBinary;
+                IFBlockLoadableBinary loadableBinary = fBlock.LoadableBinary;
                 if (loadableBinary != null)
                 {
                     ICoreObject coreObject = ((IFObject)loadableBinary).ExtractEncapsulatedCoreObject();
@@ -268,9 +268,9 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener
                     }
                 }
             }
-            else if (((IOfflineBlockBase)fBlock).HasBlockLoadableBinary && ((ICommonBlockBase)fBlock).IsPlusBlock)
+            else if (fBlock.HasBlockLoadableBinary && fBlock.IsPlusBlock)
             {
-                AddRelevantObject(((IFObject)((IOfflineBlockBase)fBlock).LoadableBinary).ExtractEncapsulatedCoreObject());
+                AddRelevantObject(((IFObject)fBlock.LoadableBinary).ExtractEncapsulatedCoreObject());
             }
         }
 
