@@ -70,7 +70,7 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck
         private void CheckProgram(bool useCachingIfPossible = true)
         {
             // An uncompiled program is Outdated, and its signature is not examined.
-            if (!((IFCompileStates)m_OfflineCpu.FailsafeProgram).Compiled)
+            if (!m_OfflineCpu.FailsafeProgram.Compiled)
             {
                 ConsistencyStateInternal = FailsafeConsistencyState.Outdated;
                 return;
