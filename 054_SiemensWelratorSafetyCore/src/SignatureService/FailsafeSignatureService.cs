@@ -366,7 +366,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService
 
             // The cast assumes every instance data block passed in also implements IHasFcpu.
             // Otherwise an InvalidCastException is thrown.
-            IFCpu fCpu = ((IHasFcpu)coverIdb).FCpu;
+            IFCpu fCpu = coverIdb.FCpu;
 
             ICodedFunctionalSignature sig = this.Resolve<IFunctionalSignatureFactory>().CreateCodedFunctionalSignature(fCpu);
 
