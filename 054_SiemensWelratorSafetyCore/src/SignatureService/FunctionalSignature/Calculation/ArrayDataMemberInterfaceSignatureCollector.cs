@@ -50,22 +50,22 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
             var valueData = ValueData.Create(ValueDataType.Array);
 
             // Section: [1..2]
-            AddSingleValue(bisCalculationData.GetSection(), valueData, MakeDescription(InterfaceMemberValueType.ArrayWithCombinedTypeSectionAsString, ((IInterfaceMember)bisCalculationData.CompileInterfaceMember).Name));
+            AddSingleValue(bisCalculationData.GetSection(), valueData, MakeDescription(InterfaceMemberValueType.ArrayWithCombinedTypeSectionAsString, bisCalculationData.CompileInterfaceMember.Name));
 
             // Position: 1
-            AddSingleValue(interfacePos, valueData, MakeDescription(InterfaceMemberValueType.ArrayWithCombinedTypeInterfacePosition, ((IInterfaceMember)bisCalculationData.CompileInterfaceMember).Name));
+            AddSingleValue(interfacePos, valueData, MakeDescription(InterfaceMemberValueType.ArrayWithCombinedTypeInterfacePosition, bisCalculationData.CompileInterfaceMember.Name));
 
             // Arraylength: 2
             if (bisCalculationData.IsUserArrayBased)
             {
-                AddSingleValue(bisCalculationData.GetArrayLength(), valueData, MakeDescription(InterfaceMemberValueType.ArrayWithCombinedTypeArrayLength, ((IInterfaceMember)bisCalculationData.CompileInterfaceMember).Name));
+                AddSingleValue(bisCalculationData.GetArrayLength(), valueData, MakeDescription(InterfaceMemberValueType.ArrayWithCombinedTypeArrayLength, bisCalculationData.CompileInterfaceMember.Name));
             }
 
             // (1,...), (2,...)
-            AddSingleValue(datas, valueData, MakeDescription(InterfaceMemberValueType.ArrayWithCombinedTypeDatas, ((IInterfaceMember)bisCalculationData.CompileInterfaceMember).Name));
+            AddSingleValue(datas, valueData, MakeDescription(InterfaceMemberValueType.ArrayWithCombinedTypeDatas, bisCalculationData.CompileInterfaceMember.Name));
             // Cells were collected into their own list, so blockValues gets a single entry for the
             // whole array.
-            blockValues.Add(valueData, MakeDescription(InterfaceMemberValueType.ArrayWithCombinedType, ((IInterfaceMember)bisCalculationData.CompileInterfaceMember).Name));
+            blockValues.Add(valueData, MakeDescription(InterfaceMemberValueType.ArrayWithCombinedType, bisCalculationData.CompileInterfaceMember.Name));
         }
     }
 }
