@@ -285,7 +285,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
         {
             // Only the static section is read, so members of the block in other sections do not
             // enter this signature.
-            var section = ((IOfflineBlockBase) m_PlainBlock).CompileInterface.GetSection(Section.SectionStatic);
+            var section = m_PlainBlock.CompileInterface.GetSection(Section.SectionStatic);
             foreach (var staticMember in section.Children)
             {
                 var plainDataMember = DataMemberResolver.ResolveDataMember(staticMember);
@@ -571,7 +571,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
         {
             // Casts require the block to be an offline block with an IBlockInterface; other blocks
             // throw InvalidCastException.
-            var compileInterface = ((IOfflineBlockBase)block).CompileInterface;
+            var compileInterface = block.CompileInterface;
             var blockInterface = block.BlockInterface;
 
             // Pairs the compile interface section with the block interface section for each
