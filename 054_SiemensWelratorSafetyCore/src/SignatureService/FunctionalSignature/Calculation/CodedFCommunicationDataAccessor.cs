@@ -56,9 +56,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
 
         public override int Direction => GetDirectionFromDriverType();
 
-        public override bool HasUdt => FCommunication.HasCommunicationCoverSchema && ((IUdtBasedCoverSchema)FCommunication.Schema).Udt != null;
+        public override bool HasUdt => FCommunication.HasCommunicationCoverSchema && FCommunication.Schema.Udt != null;
 
-        public override IUdt Udt => ((IUdtBasedCoverSchema)FCommunication.Schema).Udt;
+        public override IUdt Udt => FCommunication.Schema.Udt;
 
         public override int RtgNumber => ReadDataFromDataBlock<int>($"{MultiinstanceName}.wRTG_NO");
 
