@@ -85,7 +85,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
                 // Every range other than Input is treated as output here; Unsupported has
                 // already been rejected by IsFPeriphery.
                 F_COVER.Direction dir = identDataAccess.Range == Ident.OperandRange.Input ? F_COVER.Direction.Input : F_COVER.Direction.Output;
-                foreach (var dataMember in ((IContainedMembersBase<IFDataMember>)identDataAccess.Udt.TypeInterface).AllElementaryMembers)
+                foreach (var dataMember in identDataAccess.Udt.TypeInterface.AllElementaryMembers)
                 {
                     // Each member's bit address is the access offset plus the member's absolute
                     // offset inside the UDT, so a member at offset 16 of an access at 100 is
