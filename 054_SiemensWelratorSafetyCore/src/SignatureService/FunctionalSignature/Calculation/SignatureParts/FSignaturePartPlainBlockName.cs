@@ -47,7 +47,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
       // Only the plain block's name enters the CRC, so renaming the block changes this part.
       IFSignatureCrc crc = SignatureFactory.CreateFSignatureCrc(signatureTypeGroup);
       // The block is cast to IFObject just to read its name.
-      crc.CalcFuncSigCRC_NextValue(((IFObject)((IBlockFSignatureCalculationDataProvider)ConcerningElement).GetPlainBlock()).Name);
+      crc.CalcFuncSigCRC_NextValue(((IBlockFSignatureCalculationDataProvider)ConcerningElement).GetPlainBlock().Name);
       m_SignatureValue = crc.CalcFuncSigCRC_End(false);
 
       return true;
