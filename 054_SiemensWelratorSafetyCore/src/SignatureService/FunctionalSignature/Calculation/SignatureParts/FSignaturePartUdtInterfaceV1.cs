@@ -104,9 +104,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
                     {
                         udt = identOwner.IdentDataAccess.Udt;
                     }
-                    else if (identOwner.IdentDataAccess.HasDataMember && ((FOM.IInterfaceMember)identOwner.IdentDataAccess.CompileInterfaceMember).IsUdt)
+                    else if (identOwner.IdentDataAccess.HasDataMember && identOwner.IdentDataAccess.CompileInterfaceMember.IsUdt)
                     {
-                        udt = ((FOM.IInterfaceMember)identOwner.IdentDataAccess.CompileInterfaceMember).Udt;
+                        udt = identOwner.IdentDataAccess.CompileInterfaceMember.Udt;
                     }
                 }
             }
