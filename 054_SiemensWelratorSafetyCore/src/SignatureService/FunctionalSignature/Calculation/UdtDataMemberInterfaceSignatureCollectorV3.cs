@@ -47,7 +47,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
             {
                 // The nested UDT is described with the IN_OUT value type and the name of its UDT
                 // type, not the member name. The cast to IFObject gives access to that name.
-                subValueDatas.Add(nestedUdtValueDatas.ValueData, MakeDescription(InterfaceMemberValueType.IN_OUT, ((Siemens.Welrator.Safety.Interface.FOM.IFObject)currUdtMember.Udt).Name)); // Add current UDT as ValueData of its parent UDT
+                subValueDatas.Add(nestedUdtValueDatas.ValueData, MakeDescription(InterfaceMemberValueType.IN_OUT, currUdtMember.Udt.Name)); // Add current UDT as ValueData of its parent UDT
 
                 return true;
             }
