@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
             // order is kept.
             foreach(IMacroInstruction macroInstruction in instructionBlock.Instructions.Where(t => t is IMacroInstruction && t.Type == (InstructionType.Macro))) 
             {
-                fInstructions.Add((ISourceElement)m_IFInstructionInfoFactory.CreateFInstructionInfo(macroInstruction));
+                fInstructions.Add(m_IFInstructionInfoFactory.CreateFInstructionInfo(macroInstruction));
             }
             
             return fInstructions;
@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
             // not a label, so the list always begins with a label.
             if (!instructionBlock.Instructions.Any() || !IsLabel((IMacroInstruction) instructionBlock.Instructions.FirstOrDefault(t => t is IMacroInstruction && t.Type == (InstructionType.Macro))))
             {
-                targetList.Add((ISourceElement) BuildStartLabelInstruction());
+                targetList.Add(BuildStartLabelInstruction());
             }
         }
 
