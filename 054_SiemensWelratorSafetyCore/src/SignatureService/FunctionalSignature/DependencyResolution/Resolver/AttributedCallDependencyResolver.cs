@@ -165,13 +165,13 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Depe
                 {
                     // A missing member for a known callee is treated as an error instead of being
                     // skipped, so the signature never silently omits a parameter.
-                    throw new FunctionalSignatureException(string.Format("Could not find interface member with index {0} in section {1} of block {2}", paramIndex, blockInterfaceSectionEnum, ((IFObject)calledBlock).Name));
+                    throw new FunctionalSignatureException(string.Format("Could not find interface member with index {0} in section {1} of block {2}", paramIndex, blockInterfaceSectionEnum, calledBlock.Name));
                 }
 
                 if (string.IsNullOrEmpty(sectionName))
                 {
                     // This assumes every found member also implements IInterfaceMember.
-                    sectionName = ((IInterfaceMember)member).Section.ToString();
+                    sectionName = member.Section.ToString();
                 }
 
                 // A negative paramIndex, such as -1 for EN, wraps to a very large uint in this
@@ -209,7 +209,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Depe
                 {
                     if (paramIndex == 0)
                     {
-                        member = this.FeFactory.GetBlockInterfaceAccessor().GetDataMemberByIndex(((IOfflineBlockBase)fBlock).CompileInterface, BlockInterfaceSectionEnum.Return, 0);
+                        member = this.FeFactory.GetBlockInterfaceAccessor().GetDataMemberByIndex(fBlock.CompileInterface, BlockInterfaceSectionEnum.Return, 0);
                         sectionName = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Return.ToString();
                     }
                     else
@@ -222,7 +222,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Depe
                 // mapping, or when index 0 found no return member.
                 if (member == null)
                 {
-                    member = this.FeFactory.GetBlockInterfaceAccessor().GetDataMemberByIndex(((IOfflineBlockBase)fBlock).CompileInterface, blockInterfaceSectionEnum, paramIndex - offset);
+                    member = this.FeFactory.GetBlockInterfaceAccessor().GetDataMemberByIndex(fBlock.CompileInterface, blockInterfaceSectionEnum, paramIndex - offset);
                 }
             }
 
