@@ -110,7 +110,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
                 // each one is cast through the cover driver concept to its module, so an instance
                 // whose driver concept is not a cover module fails the cast. Distinct lets one
                 // module appear once even when several instances point to it.
-                var ioModules = (from t in (from t in GetUsedInFProgramDataBlocks(fBlockReferences) select t.FBlockExtension).OfType<IDriverInstance>() select ((IDriverConceptModule)((IDriverConceptInstance<ICoverModule>)t.GetDriverConceptInstance<IDriverCoverInstance>()).Module).Module).Distinct();
+                var ioModules = (from t in (from t in GetUsedInFProgramDataBlocks(fBlockReferences) select t.FBlockExtension).OfType<IDriverInstance>() select ((IDriverConceptInstance<ICoverModule>)t.GetDriverConceptInstance<IDriverCoverInstance>()).Module.Module).Distinct();
                 var communications = (from t in (from t in GetUsedInFProgramDataBlocks(fBlockReferences) select t.FBlockExtension).OfType<ICommunicationCoverInstance>() select t.FCommunication).Distinct();
                 var functionalElement = (IBlockFunctionalElement)TreeCreator.AddUserKnowHowProtectedBlock(sourceBlock.FBlock, ioModules, communications);
                 CheckForUsedIoModules(functionalElement, fRuntimegroup);
