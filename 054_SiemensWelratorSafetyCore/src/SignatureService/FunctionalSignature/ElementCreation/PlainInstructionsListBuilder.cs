@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
                 if (net.StartsWithLabel)
                 {
                     IFNodeInfo fNodeInfo = BuildNetLabelNode(net);
-                    nodesList.Add((ISourceElement)fNodeInfo);
+                    nodesList.Add(fNodeInfo);
                 }
 
                 hasReturnNode |= AddNodesFromNet(nodesList, net);
@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             // target after the last instruction.
             if (hasReturnNode)
             {
-                nodesList.Add((ISourceElement)BuildEndLabelNode());
+                nodesList.Add(BuildEndLabelNode());
             }
 
             return nodesList;
@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
                 // block start, so no synthetic start label is added.
                 if (!firstNet.StartsWithLabel)
                 {
-                    targetList.Add((ISourceElement)BuildStartLabelNode());
+                    targetList.Add(BuildStartLabelNode());
                 }
             }
         }
@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             // Nodes are added in net order, and each one is checked for a Return gate as it goes.
             foreach (IFNode node in net.FNodes)
             {
-                nodesList.Add((ISourceElement)m_FNodeInfoFactory.CreateFNodeInfo(node));
+                nodesList.Add(m_FNodeInfoFactory.CreateFNodeInfo(node));
 
                 hasReturnNode |= IsReturn(node);
             }
