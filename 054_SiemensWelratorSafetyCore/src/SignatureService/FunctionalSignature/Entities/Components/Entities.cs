@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
                 if (HasDataMember)
                 {
                     // first try to get OperandType from IInterfaceMember
-                    return ((IInterfaceMember)CompileInterfaceMember).TypeData.OperandType;
+                    return CompileInterfaceMember.TypeData.OperandType;
                 }
 
                 // finally try to get OperandType from the ident wrapper
