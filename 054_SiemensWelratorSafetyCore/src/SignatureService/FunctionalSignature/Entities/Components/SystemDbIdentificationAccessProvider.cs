@@ -233,7 +233,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
 		private static IFProgram GetFailsafeProgram(IFBlock obj)
 		{
 			// Throws InvalidCastException if the block does not implement IHasFcpu.
-			return ((IHasFcpu) obj).FCpu.FailsafeProgram;
+			return obj.FCpu.FailsafeProgram;
 		}
 
 		private static int GetRtgNumber(IFInstanceDataBlock fBlock, System.Func<IFRuntimegroup, IFBlock> blockavigation)
