@@ -30,9 +30,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         /// block used in the F-program.
         /// </summary>
         public bool IsFolderSignatureRelevant =>
-            ((IProgrammableDevice) FObject.Cpu).TypeInformation.IsPlus && FObject.HasParentFolder &&
+            FObject.Cpu.TypeInformation.IsPlus && FObject.HasParentFolder &&
             FObject.IsInsideFolder(FailsafeProgramFolderType.Blocks) is false &&
-            GetRelevantPlainBlocks().Any(t => ((IOfflineBlockBase) t.FObject).UsedInFProgram);
+            GetRelevantPlainBlocks().Any(t => t.FObject.UsedInFProgram);
 
         public string HashName => ComputeSha256(FObject.Name);
 
@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         {
             var validBlocks =
                 GetRelevantPlainBlocks()
-                    .Where(block => ((IOfflineBlockBase) block.FObject).UsedInFProgram)
+                    .Where(block => block.FObject.UsedInFProgram)
                     .ToList();
 
             // If any used block lacks a signature or is out of date, the whole set is dropped so
@@ -77,8 +77,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
             if (!validBlocks
                 .All(block =>
                     block.FunctionalSignature.HasValue
-                    && (((IOfflineBlockBase) block.FObject).IsUpToDate ||
-                        block.FObject is IFOrganisationBlock && ((IOfflineBlockBase) block.FObject).CompileState ==
+                    && (block.FObject.IsUpToDate ||
+                        block.FObject is IFOrganisationBlock && block.FObject.CompileState ==
                         ChangeState.PreConditionsInvalid)))
             {
                 return Enumerable.Empty<IBlockSignatureSupplement>();
