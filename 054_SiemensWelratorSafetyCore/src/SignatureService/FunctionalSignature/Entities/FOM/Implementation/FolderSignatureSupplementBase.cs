@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         /// parent folder, not inside the failsafe Blocks folder, and depth within MaxDepthLevel.
         /// </summary>
         protected bool SatisfiesFolderSignaturePreconditions =>
-            ((IProgrammableDevice) FObject.Cpu).TypeInformation.IsPlus &&
+            FObject.Cpu.TypeInformation.IsPlus &&
             FObject.HasParentFolder &&
             FObject.IsInsideFolder(FailsafeProgramFolderType.Blocks) is false &&
             IsFolderDepthValid;
