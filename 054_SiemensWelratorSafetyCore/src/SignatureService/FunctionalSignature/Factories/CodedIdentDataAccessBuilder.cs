@@ -61,10 +61,10 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Fact
       {
         // multi instance
         return m_IdentDataAccessFactory.GetIdentDataAccess(
-          m_IdentWrapperFactory.GetIdentWrapperSurrogateForCalledMultiInstance(((IInterfaceMember)callInstruction.CallParameter.Value.Callable.MultiInstance).Name));
+          m_IdentWrapperFactory.GetIdentWrapperSurrogateForCalledMultiInstance(callInstruction.CallParameter.Value.Callable.MultiInstance.Name));
       }
       // normal fb instance data block.
-      return m_IdentDataAccessFactory.GetIdentDataAccess(m_IdentWrapperFactory.GetIdentWrapperSurrogate((IOfflineBlockBase)callInstruction.CallParameter.Value.Callable.DataBlock));
+      return m_IdentDataAccessFactory.GetIdentDataAccess(m_IdentWrapperFactory.GetIdentWrapperSurrogate(callInstruction.CallParameter.Value.Callable.DataBlock));
     }
 
     /// <inheritdoc />
