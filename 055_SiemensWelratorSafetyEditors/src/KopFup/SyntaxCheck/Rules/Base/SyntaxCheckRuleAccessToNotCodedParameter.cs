@@ -155,7 +155,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules.Base
 
 			// Classic and Plus CPUs keep coding information in separate sources, so the lookup
 			// follows the CPU type of the called block.
-			if (((IHasUnspecificCpu) calledBlock).Cpu.TypeInformation.IsClassic)
+			if (calledBlock.Cpu.TypeInformation.IsClassic)
 			{
 				return HasClassicCodedParameter((IFBlock) calledBlock, memberName);
 			}
