@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules
 
             // The classic table accepts POINTER pins and DWORD pairs, which the Plus table does
             // not. The Plus table accepts UINT and ARRAY/VARIANT pairs instead.
-            if (((IHasUnspecificCpu) IdentWrapper.BlockParent).Cpu.TypeInformation.IsClassic)
+            if (IdentWrapper.BlockParent.Cpu.TypeInformation.IsClassic)
             {
                 return ClassicWiringRule (operandType, pinTypeName);
             }
