@@ -404,7 +404,7 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedGeneration
             IInterfaceValue interfaceValue = value as IInterfaceValue;
             if (interfaceValue != null)
             {
-                valueInfo += (((IValue) interfaceValue).IsConstant ? "Cnst" : "") +
+                valueInfo += (interfaceValue.IsConstant ? "Cnst" : "") +
                              (interfaceValue.HasDataMember ? "Dmem" : "");
                 underlyingType = interfaceValue.ValueType.ToString();
             }
@@ -443,7 +443,7 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedGeneration
                 // The leading space separates the signature details from the type name. The middle
                 // field is empty when there is no interface parameter.
                 bSigString = string.Format(" {0},{1},{2}", signature.BSignatureType,
-                    signature.HasInterfaceParameter ? ((IInstructionParameter) signature.InterfaceParameter).Name : "",
+                    signature.HasInterfaceParameter ? signature.InterfaceParameter.Name : "",
                     signature.Allocation);
             }
 
