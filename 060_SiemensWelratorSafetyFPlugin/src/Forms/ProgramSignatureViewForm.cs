@@ -155,7 +155,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Forms
 
          uint fccValue = m_SignatureService.CalculateFccValue(m_FCpu);
          // The CPU is passed as a programmable device.
-         uint fccActual = m_SignatureService.CalculateFccActual((IProgrammableDevice) m_FCpu, true);
+         uint fccActual = m_SignatureService.CalculateFccActual(m_FCpu, true);
          // Throws if the program uses no system info DB, which aborts the whole report, because
          // nothing catches the exception.
          uint fccCompensation = ReadFccCompensationFromDb(m_FCpu);
