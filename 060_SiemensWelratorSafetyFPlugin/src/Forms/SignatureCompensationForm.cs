@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Forms
 				throw new ArgumentNullException("block");
 			}
 			m_Block = block;
-			m_TbBlockName.Text = ((ICommonBlockBase)block).BlockName + " [" + block.AbsoluteName + "]";
+			m_TbBlockName.Text = block.BlockName + " [" + block.AbsoluteName + "]";
 			// The first read is kept so Discard can restore it without going back to the block.
 			m_TbCompStorage.Text = (m_OriginalValue = ReadCompensationStorage(block));
 		}
