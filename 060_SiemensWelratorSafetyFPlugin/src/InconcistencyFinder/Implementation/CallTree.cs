@@ -226,7 +226,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
 
                 // A multi-instance uses the caller's DB. Its label is that DB name followed by the
                 // dotted path of instance names, e.g. "DB1.a.b".
-                if (callValue.HasCallable && ((IHasInstance)callValue.Callable).HasMultiInstance)
+                if (callValue.HasCallable && callValue.Callable.HasMultiInstance)
                 {
 
                     blInstance = pDBlock;
@@ -234,12 +234,12 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
                     // F_PAR mode
                     //otherwise instance select will be "1" instead of "#instanceName"
                     instanceName = iName + "." + callValue.Callable.InstanceName;
-                    tNode.Text += " (" + ((ICommonBlockBase)blInstance).BlockName + instanceName + ")";
+                    tNode.Text += " (" + blInstance.BlockName + instanceName + ")";
                 }
                 else
                 {
                     /* comment safety fbs like F_ACK_OP and F_CMP etc. (Used in FC context or in standard-PB context)*/
-                    blInstance = callValue.HasCallable ? ((IBlockEvtalinbleWithIdb)callValue.Callable).DataBlock : null;
+                    blInstance = callValue.HasCallable ? callValue.Callable.DataBlock : null;
                     if (safetyIDB != null)
                     {
                         string name;
@@ -391,7 +391,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
                         }
                         else if (fBlock.BlockType == BlockClass.Fb)
                         {
-                            var isMultiDB = ((IOfflineBlockBase)block).BlockInterface.Children.Any(d => d.IsMultiInstance && ((IInterfaceMember)d).MultiInstanceBlock.BlockName.Equals(fBlock.BlockName));
+                            var isMultiDB = block.BlockInterface.Children.Any(d => d.IsMultiInstance && ((IInterfaceMember)d).MultiInstanceBlock.BlockName.Equals(fBlock.BlockName));
                             if (isMultiDB)
                                 iTypeCall = 4;
                         }
@@ -424,7 +424,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
                 if (hasFC)
                     MarkOnlyOne(pNode, true);
 
-                var hasMultiInstances = ((IOfflineBlockBase)block).BlockInterface.Children.Any(d => d.IsMultiInstance);
+                var hasMultiInstances = block.BlockInterface.Children.Any(d => d.IsMultiInstance);
                 if (hasMultiInstances)
                 {
                     
@@ -445,7 +445,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
         private void MarkMultiInstances(IPlainTree plainTree, IFBlock block, IFBlock dbBlock, string instanceName, TreeNode pNode, List<TreeNode> dbNodes)
         {
             /* iterate over the multi instance members of the block */
-            foreach (var multInstanceBlock in ((IOfflineBlockBase)block).BlockInterface.Children.Where(d => d.IsMultiInstance).OrderBy(d => ((IInterfaceMember)d).MultiInstanceBlock.BlockName))
+            foreach (var multInstanceBlock in block.BlockInterface.Children.Where(d => d.IsMultiInstance).OrderBy(d => ((IInterfaceMember)d).MultiInstanceBlock.BlockName))
             {
                 foreach (TreeNode node in pNode.Nodes)
                 {
@@ -472,7 +472,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
                             /* F_PAR mode*/
                             /* otherwise instance select will be "1" instead of "#instanceName" */
                             string instanceNameM = instanceName + "." + multInstanceBlock.Name;
-                            node.Text += " (" + ((ICommonBlockBase)dbBlock).BlockName + instanceNameM + ")";
+                            node.Text += " (" + dbBlock.BlockName + instanceNameM + ")";
 
                             IterateReferences(plainTree, tagBlock, dbBlock, instanceNameM, node, dbNodes);
                         }
@@ -636,7 +636,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
                                 pNode.Nodes[nIndex].Text = (node.IsLibraryCall ? "F_" : "") + fbCallee + " (" + node.Connections.CalledInstanceInfo.InstanceDataBlock.Name + ")";
                                 // Tags are swapped only after the loop. Later inserts happen at
                                 // higher indexes, so these keys still point to the same nodes.
-                                corrMultInstance.Add(nIndex, (IFBlock)node.Connections.CalledInstanceInfo.InstanceDataBlock);
+                                corrMultInstance.Add(nIndex, node.Connections.CalledInstanceInfo.InstanceDataBlock);
                             }
                         }
                         // The slot only advances for calls that matched a node. Unmatched calls
