@@ -370,7 +370,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation {
           (Section)5,
           (Section)6
         }.Where(delegate(Section section) {
-          return blockInterface.HasSection(section) && ((IContainedMembersBase<IFDataMember>)blockInterface.GetInterfaceSection(section)).Children.Any();
+          return blockInterface.HasSection(section) && blockInterface.GetInterfaceSection(section).Children.Any();
         }).Select(delegate(Section section) {
           // Looks the section up again because the filter's lookup is not carried into Select. The
           // filter ensures the section is present.
