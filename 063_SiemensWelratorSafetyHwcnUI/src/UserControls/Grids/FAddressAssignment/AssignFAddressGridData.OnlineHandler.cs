@@ -244,7 +244,7 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.FAddressAssignment
                 }
 
                 // Update field
-                if (FailsafeNoDilOnlineState.Found == ((IFailsafeNoDilDevice)failsafeNoDilModule).OnlineState)
+                if (FailsafeNoDilOnlineState.Found == failsafeNoDilModule.OnlineState)
                 {
                     UpdateOnlineFieldsForDevice(identByImSerialNumber, failsafeNoDilModule, assignFAddressGridDataItem, !containsNoDilFailsafeModule);
                     // One found module sets the shared flag to true, even if identification failed
