@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Safety.Interface.FailsafeLibrary
 			}
 			// FCpu must be set here. A null FCpu throws, even though HasAllRequiredData would
 			// simply report false.
-			return FCpu.Equals((IFObject) this.GetToCompare<BlockInformationBase>(other).FCpu);
+			return FCpu.Equals(this.GetToCompare<BlockInformationBase>(other).FCpu);
 		}
 		internal override int GetIdentificator() => FCpu.GetHashCode();
 	}
