@@ -22,8 +22,8 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.ConsistencyCheck
       /// is not a UDT never fails this check.
       /// </summary>
       protected override bool TriggerCondition() =>
-         !IsNonSafetyDataPlaceholderUsed && ((IInterfaceMember)DataMember).IsUdt &&
-         !Input.StructureCheckService.IsValidAsNonSafetyData(((IInterfaceMember)DataMember).Udt, NonSafetyDataType);
+         !IsNonSafetyDataPlaceholderUsed && DataMember.IsUdt &&
+         !Input.StructureCheckService.IsValidAsNonSafetyData(DataMember.Udt, NonSafetyDataType);
 
       private bool IsNonSafetyDataPlaceholderUsed
       {
