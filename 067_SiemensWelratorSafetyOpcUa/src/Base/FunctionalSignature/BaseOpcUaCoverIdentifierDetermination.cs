@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.FunctionalSignature
 
     public string[] GetDebugInfoFor(ParameterType parameterType, IIdentifierContext context) => new string[2]
     {
-      this.GetInstanceIdentifiers()[parameterType].ToString((IFormatProvider) CultureInfo.InvariantCulture),
+      this.GetInstanceIdentifiers()[parameterType].ToString(CultureInfo.InvariantCulture),
       context.GetContextObject<T>().GetIdentifierName()
     };
 
