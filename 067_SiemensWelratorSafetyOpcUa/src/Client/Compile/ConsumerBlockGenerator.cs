@@ -375,7 +375,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.Compile
             // Response instances are placed in the safety OPC data blocks folder, unlike request
             // instances.
             var createdDB = BlockGenerationService.CreateCoverInstanceDataBlock<IFOpcConsumerResponseInstance>(consumerSchemaFB, "F_OpcConsumer",
-                () => ((IProgrammableDevice)consumerSchemaFB.FCpu).ProgamBlockFolder.SafetyOpcDataBlocksFolder,
+                () => consumerSchemaFB.FCpu.ProgamBlockFolder.SafetyOpcDataBlocksFolder,
                 BlockIdentityConstants.GetIdentityByName(BlockName.OPC_CONSUMER_DATABLOCK),
                 name, blockNumber);
 
@@ -391,7 +391,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.Compile
             // Request instances are placed in the safety compiler blocks folder, unlike response
             // instances.
             var createdDB = BlockGenerationService.CreateCoverInstanceDataBlock<IFOpcConsumerRequestInstance>(schemaFB, "F_OpcConsumer",
-                () => ((IProgrammableDevice)schemaFB.FCpu).ProgamBlockFolder.SafetyCompilerBlocksFolder,
+                () => schemaFB.FCpu.ProgamBlockFolder.SafetyCompilerBlocksFolder,
                 BlockIdentityConstants.GetIdentityByName(BlockName.OPC_CONSUMER_REQUEST_DB),
                 name, blockNumber);
 
