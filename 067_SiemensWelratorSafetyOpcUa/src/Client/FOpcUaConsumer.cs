@@ -669,7 +669,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client
       this.CheckForDisposed();
       // The cast to IFObject lets the base model store the link. The UDT passed in must therefore
       // also be an IFObject, or the cast throws.
-      this.BaseModel.SetLinkedObject(this.CoreObject, SafetyOverOpcUaConsumer.SafetyOverOpcUaConsumerToUserTypeData, (IFObject)udt);
+      this.BaseModel.SetLinkedObject(this.CoreObject, SafetyOverOpcUaConsumer.SafetyOverOpcUaConsumerToUserTypeData, udt);
     }
 
     /// <summary>
@@ -705,7 +705,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client
     {
       this.CheckForDisposed();
       // This is the same pattern as the safety UDT, but it uses the non-safety relation.
-      this.BaseModel.SetLinkedObject(this.CoreObject, SafetyOverOpcUaConsumer.SafetyOverOpcUaConsumerToNonSafetyUserTypeData, (IFObject)udt);
+      this.BaseModel.SetLinkedObject(this.CoreObject, SafetyOverOpcUaConsumer.SafetyOverOpcUaConsumerToNonSafetyUserTypeData, udt);
     }
 
     #endregion //#region Link SafetyDataUdt and NonSafetyDataUdt
