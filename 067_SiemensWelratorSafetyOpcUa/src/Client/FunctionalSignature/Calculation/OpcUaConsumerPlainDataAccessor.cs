@@ -19,23 +19,23 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.FunctionalSignature.Calculation
             m_Runtimegroup = runtimegroup;
         }
 
-        public override uint SafetyProviderIDConfigured => ((IConsumerData)m_FOpcUaConsumer).ProviderId;
+        public override uint SafetyProviderIDConfigured => m_FOpcUaConsumer.ProviderId;
 
-        public override uint SafetyConsumerIDConfigured => ((IConsumerData)m_FOpcUaConsumer).ConsumerIdConfigured;
+        public override uint SafetyConsumerIDConfigured => m_FOpcUaConsumer.ConsumerIdConfigured;
 
-        public override string SafetyBaseIDConfigured => ((IConsumerData)m_FOpcUaConsumer).BaseId.ToString();
+        public override string SafetyBaseIDConfigured => m_FOpcUaConsumer.BaseId.ToString();
 
-        public override byte SafetyProviderLevel => ((IConsumerData)m_FOpcUaConsumer).ProviderLevel;
+        public override byte SafetyProviderLevel => m_FOpcUaConsumer.ProviderLevel;
 
-        public override uint SafetyStructureSignature => ((IConsumerData)m_FOpcUaConsumer).StructureSignature;
+        public override uint SafetyStructureSignature => m_FOpcUaConsumer.StructureSignature;
 
-        public override uint SafetyConsumerTimeout => ((IConsumerData)m_FOpcUaConsumer).ConsumerTimeout;
+        public override uint SafetyConsumerTimeout => m_FOpcUaConsumer.ConsumerTimeout;
 
-        public override bool SafetyOperatorAckNecessary => ((IConsumerData)m_FOpcUaConsumer).OperatorAckNecessary;
+        public override bool SafetyOperatorAckNecessary => m_FOpcUaConsumer.OperatorAckNecessary;
 
-        public override ushort SafetyErrorIntervalLimit => ((IConsumerData)m_FOpcUaConsumer).ErrorIntervalLimit;
+        public override ushort SafetyErrorIntervalLimit => m_FOpcUaConsumer.ErrorIntervalLimit;
 
-        public override IUdt SafetyDataUdt => ((ISchemaSelector)m_FOpcUaConsumer).SafetyDataUdt;
+        public override IUdt SafetyDataUdt => m_FOpcUaConsumer.SafetyDataUdt;
 
         /// <summary>
         /// The cycle time of the safety main caller is divided by 1000 with integer truncation. For
