@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 			// UsedFOpcUaProviders.
 			foreach (IFOpcUaProvider item in callWiringValuesSupply.PlainTree.GetServerSupplement().UsedFOpcUaProviders.Where((IFOpcUaProvider provider) => provider.HasInstance))
 			{
-				ICallable callableFor = callWiringValuesSupply.CodedTree.GetCallableFor((IFInstanceDataBlock)((IFBlockExtension)item.Instance).FBlock);
+				ICallable callableFor = callWiringValuesSupply.CodedTree.GetCallableFor((IFInstanceDataBlock)item.Instance.FBlock);
 				collection.Add(callableFor);
 			}
 
@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 		private IFOpcUaProvider GetProvider(IWiringSupply wiringSupply, WiringStateElementContainer wiringState)
 		{
 			wiringSupply.Init(wiringState);
-			return ((IFBlock)((IBlockEvtalinbleWithIdb)wiringState.CallInfo).DataBlock).GetFBlockExtension<IFOpcUaProviderInstance>().Provider;
+			return ((IFBlock)wiringState.CallInfo.DataBlock).GetFBlockExtension<IFOpcUaProviderInstance>().Provider;
 		}
 
 		private bool TryWire(IFOpcUaProvider provider, IWiringSupply wiringSupply, WireFunc wireFunc, string mappingString)
@@ -262,7 +262,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 			stack.Push(plainSafetyData);
 			// Collects the parent chain, so the outermost ancestor ends up on top of the stack and
 			// is resolved first.
-			while (((IInterfaceMember)stack.Peek()).HasParent)
+			while (stack.Peek().HasParent)
 			{
 				stack.Push(stack.Peek().Parent);
 			}
