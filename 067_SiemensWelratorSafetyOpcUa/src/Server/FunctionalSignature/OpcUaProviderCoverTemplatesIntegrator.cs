@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature
       // Each mapping matching block, direction and safety system version is integrated in the
       // order returned.
       foreach (TemplateMapping coverTemplateMapping in GetCoverTemplateMappings(coverBlockInfoAccessor, targetBlock, coverBlockInfoAccessor.GetDirectionType(), safetySystemVersion))
-        IntegrateCoverTemplateMapping(targetTemplate, coverTemplateMapping, (IBaseOpcUaCoverBlockInfoAccessor) coverBlockInfoAccessor);
+        IntegrateCoverTemplateMapping(targetTemplate, coverTemplateMapping, coverBlockInfoAccessor);
     }
 
     public void IntegrateUdtMembers(
@@ -39,8 +39,8 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature
       IOpcUaUdtAddressMappingTable table = OpcUaUdtAddressMappingTable.GetOpcUaUdtTableForSystemSignature(coverBlockInfoAccessor.GetOpcUaProvider().SafetyDataUdt);
       // Members are grouped by byte index in signature order, and each group gets its byte type
       // and class pair.
-      List<ByteIndexedUdtMembers> byteIndexedUdtMembers = GetSignatureOrderedDataMembers(table).Select<Tuple<uint, IEnumerable<ICompileInterfaceMember>>, ByteIndexedUdtMembers>((Func<Tuple<uint, IEnumerable<ICompileInterfaceMember>>, ByteIndexedUdtMembers>) (t => new ByteIndexedUdtMembers((IEnumerable<IInterfaceMember>) t.Item2, t.Item1, GetByteTypeClassPair(t.Item2)))).ToList();
-      IntegrateByteIndexedUdtMembers(targetBlock, targetTemplate, byteIndexedUdtMembers, (IBaseOpcUaCoverBlockInfoAccessor) coverBlockInfoAccessor);
+      List<ByteIndexedUdtMembers> byteIndexedUdtMembers = GetSignatureOrderedDataMembers(table).Select<Tuple<uint, IEnumerable<ICompileInterfaceMember>>, ByteIndexedUdtMembers>((Func<Tuple<uint, IEnumerable<ICompileInterfaceMember>>, ByteIndexedUdtMembers>) (t => new ByteIndexedUdtMembers(t.Item2, t.Item1, GetByteTypeClassPair(t.Item2)))).ToList();
+      IntegrateByteIndexedUdtMembers(targetBlock, targetTemplate, byteIndexedUdtMembers, coverBlockInfoAccessor);
     }
 
     protected override void IntegrateUdtMemberTemplateMapping(
