@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature
         ContextElement.CreateContextElement(typeof (IBlockInfoAccessor), (object) coverBlockInfoAccessor),
         ContextElement.CreateContextElement(typeof (IOpcUaProviderCoverBlockInfoAccessor), (object) coverBlockInfoAccessor, false)
       };
-      m_PlainFunctionalSignatureBlFactory.GetExpectationsToFunctionalElementsTransformer().Transform(parentElement, coverBlockInfoAccessor.LocalCodeContent, (IEnumerable<IContextElement>) contextElements);
+      m_PlainFunctionalSignatureBlFactory.GetExpectationsToFunctionalElementsTransformer().Transform(parentElement, coverBlockInfoAccessor.LocalCodeContent, contextElements);
       // A cover is marked handled only after Transform returns, so one that throws is tried again
       // next time.
       m_OpcUaProviderCoverTransformNeededDeterminer.CoverFinished(coverBlockInfoAccessor);
