@@ -521,7 +521,7 @@ namespace Siemens.Welrator.Safety.Openness.Service
 
         private bool IsUmacActivated()
         {
-            return ((ISafetyUmac)SafetyUmacAuthorization).IsProjectProtected;
+            return SafetyUmacAuthorization.IsProjectProtected;
         }
 
         private bool IsUmacActivatedAndUserHasNoSafetyRight()
