@@ -243,7 +243,7 @@ namespace Siemens.Welrator.Safety.Runtime.Communication.FlexibleF_Link.F_Cover
         {            
             // The length is read from the UDT of the block member named by the attribute value,
             // not from the communication, so that member must already exist and be typed by a UDT.
-            int byteCount = Convert.ToInt32(((IInterfaceMember)GetBlockMember(memberInfo.AlgorithmAttribute.Value)).Udt.TypeInterface.GetUdtByteLength());
+            int byteCount = Convert.ToInt32(GetBlockMember(memberInfo.AlgorithmAttribute.Value).Udt.TypeInterface.GetUdtByteLength());
             // 1500 bytes is allowed and 1501 throws, which stops both buffer builders from
             // creating the arrays.
             if (byteCount > 1500)
