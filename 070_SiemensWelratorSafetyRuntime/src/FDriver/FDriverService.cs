@@ -127,7 +127,7 @@ namespace Siemens.Welrator.Safety.Runtime.FDriver
 
             // The cast throws InvalidCastException if the program does not implement IHasFcpu, and
             // the handler is disposed even if Update throws.
-            using (IPeripheryBlocksUpdate peripheryBlocksUpdatehandler = FDriverFactory.GetPeripheryBlocksUpdate(((IHasFcpu)failsafeProgram).FCpu))
+            using (IPeripheryBlocksUpdate peripheryBlocksUpdatehandler = FDriverFactory.GetPeripheryBlocksUpdate(failsafeProgram.FCpu))
             {
                 return peripheryBlocksUpdatehandler.Update(modules, isSoftwareCompile);
             }
