@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic
       // assumes every such schema is data type based.
       if (fCommunication.HasCommunicationCoverSchema)
       {
-        ((IUdtBasedCoverSchema)fCommunication.Schema).Udt = updatedUdt;
+        fCommunication.Schema.Udt = updatedUdt;
       }
       // The model link is added for every matched communication, whether or not it has a cover
       // schema.
