@@ -210,7 +210,7 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic
         throw new ArgumentNullException(nameof (block));
       // HasFailsafeSubType always returns true, so every block passed in is marked failsafe
       // whatever its language.
-      if (!this.HasFailsafeSubType(block) && !this.HasFailsafeProgrammingLanguage((ICommonBlockBase) block))
+      if (!this.HasFailsafeSubType(block) && !this.HasFailsafeProgrammingLanguage(block))
         return;
       block.IsFailsafe = true;
       block.IsNotUserCompareRelevant = ((IFailsafeBasicBlockLogic) this).IsNotUserCompareRelevant(block);
