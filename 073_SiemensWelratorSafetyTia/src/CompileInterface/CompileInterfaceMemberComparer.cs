@@ -42,12 +42,12 @@ namespace Siemens.Welrator.Safety.Tia.CompileInterface
         public bool Equals(IFDataMember a, IVariableDefinition b)
         {
             // Data members are always compared including their section.
-            return this.Equals((IInterfaceMember)a, b, false);
+            return this.Equals(a, b, false);
         }
 
         public bool Equals(IFDataMember a, ICompileInterfaceMember b)
         {
-            return this.Equals((IInterfaceMember)a, b, false);
+            return this.Equals(a, b, false);
         }
 
         private bool Equals(IInterfaceMember a, ICompileInterfaceMember b, bool ignoreSection)
