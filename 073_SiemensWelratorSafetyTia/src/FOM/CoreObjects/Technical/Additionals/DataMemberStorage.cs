@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 			{
 				throw new ArgumentNullException("member");
 			}
-			Block = ((IFObject)member.Block).Name;
+			Block = member.Block.Name;
 			Elements = new List<QualifierStorage>(GetMemberElements(member));
 		}
 
