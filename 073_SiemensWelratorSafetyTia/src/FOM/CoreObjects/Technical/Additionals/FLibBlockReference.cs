@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     /// <summary>
     /// Equal to itself, or to another library block reference whose called plain block is equal.
     /// </summary>
-    public bool Equals(IFBlockReference other) => object.ReferenceEquals((object) other, (object) this) || other is IFLibBlockReference && CalledBlock.Equals((IFObject) ((IFLibBlockReference) other).CalledBlock);
+    public bool Equals(IFBlockReference other) => object.ReferenceEquals((object) other, (object) this) || other is IFLibBlockReference && CalledBlock.Equals(((IFLibBlockReference) other).CalledBlock);
 
     public string Name => m_CalledBlock.BlockName;
 
