@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
             // subscribed once per created collection.
             if (m_AllFBlocks == null)
             {
-                ((IFObject)m_Data.Fcpu).ObjectDisposed += FcpuObjectDisposed;
+                m_Data.Fcpu.ObjectDisposed += FcpuObjectDisposed;
                 m_AllFBlocks = GetAllFBlockQueryCollection();
             }
 
@@ -230,7 +230,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
         /// </summary>
         private void FcpuObjectDisposed(object sender, EventArgs e)
         {
-            ((IFObject)m_Data.Fcpu).ObjectDisposed -= FcpuObjectDisposed;
+            m_Data.Fcpu.ObjectDisposed -= FcpuObjectDisposed;
             if (m_AllFBlocks != null)
             {
                 m_AllFBlocks.Dispose();
