@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     {
       if (this.LinkExists(link))
         this.CleanUpLink(link);
-      this.SetBlock((IFCodeBlock) value, link);
+      this.SetBlock(value, link);
     }
 
     private void CleanUpLink(RelationId link) => this.m_FCpuModel.FailsafeInfoCore.RemoveLinks(link);
