@@ -31,13 +31,13 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 
     protected override IFInstanceDataBlock TryGetControlRt() => this.TryGetLinkedBlock<IFInstanceDataBlock>(RuntimegroupInfo.RuntimegroupInfoToCtrlRtIdb);
 
-    protected override bool TrySetControl1(IFInstanceDataBlock block) => this.OverwriteLink((IFBlock) block, RuntimegroupInfo.RuntimegroupInfoToControl1Idb, RuntimegroupInfo.InRelations.Control1IdbToRuntimegroupInfo);
+    protected override bool TrySetControl1(IFInstanceDataBlock block) => this.OverwriteLink(block, RuntimegroupInfo.RuntimegroupInfoToControl1Idb, RuntimegroupInfo.InRelations.Control1IdbToRuntimegroupInfo);
 
-    protected override bool TrySetControl2(IFInstanceDataBlock block) => this.OverwriteLink((IFBlock) block, RuntimegroupInfo.RuntimegroupInfoToControl2Idb, RuntimegroupInfo.InRelations.Control2IdbToRuntimegroupInfo);
+    protected override bool TrySetControl2(IFInstanceDataBlock block) => this.OverwriteLink(block, RuntimegroupInfo.RuntimegroupInfoToControl2Idb, RuntimegroupInfo.InRelations.Control2IdbToRuntimegroupInfo);
 
-    protected override bool TrySetControlD(IFInstanceDataBlock block) => this.OverwriteLink((IFBlock) block, RuntimegroupInfo.RuntimegroupInfoToControlDIdb, RuntimegroupInfo.InRelations.ControlDIdbToRuntimegroupInfo);
+    protected override bool TrySetControlD(IFInstanceDataBlock block) => this.OverwriteLink(block, RuntimegroupInfo.RuntimegroupInfoToControlDIdb, RuntimegroupInfo.InRelations.ControlDIdbToRuntimegroupInfo);
 
-    protected override bool TrySetControlRt(IFInstanceDataBlock block) => this.OverwriteLink((IFBlock) block, RuntimegroupInfo.RuntimegroupInfoToCtrlRtIdb, RuntimegroupInfo.InRelations.CtrlRtIdbToRuntimegroupInfo);
+    protected override bool TrySetControlRt(IFInstanceDataBlock block) => this.OverwriteLink(block, RuntimegroupInfo.RuntimegroupInfoToCtrlRtIdb, RuntimegroupInfo.InRelations.CtrlRtIdbToRuntimegroupInfo);
 
     protected sealed override void RemoveControl1Association(IFInstanceDataBlock block) => this.RemoveLink(block, RuntimegroupInfo.RuntimegroupInfoToControl1Idb);
 
