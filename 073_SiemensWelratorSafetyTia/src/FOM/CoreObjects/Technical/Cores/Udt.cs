@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         // A type counts as used when some other UDT holds it as a direct member and that outer UDT
         // is itself used. Only direct children are inspected, so deeper nesting is found through
         // the outer type's own recursion.
-        return ((IProgrammableDevice) this.Cpu).UserDataTypeFolder.UdtsDeep.Any<IUdt>((Func<IUdt, bool>) (udt =>
+        return this.Cpu.UserDataTypeFolder.UdtsDeep.Any<IUdt>((Func<IUdt, bool>) (udt =>
         {
           if (udt.TypeInterface.Children.Any<IFDataMember>((Func<IFDataMember, bool>) (t =>
           {
@@ -322,7 +322,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
     {
       // One address-info instance is shared by all tags checked in this call.
       IPlcsPeripheryAddressInfos plcsPeripheryAddressInfos = (IPlcsPeripheryAddressInfos) new PlcsPeripheryAddressInfos(this.FailsafeObjectFactory);
-      foreach (ICoreObject tagsByUdtName in this.m_SafetyTagService.GetTagsByUDTName(coreObject, ((IFObject) udt).Name, true))
+      foreach (ICoreObject tagsByUdtName in this.m_SafetyTagService.GetTagsByUDTName(coreObject, udt.Name, true))
       {
         if (this.CheckTagIsUsedInFProgram(tagsByUdtName, plcsPeripheryAddressInfos))
           return true;
