@@ -47,7 +47,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores
 				// The explicit ILibraryBlock cast picks that interface's member, so the value
 				// comes from that interface rather than from an IFLibraryBlock member of the same
 				// name.
-				return ((ILibraryBlock)m_LibraryBlock).TypeGuid;
+				return m_LibraryBlock.TypeGuid;
 			}
 		}
 
@@ -55,7 +55,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores
 		{
 			get
 			{
-				return ((ILibraryBlock)m_LibraryBlock).IsPlcLibElement;
+				return m_LibraryBlock.IsPlcLibElement;
 			}
 		}
 
@@ -79,7 +79,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores
 		{
 			get
 			{
-				return ((ILibraryBlock)m_LibraryBlock).VersionGuid;
+				return m_LibraryBlock.VersionGuid;
 			}
 		}
 
@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores
 		{
 			get
 			{
-				return ((ILibraryBlock)m_LibraryBlock).LibraryGuid;
+				return m_LibraryBlock.LibraryGuid;
 			}
 		}
 
@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores
 		{
 			get
 			{
-				return ((ILibraryBlock)m_LibraryBlock).InstructionName;
+				return m_LibraryBlock.InstructionName;
 			}
 		}
 
@@ -111,7 +111,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores
 		{
 			get
 			{
-				return ((ILibraryBlock)m_LibraryBlock).UniqueLibraryPartName;
+				return m_LibraryBlock.UniqueLibraryPartName;
 			}
 		}
 
