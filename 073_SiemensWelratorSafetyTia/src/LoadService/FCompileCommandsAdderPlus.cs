@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         return true;
       }
       // The cast throws if the failsafe program does not implement IFCompileStates.
-      return ((IFCompileStates)fCpu.FailsafeProgram).Compiled;
+      return fCpu.FailsafeProgram.Compiled;
     }
     #endregion
   }
