@@ -218,7 +218,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
 
         private bool IsFOB(IFOnlineBlock onlineBlock)
         {
-            return onlineBlock.BlockType == BlockClass.ObjectBlock && ((IFOnlineObject)onlineBlock).UsedInFProgram;
+            return onlineBlock.BlockType == BlockClass.ObjectBlock && onlineBlock.UsedInFProgram;
         }
 
         private int GetRelevantParentFolderId(IFOnlineBlock onlineBlock)
