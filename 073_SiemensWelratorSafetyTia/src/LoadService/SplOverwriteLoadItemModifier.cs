@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
       // A know-how-protected plain block that is not being loaded marks its coded block, so that
       // coded block must not be loaded on its own either.
       if (blockExtension is IFPlainBlock fpb && fpb.HasCodedBlock && (fpb.IsPlainCodeBlockUserKnowHowProtected && item.Action == PlusDownloadAction.DoNothing))
-        this.CodedBlocksToCheck.Add(((IFBlockExtension) fpb.CodedBlock).FBlock);
+        this.CodedBlocksToCheck.Add(fpb.CodedBlock.FBlock);
       else if (item.Action == PlusDownloadAction.Load && blockExtension is IFCodedBlock)
         this.NotLoadedCodedBlockLoadInfos.Add(blockLoadInfoDto);
     }
