@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
             IFOnlineBlock onlineBlock;
             // An online block counts only if it is a safety block and is used in the safety
             // program.
-            if (this.TryGetOnlineBlock(loadItem, out onlineBlock) && this.m_FBlockLogic.IsFBlock(onlineBlock) && ((IFOnlineObject) onlineBlock).UsedInFProgram)
+            if (this.TryGetOnlineBlock(loadItem, out onlineBlock) && this.m_FBlockLogic.IsFBlock(onlineBlock) && onlineBlock.UsedInFProgram)
               loadItemsDescription.ChangeItem(loadItem.Id, loadItem.Action, loadItem.CompareState, loadItem.CompareDescription, PlusDownloadSyncDescription.OverwriteSame);
           }
         }
