@@ -111,7 +111,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.EventHandler
       {
         ICollection<Action<OnlineState, ICoreObject>> items;
         if (keyValuePair.Value.TryGetValue(offlineCoreObject, out items))
-          EnumerableExtensions.AddRange<Action<OnlineState, ICoreObject>>(actionList, (IEnumerable<Action<OnlineState, ICoreObject>>) items);
+          EnumerableExtensions.AddRange<Action<OnlineState, ICoreObject>>(actionList, items);
       }
       return actionList;
     }
