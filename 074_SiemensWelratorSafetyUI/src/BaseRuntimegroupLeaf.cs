@@ -135,7 +135,7 @@ namespace Siemens.Welrator.Safety.UI
         /// <summary>
         /// Gets the rtg id of this leaf
         /// </summary>
-        public ObjectId ObjectId { get { return ((IFObject)Runtimegroup).Id; } }
+        public ObjectId ObjectId { get { return Runtimegroup.Id; } }
 
         /// <summary>
         /// Gets the current safety object.
@@ -260,7 +260,7 @@ namespace Siemens.Welrator.Safety.UI
             // accessed.
             cmd.Arguments.Add("RuntimegroupInfo", RuntimegroupInfoAttributeSet);
             cmd.Arguments.Add("ControllerTarget", SafetyView.Cpu);
-            cmd.Arguments.Add("RuntimegroupName", ((IFObject)Runtimegroup).Name);
+            cmd.Arguments.Add("RuntimegroupName", Runtimegroup.Name);
             // Passed as false, so the delete command is not asked to validate its inputs.
             cmd.Arguments.Add("RequiresInputValidation", false);
 
