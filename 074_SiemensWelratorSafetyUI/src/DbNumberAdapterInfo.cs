@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Safety.UI
         {
             // The explicit cast requires FCpu to implement ICpuBase. Otherwise it throws
             // InvalidCastException.
-            get { return ((ICpuBase)this.FCpu).CpuInformation.DataBlockRange; }
+            get { return this.FCpu.CpuInformation.DataBlockRange; }
         }
 
         public override BlockRange SafetyBlockRange
