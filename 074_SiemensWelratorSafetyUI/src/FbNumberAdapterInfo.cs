@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Safety.UI
         {
             // This is the hardware limit for function block numbers. The cast throws
             // InvalidCastException when FCpu does not implement ICpuBase.
-            get { return ((ICpuBase)this.FCpu).CpuInformation.FunctionBlockRange; }
+            get { return this.FCpu.CpuInformation.FunctionBlockRange; }
         }
 
         public override BlockRange SafetyBlockRange
