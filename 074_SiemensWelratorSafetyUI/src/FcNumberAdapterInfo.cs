@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Safety.UI
 
         public override BlockRange HardwareBlockRange
         {
-            get { return ((ICpuBase)this.FCpu).CpuInformation.FunctionsRange; }
+            get { return this.FCpu.CpuInformation.FunctionsRange; }
         }
 
         public override BlockRange SafetyBlockRange
