@@ -203,9 +203,9 @@ namespace Siemens.Welrator.Safety.Utilities.BusinessLogic
             failsafeObjectFactory.Delete(((ICpuBase)fCpu).GetAllBlocks().Except(keptBlocks));
             // When the target depends on nothing and still sits in the program block folder, the
             // folder two levels above the safety compiler blocks folder is deleted as well.
-            if (!usedBlocks.Any() && ((IFolder)((IProgrammableDevice)fCpu).ProgamBlockFolder).BlocksDeep.Contains(targetBlock))
+            if (!usedBlocks.Any() && ((IFolder)fCpu.ProgamBlockFolder).BlocksDeep.Contains(targetBlock))
             {
-                ((IProgrammableDevice)fCpu).ProgamBlockFolder.SafetyCompilerBlocksFolder.ParentFolder.ParentFolder.Delete();
+                fCpu.ProgamBlockFolder.SafetyCompilerBlocksFolder.ParentFolder.ParentFolder.Delete();
             }
 
             return usedBlocks.Any();
@@ -249,7 +249,7 @@ namespace Siemens.Welrator.Safety.Utilities.BusinessLogic
 
             ICoreObject coreObject = ((IFObject)fCpu.ProgamBlockFolder).ExtractEncapsulatedCoreObject();
             IFolder folder = failsafeObjectFactory.Create<IFolder>(folderService.CreateFolderByTypeName(coreObject, "ProgramBlocksFolder.Subfolder"));
-            ((IFObject)folder).Name = "12001500";
+            folder.Name = "12001500";
             // The switch is disposed at the end of the using block, which restores the previous
             // setting even if the move throws.
             using (developmentSettingSwitchFactory.CreateDevelopmentSettingSwitcher().EnableSettings(new DevelopmentSettings[1] { DevelopmentSettings.F13Test_DisableCodeComparisonForCompilation }))
@@ -343,7 +343,7 @@ namespace Siemens.Welrator.Safety.Utilities.BusinessLogic
 
         private static void DeleteAllFolders(IUnspecificCpu unspecifcCpu, IFailsafeObjectFactory failsafeObjectFactory)
         {
-            failsafeObjectFactory.Delete(GetAllFolders(((IProgrammableDevice)unspecifcCpu).ProgamBlockFolder));
+            failsafeObjectFactory.Delete(GetAllFolders(unspecifcCpu.ProgamBlockFolder));
         }
 
         /// <summary>
