@@ -267,7 +267,7 @@ namespace Siemens.Welrator.Safety.Utilities.Commands
             // Requires the block to implement IHasUnspecificCpu and its Cpu to be an IFObject;
             // otherwise the cast throws InvalidCastException.
             command.Arguments.Add("ControllerTarget",
-                ((IFObject)((IHasUnspecificCpu)fOrganisationBlock).Cpu).ExtractEncapsulatedCoreObject());
+                ((IFObject)fOrganisationBlock.Cpu).ExtractEncapsulatedCoreObject());
             command.Arguments.Add("ArgumentFob", fOrganisationBlock);
             // The argument name varies per command, for example "CycleTime" for the cycle time and
             // "ArgumentFobName" for the name.
