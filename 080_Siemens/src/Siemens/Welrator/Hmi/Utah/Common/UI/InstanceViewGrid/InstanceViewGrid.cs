@@ -670,10 +670,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
 		{
 			Bodies[0].SelectEvent += new SelectEventHandler(OnSelectionChanged);
             
-			((Control)Bodies[0].BaseControl).QueryContinueDrag += new QueryContinueDragEventHandler(OnQueryContinueDragEvent);
-			((Control)Bodies[0].BaseControl).KeyDown += new KeyEventHandler(this.InstanceViewKeyDown);
-			((Control)Bodies[0].BaseControl).MouseUp += new MouseEventHandler(OnMouseUp);
-			((Control)Bodies[0].BaseControl).DoubleClick += new EventHandler(OnDoubleClick);
+			Bodies[0].BaseControl.QueryContinueDrag += new QueryContinueDragEventHandler(OnQueryContinueDragEvent);
+			Bodies[0].BaseControl.KeyDown += new KeyEventHandler(this.InstanceViewKeyDown);
+			Bodies[0].BaseControl.MouseUp += new MouseEventHandler(OnMouseUp);
+			Bodies[0].BaseControl.DoubleClick += new EventHandler(OnDoubleClick);
 
 			if (globalFocusService != null)
 			{
@@ -687,10 +687,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
             {
 				Bodies[0].SelectEvent -= new SelectEventHandler(OnSelectionChanged);
 
-				((Control)Bodies[0].BaseControl).QueryContinueDrag -= new QueryContinueDragEventHandler(this.OnQueryContinueDragEvent);
-				((Control)Bodies[0].BaseControl).KeyDown -= new KeyEventHandler(this.InstanceViewKeyDown);
-				((Control)Bodies[0].BaseControl).MouseUp -= new MouseEventHandler(OnMouseUp);
-				((Control)Bodies[0].BaseControl).DoubleClick -= new EventHandler(OnDoubleClick);
+				Bodies[0].BaseControl.QueryContinueDrag -= new QueryContinueDragEventHandler(this.OnQueryContinueDragEvent);
+				Bodies[0].BaseControl.KeyDown -= new KeyEventHandler(this.InstanceViewKeyDown);
+				Bodies[0].BaseControl.MouseUp -= new MouseEventHandler(OnMouseUp);
+				Bodies[0].BaseControl.DoubleClick -= new EventHandler(OnDoubleClick);
 			}
 
 			if (globalFocusService != null)
