@@ -171,7 +171,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             {
                 // The list is replaced by a copy before each change, so any list handed out
                 // earlier stays unchanged.
-                this.propValue = new ArrayList((ICollection)this.propValue);
+                this.propValue = new ArrayList(this.propValue);
                 bool check = (e.NewValue == System.Windows.Forms.CheckState.Checked);
                 short index = Convert.ToInt16(e.Index + 1);
                 // ValueChanged is raised only when the set of positions actually changes;
