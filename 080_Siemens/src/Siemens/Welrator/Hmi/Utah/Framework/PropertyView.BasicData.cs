@@ -936,7 +936,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             System.Windows.Forms.MethodInvoker miCall = new System.Windows.Forms.MethodInvoker(ActivateCategoryAfterActiveCategoryChangedEvent);
             // Queued rather than called directly, so the category is activated after the current
             // SetSelection run has finished building the tree.
-            this.BeginInvoke((Delegate)miCall);
+            this.BeginInvoke(miCall);
           }
           else
           {
@@ -1047,7 +1047,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                 System.Windows.Forms.MethodInvoker miCall = new System.Windows.Forms.MethodInvoker(UpdateTreeAfterObjectChangedEventCollector);
                 // Queued so the tree is rebuilt once, after all other handlers for the change have
                 // run.
-                this.BeginInvoke((Delegate)miCall);
+                this.BeginInvoke(miCall);
               }
             }
           }
