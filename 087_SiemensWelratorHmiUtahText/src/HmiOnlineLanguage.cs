@@ -428,7 +428,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 						{
 							// When no other language remains under the parent, one named after the
 							// editing language is created.
-							manager.CreateHmiObject(Parent, ((ILanguageManager)manager.ProjectLanguageManager).EditingLanguageName);
+							manager.CreateHmiObject(Parent, manager.ProjectLanguageManager.EditingLanguageName);
 						}
 					}
 
