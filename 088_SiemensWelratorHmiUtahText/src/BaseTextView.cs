@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             grid.StockLayout = StockLayout.RowHeader;
             grid.BorderWidth = 1;
             grid.StockLayout = StockLayout.Body;
-            ((IGridLayout)((IGridStructure)grid).Bodies[0]).BackColor = System.Drawing.Color.White;
+            ((IGridLayout)grid.Bodies[0]).BackColor = System.Drawing.Color.White;
             grid.BaseControl.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top | AnchorStyles.Bottom;
 
             GridBody.BaseControl.TabIndex = 0;
@@ -266,9 +266,9 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                     hmiObjectManagerEvents.SuspendEvents();
                 }
                 // The row header shares the body's grid data, so it is assigned only once.
-                if (((IGridStructure)grid).RowHeaders[0].GridData == null)
+                if (grid.RowHeaders[0].GridData == null)
                 {
-                    ((IGridStructure)grid).RowHeaders[0].GridData = GridBody.GridData;
+                    grid.RowHeaders[0].GridData = GridBody.GridData;
                 }
 
                 GridBody.CollapseAllRows();
@@ -648,7 +648,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             {
                 if (gridBody == null)
                 {
-                    gridBody = ((IGridStructure)grid).Bodies[0];
+                    gridBody = grid.Bodies[0];
                 }
                 return gridBody;
             }
@@ -886,7 +886,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                     if (this.Grouping && this.sortColumnIdentifier == ReferenceBy)
                     {
                         this.gridAdapter[this.LanguageManager.ReferenceLanguage.Name].SortOrder = Column.ColumnSortOrder.Ascending;
-                        this.gridAdapter.SetSortOrderForColumn(((IGridStructure)this.grid).Bodies[0].Columns[this.LanguageManager.ReferenceLanguage.Name]);
+                        this.gridAdapter.SetSortOrderForColumn(this.grid.Bodies[0].Columns[this.LanguageManager.ReferenceLanguage.Name]);
                     }   
                 }
                 else if (item == clbItemDisplayEmpty)
