@@ -128,7 +128,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 						namePainter.IndentRectColor = Siemens.Welrator.Hmi.Utah.Common.UI.Theme.Colors.GridIndentRectColor;
 						namePainter.IndentLineColor = Siemens.Welrator.Hmi.Utah.Common.UI.Theme.Colors.GridIndentLineColor;
 						// Only the name column sorts, ascending by default, and cannot be hidden.
-						retColDesc[i] = new ColumnDescription(ColumnIdentifiers[i], (CellPainter)namePainter, new UITypeCellEditor(context), 50, false);
+						retColDesc[i] = new ColumnDescription(ColumnIdentifiers[i], namePainter, new UITypeCellEditor(context), 50, false);
 						// activate column sorting
 						retColDesc[i].Sortable = true;
 						retColDesc[i].Hideable = false;
