@@ -255,11 +255,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                         if (!persistencyDataExists)
                         {
                             IGridColumnHeader gw = grid.ColumnHeaders[0];
-                            Font f = ((IGridLayout)gw).Font;
+                            Font f = gw.Font;
                             // For example, a caption measured at 57.4 pixels in a language column
                             // gives a width of 57 + 10 = 67.
                             SizeF size;
-                            using (Graphics g = Graphics.FromHwnd(((Control)((IGrid)gw).BaseControl).Handle))
+                            using (Graphics g = Graphics.FromHwnd(((Control)gw.BaseControl).Handle))
                             {
                                 size = g.MeasureString(headerCaption, f);
                             }
