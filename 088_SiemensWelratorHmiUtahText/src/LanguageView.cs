@@ -265,7 +265,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                         {
                             // The list item is found by display name, so the name must match the
                             // text that the list shows.
-                            this.cultureListView.SelectedItemText = ((ILanguage)projectLanguage).DisplayName;
+                            this.cultureListView.SelectedItemText = projectLanguage.DisplayName;
                         }
                     }
                 }
