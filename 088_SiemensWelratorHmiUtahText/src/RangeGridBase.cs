@@ -605,7 +605,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 // The caption resource key is built from the range name plus "Entry", for example
                 // "UShortEntry".
                 MultiLanguageString captionText = new MultiLanguageString(listRange.ToString() + COLUMN_HEADER_POSTFIX, listRange.GetType());
-                var bodyGrid = ((IGridStructure)Grid).Bodies[0];
+                var bodyGrid = Grid.Bodies[0];
                 // Column 1 is the range value column, following the order set in
                 // GetHmiObjectColumnCollection.
                 var rangeValueColumn = bodyGrid?.Columns[1];
