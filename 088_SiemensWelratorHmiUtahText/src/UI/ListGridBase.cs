@@ -120,10 +120,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text.UI
             {
                 // After a do operation, the first cell of the first body row is selected. A
                 // failure is passed to the handler and never thrown.
-                IGrid bodyGrid = ((IGridStructure)this.Grid).Bodies[0];
+                IGrid bodyGrid = this.Grid.Bodies[0];
                 if (bodyGrid != null)
                 {
-                    IRowAccess rowAccess = ((IGridElementAccess)bodyGrid).Rows;
+                    IRowAccess rowAccess = bodyGrid.Rows;
                     if (rowAccess != null && rowAccess.Count > 0)
                     {
                         Row row = rowAccess[0];
@@ -169,7 +169,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.UI
             {
                 try
                 {
-                    IColumnAccess myColumns = ((IGridElementAccess)this.BodyGrid).Columns;
+                    IColumnAccess myColumns = this.BodyGrid.Columns;
 
                     // Splits the body width 30/20/50. For example, 800 px gives 240, 160 and 400.
                     // Because of truncation the sum can be up to 2 px below the width.
