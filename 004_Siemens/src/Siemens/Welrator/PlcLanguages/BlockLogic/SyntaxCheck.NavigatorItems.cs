@@ -543,7 +543,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		private bool IsMemberOfSharedDB(IMemberContainer member)
 		{
-			IDataBlock dataBlock = ((IMemberRoot)member.MemberView).BlockBL as IDataBlock;
+			IDataBlock dataBlock = member.MemberView.BlockBL as IDataBlock;
 			// A data block that is not an instance DB counts as shared. Members outside any data
 			// block count as not shared.
 			return dataBlock != null && !dataBlock.IsIDB;
