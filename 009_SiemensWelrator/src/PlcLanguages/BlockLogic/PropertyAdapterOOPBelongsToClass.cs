@@ -164,7 +164,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 // The member must be an IMemberBase whose MemberView is an IMemberRoot, otherwise
                 // these casts throw InvalidCastException.
-                iECPLObject = ((SIEBlockInterface.IMemberRoot)m_Member.MemberView).BlockBL;
+                iECPLObject = m_Member.MemberView.BlockBL;
             }
 
             if (iECPLObject == null)
