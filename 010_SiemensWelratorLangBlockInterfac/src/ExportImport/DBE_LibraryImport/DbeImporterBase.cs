@@ -172,7 +172,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
       // unset and nothing is logged.
       if (StringExtensions.IsEmpty(initValue))
         return;
-      if (((ITargetInfoProvider) ((IMemberRoot) member.MemberView).BlockBL).PLC.Services.Get<IParserUtilities>().InitValue(initValue, member.TypeData.OperandType, out IInitInfo initInfo))
+      if (((ITargetInfoProvider) member.MemberView.BlockBL).PLC.Services.Get<IParserUtilities>().InitValue(initValue, member.TypeData.OperandType, out IInitInfo initInfo))
         member.SetValue((object) initInfo, true);
     }
 
@@ -245,7 +245,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
       // Empty, "0.0" and "0.0.0" mean no version is required.
       if (string.IsNullOrEmpty(variableInformation.RequiredLibraryVersion) || variableInformation.RequiredLibraryVersion == "0.0" || variableInformation.RequiredLibraryVersion == "0.0.0")
         return;
-      VelvoTroLibTargetAccess plcLibrary = ((ITargetInfoProvider) ((IMemberRoot) parent.MemberView).BlockBL).PLC.PlcLibrary;
+      VelvoTroLibTargetAccess plcLibrary = ((ITargetInfoProvider) parent.MemberView.BlockBL).PLC.PlcLibrary;
       VelvoTroLibElement element = plcLibrary.LookupInLibrary((LookupCriteria) variableInformation.Type, (LookupContext) LookupOption.OnlyInstancablePart);
       if (element == null)
         return;
@@ -266,7 +266,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
     private void SetMemberOffset(IMember member, IVariableInformation variableInformation)
     {
       IMemberLibraryAdapter service = DlcExtensions.GetService<IMemberLibraryAdapter>((object) member);
-      if (((IMemberRoot) member.MemberView).BlockBL.Blocktype == (BlockClass) 1)
+      if (member.MemberView.BlockBL.Blocktype == (BlockClass) 1)
       {
         uint optimized = (uint) variableInformation.OptimizedBitOffset;
         // A negative standard offset falls back to the optimized offset; for example, optimized 32
