@@ -433,7 +433,7 @@ internal abstract class TypeDataBase : IUnifiedTypeData, IOpcUaUnifiedTypeData
 
 	private bool TryGetExternalTypeInUserLib(string name, out ICoreObject externalType)
 	{
-		ICoreObject block = ((IMemberRoot)OwnerBase.MemberView).Block;
+		ICoreObject block = OwnerBase.MemberView.Block;
 		IIECPLObject iecplObject = block.GetIECPLObject();
 		// An instance data block carries no type dependencies of its own, so the search uses its
 		// source block when that can be found.
