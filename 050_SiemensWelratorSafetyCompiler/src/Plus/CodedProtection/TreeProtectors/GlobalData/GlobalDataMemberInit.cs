@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
     /// </summary>
     public void InitGlobalDataMemberStaticInitOnly(IEvtalinbleValue evtalinbleValue, long bsignature, long instanceBsignature)
     {
-      ((IProtectionElement) this.GetProtectionElementContainer(evtalinbleValue)).AddProtectionElement((IProtectionElement) this.m_CodedProtectionProtectionElementFactory.CreateForNewGlobalDataConceptStaticInitOnly(evtalinbleValue.CompileIntefaceMember, bsignature, instanceBsignature));
+      ((IProtectionElement) this.GetProtectionElementContainer(evtalinbleValue)).AddProtectionElement(this.m_CodedProtectionProtectionElementFactory.CreateForNewGlobalDataConceptStaticInitOnly(evtalinbleValue.CompileIntefaceMember, bsignature, instanceBsignature));
     }
 
     /// <summary>
