@@ -244,7 +244,7 @@ internal class CodedTree : ICodedTree
     IBlockEvtalinble blockEvtalinble;
     if (!this.m_CalledEvtalinblesForMultiInstances.TryGetValue(multiInstance, out blockEvtalinble))
     {
-      if (!this.FCpu.Equals((IFObject) multiInstance.Block.Cpu))
+      if (!this.FCpu.Equals(multiInstance.Block.Cpu))
         throw new ArgumentOutOfRangeException(nameof (multiInstance));
       blockEvtalinble = this.BuildMultiInstance(multiInstance);
       this.m_CalledEvtalinblesForMultiInstances.Add(multiInstance, blockEvtalinble);
@@ -320,7 +320,7 @@ internal class CodedTree : ICodedTree
     if (!lastParent.HasMultiInstanceBlock)
       throw new ArgumentException("The multiinstance " + multiInstance.Name + " at block " + multiInstance.Block.Name + " has no multiinstance block.");
     IOfflineBlockBase multiInstanceBlock = lastParent.MultiInstanceBlock;
-    if (!this.FCpu.Equals((IFObject) multiInstanceBlock.Cpu))
+    if (!this.FCpu.Equals(multiInstanceBlock.Cpu))
       throw new InvalidOperationException("The multiinstance's 'lastParent.MultiInstanceBlock' is on the wrong FCpu.");
     // Resolves the member inside the parent's multi-instance block; the final argument 1 is passed
     // on to the resolver unchanged.
