@@ -146,10 +146,10 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
 			IFCodeBlock calledCodeBlock = callable.CalledCodeBlock;
 			// Return, in-out, input and output members are all considered; a missing section adds
 			// nothing.
-			IEnumerable<IFDataMember> source = ((IInterface)calledCodeBlock.BlockInterface).HasReturns ? ((IInterface)calledCodeBlock.BlockInterface).Returns.Children : Enumerable.Empty<IFDataMember>();
-			IEnumerable<IFDataMember> second = ((IInterface)calledCodeBlock.BlockInterface).HasInOuts ? ((IInterface)calledCodeBlock.BlockInterface).InOuts.Children : Enumerable.Empty<IFDataMember>();
-			IEnumerable<IFDataMember> second2 = ((IInterface)calledCodeBlock.BlockInterface).HasInputs ? ((IInterface)calledCodeBlock.BlockInterface).Inputs.Children : Enumerable.Empty<IFDataMember>();
-			IEnumerable<IFDataMember> second3 = ((IInterface)calledCodeBlock.BlockInterface).HasOutputs ? ((IInterface)calledCodeBlock.BlockInterface).Outputs.Children : Enumerable.Empty<IFDataMember>();
+			IEnumerable<IFDataMember> source = calledCodeBlock.BlockInterface.HasReturns ? calledCodeBlock.BlockInterface.Returns.Children : Enumerable.Empty<IFDataMember>();
+			IEnumerable<IFDataMember> second = calledCodeBlock.BlockInterface.HasInOuts ? calledCodeBlock.BlockInterface.InOuts.Children : Enumerable.Empty<IFDataMember>();
+			IEnumerable<IFDataMember> second2 = calledCodeBlock.BlockInterface.HasInputs ? calledCodeBlock.BlockInterface.Inputs.Children : Enumerable.Empty<IFDataMember>();
+			IEnumerable<IFDataMember> second3 = calledCodeBlock.BlockInterface.HasOutputs ? calledCodeBlock.BlockInterface.Outputs.Children : Enumerable.Empty<IFDataMember>();
 			// Deepest nested data type among the parameters; 0 when no parameter is a data type.
 			return (from t in source.Concat(second).Concat(second2).Concat(second3)
 				where t.IsUdt
