@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener
             // folder.
             if (m_Cpu.TypeInformation.IsPlus)
             {
-                foreach (IFolder item in ((IFolder)m_Cpu.ProgamBlockFolder).FoldersDeep.Where((IFolder t) => ((IFObject)t).GetSupplement<Siemens.Welrator.Safety.Interface.SignatureService.IFolderSignatureSupplement>().IsFolderSignatureRelevant))
+                foreach (IFolder item in m_Cpu.ProgamBlockFolder.FoldersDeep.Where((IFolder t) => ((IFObject)t).GetSupplement<Siemens.Welrator.Safety.Interface.SignatureService.IFolderSignatureSupplement>().IsFolderSignatureRelevant))
                 {
                     AddRelevantObject(((IFObject)item).ExtractEncapsulatedCoreObject());
                 }
@@ -243,7 +243,7 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener
         {
             // Named value types used in the block interface are added from every member, not only
             // the ones the code references.
-            foreach (IFDataMember allMember in ((IContainedMembersBase<IFDataMember>)fBlock.BlockInterface).AllMembers)
+            foreach (IFDataMember allMember in fBlock.BlockInterface.AllMembers)
             {
                 if (((IInterfaceMember)allMember).TypeData != null && ((IInterfaceMember)allMember).TypeData.ReferencesNamedValueType)
                 {
