@@ -203,7 +203,7 @@ namespace Siemens.Welrator.Safety.Utilities.BusinessLogic
             failsafeObjectFactory.Delete(((ICpuBase)fCpu).GetAllBlocks().Except(keptBlocks));
             // When the target depends on nothing and still sits in the program block folder, the
             // folder two levels above the safety compiler blocks folder is deleted as well.
-            if (!usedBlocks.Any() && ((IFolder)fCpu.ProgamBlockFolder).BlocksDeep.Contains(targetBlock))
+            if (!usedBlocks.Any() && fCpu.ProgamBlockFolder.BlocksDeep.Contains(targetBlock))
             {
                 fCpu.ProgamBlockFolder.SafetyCompilerBlocksFolder.ParentFolder.ParentFolder.Delete();
             }
