@@ -259,7 +259,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                             // For example, a caption measured at 57.4 pixels in a language column
                             // gives a width of 57 + 10 = 67.
                             SizeF size;
-                            using (Graphics g = Graphics.FromHwnd(((Control)gw.BaseControl).Handle))
+                            using (Graphics g = Graphics.FromHwnd(gw.BaseControl.Handle))
                             {
                                 size = g.MeasureString(headerCaption, f);
                             }
