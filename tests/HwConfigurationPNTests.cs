@@ -413,5 +413,21 @@ namespace Tests
             configConnector.AttributeAccess.SetAnyAttribute("PnIoDeviceLocalReductionRatio", 2L);
             Assert.True((bool)tracker.GetProperty("IsChanged").GetValue(timeChangeTracker));
         }
+
+        [Fact]
+        public void AConstantTagWhoseTargetIsUnresolvedDoesNotBelongToACpu()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject tag = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams());
+            ICoreObject cpu = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams());
+            facade.GetConfigObject(cpu).AttributeAccess.SetAnyAttribute("DeviceItemType", 2L | 8L);
+            MethodInfo belongs = typeof(HwcnBasicsFacade).Assembly.GetType("Siemens.Welrator.HwConfiguration.PNFunctions.Common.IntegratedSharedIAndIoDeviceService", true)
+                .GetMethod("TagBelongsToDevice", BindingFlags.Static | BindingFlags.NonPublic);
+
+            // The tag lies in no target, so its target is null.
+            Assert.False((bool)belongs.Invoke(null, new object[] { tag, cpu }));
+        }
     }
 }

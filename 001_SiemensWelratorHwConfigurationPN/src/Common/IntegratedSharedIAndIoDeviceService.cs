@@ -942,8 +942,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
       private static ICoreObject FindCpu(ICoreObject deviceItem)
       {
-         // Is it directly a CPU?
-         if (DeviceItemType.IsCpu(deviceItem))
+         // Is it directly a CPU? No item (an unresolved target) gives no CPU.
+         if (deviceItem == null || DeviceItemType.IsCpu(deviceItem))
          {
             return deviceItem;
          }
