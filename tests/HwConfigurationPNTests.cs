@@ -429,5 +429,43 @@ namespace Tests
             // The tag lies in no target, so its target is null.
             Assert.False((bool)belongs.Invoke(null, new object[] { tag, cpu }));
         }
+
+        [Fact]
+        public void OnlyAGsdHeadmoduleStoredFrom5010Below5014IsOfferedForThePisdConversion()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject DeviceItem(ICoreObject parent, long deviceItemType)
+            {
+                ICoreObject item = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, parent, new CreateParams { ChildRelationId = DeviceItemData.Elements });
+                facade.GetConfigObject(item).AttributeAccess.SetAnyAttribute("DeviceItemType", deviceItemType);
+                return item;
+            }
+            ICoreObject rack = DeviceItem(context.CreateObject(DeviceData.TypeId, null, new CreateParams()), 1);
+            facade.GetConfigObject(rack).AttributeAccess.SetAnyAttribute("AvailablePositionNumbers", "0-4");
+            ICoreObject headmodule = DeviceItem(rack, 2);
+            // A slot the rack doesn't offer: the parking place.
+            facade.GetConfigObject(headmodule).AttributeAccess.SetAnyAttribute("PositionNumber", 100);
+            facade.GetConfigObject(headmodule).AttributeAccess.SetAnyAttribute("Subtype", "GSDML.IODevice");
+            Type helper = Host.Parts.Single(p => p.GetName().Name == "001_SiemensWelratorHwConfigurationPN").GetType("Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.UpgradePisdCapableDevice.UpgradePisdCapableDeviceHelper", true);
+            bool Offered(string version) => (bool)helper.GetMethod("IsHeadmoduleFromV18GsdBasedOnParkplatz").Invoke(null, new object[] { headmodule, new OldVersionInfo(version) });
+
+            Assert.True(Offered("5.0.0.12"));
+            Assert.False(Offered("5.0.0.9"));
+            Assert.False(Offered("5.0.0.14"));
+        }
+
+        /// <summary>A conversion that reports one old version for every type.</summary>
+        sealed class OldVersionInfo : Siemens.Automation.ObjectFrame.Conversion.IConvertInfo
+        {
+            readonly Version m_Version;
+            public OldVersionInfo(string version) { m_Version = new Version(version); }
+            public void Output(Siemens.Automation.ObjectFrame.Conversion.MessageType messageType, Siemens.Automation.Basics.MultiLanguageString message) { }
+            public Version GetOldVersion(Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType) => m_Version;
+            public Version GetNewVersion(Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType) => m_Version;
+            public Siemens.Automation.ObjectFrame.Conversion.IConvertStates GetConvertStates() => null;
+            public int GetAlreadyPassedHookCycle(ICoreObject coreObject) => 0;
+        }
     }
 }

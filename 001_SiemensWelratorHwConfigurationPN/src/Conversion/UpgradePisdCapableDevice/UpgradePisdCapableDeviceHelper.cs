@@ -462,7 +462,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.UpgradePisdCap
             Version minVersion = new Version(oldPsmMinVersionString);
             Version maxVersion = new Version(newPsmMinVersionString);
 
-            if (oldVersion < minVersion && oldVersion >= maxVersion)
+            if (oldVersion < minVersion || oldVersion >= maxVersion)
             {
                 return false;
             }
