@@ -467,5 +467,14 @@ namespace Tests
             public Siemens.Automation.ObjectFrame.Conversion.IConvertStates GetConvertStates() => null;
             public int GetAlreadyPassedHookCycle(ICoreObject coreObject) => 0;
         }
+
+        [Fact]
+        public void TheDxTableServiceAttachedToTheProjectServesTheProjectsFacade()
+        {
+            Host.Run("hw-acfs");
+            var service = (Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas.PnDxTableService)Dlc.Load("Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas.PnDxTableService");
+
+            Assert.Same(Dlc.Load(HwcnBasicsFacade.ModelLoaderId), service.GetHwcnBasicsFacade());
+        }
     }
 }

@@ -22,8 +22,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
   public class PnDxTableService : DlcBase, IDomainGridObjectFactory, IDisposable
   {
         /// <summary>
-        /// Read and cleared within this class only; Attach loads the online service only when this
-        /// is already set.
+        /// Loaded by Attach, which loads the online service only when it is there.
         /// </summary>
         private IHwcnBasicsFacade m_HwcnBasicsFacade = null;
         /// <summary>
@@ -207,7 +206,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                 return false;
             }
 
-            // The online service is loaded only when the facade is already set.
+            this.m_HwcnBasicsFacade = this.WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade;
+            // The online service is loaded only when the facade is there.
             if (null != this.m_HwcnBasicsFacade)
             {
                 this.m_OnlineService =
