@@ -484,5 +484,42 @@ namespace Tests
 
             Assert.Throws<ArgumentException>(() => factory.CreateSystemDataBlock(new byte[72]));
         }
+
+        [Fact]
+        public void SysLogBuildersOfASingleCpuAndOfARedundantPairPutEachConfiguredServerIntoTheContainer()
+        {
+            Host.Load();
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreObject coreObject = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams());
+            CoreAttributeAccess.SetAttribute(coreObject, "ConfigObjectTypeName", null, "CpuCommon");
+            IConfigObject cpuCommon = facade.GetConfigObject(coreObject);
+            Assembly xd = Host.Parts.Single(p => p.GetName().Name == "002_SiemensWelratorHwConfigurationXd");
+            string ns = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.";
+            Func<string, object[], object> make = (type, args) => Activator.CreateInstance(xd.GetType(ns + type, true), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+            object serverRole = make("DataAccess.SysLogServerRole", new object[] { cpuCommon, make("DataAccess.SysLogDataAccess", new object[] { cpuCommon, make("DataAccess.SysLogSerializer", new object[0]) }) });
+            for (int id = 1; id <= 2; id++)
+            {
+                object server = make("DomainLogic.SysLogServer", new object[0]);
+                server.GetType().GetProperty("Id").SetValue(server, id);
+                server.GetType().GetProperty("Address").SetValue(server, "192.168.0.1" + id);
+                server.GetType().GetProperty("Port").SetValue(server, "514");
+                xd.GetType(ns + "DataAccess.ISysLogServerRole", true).GetMethod("AddSysLogServer").Invoke(serverRole, new[] { server });
+            }
+            object[] roles = { serverRole, make("DomainLogic.SysLogDataAccessRole", new object[] { cpuCommon }), make("DomainLogic.SysLogTransportProtocolAccessRole", new object[] { cpuCommon }),
+                make("DomainLogic.SysLogTrustedCertificateAccessRole", new object[] { cpuCommon }), make("DomainLogic.SysLogClientCertificateAccessRole", new object[] { cpuCommon }), make("DomainLogic.SysLogAutoAcceptClientRole", new object[] { cpuCommon }) };
+            Type builderType = xd.GetType(ns + "DomainLogic.Asom.ISysLogAsomBuilder", true);
+
+            foreach (string builderClass in new[] { "DomainLogic.Asom.SysLogAsomBuilder", "DomainLogic.Asom.RhSysLogAsomBuilder" })
+            {
+                object builder = make(builderClass, roles);
+                builderType.GetMethod("BuildSysLogServer").Invoke(builder, null);
+                object container = builderType.GetMethod("GetSysLogContainer").Invoke(builder, null);
+                var servers = ((System.Collections.IEnumerable)xd.GetType(ns + "DomainLogic.Asom.ISysLogContainer", true).GetProperty("SysLogServers").GetValue(container)).Cast<object>();
+                PropertyInfo info = xd.GetType(ns + "DomainLogic.Asom.ISysLogAsomServer", true).GetProperty("ConnectionServerInfo");
+                PropertyInfo address = xd.GetType(ns + "DomainLogic.Asom.IServerInfo", true).GetProperty("RemoteAddress");
+
+                Assert.Equal(new[] { "192.168.0.11", "192.168.0.12" }, servers.Select(s => address.GetValue(info.GetValue(s))));
+            }
+        }
     }
 }

@@ -51,11 +51,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
                 return;
             }
 
-            ISysLogAsomServer sysLogAsomServer = new SysLogAsomServer();
             // Every server gets the same client certificate, trusted certificate list and
             // transport protocol, because these roles hold one value each, not one per server.
             foreach (ISysLogServer sysLogServer in sysLogServers)
             {
+                ISysLogAsomServer sysLogAsomServer = new SysLogAsomServer();
                 // Unlike the single-CPU builder, the address type is taken from the server as
                 // stored and is not derived again from the address.
                 IServerInfo serverInfo = new ServerInfo(sysLogServer);
@@ -72,9 +72,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
                 serverInfo.TrustedCertificateIds = trustedCertificateIds;
                 serverInfo.UiTransportType = (Constant.SysLogTransportProtocolTypes)m_SysLogTransportProtocolAccessRole.TransportProtocol;
                 sysLogAsomServer.AddConnectionServerInfo(serverInfo);
+                m_SysLogContainer.AddSysLogServer(sysLogAsomServer);
             }
-
-            m_SysLogContainer.AddSysLogServer(sysLogAsomServer);
         }
 
         ISysLogContainer ISysLogAsomBuilder.GetSysLogContainer()

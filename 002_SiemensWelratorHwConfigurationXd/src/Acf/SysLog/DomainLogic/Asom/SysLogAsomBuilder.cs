@@ -46,11 +46,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
                 return;
             }
 
-            ISysLogAsomServer sysLogAsomServer = new SysLogAsomServer();
-            // Only the last server added survives, because SysLogAsomServer keeps one ServerInfo
-            // and replaces it on each add.
+            // Each server gets its own SysLogAsomServer, which keeps one ServerInfo.
             foreach (ISysLogServer sysLogServer in sysLogServers)
             {
+                ISysLogAsomServer sysLogAsomServer = new SysLogAsomServer();
                 // Overwrites the stored address type of the caller's server object, so the change
                 // is visible outside this builder.
                 sysLogServer.AddressType = GetAddressTypeFromSyslogServerAddress(sysLogServer.Address);
@@ -67,9 +66,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
                 serverInfo.TrustedCertificateIds = trustedCertificateIds;
                 serverInfo.UiTransportType = (Constant.SysLogTransportProtocolTypes)m_SysLogTransportProtocolAccessRole.TransportProtocol;
                 sysLogAsomServer.AddConnectionServerInfo(serverInfo);
+                m_SysLogContainer.AddSysLogServer(sysLogAsomServer);
             }
-
-            m_SysLogContainer.AddSysLogServer(sysLogAsomServer);
         }
 
         ISysLogContainer ISysLogAsomBuilder.GetSysLogContainer()
