@@ -322,7 +322,7 @@ namespace Tests
         }
 
         [Fact]
-        public void XdbJobWritesTheModulesSystemDataBlocksInTheirContainersAndRefusesAStationNameTooLongForTheHeader()
+        public void XdbJobWritesTheModulesSystemDataBlocksInTheirContainersAndWarnsOfAStationNameTooLongForTheHeaderWhichItCuts()
         {
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hw-xdb-test.xdb");
             string result = Host.Run("hw-xdb", file, "author=Engineer", "WinLC:2:1:2:1=0001aabb:1001=000000080051c001cafe", "OPC:3:2:1:2=0021");
@@ -338,7 +338,8 @@ namespace Tests
                 "container 1 (tag 255): 212 bytes, VMD 2, index of 2 entries",
                 "  SDB 1: content 0xFFFF, at 54, 76 bytes; record: sync 0x7070, number 1, length 76",
                 "  SDB 1001: content 0xC001, at 130, 82 bytes; record: sync 0x7070, number 1001, length 82"), result);
-            Assert.Equal(Lines("check: error, PC_Warning_Long_StationName", "not generated: the check found errors"), tooLong);
+            Assert.StartsWith(Lines("check: warning, PC_Warning_Long_StationName", "generated: yes, CC_XDB_GENERATE_SUCESS"), tooLong);
+            Assert.Contains("station 'PC-System_of_the_assembly', project", tooLong);
         }
 
         [Fact]

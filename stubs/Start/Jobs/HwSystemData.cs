@@ -33,7 +33,7 @@ namespace Start.Jobs
             + "(its XDB file FILE) with the modules: each is a target in the slot, added to the XDB's container CONTAINER (0 leaves it out), needing "
             + "XDB version VERSION (1, 2, 3 encrypted where the project is protected, else left empty), with system data blocks NUMBER whose section 1 holds the bytes HEX (a block from 1000 up starts "
             + "with its parameter block: length (4 bytes), module type, content). The station's consistency check runs, then its PostGenerate; prints the "
-            + "check's and the generation's messages and what the file holds. A station, project or author name too long for the XDB header fails the check")]
+            + "check's and the generation's messages and what the file holds. A station, project or author name too long for the XDB header gives the check a warning and is cut to fit")]
         static string Xdb(string[] args)
         {
             if (args.Length < 2)

@@ -186,9 +186,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
          if (data != null)
          {
             data.Log(this.AcfManager.ConfigObject, FeedbackServiceId, messageId, parameters, null);
-            // Each length violation both logs a message and marks the consistency check as Error,
-            // even though the message IDs are named as warnings.
-            data.SetReturnCode(data.ConfigObject, ActionReturnCode.Error);
+            // Each length violation logs a message and marks the consistency check as Warning: the
+            // XDB header takes the name cut to its field.
+            data.SetReturnCode(data.ConfigObject, ActionReturnCode.Warning);
          }
       }
    }
