@@ -522,5 +522,22 @@ namespace Tests
                 Assert.Equal(new[] { "192.168.0.11", "192.168.0.12" }, servers.Select(s => address.GetValue(info.GetValue(s))));
             }
         }
+
+        [Fact]
+        public void FullAccessUserRowServesItsNameAndIconOnceHoweverOftenItsPropertiesAreAskedFor()
+        {
+            Assembly xd = typeof(Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags.UtilityClass).Assembly;
+            string ns = "Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.AdminSetUp.";
+            Type userType = xd.GetType(ns + "UmcUserType", true);
+            object user = Activator.CreateInstance(xd.GetType(ns + "UmcUserHwcnModel", true), BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { "Operator", Enum.ToObject(userType, 0) }, null);
+            object container = Activator.CreateInstance(xd.GetType(ns + "DeviceUserBrowsablePropertyContainer", true), true);
+            var row = (IBrowsable)Activator.CreateInstance(xd.GetType(ns + "DeviceFullAccessUserAccountBrowsable", true), BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { user, container }, null);
+
+            row.PropertyContainer();
+            var properties = row.PropertyContainer();
+
+            Assert.Equal(2, properties.Properties.Count);
+            Assert.Equal("Operator", properties["Siemens.Welrator.Hwcn.XddBusinessLogic:SecurityWizard.AdministratorSetup.UserName"].PropertyValue);
+        }
     }
 }

@@ -93,14 +93,18 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Admin
         }
 
         /// <summary>
-        /// Each IPropertyContainer request adds both adapters to the shared container again, so
-        /// repeated requests leave duplicate entries that the name indexer never reaches, because
-        /// it returns the first match. Any other service type yields null.
+        /// The first IPropertyContainer request adds both adapters to the container; later requests
+        /// return it as it is. Any other service type yields null.
         /// </summary>
         object IServiceProvider.GetService(Type serviceType)
         {
             if (serviceType == typeof(IPropertyContainer))
             {
+                if (((IPropertyContainer)m_BrowsablePropertyContainer).Properties.Contains(c_UserName))
+                {
+                    return m_BrowsablePropertyContainer;
+                }
+
                 SimplePropertyAdapter adapter = new SimplePropertyAdapter(c_UserName, typeof(string))
                 {
                     PropertyValue = m_User.UmcUserName,
