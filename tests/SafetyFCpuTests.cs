@@ -111,5 +111,14 @@ namespace Tests
             Assert.Equal("5", converter.ConvertToString(5u));
             Assert.Equal(converter.ConvertTo(null, typeof(MultiLanguageString)).ToString(), converter.ConvertToString(null));
         }
+
+        [Fact]
+        public void PasswordIsRemovedOnlyWithTheRightOldPassword()
+        {
+            string[] lines = Host.Run("safety-password", "define", "abc", "remove", "wrong", "remove", "abc").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+
+            Assert.Equal("S7FP.RemovePassword: Ok, False; password: set, unchanged", lines[1]);
+            Assert.Equal("S7FP.RemovePassword: Ok, True; password: none, changed", lines[2]);
+        }
     }
 }

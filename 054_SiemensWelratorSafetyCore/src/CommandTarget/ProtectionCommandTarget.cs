@@ -153,8 +153,9 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
             var returnObject = new CommandResult(CommandReturnCodes.Ok);
             ValidateArguments(command, "ControllerTarget", "CurrentPassword");
             IFCpu arg = FailsafeObjectFactory.Create<IFCpu>(GetControllerTarget(command));
-            FailsafePassword.RevokePassword(arg);
-            returnObject.ReturnValue = true;
+            returnObject.ReturnValue = FailsafePassword.CheckPassword(arg, GetCurrentPassword(command));
+            if ((bool)returnObject.ReturnValue)
+                FailsafePassword.RevokePassword(arg);
             return returnObject;
         }
     }
