@@ -476,5 +476,24 @@ namespace Tests
 
             Assert.Same(Dlc.Load(HwcnBasicsFacade.ModelLoaderId), service.GetHwcnBasicsFacade());
         }
+
+        static Type PnType(string name) => typeof(Siemens.Welrator.HwConfiguration.Basics.Utilities.BlobCreator).Assembly.GetType("Siemens.Welrator.HwConfiguration.PNFunctions." + name, true);
+
+        [Fact]
+        public void AnFProxysTelegramFieldMadeFromTheCoreObjectShowsTheDrivesTypeName()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject proxy = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams());
+            ICoreObject drive = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams());
+            facade.GetConfigObject(drive).AttributeAccess.SetAnyAttribute("TypeName", "Telegram 30");
+            proxy.AddLink(ConfigDeviceItemData.TransferredIOData, drive);
+            var controller = (Siemens.Welrator.HwConfiguration.Basics.Utilities.AddressMapping.DetailsPropertyControllerBase)Activator.CreateInstance(
+                PnType("IDevice.SimotionFProxy.Details.FProxyIDeviceTelegrammNameController"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+                new object[] { null, proxy }, null);
+
+            Assert.Equal("Telegram 30", controller.PropertyAdapter.PropertyValue);
+        }
     }
 }

@@ -549,6 +549,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SimotionFProxy.De
       {
          // save the core object for the correct GetHandler
          m_virtualSubmodule = module;
+         // GetHandler reads through the config object, so it is taken from the core object here.
+         m_configVirtualSubmodule = module.GetConfigObject();
       }
 
       /// <summary>
@@ -572,8 +574,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SimotionFProxy.De
       {
          // A fresh access code is requested for the read and carries its status.
          AttributeAccessCode accessCode = new AttributeAccessCode();
-         // This reads through the config object stored by the IConfigObject constructor, unlike
-         // the other controllers, which use the core object.
+         // This reads through the config object stored by either constructor, unlike the other
+         // controllers, which use the core object.
          IConfigObject linkedDriveSubmodule = m_configVirtualSubmodule.LinkAccess.GetLinkedObject((int)ConfigDeviceItemData.TransferredIOData);
          if (null == linkedDriveSubmodule)
             return null;
