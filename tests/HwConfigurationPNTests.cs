@@ -495,5 +495,29 @@ namespace Tests
 
             Assert.Equal("Telegram 30", controller.PropertyAdapter.PropertyValue);
         }
+
+        /// <summary>The assignment adapter of a PISD-capable device as its shared device ACF makes it, over the integrated one.</summary>
+        static Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.PropertyAdapterBase PisdAssignmentAdapter()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject device = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams());
+            object extension = Activator.CreateInstance(PnType("IntegratedSharedDevice.IntegratedSharedDeviceAcfExtension"), BindingFlags.Instance | BindingFlags.NonPublic, null,
+                new object[] { facade.GetConfigObject(device), new List<ICoreObject>(), null, null }, null);
+            object inner = extension.GetType().GetMethod("CreateIntegratedSharedAccessPropertyAdapter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(extension, new object[] { device, "owner" });
+            return (Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.PropertyAdapterBase)Activator.CreateInstance(
+                PnType("IODevice.SharedDevice.PISD.Adapter.CompatibleSharedAccessThinPropertyAdapter"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { inner }, null);
+        }
+
+        [Fact]
+        public void APisdDevicesAssignmentAdapterIsMadeOverTheIntegratedOneWithItsEntries()
+        {
+            var adapter = PisdAssignmentAdapter();
+
+            // No controller to pick: "not assigned" and "outside of the project" (viewed as a module).
+            Assert.Equal(2, adapter.NamedValues.Count);
+            Assert.Equal("owner", adapter.PropertyOwner);
+        }
     }
 }

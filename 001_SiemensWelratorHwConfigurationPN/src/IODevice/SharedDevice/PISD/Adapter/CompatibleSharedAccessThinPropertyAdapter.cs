@@ -96,7 +96,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.PIS
         public override object PropertyOwner
         {
             get { return m_WrappedAdapter.PropertyOwner; }
-            set { m_WrappedAdapter.PropertyOwner = value; }
+            // The base constructor sets the owner before the wrapped adapter is stored; the
+            // wrapped adapter already has it then.
+            set { if (m_WrappedAdapter != null) m_WrappedAdapter.PropertyOwner = value; }
         }
 
         /// <summary>
