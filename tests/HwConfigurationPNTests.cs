@@ -519,5 +519,11 @@ namespace Tests
             Assert.Equal(2, adapter.NamedValues.Count);
             Assert.Equal("owner", adapter.PropertyOwner);
         }
+
+        [Fact]
+        public void ThePisdAssignmentsNotAssignedEntryHasAValueOfItsOwn()
+        {
+            Assert.Equal(new object[] { (uint)SharedIoAssignment.MODULE_IO, (uint)SharedIoAssignment.NotAssigned }, PisdAssignmentAdapter().NamedValues.Select(v => v.Value).OrderBy(v => v));
+        }
     }
 }

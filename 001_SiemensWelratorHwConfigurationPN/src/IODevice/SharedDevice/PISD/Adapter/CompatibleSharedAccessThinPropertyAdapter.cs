@@ -299,9 +299,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.PIS
             // Not assigned
             if (valueNotAssigned != null)
             {
-                // The "not assigned" entry is given the same numeric value as local IO, so these
-                // two entries differ only by name.
-                newNamedValues.Add(new NamedValue(valueNotAssigned.Name, (uint)SharedIoAssignment.LOCAL_IO));
+                newNamedValues.Add(new NamedValue(valueNotAssigned.Name, (uint)SharedIoAssignment.NotAssigned));
             }
 
             NamedValues = newNamedValues;
