@@ -525,5 +525,37 @@ namespace Tests
         {
             Assert.Equal(new object[] { (uint)SharedIoAssignment.MODULE_IO, (uint)SharedIoAssignment.NotAssigned }, PisdAssignmentAdapter().NamedValues.Select(v => v.Value).OrderBy(v => v));
         }
+
+        [Fact]
+        public void TheAlarmFilterCheckBoxOfAProjectBeforeV12KeepsWhatTheUserSet()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            IConfigObject configInterface = facade.GetConfigObject(context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams()));
+            // The view's constructor reads texts of resources the build doesn't hold: its handlers run on the interface alone.
+            object pvc = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNBasic.PnBasicIFPvc));
+            typeof(Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.PropertyViewControllerBase).GetField("<ConfigObject>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pvc, configInterface);
+            // An old project: the framework's release management service, loaded as it would be, tells V11.
+            bool loaded = facade.ReleaseManagementService != null;
+            object release = Dlc.Load("Siemens.Automation.CommonServices.ReleaseManagement.ReleaseManagementService");
+            FieldInfo version = release.GetType().GetField("<ProjectCompatibilityVersion>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
+            object current = version.GetValue(release);
+            version.SetValue(release, new Version(11, 0));
+            try
+            {
+                foreach (bool check in new[] { true, false })
+                {
+                    pvc.GetType().GetMethod("SetHandlerObFilterModeCheckBox", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pvc, new object[] { null, check });
+                    Assert.Equal(check, pvc.GetType().GetMethod("GetHandlerObFilterModeCheckBox", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pvc, new object[] { null }));
+                }
+            }
+            finally
+            {
+                version.SetValue(release, current);
+                if (!loaded)
+                    Dlc.Unload(release);
+            }
+        }
     }
 }

@@ -1062,9 +1062,10 @@ using Attributes = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.Attr
 
         private void SetHandlerObFilterModeCheckBox(PropertyAdapterBase info, object value)
         {
-            // Always stores the inverse of the checkbox state, whatever the compatibility version.
-            // Only the getter depends on the version.
-            ConfigObject.AttributeAccess.SetAnyAttribute<bool>(Attributes.PnIsObFilterActivated, !((bool)value));
+            // Stores the inverse of the checkbox state; projects below compatibility version 12
+            // store the state itself, as the getter reads it.
+            bool isBelowV12 = ConfigObject.HwcnBasicsFacade.ReleaseManagementService.ProjectCompatibilityVersion.Major < 12;
+            ConfigObject.AttributeAccess.SetAnyAttribute<bool>(Attributes.PnIsObFilterActivated, isBelowV12 ? (bool)value : !((bool)value));
         }
        
         /// <summary>
