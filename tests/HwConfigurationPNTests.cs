@@ -557,5 +557,23 @@ namespace Tests
                     Dlc.Unload(release);
             }
         }
+
+        [Fact]
+        public void TheDcMaximumOfGsdDevicesRoundsTheSmallestItemMaximumDownToWholeBaseUnits()
+        {
+            Type acf = PnType("PNInterface.PNIsochron.AcfPnIsochronIFDecentralGsd");
+            Type boundaries = acf.GetNestedType("TiToBoundaries", BindingFlags.NonPublic);
+            var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(boundaries));
+            foreach (uint dcMax in new uint[] { 10, 12 })
+            {
+                object item = Activator.CreateInstance(boundaries, true);
+                boundaries.GetField("T_DC_Max").SetValue(item, dcMax);
+                list.Add(item);
+            }
+            MethodInfo calculate = acf.GetMethod("CalculateReturnValue", BindingFlags.Static | BindingFlags.NonPublic);
+
+            // 10 over base 4: 2 whole base units.
+            Assert.Equal(2L, calculate.Invoke(null, new object[] { Enum.Parse(PnType("PNInterface.PNIsochron.IsochronParameter"), "PnIsoT_DC_MAX"), 1, 4u, list }));
+        }
     }
 }

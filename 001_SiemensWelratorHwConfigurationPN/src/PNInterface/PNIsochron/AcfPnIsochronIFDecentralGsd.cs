@@ -320,14 +320,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIsochron
                     if (titoValuesList.Count > 0)
                     {
                         // The smallest per-item DC maximum is turned into base units and rounded
-                        // down, e.g. 10 over base 4 gives 2. The extra decrement after integer
-                        // division makes the result one lower than floor, so 10/4 gives 1.
+                        // down, e.g. 10 over base 4 gives 2.
                         uint dcMin = titoValuesList.Min(a => a.T_DC_Max);
 
                         if ((dcMin % t_DC_BaseDevice) != 0)
                         {
                             dcMin /= t_DC_BaseDevice;
-                            dcMin--;
                         }
                         else
                         {
