@@ -575,5 +575,26 @@ namespace Tests
             // 10 over base 4: 2 whole base units.
             Assert.Equal(2L, calculate.Invoke(null, new object[] { Enum.Parse(PnType("PNInterface.PNIsochron.IsochronParameter"), "PnIsoT_DC_MAX"), 1, 4u, list }));
         }
+
+        [Fact]
+        public void ATransferModuleTableRegisteredAgainAfterAnUpdateValidatesAnEditOnce()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            IConfigObject module = facade.GetConfigObject(context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams()));
+            var grid = new Siemens.Automation.UI.Controls.Grid.Grid();
+            grid.Create();
+            Type viewDataType = PnType("TransferModule.TransferModuleViewData");
+            object viewData = Activator.CreateInstance(viewDataType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { module, module }, null);
+            viewDataType.GetProperty("Grid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(viewData, grid);
+
+            viewDataType.GetMethod("RegisterEventHandlers", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(viewData, null);
+            viewDataType.GetMethod("RegisterEventHandlers", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(viewData, null);
+            var endEdit = (Delegate)typeof(Siemens.Automation.UI.Controls.Grid.Grid).GetField("EndEdit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(grid.Body);
+            Assert.Single(endEdit.GetInvocationList());
+            ((IDisposable)viewData).Dispose();
+            Assert.Null(typeof(Siemens.Automation.UI.Controls.Grid.Grid).GetField("EndEdit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(grid.Body));
+        }
     }
 }

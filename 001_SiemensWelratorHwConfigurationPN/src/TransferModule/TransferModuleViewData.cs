@@ -183,8 +183,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
         internal void RegisterEventHandlers()
         {
             // Registration only happens once a grid body exists. If it runs before Grid is
-            // assigned, nothing is hooked and the EndEdit validation never runs.
-            if (this.Grid != null && this.Grid.Body != null)
+            // assigned, nothing is hooked and the EndEdit validation never runs. A call after a
+            // data update, once registered, hooks nothing again.
+            if (!m_EventHandlersRegistered && this.Grid != null && this.Grid.Body != null)
             {
                 this.Grid.Body.EndEdit += new EditEventHandler(Body_EndEdit);
                 // Dispose reads this flag, and only unhooks EndEdit and unregisters the command
