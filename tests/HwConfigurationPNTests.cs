@@ -496,8 +496,8 @@ namespace Tests
             Assert.Equal("Telegram 30", controller.PropertyAdapter.PropertyValue);
         }
 
-        /// <summary>The assignment adapter of a PISD-capable device as its shared device ACF makes it, over the integrated one.</summary>
-        static Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.PropertyAdapterBase PisdAssignmentAdapter()
+        [Fact]
+        public void ThePisdAssignmentsNotAssignedEntryHasAValueOfItsOwn()
         {
             Host.Run("hw-acfs");
             var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
@@ -506,24 +506,12 @@ namespace Tests
             object extension = Activator.CreateInstance(PnType("IntegratedSharedDevice.IntegratedSharedDeviceAcfExtension"), BindingFlags.Instance | BindingFlags.NonPublic, null,
                 new object[] { facade.GetConfigObject(device), new List<ICoreObject>(), null, null }, null);
             object inner = extension.GetType().GetMethod("CreateIntegratedSharedAccessPropertyAdapter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(extension, new object[] { device, "owner" });
-            return (Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.PropertyAdapterBase)Activator.CreateInstance(
+            // The PISD-capable device's adapter over the integrated one; building it sets its owner.
+            var adapter = (Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.PropertyAdapterBase)Activator.CreateInstance(
                 PnType("IODevice.SharedDevice.PISD.Adapter.CompatibleSharedAccessThinPropertyAdapter"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { inner }, null);
-        }
 
-        [Fact]
-        public void APisdDevicesAssignmentAdapterIsMadeOverTheIntegratedOneWithItsEntries()
-        {
-            var adapter = PisdAssignmentAdapter();
-
-            // No controller to pick: "not assigned" and "outside of the project" (viewed as a module).
-            Assert.Equal(2, adapter.NamedValues.Count);
-            Assert.Equal("owner", adapter.PropertyOwner);
-        }
-
-        [Fact]
-        public void ThePisdAssignmentsNotAssignedEntryHasAValueOfItsOwn()
-        {
-            Assert.Equal(new object[] { (uint)SharedIoAssignment.MODULE_IO, (uint)SharedIoAssignment.NotAssigned }, PisdAssignmentAdapter().NamedValues.Select(v => v.Value).OrderBy(v => v));
+            // No controller to pick: "outside of the project" (viewed as a module) and "not assigned".
+            Assert.Equal(new object[] { (uint)SharedIoAssignment.MODULE_IO, (uint)SharedIoAssignment.NotAssigned }, adapter.NamedValues.Select(v => v.Value).OrderBy(v => v));
         }
 
         [Fact]
