@@ -269,7 +269,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             instructionCompilerStatementList.Add(statemen);
 
             // This path is reached when the requested length is zero. The whole name is copied,
-            // and the ellipsis count comes from the computed length.
+            // and the ellipsis is again written with a count of one character.
             statemen = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Label);
             statemen.AddReference(new InstructionCompilerReference(
                 refLen2.UId,
@@ -298,7 +298,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             statemen.Types = new TypeClass[] { TypeClass.WSTRING, TypeClass.WCHAR, TypeClass.UINT };
             statemen.AddReference(refLen2);
             statemen.AddReference(refTempWChar2026);
-            statemen.AddReference(refLen);
+            statemen.AddReference(new InstructionCompilerReference(refLen2.UId, CreateTempConstantForNumber(1, TypeClass.UINT)));
             instructionCompilerStatementList.Add(statemen);
 
             statemen = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Label);
