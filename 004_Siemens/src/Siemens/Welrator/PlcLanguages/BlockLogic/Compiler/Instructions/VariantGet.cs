@@ -72,13 +72,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 ridReference, Condition.M1, isStringRid);
 
             IReference labelReference = new InstructionCompilerReference(0, CompilerTempIdentProvider.CreateTempLabel());
+            IReference endLabelReference = new InstructionCompilerReference(0, CompilerTempIdentProvider.CreateTempLabel());
 
             IInstructionCompilerStatement statement =
                 PlusStatementsGenerator.CreateInstructionCompilerStatement(
                     PlusOperator.JUMP);
 
-            // The jump is negated and conditional: it is taken when the type compare matched,
-            // which skips the clear.
+            // The jump is negated and conditional: it is taken when the type compare did not
+            // match, which skips the move and goes to the clear.
             statement.Negated = true;
             statement.Cond = true;
 
@@ -100,6 +101,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             AddMC7pSeqDependentOnVariant(instructionCompilerStatementList, ActualValues[0],
                 seqTrueIdents, seqFalseIdents);
+
+            // The matched path jumps over the clear, so the copied value stays intact.
+            statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.JUMP);
+            statement.AddReference(endLabelReference);
+            instructionCompilerStatementList.Add(statement);
+
+            statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.JUMP_DEST);
+            statement.AddReference(labelReference);
+            instructionCompilerStatementList.Add(statement);
             
             // The clear is emitted only for target types that BITARR_CLEAR accepts as operand 0.
             // For other types a mismatch leaves the target unchanged.
@@ -112,10 +122,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             }
             
             
-            // The label is placed after the clear, so the matched path lands here with the copied
-            // value intact.
+            // The end label is placed after the clear, so the matched path lands here with the
+            // copied value intact.
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.JUMP_DEST);
-            statement.AddReference(labelReference);
+            statement.AddReference(endLabelReference);
 
             instructionCompilerStatementList.Add(statement);
         }
