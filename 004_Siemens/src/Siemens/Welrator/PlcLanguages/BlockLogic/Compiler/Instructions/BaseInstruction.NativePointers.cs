@@ -401,8 +401,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 int globalDataBlockNumber = globalDbAccess.Number;
                 var temp_num = CompilerTempIdentProvider.CreateTempConstant((ulong)globalDataBlockNumber, TypeClass.WORD);
                 dbNumberRef = new InstructionCompilerReference(varOrArray.UId, temp_num);
-                // A whole DB is addressed at offset 0, with its block number as the DB number.
-                var areaConstant = CompilerTempIdentProvider.CreateTempConstant((ulong)MemoryArea.MarkerNonTypeSafe, TypeClass.BYTE);
+                // A whole DB is addressed at offset 0 of its classic area, with its block number as the DB number.
+                var areaConstant = CompilerTempIdentProvider.CreateTempConstant((ulong)MemoryArea.Classic, TypeClass.BYTE);
                 areaRef = new InstructionCompilerReference(varOrArray.UId, areaConstant);
 
                 var offsetAbsOffset = CompilerTempIdentProvider.CreateTempConstant(0, TypeClass.UDINT);
