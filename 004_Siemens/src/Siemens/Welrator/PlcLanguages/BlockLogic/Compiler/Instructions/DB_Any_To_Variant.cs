@@ -251,9 +251,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             stmt = GenerateSimpleOperation(PlusOperator.Label, jumpStringCheck);
             instructionCompilerStatementList.Add(stmt);
 
-            // String path: the default offset starts at 0. It changes to 8 only for the last
-            // length attempt.
-            stmt = GenerateMove(false, TypeClass.DWORDConstant, defaultPtrValue, CreateConstant(0, TypeClass.DWORDConstant));
+            // String path: the default offset starts at 8, so the subtract of 8 before the
+            // variant is written gives offset 0 on every length attempt.
+            stmt = GenerateMove(false, TypeClass.DWORDConstant, defaultPtrValue, CreateConstant(8, TypeClass.DWORDConstant));
             instructionCompilerStatementList.Add(stmt);
 
             stmt = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.AddNativePointerOffset);
