@@ -149,9 +149,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             instructionCompilerStatementList.Add(stmt);
 
             IConstant eightConstant = CompilerTempIdentProvider.CreateTempConstant(8ul, TypeClass.ty_UDInt);
-            // Masks the total element value with the constant 8 as UDInt, overwriting the
+            // Scales the total element value by the constant 8 as UDInt, overwriting the
             // temporary in place.
-            stmt = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.PLUS_OP_AND_DW);
+            stmt = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.MUL);
             stmt.Types = new TypeClass[] { TypeClass.ty_UDInt };
             stmt.AddReference(outputCountOfElementsRef);
             stmt.AddReference(outputCountOfElementsRef);
