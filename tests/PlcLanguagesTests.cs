@@ -139,5 +139,45 @@ namespace Tests
             }
             return token;
         }
+
+        [Fact]
+        public void ImplementationDetailsCheckIgnoresAModifyLocationOfAnInstruction()
+        {
+            var answers = new System.Collections.Generic.Dictionary<string, object>();
+            var instruction = new Recorder(typeof(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInstruction), new System.Collections.Generic.List<string>(), answers).GetTransparentProxy();
+            answers["GetIdentsByType"] = new[] { (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)instruction };
+            answers["get_Locations"] = new[] { new Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation(Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.Modify, 0, null, 1, 0, 2, false) };
+            var identManager = (Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager)new Recorder(typeof(Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager), new System.Collections.Generic.List<string>(), answers).GetTransparentProxy();
+
+            Assert.Null(Record.Exception(() => Siemens.Welrator.PlcLanguages.BlockLogic.InstructionsImplementationDetails.UpdateAndCheckImplementationDetails(identManager)));
+        }
+
+        /// <summary>Answers each call by its method name from the answers given, else with a new recorder of an
+        /// interface or the type's default, and logs the calls (a setter with its value).</summary>
+        private sealed class Recorder : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            private readonly System.Collections.Generic.List<string> m_Log;
+            private readonly System.Collections.Generic.Dictionary<string, object> m_Answers;
+
+            public Recorder(Type type, System.Collections.Generic.List<string> log, System.Collections.Generic.Dictionary<string, object> answers) : base(type)
+            {
+                m_Log = log;
+                m_Answers = answers;
+            }
+
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
+            {
+                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
+                m_Log.Add(call.MethodName.StartsWith("set_") ? call.MethodName + " " + call.Args[0] : call.MethodName);
+                Type returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+                object result;
+                if (!m_Answers.TryGetValue(call.MethodName, out result))
+                {
+                    result = returnType.IsInterface ? new Recorder(returnType, m_Log, m_Answers).GetTransparentProxy()
+                        : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
+                }
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
     }
 }

@@ -120,6 +120,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     if (((ulong)instruction.IdentState & (ulong)Welrator.Lang.IdentManager.DOLExternal.Ident.ManagedIdentState.IdentResolved) == (ulong)Welrator.Lang.IdentManager.DOLExternal.Ident.ManagedIdentState.IdentResolved)
                         return false;
                     return true;
+                case Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.Definition:
+                case Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.Declare:
+                case Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.Modify:
+                    // these are never checked
+                    return false;
 
                 default:
                     throw new BlockLogicException("Unexpected accesskind '"+ xRef.AccessKind+"' for an CrossRefLocation of an IInstruction ident found."
