@@ -160,15 +160,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         }
                         break;
                     case ParameterArea.NrtTemp:
-                        if (LocalPtrFormalInstRetainTS != null)
-                        {
-                            info.NativeLocation = (int)LocalPtrFormalInstRetainTS.Number;
-                        }
-                        break;
-                    case ParameterArea.RtTemp:
                         if (LocalPtrFormalInstVolatileTS != null)
                         {
                             info.NativeLocation = (int)LocalPtrFormalInstVolatileTS.Number;
+                        }
+                        break;
+                    case ParameterArea.RtTemp:
+                        if (LocalPtrFormalInstRetainTS != null)
+                        {
+                            info.NativeLocation = (int)LocalPtrFormalInstRetainTS.Number;
                         }
                         break;
                 }
