@@ -152,6 +152,28 @@ namespace Tests
             Assert.Null(Record.Exception(() => Siemens.Welrator.PlcLanguages.BlockLogic.InstructionsImplementationDetails.UpdateAndCheckImplementationDetails(identManager)));
         }
 
+        [Fact]
+        public void JumpIfNotResultSavingIntoBrReadsTheSlotAfterTheSave()
+        {
+            var log = new System.Collections.Generic.List<string>();
+            var answers = new System.Collections.Generic.Dictionary<string, object>();
+            var sequenceType = typeof(Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence.PlusSequence);
+            object sequence = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(sequenceType);
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            foreach (string name in new[] { "m_PlusStatementCompiler", "m_IdentManager", "m_StlBlockInformation", "m_CompileUnit", "<DebugInfoCreator>k__BackingField", "<DebugInfo>k__BackingField" })
+            {
+                var field = sequenceType.GetField(name, flags);
+                field.SetValue(sequence, new Recorder(field.FieldType, log, answers).GetTransparentProxy());
+            }
+            var statement = new Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement.AwlStatement(Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.JNB);
+            statement.Operands[0] = (Siemens.Welrator.PlcLanguages.BlockLogic.IReference)new Recorder(typeof(Siemens.Welrator.PlcLanguages.BlockLogic.IReference), log, answers).GetTransparentProxy();
+
+            sequenceType.GetMethod("S185", flags).Invoke(sequence, new object[] { statement });
+
+            Assert.Equal(new[] { "set_Operation BO", "Read", "set_Operation KG_NOP", "set_Operation KGS_0", "set_Operation KGS_1" },
+                log.FindAll(entry => entry == "Read" || entry.StartsWith("set_Operation ")));
+        }
+
         /// <summary>Answers each call by its method name from the answers given, else with a new recorder of an
         /// interface or the type's default, and logs the calls (a setter with its value).</summary>
         private sealed class Recorder : System.Runtime.Remoting.Proxies.RealProxy

@@ -65,12 +65,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
       IIdent  BRASSIGN_LOCAL_BITVAR      = Statement.Operands[0].Operand;
       IPlusStatement JMP_BRASSIGN_LOCAL_BITVAR = null;
 
-      // Read before the BO instruction is emitted, so this is the result bit as it was when the
-      // statement started.
-      IDebugValue RloBefore = DebugInfo.Read((IIdent)RLOSlot, TypeClass.BOOL);
-
       RLO2BROP  = NewPlusStatement(Statement, PlusOperator.BO);
       RLO2BROP.SetOperand(0, 0, RLOSlot);
+
+      // Read after the BO instruction has stored it, so this is the result bit as it was when the
+      // statement started.
+      IDebugValue RloBefore = DebugInfo.Read((IIdent)RLOSlot, TypeClass.BOOL);
 
       JMP_BEGIN = NewPlusStatement(Statement, PlusOperator.KG_NOP);
       BR2RLOOP                = NewPlusStatement(Statement, PlusOperator.KGS_0);
