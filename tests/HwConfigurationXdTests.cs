@@ -539,5 +539,24 @@ namespace Tests
             Assert.Equal(2, properties.Properties.Count);
             Assert.Equal("Operator", properties["Siemens.Welrator.Hwcn.XddBusinessLogic:SecurityWizard.AdministratorSetup.UserName"].PropertyValue);
         }
+
+        [Fact]
+        public void PlcConfigDataProtectionOverviewHasItsViewsReadItsTextAnewWhenEitherProtectionFlagIsToggled()
+        {
+            var confidential = new Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.SimplePropertyAdapter("ProtectConfidentialPlcConfigData", typeof(bool)) { PropertyValue = false };
+            var all = new Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.SimplePropertyAdapter("ProtectAllPlcConfigData", typeof(bool)) { PropertyValue = false };
+            var overview = (Siemens.Automation.Basics.DataBinding.IPropertyAdapter)Activator.CreateInstance(typeof(Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags.UtilityClass).Assembly
+                .GetType("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.ViewModel.ProtectionOfAllPlcConfigDataAdapter", true),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { confidential, all }, null);
+            var reasons = new System.Collections.Generic.List<Siemens.Automation.Basics.DataBinding.PropertyChangedReason>();
+            overview.PropertyChanged += (sender, e) => reasons.Add(e.PropertyChangedReason);
+
+            confidential.PropertyValue = true;
+            all.PropertyValue = true;
+
+            // Each update tells the bound views that the value (the overview text) changed.
+            Assert.NotEmpty(reasons);
+            Assert.All(reasons, reason => Assert.True(reason.HasFlag(Siemens.Automation.Basics.DataBinding.PropertyChangedReason.ValueChanged)));
+        }
     }
 }

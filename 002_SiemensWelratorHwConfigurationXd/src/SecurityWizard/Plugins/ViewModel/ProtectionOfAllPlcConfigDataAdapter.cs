@@ -72,9 +72,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         /// </summary>
         private void OnPropertyChanged(object sender, PropertyAdapterUpdateEventArgs e)
         {
-           var args = new PropertyAdapterUpdateEventArgs(null, PropertyChangedReason.None, true, false);
+           var args = new PropertyAdapterUpdateEventArgs(null, PropertyChangedReason.All, true, false);
             base.OnPropertyChanged(args);
-            Refresh(Automation.Basics.DataBinding.PropertyChangedReason.None, false);
+            Refresh(Automation.Basics.DataBinding.PropertyChangedReason.All, false);
         }
     }
 }
