@@ -209,7 +209,7 @@ namespace Start.Jobs
                     uint recordOffset = BitConverter.ToUInt32(xdb, at + 4), recordLength = BitConverter.ToUInt32(xdb, at + 8);
                     int record = start + (int)recordOffset;
                     // The record is the block (AG_DATA): sync mark, then its number and length big-endian.
-                    yield return $"  SDB {BitConverter.ToUInt16(xdb, at)}: content 0x{xdb[at + 2]:X2}{xdb[at + 3]:X2}, at {recordOffset}, {recordLength} bytes; "
+                    yield return $"  SDB {BitConverter.ToUInt16(xdb, at)}: content 0x{BitConverter.ToUInt16(xdb, at + 2):X4}, at {recordOffset}, {recordLength} bytes; "
                         + $"record: sync 0x{xdb[record]:X2}{xdb[record + 1]:X2}, number {xdb[record + 6] << 8 | xdb[record + 7]}, length {(uint)(xdb[record + 8] << 24 | xdb[record + 9] << 16 | xdb[record + 10] << 8 | xdb[record + 11])}";
                 }
                 offset = start + (int)containerLength;

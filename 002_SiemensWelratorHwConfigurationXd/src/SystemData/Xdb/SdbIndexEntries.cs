@@ -91,8 +91,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
             Array.Copy(byteArr, 0, serializedData, i, byteArr.Length);
             i += byteArr.Length;
             //SdbContent
-            serializedData[i++] = (byte)(m_SdbContent >> 8);
             serializedData[i++] = (byte)(m_SdbContent & 0xFF);
+            serializedData[i++] = (byte)(m_SdbContent >> 8);
             //SdbOffset
             byteArr = BitConverter.GetBytes(m_SdbOffset);
             Array.Copy(byteArr, 0, serializedData, i, byteArr.Length);
