@@ -201,5 +201,52 @@ namespace Tests
                 return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
+
+        [Fact]
+        public void MigrationFinalizeDeletesAFlaggedLadderBlockInsteadOfFinalizingIt()
+        {
+            Host.Load();
+            var context = ((Siemens.Automation.ObjectFrame.ICorePersistence)Start.Entries.Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            var coreObject = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new Siemens.Automation.ObjectFrame.CreateParams());
+            Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions.SetExpandoAttribute(coreObject, "DoDeleteObject", true);
+            var block = new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.IBlock>(
+                ("CoreObject", coreObject), ("Language", Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.LD));
+
+            ((Siemens.Welrator.PlcLanguages.BlockLogic.IMigrationFinalize)new Siemens.Welrator.PlcLanguages.BlockLogic.StandardMigrationFinalize())
+                .Process(new System.Collections.Generic.List<Siemens.Welrator.PlcLanguages.BlockLogic.IBlock> { block.Object });
+
+            Assert.Contains("Delete", block.Calls);
+            Assert.DoesNotContain("get_CompileUnits", block.Calls);
+        }
+
+        /// <summary>An object of the interface T that gives the values named (by property or method name), the default of
+        /// the return type for the rest, and keeps the names of the members called.</summary>
+        private sealed class StandIn<T> : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            private readonly System.Collections.Generic.Dictionary<string, object> m_Values = new System.Collections.Generic.Dictionary<string, object>();
+
+            public StandIn(params (string Name, object Value)[] values) : base(typeof(T))
+            {
+                foreach (var value in values)
+                {
+                    m_Values[value.Name] = value.Value;
+                }
+            }
+
+            public System.Collections.Generic.List<string> Calls { get; } = new System.Collections.Generic.List<string>();
+
+            public T Object => (T)GetTransparentProxy();
+
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
+            {
+                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
+                Calls.Add(call.MethodName);
+                Type returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+                string name = call.MethodName.StartsWith("get_", StringComparison.Ordinal) ? call.MethodName.Substring(4) : call.MethodName;
+                object result = m_Values.TryGetValue(name, out object value) ? value
+                    : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
     }
 }

@@ -53,12 +53,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 if (codeBlock != null)
                 {
-                    // Short-circuit order matters: FBD and LD blocks are finalized without the
-                    // delete check, and blocks of other languages are finalized only when they are
-                    // not deleted.
-                    if (codeBlock.Language == ProgrammingLanguage.FBD ||
-                        codeBlock.Language == ProgrammingLanguage.LD  ||
-                       !RemoveErroneousObjects(codeBlock))
+                    // Short-circuit order matters: every block gets the delete check first, and
+                    // only FBD and LD blocks that are not deleted are finalized.
+                    if (!RemoveErroneousObjects(codeBlock) &&
+                        (codeBlock.Language == ProgrammingLanguage.FBD ||
+                         codeBlock.Language == ProgrammingLanguage.LD))
                     {
                         FinalizeBlock(codeBlock);
                     }
