@@ -219,6 +219,24 @@ namespace Tests
             Assert.DoesNotContain("get_CompileUnits", block.Calls);
         }
 
+        [Fact]
+        public void AnFcParameterAtAPinOfACalledBlockIsCheckedByTheRulesOfThatBlocksKind()
+        {
+            var context = new StandIn<Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory.IIdentManagerContext>(
+                ("ContextBL", new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject>(("Blocktype", Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC)).Object));
+            var identManager = new StandIn<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IBaseIdentManager>(("ExternalContext", context.Object));
+            var parameter = new StandIn<Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInterfaceAccess>(
+                ("IdentManager", identManager.Object), ("Section", Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.DMPARA_FC_INPUT)).Object;
+            bool Check(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass callee, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass type) =>
+                new Siemens.Welrator.PlcLanguages.BlockLogic.SyntaxCheck().CheckAccessSectionAndParamTypeIsAllowed(1, callee,
+                    Siemens.Welrator.PlcLanguages.PLInterface.CheckTypeExceptionRule.NO_EXCEPTION, Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.NO_EXCEPTION,
+                    false, false, parameter, Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.INOUT, type, false,
+                    Siemens.Welrator.Lang.FLDiagram.PinDirection.InOut, "IN_OUT", "Value", null, out _);
+
+            Assert.True(Check(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.FB, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TIMER));
+            Assert.False(Check(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.FC, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.BLOCK_FB));
+        }
+
         /// <summary>An object of the interface T that gives the values named (by property or method name), the default of
         /// the return type for the rest, and keeps the names of the members called.</summary>
         private sealed class StandIn<T> : System.Runtime.Remoting.Proxies.RealProxy

@@ -411,7 +411,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // with an error.
                 if ((blockType == TypeClass.F_FC) || (blockType == TypeClass.FC))
                 {
-                    if (!IsAllowedTypeForFCParaOnFBBlock(identType, isPlusTarget))
+                    if (!IsAllowedTypeForFCParaOnFCBlock(identType, isPlusTarget))
                     {
                         errorInfo = new ErrorInfo(uid, BlockLogicError.BAD_IDENT_TYPE_ON_FC_PARA, pinFormalName);
                         return false;
@@ -419,7 +419,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 else if ((blockType == TypeClass.F_FB) || (blockType == TypeClass.FB))
                 {
-                    if (!IsAllowedTypeForFCParaOnFCBlock(identType, isPlusTarget))
+                    if (!IsAllowedTypeForFCParaOnFBBlock(identType, isPlusTarget))
                     {
                         errorInfo = new ErrorInfo(uid, BlockLogicError.BAD_IDENT_TYPE_ON_FC_PARA, pinFormalName);
                         return false;
