@@ -237,6 +237,24 @@ namespace Tests
             Assert.False(Check(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.FC, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.BLOCK_FB));
         }
 
+        [Fact]
+        public void OnlyACodedFailsafeBlockGetsTheSystemReachableTypesOfTheController()
+        {
+            var editAttributes = new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.IMDDServiceEdit>(
+                ("AllDataTypes", new System.Collections.Generic.HashSet<string> { "Int" }),
+                ("AllAndSysReachableDataTypes", new System.Collections.Generic.HashSet<string> { "Int", "SysInt" }));
+            var plc = new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.VELVOTROInfo>(
+                ("MDD", new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.IMDDService>(("EditAttributes", editAttributes.Object)).Object),
+                ("GetFeatureSet", new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.IInternalFeatureSet>().Object),
+                ("VersionInfo", new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.VelvoTroVersionInfo>(("IsClassicPLC", true)).Object));
+            string TypesOf(Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind kind) => string.Join(",",
+                Siemens.Welrator.PlcLanguages.BlockLogic.SyntaxCheckDeviceDependencies.CreateInstance(
+                    new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject>(("PLC", plc.Object), ("Kind", kind)).Object, () => false).TypesOnTarget);
+
+            Assert.Equal("Int", TypesOf(Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.FB));
+            Assert.Equal("Int,SysInt", TypesOf(Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.FailSafeBlock));
+        }
+
         /// <summary>An object of the interface T that gives the values named (by property or method name), the default of
         /// the return type for the rest, and keeps the names of the members called.</summary>
         private sealed class StandIn<T> : System.Runtime.Remoting.Proxies.RealProxy

@@ -237,7 +237,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             else
             {
-                this.m_IsFBlock = iecplObject.Kind == BlockKind.FB;
+                this.m_IsFBlock = iecplObject.Kind == BlockKind.FailSafeBlock;
                 this.m_IsCodedFailsafeBlockOrLibWriterMode = this.m_IsFBlock.Value;
             }
 
