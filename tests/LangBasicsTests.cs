@@ -194,5 +194,17 @@ namespace Tests
 
             Assert.Equal(new[] { "first Name", "second Name" }, heard);
         }
+
+        [Fact]
+        public void AMixedCaseKeywordOfAnInsensitiveTableIsFoundAsInstalled()
+        {
+            var table = new yy_lol.yy_symtab_dflt_obj();
+            table.yy_symtab_insensitive_kws(true);
+            table.yy_symtab_install_kw("Call", 4, 7, false);
+            table.yy_symtab_install_kw("Jump", 4, 8, false, 0);
+
+            Assert.Equal(7, table.yy_symtab_lookup_only_kw("Call", 4, 1)?.yy_sym_tkn_type());
+            Assert.Equal(8, table.yy_symtab_lookup_only_kw("Jump", 4, 1)?.yy_sym_tkn_type());
+        }
     }
 }

@@ -140,7 +140,7 @@ namespace yy_lol
                 );
                 return(null);
             }
-            if (yy_symtab_has_insensitive_kws && yy_case_sensitive)
+            if (yy_symtab_has_insensitive_kws)
             {
                 lower_text_ptr = yy_text_ptr.ToLowerInvariant();
                 yy_hash_ix = yy_hash_str(lower_text_ptr, yy_len);
@@ -199,7 +199,7 @@ namespace yy_lol
             int yy_hash_ix;
             string lower_text_ptr = yy_text_ptr;
 
-            if (yy_symtab_has_insensitive_kws && yy_case_sensitive)
+            if (yy_symtab_has_insensitive_kws)
             {
                 lower_text_ptr = yy_text_ptr.ToLowerInvariant();
                 yy_hash_ix = yy_hash_str(lower_text_ptr, yy_len);
