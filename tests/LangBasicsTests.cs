@@ -206,5 +206,18 @@ namespace Tests
             Assert.Equal(7, table.yy_symtab_lookup_only_kw("Call", 4, 1)?.yy_sym_tkn_type());
             Assert.Equal(8, table.yy_symtab_lookup_only_kw("Jump", 4, 1)?.yy_sym_tkn_type());
         }
+
+        [Fact]
+        public void AssigningAParserValueWritesItIntoTheTarget()
+        {
+            var parser = new yy_lol.yy_psr_tiaawl_obj(null, 0, 0);
+            var target = new yy_lol.yy_ref_obj(1, 2);
+
+            parser.yy_ref_factory_assign(target, new yy_lol.yy_ref_obj(5, 7) { as_string = "Motor" });
+            Assert.Equal(new object[] { 5, 7, "Motor" }, new object[] { target.yy_type(), target.yy_int(), target.as_string });
+
+            parser.yy_ref_factory_assign(target, null);
+            Assert.Equal(new object[] { 0, 0, "" }, new object[] { target.yy_type(), target.yy_int(), target.as_string });
+        }
     }
 }

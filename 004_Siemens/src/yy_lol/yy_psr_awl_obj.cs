@@ -125,7 +125,7 @@ namespace yy_lol
 				}
 				else
 				{
-					yy_target = new yy_ref_obj(0, 0);
+					yy_target.yy_assign(new yy_ref_obj(0, 0));
 				}
 			}
 			else if (yy_target == null)
@@ -135,7 +135,7 @@ namespace yy_lol
 			}
 			else
 			{
-				yy_target = new yy_ref_obj(yy_source);
+				yy_target.yy_assign(yy_source);
 			}
 		}
 

@@ -81,14 +81,14 @@ public partial class yy_psr_tiaawl_obj : yy_psr_obj_small, yy_psr_tiaawl_ptr, yy
                 yy_target = yy_ref_factory_new_obj();
             }
             else {
-                yy_target = new yy_ref_obj(0, 0);
+                yy_target.yy_assign(new yy_ref_obj(0, 0));
             }
         }
         else {
             if (yy_target == null) {
                 yy_target = yy_ref_factory_new_obj();
             }
-            yy_target = new yy_ref_obj(yy_source);
+            yy_target.yy_assign(yy_source);
         }
     }
     public override void yy_ref_factory_array_assign(yy_ref_obj[] yy_array, int yy_target, int yy_source) {
