@@ -4,6 +4,9 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.Lang.BlockEditorFrame.Logic.Compare.Services.StartAndClose;
+using Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.PropertyPageSelection;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter;
 using Start;
 using Xunit;
@@ -78,6 +81,26 @@ namespace Tests
             {
                 simpleDescription = detailedDescription = tooltipText = null;
             }
+        }
+
+        [Fact]
+        public void NetworkSelectionsOfOneBlockAreEqualAndHashAlikeWhateverCompileUnitGivesTheirTexts()
+        {
+            var context = new CoreContext();
+            ICoreObject block = context.CreateObject(TypeId.InvalidId, null, null);
+            var factory = new PropertyPageSelectionFactory(new NoInstructionImplementations(), null, context, null);
+
+            var first = factory.CreateForNetwork(block, context.CreateObject(TypeId.InvalidId, null, null));
+            var second = factory.CreateForNetwork(block, context.CreateObject(TypeId.InvalidId, null, null));
+
+            Assert.Equal(first, second);
+            Assert.Equal(first.GetHashCode(), second.GetHashCode());
+        }
+
+        /// <summary>A block that calls no instruction.</summary>
+        sealed class NoInstructionImplementations : IInstructionImplementationProvider
+        {
+            public ICoreObject GetImplementationFromInstruction(IInstructionInternal instruction, TemplateParameterNamesAndValues templateParameterNamesAndValues) => null;
         }
     }
 }

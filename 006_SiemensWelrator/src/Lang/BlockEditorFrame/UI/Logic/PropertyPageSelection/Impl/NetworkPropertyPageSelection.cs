@@ -184,12 +184,9 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.PropertyPageSelection.
     {
       unchecked
       {
-        // The wrapped object is mixed in twice, and the container and text provider are mixed in
-        // too; equal selections still hash the same only while those parts match as well.
+        // Only the wrapped object is mixed in (twice), as Equals compares it alone.
         var hashCode = (m_BlockImposter != null ? m_BlockImposter.GetHashCode() : 0);
         hashCode = (hashCode * 397) ^ (m_BlockImposter != null ? m_BlockImposter.GetHashCode() : 0);
-        hashCode = (hashCode * 397) ^ (m_CorePropertyContainer != null ? m_CorePropertyContainer.GetHashCode() : 0);
-        hashCode = (hashCode * 397) ^ (m_ProjectTextsProvider != null ? m_ProjectTextsProvider.GetHashCode() : 0);
 
         return hashCode;
       }
