@@ -502,10 +502,9 @@ namespace Siemens.Welrator.Lang.Infrastructure.UI.Services.Starter
 
 			IFeedback feedback = builder.Build();
 			IMessageCell messageCell = feedback.Log(m_FeedbackContext);
-			// Both Yes and Cancel close the open editor; any other answer keeps it open and shows
-			// an in-place warning that the block is already open.
-			if (messageCell.ConfirmationResult == ConfirmationResult.Cancel ||
-				messageCell.ConfirmationResult == ConfirmationResult.Yes)
+			// Only Yes closes the open editor; any other answer keeps it open and shows an
+			// in-place warning that the block is already open.
+			if (messageCell.ConfirmationResult == ConfirmationResult.Yes)
 			{
 				editor.Close();
 				isClosed = true;
