@@ -1,15 +1,20 @@
 using System;
+using System.Collections.Generic;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.CommonServices.TextEditor;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.Lang.BlockEditorFrame.Logic.Compare.Services.StartAndClose;
 using Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.PropertyPageSelection;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.Accessibility;
+using Siemens.Welrator.PlcLanguages.IECPLTextEditor;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter;
 using Start;
 using Xunit;
+using IECPLTextEditor = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.IECPLTextEditor;
 using NewSymbolSection = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService.Section;
 using NewSymbolSections = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService.SectionExtensions;
 
@@ -101,6 +106,62 @@ namespace Tests
         sealed class NoInstructionImplementations : IInstructionImplementationProvider
         {
             public ICoreObject GetImplementationFromInstruction(IInstructionInternal instruction, TemplateParameterNamesAndValues templateParameterNamesAndValues) => null;
+        }
+
+        [Fact]
+        public void InfoDetailsAreaReportsADetailLineOfTheCaretLineAsFocusedWhateverLineTheCaretIsOn()
+        {
+            var editor = new TextEditorWithCommentDetails(caretLine: 5, detailCount: 3);
+            var area = new IECPLTextEditorInfoDetailsAreaAccObj(null, editor, "CommentDetailsOverlay", 0);
+
+            Assert.Equal(3, area.GetChildCount());
+            Assert.Equal("InfoDetailsLine 0", area.GetFocused()?.Name);
+        }
+
+        /// <summary>A text editor whose caret stands on one line, which has the given number of comment details.</summary>
+        sealed class TextEditorWithCommentDetails : IECPLTextEditor
+        {
+            readonly int m_DetailCount;
+
+            public TextEditorWithCommentDetails(int caretLine, int detailCount)
+            {
+                m_DetailCount = detailCount;
+                CaretHandler = new Caret { CaretPositionRC = new System.Drawing.Point(0, caretLine) };
+                ViewLogic.PLTree = new Tree();
+            }
+
+            public override List<ITEAbsolutInfoNode> GetCommentDetailNodes(int visibleLineNumber) =>
+                new List<ITEAbsolutInfoNode>(new ITEAbsolutInfoNode[m_DetailCount]);
+
+            sealed class Caret : IPLICaretHandler
+            {
+                public event EventHandler<PLICaretEventArgs> CaretMoved { add { } remove { } }
+                public System.Drawing.Point CaretPositionRC { get; set; }
+                public ChangeNode CaretRangeNode => null;
+                public System.Drawing.Point VirtualRCToPX(System.Drawing.Point positionRC) => positionRC;
+                public void AdjustCaret() { }
+                public void CenterVisibleAreaToCaret() { }
+                public void SetCaretToLine(int visibleLineNo) => CaretPositionRC = new System.Drawing.Point(0, visibleLineNo);
+            }
+
+            /// <summary>A text without folds: each visible line shows the line of the same number.</summary>
+            sealed class Tree : IPLITree
+            {
+                public int MaxVisibleLines => int.MaxValue;
+                public int GetLogicalLineNo(int visibleLineNo) => visibleLineNo;
+                public int GetVisibleLineNo(int logicalLineNo) => logicalLineNo;
+                public IPLINode FirstVisibleNodeOfLine(int visibleLineNo) => null;
+                public IPLINode LastVisibleNodeOfLine(int visibleLineNo) => null;
+                public int LinePosOfElement(IPLINode node, int offset) => offset;
+                public IPLINode Root => null;
+                public IChangeNodeFactory ChangeNodeFactory => null;
+                public string XML => string.Empty;
+                public int GetActiveVisibleLine(int visibleLineNo, bool upwards) => visibleLineNo;
+                public IPLINode GetBreakpointOfLine(int visibleLineNo, bool visibleOnly) => null;
+                public IPLINode GetNextBreakpointOfLine(IPLINode breakpointNode, bool visibleOnly) => null;
+                public IPLINode GetNodeFromUID(int uId, IPLINode startNode, bool visibleOnly) => null;
+                public System.Drawing.Point GetPositionRCFromRangeNode(ChangeNode rangeNode, bool visibleOnly, ref ChangeNode lineStart) => System.Drawing.Point.Empty;
+            }
         }
     }
 }

@@ -153,9 +153,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         /// <returns>the focused child AccessibleObject or NULL</returns>
         public override AccessibleObject GetFocused()
         {
-            // The caret's visible row is used as the child index, which assumes rows and detail
-            // lines are counted the same way; a row beyond the child count gives null.
-            AccessibleObject focusedChild = GetChild(m_TextViewCtrl.CaretPositionRC.Y);
+            // All children are detail lines of the caret's line, so the first of them is the
+            // focused one; with no children this gives null.
+            AccessibleObject focusedChild = GetChild(0);
             return focusedChild;
         }
 
