@@ -209,24 +209,27 @@ namespace Tests
             var context = ((Siemens.Automation.ObjectFrame.ICorePersistence)Start.Entries.Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
             var coreObject = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new Siemens.Automation.ObjectFrame.CreateParams());
             Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions.SetExpandoAttribute(coreObject, "DoDeleteObject", true);
-            var block = new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.IBlock>(
-                ("CoreObject", coreObject), ("Language", Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.LD));
+            var calls = new System.Collections.Generic.List<string>();
+            var block = (Siemens.Welrator.PlcLanguages.BlockLogic.IBlock)new Recorder(typeof(Siemens.Welrator.PlcLanguages.BlockLogic.IBlock), calls,
+                new System.Collections.Generic.Dictionary<string, object> { ["get_CoreObject"] = coreObject, ["get_Language"] = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.LD }).GetTransparentProxy();
 
             ((Siemens.Welrator.PlcLanguages.BlockLogic.IMigrationFinalize)new Siemens.Welrator.PlcLanguages.BlockLogic.StandardMigrationFinalize())
-                .Process(new System.Collections.Generic.List<Siemens.Welrator.PlcLanguages.BlockLogic.IBlock> { block.Object });
+                .Process(new System.Collections.Generic.List<Siemens.Welrator.PlcLanguages.BlockLogic.IBlock> { block });
 
-            Assert.Contains("Delete", block.Calls);
-            Assert.DoesNotContain("get_CompileUnits", block.Calls);
+            Assert.Contains("Delete", calls);
+            Assert.DoesNotContain("get_CompileUnits", calls);
         }
 
         [Fact]
         public void AnFcParameterAtAPinOfACalledBlockIsCheckedByTheRulesOfThatBlocksKind()
         {
-            var context = new StandIn<Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory.IIdentManagerContext>(
-                ("ContextBL", new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject>(("Blocktype", Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC)).Object));
-            var identManager = new StandIn<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IBaseIdentManager>(("ExternalContext", context.Object));
-            var parameter = new StandIn<Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInterfaceAccess>(
-                ("IdentManager", identManager.Object), ("Section", Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.DMPARA_FC_INPUT)).Object;
+            var calls = new System.Collections.Generic.List<string>();
+            var answers = new System.Collections.Generic.Dictionary<string, object>
+            {
+                ["get_Blocktype"] = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC,
+                ["get_Section"] = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.DMPARA_FC_INPUT,
+            };
+            var parameter = (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInterfaceAccess)new Recorder(typeof(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInterfaceAccess), calls, answers).GetTransparentProxy();
             bool Check(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass callee, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass type) =>
                 new Siemens.Welrator.PlcLanguages.BlockLogic.SyntaxCheck().CheckAccessSectionAndParamTypeIsAllowed(1, callee,
                     Siemens.Welrator.PlcLanguages.PLInterface.CheckTypeExceptionRule.NO_EXCEPTION, Siemens.Welrator.PlcLanguages.PLInterface.GateCheckExceptionRule.NO_EXCEPTION,
@@ -240,49 +243,23 @@ namespace Tests
         [Fact]
         public void OnlyACodedFailsafeBlockGetsTheSystemReachableTypesOfTheController()
         {
-            var editAttributes = new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.IMDDServiceEdit>(
-                ("AllDataTypes", new System.Collections.Generic.HashSet<string> { "Int" }),
-                ("AllAndSysReachableDataTypes", new System.Collections.Generic.HashSet<string> { "Int", "SysInt" }));
-            var plc = new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.VELVOTROInfo>(
-                ("MDD", new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.IMDDService>(("EditAttributes", editAttributes.Object)).Object),
-                ("GetFeatureSet", new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.IInternalFeatureSet>().Object),
-                ("VersionInfo", new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.VelvoTroVersionInfo>(("IsClassicPLC", true)).Object));
-            string TypesOf(Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind kind) => string.Join(",",
-                Siemens.Welrator.PlcLanguages.BlockLogic.SyntaxCheckDeviceDependencies.CreateInstance(
-                    new StandIn<Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject>(("PLC", plc.Object), ("Kind", kind)).Object, () => false).TypesOnTarget);
+            var calls = new System.Collections.Generic.List<string>();
+            var answers = new System.Collections.Generic.Dictionary<string, object>
+            {
+                ["get_AllDataTypes"] = new System.Collections.Generic.HashSet<string> { "Int" },
+                ["get_AllAndSysReachableDataTypes"] = new System.Collections.Generic.HashSet<string> { "Int", "SysInt" },
+                ["get_IsClassicPLC"] = true,
+                ["get_ControllerTarget"] = null,
+            };
+            string TypesOf(Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind kind)
+            {
+                answers["get_Kind"] = kind;
+                return string.Join(",", Siemens.Welrator.PlcLanguages.BlockLogic.SyntaxCheckDeviceDependencies.CreateInstance(
+                    (Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject)new Recorder(typeof(Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject), calls, answers).GetTransparentProxy(), () => false).TypesOnTarget);
+            }
 
             Assert.Equal("Int", TypesOf(Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.FB));
             Assert.Equal("Int,SysInt", TypesOf(Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.FailSafeBlock));
-        }
-
-        /// <summary>An object of the interface T that gives the values named (by property or method name), the default of
-        /// the return type for the rest, and keeps the names of the members called.</summary>
-        private sealed class StandIn<T> : System.Runtime.Remoting.Proxies.RealProxy
-        {
-            private readonly System.Collections.Generic.Dictionary<string, object> m_Values = new System.Collections.Generic.Dictionary<string, object>();
-
-            public StandIn(params (string Name, object Value)[] values) : base(typeof(T))
-            {
-                foreach (var value in values)
-                {
-                    m_Values[value.Name] = value.Value;
-                }
-            }
-
-            public System.Collections.Generic.List<string> Calls { get; } = new System.Collections.Generic.List<string>();
-
-            public T Object => (T)GetTransparentProxy();
-
-            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
-            {
-                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
-                Calls.Add(call.MethodName);
-                Type returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                string name = call.MethodName.StartsWith("get_", StringComparison.Ordinal) ? call.MethodName.Substring(4) : call.MethodName;
-                object result = m_Values.TryGetValue(name, out object value) ? value
-                    : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
-                return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
         }
     }
 }
