@@ -191,34 +191,18 @@ namespace yy_lol
         /// <param name="yy_old_ref"> the old metadata </param>
         public yy_ref_obj(yy_ref_obj yy_old_ref) : this() 
         {
-            // Every field must be listed here and in yy_assign; a field added to the class but left
-            // out of this list keeps its default in copies made by Clone.
-            yy_this_type = yy_old_ref.yy_this_type;
-            yy_this_int  = yy_old_ref.yy_this_int ;
-            yy_this_ptr  = yy_old_ref.yy_this_ptr ;
-            LineNumber   = yy_old_ref.LineNumber  ;
-            as_ulint     = yy_old_ref.as_ulint    ;
-            as_uword     = yy_old_ref.as_uword    ;
-            as_int16     = yy_old_ref.as_int16    ;
-            as_float     = yy_old_ref.as_float    ;
-            format       = yy_old_ref.format      ;
-            formatFlags  = yy_old_ref.formatFlags ;
-            as_string    = yy_old_ref.as_string   ;
-            as_Scope     = yy_old_ref.as_Scope    ;
-            as_ContainsUnderline = yy_old_ref.as_ContainsUnderline;
-            as_DataType  = yy_old_ref.as_DataType ;
-            as_init_ptr  = yy_old_ref.as_init_ptr ;
-            as_decl_ptr  = yy_old_ref.as_decl_ptr ;
-            as_BlankDelta= yy_old_ref.as_BlankDelta;
+            yy_assign(yy_old_ref);
         }
 
         /// <summary>
-        /// Assigns the specified metadata to this object, field by field as the copy constructor
-        /// takes them, so that every holder of this object sees the new value.
+        /// Assigns the specified metadata to this object, field by field (the copy constructor uses it
+        /// too), so that every holder of this object sees the new value.
         /// </summary>
         /// <param name="yy_old_ref"> the old metadata </param>
         public void yy_assign(yy_ref_obj yy_old_ref)
         {
+            // Every field must be listed here; a field added to the class but left out of this
+            // list keeps its default in copies made by Clone.
             yy_this_type = yy_old_ref.yy_this_type;
             yy_this_int  = yy_old_ref.yy_this_int ;
             yy_this_ptr  = yy_old_ref.yy_this_ptr ;
