@@ -86,9 +86,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
 
             using (var mgr = Declaration.RegisterIdentManager())
             {
-                // Shared across all constants of the declaration, so the duplicate check in
-                // CheckRepairUsages also compares UIds held by different constants.
-                var usagesByUId = new Dictionary<int, IList<StructuralConstant.Usage>>();
                 foreach (var constant in StructuralConstantManager.Constants)
                 {
                     var ident = mgr.Get(constant.RefId, false);
@@ -97,6 +94,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
                         m_Logger.LogMissingIdent("structural constant " + constant.Display, constant.RefId);
                         continue;
                     }
+                    // One per constant, so the duplicate check in CheckRepairUsages compares only
+                    // the UIds of this constant's usages.
+                    var usagesByUId = new Dictionary<int, IList<StructuralConstant.Usage>>();
                     // Usages are checked before the validity test, so cross-reference locations
                     // are fixed even for invalid identifiers. Only the value checks are skipped
                     // for those.
@@ -281,8 +281,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
                 {
                     continue;
                 }
-                // Groups come from this shared dictionary, so a duplicate already reported for an
-                // earlier constant is reported again for each later one.
                 m_Logger.LogStructConstantWithDuplicatedUIdsInUsages("Usages", constant.Display, usages.Key, Repair);
                 if (Repair)
                 {
