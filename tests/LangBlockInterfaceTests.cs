@@ -116,6 +116,24 @@ namespace Tests
             Assert.Equal(new[] { "z:1 7" }, b.Usages.Select(u => u.Path + " " + u.UId));
         }
 
+        [Fact]
+        public void AnInvalidRootsSubPartThatAnotherRootStillUsesIsNotDeleted()
+        {
+            var context = new CoreContext();
+            ICoreObject container = context.CreateObject(InterfacePartData.TypeId, null, null);
+            ICoreObject invalidRoot = context.CreateObject(InterfaceVersionRootData.TypeId, container, null);
+            ICoreObject otherRoot = context.CreateObject(InterfaceVersionRootData.TypeId, null, null);
+            ICoreObject own = context.CreateObject(InterfacePartData.TypeId, container, null);
+            ICoreObject shared = context.CreateObject(InterfacePartData.TypeId, container, null);
+            invalidRoot.AddLinks(InterfaceVersionRootData.UsedParts, own, shared);
+            own.AddLinks(InterfacePartData.UsedByVersions, invalidRoot);
+            shared.AddLinks(InterfacePartData.UsedByVersions, invalidRoot, otherRoot);
+            var collector = new SubPartsToDeleteCollector(container, new CheckAndRepairPartContainerServiceProvider());
+            collector.CollectSubPartsToDelete(invalidRoot);
+            collector.AddPartsFromOtherContainer();
+            Assert.Equal(new[] { invalidRoot, own }, collector.GetPartsToDelete());
+        }
+
         /// <summary>An object of the interface that answers each call by its method name from the answers given (with the
         /// call's arguments), else with another such object for an interface or the type's default; it may be cast to any
         /// interface of the program.</summary>

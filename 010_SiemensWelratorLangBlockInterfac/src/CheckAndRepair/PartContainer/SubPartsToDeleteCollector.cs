@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.Common;
+using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.PlcLanguages.Utilities;
 
 namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.PartContainer
@@ -130,9 +132,16 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.PartContainer
         /// </summary>
         public void AddPartsFromOtherContainer()
         {
-            // Merges all staged candidates into the delete list; the staged set is not cleared, so
-            // a second call merges the same parts again, which the set ignores.
-            this.m_PartsToDeleteCurrentContainer.AddRange(this.m_PartsToDeleteOtherContainers);
+            // Merges the staged candidates that no root outside the delete list uses (UsedByVersions)
+            // into the delete list; the staged set is not cleared, so a second call merges the same
+            // parts again, which the set ignores.
+            foreach (ICoreObject part in this.m_PartsToDeleteOtherContainers)
+            {
+                if (this.CoreObjectExtensionWrapper.EnumerateLinkedObjects(part, InterfacePartData.UsedByVersions).All(this.m_PartsToDeleteCurrentContainer.Contains))
+                {
+                    this.m_PartsToDeleteCurrentContainer.Add(part);
+                }
+            }
         }
 
         /// <summary>
