@@ -134,6 +134,23 @@ namespace Tests
             Assert.Equal(new[] { invalidRoot, own }, collector.GetPartsToDelete());
         }
 
+        [Fact]
+        public void RepairOfAnInstanceDbWithoutRootPartWhoseSourceBlockIsMissingReportsItRepaired()
+        {
+            // The first root part lookup finds none; after the interface is initialized without a source there is one.
+            int rootPartLookups = 0;
+            var answers = new Dictionary<string, Func<object[], object>>
+            {
+                ["get_IsInstanceDB"] = _ => true,
+                ["get_SourceBlockOfIDB"] = _ => null,
+                ["GetSourceBlockOfInstanceDb"] = _ => null,
+                ["GetLinkedObject"] = _ => null,
+            };
+            answers["GetRootPart"] = _ => rootPartLookups++ == 0 ? null : Fake.Of<ICoreObject>(answers);
+            var checker = new CheckRepairMissingRootPart(Fake.Of<ICheckRepairMissingRootPartServiceProvider>(answers));
+            Assert.Equal(RootPartState.Repaired, checker.Repair(Fake.Of<IDeclaration>(answers), Fake.Of<IConsistencyLogger>(answers), false));
+        }
+
         /// <summary>An object of the interface that answers each call by its method name from the answers given (with the
         /// call's arguments), else with another such object for an interface or the type's default; it may be cast to any
         /// interface of the program.</summary>

@@ -108,10 +108,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.RootPart
          }
          if (declaration.IsInstanceDB)
          {
-            // Falls back to the service provider's source block lookup; if both give null, GetName
-            // on null throws.
+            // Falls back to the service provider's source block lookup; if both give null, the
+            // block is logged without a source name.
             var sourceBlock = declaration.SourceBlockOfIDB ?? ServiceProvider.GetSourceBlockOfInstanceDb(blockCoreObject);
-            logger.LogInitializedIdbBlock(sourceBlock.GetName());
+            logger.LogInitializedIdbBlock(sourceBlock?.GetName());
             return RootPartState.Repaired;
          }
          var makeData = blockCoreObject.GetAttributeSet<IMakeData>();

@@ -119,7 +119,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.RootPart
 				var sourceBlockOfIDB = declaration.SourceBlockOfIDB ??
 				                       ServiceProvider.GetSourceBlockOfInstanceDb(blockCoreObject);
 
-				var name = sourceBlockOfIDB.GetName();
+				var name = sourceBlockOfIDB?.GetName();
 				logger.LogInitializedIdbBlock(name);
 
 				return RootPartState.Repaired;
