@@ -151,6 +151,17 @@ namespace Tests
             Assert.Equal(RootPartState.Repaired, checker.Repair(Fake.Of<IDeclaration>(answers), Fake.Of<IConsistencyLogger>(answers), false));
         }
 
+        [Fact]
+        public void AMembersNewIdTakesAlongTheErrorsOfItsSubMembers()
+        {
+            var answers = new Dictionary<string, Func<object[], object>> { ["get_FeedbackContext"] = _ => null };
+            answers["get_Declaration"] = _ => Fake.Of<IDeclaration>(answers);
+            var errors = new ErrorStore(Fake.Of<IStorageManager>(answers));
+            errors.Set(new MemberID(new uint[] { 7, 3 }), MemberProperty.Value, new CompilerMessage("ValueOutOfRange"));
+            errors.OnMemberIdChange(new MemberID(7), 9);
+            Assert.NotNull(errors.GetError(new MemberID(new uint[] { 9, 3 }), MemberProperty.Value));
+        }
+
         /// <summary>An object of the interface that answers each call by its method name from the answers given (with the
         /// call's arguments), else with another such object for an interface or the type's default; it may be cast to any
         /// interface of the program.</summary>

@@ -345,16 +345,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
       {
         ErrorKey errorKey = kvp.Key;
         m_Errors.Remove(errorKey);
-        // Only errors of the member itself are moved to the new id; errors of its sub-members are
-        // dropped.
-        if (errorKey.MemberID != oldID)
-        {
-          if (FeedbackContext != null)
-            kvp.Value.RemoveFrom(FeedbackContext);
-          continue;
-        }
         // The id is replaced at the last level of the old path, e.g. old id depth 3 changes
-        // element 2 of the path.
+        // element 2 of the path; errors of the member's elements and sub-members move with it.
         errorKey = new ErrorKey(errorKey.MemberProperty, errorKey.MemberID.ReplaceID(oldID.Depth - 1, newId));
         // An error already stored under the new key is overwritten, so its feedback entry is
         // removed first to avoid a stale message.
