@@ -522,9 +522,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Offsets.MemoryLayout
             switch (m_Remanence)
             {
                 case ParameterArea.Retain:
-                    return ((IFBTSlotNumbers)slotNos).VolatileSlotNumber;
-                case ParameterArea.Volatile:
                     return ((IFBTSlotNumbers)slotNos).RetainSlotNumber;
+                case ParameterArea.Volatile:
+                    return ((IFBTSlotNumbers)slotNos).VolatileSlotNumber;
                 case ParameterArea.Static:
                     return ((IFBTSlotNumbers)slotNos).ClassicSlotNumber;
                 default:
