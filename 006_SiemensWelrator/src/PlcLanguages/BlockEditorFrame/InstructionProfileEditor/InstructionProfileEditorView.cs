@@ -539,8 +539,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.InstructionProfileEdito
 
             string selectedProgrammingLanguage = (string)m_SelectedProgrammingLanguagePropertyAdapter.PropertyValue;
 
-            // The converter still holds the previous device family at this point, because its
-            // DeviceFamily is updated only further down.
+            // Must precede the safety check and any later use of the converter, so that both see
+            // the new family.
+            m_SelectedProgrammingLanguagePropertyTypeConverter.DeviceFamily = Payload.DeviceFamily;
+
             if (!((ISafetySupportedProvider)m_SelectedProgrammingLanguagePropertyTypeConverter).IsSafetySupported)
             {
                 // When the selected device family does not have safety support, F-LAD and F-FBD are no valid programming languages
@@ -549,10 +551,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.InstructionProfileEdito
                     m_SelectedProgrammingLanguagePropertyAdapter.PropertyValue = s_DefaultProgrammingLanguage;
                 }
             }
-
-            // Must follow the safety check above, and must precede any later use of the converter,
-            // so that it offers the languages of the new family.
-            m_SelectedProgrammingLanguagePropertyTypeConverter.DeviceFamily = Payload.DeviceFamily;
 
             // Indexing by the enum value works only because s_DeviceFamilies is filled in the same
             // order as the enum.
