@@ -22,5 +22,18 @@ namespace Tests
             Assert.Contains("    RadioButton radioButtonInstanceDB disabled", shown);
             Assert.Contains("    Button buttonOK", shown);
         }
+
+        [Fact]
+        public void FavouritesStripFindsAnIconByItsTagObjectPastAnIconWithoutTag()
+        {
+            var tag = new System.Version(1, 0);
+            using (var strip = new Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.ImageListControl())
+            {
+                strip.AddItem(0, null);
+                strip.AddItem(1, tag);
+
+                Assert.Equal(1, strip.IndexFromTag(tag));
+            }
+        }
     }
 }

@@ -343,9 +343,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
         {
             for (int i = 0; i < this.m_Items.Count; i++)
             {
-                // The stored tag is compared as its ToString() text. So only a string tag whose
-                // text equals that can match, and an item whose Tag is null throws here.
-                if (Equals(((Item)this.m_Items[i]).Tag.ToString(), tag))
+                if (Equals(((Item)this.m_Items[i]).Tag, tag))
                 {
                     return i;
                 }
