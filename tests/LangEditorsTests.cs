@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.CommonServices.TextEditor;
@@ -12,6 +14,13 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.Accessibility;
 using Siemens.Welrator.PlcLanguages.IECPLTextEditor;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using Siemens.Automation.FrameApplication;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Start;
 using Xunit;
 using IECPLTextEditor = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.IECPLTextEditor;
@@ -161,6 +170,49 @@ namespace Tests
                 public IPLINode GetNextBreakpointOfLine(IPLINode breakpointNode, bool visibleOnly) => null;
                 public IPLINode GetNodeFromUID(int uId, IPLINode startNode, bool visibleOnly) => null;
                 public System.Drawing.Point GetPositionRCFromRangeNode(ChangeNode rangeNode, bool visibleOnly, ref ChangeNode lineStart) => System.Drawing.Point.Empty;
+            }
+        }
+
+        [Fact]
+        public void CallDialogOffersAsParameterInstanceOnlyTheCallersInOutParametersOfTheCalledBlocksType()
+        {
+            var context = new CoreContext();
+            ICoreObject caller = context.CreateObject(TypeId.InvalidId, null, null), callee = context.CreateObject(TypeId.InvalidId, null, null);
+            IMember Parameter(string name, string type) => Answers.For<IMember>(("get_Name", name), ("get_TypeData", Answers.For<ITypeData>(("get_DisplayName", type))));
+            var inOut = new List<IMember> { Parameter("Motor", "\"FB1\""), Parameter("Count", "Int"), Parameter("Pump", "\"FB2\"") };
+            var inOutSection = Answers.For<IMember>(("get_Children", Answers.For<IMemberList>(("GetEnumerator", (Func<object[], object>)(args => inOut.GetEnumerator())))));
+            // The caller's block logic serves its interface view too.
+            ((IBusinessLogicConnector)caller).SetBusinessLogic(CoreContext.BusinessLogicCookie("PlcLanguages.BlockLogic.BlockService"), Answers.For<ICodeBlock>(
+                ("get_CoreObject", caller), ("get_Children", Answers.For<IMemberList>(("GetBySection", inOutSection)))));
+            ((IBusinessLogicConnector)callee).SetBusinessLogic(CoreContext.BusinessLogicCookie("PlcLanguages.BlockLogic.BlockService"), Answers.For<ICodeBlock>(("get_Name", "FB1")));
+
+            Assert.Equal(new[] { "Motor" }, new ParameterInstanceCollector(caller, callee, null).FindInstances().Select(instance => instance.DisplayName));
+        }
+
+        /// <summary>Stands for any interface: answers each call by its method name from the answers given (a function
+        /// of the call's arguments is called), else with the return type's default.</summary>
+        sealed class Answers : System.Runtime.Remoting.Proxies.RealProxy, System.Runtime.Remoting.IRemotingTypeInfo
+        {
+            readonly Dictionary<string, object> m_Answers = new Dictionary<string, object>();
+
+            Answers(Type type, (string Method, object Answer)[] answers) : base(type)
+            {
+                foreach (var (method, answer) in answers) m_Answers[method] = answer;
+            }
+
+            public static T For<T>(params (string Method, object Answer)[] answers) => (T)new Answers(typeof(T), answers).GetTransparentProxy();
+
+            public string TypeName { get; set; }
+
+            public bool CanCastTo(Type fromType, object o) => fromType.IsInterface;
+
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
+            {
+                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
+                Type returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+                object result = m_Answers.TryGetValue(call.MethodName, out object answer) ? (answer is Func<object[], object> f ? f(call.Args) : answer)
+                    : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
     }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
@@ -36,8 +37,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			{
 				return Enumerable.Empty<ISelectableInstance>();
 			}
-			// Parameter instances come from the InOut section. Every member there is offered, with
-			// no filter on the callee's type.
+			// Parameter instances come from the InOut section: the members whose type is the callee,
+			// else the required type, compared by name without quotes as MultiInstanceCollector does.
 			var input = MemberViewUtils.GetBlockInterfaceSection(unit, Section.InOut);
 			if (input == null)
 			{
@@ -47,9 +48,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			{
 				return Enumerable.Empty<ISelectableInstance>();
 			}
+			string calleeName = (Callee != null ? (IecplUtilitiesFacade.Instance.GetBusinessLogicBlock(Callee) as ICodeBlock)?.Name : RequiredType.GetAttributeSet<ICoreAttributes>().Name) ?? string.Empty;
 			// Select is deferred, so a new selection object is created for each member on every
 			// enumeration.
-			return input.Children.Select(member => new SelectableSimpleInstance(member.Name));
+			return input.Children.Where(member => calleeName != string.Empty && member.TypeData?.DisplayName.Replace("\"", string.Empty) == calleeName)
+				.Select(member => new SelectableSimpleInstance(member.Name));
 		}
 	}
 }
