@@ -189,6 +189,23 @@ namespace Tests
             Assert.Equal(new[] { "Motor" }, new ParameterInstanceCollector(caller, callee, null).FindInstances().Select(instance => instance.DisplayName));
         }
 
+        [Fact]
+        public void EditorRestorerReopensTheTriggerOfALiveBlockThatIsNoneOfTheTriggersCommandObjects()
+        {
+            var context = new CoreContext();
+            ICoreObject block = context.CreateObject(TypeId.InvalidId, null, null), calledFrom = context.CreateObject(TypeId.InvalidId, null, null);
+            var trigger = Answers.For<IEditorTrigger>(("get_CommandObjects", new ArrayList { calledFrom }));
+            var opened = new List<object>();
+            var opener = Answers.For<IBlockOpener>(("Open", (Func<object[], object>)(args => { opened.Add(args[0]); return true; })));
+            IEditorRestoreSession session = new EditorRestorer(Answers.For<IActiveEditorService>(), null, opener).CreateSession();
+
+            session.Add(Answers.For<IEditor>(("get_CoreObject", block), ("get_Trigger", trigger),
+                ("get_FrameGroup", Answers.For<IEditorFrameGroup>(("GetFrames", new IEditorFrame[0])))));
+            session.Restore();
+
+            Assert.Same(trigger, Assert.Single(opened));
+        }
+
         /// <summary>Stands for any interface: answers each call by its method name from the answers given (a function
         /// of the call's arguments is called), else with the return type's default.</summary>
         sealed class Answers : System.Runtime.Remoting.Proxies.RealProxy, System.Runtime.Remoting.IRemotingTypeInfo

@@ -120,13 +120,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
       }
 
       /// <summary>
-      /// Builds the trigger's command objects again from the cache, replacing each deleted object
-      /// with the live object that has the same name in the same target. If nothing needs
-      /// replacing, the original cached list is returned unchanged.
+      /// Builds the trigger's command objects again, replacing each deleted object with the live
+      /// object that has the same name in the same target, as the cache recorded it. If nothing
+      /// needs replacing, the trigger's own list is returned unchanged.
       /// </summary>
       private IList GetNewCommandObjectForTrigger()
       {
-        IList cachedObjects = (IList) this.m_BlockInfoCache.Values.Select<EditorRestorer.OpenEditorAction.BlockInfo, ICoreObject>((Func<EditorRestorer.OpenEditorAction.BlockInfo, ICoreObject>) (x => x.Block)).ToList<ICoreObject>();
+        IList cachedObjects = this.m_Trigger.CommandObjects;
         IList newCommandObjects = (IList) new ArrayList(cachedObjects.Count);
         bool changed = false;
         foreach (object entry in cachedObjects)
