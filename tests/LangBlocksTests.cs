@@ -69,6 +69,19 @@ namespace Tests
         }
 
         [Fact]
+        public void KnowHowProtectionServiceKeepsTheCipherTextOfABlobThatAnotherKeyCannotDecrypt()
+        {
+            var service = (Siemens.Welrator.PlcLanguages.KnowHowProtection.IProtectionService)Start.Entries.Dlc.Load("Siemens.Simatic.Lang.Blocks.DOLInternal.KnowHowProtectionService");
+            var mode = Siemens.Welrator.Lang.Blocks.DOLInternal.KnowHowProtection.EncryptionModes.V1;
+            var blob = service.EncryptCoreBlob(service.CreateNewKey(mode, "secret7"), new Siemens.Automation.ObjectFrame.CoreBlob(new byte[] { 1, 2, 3 }));
+            byte[] cipherText = blob.ReadToArray();
+
+            var error = Record.Exception(() => service.DecryptCoreBlob(service.CreateNewKey(mode, "wrong"), blob));
+            Assert.Equal(cipherText, blob.ReadToArray());
+            Assert.IsType<System.Security.Cryptography.CryptographicException>(error);
+        }
+
+        [Fact]
         public void MakeStatesJobSetsResetsAndForcesABlocksMakeLevelThroughItsMakeState()
         {
             string result = Host.Run("make-states", "OB1=Main,FB2=Motor", "Main+Body|Interface", "Main-Interface", "Main=DeepCheck", "Main:offsets", "Motor", "delete:Motor", "Motor");

@@ -265,6 +265,10 @@ namespace Siemens.Welrator.Lang.Blocks.DOLInternal.KnowHowProtection
         decodedLength = m_KnowHowProtectionService.WriteDecryptedBinary(key, blobStreamRead, encodedBytes);
       }
 
+      // A failed decryption (-1) leaves the blob as it is, since opening it for writing empties it.
+      if (decodedLength == -1)
+        throw new System.Security.Cryptography.CryptographicException("The protected blob could not be decrypted with the given key.");
+
       using (var blobStreamWrite = blob.GetStream(BlobMode.WRITE))
       {
         // Only decodedLength bytes are written. For example, a 48-byte ciphertext that decodes to
