@@ -1,3 +1,5 @@
+using Siemens.Automation.CommonServices.FeedbackService;
+using Siemens.Welrator.Lang.Debug.DOL.BreakpointService;
 using Start;
 using Xunit;
 
@@ -12,6 +14,16 @@ namespace Tests
             Assert.StartsWith("Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging.BreakpointControl: ", shown);
             Assert.Contains("  CheckBox m_EnableOutputInRun 'EnableOutputInRunCheckBoxText' disabled", shown);
             Assert.Contains("  BreakpointListControl BreakpointList", shown);
+        }
+
+        [Fact]
+        public void BreakpointWarningAnsweredWithYesLetsTheRequestGoOn()
+        {
+            var cell = new Start.Entries.FeedbackServiceDlc().CreateMessageCell("FeedbackBlocklogic", "BL_BREAKPOINT_INSTALLWARNING");
+            Assert.Equal(ConfirmationResult.Yes, cell.ConfirmationResult);
+
+            IBreakpointResultInternal warning = new Warning(cell);
+            Assert.Equal(Result.True, warning.ProcessResult(null));
         }
 
         [Fact]

@@ -6,8 +6,8 @@ using Siemens.Welrator.Lang.DocumentsToUiChannelTransfer;
 namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
 {
   /// <summary>
-  /// Message result for a warning: acknowledging with OK lets the request go on, while Yes or No
-  /// cancel it.
+  /// Message result for a warning: acknowledging with OK or answering Yes lets the request go on,
+  /// while No cancels it.
   /// </summary>
   internal class Warning : BreakpointResult
   {
@@ -27,12 +27,12 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
     }
 
     /// <summary>
-    /// Yes and No cancel, so a warning shown with those buttons stops the request.
+    /// Yes confirms the warning and lets the request go on; No cancels it.
     /// </summary>
     protected override Result ProcessYes(
       IWorkingContext viewWorkingContext)
     {
-      return Result.Cancel;
+      return Result.True;
     }
 
     protected override Result ProcessNo(
