@@ -36,13 +36,13 @@ internal sealed class MemoryLayoutCallSignatureDataSource : MemoryLayoutDataSour
 			return CommonLineProcessingGenerator(line);
 		}
 		Section section = line.Section;
-		// Parameter sections (Input, Output, InOut, Ret) write no section-line data of their own,
-		// so only their members shape the call signature. Every other section writes its line
-		// through WriteSectionLineData.
+		// Only the parameter sections (Input, Output, InOut, Ret) shape the call signature: each
+		// writes its section line through WriteSectionLineData and has its members walked. Every
+		// other section is skipped together with everything under it.
 		if (section == Section.InOut || section == Section.Output || section == Section.Ret || section == Section.Input)
 		{
-			return new MemoryLayoutDataSource.LineProcessingData(null, null);
+			return new MemoryLayoutDataSource.LineProcessingData(WriteSectionLineData, line);
 		}
-		return new MemoryLayoutDataSource.LineProcessingData(WriteSectionLineData, line);
+		return new MemoryLayoutDataSource.LineProcessingData(null, null);
 	}
 }
