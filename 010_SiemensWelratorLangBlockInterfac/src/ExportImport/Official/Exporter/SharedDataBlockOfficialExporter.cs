@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Exporter
       // Only V5 and V6 are handled. Any other dialect writes no member attributes here.
       if (Dialect == OfficialXmlDialect.V5)
       {
-        if (exportOptions.AttributesToExport.HasFlag(AttributeExportOption.RemanentFlags))
+        if (exportOptions.AttributesToExport.HasFlag(AttributeExportOption.Offset))
         {
           WriteOffsets(member);
         }
