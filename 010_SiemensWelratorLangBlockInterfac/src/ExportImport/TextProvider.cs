@@ -834,9 +834,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
 
             switch (member.Remanence)
             {
-                case DOLExternal.ParameterArea.Retain:
+                case DOLExternal.ParameterArea.Classic:
                     return LEGACY_RETAIN;
-                case DOLExternal.ParameterArea.NonRetain:
+                case DOLExternal.ParameterArea.Retain:
                     return RETAIN;
                 default:
                     return string.Empty;
