@@ -311,7 +311,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
             // Only this type kind switches to word, byte or double access by bit size (16, 8 or
             // 32); any other size keeps bit access. An 8-bit type of class BIT also keeps bit
             // access.
-            if ((td.Kind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.typedataDariableLengthType)) {
+            if ((td.Kind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Elementary)) {
                 uint cb = td.BitSize;
                 if ((cb == 16)) {
                     accessStr = "DBW";
