@@ -167,7 +167,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                     // targets pass the original value unchanged. A failure inside
                                     // the adapter becomes a user message naming CyclicTime
                                     // together with the raw input.
-                                    value = swTarget.PlcScope == PlcScope.Plus ? adapter.GetPhaseOffsetSetValue(cvalue) : adapter.GetPhaseOffsetSetValue(value);
+                                    value = swTarget.PlcScope == PlcScope.Plus ? adapter.GetCyclicTimeSetValue(cvalue) : adapter.GetCyclicTimeSetValue(value);
                                 }
                                 catch
                                 {
