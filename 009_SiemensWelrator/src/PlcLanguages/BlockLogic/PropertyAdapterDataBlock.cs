@@ -352,7 +352,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         public Boolean ValidateValue(Object inputValue, ITypeDescriptorContext typeContext, CultureInfo cultureInfo, IErrorInfo errorInfo)
         {
-            // The error info is reset to valid first, and this method always returns true.
+            // The error info is reset to valid first; only a string that fails the constraint
+            // turns it to an error and returns false.
             SetErrorInfo(errorInfo, ErrorState.IsValid);
 
             // The constraint is looked up by attribute name on first validation and kept in
@@ -362,8 +363,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // Only string input is passed to the constraint; other value types skip it.
             if (inputValue is String && m_Constraint != null)
             {
-                m_Constraint.Validate(inputValue);
-                SetErrorInfo(errorInfo, ErrorState.IsValid);
+                if (m_Constraint.Validate(inputValue) != ConstraintFailure.Success)
+                {
+                    SetErrorInfo(errorInfo, ErrorState.Error);
+                    return false;
+                }
             }
             return true;
         }
