@@ -203,6 +203,52 @@ namespace Tests
         }
 
         [Fact]
+        public void ACompileUnitSetToItsOwnGraphAddInfoLanguageStaysUnprotectable()
+        {
+            var coreObject = NewCoreObject();
+            ((Siemens.Welrator.Lang.Model.Blocks.ICompileUnitData)coreObject.GetAttributeSet(typeof(Siemens.Welrator.Lang.Model.Blocks.ICompileUnitData))).ProgrammingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage.GRAPH_ADDINFOS;
+            Type dataType = PartType("CompileUnit.CompileUnitDataAccess");
+            object data = Activator.CreateInstance(dataType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { coreObject, null }, null);
+
+            dataType.GetProperty("ProgrammingLanguage").SetValue(data, Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage.GRAPH_ADDINFOS);
+
+            Assert.True((bool)dataType.GetProperty("IsUnProtectable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(data));
+        }
+
+        [Fact]
+        public void ANotificationNodeResumedByAWriteCanBeSuspendedAgain()
+        {
+            var coreObject = NewCoreObject();
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            Type brokerType = PartType("NotificationBroker.CoreObjectNotificationBroker");
+            object broker = brokerType.GetMethod("Create").Invoke(null, new object[] { coreObject.Context });
+            object converter = PartType("NullConverter").GetProperty("Instance").GetValue(null);
+            brokerType.GetMethod("Subscribe", new[] { typeof(Siemens.Automation.ObjectFrame.Notification.NotificationType), typeof(Siemens.Automation.ObjectFrame.ICoreObject), converter.GetType().BaseType, typeof(bool) })
+                .Invoke(broker, new[] { Siemens.Automation.ObjectFrame.Notification.NotificationType.Write, coreObject, converter, false });
+            object node = System.Linq.Enumerable.Single(System.Linq.Enumerable.Cast<object>(((System.Collections.IDictionary)brokerType.GetField("m_SubscriptionNodes", flags).GetValue(broker)).Values));
+            object handle = Activator.CreateInstance(PartType("InvalidationHandle"), flags, null, new object[] { true }, null);
+            object modelChanges = new Recorder(typeof(Siemens.Automation.ObjectFrame.Notification.IModelChanges), new System.Collections.Generic.List<string>(), new System.Collections.Generic.Dictionary<string, object> { ["GetObjectChanges"] = null }).GetTransparentProxy();
+            System.Reflection.MethodInfo suspend = brokerType.GetMethod("Suspend", flags);
+
+            suspend.Invoke(broker, new[] { node, coreObject });
+            brokerType.GetMethod("Resume", flags).Invoke(broker, new[] { handle, node, Siemens.Automation.ObjectFrame.Notification.NotificationType.Write, modelChanges });
+
+            Assert.Null(Record.Exception(() => suspend.Invoke(broker, new[] { node, coreObject })));
+        }
+
+        private static Siemens.Automation.ObjectFrame.ICoreObject NewCoreObject()
+        {
+            Host.Load();
+            var context = ((Siemens.Automation.ObjectFrame.ICorePersistence)Start.Entries.Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            return context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new Siemens.Automation.ObjectFrame.CreateParams());
+        }
+
+        private static Type PartType(string name)
+        {
+            return typeof(Siemens.Welrator.PlcLanguages.BlockLogic.TokenBase).Assembly.GetType("Siemens.Welrator.PlcLanguages.BlockLogic." + name, true);
+        }
+
+        [Fact]
         public void MigrationFinalizeDeletesAFlaggedLadderBlockInsteadOfFinalizingIt()
         {
             Host.Load();

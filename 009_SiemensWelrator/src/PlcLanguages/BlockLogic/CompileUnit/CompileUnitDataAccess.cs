@@ -390,15 +390,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
             set {
                 bool languageChanged = DataAccess.ProgrammingLanguage != value;
                 // Switching to GRAPH_ADDINFOS marks the data unprotectable, which a know-how
-                // protected parent forbids. Any other value, including an unchanged one, clears
-                // the flag.
+                // protected parent forbids. Switching to any other value clears the flag; an
+                // unchanged value keeps it.
                 if (languageChanged && value == ProgrammingLanguage.GRAPH_ADDINFOS) {
                     if (m_CompileUnit.Parent.IsKnowHowProtected)
                     {
                         throw new BlockLogicException("A already know-how protected CompileUnit can not be switch to GRAPH_ADDINFOS.");
                     }
                     m_IsUnProtectable = true;
-                } else {
+                } else if (languageChanged) {
                     m_IsUnProtectable = false;
                 }
                 DataAccess.ProgrammingLanguage = value;

@@ -41,8 +41,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.NotificationBroker
         /// </summary>
         private IDictionary<ISubscriptionToken, SubscriptionNode> m_SubscriptionNodes;
         /// <summary>
-        /// Nodes moved out of m_SubscriptionNodes by Suspend. After a non-Delete Resume a node can
-        /// sit in both dictionaries, so removal checks both.
+        /// Nodes moved out of m_SubscriptionNodes by Suspend, until Resume moves them back.
         /// </summary>
         private IDictionary<ISubscriptionToken, CoreObjectSubscriptionNode> m_SuspendedNodes;
         /// <summary>
@@ -517,12 +516,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.NotificationBroker
                 return;
             }
 
-            // Only Delete takes the node out of m_SuspendedNodes. For other notification types it
-            // stays there as well.
-            if (notificationType == NotificationType.Delete)
-            {
-                m_SuspendedNodes.Remove(subscriptionToken);
-            }
+            // The node leaves m_SuspendedNodes whatever notification resumes it.
+            m_SuspendedNodes.Remove(subscriptionToken);
 
             // If a new active node was registered for the same token meanwhile, the suspended node
             // passes false to ObjectCreated and is merged into it. Otherwise it passes true and
@@ -576,7 +571,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.NotificationBroker
 
         private void RemoveSubscriptionFromCollections(ISubscription subscription)
         {
-            // The node may sit in either dictionary, or in both, so both are checked.
+            // The node may sit in either dictionary, so both are checked.
             var subscriptionToken = subscription.SubscriptionTokenValue;
             var subscriptionId = subscription.Id;
             if (m_SubscriptionNodes.TryGetValue(subscriptionToken, out var node))
