@@ -174,8 +174,9 @@ namespace Tests
                 log.FindAll(entry => entry == "Read" || entry.StartsWith("set_Operation ")));
         }
 
-        /// <summary>Answers each call by its method name from the answers given, else with a new recorder of an
-        /// interface or the type's default, and logs the calls (a setter with its value).</summary>
+        /// <summary>Answers each call by its method name from the answers given (a function of the call's arguments
+        /// answers with its result), else with a new recorder of an interface or the type's default, and logs the calls
+        /// (a setter with its value).</summary>
         private sealed class Recorder : System.Runtime.Remoting.Proxies.RealProxy
         {
             private readonly System.Collections.Generic.List<string> m_Log;
@@ -193,7 +194,11 @@ namespace Tests
                 m_Log.Add(call.MethodName.StartsWith("set_") ? call.MethodName + " " + call.Args[0] : call.MethodName);
                 Type returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
                 object result;
-                if (!m_Answers.TryGetValue(call.MethodName, out result))
+                if (m_Answers.TryGetValue(call.MethodName, out result) && result is Func<object[], object> answer)
+                {
+                    result = answer(call.Args);
+                }
+                else if (!m_Answers.ContainsKey(call.MethodName))
                 {
                     result = returnType.IsInterface ? new Recorder(returnType, m_Log, m_Answers).GetTransparentProxy()
                         : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
@@ -246,6 +251,33 @@ namespace Tests
         private static Type PartType(string name)
         {
             return typeof(Siemens.Welrator.PlcLanguages.BlockLogic.TokenBase).Assembly.GetType("Siemens.Welrator.PlcLanguages.BlockLogic." + name, true);
+        }
+
+        [Fact]
+        public void MethodTextTakesItsReturnTypeFromTheReturnSection()
+        {
+            var answers = new System.Collections.Generic.Dictionary<string, object>
+            {
+                ["get_Blocktype"] = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Method,
+                ["get_Name"] = "Reset",
+                ["get_TypeName"] = "Bool",
+                ["get_IsKnowHowProtected"] = true,
+            };
+            var log = new System.Collections.Generic.List<string>();
+            object Proxy(Type type) => new Recorder(type, log, answers).GetTransparentProxy();
+            answers["get_BlockInterface"] = Proxy(typeof(Siemens.Welrator.Lang.PLInternal.BlockInterface.IBLBlockInterfaceInternal));
+            // The method has a Return section of one Bool member and no InOut section.
+            var returnSection = Proxy(typeof(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember));
+            answers["GetEnumerator"] = (Func<object[], object>)(args => new System.Collections.Generic.List<Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember>
+                { (Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember)Proxy(typeof(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember)) }.GetEnumerator());
+            answers["GetBySection"] = (Func<object[], object>)(args => (Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section)args[0] == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Return ? returnSection : null);
+            answers["GetService"] = (Func<object[], object>)(args => (Type)args[0] == typeof(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMemberStructuralView) ? Proxy((Type)args[0]) : null);
+            answers["GetAttributeSet"] = (Func<object[], object>)(args => Proxy((Type)args[0]));
+
+            string text = new Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider.BlockSyntacticalTextProviderForMethodBlock(
+                (Siemens.Welrator.PlcLanguages.BlockLogic.IMethodBlock)Proxy(typeof(Siemens.Welrator.PlcLanguages.BlockLogic.IMethodBlock))).SyntacticalText;
+
+            Assert.StartsWith("METHOD PUBLIC \"Reset\": Bool" + Environment.NewLine, text);
         }
 
         [Fact]

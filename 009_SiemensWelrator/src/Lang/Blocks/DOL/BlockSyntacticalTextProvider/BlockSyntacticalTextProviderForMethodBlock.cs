@@ -58,9 +58,8 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
 
                         stringWriter.Append(" " + GetNameNamespaceAware());
 
-                        // The return type is taken from the first InOut entry; an empty InOut
-                        // section makes First throw.
-                        stringWriter.Append(": " + GetBlockInterfaceSection(Section.InOut).First().TypeName);
+                        // The return type is taken from the Return section, as for a function.
+                        stringWriter.Append(": " + GetBlockInterfaceSection(Section.Return).First().TypeName);
                         stringWriter.Append(Environment.NewLine);
 
                         WriteUserDefinedAttributes(stringWriter);
