@@ -281,6 +281,18 @@ namespace Tests
         }
 
         [Fact]
+        public void DocumentTypeOfAMemberIsAnArrayDeclarationOnlyWhereItReadsAsOne()
+        {
+            string TypeOf(string display) => new Siemens.Welrator.Lang.Blocks.Documents.DOL.PropertyHandler().ProcessDataType((Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember)
+                new Recorder(typeof(Siemens.Welrator.Lang.PLInternal.BlockInterface.IMemberInternal), new System.Collections.Generic.List<string>(),
+                    new System.Collections.Generic.Dictionary<string, object> { ["get_TypeDisplay"] = display }).GetTransparentProxy());
+
+            // A user type whose name begins with "Array" is written as any other type.
+            Assert.Equal("ArrayHelper", TypeOf("ArrayHelper"));
+            Assert.Equal("Array[0..9] of Int", TypeOf("Array[0..9] of Int"));
+        }
+
+        [Fact]
         public void MigrationFinalizeDeletesAFlaggedLadderBlockInsteadOfFinalizingIt()
         {
             Host.Load();

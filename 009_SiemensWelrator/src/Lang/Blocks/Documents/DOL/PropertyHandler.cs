@@ -371,7 +371,9 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
                 return dataType;
             }
 
-            return HandleArrayMemberDatatype(dataType, arrayDimensions, elementTypeName);
+            // A type that only begins with "array", e.g. a user type so named, is no array
+            // declaration and is processed as any other type.
+            return arrayHasDimension ? HandleArrayMemberDatatype(dataType, arrayDimensions, elementTypeName) : ProcessMemberProperty(dataType);
         }
 
         /// <summary>
