@@ -293,6 +293,43 @@ namespace Tests
         }
 
         [Fact]
+        public void MultiInstanceStartValuesWriteAnArrayMemberByItsNameInSquareBrackets()
+        {
+            var log = new System.Collections.Generic.List<string>();
+            object Proxy(Type type, System.Collections.Generic.Dictionary<string, object> answers) => new Recorder(type, log, answers).GetTransparentProxy();
+            Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember Member(System.Collections.Generic.Dictionary<string, object> answers) =>
+                (Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember)Proxy(typeof(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember), answers);
+            object Children(params Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember[] children) => Proxy(typeof(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMemberList),
+                new System.Collections.Generic.Dictionary<string, object> { ["GetEnumerator"] = (Func<object[], object>)(args => ((System.Collections.Generic.IEnumerable<Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember>)children).GetEnumerator()) });
+            // A multi-instance whose one member is an Array[0..1] of String with the start values 'a' and 'b'.
+            var array = Member(new System.Collections.Generic.Dictionary<string, object>
+            {
+                ["get_Name"] = "Texts",
+                ["get_TypeData"] = Proxy(typeof(Siemens.Welrator.PlcLanguages.Public.BlockInterface.ITypeData), new System.Collections.Generic.Dictionary<string, object>
+                {
+                    ["get_IsArray"] = true,
+                    ["get_Kind"] = Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Array,
+                    ["get_OperandType"] = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.String,
+                }),
+                ["get_Children"] = Children(Member(new System.Collections.Generic.Dictionary<string, object> { ["get_DisplayValue"] = "'a'" }),
+                    Member(new System.Collections.Generic.Dictionary<string, object> { ["get_DisplayValue"] = "'b'" })),
+            });
+            var builderType = typeof(Siemens.Welrator.Lang.Blocks.Documents.DOL.SplInterfaceMemberContentBuilder);
+            object builder = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(builderType);
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            builderType.GetField("m_PropertyHandler", flags).SetValue(builder, Proxy(typeof(Siemens.Welrator.Lang.Blocks.Documents.DOL.IPropertyHandler), new System.Collections.Generic.Dictionary<string, object>
+            {
+                ["ProcessMemberName"] = (Func<object[], object>)(args => ((Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember)args[0]).Name),
+                ["ProcessDefaultValue"] = (Func<object[], object>)(args => ((Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember)args[0]).DisplayValue),
+            }));
+
+            string text = (string)builderType.GetMethod("MakeValueStringForMultiInstanceDefaultValueType", flags).Invoke(builder,
+                new object[] { Member(new System.Collections.Generic.Dictionary<string, object> { ["get_Children"] = Children(array) }), null, 1 });
+
+            Assert.Equal(string.Join(Environment.NewLine, "(", "    Texts := [", "        'a',", "        'b'", "    ]", ")"), text);
+        }
+
+        [Fact]
         public void MigrationFinalizeDeletesAFlaggedLadderBlockInsteadOfFinalizingIt()
         {
             Host.Load();

@@ -1215,8 +1215,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
         /// <summary>
         /// Method to process the member of the interface provided in a multi-instance having parameters of type 
         /// user-defined type and default value, and generate the SPL code for that member.
-        /// For user-defined type parameters, if the mlc is  present, process the member using the delimiters for 
-        /// arrays and remove them afterwards. This is done because a multi-instance cannot have array typed members.
+        /// Array typed members are written with their name and their value in the delimiters for arrays.
         /// For other parameters, call ProcessMember to generate SPL code.
         /// </summary>
         /// <param name="member">IMember instance representing the interface member</param>
@@ -1265,24 +1264,11 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
                     }
                     else if (child.TypeData.Kind == TypeDataKind.Array && value != "()")
                     {
-                        // An array member's value is written without its outer delimiters and
-                        // without the member name.
-                        string valueWithoutBraces = value.TrimStart(new char[] { '(' });
-                        valueWithoutBraces = valueWithoutBraces.EndsWith(")") ? valueWithoutBraces.Substring(0, valueWithoutBraces.Length - 1) : valueWithoutBraces;
-                        valueWithoutBraces = valueWithoutBraces.TrimEnd(new char[] { '\r', '\n', ' ' });
-                        if (valueWithoutBraces.EndsWith(")"))
-                        {
-                            // Trims the closing line's break and ')' characters and re-adds one
-                            // ')' on the next indentation level.
-                            valueWithoutBraces = valueWithoutBraces.TrimEnd(new char[] { '\r', ' ', ')' });
-                            result.Append(valueWithoutBraces);
-                            AttributeOrder.Indent(result, indentationLevel + 1);
-                            result.Append(')');
-                        }
-                        else
-                        {
-                            result.Append(valueWithoutBraces);
-                        }
+                        // An array member is written as any other: on its own line, with its
+                        // member name and its value in square brackets.
+                        result.AppendLine();
+                        AttributeOrder.Indent(result, indentationLevel);
+                        AddMemberNameAndValue(child, result, value);
                         result.Append(",");
                     }
                     else if (value != "()")
