@@ -103,7 +103,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				else if (codeBlock.Blocktype == BlockClass.FunctionPlus && codeBlock.PLC.IsPlusPLC && (string)WorkingContext.ApplicationId != "CreateSysLib" && !codeBlock.OnlySymbolicAccess)
 				{
 					((IPlusCodeBlock)codeBlock).OnlySymbolicAccess = true;
-					((IPlusCodeBlock)codeBlock).OnlySymbolicAccess = false;
 				}
 			}
 			// A retain memory reserve is allowed only for a Function on a controller that isn't
