@@ -48,7 +48,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			{
 				return Enumerable.Empty<ISelectableInstance>();
 			}
-			string calleeName = (Callee != null ? (IecplUtilitiesFacade.Instance.GetBusinessLogicBlock(Callee) as ICodeBlock)?.Name : RequiredType.GetAttributeSet<ICoreAttributes>().Name) ?? string.Empty;
+			string calleeName = (Callee != null ? (IecplUtilitiesFacade.Instance.GetBusinessLogicBlock(Callee) as ICodeBlock)?.Name : RequiredType?.GetAttributeSet<ICoreAttributes>().Name) ?? string.Empty;
 			// Select is deferred, so a new selection object is created for each member on every
 			// enumeration.
 			return input.Children.Where(member => calleeName != string.Empty && member.TypeData?.DisplayName.Replace("\"", string.Empty) == calleeName)
