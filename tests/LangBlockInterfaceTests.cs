@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockInterface;
 using Siemens.Welrator.Lang.BlockInterface.CheckAndRepair;
@@ -101,17 +98,17 @@ namespace Tests
         {
             // Constant A uses UId 5 twice, constant B UId 7 once: A's second usage gets a new UId (the declaration's next, 0).
             var answers = new Dictionary<string, Func<object[], object>>();
-            var a = new StructuralConstant(Fake.Of<IXmlPartRoot>(answers), 1, "A", "1", default(ConstantKind));
-            var b = new StructuralConstant(Fake.Of<IXmlPartRoot>(answers), 2, "B", "2", default(ConstantKind));
+            var a = new StructuralConstant(Recorder.Of<IXmlPartRoot>(answers), 1, "A", "1", default(ConstantKind));
+            var b = new StructuralConstant(Recorder.Of<IXmlPartRoot>(answers), 2, "B", "2", default(ConstantKind));
             a.AddUsage("x:1", 5);
             a.AddUsage("y:1", 5);
             b.AddUsage("z:1", 7);
             answers["get_HasConstants"] = _ => true;
             answers["get_Constants"] = _ => new List<IStructuralConstant> { a, b };
-            answers["GetLocations"] = call => Fake.Of<IIdentXRefLookupResult>(new Dictionary<string, Func<object[], object>> { ["GetEnumerator"] = _ =>
+            answers["GetLocations"] = call => Recorder.Of<IIdentXRefLookupResult>(new Dictionary<string, Func<object[], object>> { ["GetEnumerator"] = _ =>
                 ((IEnumerable<CrossRefLocation>)new[] { new CrossRefLocation(CrossRefAccessKind.STRUCTURE_CONSTANT_VALUE_USE_LOC, 0, "", 0, 0, (int)call[1]) }).GetEnumerator() });
-            new CheckRepairStructuralConstantsByIdent(Fake.Of<IVersionElementWorkflowHandler>(answers), Fake.Of<IConsistencyLogger>(answers))
-                .CheckRepair(Fake.Of<IDeclaration>(answers), true);
+            new CheckRepairStructuralConstantsByIdent(Recorder.Of<IVersionElementWorkflowHandler>(answers), Recorder.Of<IConsistencyLogger>(answers))
+                .CheckRepair(Recorder.Of<IDeclaration>(answers), true);
             Assert.Equal(new[] { "x:1 5", "y:1 0" }, a.Usages.Select(u => u.Path + " " + u.UId));
             Assert.Equal(new[] { "z:1 7" }, b.Usages.Select(u => u.Path + " " + u.UId));
         }
@@ -146,49 +143,20 @@ namespace Tests
                 ["GetSourceBlockOfInstanceDb"] = _ => null,
                 ["GetLinkedObject"] = _ => null,
             };
-            answers["GetRootPart"] = _ => rootPartLookups++ == 0 ? null : Fake.Of<ICoreObject>(answers);
-            var checker = new CheckRepairMissingRootPart(Fake.Of<ICheckRepairMissingRootPartServiceProvider>(answers));
-            Assert.Equal(RootPartState.Repaired, checker.Repair(Fake.Of<IDeclaration>(answers), Fake.Of<IConsistencyLogger>(answers), false));
+            answers["GetRootPart"] = _ => rootPartLookups++ == 0 ? null : Recorder.Of<ICoreObject>(answers);
+            var checker = new CheckRepairMissingRootPart(Recorder.Of<ICheckRepairMissingRootPartServiceProvider>(answers));
+            Assert.Equal(RootPartState.Repaired, checker.Repair(Recorder.Of<IDeclaration>(answers), Recorder.Of<IConsistencyLogger>(answers), false));
         }
 
         [Fact]
         public void AMembersNewIdTakesAlongTheErrorsOfItsSubMembers()
         {
             var answers = new Dictionary<string, Func<object[], object>> { ["get_FeedbackContext"] = _ => null };
-            answers["get_Declaration"] = _ => Fake.Of<IDeclaration>(answers);
-            var errors = new ErrorStore(Fake.Of<IStorageManager>(answers));
+            answers["get_Declaration"] = _ => Recorder.Of<IDeclaration>(answers);
+            var errors = new ErrorStore(Recorder.Of<IStorageManager>(answers));
             errors.Set(new MemberID(new uint[] { 7, 3 }), MemberProperty.Value, new CompilerMessage("ValueOutOfRange"));
             errors.OnMemberIdChange(new MemberID(7), 9);
             Assert.NotNull(errors.GetError(new MemberID(new uint[] { 9, 3 }), MemberProperty.Value));
-        }
-
-        /// <summary>An object of the interface that answers each call by its method name from the answers given (with the
-        /// call's arguments), else with another such object for an interface or the type's default; it may be cast to any
-        /// interface of the program.</summary>
-        private sealed class Fake : RealProxy, IRemotingTypeInfo
-        {
-            private readonly Dictionary<string, Func<object[], object>> m_Answers;
-
-            private Fake(Type type, Dictionary<string, Func<object[], object>> answers) : base(type)
-            {
-                m_Answers = answers;
-            }
-
-            public static T Of<T>(Dictionary<string, Func<object[], object>> answers) => (T)new Fake(typeof(T), answers).GetTransparentProxy();
-
-            public string TypeName { get; set; }
-
-            public bool CanCastTo(Type type, object o) => type.IsInterface && !type.Namespace.StartsWith("System");
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                Type returnType = ((MethodInfo)call.MethodBase).ReturnType;
-                object result = m_Answers.TryGetValue(call.MethodName, out Func<object[], object> answer) ? answer(call.Args)
-                    : returnType.IsInterface ? new Fake(returnType, m_Answers).GetTransparentProxy()
-                    : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
         }
     }
 }

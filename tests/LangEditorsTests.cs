@@ -178,13 +178,15 @@ namespace Tests
         {
             var context = new CoreContext();
             ICoreObject caller = context.CreateObject(TypeId.InvalidId, null, null), callee = context.CreateObject(TypeId.InvalidId, null, null);
-            IMember Parameter(string name, string type) => Answers.For<IMember>(("get_Name", name), ("get_TypeData", Answers.For<ITypeData>(("get_DisplayName", type))));
+            IMember Parameter(string name, string type) => Recorder.Of<IMember>(new Dictionary<string, object>
+                { ["get_Name"] = name, ["get_TypeData"] = Recorder.Of<ITypeData>(new Dictionary<string, object> { ["get_DisplayName"] = type }) });
             var inOut = new List<IMember> { Parameter("Motor", "\"FB1\""), Parameter("Count", "Int"), Parameter("Pump", "\"FB2\"") };
-            var inOutSection = Answers.For<IMember>(("get_Children", Answers.For<IMemberList>(("GetEnumerator", (Func<object[], object>)(args => inOut.GetEnumerator())))));
+            var inOutSection = Recorder.Of<IMember>(new Dictionary<string, object> { ["get_Children"] = Recorder.Of<IMemberList>(
+                new Dictionary<string, Func<object[], object>> { ["GetEnumerator"] = args => inOut.GetEnumerator() }) });
             // The caller's block logic serves its interface view too.
-            ((IBusinessLogicConnector)caller).SetBusinessLogic(CoreContext.BusinessLogicCookie("PlcLanguages.BlockLogic.BlockService"), Answers.For<ICodeBlock>(
-                ("get_CoreObject", caller), ("get_Children", Answers.For<IMemberList>(("GetBySection", inOutSection)))));
-            ((IBusinessLogicConnector)callee).SetBusinessLogic(CoreContext.BusinessLogicCookie("PlcLanguages.BlockLogic.BlockService"), Answers.For<ICodeBlock>(("get_Name", "FB1")));
+            ((IBusinessLogicConnector)caller).SetBusinessLogic(CoreContext.BusinessLogicCookie("PlcLanguages.BlockLogic.BlockService"), Recorder.Of<ICodeBlock>(
+                new Dictionary<string, object> { ["get_CoreObject"] = caller, ["get_Children"] = Recorder.Of<IMemberList>(new Dictionary<string, object> { ["GetBySection"] = inOutSection }) }));
+            ((IBusinessLogicConnector)callee).SetBusinessLogic(CoreContext.BusinessLogicCookie("PlcLanguages.BlockLogic.BlockService"), Recorder.Of<ICodeBlock>(new Dictionary<string, object> { ["get_Name"] = "FB1" }));
 
             Assert.Equal(new[] { "Motor" }, new ParameterInstanceCollector(caller, callee, null).FindInstances().Select(instance => instance.DisplayName));
         }
@@ -194,43 +196,16 @@ namespace Tests
         {
             var context = new CoreContext();
             ICoreObject block = context.CreateObject(TypeId.InvalidId, null, null), calledFrom = context.CreateObject(TypeId.InvalidId, null, null);
-            var trigger = Answers.For<IEditorTrigger>(("get_CommandObjects", new ArrayList { calledFrom }));
+            var trigger = Recorder.Of<IEditorTrigger>(new Dictionary<string, object> { ["get_CommandObjects"] = new ArrayList { calledFrom } });
             var opened = new List<object>();
-            var opener = Answers.For<IBlockOpener>(("Open", (Func<object[], object>)(args => { opened.Add(args[0]); return true; })));
-            IEditorRestoreSession session = new EditorRestorer(Answers.For<IActiveEditorService>(), null, opener).CreateSession();
+            var opener = Recorder.Of<IBlockOpener>(new Dictionary<string, Func<object[], object>> { ["Open"] = args => { opened.Add(args[0]); return true; } });
+            IEditorRestoreSession session = new EditorRestorer(Recorder.Of<IActiveEditorService>(new Dictionary<string, object> { ["get_ActiveEditor"] = null }), null, opener).CreateSession();
 
-            session.Add(Answers.For<IEditor>(("get_CoreObject", block), ("get_Trigger", trigger),
-                ("get_FrameGroup", Answers.For<IEditorFrameGroup>(("GetFrames", new IEditorFrame[0])))));
+            session.Add(Recorder.Of<IEditor>(new Dictionary<string, object> { ["get_CoreObject"] = block, ["get_Trigger"] = trigger,
+                ["get_FrameGroup"] = Recorder.Of<IEditorFrameGroup>(new Dictionary<string, object> { ["GetFrames"] = new IEditorFrame[0] }) }));
             session.Restore();
 
             Assert.Same(trigger, Assert.Single(opened));
-        }
-
-        /// <summary>Stands for any interface: answers each call by its method name from the answers given (a function
-        /// of the call's arguments is called), else with the return type's default.</summary>
-        sealed class Answers : System.Runtime.Remoting.Proxies.RealProxy, System.Runtime.Remoting.IRemotingTypeInfo
-        {
-            readonly Dictionary<string, object> m_Answers = new Dictionary<string, object>();
-
-            Answers(Type type, (string Method, object Answer)[] answers) : base(type)
-            {
-                foreach (var (method, answer) in answers) m_Answers[method] = answer;
-            }
-
-            public static T For<T>(params (string Method, object Answer)[] answers) => (T)new Answers(typeof(T), answers).GetTransparentProxy();
-
-            public string TypeName { get; set; }
-
-            public bool CanCastTo(Type fromType, object o) => fromType.IsInterface;
-
-            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
-            {
-                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
-                Type returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                object result = m_Answers.TryGetValue(call.MethodName, out object answer) ? (answer is Func<object[], object> f ? f(call.Args) : answer)
-                    : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
-                return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
         }
     }
 }

@@ -76,50 +76,28 @@ namespace Tests
             System.Reflection.Assembly part = typeof(Section).Assembly;
             Type lineType = part.GetType("Siemens.Welrator.Lang.BlockInterface.ILine");
             var declaration = new Dictionary<string, Func<object[], object>> { ["get_BlockType"] = _ => Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC };
-            object decl = Answers.Make(part.GetType("Siemens.Welrator.Lang.BlockInterface.IDeclaration"), declaration);
-            object validType = Answers.Make(part.GetType("Siemens.Welrator.Lang.BlockInterface.Common.ITypeDataPrivate"), new Dictionary<string, Func<object[], object>> { ["get_IsValid"] = _ => true });
+            object decl = Recorder.Of(part.GetType("Siemens.Welrator.Lang.BlockInterface.IDeclaration"), declaration);
+            object validType = Recorder.Of(part.GetType("Siemens.Welrator.Lang.BlockInterface.Common.ITypeDataPrivate"), new Dictionary<string, Func<object[], object>> { ["get_IsValid"] = _ => true });
             object Line(Section section, string name, params object[] lines) => Container(lineType, section, name, lines);
             object Container(Type type, Section section, string name, object[] lines)
             {
                 Array children = Array.CreateInstance(lineType, lines.Length);
                 lines.CopyTo(children, 0);
-                object collection = Answers.Make(part.GetType("Siemens.Welrator.Lang.BlockInterface.ILineCollection"), new Dictionary<string, Func<object[], object>>
+                object collection = Recorder.Of(part.GetType("Siemens.Welrator.Lang.BlockInterface.ILineCollection"), new Dictionary<string, Func<object[], object>>
                     { ["GetEnumerator"] = _ => typeof(IEnumerable<>).MakeGenericType(lineType).GetMethod("GetEnumerator").Invoke(children, null) });
-                return Answers.Make(type, new Dictionary<string, Func<object[], object>> { ["get_IsSection"] = _ => name == null, ["get_Section"] = _ => section,
+                return Recorder.Of(type, new Dictionary<string, Func<object[], object>> { ["get_IsSection"] = _ => name == null, ["get_Section"] = _ => section,
                     ["get_Name"] = _ => name, ["get_Declaration"] = _ => decl, ["get_TypeData"] = _ => validType, ["get_Lines"] = _ => collection });
             }
             object root = Container(part.GetType("Siemens.Welrator.Lang.BlockInterface.Core.Storage.IXmlPartRoot"), Section.None, "root",
                 new[] { Line(Section.Input, null, Line(Section.Input, input)), Line(Section.Temp, null, Line(Section.Temp, temp)) });
             declaration["get_RootPart"] = _ => root;
             var data = new List<byte>();
-            var sink = (Siemens.Welrator.PlcLanguages.Fingerprints.IFingerprintDataSink)Answers.Make(typeof(Siemens.Welrator.PlcLanguages.Fingerprints.IFingerprintDataSink),
+            var sink = (Siemens.Welrator.PlcLanguages.Fingerprints.IFingerprintDataSink)Recorder.Of(typeof(Siemens.Welrator.PlcLanguages.Fingerprints.IFingerprintDataSink),
                 new Dictionary<string, Func<object[], object>> { ["AddData"] = args => { data.AddRange((byte[])args[0]); return null; } });
             var source = (Siemens.Welrator.PlcLanguages.Fingerprints.IFingerprintDataSource)Activator.CreateInstance(
                 part.GetType("Siemens.Welrator.Lang.BlockInterface.Services.Fingerprints.MemoryLayoutCallSignatureDataSource"), decl);
             source.ProvideData(sink);
             return BitConverter.ToString(data.ToArray());
-        }
-
-        /// <summary>An object of an interface that answers each call by its method name, else with the default of the call's type.</summary>
-        private sealed class Answers : System.Runtime.Remoting.Proxies.RealProxy
-        {
-            private readonly Dictionary<string, Func<object[], object>> m_Answers;
-
-            private Answers(Type type, Dictionary<string, Func<object[], object>> answers) : base(type)
-            {
-                m_Answers = answers;
-            }
-
-            public static object Make(Type type, Dictionary<string, Func<object[], object>> answers) => new Answers(type, answers).GetTransparentProxy();
-
-            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
-            {
-                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
-                Type type = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                object result = m_Answers.TryGetValue(call.MethodName, out Func<object[], object> answer) ? answer(call.Args)
-                    : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
-                return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
         }
     }
 }

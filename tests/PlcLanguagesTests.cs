@@ -174,39 +174,6 @@ namespace Tests
                 log.FindAll(entry => entry == "Read" || entry.StartsWith("set_Operation ")));
         }
 
-        /// <summary>Answers each call by its method name from the answers given (a function of the call's arguments
-        /// answers with its result), else with a new recorder of an interface or the type's default, and logs the calls
-        /// (a setter with its value).</summary>
-        private sealed class Recorder : System.Runtime.Remoting.Proxies.RealProxy
-        {
-            private readonly System.Collections.Generic.List<string> m_Log;
-            private readonly System.Collections.Generic.Dictionary<string, object> m_Answers;
-
-            public Recorder(Type type, System.Collections.Generic.List<string> log, System.Collections.Generic.Dictionary<string, object> answers) : base(type)
-            {
-                m_Log = log;
-                m_Answers = answers;
-            }
-
-            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
-            {
-                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
-                m_Log.Add(call.MethodName.StartsWith("set_") ? call.MethodName + " " + call.Args[0] : call.MethodName);
-                Type returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                object result;
-                if (m_Answers.TryGetValue(call.MethodName, out result) && result is Func<object[], object> answer)
-                {
-                    result = answer(call.Args);
-                }
-                else if (!m_Answers.ContainsKey(call.MethodName))
-                {
-                    result = returnType.IsInterface ? new Recorder(returnType, m_Log, m_Answers).GetTransparentProxy()
-                        : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
-                }
-                return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         [Fact]
         public void ACompileUnitSetToItsOwnGraphAddInfoLanguageStaysUnprotectable()
         {
