@@ -1,4 +1,20 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake;
+using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection;
+using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Logging;
+using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Selection;
+using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks;
+using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModifying.RestoreEnvironment;
+using Siemens.Welrator.Lang.Build.DOLExternal;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.DependencyStructures;
+using Siemens.Welrator.Lang.Model.Blocks;
+using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.PLInternal;
 using Start;
 using Xunit;
 
@@ -107,6 +123,46 @@ namespace Tests
             // The target's unit manager (036's unit service factory serves one to a target with a program units folder) holds the
             // default unit alone, the target's program, which the complete PLC compiles and all software units leave out.
             Assert.Contains("units: scope AllSoftwareUnits; compiles nothing", result);
+        }
+
+        [Fact]
+        public void MakeNotificationsTellTheFinishInReverseOrderAndKeepTheObserversOrder()
+        {
+            var heard = new List<string>();
+            INotifyOnCompile Observer(string name, ClientCompileOrder order) => Recorder.Of<INotifyOnCompile>(new Hashtable
+            {
+                ["get_Ordering"] = order,
+                ["OnPreparationDone"] = (Func<object[], object>)(a => { heard.Add(name + " prepared"); return null; }),
+                ["OnCompileFinished"] = (Func<object[], object>)(a => { heard.Add(name + " finished"); return null; }),
+            });
+            var notify = new NotifyOnMake(new[] { Observer("B", ClientCompileOrder.Step7Compiler), Observer("A", ClientCompileOrder.DefaultClient) },
+                Recorder.Of<VELVOTROInfo>(new Hashtable()), Recorder.Of<IParallelMakeSelection>(new Hashtable()), Recorder.Of<IParallelMakeLogger>(new Hashtable()));
+
+            notify.OnCompileFinished(true, new IBlockInfo[0], false);
+            notify.OnPreparationDone(false);
+            notify.OnCompileFinished(true, new IBlockInfo[0], true);
+
+            Assert.Equal(new[] { "B finished", "A finished", "A prepared", "B prepared", "B finished", "A finished" }, heard);
+        }
+
+        [Fact]
+        public void LibraryBlocksUpdaterDeletesABlockOnlyOnceItsCopyFromTheLibraryIsMade()
+        {
+            foreach (bool copied in new[] { false, true })
+            {
+                var log = new List<string>();
+                var block = (ICoreObject)new Recorder(typeof(ICoreObject), log, new Hashtable()).GetTransparentProxy();
+                var library = Recorder.Of<VelvoTroLibTargetAccess>(new Hashtable { ["CopyToPlc"] = copied ? Recorder.Of<VelvoTroLibElement>(new Hashtable()) : null });
+                var task = new LibraryBlocksUpdaterTask(TaskPriority.Early, Recorder.Of<IBlockInfoFactory>(new Hashtable()), library,
+                    Recorder.Of<IProgramInformationSourceData>(new Hashtable()), Recorder.Of<IGenericAttributeSet>(new Hashtable()), Recorder.Of<ICoreObject>(new Hashtable()),
+                    Recorder.Of<ICoreObject>(new Hashtable()), Recorder.Of<IIdentManagerProgramXRef>(new Hashtable()), Recorder.Of<VELVOTROLibraryServiceInternal>(new Hashtable()));
+
+                // A block whose library version is gone is replaced by its copy; where the library gives none, it stays.
+                typeof(LibraryBlocksUpdaterTask).GetMethod("UpdateLibElement", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(task, new object[] { block, new PlcLibElementVersionId(Guid.NewGuid()), "Motor" });
+
+                Assert.Equal(copied, log.Contains("Delete"));
+            }
         }
     }
 }

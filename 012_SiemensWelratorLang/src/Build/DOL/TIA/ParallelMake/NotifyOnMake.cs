@@ -86,10 +86,9 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake
       MakeState makeState = overallCompileResult ? MakeState.CompileSuccessful : MakeState.CompileFailed;
       var argument = new FinishedCompileArguments(m_MakeContext, makeState, compiledBlocks.Select(b => b.IECPLObject.CoreObject).ToList(), isFinalPhase);
 
-      // Reverse works in place, so observers hear about the finish in the opposite of their set
-      // order. Each later call flips the stored order again.
-      m_CompileEventObserver.Reverse();
-      foreach (var observer in m_CompileEventObserver)
+      // Observers hear about the finish in the opposite of their set order; the stored order
+      // stays as it is for later notifications.
+      foreach (var observer in Enumerable.Reverse(m_CompileEventObserver))
       {
         observer.OnCompileFinished(argument);
       }

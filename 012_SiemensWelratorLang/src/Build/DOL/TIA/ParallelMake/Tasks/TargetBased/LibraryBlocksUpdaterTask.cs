@@ -172,18 +172,11 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased
             var linkedCoreObject = libElement.GetLinkedObject(CoreObject.IsDerivedFrom);
             ICoreObject[] channelInfos = null;
 
-            // remove the plc source element from the program structure as we want to update it
             var failSafe = libElement.TryGetAttributeSet<IFailSafe>();
             var isFailSafe = (failSafe != null) && failSafe.IsFailSafe;
-            // Non-fail-safe elements are deleted before copying so the copy can take their place;
-            // fail-safe ones stay until the copy succeeds because their F-channel links must be
+            // Elements stay until the copy succeeds; the F-channel links of fail-safe ones must be
             // moved over.
-            if (!isFailSafe)
-            {
-                libElement.Delete();
-                libElement = null;
-            }
-            else
+            if (isFailSafe)
             {
                 channelInfos = libElement.GetLinkedObjects("ChannelFunctionBlockToFChannelInfos").ToArray();
             }
@@ -194,10 +187,10 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased
             // The copy may fail or return the same object; then nothing else changes.
             if (copiedPlcLibElement != null && copiedPlcLibElement.CoreObject != libElement)
             {
+                // remove the plc source element from the program structure as its copy replaces it
+                libElement.Delete();
                 if (isFailSafe)
                 {
-                    // Deletion happens only now, after the links to move were read earlier.
-                    libElement.Delete();
                     foreach (var channelInfo in channelInfos)
                     {
                         copiedPlcLibElement.CoreObject.AddLink("ChannelFunctionBlockToFChannelInfos", channelInfo);

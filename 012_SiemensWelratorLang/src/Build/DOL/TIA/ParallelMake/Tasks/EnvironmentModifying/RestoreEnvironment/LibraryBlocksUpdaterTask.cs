@@ -193,8 +193,8 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModi
         /// </summary>
         private void UpdateLibElement(ICoreObject libElement, PlcLibElementVersionId versionId, string partName)
         {
-            // Name, type, number and proxy link are read first because a non-fail-safe element is
-            // deleted before the copy is made.
+            // Name, type, number and proxy link are read first because the element is deleted once
+            // its copy is made.
             string libElementName = libElement.GetName();
             IGeneralBlockSourceData blockSourceData = libElement.GetAttributeSet<IGeneralBlockSourceData>();
             BlockClass blockType = blockSourceData.BlockType.ToBlockClass();
@@ -204,34 +204,27 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModi
             ICoreObject[] linkedLinkInfos = null;
             IFailSafe failSafe = libElement.TryGetAttributeSet<IFailSafe>();
             bool isFailSafe = failSafe != null && failSafe.IsFailSafe;
-            // Non-fail-safe blocks are deleted before the copy so the copy can take their place.
-            // Fail-safe blocks are kept until the copy exists, and their F-channel info links are
-            // saved so they can be moved across.
-            if (!isFailSafe)
-            {
-                libElement.Delete();
-                libElement = null;
-            }
-            else
+            // Blocks are kept until the copy exists, and the F-channel info links of fail-safe
+            // blocks are saved so they can be moved across.
+            if (isFailSafe)
             {
                 linkedLinkInfos = libElement.GetLinkedObjects("ChannelFunctionBlockToFChannelInfos", GetLinkedObjectsFlags.RelationSideB).ToArray();
             }
 
             LookupCriteria lookupCriteria = new LookupExactVersion(versionId).WithConcretePartName(partName);
 
-            // If the copy fails or returns null, a non-fail-safe block is already gone and is not
-            // restored, while a fail-safe block stays as it was.
+            // If the copy fails or returns null, the block stays as it was.
             IIECPLObject objectToBeUpdated = LibAccess.CopyToPlc(lookupCriteria, LookupOption.AllowAutoUpdate)?.ConcretePart;
 
             // A copy that resolves to the same object as the old element is not treated as a
             // replacement.
             if (objectToBeUpdated != null && objectToBeUpdated.CoreObject != libElement)
             {
+                libElement.Delete();
                 // Fail-safe blocks skip the symbol check; only their channel info links are
                 // carried over to the new block.
                 if (isFailSafe)
                 {
-                    libElement.Delete();
                     foreach (var linkedLinkInfo in linkedLinkInfos)
                     {
                         objectToBeUpdated.CoreObject.AddLink("ChannelFunctionBlockToFChannelInfos", linkedLinkInfo);
