@@ -147,6 +147,24 @@ namespace Tests
         }
 
         [Fact]
+        public void DocumentImportTakesAFunctionBlockIntoTheProgramBlocksFolderButNoDataType()
+        {
+            var folder = Recorder.Of<Siemens.Automation.ObjectFrame.ICoreObject>(new System.Collections.Hashtable
+            {
+                ["GetObjectType"] = Recorder.Of<Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo>(new System.Collections.Hashtable { ["get_Id"] = Siemens.Automation.DomainModel.FolderData.TypeId }),
+                ["get_Subtype"] = "ProgramBlocksFolder",
+            });
+            void Validate(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass type) =>
+                typeof(Siemens.Welrator.Lang.Documents.DOL.ImportStrategy.IECPLObjectImportStrategy).GetMethod("ValidateTargetFolderForImport", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(new Siemens.Welrator.Lang.Documents.DOL.ImportStrategy.CodeBlockImportStrategy(folder, Recorder.Of<Siemens.Welrator.Lang.BlockInterface.DOLInternal.DbeImport.IBlockInformation>(
+                        new System.Collections.Hashtable { ["get_BlockType"] = type }), null, null, "Motor.scl"), new object[] { folder });
+
+            Validate(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FunctionBlock);
+            Assert.IsType<NotSupportedException>(Assert.Throws<System.Reflection.TargetInvocationException>(
+                () => Validate(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.UserDataType)).InnerException);
+        }
+
+        [Fact]
         public void TranslationsInCulturesTheProjectDoesNotUseAreKeptOnUpdateAndRefusedWithoutAnUpdate()
         {
             string path = Document("Motor", c_Source, c_Resource);

@@ -515,7 +515,7 @@ namespace Siemens.Welrator.Lang.Documents.DOL.ImportStrategy
             }
             var folderType = targetFolder.GetCoreSubtype();
             var blockType = BlockInformation.BlockType;
-            var isCodeBlock = blockType == BlockClass.FunctionBlock;
+            var isDataType = blockType == BlockClass.UserDataType;
             var isDataBlock = blockType == BlockClass.FaultHandlingBlock ||
                               blockType == BlockClass.ProcessInterrupt ||
                              blockType == BlockClass.TechnologyData ||
@@ -525,10 +525,10 @@ namespace Siemens.Welrator.Lang.Documents.DOL.ImportStrategy
             var isBlocksFolder = folderType == "ProgramBlocksFolder" ||
                                   folderType == "ProgramResourcesFolder" ||
                                   folderType == "ProgramBlocksFolder.Subfolder";
-            // Blocks flagged as code must go into a data type folder, and those flagged as data
-            // must go into a blocks folder. Any other block type is accepted in any folder. A
-            // mismatch throws instead of logging.
-            if (isCodeBlock && !isDatatypeFolder || isDataBlock && !isBlocksFolder)
+            // Data types must go into a data type folder, and blocks flagged as data must go into
+            // a blocks folder. Any other block type is accepted in any folder. A mismatch throws
+            // instead of logging.
+            if (isDataType && !isDatatypeFolder || isDataBlock && !isBlocksFolder)
             {
                 throw EngineeringExceptionFactory.NotSupportedException(
                                             "FeedbackOpenness", "Openness_Fbk_BlockNotSupportedUnderSpecifiedFolder",
