@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+using Siemens.Welrator.PlcLanguages.FingerprintService;
+using Siemens.Welrator.PlcLanguages.FingerprintService.Serialization;
+using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Start;
 using Xunit;
 
@@ -58,6 +61,22 @@ namespace Tests
             // (no compile unit: the hash of no data); an FB without supervisions: the hash of no data.
             Assert.StartsWith("Motor: ProgramCodeWithOutComments E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855, Comments E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855, Supervision E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855",
                 Host.Run("block-fingerprint", "FB1=Motor", "fingerprints:ProgramCodeWithOutComments+Comments+Supervision"));
+        }
+
+        [Fact]
+        public void SavedFingerprintsComeBackWithTheirProductAndProviderVersions()
+        {
+            var stream = new System.IO.MemoryStream();
+            DatabaseXmlSerializer.SerializeToStream(stream, new[]
+            {
+                new FingerprintData(new FingerprintId("General"), "V17", "2.1") { DataVersion = 3 },
+                new FingerprintData(new FingerprintId("Interface"), "V17") { DataVersion = 3 },
+                new FingerprintData(new FingerprintId("Code")) { DataVersion = 3 },
+            });
+            stream.Position = 0;
+
+            Assert.Equal(new[] { "V17|2.1", "V17|", "|" },
+                DatabaseXmlSerializer.DeserializeFromStream(stream).Select(data => data.ProductVersion + "|" + data.ProviderVersion));
         }
 
         [Fact]

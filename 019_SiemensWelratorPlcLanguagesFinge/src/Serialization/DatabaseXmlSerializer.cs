@@ -171,7 +171,9 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.Serialization
 					new XElement(s_XNameFingerprintElement,
 								 new XAttribute(s_XNameIdAttribute, tmpFingerprintData.Id.SerializableId),
 								 new XAttribute(s_XNameDataVersionAttribute, tmpFingerprintData.DataVersion),
-								 new XAttribute(s_XNameValidStateAttribute, ValidStateAttributeValue(tmpFingerprintData)));
+								 new XAttribute(s_XNameValidStateAttribute, ValidStateAttributeValue(tmpFingerprintData)),
+								 tmpFingerprintData.ProductVersion == null && tmpFingerprintData.ProviderVersion == null ? null
+									 : new XAttribute(s_XNameProductVersionAttribute, tmpFingerprintData.ProductVersion + ";" + tmpFingerprintData.ProviderVersion));
 				// Only valid fingerprints store raw data and fragments, so invalid or disabled
 				// ones come back from reading without data.
 				if (tmpFingerprintData.ValidState == ValidityState.Valid)
