@@ -234,7 +234,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.Tables
             }), ConvertersByTypes);
             MakeCastTableEntry(TypeClass.LWord, TypeClass.LDT, new ConvertiblePairFactory(delegate(IIdentInfo identInfo, IIdentFactoryExtensions identFactoryEx)
             {
-                return new ConvertCanFailPair(NewContainer(identInfo, identFactoryEx), TypeClass.LInt, TypeClass.ULInt);
+                return new ConvertCanFailPair(NewContainer(identInfo, identFactoryEx), TypeClass.ULInt, TypeClass.LInt);
             }), ConvertersByTypes);
             MakeCastTableEntry(TypeClass.DWord, TypeClass.LReal, new ConvertiblePairFactory(delegate(IIdentInfo identInfo, IIdentFactoryExtensions identFactoryEx)
             {
@@ -341,7 +341,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.Tables
             }), ConvertersByTypes);
             MakeCastTableEntry(TypeClass.LDT, TypeClass.LWord, new ConvertiblePairFactory(delegate(IIdentInfo identInfo, IIdentFactoryExtensions identFactoryEx)
             {
-                return new ConvertCanFailPair(NewContainer(identInfo, identFactoryEx), TypeClass.ULInt, TypeClass.LInt);
+                return new ConvertCanFailPair(NewContainer(identInfo, identFactoryEx), TypeClass.LInt, TypeClass.ULInt);
             }), ConvertersByTypes);
 
             // Add would throw ArgumentException on an existing key. So an existing BCD32 row is
