@@ -349,7 +349,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 				{
 					// The wire is preferred as the error location. The part's UId is used only for
 					// a connection without a wire.
-					NetCheckErrorLogger.GenerateError(con.Wire?.UId ?? con.Part.UId, BlockLogicError.FldTabToOrInPowerline);
+					NetCheckErrorLogger.GenerateError(con.Wire?.UId ?? con.Part.UId, BlockLogicError.FLD_INVALID_CONNECTION_KIND, con.Wire?.UId.ToString(), con.Part.UId.ToString(), con.XMLKey);
 				}
 			}
 		}
