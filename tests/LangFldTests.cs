@@ -248,5 +248,51 @@ namespace Tests
             Assert.False(((Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.Current.Interface.IUpdateDataCurrent)net).UpdateData());
             Assert.Equal(Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface.ErrorKind.CompareTextDeprecated, Assert.Single(feedback.GetLoggedErrors()).ErrorKind);
         }
+
+        [Fact]
+        public void AConnectionWiredOtherwiseThanItsPinAllowsIsReportedAsAnInvalidConnectionKind()
+        {
+            // A part's connection wired part to part where its pin allows no wiring, in a net without other errors.
+            var errors = new System.Collections.Generic.List<object>();
+            var partAnswers = new System.Collections.Hashtable { { "get_UId", 3 },
+                { "get_AccessHelper", Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartAccessHelper>(new System.Collections.Hashtable { { "get_ConnectionsCount", 1 } }) } };
+            var part = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPart>(partAnswers);
+            var wire = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDWire>(new System.Collections.Hashtable { { "get_UId", 7 },
+                { "GetPartConnections", new Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnection[0] } });
+            var con = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnection>(new System.Collections.Hashtable { { "get_Part", part }, { "get_Wire", wire },
+                { "get_XMLKey", "in" }, { "get_ConnectedWiringKind", Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.PartConnectedWiringKind.ThisPartToPart } });
+            partAnswers["get_Connections"] = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists.IFLDDictionary<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnectionInternalUId,
+                Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnection>>(new System.Collections.Hashtable { { "get_Values", new[] { con } } });
+            var net = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDNet>(new System.Collections.Hashtable {
+                { "get_Parts", Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists.IFLDDictionary<int, Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPart>>(new System.Collections.Hashtable { { "get_Values", new[] { part } } }) } });
+
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var check = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FldNetCheck));
+            typeof(Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FldNetCheck).GetField("<Net>k__BackingField", flags).SetValue(check, net);
+            typeof(Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.NetCheckBase).GetField("m_NetCheckErrorLogger", flags).SetValue(check,
+                Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.ErrorLogger.INetCheckErrorLogger>(new System.Collections.Hashtable {
+                    { "GenerateError", new Func<object[], object>(a => { errors.Add(a[1]); return null; }) } }));
+            typeof(Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FldNetCheck).GetMethod("CheckConnectionKindInNet", flags).Invoke(check, null);
+
+            Assert.Equal(Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.FLD_INVALID_CONNECTION_KIND, Assert.Single(errors));
+        }
+
+        [Fact]
+        public void AnAbcBoxCalculatesTheRloOfEachOperationItSaysItCan()
+        {
+            // A box whose ENO is neither disabled nor wired asks for the RLO of each operation that CanCalculateRlo accepts.
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+            var gate = typeof(Siemens.Welrator.Lang.FLDiagram.DOL.Gates.ABCOutGate);
+            var calculator = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo.IPartStatusCalculator>(new System.Collections.Hashtable());
+            var operand = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo.IConvertibleOperand>(new System.Collections.Hashtable());
+            foreach (Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator op in Enum.GetValues(typeof(Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)))
+            {
+                if ((bool)gate.GetMethod("CanCalculateRlo", flags).Invoke(null, new object[] { op }))
+                {
+                    Assert.Null(Record.Exception(() => gate.GetMethod("CalculateRlo", flags).Invoke(null, new object[] { calculator, op, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.String,
+                        Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.String, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Int, operand, operand, operand, operand })));
+                }
+            }
+        }
     }
 }

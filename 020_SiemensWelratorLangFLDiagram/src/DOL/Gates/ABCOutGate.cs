@@ -170,6 +170,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
           return statusCalculator.CalculateStrInsert(destType, outValue, aValue, bValue, fixedType, cValue);
         case PlusOperator.Limit:
           return statusCalculator.CalculateLimit(srcType, aValue, bValue, cValue);
+        case PlusOperator.StrWithin:
+        case PlusOperator.StrAddBerg:
+          // No status calculation stands for these; the part gets no calculated RLO, as with ENO.
+          return null;
         default:
           throw new PlusGeneratorException($"Unable to calculate RLO for '{operation}'.");
       }
