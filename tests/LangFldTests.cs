@@ -294,5 +294,119 @@ namespace Tests
                 }
             }
         }
+        }
+
+        [Fact]
+        public void SwappingACompareOperandsTurnsLessIntoGreaterAndKeepsEqualAndNotEqual()
+        {
+            foreach (var pair in new[] { new[] { Siemens.Welrator.PlcLanguages.PLInterface.Condition.CC_LT, Siemens.Welrator.PlcLanguages.PLInterface.Condition.CC_GT },
+                new[] { Siemens.Welrator.PlcLanguages.PLInterface.Condition.CC_EQ, Siemens.Welrator.PlcLanguages.PLInterface.Condition.CC_EQ },
+                new[] { Siemens.Welrator.PlcLanguages.PLInterface.Condition.CC_NE, Siemens.Welrator.PlcLanguages.PLInterface.Condition.CC_NE } })
+            {
+                Assert.Equal(pair[1], Siemens.Welrator.Lang.FLDiagram.DOL.Gates.PreGates.CompareBaseGate.GetOppositeRelation(pair[0], false));
+            }
+        }
+
+        static Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDNode TimerSon(Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal gateType,
+            Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.FamilyType family, Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDNode right) =>
+            Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDNode>(new System.Collections.Hashtable { ["get_GateType"] = gateType, ["get_FamilyType"] = family, ["get_Right"] = right });
+
+        [Fact]
+        public void ATimersResetInputThatIsNoSignalIsRefused()
+        {
+            // A timer box's sons: IN, PT, then R; R of a TONR takes a signal, R of a TON must stay open (Nop). A move box at R is neither.
+            var gt = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.Move;
+            var reset = TimerSon(gt, Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.FamilyType.Move, null);
+            var pt = TimerSon(Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.Contact, Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.FamilyType.Contact, reset);
+            var timer = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDNode>(new System.Collections.Hashtable
+                { ["get_First"] = TimerSon(Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal.Contact, Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.FamilyType.Contact, pt) });
+            var family = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDFamily>(new System.Collections.Hashtable());
+            foreach (var gate in new Siemens.Welrator.Lang.FLDiagram.DOL.Gates.TimerGates.IECTimerGate[] { new Siemens.Welrator.Lang.FLDiagram.DOL.Gates.TimerGates.TONRTimerGate(family, gt),
+                new Siemens.Welrator.Lang.FLDiagram.DOL.Gates.TimerGates.TONTimerGate(family, gt) })
+            {
+                object[] args = { timer, null, gt, null };
+                var error = (Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator.ErrorMessage)typeof(Siemens.Welrator.Lang.FLDiagram.DOL.Gates.TimerGates.IECTimerGate)
+                    .GetMethod("CheckSons", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(gate, args);
+                Assert.Equal(gate is Siemens.Welrator.Lang.FLDiagram.DOL.Gates.TimerGates.TONRTimerGate ? 33 : 53, error?.ErrorNumber);
+            }
+        }
+
+        static Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.FactoryForIdentsEOMDependency IdentFactoryDependency(System.Collections.IDictionary answers) =>
+            new Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.FactoryForIdentsEOMDependency(
+                Recorder.Of<Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager>(answers),
+                Recorder.Of<Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory.IBlockInterfaceInfoContainerCreation>(answers),
+                Recorder.Of<Siemens.Welrator.PlcLanguages.PLInternal.VELVOTROLibraryServiceInternal>(answers), default,
+                Recorder.Of<Siemens.Welrator.PlcLanguages.BlockLogic.ICodeBlock>(answers), () => null,
+                type => Recorder.Of<Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType>(answers),
+                Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory.IFactoryForIdentDataEOM>(answers),
+                () => Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Parser.IParserAccess>(answers), default,
+                () => Recorder.Of<Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.IIdentInfo>(answers));
+
+        [Fact]
+        public void AnIndexedIdentWhoseTextIsNoOperandIsDeletedWithTheError()
+        {
+            // An ident with index idents is read again from its display text as a plain operand; where that fails, the ident leaves the result.
+            var log = new System.Collections.Generic.List<string>();
+            var result = new Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.IdentFactoryResult
+            {
+                ErrorKind = Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory.ErrorKindIdentData.NoError,
+                Ident = (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)new Recorder(typeof(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent), log, new System.Collections.Hashtable
+                    { ["get_IdentState"] = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.ContainsIndexIdents, ["Display"] = "\"Data\".values[#i]", ["get_RefId"] = -1 }).GetTransparentProxy()
+            };
+            var factory = new Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Impl.FactoryForIdentEOMBase(IdentFactoryDependency(new System.Collections.Hashtable { ["Operand"] = false }), (data, location) => null);
+            typeof(Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Impl.FactoryForIdentEOMBase).GetMethod("CheckIndexIdentsCanBeUsedAsIndex",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(factory, new object[] { result, null });
+
+            Assert.Equal(Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory.ErrorKindIdentData.IndexIdentTypeCanNotBeUsed, result.ErrorKind);
+            Assert.Null(result.Ident);
+            Assert.Contains("DeleteReference", log);
+        }
+
+        [Fact]
+        public void AnAbsoluteLocalVariableIsAccessedInTheLocalArea()
+        {
+            // A local given by bit offset and type alone lies in the block's local data: the area the ident manager's interface factory reads as local (PMA).
+            object area = null;
+            var answers = new System.Collections.Hashtable { ["CreateInterfaceAccess"] = new Func<object[], object>(args => { area = args[3]; return null; }),
+                ["get_TypeClass"] = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Int, ["WidthFromType"] = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.Word };
+            var local = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.ILocalDataEOM>(new System.Collections.Hashtable
+                { ["get_SymbolPath"] = new Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.ISymbolPathData[0], ["get_BitOffset"] = (uint?)16, ["get_Type"] = "Int" });
+            var result = new Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.IdentFactoryResult
+                { ErrorKind = Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory.ErrorKindIdentData.NoError, IdentDataSource = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.IIdentDataEOM>(new System.Collections.Hashtable { ["get_LocalVariable"] = local }) };
+
+            new Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Impl.FactoryForLocalIdentEOM(IdentFactoryDependency(answers), (data, location) => null).TryCreateLocalVariable(result, null);
+
+            Assert.True(result.Success);
+            Assert.Equal(Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea.PMA, area);
+        }
+
+        [Fact]
+        public void LadToFbdFeedsTheInputsOfALongOperandWireThroughAOneArmAndWhoseInputTakesTheOperand()
+        {
+            var reference = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDReference>(new System.Collections.Hashtable());
+            var connections = new System.Collections.Generic.List<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDWireConnection> { reference,
+                Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnection>(new System.Collections.Hashtable()),
+                Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnection>(new System.Collections.Hashtable()) };
+            var wire = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDWire>(new System.Collections.Hashtable { ["get_ConnectionCount"] = connections.Count,
+                ["get_Connections"] = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists.IFLDList<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDWireConnection>>(new System.Collections.Hashtable
+                    { ["get_Count"] = connections.Count, ["get_Item"] = new Func<object[], object>(args => connections[(int)args[0]]),
+                      ["set_Item"] = new Func<object[], object>(args => { connections[(int)args[0]] = (Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDWireConnection)args[1]; return null; }) }) });
+            var andOut = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnection>(new System.Collections.Hashtable());
+            var andIn = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnection>(new System.Collections.Hashtable());
+            var and = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPart>(new System.Collections.Hashtable { ["SetConnection"] = new Func<object[], object>(args =>
+                ((Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnectionInternalUId)args[0]).Name == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.Out ? andOut : andIn) });
+            var added = new System.Collections.Generic.List<object>();
+            var newWire = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDWire>(new System.Collections.Hashtable { ["AddConnection"] = new Func<object[], object>(args => { added.Add(args[0]); return null; }) });
+            var net = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDNet>(new System.Collections.Hashtable { ["get_CompileUnit"] = null,
+                ["get_Values"] = new[] { wire }, ["CreatePartForBooleanLogic"] = and, ["CreateWire"] = newWire });
+
+            var convert = new Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.LADClassicToFBDClassic.LADClassicToFBDClassicLanguageConvert(net);
+            convert.GetType().GetMethod("AddMissingOneArmANDForLongOperandWires", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(convert, null);
+
+            Assert.Same(andOut, connections[0]);
+            Assert.Equal(2, added.Count);
+            Assert.Same(reference, added[0]);
+            Assert.Same(andIn, added[1]);
+        }
     }
 }

@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.PreGates
 
         /// <summary>
         /// With bNegated set, the input comes back unchanged; without it, LT and GT swap and LE and
-        /// GE swap.
+        /// GE swap, while EQ and NE stay.
         /// </summary>
         public static Siemens.Welrator.PlcLanguages.PLInterface.Condition GetOppositeRelation(Siemens.Welrator.PlcLanguages.PLInterface.Condition inRelation, bool bNegated)
         {
@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.PreGates
                     localRelation = bNegated ? PLInterface.Condition.CC_GT : PLInterface.Condition.CC_LT;
                     break;
                 case PLInterface.Condition.CC_EQ:
-                    localRelation = bNegated ? PLInterface.Condition.CC_EQ : PLInterface.Condition.CC_NE;
+                    localRelation = PLInterface.Condition.CC_EQ;
                     break;
                 case PLInterface.Condition.CC_LE:
                     localRelation = bNegated ? PLInterface.Condition.CC_LE : PLInterface.Condition.CC_GE;
@@ -86,7 +86,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.PreGates
                     localRelation = bNegated ? PLInterface.Condition.CC_GE : PLInterface.Condition.CC_LE;
                     break;
                 case PLInterface.Condition.CC_NE:
-                    localRelation = bNegated ? PLInterface.Condition.CC_NE : PLInterface.Condition.CC_EQ;
+                    localRelation = PLInterface.Condition.CC_NE;
                     break;
             }
 

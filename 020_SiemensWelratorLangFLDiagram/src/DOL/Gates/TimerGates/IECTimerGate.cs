@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.TimerGates
                 // for compatibility, another gate; every other son must be a Contact.
                 if (cnt == 2)
                 {
-                    CheckSon2(errorMessage, son.GateType, son);
+                    CheckSon2(ref errorMessage, son.GateType, son);
                 }
                 else
                 {
@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.TimerGates
         /// second son must be a Nop
         /// </summary>
         protected virtual void CheckSon2(
-            ErrorMessage errorMessage, GateTypeInternal gt, IFLDNode son)
+            ref ErrorMessage errorMessage, GateTypeInternal gt, IFLDNode son)
         {
             if (son.GateType != GateTypeInternal.Nop)
                 errorMessage = new ErrorMessage(

@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.TimerGates
         /// <param name="errorMessage">the error message reference</param>
         /// <param name="gt">gatetype of the gate</param>
         /// <param name="son">top node of the subexpression</param>
-        protected override void CheckSon2(ErrorMessage errorMessage, GateTypeInternal gt, IFLDNode son)
+        protected override void CheckSon2(ref ErrorMessage errorMessage, GateTypeInternal gt, IFLDNode son)
         {
             if(!son.IsSetBoxNodeOrLeaf())
             {

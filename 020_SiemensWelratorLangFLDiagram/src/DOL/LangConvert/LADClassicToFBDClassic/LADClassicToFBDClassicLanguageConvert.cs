@@ -40,16 +40,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.LADClassicToFBDClassic
          foreach (IFLDWire wire in onlyOperandWires)
          {
             IFLDPart and = NetBuilder.CreatePartForBooleanLogic(null, GateTypeInternal.A, 1);
+            IFLDWireConnection reference = wire.Connections[0];
 
             // connect the filling element to the left wire  
             UpdateConnection(wire, 0, and, cPidOut);
 
             // 2. create new Wire
             IFLDWire newWire = NetBuilder.CreateWire();
-            // The reference is moved onto the new wire before the AND output replaces connection 0
-            // of the old wire, so the operand ends up feeding the AND input.
-            wire.Connections[0].Wire = newWire;
-            newWire.WireBuilder.AddConnection(wire.Connections[0]);
+            // The reference, kept before the AND output replaced connection 0 of the old wire, is
+            // moved onto the new wire, so the operand ends up feeding the AND input.
+            reference.Wire = newWire;
+            newWire.WireBuilder.AddConnection(reference);
             newWire.WireBuilder.AddConnection(and.SetConnection(cPidIn1, newWire));
          }
 

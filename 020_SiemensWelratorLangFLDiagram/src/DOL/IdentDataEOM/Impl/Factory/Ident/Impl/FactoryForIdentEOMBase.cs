@@ -203,8 +203,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
       //Only index operand can be used.
       var operand = result.Ident.Display();
 
-      // The indexed ident is removed before re-parsing so its reference does not linger if parsing
-      // fails.
+      // An indexed ident already in error is removed before re-parsing, one that fails to parse
+      // below once its error is set, so its reference does not linger.
       DeleteIdentOnError(result, location);
 
       //Look if there is an operand.
@@ -215,6 +215,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
       else
       {
         result.ErrorKind = ErrorKindIdentData.IndexIdentTypeCanNotBeUsed;
+        DeleteIdentOnError(result, location);
       }
     }
 

@@ -215,13 +215,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
 
                if (result.Success)
                {
-                  // Absolute local access is always created in the Input parameter area.
+                  // Absolute local access is always created in the local data area (PMA).
                   result.Ident = this.IdentManager.IdentFactory.CreateInterfaceAccess
                      (
                      location,
                      localData.BitOffset.Value,
                      width,
-                     Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea.Input
+                     Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea.PMA
                      );
                }
             }
