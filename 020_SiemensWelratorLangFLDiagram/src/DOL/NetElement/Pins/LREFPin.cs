@@ -230,13 +230,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Pins
                     m_Card = !m_Instruction.NeedsInstance() || paramInfo.Section == Section.SectionLocal && GetPlusExpandUtilities(m_Instruction).IsStruct(paramInfo.Type.TypeClass) || paramInfo.Type.TypeClass == TypeClass.Chan || paramInfo.Type.TypeClass == TypeClass.Block || paramInfo.Type.TypeClass == TypeClass.Generic
                         ? Cardinality.ExactOne
                         : Cardinality.OneOrMany;
-                    // Optional parameters are always given ExactOne, overriding the first choice;
-                    // otherwise ExactOne becomes ZeroOrOne and OneOrMany becomes ZeroOrMany.
+                    // Optional parameters may stay unconnected: ExactOne becomes ZeroOrOne and
+                    // OneOrMany becomes ZeroOrMany; mandatory ones keep the first choice.
                     if ((paramInfo.InterfaceFlags & LibraryParameterInfoFlags.Optional) == LibraryParameterInfoFlags.Optional)
-                    {
-                        m_Card = Cardinality.ExactOne;
-                    }
-                    else
                     {
                         switch (m_Card)
                         {
@@ -250,7 +246,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Pins
                     }
                     // A template cardinality widens the result by one step: ExactOne becomes
                     // OneOrMany, ZeroOrOne becomes ZeroOrMany. So an optional parameter with a
-                    // template cardinality ends as OneOrMany.
+                    // template cardinality ends as ZeroOrMany.
                     if (!string.IsNullOrWhiteSpace(paramInfo.TemplateReferenceCardinality))
                     {
                         switch (m_Card)
