@@ -215,8 +215,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.GateMapper
         }
 
         /// <summary>
-        /// Returns null for a null gate. The gate must be a Gate with a non-null internal gate,
-        /// because PLCArray and the hardcoded pins are read through unguarded casts.
+        /// Returns null for a null gate. PLCArray and the hardcoded pins stay null for a gate of
+        /// another class or one without an internal gate.
         /// </summary>
         public PInterface.IFLDInternalGate GetInternalGateFromGate(DGI.IFLDGate gate)
         {
@@ -234,9 +234,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.GateMapper
                     GateOnlyParameters = GetGateOnlyParameters(gate.GateOnlyParameters, internalFamily),
                     MappedParameters = GetMappedParameters(gate.MappedParameters, internalFamily),
                     GateClassName = gate.GetType().Name,
-                    PLCArray = ((D.Gates.Gate)gate).FLDInternalGate.PLCArray,
-                    HardcodedLineInPin = GetHardcodedLineInPin(((D.Gates.Gate)gate).HardcodedLinePin),
-                    HardcodedLineOutPin = GetHardcodedLineOutPin(((D.Gates.Gate)gate).HardcodedLinePin),
+                    PLCArray = (gate as D.Gates.Gate)?.FLDInternalGate?.PLCArray,
+                    HardcodedLineInPin = GetHardcodedLineInPin((gate as D.Gates.Gate)?.HardcodedLinePin),
+                    HardcodedLineOutPin = GetHardcodedLineOutPin((gate as D.Gates.Gate)?.HardcodedLinePin),
                     PlusCompileOutPin = gate.PlusCompileOutPin()?.ToString(),
                     PlusCompilePin = gate.PlusCompilePin()?.ToString(),
                 };
