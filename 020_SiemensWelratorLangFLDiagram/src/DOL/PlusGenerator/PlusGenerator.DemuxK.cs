@@ -267,7 +267,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 			{
 				// The default case is generated when either a default output or noCon is wired,
 				// even if only noCon is present.
-				var defaultStatement = fragment2.GeneratesWithCondition(Condition.UNEQUAL, TypeClass.UINT, PlusOperator.L_T, kCon, convertIdent.ToReference(kCon.GetLanguageElementId()));
+				var defaultStatement = fragment2.GeneratesWithCondition(Condition.GREATER, TypeClass.UINT, PlusOperator.L_T, kCon, convertIdent.ToReference(kCon.GetLanguageElementId()));
 				fragment2.GenerateConstantOperand(kCon, defaultStatement, 1, cardinality - 1, TypeClass.UINT, OperandWidth.WORD);
 				defaultStatement.AddEndLifetime(defaultStatement.Operands[1].Operand);
 			}
