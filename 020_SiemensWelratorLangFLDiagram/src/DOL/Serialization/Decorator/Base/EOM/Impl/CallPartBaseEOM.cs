@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.EOM.I
         }
 
         /// <summary>
-        /// The references are flushed before being dropped; after this CallPartData is null, so a
+        /// The references are purged before being dropped; after this CallPartData is null, so a
         /// later Add or Flush on this object fails.
         /// </summary>
         protected override bool Purge()
@@ -108,13 +108,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.EOM.I
 
             if (CalleeReference != null)
             {
-                success = success && ((IFlushDataEOM)CalleeReference).FlushData();
+                success = success && ((IPurgeDataEOM)CalleeReference).Purge();
                 CalleeReference = null;
             }
 
             if (InstanceReference != null)
             {
-                success = success && ((IFlushDataEOM)InstanceReference).FlushData();
+                success = success && ((IPurgeDataEOM)InstanceReference).Purge();
                 InstanceReference = null;
             }
 

@@ -143,22 +143,20 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.I
         /// Purges all the data from the decorator. Data is not available after that anymore. Recommended
         /// to call this method after FlushData method.
         /// </summary>
-        /// <returns>True, if flushing was done succesfully.</returns>
+        /// <returns>True, if purging was done succesfully.</returns>
         protected override bool Purge()
         {
             bool worked = true;
             worked = worked && base.Purge();
             if (CalleeReference != null)
             {
-                // Purge flushes each reference a second time, so their data is written again
-                // before the references are dropped.
-                worked = worked && ((Interface.IFlushDataV14)this.CalleeReference).FlushData();
+                worked = worked && ((Interface.IPurgeDataV14)this.CalleeReference).Purge();
                 this.CalleeReference = null;
             }
 
             if (InstanceReference != null)
             {
-                worked = worked && ((Interface.IFlushDataV14)this.InstanceReference).FlushData();
+                worked = worked && ((Interface.IPurgeDataV14)this.InstanceReference).Purge();
                 this.InstanceReference = null;
             }
 

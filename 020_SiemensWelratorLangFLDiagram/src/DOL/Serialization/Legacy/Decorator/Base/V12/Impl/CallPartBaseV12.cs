@@ -87,12 +87,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.Decorator.Bas
 			// write into it. Swapping this with the later null assignment would throw.
 			if (CalleeReference != null)
 			{
-				purgeSuccess = purgeSuccess && ((IFlushDataV12)CalleeReference).FlushData();
+				purgeSuccess = purgeSuccess && ((IPurgeDataV12)CalleeReference).Purge();
 				CalleeReference = null;
 			}
 			if (InstanceReference != null)
 			{
-				purgeSuccess = purgeSuccess && ((IFlushDataV12)InstanceReference).FlushData();
+				purgeSuccess = purgeSuccess && ((IPurgeDataV12)InstanceReference).Purge();
 				InstanceReference = null;
 			}
 			m_CallPartData = null;
