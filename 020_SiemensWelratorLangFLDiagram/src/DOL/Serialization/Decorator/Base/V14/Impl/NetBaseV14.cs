@@ -472,41 +472,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.I
         #endregion
 
         /// <summary>
-        /// This runs the overridable UpdateData, then iterates the children again. The result is
-        /// false if any step failed.
+        /// This runs the overridable UpdateData, which already updates the children.
         /// </summary>
         bool IUpdateDataV14.UpdateData()
         {
             bool isOk = true;
             isOk &= UpdateData();
-            if (m_Labels != null)
-            {
-                foreach (IUpdateDataV14 label in m_Labels)
-                {
-                    isOk &= label.UpdateData();
-                }
-            }
-            if (m_References != null)
-            {
-                foreach (IUpdateDataV14 reference in m_References)
-                {
-                    isOk &= reference.UpdateData();
-                }
-            }
-            if (m_Parts != null)
-            {
-                foreach (IUpdateDataV14 part in m_Parts)
-                {
-                    isOk &= part.UpdateData();
-                }
-            }
-            if (m_Wires != null)
-            {
-                foreach (IUpdateDataV14 wire in m_Wires)
-                {
-                    isOk &= wire.UpdateData();
-                }
-            }
             return isOk;
         }
 
