@@ -294,7 +294,6 @@ namespace Tests
                 }
             }
         }
-        }
 
         [Fact]
         public void SwappingACompareOperandsTurnsLessIntoGreaterAndKeepsEqualAndNotEqual()
@@ -407,6 +406,88 @@ namespace Tests
             Assert.Equal(2, added.Count);
             Assert.Same(reference, added[0]);
             Assert.Same(andIn, added[1]);
+        }
+
+        [Fact]
+        public void AnLrefPinOfAnOptionalLibraryParameterMayStayUnconnectedAndOneOfAMandatoryParameterMayNot()
+        {
+            // An instruction that needs no instance starts the pin at ExactOne; only an optional parameter widens it.
+            Func<Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags, Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Cardinality> card = flags =>
+                new Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Pins.LREFPin(Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDPartConnectionInternalUId>(new System.Collections.Hashtable()),
+                    Recorder.Of<Siemens.Welrator.PlcLanguages.PLInterface.ILibraryParameterInfo>(new System.Collections.Hashtable { ["get_InterfaceFlags"] = flags }),
+                    Recorder.Of<Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInstruction>(new System.Collections.Hashtable { ["NeedsInstance"] = false })).Card;
+
+            Assert.Equal(Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Cardinality.ZeroOrOne, card(Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags.Optional));
+            Assert.Equal(Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Cardinality.ExactOne, card(Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags.Required));
+        }
+
+        [Fact]
+        public void AGateOfAnotherClassIsMappedToAnInternalGateWithoutTargetsOrLinePins()
+        {
+            var answers = new System.Collections.Hashtable();
+            var internalGate = new Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.GateMapper.GateToInternalGate(
+                Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Interfaces.IInternalFamilyLib>(answers))
+                .GetInternalGateFromGate(Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.IFLDGate>(answers));
+
+            Assert.Null(internalGate.PLCArray);
+            Assert.Null(internalGate.HardcodedLineInPin);
+            Assert.Null(internalGate.HardcodedLineOutPin);
+        }
+
+        [Fact]
+        public void PurgingACallPartReleasesItsReferencesWithoutWritingThemAgain()
+        {
+            // Each net is created with a call part holding an instance reference; its purge must write nothing more to the target.
+            var log = new System.Collections.Generic.List<string>();
+            var answers = new System.Collections.Hashtable { ["AddDisplayName"] = true };
+            var feedback = new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Implementation.ErrorFeedback(null);
+
+            var v14 = new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.Impl.NetBaseV14(() => (Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.V14.IExchangeNetV14)
+                new Recorder(typeof(Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.ExchangeInterface.V14.IExchangeNetV14), log, answers).GetTransparentProxy(), feedback, new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.Impl.FactoryV14());
+            v14.AddCallPart().AddInstanceReference().AddUId(7);
+            ((Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.Interface.ICreateExchangeToDecorateV14)v14).Create();
+            log.Clear();
+            Assert.True(((Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.Interface.IPurgeDataV14)v14).Purge());
+            Assert.Empty(log);
+
+            var v12 = new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.Decorator.Base.V12.Impl.NetBaseV12(() => (Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.ExchangeInterface.V12.IExchangeNetV12)
+                new Recorder(typeof(Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.ExchangeInterface.V12.IExchangeNetV12), log, answers).GetTransparentProxy(), feedback, new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.Decorator.Base.V12.Impl.FactoryV12());
+            v12.AddCallPart().AddInstanceReference().AddUId(7);
+            ((Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.Decorator.Base.V12.Interface.ICreateExchangeToDecorateV12)v12).Create();
+            log.Clear();
+            Assert.True(((Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.Decorator.Base.V12.Interface.IPurgeDataV12)v12).Purge());
+            Assert.Empty(log);
+
+            var eom = new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.EOM.Impl.NetBaseEOM(
+                (Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.EOM.FLDBaseEOM)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.RepairUIds.EOM.FLDRepairUIdEOM)),
+                () => (Siemens.Welrator.Lang.FLDiagram.DOL.EOM.Interfaces.ExchangeInterface.Exchange.IExchangeNetEOM)new Recorder(typeof(Siemens.Welrator.Lang.FLDiagram.DOL.EOM.Interfaces.ExchangeInterface.Exchange.IExchangeNetEOM), log, answers).GetTransparentProxy(),
+                feedback, new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.EOM.Impl.FactoryEOM());
+            eom.AddCallPart().AddInstanceReference().AddUId(7);
+            ((Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.EOM.Interface.ICreateExchangeToDecorateEOM)eom).Create();
+            log.Clear();
+            Assert.True(((Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.EOM.Interface.IPurgeDataEOM)eom).Purge());
+            Assert.Empty(log);
+        }
+
+        private sealed class CountingPartV14 : Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.Impl.PartBaseV14
+        {
+            public int Updates;
+
+            public CountingPartV14(Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.Impl.NetBaseV14 net) : base(net, () => null) { }
+
+            protected override bool UpdateData() => ++Updates > 0;
+        }
+
+        [Fact]
+        public void AV14NetUpdatesEachOfItsPartsOnce()
+        {
+            var net = new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.Impl.NetBaseV14(() => null,
+                new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Implementation.ErrorFeedback(null), new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.Impl.FactoryV14());
+            var part = new CountingPartV14(net);
+            ((System.Collections.IList)net.GetType().GetProperty("Parts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(net)).Add(part);
+
+            Assert.True(((Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.Interface.IUpdateDataV14)net).UpdateData());
+            Assert.Equal(1, part.Updates);
         }
     }
 }
