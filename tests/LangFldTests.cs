@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Siemens.Automation.CommonServices;
 using Start;
 using Xunit;
+using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 
 namespace Tests
 {
@@ -348,7 +349,6 @@ namespace Tests
             var log = new System.Collections.Generic.List<string>();
             var result = new Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.IdentFactoryResult
             {
-                ErrorKind = Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory.ErrorKindIdentData.NoError,
                 Ident = (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)new Recorder(typeof(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent), log, new System.Collections.Hashtable
                     { ["get_IdentState"] = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.ContainsIndexIdents, ["Display"] = "\"Data\".values[#i]", ["get_RefId"] = -1 }).GetTransparentProxy()
             };
@@ -371,7 +371,7 @@ namespace Tests
             var local = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.ILocalDataEOM>(new System.Collections.Hashtable
                 { ["get_SymbolPath"] = new Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.ISymbolPathData[0], ["get_BitOffset"] = (uint?)16, ["get_Type"] = "Int" });
             var result = new Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.IdentFactoryResult
-                { ErrorKind = Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory.ErrorKindIdentData.NoError, IdentDataSource = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.IIdentDataEOM>(new System.Collections.Hashtable { ["get_LocalVariable"] = local }) };
+                { IdentDataSource = Recorder.Of<Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.IIdentDataEOM>(new System.Collections.Hashtable { ["get_LocalVariable"] = local }) };
 
             new Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Impl.FactoryForLocalIdentEOM(IdentFactoryDependency(answers), (data, location) => null).TryCreateLocalVariable(result, null);
 
@@ -488,6 +488,23 @@ namespace Tests
 
             Assert.True(((Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.Interface.IUpdateDataV14)net).UpdateData());
             Assert.Equal(1, part.Updates);
+        }
+
+        [Fact]
+        public void AnLWordToLdtConversionGoesFromTheULIntReadingToTheLIntOfAnLdtAndBackTheOtherWay()
+        {
+            // As for LTime: the bit string is read as ULInt, an LDT is held as LInt.
+            var identInfo = Recorder.Of<Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.IIdentInfo>(new System.Collections.Hashtable());
+            var identFactory = Recorder.Of<Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.IIdentFactoryExtensions>(new System.Collections.Hashtable());
+            var table = Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.Tables.SCLICImplicitConvertTable.GetTable();
+            TypeClass[] Pair(TypeClass from, TypeClass to)
+            {
+                var pair = (Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConverters.ConvertiblePair)table[from][to](identInfo, identFactory);
+                return new[] { pair.SrcType, pair.DestType };
+            }
+
+            Assert.Equal(new[] { TypeClass.ULInt, TypeClass.LInt }, Pair(TypeClass.LWord, TypeClass.LDT));
+            Assert.Equal(new[] { TypeClass.LInt, TypeClass.ULInt }, Pair(TypeClass.LDT, TypeClass.LWord));
         }
     }
 }

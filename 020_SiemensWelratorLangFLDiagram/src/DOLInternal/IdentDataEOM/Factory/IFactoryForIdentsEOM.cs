@@ -90,8 +90,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
         SystemTypeFoundTypeHasWrongBlockType,
         SystemTypeFoundTypeHasWrongBlockNumber,
         ExpressionMissingBrivobexUId,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        NoError = 66,
+        // Members the PLC languages name that this copy lacked (NoError is Success; the others follow the last one).
+        NoError = Success,
         SystemReferenceBlockNumberIsMissing = 67,
         SystemReferenceBlockTypeIsMissing = 68,
         UserReferenceBlockNumberIsMissing = 69,

@@ -47,13 +47,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.Tables
 
         /// <summary>
         /// Dependency of the table that is built only to read which cells it has; its pairs are
-        /// never asked to generate.
+        /// never asked to generate, but some read the stateless ident info when they are made.
         /// </summary>
         private class CellsOnlyDependency : IConvertiblePairDependency
         {
             public IIdentInfo IdentInfo
             {
-                get { return null; }
+                get { return new Siemens.Welrator.PlcLanguages.BlockServices.Common.Util.IdentInfoAdapter(); }
             }
 
             public IIdentFactoryExtensions IdentFactoryExtensions
