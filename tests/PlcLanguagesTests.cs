@@ -208,6 +208,22 @@ namespace Tests
             Assert.Null(Record.Exception(() => suspend.Invoke(broker, new[] { node, coreObject })));
         }
 
+        [Fact]
+        public void ACodeBlockTellsAFunctionBlockFromAFunctionByItsBlockType()
+        {
+            var context = NewCoreObject().Context;
+            string TypeString(Siemens.Welrator.Lang.Model.Idents.BlockType blockType)
+            {
+                var coreObject = context.CreateObject(Siemens.Welrator.Lang.Model.Blocks.CodeBlockData.TypeId, null, new Siemens.Automation.ObjectFrame.CreateParams());
+                ((Siemens.Welrator.Lang.Model.Blocks.IGeneralBlockSourceData)coreObject.GetAttributeSet(typeof(Siemens.Welrator.Lang.Model.Blocks.IGeneralBlockSourceData))).BlockType = blockType;
+                object block = PartType("Ipi.Block+Factory").GetMethod("Create", new[] { typeof(Siemens.Automation.ObjectFrame.ICoreObject) }).Invoke(null, new object[] { coreObject });
+                return (string)block.GetType().GetProperty("BlockTypeString").GetValue(block);
+            }
+
+            Assert.Equal("FB", TypeString(Siemens.Welrator.Lang.Model.Idents.BlockType.FB));
+            Assert.Equal("FC", TypeString(Siemens.Welrator.Lang.Model.Idents.BlockType.FC));
+        }
+
         private static Siemens.Automation.ObjectFrame.ICoreObject NewCoreObject()
         {
             Host.Load();

@@ -35,10 +35,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
         {
             get
             {
-                // Only GlobalModule maps to GM; every other block class, including function
-                // blocks, is reported as FC.
-                if (BlockClass == BlockClass.GlobalModule)
-                    return IpiBlockType.GM.AsString();
+                // A function block maps to FB; every other block class is reported as FC.
+                if (BlockClass == BlockClass.FB)
+                    return IpiBlockType.FB.AsString();
                 else
                     return IpiBlockType.FC.AsString();
             }
