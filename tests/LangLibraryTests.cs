@@ -74,6 +74,38 @@ namespace Tests
         }
 
         [Fact]
+        public void DeviceUpdaterWalksADependencyReachedTwiceOnlyOnce()
+        {
+            // The updated version A depends on B and C, and B on C too.
+            var versions = new System.Collections.Generic.Dictionary<string, Siemens.Automation.CommonServices.Library.IVersionObject>();
+            var logs = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>>();
+            Siemens.Automation.CommonServices.Library.IVersionObject Version(string name, params string[] dependencies)
+            {
+                logs[name] = new System.Collections.Generic.List<string>();
+                return versions[name] = (Siemens.Automation.CommonServices.Library.IVersionObject)new Recorder(typeof(Siemens.Automation.CommonServices.Library.IVersionObject), logs[name],
+                    new System.Collections.Generic.Dictionary<string, object>
+                    {
+                        ["get_CoreObject"] = (Func<object[], object>)(args => versions[name]),
+                        ["GetDependencies"] = (Func<object[], object>)(args => System.Array.ConvertAll(dependencies, dependency => versions[dependency])),
+                        ["Equals"] = (Func<object[], object>)(args => ReferenceEquals(args[0], versions[name])),
+                        ["GetHashCode"] = name.GetHashCode(),
+                    }).GetTransparentProxy();
+            }
+            Version("C");
+            Version("B", "C");
+            var updaterType = typeof(Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes.LibraryTypeInformationContainer).Assembly.GetType("Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes.DeviceUpdater", true);
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            object updater = Activator.CreateInstance(updaterType, flags, null, new[] { Recorder.Of(typeof(Siemens.Automation.Basics.Browsing.IBrowsable), new System.Collections.Hashtable()),
+                Recorder.Of(typeof(Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.ICoreExtensionServiceFacade), new System.Collections.Hashtable()),
+                Recorder.Of(typeof(Siemens.Welrator.PlcLanguages.BlockLogic.ILibraryTypeHelperFacade), new System.Collections.Hashtable()) }, null);
+
+            updaterType.GetMethod("EndUpdate", flags).Invoke(updater, new object[] { Version("Old"), Version("A", "B", "C"), Recorder.Of(typeof(Siemens.Automation.CommonServices.Library.IBatchLogger), new System.Collections.Hashtable()) });
+
+            // The instances of a version are looked up once for each time it is walked.
+            Assert.Single(logs["C"], entry => entry == "GetLinkedObjects");
+        }
+
+        [Fact]
         public void SystemLibraryFactoryLoadsAServiceGivenAfterAFailedLoadOnce()
         {
             var factory = new SystemLibraryFactoryDlc(new SystemLibraryState(), new FreezeChecker());

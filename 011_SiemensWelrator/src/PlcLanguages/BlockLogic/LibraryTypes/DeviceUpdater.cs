@@ -211,10 +211,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
         private void RecordTargetVersionWithInstanceRecursivelyInEndUpdate(IVersionObject targetVersion, Boolean isDependency = false)
         {
-            // A version first recorded as a dependency is removed and recorded again. This lets a
-            // later top-level update overwrite the flag with false, while a top-level entry is
-            // never downgraded to a dependency.
-            if (m_TargetVersionsRetrievedInEndUpdate.TryGetValue(targetVersion, out var previousDependency) && previousDependency)
+            // A version first recorded as a dependency is removed and recorded again when a top-level
+            // update reaches it. This lets that update overwrite the flag with false, while a top-level
+            // entry is never downgraded to a dependency, nor a dependency walked again.
+            if (!isDependency && m_TargetVersionsRetrievedInEndUpdate.TryGetValue(targetVersion, out var previousDependency) && previousDependency)
                 m_TargetVersionsRetrievedInEndUpdate.Remove(targetVersion);
 
             if (!m_TargetVersionsRetrievedInEndUpdate.ContainsKey(targetVersion))
