@@ -224,6 +224,49 @@ namespace Tests
             Assert.Equal("FC", TypeString(Siemens.Welrator.Lang.Model.Idents.BlockType.FC));
         }
 
+        [Fact]
+        public void SystemDatatypeCleanUpOfTwoTypesThatUseEachOtherEndsAndKeepsBothWhenOneIsUsedOutside()
+        {
+            var folder = NewCoreObject();
+            var context = folder.Context;
+            Siemens.Automation.ObjectFrame.ICoreObject Type(Siemens.Automation.ObjectFrame.ICoreObject parent)
+            {
+                var type = context.CreateObject(Siemens.Welrator.Lang.Model.Blocks.UserTypeData.TypeId, parent, new Siemens.Automation.ObjectFrame.CreateParams());
+                var root = context.CreateObject(Siemens.Welrator.Lang.Model.Structures.InterfaceVersionRootData.TypeId, null, new Siemens.Automation.ObjectFrame.CreateParams());
+                type.AddLink(Siemens.Welrator.Lang.Model.Structures.BlockInterfaceBaseData.CurrentInterface, root);
+                root.AddLink(Siemens.Welrator.Lang.Model.Structures.InterfaceVersionRootData.UsedByBlock, type);
+                return type;
+            }
+            void Uses(Siemens.Automation.ObjectFrame.ICoreObject user, Siemens.Automation.ObjectFrame.ICoreObject type) =>
+                type.GetLinkedObject(Siemens.Welrator.Lang.Model.Structures.BlockInterfaceBaseData.CurrentInterface).AddLink(Siemens.Welrator.Lang.Model.Structures.InterfaceVersionRootData.UsedByVersions,
+                    user.GetLinkedObject(Siemens.Welrator.Lang.Model.Structures.BlockInterfaceBaseData.CurrentInterface));
+            var first = Type(folder);
+            var second = Type(folder);
+            Uses(first, second);
+            Uses(second, first);
+            object cleanUp = Activator.CreateInstance(PartType("SystemDatatypeFolderCleanUp"), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[]
+            {
+                Recorder.Of(typeof(Siemens.Welrator.Lang.IdentManager.DOLInternal.DependencyStructures.IIdentManagerProgramXRef), new System.Collections.Generic.Dictionary<string, object> { ["DetermineUsagesOfBlock"] = new Siemens.Automation.ObjectFrame.ICoreObject[0] }),
+                Recorder.Of<Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLSystemfolderIdentifier>(new System.Collections.Generic.Dictionary<string, object>()),
+            }, null);
+            System.Collections.Generic.List<Siemens.Automation.ObjectFrame.ICoreObject> Unused()
+            {
+                var unused = new System.Collections.Generic.List<Siemens.Automation.ObjectFrame.ICoreObject>();
+                // On a thread of its own, so that a check that never ends fails the test and not the run.
+                Exception failure = null;
+                var thread = new System.Threading.Thread(() => failure = Record.Exception(() => Array.ForEach(new[] { first, second }, type =>
+                    cleanUp.GetType().GetMethod("CheckForUnusedTypesForDeletion").Invoke(cleanUp, new object[] { type, folder, unused })))) { IsBackground = true };
+                thread.Start();
+                Assert.True(thread.Join(20000) && failure == null, failure?.ToString() ?? "The check did not end.");
+                return unused;
+            }
+
+            Assert.Equal(new[] { first, second }, Unused());
+            // A type outside the folder uses the first, after the second does: the second, which the first uses, stays too.
+            Uses(Type(NewCoreObject()), first);
+            Assert.Empty(Unused());
+        }
+
         private static Siemens.Automation.ObjectFrame.ICoreObject NewCoreObject()
         {
             Host.Load();

@@ -45,6 +45,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             var foundUsage = false;
+            var unusedCount = unusedBlocks.Count;
 
             if (!this.TypeHasInstancesInUse(element, systemFolderToCleanUp))
             {
@@ -56,6 +57,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     || objectType == FunctionBlockTemplateData.TypeId        // E.g. FB in OPN
                     || objectType == SystemDatatypeData.TypeId)
                 {
+                    // The type counts as unused while its users are checked, so that types using each
+                    // other end the recursion. A usage found takes it, and what was judged on it, out again.
+                    unusedBlocks.Add(element);
                     foreach (ICoreObject interfaceUser in InterfaceModelHelper.EnumerateBlocksWhereInterfaceIsUsed(element, false, true, false, false))
                     {
                         // A user of the type outside the folder always keeps the type. A user
@@ -104,9 +108,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 foundUsage = true;
             }
 
-            if (!foundUsage)
+            if (foundUsage)
             {
-                unusedBlocks.Add(element);
+                unusedBlocks.RemoveRange(unusedCount, unusedBlocks.Count - unusedCount);
             }
 
             return foundUsage;
